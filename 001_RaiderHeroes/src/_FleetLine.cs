@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class _FleetLine : MonoBehaviour
+{
+    [SerializeField]
+    private _LightPotRunner _ligthPot;
+    [SerializeField]
+    private Transform _lineRoot;
+    [SerializeField]
+    private float dis;
+
+    public List<_LightPotRunner> _lightPotList;
+
+    /// <summary>
+    /// Toggles the line root and every pot in _lightPotList together.
+    /// </summary>
+    public void SetVisible(bool x)
+    {
+        _lineRoot.gameObject.SetActive(x);
+
+        int num = _lightPotList.Count;
+        for (int i = 0; i < num; i++)
+        {
+            _lightPotList[i].gameObject.SetActive(x);
+        }
+    }
+}

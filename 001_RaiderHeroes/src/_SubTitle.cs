@@ -1,0 +1,132 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class _SubTitle : MonoBehaviour
+{
+    [SerializeField]
+    private float _interval;
+
+    private float _waitTime;
+    private string[] _lines;
+
+    private float start_ts;
+    private int count;
+    private float cur_ts;
+    private int _index;
+    private float _haswaitting;
+
+    private string _hexRGB;
+    private char[] _charArr;
+
+    private int[] _dubbing;
+
+    void OnStart()
+    {
+        GetComponent<Text>().text = "";
+
+        _hexRGB = ColorUtility.ToHtmlStringRGB(Color.white);
+        _hexRGB = _hexRGB.Replace("#", "");
+    }
+
+    public void SetLines(string[] lines, int[] dubbing, float maxTime, float waitTime)
+    {
+        _lines = lines;
+        // An empty list keeps the old interval and timing.
+        if (_lines.Length == 0)
+        {
+            return;
+        }
+
+        // average
+        _interval = maxTime / _lines.Length;
+        _waitTime = waitTime;
+
+        _dubbing = dubbing;
+    }
+
+    void Update()
+    {
+        if (_lines == null || _lines.Length == 0)
+        {
+            return;
+        }
+
+        if (_index > _lines.Length - 1)
+        {
+            // 0 means not started, so a wait that starts at time 0 restarts every frame.
+            if (start_ts == 0)
+            {
+                start_ts = Time.time;
+            }
+
+            cur_ts = Time.time - start_ts;
+            if (cur_ts >= _waitTime)
+            {
+                _index = 0;
+                _haswaitting = 0;
+
+                BeginFromFirstChar();
+            }
+        }
+        else if (cur_ts >= _lines[_index].Length * _interval)
+        {
+            ++_index;
+        }
+    }
+
+    private void SwitchLine(int index)
+    {
+        // Stops once the visible count passes the buffer length.
+        if ((int)(cur_ts / _interval) > _charArr.Length - 1)
+        {
+            return;
+        }
+
+        for (var i = 0; i < (int)(cur_ts / _interval) + 1; i++)
+        {
+            _charArr[i] = _lines[_index][i];
+        }
+
+        var text = GetComponent<Text>();
+        for (var i = 0; i < _charArr.Length; i++)
+        {
+            if (_dubbing[index] == 1)
+            {
+                // Eight-digit hex ending in 00 makes these characters fully transparent.
+                text.text = text.text + "<color=#" + _hexRGB + "BBB99C00>" + _charArr[i] + "</color>";
+            }
+            else
+            {
+                text.text = text.text + "<color=#7C7C7C00>" + _charArr[i] + "</color>";
+            }
+        }
+    }
+
+    private void BeginFromFirstChar()
+    {
+        var text = GetComponent<Text>();
+        text.text = "";
+        // Runs twice, so each visible character is appended twice.
+        for (int i = 0; i < 2; ++i)
+        {
+            Array.Clear(_charArr, 0, _charArr.Length);
+            // Copies every second character only.
+            for (int j = 0; j < _charArr.Length; j += 2)
+            {
+                _charArr[j] = _lines[_index][j];
+            }
+            for (var j = 0; j < _charArr.Length; j += 2)
+            {
+                if (_dubbing[_index] == 1)
+                {
+                    text.text = text.text + "<color=#" + _hexRGB + "BBB99C00>" + _charArr[j] + "</color>";
+                }
+                else
+                {
+                    text.text = text.text + "<color=#7C7C7C00>" + _charArr[j] + "</color>";
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using UnityEngine;
+
+public class BelowDialogVisibility : ObjectOnOff
+{
+    private string[] _sceneNameWhiteList;
+    private static string[] _defaultList = new[] { "City", "World", "Asteroid", "Moon", "DeadStar" };
+
+    private void Init(params string[] scenes)
+    {
+        // A null array falls back to the default scenes; an explicit empty array hides the object
+        // in every scene.
+        if (scenes == null)
+        {
+            _sceneNameWhiteList = _defaultList;
+        }
+        else
+        {
+            _sceneNameWhiteList = scenes;
+        }
+
+        SceneOrDialogChange();
+    }
+
+    public static BelowDialogVisibility Create(GameObject go, params string[] scenes)
+    {
+        var node = go.AddBehaviour<BelowDialogVisibility>();
+        node.Init(scenes);
+        return node;
+    }
+
+    public override void Awake()
+    {
+        InitEvent();
+    }
+
+    void InitEvent()
+    {
+        //Listening dialog show/close
+        EventCenter.Instance.DialogShow.AddListener(dialog => { if (dialog.IfHideBelow()) { SceneOrDialogChange(); } });
+        EventCenter.Instance.DialogClose.AddListener(dialog => { if (dialog.IfHideBelow()) { SceneOrDialogChange(); } } );
+        EventCenter.Instance.SceneSwitch.AddListener((from, to) => { SceneOrDialogChange(); });
+    }
+
+    void SceneOrDialogChange()
+    {
+        string _name = _GameSceneManager.Instance.CurrentScene.Name;
+        bool isInWhiteList = false;
+        for (int i = 0; i < _sceneNameWhiteList.Length; i++)
+        {
+            if (_sceneNameWhiteList[i] == _name)
+            {
+                isInWhiteList = true;
+                break;
+            }
+        }
+        // Visible only in a whitelisted scene with no full-screen dialog open.
+        if (!DialogManager.HasFullScreenDialogShow() && isInWhiteList)
+        {
+            SetActive(true, 2);
+        }
+        else
+        {
+            SetActive(false, 2);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+public static class DebugOnGUIManager
+{
+	public static void OnGUI () {
+	}
+}

@@ -1,0 +1,8 @@
+public enum FleetMode
+{
+    /// <summary>
+    /// Ship is zero and is what an unset field reads.
+    /// </summary>
+    Ship,
+    StarDestroyer
+}

@@ -1,0 +1,10 @@
+public enum InvokeResult
+{
+    /// <summary>
+    /// Idle is zero and is what an unset field reads.
+    /// </summary>
+    Idle,
+    Success,
+    Running,
+    Failure
+}

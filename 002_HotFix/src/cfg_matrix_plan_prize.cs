@@ -1,0 +1,11 @@
+/// <summary>
+/// Free and paid prizes for one matrix plan level.
+/// </summary>
+public class cfg_matrix_plan_prize
+{
+		public int id { get; set; }
+	public int exp { get; set; }
+	public string prize_free { get; set; }
+	public string prize_pro { get; set; }
+	public int special { get; set; }
+}

@@ -1,4 +1,3 @@
-using I2.Loc;
 using UnityEngine;
 
 public class MyI2BundleLoader : IResourceManager_Bundles

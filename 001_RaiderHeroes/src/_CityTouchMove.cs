@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using ClientDataModel;
 
 /// <summary>
 /// 用于主城面板触屏移动

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientDataModel;
  
 public class _SBG_fleetShip : MonoBehaviour
 {

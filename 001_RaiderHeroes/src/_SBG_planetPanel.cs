@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
-using ClientDataModel;
 
 public class _SBG_planetPanel : MonoBehaviour 
 {

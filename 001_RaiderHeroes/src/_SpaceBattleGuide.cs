@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using DG.Tweening;
 
-using ClientDataModel;
 
 public class _SpaceBattleGuide : MonoBehaviour
 {

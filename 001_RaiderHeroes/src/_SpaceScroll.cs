@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ClientDataModel;
 
 public class _SpaceScroll : MonoBehaviour
 {

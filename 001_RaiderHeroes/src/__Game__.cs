@@ -3,13 +3,8 @@ using System.Reflection;
 using System.Collections;
 using System.IO;
 using UnityEngine;
-using UnityEngine.Scripting;
 using DG.Tweening;
 using LitJson;
-using RED;
-using HotFix_Project;
-using CustomAssetBundle;
-using ARPG_Hotfix_Reflection;
 
 public partial class __Game__ : MonoBehaviour
 {

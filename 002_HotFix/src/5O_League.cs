@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using NetProto;
 using System.Linq;
-using Logic;
-using DataTable;
 /// <summary>
 /// One officer slot. It shows the holder when there is one, or an appoint button when the slot is
 /// empty.

@@ -1,4 +1,3 @@
-using FrameWork;
 using LitJson;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System;
-using Config;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;

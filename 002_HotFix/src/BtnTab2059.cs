@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using JDFramework;
 /// <summary>
 /// Selected shows white text on btn_12. Unselected shows light blue text on btn_13.
 /// </summary>

@@ -1,8 +1,4 @@
 using System;
-using Cfg;
-using Client.Utilities;
-using HotFix.UI.Util;
-using UI;
 using UnityEngine;
 
 public sealed class BuildingEntity

@@ -1,7 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using GarsaRex.UI;
-using GarsaRex.Logic;
 
 public class Building_LvTab : TabViewBase
 {

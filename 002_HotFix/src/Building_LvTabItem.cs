@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GarsaRex.UI;
 
 public class Building_LvTabItem : ListItem
 {

@@ -1,10 +1,6 @@
 using System;
 using System.Threading;
-using VelteLor.Data;
 using LitJson;
-using ScriptsMain.UI;
-using ScriptsMain.UI._2020UI.ActivityDetailPart;
-using ScriptsMain.UI.ActDetailUI;
 
 /// <summary>
 /// Static registry of configuration tables. Core tables are filled once by Init or InitAsync, and

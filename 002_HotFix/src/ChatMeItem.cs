@@ -1,4 +1,3 @@
-using GarsaRex.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GarsaRex.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

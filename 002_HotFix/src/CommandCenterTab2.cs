@@ -1,5 +1,4 @@
 using System;
-using Deploy;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;

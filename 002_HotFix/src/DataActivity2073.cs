@@ -3,7 +3,6 @@
 /// </summary>
 
 using System.Collections.Generic;
-using Sproto;
 
 /// <summary>
 /// Keeps the distinct steps in ascending order so a player's step maps onto the tier band it falls

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Sproto;
 
 /// <summary>
 /// The pos field is read as "position,row", comma separated, with integer parts.

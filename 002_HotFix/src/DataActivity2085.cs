@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Sproto;
 
 public class DataActivity2085
 {

@@ -1,4 +1,3 @@
-using Sproto;
 using System.Collections.Generic;
 
 public class DataActivity2095

@@ -1,4 +1,3 @@
-using Sproto;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ClientServiceCommon;
 
 public class DataMatrixPlanGift {
 	public Dictionary<int, cfg_matrix_plan_gift> Data { get; private set; }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Cfg;
 
 /// <summary>
 /// Indexes rebel stage config by mid and builds row, constellation, boss and reward lookups; every

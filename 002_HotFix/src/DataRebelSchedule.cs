@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Cfg;
 
 /// <summary>
 /// Schedule rewards are keyed by mid; midDict gives each mid its position in the dictionary's key

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PureMVC.Patterns;
 
 
 public class DataRemainShop

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PureMVC.Patterns;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Config;
 /// <summary>
 /// Recruitment pools keyed by pool id, each with a parsed list of ships and their rare flags.
 /// </summary>

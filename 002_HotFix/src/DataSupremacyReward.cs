@@ -1,4 +1,3 @@
-using SuperScrollView;
 using Util = JDLib.Util;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using libx;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,10 +1,7 @@
 using DG.Tweening;
-using HedgehogTeam.EasyTouch;
 using UnityEngine;
 using UnityEngine.UI;
-using FrameWork;
 using LitJson;
-using DataProviders;
 
 using static UiTool;
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System;
-using JDFramework;
-using JDFramework.Network;
 
 /// <summary>
 /// One recorded subscription that knows how to undo itself.

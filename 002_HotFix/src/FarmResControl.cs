@@ -1,9 +1,6 @@
-using fogs.proto.msg;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using SlgGame;
-using SlgGame.Proto;
 
 /// <summary>
 /// Keeps the player's gatherable resource spots and assigns each one a free tile from a fixed ring

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CoroutineService;
-using cfg;
 
 public class FleetCombatSystemInfo : Singleton<FleetCombatSystemInfo>
 {

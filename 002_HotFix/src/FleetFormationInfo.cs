@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CoroutineService;
-using cfg;
 
 /// <summary>
 /// 舰队阵型管理器

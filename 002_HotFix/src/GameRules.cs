@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using JetBrains.Annotations;
-using cfg;
-using DOTDATA.Match1v1;
-using DOTDATA.Match3v3;
 
 /// <summary>
 /// 散落在各处的，一些游戏规则的方法整理

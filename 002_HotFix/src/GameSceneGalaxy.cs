@@ -1,5 +1,4 @@
 using DG.Tweening;
-using fogs.proto.res;
 using UnityEngine;
 
 /// <summary>

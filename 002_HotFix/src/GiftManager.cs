@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using DG.Tweening;
-using ScriptsMain;
 
 public class GiftManager : Singleton<GiftManager> {
 

@@ -1,9 +1,7 @@
 using Cfg = JDCfgTable.PackCfgTable;
 using UnityEngine;
 using UnityEngine.UI;
-using JDProtocol;
 using System;
-using Represent;
 
 /// <summary>
 /// Gift panel that lists up to four pack items, with a more button when the pack holds more, and a

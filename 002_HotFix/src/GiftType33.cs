@@ -1,9 +1,7 @@
 using Cfg = JDCfgTable.PackCfgTable;
 using UnityEngine;
 using UnityEngine.UI;
-using JDProtocol;
 using System;
-using Represent;
 
 /// <summary>
 /// 自选一人大礼包

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ProtoBuf;
 using UnityEngine;
 
 public static class GlobalUtils

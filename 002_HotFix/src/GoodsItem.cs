@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using WhiteCat;
 
 /// <summary>
 /// Shows one VIP shop offer. The layout is chosen by the offer type in SetType, and every Init

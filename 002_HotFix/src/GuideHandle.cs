@@ -1,5 +1,4 @@
 using System;
-using TableConfig;
 using UnityEngine;
 using UnityEngine.UI;
 

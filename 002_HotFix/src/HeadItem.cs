@@ -1,5 +1,4 @@
 using System;
-using SprotoType;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using JDEnum;
 using UnityEngine;
 using UnityEngine.UI;
 

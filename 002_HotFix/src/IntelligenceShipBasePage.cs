@@ -1,5 +1,4 @@
 using UnityEngine;
-using WhiteCat;
 
 /// <summary>
 /// This is the base for pages hosted by a parent view. OnCreate must run before any use of

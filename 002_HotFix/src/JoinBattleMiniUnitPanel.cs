@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using BS.Stock;
 
 /// <summary>
 /// Overlay with a join-battle button and a prison marker. The two sit side by side when both are

@@ -1,4 +1,3 @@
-using EventLib;
 using System;
 using System.Collections.Generic;
 

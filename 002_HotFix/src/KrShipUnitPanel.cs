@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using BS.Stock;
 
 /// <summary>
 /// Fundraising overlay. It shows a highlight button and a countdown only while ufs_ets is in the

@@ -1,5 +1,4 @@
 using UnityEngine.UI;
-using WhiteCat;
 
 public class ListFightItem : ListItem
 {

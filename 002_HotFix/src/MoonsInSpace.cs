@@ -5,7 +5,6 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 
-using GaldeNor.PeldeTra;
 
 
 /// <summary>

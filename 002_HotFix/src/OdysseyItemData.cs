@@ -1,4 +1,3 @@
-using LocalModels.Bean;
 using System.Collections.Generic;
 
 public class OdysseyItemData

@@ -1,5 +1,3 @@
-using LocalModels.Bean;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 public class OfficeInfo : Singleton<OfficeInfo>

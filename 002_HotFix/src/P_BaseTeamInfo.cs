@@ -1,5 +1,3 @@
-using FormulaBase;
-using Logic.Attribute;
 using Object = UnityEngine.Object;
 /// <summary>
 /// Flattens a building-queue entry or a produce entry into one shape; freeSpeedupLeftTime comes

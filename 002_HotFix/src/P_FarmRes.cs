@@ -1,6 +1,3 @@
-using fogs.proto.msg;
-using SlgGame;
-using SlgGame.Proto;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using cfg;
 
 public class P_OdysseyPrizeGift
 {

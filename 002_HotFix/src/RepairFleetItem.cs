@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Logic;
 public class RepairFleetItem : ListItem
 {
 

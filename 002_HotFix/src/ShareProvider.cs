@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FrameWork;
-using DataTable;
 using UnityEngine.UI;
 
 public static class IShareToChat

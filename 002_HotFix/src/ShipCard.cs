@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GarsaRex.UI;
 using DG.Tweening;
-using Logic;
 
 public class ShipCard : ListItem
 {

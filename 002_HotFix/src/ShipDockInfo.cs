@@ -1,7 +1,5 @@
-using cfg;
 using System;
 using System.Collections.Generic;
-using cfg.shipDesign;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

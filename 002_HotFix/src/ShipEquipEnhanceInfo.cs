@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
-using cfg;
-using cfg.shipEquipEnhance;
 // 船舰装备强化信息
 public class ShipEquipEnhanceInfo : Singleton<ShipEquipEnhanceInfo>
 {

@@ -1,9 +1,7 @@
-using FrameWork;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using DataTable;
 using UnityEngine.Events;
 
 public class ShipExpBox : IUpdate

@@ -1,5 +1,3 @@
-using DataTable;
-using FrameWork;
 using System;
 using UnityEngine.UI;
 using UnityEngine;

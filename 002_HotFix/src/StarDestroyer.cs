@@ -1,4 +1,3 @@
-using No1.proto;
 using UnityEngine;
 
 /// <summary>

@@ -1,9 +1,5 @@
-using P;
 using UnityEngine;
 using UnityEngine.UI;
-using FrameWork;
-using CFG;
-using line.debug;
 using System;
 
 /// <summary>

@@ -1,6 +1,3 @@
-using CFG;
-using FrameWork;
-using P;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,13 +1,7 @@
 using System.Collections.Generic;
 
-using Game;
-using SprotoType;
-using Protocol;
-using Config;
-using Common;
 using System;
 using System.Linq;
-using Logic;
 
 
 public class P_SbCard

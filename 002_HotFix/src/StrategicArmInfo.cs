@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Config;
-using Common;
-using Game;
 
-using SprotoType;
-using Logic;
 
 public class P_StrategicInfo
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using DG.Tweening;
-using Cfg;
 /// <summary>
 /// 战报音效播放
 /// </summary>

@@ -1,8 +1,3 @@
-using Common;
-using Config;
-using Game;
-using Logic;
-using SprotoType;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

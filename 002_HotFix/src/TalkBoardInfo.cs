@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Game;
-using Logic;
 
-using SprotoType;
 
 public class P_Board
 {

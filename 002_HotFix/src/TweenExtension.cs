@@ -1,8 +1,4 @@
-using DG.DOTweenUI;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Core.Enums;
-using DG.Tweening.Plugins.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using Proto;
-using Server;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Torbedex.Util;
 using DG.Tweening;
-using Cfg;
 
 /// <summary>
 /// Right side menu on the world map with the pirate-raid and tactics-hall buttons.

@@ -1,27 +1,20 @@
-using PureMVC.Interfaces;
 using UnityEngine;
 using DG.Tweening;
-using PureMVC.Patterns;
 using System.Collections.Generic;
 using System;
 using System.Linq;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using System.Text;
-using MiniJSON;
 using UnityEngine.Rendering;
-using Security;
 using System.Security.Cryptography;
 using LitJson;
-using DarkTonic.MasterAudio;
 using Hashtable = System.Collections.Hashtable;
 using UnityEngine.UI;
 using Ship = Cfg.Ship;
 using Spine;
 using Spine.Unity;
-using DragonU3DSDK;
 using Unit = Cfg.Unit;
-using TxtMaker;
 
 
 

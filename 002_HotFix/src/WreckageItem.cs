@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PB;
-using Dorothy;
 
 /// <summary>
 /// Uses the first four children in a fixed order: 0 is the wreckage and 1 to 3 are reformed bodies.

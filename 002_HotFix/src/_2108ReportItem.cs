@@ -1,4 +1,3 @@
-using Snake.UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 

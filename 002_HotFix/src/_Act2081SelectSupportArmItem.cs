@@ -1,5 +1,4 @@
 using System;
-using Proto;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Cfg;
 using Entitas;
 using System;
 using System.Collections.Generic;

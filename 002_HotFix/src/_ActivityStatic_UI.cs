@@ -1,5 +1,4 @@
 using DG.Tweening;
-using MobaProtocol;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using JDFramework;
 
 /// <summary>
 /// Panel for activity 2054. The reward can be claimed only while the alliance level is 0 and the

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using JDFramework;
 
 /// <summary>
 /// Panel for activity 2056, which moves the player's base to the alliance leader's area.

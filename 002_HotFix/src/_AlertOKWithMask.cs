@@ -1,4 +1,3 @@
-using DG.DOTweenUI;
 using DG.Tweening;
 using System;
 using UnityEngine;

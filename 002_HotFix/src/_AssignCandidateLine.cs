@@ -1,4 +1,3 @@
-using StuSDK;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using StuSDK;
 
 /// <summary>
 /// One row of three ship slots, children "01" to "03".

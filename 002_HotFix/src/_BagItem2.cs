@@ -1,4 +1,3 @@
-using StuSDK;
 using UnityEngine;
 using UnityEngine.UI;
 

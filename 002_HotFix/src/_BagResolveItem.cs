@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using DarkTonic.MasterAudio;
 using Object = UnityEngine.Object;
 
 public class _BagResolveItem : BindTransform

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Battle;
-using Cfg;
-using DOTweenExt;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

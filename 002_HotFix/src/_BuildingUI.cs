@@ -1,4 +1,3 @@
-using GameCold;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,3 @@
-using cmd;
-using Config;
-using DataCenter;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

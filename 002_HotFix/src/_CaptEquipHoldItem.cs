@@ -1,5 +1,3 @@
-using Config;
-using DataCenter;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,4 @@
-using cmd;
-using Config;
-using DataCenter;
 using System;
-using cfg;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Config;
 
 /// <summary>
 /// Table of crafting speed bonus for each workshop building level, centred on the current level.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 

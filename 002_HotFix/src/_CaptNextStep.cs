@@ -1,4 +1,3 @@
-using JDFramework.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

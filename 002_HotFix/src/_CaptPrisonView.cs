@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Data;
-using DNA;
-using DNA.CastleClash;
 using UnityEngine;
 using UnityEngine.UI;
 

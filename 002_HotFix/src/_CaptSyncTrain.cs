@@ -1,6 +1,4 @@
-using Data;
 using DG.Tweening;
-using DNA.CastleClash;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Data;
 using DG.Tweening;
-using DNA.CastleClash;
 using UnityEngine;
 using UnityEngine.UI;
 

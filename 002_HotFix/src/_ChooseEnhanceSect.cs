@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JDFramework;
-using JDFramework.UI;
 using InterpolationFuncs = System.Func<float, float, float, float>;
 
 using DG.Tweening;
-using Data;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

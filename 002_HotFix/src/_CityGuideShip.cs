@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using FrameWork;
 
 /// <summary>
 /// Lazily created holder for the scripted city guide ships. Type 1 is the rescue ship; any other

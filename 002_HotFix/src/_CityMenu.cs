@@ -1,10 +1,7 @@
 using DG.Tweening;
-using Cfg;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UI;
-using Cfg.MyEnum;
 
 public class _CityMenu : JDBehaviour 
 {

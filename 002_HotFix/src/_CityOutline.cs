@@ -1,15 +1,8 @@
 using System;
 using System.Linq;
 using DG.Tweening;
-using BrireFen.Bag;
-using BrireFen.FSM;
 using UnityEngine;
 using UnityEngine.UI;
-using BrireFen;
-using BrireFen.Log;
-using MixUtils;
-using MixUtils.Log;
-using QTFrame;
 
 public class _CityOutline : JDBehaviour
 {

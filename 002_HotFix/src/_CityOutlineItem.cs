@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using FrameWork;
 using UnityEngine;
 using UnityEngine.UI;
 

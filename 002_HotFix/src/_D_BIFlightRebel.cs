@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine.Assertions;
-using Logic;
 using LitJson;
 using DG.Tweening;
 

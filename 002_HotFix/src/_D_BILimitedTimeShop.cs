@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using LitJson;
-using Logic;
 /// <summary>
 /// Page for a time-limited traveling merchant: lists discounted goods and closes when the event
 /// ends.

@@ -1,4 +1,3 @@
-using FrameWork;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using System;
-using Game;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Globalization;

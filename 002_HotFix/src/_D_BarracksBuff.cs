@@ -1,4 +1,3 @@
-using Game;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using ScriptsMain;
 using System.Collections.Generic;
 using UnityEngine.UI;
 

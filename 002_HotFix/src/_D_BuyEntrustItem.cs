@@ -1,6 +1,4 @@
 using System;
-using Google.Protobuf.Collections;
-using Protocol;
 using UnityEngine;
 using UnityEngine.UI;
 public class _D_BuyEntrustItem : Dialog {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataLib;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -11,7 +10,6 @@ using UnityEngine.EventSystems;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataLib;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

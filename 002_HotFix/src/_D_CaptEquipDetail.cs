@@ -1,4 +1,3 @@
-using DataMessage;
 using UnityEngine;
 using UnityEngine.UI;
 

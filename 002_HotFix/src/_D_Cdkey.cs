@@ -1,5 +1,3 @@
-using Logic;
-using Logic.Platform;
 using UnityEngine;
 using UnityEngine.UI;
 

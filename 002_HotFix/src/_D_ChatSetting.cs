@@ -1,5 +1,3 @@
-using JuiceFramework.Condition;
-using CustomDataType;
 using UnityEngine;
 using UnityEngine.UI;
 

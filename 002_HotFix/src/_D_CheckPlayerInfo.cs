@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using Cfg;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
-using Data;
 
 /// <summary>
 /// Profile dialog for another player, opened through OnShow, OnShowBaseInfo or OnShowOfficial, each

@@ -1,9 +1,6 @@
-using ScriptsMain;
 using System;
 using System.Collections.Generic;
-using cfg;
 using DG.Tweening;
-using inface;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,12 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using cfg;
-using ScriptsMain;
-using FrameConfig;
 using DG.Tweening;
-using ScriptsMain.Tool;
-using inface;
 
 /// <summary>
 /// Confirm dialog whose text shows a countdown to _endTs, rebuilt every frame.

@@ -1,5 +1,3 @@
-using cfg;
-using ScriptsMain;
 using System;
 using UnityEngine.UI;
 

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Spine;
 using DG.Tweening;
-using Cfg;
-using TPromotion;
 
 public class _D_Country : Dialog
 {

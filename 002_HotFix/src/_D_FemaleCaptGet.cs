@@ -1,4 +1,3 @@
-using Cfg;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

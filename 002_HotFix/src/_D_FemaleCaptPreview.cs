@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Cfg;
 
 public class _D_FemaleCaptPreview : Dialog
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Cfg;
 
 /// <summary>
 /// Result screen for a decode: five reward icons spread from the centre in a circle, then medal

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections.Generic;
 using System.Linq;
-using Cfg;
 
 //  仓库机队移入安装位的动画
 public class LocalMoveInstallFly : LocalMoveState

@@ -1,7 +1,4 @@
 using DG.Tweening;
-using Dialog_FleetAction;
-using JDRemakeFrame.Coroutines;
-using JSON;
 using System.Collections.Generic;
 using UnityEngine.UI;
 

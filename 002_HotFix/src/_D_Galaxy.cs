@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
 
 /// <summary>
 /// Galaxy map for picking an area. Occupied and liberating areas, and locks, come from the server.

@@ -1,4 +1,3 @@
-using ProtoBuf;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using ProtoBuf;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SprotoType;
 using UnityEngine;
 using UnityEngine.UI;
 

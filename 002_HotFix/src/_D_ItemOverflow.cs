@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SprotoType;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

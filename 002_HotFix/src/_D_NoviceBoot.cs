@@ -1,4 +1,3 @@
-using Cfg;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using DG.Tweening;
-using DragonLib.JDLocalization;
 
 /// <summary>
 /// Full-screen ranking dialog with three tabs: 0 universe, 1 galaxy, 2 league. Each tab keeps a

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DragonLib.JDLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 

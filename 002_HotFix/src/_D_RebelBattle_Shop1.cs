@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DragonLib.JDLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 

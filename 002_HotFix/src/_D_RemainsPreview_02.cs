@@ -1,5 +1,3 @@
-using Cfg;
-using SuperScrollView;
 using UnityEngine;
 using UnityEngine.UI;
 

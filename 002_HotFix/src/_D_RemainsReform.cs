@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using _HotFix_Project._EventCenter;
-using Cfg;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

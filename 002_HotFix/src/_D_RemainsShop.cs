@@ -1,4 +1,3 @@
-using _HotFix_Project._EventCenter;
 using UnityEngine;
 using UnityEngine.UI;
 

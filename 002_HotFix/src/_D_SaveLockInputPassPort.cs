@@ -1,5 +1,4 @@
 using System;
-using GameCfg;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using WordSDK;
 using System.Linq;
 using System.Text;
 using Object = UnityEngine.Object;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Logic;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
-using Logic;
 
 // 显示战舰属性详情的窗口
 public class _D_ShipPropertyTip : Dialog

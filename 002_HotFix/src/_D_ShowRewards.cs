@@ -1,5 +1,4 @@
 using DG.Tweening;
-using ScriptsMain;
 using System;
 using System.Collections;
 using System.Collections.Generic;

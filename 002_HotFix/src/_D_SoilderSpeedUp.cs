@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ScriptsMain;
 
 /// <summary>
 /// Speed-up dialog for soldier production at one building: bag items cover as much queued time as

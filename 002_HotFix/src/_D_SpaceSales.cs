@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using Panzer;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

@@ -1,9 +1,4 @@
-using GameLogic;
-using JDBfdfbb5210d947dfa579d459b56b502d;
 using LitJson;
-using MilitaryCodeA14DBBFF01804D3EBB5CE649BED55637;
-using militaryCodeA752767336E740048B179898CA7964B3;
-using MilitaryCode5BCC610A7E96406B893A151F0E58890E;
 using UnityEngine.UI;
 using UnityEngine;
 

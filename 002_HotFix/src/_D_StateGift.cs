@@ -1,10 +1,6 @@
 using System;
 using DG.Tweening;
 using System.Collections.Generic;
-using line.debug;
-using CFG;
-using FrameWork;
-using P;
 using UnityEngine;
 using UnityEngine.UI;
 

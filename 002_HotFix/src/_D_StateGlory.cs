@@ -1,6 +1,4 @@
-using CFG;
 using DG.Tweening;
-using FrameWork;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CFG;
 using DG.Tweening;
-using FrameWork;
 using UnityEngine;
 using UnityEngine.UI;
 using JetBrains.Annotations;
-using P;
 
 /// <summary>
 /// Alliance help dialog: the player's own queues waiting for help, allies' queues the player can

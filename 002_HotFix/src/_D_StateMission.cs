@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using VelneZa.Database;
 using UnityEngine.UI;
 
 /// <summary>

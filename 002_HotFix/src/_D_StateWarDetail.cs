@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Hotfix_LT.Data;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using RO;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Snake.UGUI;
 
 /// <summary>
 /// Boss challenge panel showing position, travel time, remaining troops, skills and stamina.

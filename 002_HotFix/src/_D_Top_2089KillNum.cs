@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Snake.UGUI;
 public class _D_Top_2089KillNum : Dialog
 {
 	Text _textKillNum;

@@ -1,4 +1,3 @@
-using Snake.UGUI;
 using System.Collections.Generic;
 
 using UnityEngine;

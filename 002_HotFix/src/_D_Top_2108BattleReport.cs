@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Snake.UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>

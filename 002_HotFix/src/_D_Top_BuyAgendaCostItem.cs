@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Assets.Scripts.Game.Department;
 
 /// <summary>
 /// Pop-up for buying the pass item: two fixed purchase rows and two event shortcut rows, plus the

@@ -1,4 +1,3 @@
-using Assets.Scripts.Bejeweled;
 using UnityEngine;
 using UnityEngine.UI;
 

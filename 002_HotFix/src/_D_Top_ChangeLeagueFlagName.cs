@@ -1,5 +1,4 @@
 using System.Text.RegularExpressions;
-using UIComponent;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using UIComponent;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,4 @@
 using System.Linq;
-using Config;
-using UIComponent;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Globalization;
-using UIComponent;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using jdjango;
 using UnityEngine;
 using UnityEngine.UI;
 

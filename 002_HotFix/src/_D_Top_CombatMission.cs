@@ -1,4 +1,3 @@
-using jdjango;
 using UnityEngine.UI;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using FrameWork;
 
 /// <summary>
 /// Non-fullscreen dialog showing one contested planet's battle report; OnShow must run before any

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using FrameWork;
 
 /// <summary>
 /// Alliance build dialog: donate resources for alliance experience and personal merit, rank up, or

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using FrameWork;
 
 /// <summary>
 /// Alliance settings: language and flag/name changes, both limited to the commander.

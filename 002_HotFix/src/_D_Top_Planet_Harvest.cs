@@ -1,8 +1,6 @@
-using HedgehogTeam.EasyTouch;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using FrameWork;
 using LitJson;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using FrameWork.EventSystem;
 
 /// <summary>
 /// Shows an equipment's current plating beside a newly rolled one, and lets the player keep either

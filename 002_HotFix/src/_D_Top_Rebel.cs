@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using FrameWork.EventSystem;
 
 /// <summary>
 /// Dialog for repeat-clearing a rebel stage. Each run costs 10 of item 13, the player's action

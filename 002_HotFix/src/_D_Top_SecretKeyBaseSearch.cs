@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Data;
-using Client;
 
 // 探寻基地
 public class _D_Top_SecretKeyBaseSearch : Dialog

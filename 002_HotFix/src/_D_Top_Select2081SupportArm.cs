@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Data;
-using Client;
 
 /// <summary>
 /// Picks one of four support units; confirming with nothing chosen closes without sending a

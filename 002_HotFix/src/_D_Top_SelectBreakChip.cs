@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Data;
 using UnityEngine;
 using UnityEngine.UI;
-using Client;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -2,9 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using CyraNia.GameData;
-using CyraNia.GlobalData;
-using Cfg;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 #region using
 
 using System;
-using CyraNia.GameData;
 using UnityEngine;
 using UnityEngine.UI;
 

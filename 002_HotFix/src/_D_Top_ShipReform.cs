@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using Data.Cfg;
 using DG.Tweening;
-using FastAsyncTask;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using Config;
 
 /// <summary>
 /// Asks whether re-rolled station attributes replace the current ones (1) or the old ones are kept

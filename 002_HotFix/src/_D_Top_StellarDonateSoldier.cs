@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Snake.UGUI;
 
 /// <summary>
 /// Soldier donation panel for a contested planet; cost and score per donation come from config.

@@ -1,5 +1,4 @@
 using System.Linq;
-using Logic;
 using UnityEngine;
 using UnityEngine.UI;
 

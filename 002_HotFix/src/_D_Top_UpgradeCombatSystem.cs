@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Logic;
 using System.Collections.Generic;
 using DG.Tweening;
 

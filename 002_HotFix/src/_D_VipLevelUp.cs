@@ -1,5 +1,4 @@
 using System.Collections;
-using Artngame.SKYMASK;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Package;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using Artngame.SKYMASK;
-using Package;
 using UnityEngine;
 using UnityEngine.UI;
 

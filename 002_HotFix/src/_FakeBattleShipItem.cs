@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using FrameWork;
 
 /// <summary>
 /// Clickable attack ship group. A tap requests a mission battle from the server and shows its

@@ -1,7 +1,6 @@
 using System.Linq;
 using System;
 using UnityEngine.UI;
-using MiniJSON;
 using UnityEngine;
 using DG.Tweening;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 using UnityEngine.UI;
-using MiniJSON;
 using UnityEngine;
 using Spine;
 using DG.Tweening;

@@ -1,5 +1,3 @@
-using cmd;
-using Protocol;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CyraNia.GameData;
 using UnityEngine;
 using UnityEngine.UI;
 

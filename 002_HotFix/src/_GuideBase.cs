@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using DataModel;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Logic;
 
 /// <summary>
 /// Off-screen guide for the main base, one moon and the event base: arrows point to each and the

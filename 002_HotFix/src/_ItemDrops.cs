@@ -4,10 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using LitJson;
-using Cfg;
-using Sfs2X.Entities.Data;
-using Torbedex.Util;
-using ScrollUtils;
 
 /// <summary>
 /// Singleton popup that shows a battle-push summary of drops and pirate-trail alerts; clicking it

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine.UI;
 using DG.Tweening;
-using PureMVC.Patterns;
 using UnityEngine;
 
 public class _LabelChange {

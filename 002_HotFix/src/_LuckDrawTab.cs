@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
 using DG.Tweening;
-using Bravetec.Msg19501;
 
 
 /// <summary>

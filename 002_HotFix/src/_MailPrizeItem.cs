@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
 
-using Logic;
-using CSProto;
 
 // 抓捕被捕条目
 public class _MailPrizeItem2 : ListItem

@@ -5,8 +5,6 @@ using Object = UnityEngine.Object;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Logic;
-using CSProto;
 
 /* 侦查-军港 */
 public class _MailScoutDefShip : BindTransform

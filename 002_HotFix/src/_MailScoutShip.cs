@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Logic;
-using CSProto;
 
 /* 侦查邮件/战斗记录中对敌方主力战舰的共用逻辑
  */

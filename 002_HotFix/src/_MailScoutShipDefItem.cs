@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Logic;
-using CSProto;
 
 public class _MailScoutShipDefItem : ListItem
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Logic;
-using CSProto;
 
 public class _MailScoutShipDefItem2 : ListItem
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Logic;
 
 public class _MailScoutShipItem : BindTransform
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Logic;
-using CSProto;
 
 public class _MailShipGroup : ListItem
 {

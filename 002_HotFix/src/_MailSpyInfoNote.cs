@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using CSProto;
 
 public class _MailSpyInfoNote : BindTransform
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Logic;
-using CSProto;
 
 /*  星际要塞攻防列表 */
 

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Data;
 using UnityEngine.UI;
-using Protocol;
 
 /// <summary>
 /// Shows one mail's text and its rewards, and handles claiming and deleting. OnShow must run before

@@ -1,4 +1,3 @@
-using SimpleJson;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Data;
 using DG.Tweening;
 using UnityEngine.UI;
-using NetProto;
-using Logic;
 
 /// <summary>
 /// Panel for a neutral planet being repaired by warships. OnShow must run before any refresh, since

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using DarkTonic.MasterAudio;
 using Object = UnityEngine.Object;
 
 //军衔任命权限

@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// 行军界面

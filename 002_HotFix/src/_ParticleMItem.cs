@@ -1,4 +1,3 @@
-using Snake.AssetBundle;
 using UnityEngine;
 using UnityEngine.UI;
 

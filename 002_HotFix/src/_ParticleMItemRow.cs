@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Snake.AssetBundle;
 
 /// <summary>
 /// Row of four module cells; the grid always shows at least three full rows.

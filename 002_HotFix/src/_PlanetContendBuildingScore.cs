@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Logic.Core;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

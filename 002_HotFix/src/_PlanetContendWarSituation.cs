@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using Protocol;
 using DG.Tweening;
 using UnityEngine.UI;
 

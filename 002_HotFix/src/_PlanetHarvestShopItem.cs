@@ -1,4 +1,3 @@
-using MilitaryAttache.PlanetStorage;
 using UnityEngine;
 using UnityEngine.UI;
 

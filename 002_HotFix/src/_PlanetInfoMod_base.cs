@@ -1,9 +1,6 @@
 using System;
-using System.Runtime.Remoting.Messaging;
-using Logic.Core;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 public class _PlanetInfoMod_base
 {

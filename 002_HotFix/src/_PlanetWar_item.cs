@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using Protocol;
 using UnityEngine.UI;
 using System.Linq;
 

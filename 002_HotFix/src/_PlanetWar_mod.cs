@@ -1,4 +1,3 @@
-using Cfg;
 using LitJson;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using DG.Tweening;
-using BS.Stock;
 using UnityEngine;
 
 /// <summary>

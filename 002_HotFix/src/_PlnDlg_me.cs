@@ -1,6 +1,4 @@
-using _HotfixScripts.Utils;
 using System.Collections.Generic;
-using Logic.Core;
 using UnityEngine;
 using UnityEngine.UI;
 

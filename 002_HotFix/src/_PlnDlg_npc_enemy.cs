@@ -1,13 +1,6 @@
-using _ConfigInfoScript;
-using _HotfixScripts.Utils;
 using System.Collections.Generic;
-using FrameWork;
 using UnityEngine;
 using UnityEngine.UI;
-using Logic.Network;
-using Logic.Message;
-using Logic.DataBase;
-using Logic.Chat;
 
 // 敌人
 public class _PlnDlg_Npc_enemy : _PlnDlg_npc_mod

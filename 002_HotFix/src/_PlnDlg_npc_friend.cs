@@ -1,11 +1,5 @@
-using _ConfigInfoScript;
-using _HotfixScripts.Utils;
-using FrameWork;
 using UnityEngine;
 using UnityEngine.UI;
-using Logic.Network;
-using Logic.Message;
-using Logic.DataBase;
 
 //盟友
 public class _PlnDlg_Npc_friend : _PlnDlg_npc_mod

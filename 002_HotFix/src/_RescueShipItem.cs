@@ -2,7 +2,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using FrameWork;
 
 /// <summary>
 /// Rescue ship that flies its animation when tapped, then removes itself and reports the rescue to

@@ -1,5 +1,4 @@
 using System;
-using JDFramework;
 using UnityEngine;
 using UnityEngine.UI;
 

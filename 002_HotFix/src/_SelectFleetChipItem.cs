@@ -1,13 +1,5 @@
 using System;
-using DamageNum;
 using DG.Tweening;
-using GarviLix;
-using FrameWork;
-using FrameWork.ResourceManagement;
-using Logic;
-using LSTable;
-using RefreshLoader;
-using ScriptsMain;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObserverPattern;
-using Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using DG.Tweening;
-using UGF.Coroutines;
-using UGF.EventSystem;
-using UGFExtensions.Bag;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,4 @@
 using System;
-using Cfg;
-using FormulaBase;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using SprotoType;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,4 @@
-using UguiFramework;
 
-using Game.Base.Event;
-using Game.Base.Singleton;
 using UnityEngine;
 using UnityEngine.UI;
 

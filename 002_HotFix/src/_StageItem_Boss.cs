@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Torbedex.Util;
-using ExtensionMethods;
 using DG.Tweening;
 
 public class _StageItem_Boss{

@@ -1,4 +1,3 @@
-using FrameDll;
 using HotFix;
 using System;
 using System.Collections.Generic;

@@ -1,14 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using GameLogic;
 using UnityEngine;
 using UnityEngine.UI;
-using MilitaryCode2815AE4BB0C64E899FABFCB9C22C63DF;
-using MilitaryCode3ADE652BF7A64D4884675DC96D3E8A0C;
-using MilitaryCode6542F84EC57C457D8D24EC11424CC4B9;
-using MilitaryCodeED44C2925C744786AE31CECB030D6F18;
-using MilitaryCodeEDEEF73372134C9C982D0DE9C62ED613;
 
 /// <summary>
 /// Pop-up showing today's chip sources with odds, the next map's sources, and a countdown to the

@@ -1,4 +1,3 @@
-using JDLib;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JDLib;
 
 public class _StarTravelRow : ListItem
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Cfg;
-using Data;
 using UnityEngine;
 using UnityEngine.UI;
 

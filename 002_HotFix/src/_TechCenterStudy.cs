@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using FrameWork;
 
 /// <summary>
 /// Lists the unlocked research for the current building. When a research job is running, the list

@@ -1,4 +1,3 @@
-using cfg;
 using System.Collections.Generic;
 
 public class P_OdysseyData

@@ -1,4 +1,3 @@
-using Game.Base.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Message;
 
 //世界地图：收集资源 资源点
 public class _worldCollection_ResItem : ListItem, IUpdate

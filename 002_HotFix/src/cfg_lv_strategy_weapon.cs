@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DG.Tweening.Plugins.Core.PathCore;
 
 /// <summary>
 /// One strategy weapon level row; attribute_lv holds the buffs as an item string.

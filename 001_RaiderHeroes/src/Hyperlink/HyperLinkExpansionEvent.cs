@@ -2,7 +2,6 @@ namespace Hyperlink
 {
     using System;
     using System.Collections.Generic;
-    using ZhFramework.Language;
 
     /// <summary>
     /// Pairs a type code, a pattern and a rewrite format with a check over a list of strings.

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using ScriptsMain;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System;
-using ScriptsMain;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,5 @@
-using ScriptsMain;
 using DG.Tweening;
 using UnityEngine.UI;
-using FrameWork;
 using UnityEngine;
 
 namespace HotFix

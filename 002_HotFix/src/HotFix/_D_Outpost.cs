@@ -1,4 +1,3 @@
-using ScriptsMain;
 using UnityEngine.UI;
 
 namespace HotFix

@@ -1,6 +1,5 @@
 namespace RaiderHeroes.App.Scripts
 {
-    using RaiderHeroes.Network;
     using System.Runtime.CompilerServices;
     using UnityEngine;
     using UnityEngine.UI;

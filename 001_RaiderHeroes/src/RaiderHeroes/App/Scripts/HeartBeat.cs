@@ -1,6 +1,5 @@
 namespace RaiderHeroes.App.Scripts
 {
-    using RaiderHeroes.Network;
     using UnityEngine;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace RaiderHeroes.App.Scripts
 {
-    using HybridCLR;
     using System.Reflection;
     using UnityEngine;
 

@@ -24,6 +24,9 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+        public static void LogFormat(Object context, string format, params object[] args) => LogFormat(format, args);
+        public static void LogWarningFormat(Object context, string format, params object[] args) => LogWarningFormat(format, args);
+        public static void LogErrorFormat(Object context, string format, params object[] args) => LogErrorFormat(format, args);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message?.ToString()); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }

@@ -12,8 +12,8 @@ namespace UnityEngine
         public static Object Create(Type type, string path)
         {
             var name = Path.GetFileNameWithoutExtension(path ?? "");
-            if (type == null || type == typeof(Object) || type == typeof(GameObject)) return GameObject.CreatePlaceholder(name);
-            if (typeof(Component).IsAssignableFrom(type)) return GameObject.CreatePlaceholder(name).GetComponent(type);
+            if (type == null || type == typeof(Object) || type == typeof(GameObject)) return GameObject.CreatePlaceholder(name, null, true);
+            if (typeof(Component).IsAssignableFrom(type)) return GameObject.CreatePlaceholder(name, null, true).GetComponent(type);
             if (typeof(ScriptableObject).IsAssignableFrom(type)) { var so = ScriptableObject.CreateInstance(type); so.name = name; return so; }
             if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
             var o = (Object)Activator.CreateInstance(type, true);

@@ -27,10 +27,10 @@ namespace UnityEngine
             s_all.Add(this);
         }
 
-        /// <summary>A blank placeholder for an asset the project loads and does not ship (see the stand-in's design).</summary>
-        public static GameObject CreatePlaceholder(string name, Transform parent = null)
+        /// <summary>A blank placeholder for a scene object or (asset: true) a loaded asset that the project does not ship (see the stand-in's design).</summary>
+        public static GameObject CreatePlaceholder(string name, Transform parent = null, bool asset = false)
         {
-            var go = new GameObject(name, true) { placeholder = true, asset = parent == null || parent.gameObject.asset };
+            var go = new GameObject(name, true) { placeholder = true, asset = parent != null ? parent.gameObject.asset : asset };
             if (parent != null) go.transform.SetParent(parent, false);
             return go;
         }

@@ -1,0 +1,137 @@
+// The start (the host's part): makes what the start scene holds, runs the engine stand-in's frame loop at about 60 frames a second,
+// and reads typed commands between frames:
+//   tap PATH | type PATH TEXT | key NAME | show [PATH] | wait SECONDS | quit
+// Usage: dotnet Player.dll [DATA_DIR]   (DATA_DIR, else $PLAYER_DATA, else <output>/PersistentData: Application.persistentDataPath)
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+static class Player
+{
+    const double FrameSeconds = 1.0 / 60;
+    // the start scene's manager components whose Instance the code reads, each on its own object
+    static readonly string[] Managers = { "_Scheduler", "_TouchBlockLayer", "_NetworkLoading", "_JDSocketManager", "_JDHttp", "_LoadingProfiler", "_LoginBg" };
+
+    static void Main(string[] args)
+    {
+        var output = AppContext.BaseDirectory;
+        Application.streamingAssetsPath = Path.Combine(output, "StreamingAssets");
+        Application.persistentDataPath = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("PLAYER_DATA") ?? Path.Combine(output, "PersistentData");
+        Application.temporaryCachePath = Path.Combine(Application.persistentDataPath, "Cache");
+        Directory.CreateDirectory(Application.temporaryCachePath);
+        SceneManager.hostBuildScene = name => { if (name == "Login") BuildStartScene(); };
+        BuildStartScene();
+
+        var commands = new BlockingCollection<string>();
+        new Thread(() => { string line; while ((line = Console.ReadLine()) != null) commands.Add(line); commands.CompleteAdding(); }) { IsBackground = true }.Start();
+
+        var clock = Stopwatch.StartNew();
+        double next = 0, runUntil = 0;
+        while (!EngineLoop.QuitRequested)
+        {
+            Frame(ref next, clock);
+            if (clock.Elapsed.TotalSeconds < runUntil) continue;
+            if (!commands.TryTake(out var command)) { if (commands.IsCompleted) break; continue; }
+            var parts = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) continue;
+            try
+            {
+                switch (parts[0])
+                {
+                    case "tap": Tap(Find(parts[1])); break;
+                    case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
+                    case "key": Input.PressKey(parts[1]); break;
+                    case "show": Show(parts.Length > 1 ? Find(parts[1]).transform : null); break;
+                    case "wait": runUntil = clock.Elapsed.TotalSeconds + double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture); break;
+                    case "quit": Application.Quit(); break;
+                    default: Console.WriteLine($"unknown command: {parts[0]}"); break;
+                }
+            }
+            catch (Exception e) { Console.WriteLine($"{parts[0]} failed: {e.Message}"); }
+            for (int i = 0; i < 3 && !EngineLoop.QuitRequested; i++) Frame(ref next, clock);
+        }
+    }
+
+    static void Frame(ref double next, Stopwatch clock)
+    {
+        var wait = next - clock.Elapsed.TotalSeconds;
+        if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+        next = Math.Max(next + FrameSeconds, clock.Elapsed.TotalSeconds);
+        EngineLoop.Frame();
+    }
+
+    /// <summary>The start scene: a root Main with __Game__ (its serialized fields set as the scene sets them) and the managers.
+    /// The scene is art that is not shipped, so its objects are blank placeholders.</summary>
+    static void BuildStartScene()
+    {
+        var app = typeof(__Game__).Assembly;
+        foreach (var name in Managers)
+        {
+            var type = app.GetType(name);
+            if (type == null) continue;
+            var go = GameObject.CreatePlaceholder(name);
+            go.SetActive(false);
+            go.AddComponent(type);
+            go.SetActive(true);
+        }
+        var main = GameObject.CreatePlaceholder("Main");
+        main.SetActive(false);
+        var game = main.AddComponent<__Game__>();
+        var appMode = typeof(__Game__).GetField("_appmode", BindingFlags.Instance | BindingFlags.NonPublic);
+        appMode.SetValue(game, Enum.Parse(appMode.FieldType, "HybridHotFix"));
+        main.SetActive(true);
+    }
+
+    static Transform[] Roots() => Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.parent == null);
+
+    /// <summary>The active object at a path from a root ("Main/a/b"); unlike Transform.Find it makes no placeholder.</summary>
+    static GameObject Find(string path)
+    {
+        var names = path.Trim('/').Split('/');
+        var t = Array.Find(Roots(), r => r.name == names[0]);
+        for (int i = 1; t != null && i < names.Length; i++)
+        {
+            Transform next = null;
+            foreach (Transform c in t) if (c.name == names[i] && c.gameObject.activeInHierarchy) { next = c; break; }
+            t = next;
+        }
+        return t != null ? t.gameObject : throw new ArgumentException($"no active object {path}");
+    }
+
+    static void Tap(GameObject go)
+    {
+        var data = new PointerEventData(EventSystem.current);
+        ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    static void Type(GameObject go, string text)
+    {
+        var field = go.GetComponent<InputField>();
+        field.text = text;
+        field.onEndEdit.Invoke(field.text);
+    }
+
+    static void Show(Transform root)
+    {
+        if (root != null) Print(root, 0);
+        else foreach (var r in Roots()) Print(r, 0);
+    }
+
+    static void Print(Transform t, int depth)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        var texts = t.GetComponents<Text>();
+        Console.WriteLine(new string(' ', depth * 2) + t.name + (texts.Length > 0 ? $": \"{texts[0].text}\"" : ""));
+        for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+// The start as the README runs it: the built player as a subprocess, typed commands on stdin, a temporary data folder.
+public class StartTests
+{
+    static string Run(params string[] commands)
+    {
+        var bin = new DirectoryInfo(AppContext.BaseDirectory); // tests/bin/<Configuration>/<tfm>/
+        var player = Path.GetFullPath(Path.Combine(bin.FullName, "../../../../player/bin", bin.Parent.Name, bin.Name, "Player.dll"));
+        var data = Directory.CreateTempSubdirectory("player-data").FullName;
+        var psi = new ProcessStartInfo("dotnet", $"\"{player}\" \"{data}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        using var p = Process.Start(psi);
+        var err = p.StandardError.ReadToEndAsync();
+        foreach (var c in commands) p.StandardInput.WriteLine(c);
+        p.StandardInput.Close();
+        var output = p.StandardOutput.ReadToEnd();
+        Assert.True(p.WaitForExit(60000), "the player did not end");
+        Directory.Delete(data, true);
+        return output + err.Result;
+    }
+
+    [Fact]
+    public void GameStartsFromMainAndRunsTheHotFixGame()
+    {
+        var output = Run("wait 3", "show", "quit");
+        Assert.Contains("start game", output);
+        Assert.Contains("\nMain", output);
+    }
+}

@@ -12,7 +12,7 @@ namespace UnityEngine
         [NonSerialized] internal GameObject _gameObject;
         public GameObject gameObject { get => _gameObject; internal set => _gameObject = value; }
         public Transform transform => _gameObject.transform;
-        public new string name { get => _gameObject.name; set => _gameObject.name = value; }
+        public override string name { get => _gameObject.name; set => _gameObject.name = value; }
         public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
         public bool CompareTag(string t) => _gameObject.tag == t;
 

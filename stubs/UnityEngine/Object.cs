@@ -11,7 +11,7 @@ namespace UnityEngine
         static int s_nextId;
         [NonSerialized] internal int id = ++s_nextId;
         [NonSerialized] internal bool destroyed;
-        public string name { get; set; }
+        public virtual string name { get; set; }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => id;

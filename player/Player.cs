@@ -17,7 +17,8 @@ using UnityEngine.UI;
 static class Player
 {
     const double FrameSeconds = 1.0 / 60;
-    // the start scene's manager components whose Instance the code reads, each on its own object
+    // the start scene's manager components whose Instance the code reads: on Main beside __Game__, and each on its own object
+    static readonly string[] MainComponents = { "AudioManager" };
     static readonly string[] Managers = { "_Scheduler", "_TouchBlockLayer", "_NetworkLoading", "_JDSocketManager", "_JDHttp", "_LoadingProfiler", "_LoginBg" };
 
     static void Main(string[] args)
@@ -84,6 +85,7 @@ static class Player
         }
         var main = GameObject.CreatePlaceholder("Main");
         main.SetActive(false);
+        foreach (var name in MainComponents) if (app.GetType(name) is Type type) main.AddComponent(type);
         var game = main.AddComponent<__Game__>();
         var appMode = typeof(__Game__).GetField("_appmode", BindingFlags.Instance | BindingFlags.NonPublic);
         appMode.SetValue(game, Enum.Parse(appMode.FieldType, "HybridHotFix"));

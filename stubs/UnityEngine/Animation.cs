@@ -35,6 +35,7 @@ namespace UnityEngine
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0f;
+        public int GetCurrentAnimatorClipInfoCount(int layerIndex) => 0;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { hash = StringToHash(state), normalizedTime = 1f };
         public void Rebind() { }
         public void Update(float deltaTime) { }
@@ -102,11 +103,20 @@ namespace UnityEngine
             public float duration { get => system._duration; set => system._duration = value; }
             public bool loop { get => system._loop; set => system._loop = value; }
             public float simulationSpeed { get => system._speed; set => system._speed = value; }
+            public float startLifetime { get => system._lifetime; set => system._lifetime = value; }
+            public float startLifetimeMultiplier { get => system._lifetime; set => system._lifetime = value; }
+            public float startSpeedMultiplier { get => system._startSpeed; set => system._startSpeed = value; }
         }
-        internal float _duration = 5f, _speed = 1f;
-        internal bool _loop = true;
+        public struct CollisionModule
+        {
+            internal ParticleSystem system;
+            public bool enabled { get => system._collision; set => system._collision = value; }
+        }
+        internal float _duration = 5f, _speed = 1f, _lifetime = 5f, _startSpeed = 5f;
+        internal bool _loop = true, _collision;
         bool playing;
         public MainModule main => new MainModule { system = this };
+        public CollisionModule collision => new CollisionModule { system = this };
         public bool isPlaying => playing;
         public bool isStopped => !playing;
         public bool isPaused => false;

@@ -139,6 +139,8 @@ namespace UnityEngine
         public void SetVector(string name, Vector4 value) => props[name] = value;
         public Vector4 GetVector(string name) => props.TryGetValue(name, out var v) ? (Vector4)v : default;
         public void SetTexture(string name, Texture value) => props[name] = value;
+        public void SetTextureScale(string name, Vector2 value) => props[name + "_ST.scale"] = value;
+        public void SetTextureOffset(string name, Vector2 value) => props[name + "_ST.offset"] = value;
         public Texture GetTexture(string name) => props.TryGetValue(name, out var v) ? (Texture)v : null;
         public bool HasProperty(string name) => props.ContainsKey(name);
         public void EnableKeyword(string keyword) => props["#" + keyword] = true;

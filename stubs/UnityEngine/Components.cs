@@ -49,6 +49,7 @@ namespace UnityEngine
         public float planeDistance { get; set; } = 100f;
         public float scaleFactor { get; set; } = 1f;
         public bool pixelPerfect { get; set; }
+        public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
         public Canvas rootCanvas { get { var c = this; for (var t = transform.parent; t != null; t = t.parent) { var p = t.GetComponent<Canvas>(); if (p != null) c = p; } return c; } }
         public static void ForceUpdateCanvases() { }

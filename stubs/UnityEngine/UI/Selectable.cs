@@ -1,0 +1,85 @@
+// Stand-in of the engine: UnityEngine.UI.Selectable and the controls built on it (Button, Slider). A control reacts to the host's
+// taps only while it is active and interactable.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        Image _image;
+        public bool interactable { get; set; } = true;
+
+        /// <summary>The image the control tints: the one set, else the object's own Image (as the engine sets it up).</summary>
+        public Image image
+        {
+            get => _image != null ? _image : GetComponent<Image>();
+            set => _image = value;
+        }
+
+        public virtual void Select()
+        {
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        /// <summary>Interactable, and no parent CanvasGroup forbids it (up to one that ignores its parents' groups).</summary>
+        public virtual bool IsInteractable()
+        {
+            if (!interactable) return false;
+            for (var t = transform; t != null; t = t.parent)
+            {
+                var g = t.GetComponent<CanvasGroup>();
+                if (g == null || !g.enabled) continue;
+                if (!g.interactable) return false;
+                if (g.ignoreParentGroups) break;
+            }
+            return true;
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable()) onClick.Invoke();
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        float _value;
+        public float minValue { get; set; }
+        public float maxValue { get; set; } = 1f;
+        public RectTransform fillRect { get; set; }
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        /// <summary>Clamped to [minValue, maxValue]; a change raises onValueChanged.</summary>
+        public virtual float value
+        {
+            get => _value;
+            set => Set(value, true);
+        }
+        public float normalizedValue
+        {
+            get => Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value);
+            set => this.value = Mathf.Lerp(minValue, maxValue, value);
+        }
+
+        protected virtual void Set(float input, bool sendCallback)
+        {
+            float v = Mathf.Clamp(input, minValue, maxValue);
+            if (_value == v) return;
+            _value = v;
+            if (sendCallback) onValueChanged.Invoke(v);
+        }
+    }
+}

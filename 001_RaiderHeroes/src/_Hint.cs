@@ -48,7 +48,7 @@ public class _Hint : MonoBehaviour
 
             // Waits a short time plus the caller's delay so layout and the bottom layer's hint
             // text are ready.
-            ScheduleManager.DelayProcess(0.01f + _delay, delegate()
+            _Scheduler.Instance.PerformWithDelay(0.01f + _delay, delegate()
             {
                 Reset();
 

@@ -247,7 +247,7 @@ public class _JDSocketManager : MonoBehaviour
 
         var delayTime = 15f;
         //一开始4秒内检查重连不成功直接显示重连按钮
-        ScheduleManager.DelayProcess(2.5f, delegate ()
+        _Scheduler.Instance.PerformWithDelay(2.5f, delegate ()
         {
             if (!_reconnectSocket.Connected)
             {

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// 网路状态条(气泡顶部)
 /// </summary>
-public class _NetworkLoading : MonoBehaviour
+public partial class _NetworkLoading : MonoBehaviour
 {
     public static _NetworkLoading Instance
     {

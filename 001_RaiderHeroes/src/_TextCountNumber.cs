@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// Tracks a displayed count that rolls up toward a target total. Update advances numCount each
 /// frame, and nothing in this file writes it to a Text.
 /// </summary>
-public class _TextCountNumber : MonoBehaviour
+public partial class _TextCountNumber : MonoBehaviour
 {
     private int numCount;
     private int totalNum;

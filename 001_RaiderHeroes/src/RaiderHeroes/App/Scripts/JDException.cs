@@ -7,7 +7,7 @@ namespace RaiderHeroes.App.Scripts
     /// <summary>
     /// Exception tagged with a TriggerType describing the failing step.
     /// </summary>
-    public class JDException : Exception
+    public partial class JDException : Exception
     {
         public JDException(TriggerType trigger)
         {

@@ -7,7 +7,7 @@ namespace RaiderHeroes.App.Scripts
     /// Asset that maps asset and scene names to asset bundle names. _list is the serialized source
     /// of the lookup.
     /// </summary>
-    public class JDResourcesLookup : ScriptableObject
+    public partial class JDResourcesLookup : ScriptableObject
     {
         [SerializeField]
         private List<AssetPathPair> _list;
@@ -16,12 +16,24 @@ namespace RaiderHeroes.App.Scripts
 
         private void InitInternal()
         {
+            if (_inited)
+            {
+                return;
+            }
+            _inited = true;
+            foreach (var pair in _list)
+            {
+                _assetToBundleMap[pair.path] = pair.bundle;
+            }
         }
 
-        public string GetAssetBundleName(string assetName) => 
-            null;
+        public string GetAssetBundleName(string assetName)
+        {
+            InitInternal();
+            return _assetToBundleMap.TryGetValue(assetName, out var abName) ? abName : null;
+        }
 
         public string GetSceneAssetBundleName(string sceneName) => 
-            null;
+            GetAssetBundleName(sceneName);
     }
 }

@@ -1,0 +1,4 @@
+public static class PlayerPrefsKeys
+{
+    public const string LastExitTimeKeyStr = "LastExitTime";
+}

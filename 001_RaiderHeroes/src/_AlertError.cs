@@ -1,0 +1,6 @@
+/// <summary>
+/// An alert that reports an error.
+/// </summary>
+public class _AlertError : _AlertBase
+{
+}

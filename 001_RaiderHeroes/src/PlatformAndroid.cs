@@ -6,7 +6,7 @@ using UnityEngine;
 /// Calls static Java methods on com.frame.FrameManager. Each command name here must exist on the
 /// Java side with matching parameters.
 /// </summary>
-public class PlatformAndroid : IPlatform
+public partial class PlatformAndroid : IPlatform
 {
     private class DeviceInfo
     {

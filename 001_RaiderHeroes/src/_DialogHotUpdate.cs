@@ -12,6 +12,15 @@ public class _DialogHotUpdate : MonoBehaviour
         Instance = this;
     }
 
+    /// <summary>
+    /// Shows the dialog with the hot-update loading mark while the version is checked.
+    /// </summary>
+    public void CheckVersionOnClickButton()
+    {
+        gameObject.SetActive(true);
+        _NetworkLoading.Instance.Show(Constant.NetworkLoadingIndex_HotUpdate, 15f);
+    }
+
     public void Hide()
     {
         gameObject.SetActive(false);

@@ -26,6 +26,20 @@ public partial class __Game__
     }
 
     /// <summary>
+    /// The start's HTTP calls.
+    /// </summary>
+    private static class HttpClient
+    {
+        /// <summary>
+        /// Asks the update URL of Config about the major version; onReply gets the reply's body.
+        /// </summary>
+        public static void CheckUpdate(string major, Action<string> onReply)
+        {
+            _JDHttp.Instance.Send("", Config.GetServerUpdateUrl() + "?major=" + major, (error, text) => onReply(text));
+        }
+    }
+
+    /// <summary>
     /// Loads the scenes of the game.
     /// </summary>
     private class SceneManager

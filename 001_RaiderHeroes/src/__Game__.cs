@@ -287,6 +287,7 @@ public partial class __Game__ : MonoBehaviour
     {
         // --------- Hotfix Customize ---------  
         ARPG_Hotfix.MethodCaller.Init();
+        InitGame();
         // --------- Customize ---------
 
         ResourcesManager.Init();

@@ -1,5 +1,8 @@
 namespace RaiderHeroes.App.Scripts
 {
+    using System.IO;
+    using UnityEngine;
+
     /// <summary>
     /// Supplies the bytes that HybridCodeLoader loads as an assembly.
     /// </summary>
@@ -11,7 +14,10 @@ namespace RaiderHeroes.App.Scripts
         public static byte[] LoadPdb() => 
             LoadDllOrPdb(false);
 
+        /// <summary>
+        /// The build puts HotFix.dll and HotFix.pdb in StreamingAssets.
+        /// </summary>
         private static byte[] LoadDllOrPdb(bool isDll) => 
-            null;
+            File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, isDll ? "HotFix.dll" : "HotFix.pdb"));
     }
 }

@@ -1,5 +1,6 @@
 namespace RaiderHeroes.App.Scripts
 {
+    using System;
     using System.Reflection;
     using UnityEngine;
 
@@ -24,21 +25,28 @@ namespace RaiderHeroes.App.Scripts
         }
 
         public object CreateInstance(string type) => 
-            null;
+            Activator.CreateInstance(this._asm.GetType(type));
 
         public void Invoke(object instance, string method, params object[] methodParams)
         {
+            this.InvokeCached(instance, this.GetMethod(instance, method, methodParams.Length), methodParams);
         }
 
+        /// <summary>
+        /// The instance's method (its own or inherited) of that name and parameter count.
+        /// </summary>
         public object GetMethod(object instance, string method, int paramCount) => 
-            null;
+            Array.Find(instance.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance),
+                m => m.Name == method && m.GetParameters().Length == paramCount);
 
         public void InvokeCached(object instance, object method, params object[] methodParams)
         {
+            ((MethodInfo) method).Invoke(instance, methodParams);
         }
 
         public void InvokeStaticMethod(string className, string funcName)
         {            
+            this._asm.GetType(className).GetMethod(funcName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
         }
     }
 }

@@ -1,0 +1,41 @@
+/// <summary>
+/// 基地类型. 0 to 3 are the player's bases (GameRules.BaseTypeToBasePos), 4 the activity base;
+/// the others only need to differ.
+/// </summary>
+public enum BaseType
+{
+    Undefined = -1,
+    MainBase = 0, //主基地
+    Moon1 = 1, //月球1
+    Moon2 = 2, //月球2
+    DeadStar = 3, //死星
+    BlackHoleGrabBase = 4, //活动基地
+    ArdorModeLink,
+    Asteroid,
+    BaseType01,
+    BaseType02,
+    BaseType03,
+    BaseType_Null,
+    BaseType_Planet,
+    BattleShip,
+    CASTLE,
+    CITY,
+    Capital,
+    CopyBase,
+    Default,
+    Main,
+    MainWorld,
+    Mercenary,
+    Minebase,
+    Moon,
+    MyStarField,
+    None,
+    Normal,
+    Outpost,
+    Planet,
+    Res1,
+    Res3,
+    Union,
+    Wormhole,
+    statedef,
+}

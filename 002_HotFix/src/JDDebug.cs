@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using LitJson;
+
+/// <summary>
+/// 调试输出。Dumps and timings go to the log only in builds with LOG_ON.
+/// </summary>
+public static class JDDebug
+{
+    private static readonly Dictionary<int, long> _timeStarts = new Dictionary<int, long>();
+
+    [Conditional("LOG_ON")]
+    public static void Dump(object obj, string tag = "")
+    {
+        Debug.Log(tag + " " + JsonMapper.ToJson(obj));
+    }
+
+    public static void TimeStart(int key)
+    {
+        _timeStarts[key] = Stopwatch.GetTimestamp();
+    }
+
+    /// <summary>
+    /// Seconds since TimeStart with the same key.
+    /// </summary>
+    public static float TimeEnd(int key, string tag = "")
+    {
+        float seconds = (float)Stopwatch.GetElapsedTime(_timeStarts[key]).TotalSeconds;
+        Debug.Log(tag + " " + seconds);
+        return seconds;
+    }
+}

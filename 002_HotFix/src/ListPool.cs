@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// 临时列表池。A list from Get goes back with Release, which empties it.
+/// </summary>
+public static class ListPool<T>
+{
+    private static readonly ObjectPool<List<T>> _pool = new ObjectPool<List<T>>(() => new List<T>(), null, l => l.Clear());
+
+    public static List<T> Get()
+    {
+        return _pool.Get();
+    }
+
+    public static void Release(List<T> list)
+    {
+        _pool.Push(list);
+    }
+
+    /// <summary>
+    /// Lends a list for the time of the action.
+    /// </summary>
+    public static void Using(Action<List<T>> action)
+    {
+        List<T> list = Get();
+        action(list);
+        Release(list);
+    }
+}

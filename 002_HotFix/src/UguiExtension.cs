@@ -1,0 +1,73 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// UGUI 查找与事件的扩展方法
+/// </summary>
+public static class UguiExtension
+{
+    /// <summary>
+    /// 按路径查找子节点，返回节点本身(GameObject/Transform)或其上的组件；
+    /// logMissing 为 true 时找不到会输出警告
+    /// </summary>
+    public static T Find<T>(this Transform transform, string path, bool logMissing = false) where T : Object
+    {
+        Transform child = transform.Find(path);
+        T result = null;
+        if (child != null)
+        {
+            if (typeof(T) == typeof(GameObject))
+            {
+                result = child.gameObject as T;
+            }
+            else if (typeof(T) == typeof(Transform))
+            {
+                result = child as T;
+            }
+            else
+            {
+                result = child.GetComponent(typeof(T)) as T;
+            }
+        }
+        if (logMissing)
+        {
+            OutputCallStack.IsNotNull(result, "{0} can't find {1} at {2}", transform.name, typeof(T).Name, path);
+        }
+        return result;
+    }
+
+    public static Button FindButton(this Transform transform, string path, bool logMissing = false)
+    {
+        return Find<Button>(transform, path, logMissing);
+    }
+
+    public static Text FindText(this Transform transform, string path, bool logMissing = false)
+    {
+        return Find<Text>(transform, path, logMissing);
+    }
+
+    public static Image FindImage(this Transform transform, string path, bool logMissing = false)
+    {
+        return Find<Image>(transform, path, logMissing);
+    }
+
+    /// <summary>
+    /// 替换事件的全部监听为 listener
+    /// </summary>
+    public static void SetListener(UnityEvent unityEvent, UnityAction listener)
+    {
+        unityEvent.RemoveAllListeners();
+        unityEvent.AddListener(listener);
+    }
+
+    public static T AddBehaviour<T>(this Transform transform) where T : JDBehaviour
+    {
+        return transform.gameObject.AddBehaviour<T>();
+    }
+
+    public static T GetBehaviour<T>(this Transform transform) where T : JDBehaviour
+    {
+        return transform.gameObject.GetBehaviour<T>();
+    }
+}

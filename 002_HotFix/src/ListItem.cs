@@ -31,6 +31,11 @@ public abstract class ListItem : JDBehaviour, IComparable
         ListView.RemoveItem(this);
     }
 
+    public void SetVisible(bool visible)
+    {
+        gameObject.SetActive(visible);
+    }
+
     public virtual int CompareTo(object obj)
     {
         return 0;

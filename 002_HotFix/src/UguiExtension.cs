@@ -55,10 +55,28 @@ public static class UguiExtension
     /// <summary>
     /// 替换事件的全部监听为 listener
     /// </summary>
-    public static void SetListener(UnityEvent unityEvent, UnityAction listener)
+    public static void SetListener(this UnityEvent unityEvent, UnityAction listener)
     {
         unityEvent.RemoveAllListeners();
         unityEvent.AddListener(listener);
+    }
+
+    public static void SetListener(this Button button, UnityAction listener)
+    {
+        SetListener(button.onClick, listener);
+    }
+
+    /// <summary>
+    /// 取节点上的 UI 组件
+    /// </summary>
+    public static T GetUguiComponent<T>(this Transform transform) where T : Component
+    {
+        return transform.GetComponent<T>();
+    }
+
+    public static T FindGrab<T>(this Transform transform) where T : Component
+    {
+        return transform.GetComponent<T>();
     }
 
     public static T AddBehaviour<T>(this Transform transform) where T : JDBehaviour

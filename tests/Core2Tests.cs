@@ -1,0 +1,70 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class Core2Tests
+{
+    class Row : ListItem
+    {
+        public int Created;
+        public override void OnCreate() { Created++; }
+    }
+
+    [Fact]
+    public void ListView_ReusesARemovedRowInsteadOfCloningTheModel()
+    {
+        var content = new GameObject("Content").transform;
+        var model = new GameObject("Row");
+        model.transform.SetParent(content);
+        var list = ListView.Create<Row>(content, model);
+        var a = list.AddItem<Row>();
+        var b = list.AddItem<Row>();
+        list.RemoveItem(a);
+        Assert.False(a.gameObject.activeSelf);
+        Assert.Same(a, list.InsertItem<Row>(-1));
+        Assert.True(a.gameObject.activeSelf);
+        Assert.Equal(1, a.Created);
+        Assert.Equal(new ListItem[] { a, b }, list._listItems);
+        Assert.True(a.transform.GetSiblingIndex() < b.transform.GetSiblingIndex());
+        Assert.Equal(3, content.childCount);
+    }
+
+    class TestDialog : Dialog
+    {
+        public int Closed;
+        protected override void InitRef() { }
+        public override bool IsFullScreen() { return true; }
+        protected override void OnCreate() { }
+        protected override void OnClose() { Closed++; }
+    }
+
+    [Fact]
+    public void Dialog_ShowsOnTopOnceAndLeavesTheShownListOnClose()
+    {
+        var d = DialogManager.Show<TestDialog>();
+        Assert.Same(d, DialogManager.Show<TestDialog>());
+        Assert.Same(d, DialogManager.GetTopDialog());
+        Assert.True(d.IsShowing && d.IsVisible());
+        // No game runs here to play the close sound.
+        d.CloseWithAudio(false);
+        d.CloseWithAudio(false);
+        Assert.Equal(1, d.Closed);
+        Assert.False(d.IsVisible());
+        Assert.Null(DialogManager.GetTopDialog());
+    }
+
+    [Fact]
+    public void AlertYesNo_YesRunsTheCallbacksAndNoClosesTheAlert()
+    {
+        int yes = 0, no = 0, clicks = 0;
+        var a = Alert.YesNo("?", "League", () => yes++).SetNoCallback(() => no++).SetButtonClickCallback(() => clicks++);
+        Assert.Same(Alert.root, a.transform.parent);
+        a.transform.Find("Main/Button/BtnYes").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal((1, 0, 1), (yes, no, clicks));
+        Assert.NotNull(a);
+        a.transform.Find("Main/Button/BtnNo").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal((1, 1, 2), (yes, no, clicks));
+        EngineLoop.Frame();
+        Assert.True(a == null);
+    }
+}

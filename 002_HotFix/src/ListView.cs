@@ -36,8 +36,15 @@ public class ListView
     public static ListView Create<T>(Transform scrollView) where T : ListItem
     {
         ScrollRect scrollRect = scrollView.GetComponent<ScrollRect>();
-        Transform content = scrollRect.content != null ? (Transform)scrollRect.content : scrollView.Find("Viewport/Content");
-        return Create<T>(scrollRect, content, null);
+        return Create<T>(scrollRect, ContentOf(scrollRect), null);
+    }
+
+    /// <summary>
+    /// ScrollRect 的 content；没有设置时取 Viewport/Content
+    /// </summary>
+    public static RectTransform ContentOf(ScrollRect scrollRect)
+    {
+        return scrollRect.content != null ? scrollRect.content : scrollRect.transform.Find<RectTransform>("Viewport/Content");
     }
 
     public static ListView Create<T>(Transform content, GameObject model) where T : ListItem

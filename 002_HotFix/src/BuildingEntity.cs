@@ -115,7 +115,7 @@ public sealed class BuildingEntity
 	{
 		var item = GetBuildingItem();
 		_CityMoveHelper.Instance.MoveToTargetBuildingPos(BuildingPos);
-		if (Game.Instance != null) Game.Instance.AudioManager.PlaySound(Game.AudioType.SFX, 10);
+		if (Game.Instance != null) Game.Instance.AudioManager.PlaySound(AudioType.SFX, 10);
 		// The building menu opens only after any tip on the item has been handled.
 		item.ClickTipIfExist(() =>
 		{
@@ -130,7 +130,7 @@ public sealed class BuildingEntity
 
 	public void ShowUnlockEffect(Action callback)
 	{
-		Game.Instance.AudioManager.PlaySound(Game.AudioType.SFX, 15);
+		Game.Instance.AudioManager.PlaySound(AudioType.SFX, 15);
 		new EffectBuildingUnlock(transform);
 		if (callback != null)
 		{

@@ -248,7 +248,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
         GetExploreShips(exploreShipIds);
         GetRepairingShips(repairingShipIds);
         
-        var exploreShips = Uinfo.Instance.WorldFleet.GetExploreShipAction();
+        var exploreShips = Singleton<WorldFleetInfo>.Instance.GetExploreShipAction();
         for (int i = 1, imax = MaxExploreSlotCount; i <= imax; ++i)
         {
             var mineSlot = GetSlotShip(i);
@@ -377,7 +377,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
 
     void GetCollectingShips(List<int> shipIds)
     {
-        var shipIdsStr = Uinfo.Instance.WorldFleet.GetCollectingShipIds();
+        var shipIdsStr = Singleton<WorldFleetInfo>.Instance.GetCollectingShipIds();
         if (string.IsNullOrEmpty(shipIdsStr))
             return ;
 
@@ -392,7 +392,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
 
     void GetRepairingShips(List<int> shipIds)
     {
-        var shipIdsStr = Uinfo.Instance.WorldFleet.GetRepairingShipIds();
+        var shipIdsStr = Singleton<WorldFleetInfo>.Instance.GetRepairingShipIds();
         if (string.IsNullOrEmpty(shipIdsStr))
             return;
 
@@ -407,7 +407,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
     void GetExploreShips(List<int> shipIds)
     {
         
-        var fleets = Uinfo.Instance.WorldFleet.GetPlayerFleetAction();
+        var fleets = Singleton<WorldFleetInfo>.Instance.GetPlayerFleetAction();
         for (int i = 0; i < fleets.Count; i++)
         {
             var piece = fleets[i];

@@ -612,6 +612,25 @@ public class Game
         {
             ReLogin(false);
         };
+        // An SDK sign-in is the account to log in with, unless an account action of the game is
+        // waiting for it: then it goes to the temp fields and that action decides.
+        SDKCallback.OnLoginCallback = data =>
+        {
+            var onChannelAccountChange = SDKCallback.OnChannelAccountChange;
+            if (onChannelAccountChange != null)
+            {
+                SDKCallback.OnChannelAccountChange = null;
+                User.login_id_temp = data.login_id;
+                User.login_session_temp = data.login_session;
+                User.login_channel_temp = data.login_channel;
+                onChannelAccountChange();
+                return;
+            }
+            User.login_id = data.login_id;
+            User.login_session = data.login_session;
+            User.login_account = data.login_account;
+            User.login_channel = data.login_channel;
+        };
         SDKCallback.OnExitGame = PopExitDialog;
         SDKCallback.OnShareScreenshots = () =>
         {

@@ -95,6 +95,26 @@ public abstract class JDBehaviour
         StartCoroutine(JDCoroutine.Delay(time, callback));
     }
 
+    public T GetComponent<T>()
+    {
+        return gameObject.GetComponent<T>();
+    }
+
+    public T GetComponentInChildren<T>()
+    {
+        return gameObject.GetComponentInChildren<T>();
+    }
+
+    public static T Instantiate<T>(T original) where T : Object
+    {
+        return Object.Instantiate(original);
+    }
+
+    public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object
+    {
+        return Object.Instantiate(original, parent, worldPositionStays);
+    }
+
     public bool IsAlive()
     {
         // Relies on Unity's overloaded null check, so a destroyed game object also counts as not

@@ -644,7 +644,7 @@ public static class MissionUtils
                 for (int i = 0; i < ids.Length; i++)
                 {
                     lastid = System.Convert.ToInt32(ids[i]);
-                    if (Uinfo.Instance.BagInfo.GetItemCount(lastid) > 0)
+                    if (Uinfo.Instance.Bag.GetItemCount(lastid) > 0)
                     {
                         enough = true;
                         DialogManager.Show<_D_BagUseItem>().Show(lastid);

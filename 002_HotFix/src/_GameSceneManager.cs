@@ -235,7 +235,7 @@ public class _GameSceneManager
   /// <summary>
   /// If every scene is already loaded, onFinish runs synchronously and no loading event is raised.
   /// </summary>
-  public void LoadAllScenes(Action onFinish)
+  public void LoadAllScenes(Action onFinish = null)
   {
     if (HasAllSceneLoaded())
     {

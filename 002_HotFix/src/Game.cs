@@ -568,7 +568,7 @@ public class Game
                         switch (id)
                         {
                             case 1:
-                                MessageManager.ShowRewards(((int)EquipTypeId.Money).ToString() + "|" + info[3]);
+                                MessageManager.ShowRewards(ItemId.Gold.ToString() + "|" + info[3]);
                                 break;
                             case 2:
                                 var 月卡 = Lang.Get("月卡");

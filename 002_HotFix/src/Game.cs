@@ -612,25 +612,8 @@ public class Game : GameBase
         {
             ReLogin(false);
         };
-        // An SDK sign-in is the account to log in with, unless an account action of the game is
-        // waiting for it: then it goes to the temp fields and that action decides.
-        SDKCallback.OnLoginCallback = data =>
-        {
-            var onChannelAccountChange = SDKCallback.OnChannelAccountChange;
-            if (onChannelAccountChange != null)
-            {
-                SDKCallback.OnChannelAccountChange = null;
-                User.login_id_temp = data.login_id;
-                User.login_session_temp = data.login_session;
-                User.login_channel_temp = data.login_channel;
-                onChannelAccountChange();
-                return;
-            }
-            User.login_id = data.login_id;
-            User.login_session = data.login_session;
-            User.login_account = data.login_account;
-            User.login_channel = data.login_channel;
-        };
+        SDKCallback.OnLoginCallback -= OnSdkLogin;
+        SDKCallback.OnLoginCallback += OnSdkLogin;
         SDKCallback.OnExitGame = PopExitDialog;
         SDKCallback.OnShareScreenshots = () =>
         {
@@ -645,6 +628,28 @@ public class Game : GameBase
                 PlatformSdk.GetInstance().ShareScreenshots(path);
             });
         };
+    }
+
+    /// <summary>
+    /// An SDK sign-in is the account to log in with, unless an account action of the game is
+    /// waiting for it: then it goes to the temp fields and that action decides.
+    /// </summary>
+    static void OnSdkLogin(P_LoginData data)
+    {
+        var onChannelAccountChange = SDKCallback.OnChannelAccountChange;
+        if (onChannelAccountChange != null)
+        {
+            SDKCallback.OnChannelAccountChange = null;
+            User.login_id_temp = data.login_id;
+            User.login_session_temp = data.login_session;
+            User.login_channel_temp = data.login_channel;
+            onChannelAccountChange();
+            return;
+        }
+        User.login_id = data.login_id;
+        User.login_session = data.login_session;
+        User.login_account = data.login_account;
+        User.login_channel = data.login_channel;
     }
 
     void InitMusic()

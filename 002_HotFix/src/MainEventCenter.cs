@@ -1,6 +1,6 @@
 /// <summary>
-/// The main assembly's event hub: the SDK's answers and the game's scene, dialog and loading
-/// changes, for listeners on either side.
+/// The second event hub, beside EventCenter: the SDK's answers, the server list and the game's
+/// scene, dialog and loading changes.
 /// </summary>
 public class MainEventCenter
 {

@@ -175,7 +175,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
     /// held in MineSlots.
     /// </summary>
     Dictionary<int, P_ExploreShip> _mineSlotDic = new Dictionary<int, P_ExploreShip>(6);  
-    public void GetAllShipsForMine(Action callback)
+    public void GetAllShipsForMine(Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_MineFleet>("getAllShipsForMine", null, (data) =>
         {

@@ -730,7 +730,7 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
     /// <param name="teamIds">船的TeamId</param>
     /// <param name="callback">回调</param>
     /// <param name="touchBlock">是否触摸遮罩</param>
-    public void RefreshShipInfoList(string teamIds, Action callback, bool touchBlock = false)
+    public void RefreshShipInfoList(string teamIds, Action callback = null, bool touchBlock = false)
     {
         Rpc.Send<List<P_ShipInfo>>("getShipInfoList", Json.ToJsonString(teamIds), (msg) =>
         {
@@ -1107,7 +1107,7 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
     /// replaceShipId's equipment is refetched only when it was stripped. shipId is always refetched
     /// when positive, and 0 refetches the shared pool.
     /// </summary>
-    public void CalculateEquipWhenSwitchShips(int shipId, int replaceShipId, int removeEquip)
+    public void CalculateEquipWhenSwitchShips(int shipId, int replaceShipId, int removeEquip = 0)
     {
         if (replaceShipId > 0 && removeEquip == 1)
         {

@@ -11,10 +11,11 @@ namespace RaiderHeroes.App.Scripts
 
         /// <summary>
         /// Builds host + UrlPart + script name. The load-balancer host is used only when
-        /// ForceGetRealServerList is set.
+        /// ForceGetRealServerList is set. The GAME_SERVER environment variable (e.g.
+        /// http://127.0.0.1:7001, the game server's stand-in) replaces both.
         /// </summary>
         private static string CreateFullUrl(string php) => 
-            (ForceGetRealServerList ? "http://loadbalancer.example:9090" : "http://203.0.113.10:9090") + UrlPart + php;
+            (System.Environment.GetEnvironmentVariable("GAME_SERVER") ?? (ForceGetRealServerList ? "http://loadbalancer.example:9090" : "http://203.0.113.10:9090")) + UrlPart + php;
 
         public static string GetServerListUrl() => CreateFullUrl("get_server_list.php");
 

@@ -1,0 +1,85 @@
+// Stand-in of the game server: it holds no game rules. On 127.0.0.1 one port serves both the HTTP
+// calls that Config builds (GET /p16s/p16s_main/<call>.php) and the game socket of JDSocket:
+// messages [int length of the rest][int index][int opcode][body], big-endian. Opcode 1 is a
+// request [ushort-string func][ushort-string params], the call named func; opcode 10 is the call
+// "login". Each is answered with the same index and opcode and the text of replies/<call>.json
+// ("{port}" in it becomes this port), else an empty success: [1] (HTTP: {}). Any other opcode N
+// is answered only from replies/opN.json.
+// Usage: GameServer [port, default GAME_SERVER_PORT or 7001] [replies folder]
+using System;
+using System.Buffers.Binary;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        int port = int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "7001");
+        string replies = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "replies");
+        var listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        Console.WriteLine("game server stand-in on 127.0.0.1:" + port);
+        while (true)
+        {
+            TcpClient client = listener.AcceptTcpClient();
+            Task.Run(() => Serve(client, port, replies));
+        }
+    }
+
+    static string Reply(string replies, int port, string call, string empty)
+    {
+        Console.WriteLine("call " + call);
+        string file = Path.Combine(replies, call + ".json");
+        return File.Exists(file) ? File.ReadAllText(file).Replace("{port}", port.ToString()) : empty;
+    }
+
+    static void Serve(TcpClient client, int port, string replies)
+    {
+        using (client)
+        {
+            try
+            {
+                NetworkStream stream = client.GetStream();
+                var head = new byte[4];
+                stream.ReadExactly(head);
+                if (Encoding.ASCII.GetString(head) == "GET ")
+                {
+                    var reader = new StreamReader(stream);
+                    string path = reader.ReadLine().Split(' ', '?')[0];
+                    while (reader.ReadLine().Length > 0) { }
+                    byte[] body = Encoding.UTF8.GetBytes(Reply(replies, port, Path.GetFileNameWithoutExtension(path), "{}"));
+                    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
+                    stream.Write(body);
+                    return;
+                }
+                while (true)
+                {
+                    var frame = new byte[BinaryPrimitives.ReadInt32BigEndian(head)];
+                    stream.ReadExactly(frame);
+                    int opcode = BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(4));
+                    string call = opcode == 1 ? Encoding.UTF8.GetString(frame, 10, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(8)))
+                        : opcode == 10 ? "login" : "op" + opcode;
+                    string reply = Reply(replies, port, call, opcode == 1 || opcode == 10 ? "[1]" : null);
+                    if (reply != null)
+                    {
+                        byte[] body = Encoding.UTF8.GetBytes(reply);
+                        var message = new byte[12 + body.Length];
+                        BinaryPrimitives.WriteInt32BigEndian(message, 8 + body.Length);
+                        frame.AsSpan(0, 8).CopyTo(message.AsSpan(4));
+                        body.CopyTo(message, 12);
+                        stream.Write(message);
+                    }
+                    stream.ReadExactly(head);
+                }
+            }
+            catch (IOException)
+            {
+                // The client closed the connection.
+            }
+        }
+    }
+}

@@ -14,7 +14,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
-public static class Program
+public static class GameServer
 {
     public static void Main(string[] args)
     {

@@ -3,8 +3,8 @@
 // messages [int length of the rest][int index][int opcode][body], big-endian. Opcode 1 is a
 // request [ushort-string func][ushort-string params], the call named func; opcode 10 is the call
 // "login". Each is answered with the same index and opcode and the text of replies/<call>.json
-// ("{port}" in it becomes this port), else an empty success: [1] (HTTP: {}). Any other opcode N
-// is answered only from replies/opN.json.
+// ("{port}" in it becomes this port), else an empty success: [1,{}] (HTTP: {}). Any other
+// opcode N is answered only from replies/opN.json.
 // Usage: GameServer [port, default GAME_SERVER_PORT or 7001] [replies folder]
 using System;
 using System.Buffers.Binary;
@@ -63,7 +63,7 @@ public static class GameServer
                     int opcode = BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(4));
                     string call = opcode == 1 ? Encoding.UTF8.GetString(frame, 10, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(8)))
                         : opcode == 10 ? "login" : "op" + opcode;
-                    string reply = Reply(replies, port, call, opcode == 1 || opcode == 10 ? "[1]" : null);
+                    string reply = Reply(replies, port, call, opcode == 1 || opcode == 10 ? "[1,{}]" : null);
                     if (reply != null)
                     {
                         byte[] body = Encoding.UTF8.GetBytes(reply);

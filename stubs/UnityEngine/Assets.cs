@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -19,6 +20,33 @@ namespace UnityEngine
             var o = (Object)Activator.CreateInstance(type, true);
             o.name = name;
             return o;
+        }
+
+        static int s_depth;
+        /// <summary>A script on a placeholder gets its serialized fields as the unshipped scene or prefab would have them: text, lists and
+        /// serializable values not null, and references to objects pointing at blank placeholder children named after the field.</summary>
+        internal static void Wire(Component c)
+        {
+            if (s_depth > 2) return;
+            s_depth++;
+            try
+            {
+                for (var t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || f.GetValue(c) != null) continue;
+                        var ft = f.FieldType;
+                        object v = null;
+                        if (ft == typeof(string)) v = "";
+                        else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                        else if (ft == typeof(GameObject)) v = GameObject.CreatePlaceholder(f.Name, c.transform);
+                        else if (typeof(Component).IsAssignableFrom(ft)) v = GameObject.CreatePlaceholder(f.Name, c.transform).GetComponent(ft);
+                        else if (!typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.IsClass && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null
+                            && (ft.IsSerializable && ft.Assembly != typeof(object).Assembly || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) || ft.Assembly == typeof(Object).Assembly)) v = Activator.CreateInstance(ft);
+                        if (v != null) f.SetValue(c, v);
+                    }
+            }
+            finally { s_depth--; }
         }
     }
 

@@ -72,6 +72,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
+            if (placeholder) Placeholder.Wire(c);
             if (c is MonoBehaviour m && live) m.Activated();
             return c;
         }

@@ -59,6 +59,7 @@ static class Player
             catch (Exception e) { Console.WriteLine($"{parts[0]} failed: {e.Message}"); }
             for (int i = 0; i < 3 && !EngineLoop.QuitRequested; i++) Frame(ref next, clock);
         }
+        Application.Quit();
     }
 
     static void Frame(ref double next, Stopwatch clock)

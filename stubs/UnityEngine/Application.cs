@@ -86,6 +86,12 @@ namespace UnityEngine
         public static Mode GCMode { get; set; } = Mode.Enabled;
     }
 
+    public static class ScreenCapture
+    {
+        // headless there is no screen to capture
+        public static void CaptureScreenshot(string filename) { }
+    }
+
     public static class Cursor
     {
         public static bool visible { get; set; } = true;

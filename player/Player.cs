@@ -75,6 +75,7 @@ static class Player
     static void BuildStartScene()
     {
         var app = typeof(__Game__).Assembly;
+        GameObject.CreatePlaceholder("EventSystem").AddComponent<EventSystem>();
         foreach (var name in Managers)
         {
             var type = app.GetType(name);

@@ -88,24 +88,26 @@ namespace UnityEngine
         {
             if (s_methods.TryGetValue((type, name), out var mi)) return mi;
             for (var t = type; mi == null && t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
-                mi = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(m => m.Name == name && !m.IsGenericMethod);
+                mi = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == name && !m.IsGenericMethod && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length).FirstOrDefault();
             return s_methods[(type, name)] = mi;
         }
         /// <summary>Calls the script's message by name as the engine does; an exception is logged and does not stop the caller.</summary>
         internal object Call(string message, params object[] args)
         {
             var mi = Method(GetType(), message);
-            if (mi == null) return null;
+            int n = mi?.GetParameters().Length ?? 0;
+            if (mi == null || n > args.Length) return null;
             try
             {
-                var r = mi.Invoke(this, mi.GetParameters().Length == 0 ? null : args);
+                var r = mi.Invoke(this, n == 0 ? null : args);
                 if (r is IEnumerator e && gameObject.live) return StartCoroutine(e);
                 return r;
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException, this); }
+            catch (ArgumentException e) { Debug.LogException(e, this); }
             return null;
         }
-        internal void CallMessage(string message, object value) => Call(message, value);
+        internal void CallMessage(string message, object value) => Call(message, value == null ? new object[0] : new[] { value });
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

@@ -9,6 +9,7 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
+    public delegate float EaseFunction(float time, float duration, float overshootOrAmplitude, float period);
 
     public enum Ease { Linear, InSine, OutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InQuart, OutQuart, InExpo, OutCirc, OutElastic }
     public enum LoopType { Restart, Yoyo }

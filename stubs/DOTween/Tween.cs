@@ -1,9 +1,11 @@
 // A small replacement of the DOTween library (DG.Tweening), written from the project's callers:
 // a Tween plays its duration (after its delay) loops times, easing its value from start to end;
-// a Tweener changes one value, a Sequence plays tweens and callbacks on a timeline.
+// a Tweener changes one value, a Sequence plays tweens and callbacks on a timeline; EaseManager
+// gives each ease its curve.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DG.Tweening.Core.Easing;
 
 namespace DG.Tweening
 {
@@ -58,7 +60,7 @@ namespace DG.Tweening
             complete = end;
             var back = loopType == LoopType.Yoyo && loop % 2 == 1;
             var t = duration > 0 ? inLoop / duration : 1;
-            Apply(Easing.Evaluate(ease, back ? 1 - t : t), prevTime, back, callbacks);
+            Apply(EaseManager.Evaluate(ease, null, back ? 1 - t : t, 1, 0, 0), prevTime, back, callbacks);
             onUpdate?.Invoke();
             for (var i = prevLoop; i < (end ? loops : loop); i++) onStepComplete?.Invoke();
             if (end)
@@ -97,7 +99,7 @@ namespace DG.Tweening
 
         internal virtual void Rewind()
         {
-            Apply(Easing.Evaluate(ease, 0), 0, false, false);
+            Apply(EaseManager.Evaluate(ease, null, 0, 1, 0, 0), 0, false, false);
         }
     }
 
@@ -228,13 +230,19 @@ namespace DG.Tweening
             time = -1;
         }
     }
+}
 
-    static class Easing
+namespace DG.Tweening.Core.Easing
+{
+    public static class EaseManager
     {
-        internal static float Evaluate(Ease ease, float t)
+        /// <summary>The eased fraction at time of duration (amplitude and period are not used by these eases).</summary>
+        public static float Evaluate(Ease easeType, EaseFunction customEase, float time, float duration, float overshootOrAmplitude, float period)
         {
+            if (customEase != null) return customEase(time, duration, overshootOrAmplitude, period);
+            var t = duration > 0 ? time / duration : 1;
             const double HalfPi = Math.PI / 2;
-            switch (ease)
+            switch (easeType)
             {
                 case Ease.InSine: return (float)(1 - Math.Cos(t * HalfPi));
                 case Ease.OutSine: return (float)Math.Sin(t * HalfPi);

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 /// Game lifecycle: startup, login and logout, the back key, reconnects, pushes and background
 /// music.
 /// </summary>
-public class Game
+public class Game : GameBase
 {
     private const string KeyStr_escape = "escape";
 
@@ -68,7 +68,7 @@ public class Game
         }
     }
 
-    public void Update()
+    public override void Update()
     {
         // This stays true while DoLogout tears down the managers, so no update reaches a destroyed
         // one.
@@ -86,7 +86,7 @@ public class Game
         DialogManager.Update();
     }
 
-    public void CoroutineUpdate()
+    public override void CoroutineUpdate()
     {
         if (_stopUpdate)
             return;
@@ -99,7 +99,7 @@ public class Game
     {
     }
 
-    public void OnApplicationFocus(bool hasFocus)
+    public override void OnApplicationFocus(bool hasFocus)
     {
         if (hasFocus)
         {
@@ -568,7 +568,7 @@ public class Game
                         switch (id)
                         {
                             case 1:
-                                MessageManager.ShowRewards(((int)EquipTypeId.Money).ToString() + "|" + info[3]);
+                                MessageManager.ShowRewards(ItemId.Gold.ToString() + "|" + info[3]);
                                 break;
                             case 2:
                                 var 月卡 = Lang.Get("月卡");
@@ -612,6 +612,8 @@ public class Game
         {
             ReLogin(false);
         };
+        SDKCallback.OnLoginCallback -= OnSdkLogin;
+        SDKCallback.OnLoginCallback += OnSdkLogin;
         SDKCallback.OnExitGame = PopExitDialog;
         SDKCallback.OnShareScreenshots = () =>
         {
@@ -626,6 +628,28 @@ public class Game
                 PlatformSdk.GetInstance().ShareScreenshots(path);
             });
         };
+    }
+
+    /// <summary>
+    /// An SDK sign-in is the account to log in with, unless an account action of the game is
+    /// waiting for it: then it goes to the temp fields and that action decides.
+    /// </summary>
+    static void OnSdkLogin(P_LoginData data)
+    {
+        var onChannelAccountChange = SDKCallback.OnChannelAccountChange;
+        if (onChannelAccountChange != null)
+        {
+            SDKCallback.OnChannelAccountChange = null;
+            User.login_id_temp = data.login_id;
+            User.login_session_temp = data.login_session;
+            User.login_channel_temp = data.login_channel;
+            onChannelAccountChange();
+            return;
+        }
+        User.login_id = data.login_id;
+        User.login_session = data.login_session;
+        User.login_account = data.login_account;
+        User.login_channel = data.login_channel;
     }
 
     void InitMusic()

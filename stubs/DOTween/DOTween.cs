@@ -57,16 +57,21 @@ namespace DG.Tweening
         /// <summary>Kills the running tweens whose target or id is the given object; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
-            var found = Running.FindAll(t => Equals(t.target, targetOrId) || Equals(t.id, targetOrId));
+            var found = Find(targetOrId);
             foreach (var t in found) t.Kill(complete);
             return found.Count;
         }
 
         public static int Pause(object targetOrId)
         {
-            var found = Running.FindAll(t => Equals(t.target, targetOrId) || Equals(t.id, targetOrId));
+            var found = Find(targetOrId);
             foreach (var t in found) t.Pause();
             return found.Count;
+        }
+
+        static List<Tween> Find(object targetOrId)
+        {
+            return targetOrId == null ? new List<Tween>() : Running.FindAll(t => Equals(t.target, targetOrId) || Equals(t.id, targetOrId));
         }
 
         /// <summary>Drops every tween without calling its callbacks.</summary>

@@ -1,15 +1,15 @@
 /// <summary>
-/// The login step of the start.
+/// The login step of the start. The hot-fix game shows the login screen itself; the model only
+/// notes that the start went to login.
 /// </summary>
 public class LoginModel
 {
     public static LoginModel Instance { get; } = new LoginModel();
 
-    /// <summary>
-    /// The login scene is where the game starts: the state becomes LOGIN.
-    /// </summary>
+    public bool LoginSceneLoaded { get; private set; }
+
     public void OnLoadLoginScene()
     {
-        __Game__.Instance.CurrentGameState = GameState.LOGIN;
+        LoginSceneLoaded = true;
     }
 }

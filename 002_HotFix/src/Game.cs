@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 /// Game lifecycle: startup, login and logout, the back key, reconnects, pushes and background
 /// music.
 /// </summary>
-public class Game
+public class Game : GameBase
 {
     private const string KeyStr_escape = "escape";
 
@@ -68,7 +68,7 @@ public class Game
         }
     }
 
-    public void Update()
+    public override void Update()
     {
         // This stays true while DoLogout tears down the managers, so no update reaches a destroyed
         // one.
@@ -86,7 +86,7 @@ public class Game
         DialogManager.Update();
     }
 
-    public void CoroutineUpdate()
+    public override void CoroutineUpdate()
     {
         if (_stopUpdate)
             return;
@@ -99,7 +99,7 @@ public class Game
     {
     }
 
-    public void OnApplicationFocus(bool hasFocus)
+    public override void OnApplicationFocus(bool hasFocus)
     {
         if (hasFocus)
         {

@@ -13,6 +13,19 @@ namespace RaiderHeroes.App.Scripts
         LOGIN,
         LOADING,
         IN_GAME,
-        LOGOUT
+        LOGOUT,
+        // The hot-fix game's states, from 7 on.
+        Uninitialized,
+        EnterGame,
+        LoadedFirstScene,
+        LoadedUinfo,
+        InGame,
+        InCity,
+        InBattle,
+        Battle,
+        CITY,
+        GameRun,
+        Play,
+        Logouting
     }
 }

@@ -35,7 +35,7 @@ public class _AlertBase : MonoBehaviour
     /// Shows label on the button at path, or hides the button when label is null. A click runs
     /// onClick, then closes the alert.
     /// </summary>
-    protected void SetButton(string path, string label, Action onClick)
+    public void SetButton(string path, string label, Action onClick)
     {
         var button = transform.Find(path).GetComponent<Button>();
         button.gameObject.SetActive(label != null);

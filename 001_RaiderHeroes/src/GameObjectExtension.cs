@@ -9,4 +9,12 @@ public static class GameObjectExtension
     {
         return string.IsNullOrEmpty(path) ? go : go.transform.Find(path).gameObject;
     }
+
+    /// <summary>
+    /// The path from the root to t, e.g. "Main/Canvas/Button".
+    /// </summary>
+    public static string GetInHierarchyName(this Transform t)
+    {
+        return t.parent == null ? t.name : t.parent.GetInHierarchyName() + "/" + t.name;
+    }
 }

@@ -1,10 +1,21 @@
+using System.Collections;
+
 /// <summary>
-/// Sets up the loading of resources: localized assets load through JDResources.
+/// Drives JDResources: its asynchronous bundle loads advance once a frame.
 /// </summary>
 public static class ResourcesManager
 {
     public static void Init()
     {
-        MyI2BundleLoader.RegisterABI2Source();
+        _Scheduler.Instance.StartCoroutine(UpdateLoop());
+    }
+
+    private static IEnumerator UpdateLoop()
+    {
+        while (true)
+        {
+            JDResources.Update();
+            yield return null;
+        }
     }
 }

@@ -236,6 +236,7 @@ public partial class __Game__ : MonoBehaviour
     private void StartGame()
     {
         Debugger.Log("start game");
+        InitGame();
         if (_methodCoroutine != null) {
             StartCoroutine(CoroutineUpdate());
         }
@@ -287,7 +288,6 @@ public partial class __Game__ : MonoBehaviour
     {
         // --------- Hotfix Customize ---------  
         ARPG_Hotfix.MethodCaller.Init();
-        InitGame();
         // --------- Customize ---------
 
         ResourcesManager.Init();

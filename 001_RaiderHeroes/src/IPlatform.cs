@@ -11,6 +11,7 @@ public enum PlatformType
     Local = 0,
     Android = 1,
     Ios = 2,
+    Editor = 3,
 }
 
 public interface PlatformSdkListener

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// 用于主城面板触屏移动
 /// </summary>
-public class _CityTouchMove : MonoBehaviour
+public partial class _CityTouchMove : MonoBehaviour
 {
     private static _CityTouchMove _instance;
 

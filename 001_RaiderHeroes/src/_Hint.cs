@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-public class _Hint : MonoBehaviour
+public partial class _Hint : MonoBehaviour
 {
     public float Time = 1;
     public float Distance = 20;

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -24,9 +27,40 @@ namespace UnityEngine.UI
             return go;
         }
 
+        private readonly List<Action<JDText, string>> _hyperlinkCallbacks = new List<Action<JDText, string>>();
+
+        public void AddHyperlinkCallback(Action<JDText, string> callback)
+        {
+            _hyperlinkCallbacks.Add(callback);
+        }
+
+        public void SetHyperlinkCallback(Action<JDText, string> callback)
+        {
+            _hyperlinkCallbacks.Clear();
+            _hyperlinkCallbacks.Add(callback);
+        }
+
+        public void RemoveAllHyperlinkCallback()
+        {
+            _hyperlinkCallbacks.Clear();
+        }
+
+        /// <summary>
+        /// A click on a text with a link ("&lt;MixType=Link ... Url=3|a&amp;b&gt;") hands the link's
+        /// url to the hyperlink callbacks; other clicks go on to the parents.
+        /// </summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            PassEvent(eventData, ExecuteEvents.pointerClickHandler);
+            var link = Regex.Match(text ?? "", @"<MixType=Link [^>]*Url=([^ >]+)");
+            if (!link.Success || _hyperlinkCallbacks.Count == 0)
+            {
+                PassEvent(eventData, ExecuteEvents.pointerClickHandler);
+                return;
+            }
+            foreach (var callback in _hyperlinkCallbacks.ToArray())
+            {
+                callback(this, link.Groups[1].Value);
+            }
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)

@@ -7,7 +7,7 @@ namespace RaiderHeroes.App.Scripts
     /// The second argument sets the entry's position in the Add Component menu.
     /// </summary>
     [AddComponentMenu("UI/Effects/TextGradient", 20)]
-    public class EffectTextGradient : BaseMeshEffect
+    public partial class EffectTextGradient : BaseMeshEffect
     {
         protected EffectTextGradient()
         {

@@ -8,7 +8,7 @@ namespace RaiderHeroes.App.Scripts
     using UnityEngine;
     using UnityEngine.EventSystems;
 
-    public class GLobal
+    public partial class GLobal
     {
         private static List<RaycastResult> _raycastResults = new List<RaycastResult>();
         private static readonly StringBuilder _stringBuilder = new StringBuilder();

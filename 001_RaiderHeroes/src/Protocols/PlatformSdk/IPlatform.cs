@@ -29,7 +29,7 @@ namespace Protocols.PlatformSdk
         string GetPackageName();
         string GetDeviceIdIMEI();
         string GetDeviceIdfa();
-        void DoPackageUpdate(string url, int mode, int force, Action callback);
+        void DoPackageUpdate(string url, int mode, int force, Action callback = null);
         void SubmitUinfo(P_DTData data);
         void CreateUinfo(P_DTData data);
         void CompleteGuide();

@@ -40,6 +40,14 @@ namespace UnityEngine.UI
             _hyperlinkCallbacks.Add(callback);
         }
 
+        /// <summary>
+        /// The number before the link url's first '|', or -1 when there is none.
+        /// </summary>
+        public static int GetHyperLinkType(string url)
+        {
+            return int.TryParse(url.Split('|')[0], out var type) ? type : -1;
+        }
+
         public void RemoveAllHyperlinkCallback()
         {
             _hyperlinkCallbacks.Clear();

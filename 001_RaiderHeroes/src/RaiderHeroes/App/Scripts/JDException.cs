@@ -55,7 +55,8 @@ namespace RaiderHeroes.App.Scripts
             HeartBeat,
             Reconnect,
             ExitWithConfirm,
-            ExitImmediately
+            ExitImmediately,
+            ReloginFailed
         }
     }
 }

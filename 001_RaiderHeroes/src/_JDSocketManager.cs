@@ -152,8 +152,18 @@ public class _JDSocketManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Closes both sockets and starts over with fresh ones, as before the first connect.
+    /// </summary>
     public void ClearAllSockets()
     {
+        _mainSocket.Close();
+        _reconnectSocket.Close();
+        _mainSocket = new JDSocket();
+        CreateIdleSockets();
+        DefaultSocket = null;
+        _connectedOnce = false;
+        _reconnectCount = 0;
     }
 
     public void RegisiterInterface(System.Action logout, System.Action afterReconnected)

@@ -24,7 +24,7 @@ public partial class ObjectGroup
 
     /// <summary>
     /// Looks in the injected and referenced entries first, then finds the GameObject by name and,
-    /// for a component type, its component. Found results are kept under GetInterName's key.
+    /// for a component type, its component. Found components are kept under GetInterName's key.
     /// </summary>
     private T GetObject<T>(string objName) where T : Object
     {
@@ -46,8 +46,19 @@ public partial class ObjectGroup
         {
             return asset;
         }
+        // Assets (sprites, fonts, ...) come only from the references.
+        if (typeof(T) != TypeGo && !typeof(Component).IsAssignableFrom(typeof(T)))
+        {
+            return null;
+        }
 
         var go = SeekWithRecord(objName);
+        if (go == null)
+        {
+            // Not in the hierarchy: a child of that name, if any (a placeholder prefab makes one).
+            var child = transform.Find(objName);
+            go = child == null ? null : child.gameObject;
+        }
         if (go == null || typeof(T) == TypeGo)
         {
             return go as T;

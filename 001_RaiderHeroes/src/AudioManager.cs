@@ -22,7 +22,11 @@ public class AudioManager : MonoBehaviour
     {
     }
 
-    public void PlaySound(AudioSource source, int id, float volume = 1f)
+    public void PlaySound(AudioSource source, int id, float volume = 1f, float delay = 0f, float fadeIn = 0f, float pitch = 1f, bool loop = false)
+    {
+    }
+
+    public void PauseSound(AudioType type)
     {
     }
 

@@ -9,6 +9,7 @@ public class BattleServerInfo
     public string address;
     public string name;
     public int state;
+    public int server_group;
     public int uid;
     public int ulevel;
     public string uname;

@@ -1,72 +1,73 @@
 /// <summary>
 /// 建筑类型 (building_type). The numbered ones follow the building names of GameText; the others
-/// only need to differ from them and from each other.
+/// only need to differ from them and from each other. Plain ints: callers pass them as building
+/// types and positions.
 /// </summary>
-public enum BuildingType
+public static class BuildingType
 {
-    MetalMine1 = 1, //金属矿场
-    MetalFactory = 1,
-    CrystalMine1 = 2, //晶体矿场
-    CrystalMine = 2,
-    SiliconFactory = 2,
-    EnergyMine1 = 3, //能源矿场
-    Building_Tech = 6, //研究中心
-    ShipFactory = 7, //战舰工厂
-    Shipyard = 8, //军港
-    Shop = 9, //商城
-    Main = 10, //指挥中心
-    MainBase = 10,
-    CommandCenter = 10,
-    MainBaseCommanderCenter = 10,
-    radar_tower = 11, //雷达站
-    SpaceRadar = 11,
-    Officer = 12, //战略科工所
-    Lab = 13, //军备实验室
-    Mail = 14, //大使馆
-    FissionStation = 15, //裂变空间站
-    BUILDING_WARNING_TOWER = 16, //警戒塔
-    Dock = 17, //船坞
-    Tunnel = 20, //空间隧道
-    StarMeet = 26, //星际议会
-    Meeting = 26,
-    Workshop = 28, //材料工厂
-    Warehouse = 30, //仓库
-    MoonConstructor = 40, //地形改造器
-    CaptainHome = 45, //舰长之家
-    IntelligenceCenter = 46, //基地情报舰
-    CaptPrison = 50, //星狱
-    CatPrison = 50,
-    StarSeaWonders = 51, //星海奇观
-    Apocalypse = 101,
-    BuffFactory,
-    Building_Orbit,
-    CaptFactory,
-    CaptainEquipFac,
-    Draw,
-    FireRobotFactory,
-    FissEnergyFact,
-    Fort,
-    GuardRobotFactory,
-    HuntRobotFactory,
-    RadarShop,
-    Remains,
-    RepairTower,
-    RobotAlloy,
-    RobotCrystal,
-    RobotPolymer,
-    ShieldBuilding,
-    SpecialBuilding,
-    StarTravelCenter,
-    TimeWorkShop,
-    dark_expert_1,
-    dark_expert_2,
-    dark_expert_3,
-    dog,
-    field_hospital,
-    monster,
-    picture_hall,
-    refugee,
-    robot,
-    tent,
-    wall,
+    public const int MetalMine1 = 1; //金属矿场
+    public const int MetalFactory = 1;
+    public const int CrystalMine1 = 2; //晶体矿场
+    public const int CrystalMine = 2;
+    public const int SiliconFactory = 2;
+    public const int EnergyMine1 = 3; //能源矿场
+    public const int Building_Tech = 6; //研究中心
+    public const int ShipFactory = 7; //战舰工厂
+    public const int Shipyard = 8; //军港
+    public const int Shop = 9; //商城
+    public const int Main = 10; //指挥中心
+    public const int MainBase = 10;
+    public const int CommandCenter = 10;
+    public const int MainBaseCommanderCenter = 10;
+    public const int radar_tower = 11; //雷达站
+    public const int SpaceRadar = 11;
+    public const int Officer = 12; //战略科工所
+    public const int Lab = 13; //军备实验室
+    public const int Mail = 14; //大使馆
+    public const int FissionStation = 15; //裂变空间站
+    public const int BUILDING_WARNING_TOWER = 16; //警戒塔
+    public const int Dock = 17; //船坞
+    public const int Tunnel = 20; //空间隧道
+    public const int StarMeet = 26; //星际议会
+    public const int Meeting = 26;
+    public const int Workshop = 28; //材料工厂
+    public const int Warehouse = 30; //仓库
+    public const int MoonConstructor = 40; //地形改造器
+    public const int CaptainHome = 45; //舰长之家
+    public const int IntelligenceCenter = 46; //基地情报舰
+    public const int CaptPrison = 50; //星狱
+    public const int CatPrison = 50;
+    public const int StarSeaWonders = 51; //星海奇观
+    public const int Apocalypse = 101;
+    public const int BuffFactory = 102;
+    public const int Building_Orbit = 103;
+    public const int CaptFactory = 104;
+    public const int CaptainEquipFac = 105;
+    public const int Draw = 106;
+    public const int FireRobotFactory = 107;
+    public const int FissEnergyFact = 108;
+    public const int Fort = 109;
+    public const int GuardRobotFactory = 110;
+    public const int HuntRobotFactory = 111;
+    public const int RadarShop = 112;
+    public const int Remains = 113;
+    public const int RepairTower = 114;
+    public const int RobotAlloy = 115;
+    public const int RobotCrystal = 116;
+    public const int RobotPolymer = 117;
+    public const int ShieldBuilding = 118;
+    public const int SpecialBuilding = 119;
+    public const int StarTravelCenter = 120;
+    public const int TimeWorkShop = 121;
+    public const int dark_expert_1 = 122;
+    public const int dark_expert_2 = 123;
+    public const int dark_expert_3 = 124;
+    public const int dog = 125;
+    public const int field_hospital = 126;
+    public const int monster = 127;
+    public const int picture_hall = 128;
+    public const int refugee = 129;
+    public const int robot = 130;
+    public const int tent = 131;
+    public const int wall = 132;
 }

@@ -108,6 +108,14 @@ public class TimeManager : MonoBehaviour
     }
 }
 
+public static class TimeManagerExtension
+{
+    public static DateTime ToServerDateTime(this long ts)
+    {
+        return TimeManager.ToServerDateTime(ts);
+    }
+}
+
 public class P_ServerTime
 {
     public long ts;

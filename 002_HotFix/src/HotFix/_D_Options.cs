@@ -100,6 +100,7 @@ namespace HotFix
 	public static class GameSetting
 	{
 		public const string Key_Sound = "_gs_sound";
+		public const string _gs_sound = Key_Sound;
 		public const string Key_BGM = "_gs_bgm";
 		public const string Key_AutoAddSoldier = "_autoAddSoldier";
 		public const string Key_ShowBattlePointChangeMsg = "_showBattlePointChangeMsg";

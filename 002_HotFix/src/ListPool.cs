@@ -6,15 +6,16 @@ using System.Collections.Generic;
 /// </summary>
 public static class ListPool<T>
 {
-    private static readonly ObjectPool<List<T>> _pool = new ObjectPool<List<T>>(() => new List<T>(), null, l => l.Clear());
+    private static readonly Stack<List<T>> _pool = new Stack<List<T>>();
 
     public static List<T> Get()
     {
-        return _pool.Get();
+        return _pool.Count > 0 ? _pool.Pop() : new List<T>();
     }
 
     public static void Release(List<T> list)
     {
+        list.Clear();
         _pool.Push(list);
     }
 

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 世界坐标计算. A planet id is 1000000 + x*1000 + y (Vector2Extension.VectorForPlanetID), x and y
-/// in 1..500. The world is 5 by 5 areas of 100 by 100 tiles, area index row*5 + column with the
-/// row from x (WorldUtils.GetAreaCenterPlanetId). On screen the grid is turned by 45 degrees: the
+/// 世界坐标计算. A planet id is 1000000 + x*1000 + y (as Vector2Extension.VectorForPlanetID), x and
+/// y in 1..500. The world is 5 by 5 areas of 100 by 100 tiles, area index row*5 + column with the
+/// row from x (as WorldUtils.GetAreaCenterPlanetId). On screen the grid is turned by 45 degrees: the
 /// screen's long side runs along x+y, its short side along y-x.
 /// </summary>
 public static class WorldPositionCul
@@ -26,19 +26,13 @@ public static class WorldPositionCul
     /// </summary>
     public static WorldAreaEdge GetAreaEdge(int areaIndex)
     {
-        Vector2 center = PlanetId_to_WorldPosV2(WorldUtils.GetAreaCenterPlanetId(areaIndex));
-        return new WorldAreaEdge
-        {
-            minX = (int)center.x - 49,
-            maxX = (int)center.x + 50,
-            minY = (int)center.y - 49,
-            maxY = (int)center.y + 50
-        };
+        int minX = areaIndex / 5 * 100 + 1, minY = areaIndex % 5 * 100 + 1;
+        return new WorldAreaEdge { minX = minX, maxX = minX + 99, minY = minY, maxY = minY + 99 };
     }
 
     public static Vector2 PlanetId_to_WorldPosV2(int planetId)
     {
-        return Vector2Extension.VectorForPlanetID(planetId);
+        return new Vector2(planetId / 1000 % 1000, planetId % 1000);
     }
 
     /// <summary>
@@ -52,7 +46,7 @@ public static class WorldPositionCul
 
     public static int WorldPosToPlanetId(Vector2 pos)
     {
-        return pos.ToPlanetID();
+        return XY_to_CastleId((int)pos.x, (int)pos.y);
     }
 
     public static int XY_to_CastleId(int x, int y)

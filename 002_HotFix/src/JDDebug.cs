@@ -21,11 +21,13 @@ public static class JDDebug
     }
 
     /// <summary>
-    /// Seconds since TimeStart with the same key.
+    /// Seconds since TimeStart with the same key; 0 for a key not started (the loading scene ends
+    /// key 10 before anything starts it).
     /// </summary>
     public static float TimeEnd(int key, string tag = "")
     {
-        float seconds = (float)Stopwatch.GetElapsedTime(_timeStarts[key]).TotalSeconds;
+        long start;
+        float seconds = _timeStarts.TryGetValue(key, out start) ? (float)Stopwatch.GetElapsedTime(start).TotalSeconds : 0f;
         Debug.Log(tag + " " + seconds);
         return seconds;
     }

@@ -11,6 +11,30 @@ public abstract class ActivityUI : JDBehaviour
         get { return false; }
     }
 
+    private JDEventRemover _eventRemover;
+    /// <summary>
+    /// 在这里登记的监听在页面销毁时移除
+    /// </summary>
+    public JDEventRemover EventRemover
+    {
+        get
+        {
+            if (_eventRemover == null)
+            {
+                _eventRemover = new JDEventRemover();
+            }
+            return _eventRemover;
+        }
+    }
+
+    public override void OnDestroy()
+    {
+        if (_eventRemover != null)
+        {
+            _eventRemover.RemoveAllEvents();
+        }
+    }
+
     public void SetAid(int aid)
     {
         Aid = aid;

@@ -1,22 +1,24 @@
 using DG.Tweening;
-using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 让同一节点上的 Slider 在 0.3 秒内平滑移到新值；JumpToValue 直接跳到该值
+/// 赋值时在 0.3 秒内平滑移到新值的 Slider；JumpToValue 直接跳到该值
 /// </summary>
-public class ContinuousSlider : MonoBehaviour
+public class ContinuousSlider : Slider
 {
-    public float value
+    public override float value
     {
-        get { return GetComponent<Slider>().value; }
-        set { GetComponent<Slider>().DOValue(value, 0.3f); }
+        get { return base.value; }
+        set
+        {
+            DOTween.Kill(this);
+            DOTween.To(() => base.value, v => base.value = v, value, 0.3f).SetTarget(this);
+        }
     }
 
     public void JumpToValue(float target)
     {
-        var slider = GetComponent<Slider>();
-        slider.DOKill();
-        slider.value = target;
+        DOTween.Kill(this);
+        base.value = target;
     }
 }

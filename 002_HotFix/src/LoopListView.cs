@@ -119,7 +119,7 @@ public class LoopListView : IUpdate
         return ListView;
     }
 
-    public void SetDefaultOffset(float offset, bool needAutoSetOffset)
+    public void SetDefaultOffset(float offset, bool needAutoSetOffset = true)
     {
         _needAutoSetOffset = needAutoSetOffset;
         _defaultOffset = offset;
@@ -601,7 +601,7 @@ public class LoopListView : IUpdate
     /// </summary>
     /// <param name="item">要删除的行</param>
     /// <param name="removeFromBottom">从底部删除</param>
-    public void RemoveLine(ListItem item, bool removeFromBottom)
+    public void RemoveLine(ListItem item, bool removeFromBottom = false)
     {
 
         childCount -= 1;

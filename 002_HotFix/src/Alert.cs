@@ -15,14 +15,14 @@ public static class Alert
 
     public static _AlertOk Ok(string msg, string name = null)
     {
-        var ret = Create("AlertOK", name).GetComponent<_AlertOk>();
+        var ret = Create<_AlertOk>("AlertOK", name);
         ret.SetText(msg);
         return ret;
     }
 
     public static _AlertYesNo YesNo(string msg, string name = null, Action yesCallback = null)
     {
-        var ret = Create("AlertYesNo", name).GetComponent<_AlertYesNo>();
+        var ret = Create<_AlertYesNo>("AlertYesNo", name);
         ret.SetText(msg);
         ret.SetYesCallback(yesCallback);
         return ret;
@@ -30,14 +30,14 @@ public static class Alert
 
     public static _AlertLoading Loading(string msg, string name = null)
     {
-        var ret = Create("AlertLoading", name).GetComponent<_AlertLoading>();
+        var ret = Create<_AlertLoading>("AlertLoading", name);
         ret.SetText(msg);
         return ret;
     }
 
     public static _AlertError Error(string msg, string name = null)
     {
-        var ret = Create("AlertError", name).GetComponent<_AlertError>();
+        var ret = Create<_AlertError>("AlertError", name);
         ret.SetText(msg);
         return ret;
     }
@@ -72,15 +72,16 @@ public static class Alert
     }
 
     /// <summary>
-    /// 实例化弹窗并放到根节点最后，排序比前一个弹窗高一层
+    /// 实例化弹窗并放到根节点最后，排序比前一个弹窗高一层(在弹窗 Awake 设置排序之后)
     /// </summary>
-    static GameObject Create(string prefabName, string name)
+    static T Create<T>(string prefabName, string name) where T : Component
     {
         var item = UnityEngine.Object.Instantiate(JDResources.Load<GameObject>(prefabName));
         if (name != null)
         {
             item.name = name;
         }
+        var ret = item.GetComponent<T>();
         if (_root == null)
         {
             var go = new GameObject("Alert");
@@ -94,6 +95,6 @@ public static class Alert
             item.GetComponent<Canvas>().sortingOrder = prev.sortingOrder + 1;
         }
         item.transform.SetParent(_root);
-        return item;
+        return ret;
     }
 }

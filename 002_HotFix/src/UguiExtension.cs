@@ -88,4 +88,12 @@ public static class UguiExtension
     {
         return transform.gameObject.GetBehaviour<T>();
     }
+
+    /// <summary>
+    /// 下一帧回调，对象销毁后不再回调
+    /// </summary>
+    public static void PerformInNextFrame(this GameObject gameObject, System.Action callback)
+    {
+        ZensaDexObjectTimer.PerformInNextFrame(gameObject, callback);
+    }
 }

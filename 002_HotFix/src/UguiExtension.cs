@@ -90,7 +90,7 @@ public static class UguiExtension
     }
 
     /// <summary>
-    /// 下一帧回调，对象销毁后不再回调
+    /// 在该对象上挂一帧的计时器，下一帧回调
     /// </summary>
     public static void PerformInNextFrame(this GameObject gameObject, System.Action callback)
     {

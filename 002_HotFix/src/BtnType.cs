@@ -1,10 +1,10 @@
 /// <summary>
-/// 按钮底图, the index into SpriteConfig's button sprites (Gray is btn_162, the disabled look).
+/// 按钮底图颜色，值即 SpriteConfig.GetBtnSprite 的下标
 /// </summary>
 public enum BtnType
 {
-    Green,
     Yellow,
+    Green,
     Red,
     Gray,
     Purple,

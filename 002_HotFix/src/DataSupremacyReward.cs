@@ -1,4 +1,3 @@
-using Util = JDLib.Util;
 using System.Collections.Generic;
 
 public class DataSupremacyReward

@@ -1,4 +1,3 @@
-using Cfg = JDCfgTable.PackCfgTable;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

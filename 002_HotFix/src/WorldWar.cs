@@ -11,10 +11,8 @@ using System.Security.Cryptography;
 using LitJson;
 using Hashtable = System.Collections.Hashtable;
 using UnityEngine.UI;
-using Ship = Cfg.Ship;
 using Spine;
 using Spine.Unity;
-using Unit = Cfg.Unit;
 
 
 

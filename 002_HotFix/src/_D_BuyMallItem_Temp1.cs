@@ -1,5 +1,4 @@
 using System;
-using Dialog = CommonUI.Dialog;
 
 using UnityEngine;
 using UnityEngine.UI;

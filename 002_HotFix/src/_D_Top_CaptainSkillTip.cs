@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using cfg_captain_ship = cfg.cfg_captain_ship;
-using P_2081SupportArm = msg.proto.SmallStarActivity.P_2081SupportArm;
 
 /// <summary>
 /// Skill tooltip for captain skills, boss skills and support weapon skills. It lists the level 1

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using Object = A3.Object;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Object = A3.Object;
 using UnityEngine.UI;
 using System.Linq;
 using DG.Tweening;

@@ -460,7 +460,7 @@ public class ActInfo_2108 : ActivityInfo
     /// <summary>
     /// 移除星门
     /// </summary>
-    public void RemoveStarGateLink(int castle_id, int uid, System.Action callback)
+    public void RemoveStarGateLink(int castle_id, int uid, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<List<P_2108StarGateLink>>("removeStarGateLink", Json.ToJsonString(castle_id, uid), dt =>
         {
@@ -661,7 +661,7 @@ public class ActInfo_2108 : ActivityInfo
         });
     }
     
-    public void RevertTeamFromCenter(int teamId, System.Action callback)
+    public void RevertTeamFromCenter(int teamId, System.Action callback = null)
     {
         string jsonStr = Json.ToJsonString(teamId);
         Rpc.SendWithTouchBlocking<P_None>("revertFromToRuinCenterRing", jsonStr,  _ =>
@@ -684,7 +684,7 @@ public class ActInfo_2108 : ActivityInfo
         }, null, true, false, 0);
     }
 
-    public void GetStateWarList(System.Action callback)
+    public void GetStateWarList(System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<List<P_War>>("getAct2108StateWarListInfo", null, dt =>
         {
@@ -694,7 +694,7 @@ public class ActInfo_2108 : ActivityInfo
         });
     }
 
-    public void GetWarDetail(int gtid, System.Action<P_WarDetailForShow> callback)
+    public void GetWarDetail(int gtid, System.Action<P_WarDetailForShow> callback = null)
     {
         Rpc.SendWithTouchBlocking<P_WarDetail>("getAct2108StateWarDetail", Json.ToJsonString(gtid), dt =>
         {
@@ -749,7 +749,7 @@ public class ActInfo_2108 : ActivityInfo
     /// 打开个人宝箱（处理了个人宝箱积分不足、基地没有领取等情况的处理）
     /// </summary>
     /// <param name="callback"></param>
-    public void Open2108PersonalBox(System.Action callback)
+    public void Open2108PersonalBox(System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2108GetAndCost>("getAct2108PersonPointReward", null, dt =>
         {
@@ -762,7 +762,7 @@ public class ActInfo_2108 : ActivityInfo
     /// <summary>
     /// 打开黑盒子（如果是使用钥匙打开，需要push_get_item告知盒子已打开）
     /// </summary>
-    public void Open2108BlackBox(int openType, System.Action callback)
+    public void Open2108BlackBox(int openType, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2108OpenStateBox>("openAct2108BlindBox", Json.ToJsonString(openType), dt =>
         {
@@ -989,7 +989,7 @@ public class ActInfo_2108 : ActivityInfo
     /// <summary>
     /// 舰船蓝图一键销毁
     /// </summary>
-    public void DropModule(List<int> dropModule, Action callback)
+    public void DropModule(List<int> dropModule, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_Get2108ModuleInfo>("act2108EquipDel", Json.ToJsonString(GetModuleListStr(dropModule)), dt =>
         {
@@ -1015,7 +1015,7 @@ public class ActInfo_2108 : ActivityInfo
     /// <summary>
     /// 卸载模块
     /// </summary>
-    public void TakeOffModule(int id, Action callback)
+    public void TakeOffModule(int id, Action callback = null)
     {
         // The reply has no module list, so only the local worn flag is cleared. Sort order and
         // remind state are not recomputed here.
@@ -1037,7 +1037,7 @@ public class ActInfo_2108 : ActivityInfo
     /// <summary>
     /// 获取任务奖励
     /// </summary>
-    public void GetMissionReward(int tid, Action callback)
+    public void GetMissionReward(int tid, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2108GetMissionReward>("getAct2108TaskReward", Json.ToJsonString(tid), info =>
         {
@@ -1362,7 +1362,7 @@ public class ActInfo_2108 : ActivityInfo
     }
     #endregion
 
-    public void GetResultReward(int result, System.Action callback)
+    public void GetResultReward(int result, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2108ResultReward>("getAct2108StateWinReward", Json.ToJsonString(result), _ =>
         {

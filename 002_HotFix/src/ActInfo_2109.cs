@@ -279,7 +279,7 @@ public class ActInfo_2109 : ActivityInfo
     /// The tracked base object is updated in place, so lists holding it see the new castle id and
     /// key number.
     /// </summary>
-    public void TrackKeyBase(P_2109KeyBaseInfo baseInfo, Action callback)
+    public void TrackKeyBase(P_2109KeyBaseInfo baseInfo, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2109TrackKeyBase>("trackAct2109Castle", Json.ToJsonString(baseInfo.uid, baseInfo.land_type),
             (data) =>

@@ -50,7 +50,7 @@ public class ActInfo_2110 : ActivityInfo
     /// </summary>
     /// <param name="id"></param>
     /// <param name="callback"></param>
-    public void ExchangeInShop(int id, Action callback)
+    public void ExchangeInShop(int id, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2110ExchangeInShop>("buyAct2110Shop", Json.ToJsonString(id), (data) =>
         {
@@ -85,7 +85,7 @@ public class ActInfo_2110 : ActivityInfo
     /// </summary>
     /// <param name="id"></param>
     /// <param name="callback"></param>
-    public void BuyTili(int id, Action callback)
+    public void BuyTili(int id, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2110BuyTili>("buyAct2110Tili", Json.ToJsonString(id), (data) =>
         {

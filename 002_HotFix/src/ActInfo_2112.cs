@@ -49,7 +49,7 @@ class ActInfo_2112 : ActivityInfo
         EventCenter.Instance.Update2112Info.Broadcast();
     }
 
-    public void CreateRepairTeam(Action callback)
+    public void CreateRepairTeam(Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2112UpdateRepairTeam>("repairAct2112Soldier", null, (data) =>
         {
@@ -64,7 +64,7 @@ class ActInfo_2112 : ActivityInfo
         });
     }
 
-    public void GainRepairTeam(int id, Action callback)
+    public void GainRepairTeam(int id, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_Act2112Info>("gainAct2112Soldier", Json.ToJsonString(new
         {
@@ -95,7 +95,7 @@ class ActInfo_2112 : ActivityInfo
         });
     }
 
-    public void CancelRepairTeam(int id, Action callback)
+    public void CancelRepairTeam(int id, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2112UpdateRepairTeam>("cancel2112Soldier", Json.ToJsonString(new
         {
@@ -176,7 +176,7 @@ class ActInfo_2112 : ActivityInfo
         newInfo.DicTeam = newDic;
     }
 
-    public void OneClickGetRepairSoldiers(Action callback)
+    public void OneClickGetRepairSoldiers(Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_Act2112Info>("oneClickGainAct2112Soldier", null, (info) =>
         {

@@ -122,7 +122,7 @@ public class ActInfo_2114 : ActivityInfo
     /// </summary>
     /// <param name="giftId">由客户端传</param>
     /// <param name="callback"></param>
-    public void BuyGiftByGold(int giftId, System.Action callback)
+    public void BuyGiftByGold(int giftId, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2114BuyGiftByGold>("buyAct2114GiftByGold", Json.ToJsonString(
             new object[] { giftId }), (data) =>
@@ -144,7 +144,7 @@ public class ActInfo_2114 : ActivityInfo
     /// <summary>
     /// 购买（现实货币购买，一般是充值档位）
     /// </summary>
-    public void BuyGiftByRMB(int giftId, int payId, System.Action callback)
+    public void BuyGiftByRMB(int giftId, int payId, System.Action callback = null)
     {
         var pay = Cfg.Payment.GetPayInfo(payId);
         var platform = PlatformSdk.GetInstance();

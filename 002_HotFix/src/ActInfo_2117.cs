@@ -43,7 +43,7 @@ public class ActInfo_2117 : ActivityInfo
     #endregion
 
     #region 商店
-    public void BuyShopItem(int shopId, int count, System.Action callback)
+    public void BuyShopItem(int shopId, int count, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_Act2117BuyShopItem>("buyAct2117ShopItems", Json.ToJsonString(new object[] {
             shopId, count

@@ -112,7 +112,7 @@ public class ActInfo_2118 : ActivityInfo
 
     #region 商店
     /// <summary>  购买礼包 </summary>
-    public void BuyGiftByGold(int shopId, System.Action callback)
+    public void BuyGiftByGold(int shopId, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_2118GiftByGold>("buyAct2118GiftByGold", Json.ToJsonString(
             new object[] { shopId }), (data) =>
@@ -126,7 +126,7 @@ public class ActInfo_2118 : ActivityInfo
     }
 
     /// <summary> 购买礼包：钻石 </summary>
-    public void BuyGiftByRMB(int giftId, int payId, System.Action callback)
+    public void BuyGiftByRMB(int giftId, int payId, System.Action callback = null)
     {
         var pay = Cfg.Payment.GetPayInfo(payId);
         var platform = PlatformSdk.GetInstance();

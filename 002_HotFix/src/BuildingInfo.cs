@@ -58,7 +58,7 @@ public class BuildingInfo : Singleton<BuildingInfo>
             return 0;
     }
 
-    public void Refresh(Action onFinish)
+    public void Refresh(Action onFinish = null)
     {
         Rpc.Send<List<P_BuildingInfo>>("getBuildingInfo", null, (data) =>
         {
@@ -200,7 +200,7 @@ public class BuildingInfo : Singleton<BuildingInfo>
         }
     }
 
-    public void BuildSpeedUpVipFree(P_BuildingTeamInfo teamInfo, Action<List<P_BuildingTeamInfo>> callback, Action errorCallback = null)
+    public void BuildSpeedUpVipFree(P_BuildingTeamInfo teamInfo, Action<List<P_BuildingTeamInfo>> callback = null, Action errorCallback = null)
     {
         Rpc.SendWithTouchBlocking<List<P_BuildingTeamInfo>>("BuildingLvUpNowFree",
              Json.ToJsonString(new object[] { teamInfo.team_id, 2 }), (data) =>

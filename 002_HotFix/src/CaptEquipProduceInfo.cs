@@ -24,7 +24,7 @@ public class CaptEquipProduceInfo : ProduceTeamInfo
         base.Refresh(callback);
     }
 
-    public override void Harvest(int pid, int buildingPos, Action<P_Item[]> callback)
+    public override void Harvest(int pid, int buildingPos, Action<P_Item[]> callback = null)
     {
         Rpc.SendWithTouchBlocking<P_CaptEquip>("gainCommanderEquipment", null, (data) =>
         {
@@ -54,7 +54,7 @@ public class CaptEquipProduceInfo : ProduceTeamInfo
     /// A consumed equipment is removed locally only after the server accepts the build. Null means
     /// nothing is consumed.
     /// </summary>
-    public void Produce(int eid, P_CaptEquip equip, Action callback)
+    public void Produce(int eid, P_CaptEquip equip, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_ProduceResult>("buildCommanderEquip", Json.ToJsonString(eid), (data) =>
         {

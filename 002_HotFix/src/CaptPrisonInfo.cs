@@ -89,7 +89,7 @@ public class CaptPrisonInfo : Singleton<CaptPrisonInfo>
         });
     }
 
-    public void ReleaseCaptain(P_CaptPrison prison, System.Action ac)
+    public void ReleaseCaptain(P_CaptPrison prison, System.Action ac = null)
     {
         Rpc.SendWithTouchBlocking<P_None>("releaseCaptain", Json.ToJsonString(new object[] { prison.owner_uid, prison.captain_id }), (P_None data) =>
         {

@@ -147,7 +147,7 @@ public class CaptainInfo : Singleton<CaptainInfo>
     }
 
     //刷新所有舰长并获取舰长训练信息
-    public void Refresh(System.Action callback)
+    public void Refresh(System.Action callback = null)
     {
         // Training info is requested only after the captain list has arrived, and callback runs
         // after both.
@@ -161,7 +161,7 @@ public class CaptainInfo : Singleton<CaptainInfo>
     /// <summary>
     /// 抽卡后的请求
     /// </summary>
-    public void SummonCaptain(int cid, System.Action callback)
+    public void SummonCaptain(int cid, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_CaptainCost>("summonCaptain", Json.ToJsonString(cid), (cost) =>
         {
@@ -483,7 +483,7 @@ public class CaptainInfo : Singleton<CaptainInfo>
     /// </summary>
     /// <param name="captId"></param>
     /// <param name="callback"></param>
-    public void ReliveCapt(int captId, System.Action callback)
+    public void ReliveCapt(int captId, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_CaptainCost>("reliveCaptain", Json.ToJsonString(captId), (data) =>
         {

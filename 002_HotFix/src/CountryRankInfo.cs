@@ -92,7 +92,7 @@ public class CountryRankInfo : Singleton<CountryRankInfo>
             }
         }, null);
     }
-	public void GetRankCountReward (int type, int id, Action<P_Item> callback)
+	public void GetRankCountReward (int type, int id, Action<P_Item> callback = null)
 	{
         Rpc.SendWithTouchBlocking<string>("getStateRankReward", Json.ToJsonString(new object[] { type, id}), delegate (string data)
         {

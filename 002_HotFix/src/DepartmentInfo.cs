@@ -312,7 +312,7 @@ public class DepartmentInfo : Singleton<DepartmentInfo>
     /// <summary>
     /// Deducts the cost, then adds the bought items and shows them.
     /// </summary>
-    public void BuyDepartmentActiveItem(int id, System.Action callback)
+    public void BuyDepartmentActiveItem(int id, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_BuyActiveItem>("buyDepartmentActiveItem", Json.ToJsonString(id), (P_BuyActiveItem data) =>
         {

@@ -560,7 +560,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
         public string get_items;
         public string cost_item;
     }
-    public void RevertCastleRepairShip(P_RepairTeamInfo teamInfo, Action callback)
+    public void RevertCastleRepairShip(P_RepairTeamInfo teamInfo, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_RepairCastle>("revertCastleCrystalRepairTeam",
             Json.ToJsonString(teamInfo.team_id, teamInfo.castle_id, teamInfo.ship_id), data =>
@@ -574,7 +574,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
             });
     }
 
-    public void GetCastleRepairReward(P_RepairTeamInfo teamInfo, Action callback)
+    public void GetCastleRepairReward(P_RepairTeamInfo teamInfo, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_RepairCastle>("getCastleCrystalRepairReward",
             Json.ToJsonString(teamInfo.team_id, teamInfo.castle_id, teamInfo.ship_id), data =>
@@ -588,7 +588,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
             });
     }
 
-    public void SpeedUpCastleRepair(P_RepairTeamInfo teamInfo,  Action callback)
+    public void SpeedUpCastleRepair(P_RepairTeamInfo teamInfo,  Action callback = null)
     {
         int goldCost = Cfg.DataNpcCastleOutput.GetCastleCrystalData(teamInfo.castle_lv).repair_need_gold;
         // Remaining minutes, rounded up; example: 61 seconds left gives 2.

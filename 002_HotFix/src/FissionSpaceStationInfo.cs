@@ -535,7 +535,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
         return null;
     }
 
-    public void GetMissionReward(int tid, Action callback)
+    public void GetMissionReward(int tid, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_FissionMissionReward>(Protocol.GetFissionMissionReward,
             Json.ToJsonString(new object[] { tid }),
@@ -561,7 +561,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
             });
     }
 
-    public void FissionShopLvUp(Action callback)
+    public void FissionShopLvUp(Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_FissionShopLvUp>("levelUpFissionShop", null,
             data =>

@@ -827,7 +827,7 @@ public partial class FleetChipInfo:Singleton<FleetChipInfo>
     /// <summary>
     /// Ids are sent as one comma-joined string, e.g. [4,7,9] becomes "4,7,9".
     /// </summary>
-    public void ChipBreak(List<int> list, System.Action callback)
+    public void ChipBreak(List<int> list, System.Action callback = null)
     {
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
         for (int i = 0; i < list.Count; i++)

@@ -154,7 +154,7 @@ public class FleetCombatSystemInfo : Singleton<FleetCombatSystemInfo>
     /// <summary>
     /// 给作战队伍设置系统功能
     /// </summary>
-    public void SetCombatItemToFleet(int fid, int teamId, Action callback)
+    public void SetCombatItemToFleet(int fid, int teamId, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_SetCombatItemToFleet>("setAutonomousFleetIntellectTeam"
            , Json.ToJsonString(teamId, fid)
@@ -176,7 +176,7 @@ public class FleetCombatSystemInfo : Singleton<FleetCombatSystemInfo>
     /// <summary>
     /// 领取任务奖励
     /// </summary>
-    public void GetMissionReward(int tid, Action callback)
+    public void GetMissionReward(int tid, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_GetCombatMossionReward>("getAutonomousFleetIntellectUpReward"
            , Json.ToJsonString(tid)

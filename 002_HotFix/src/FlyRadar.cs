@@ -98,7 +98,7 @@ public class RadarInfo : Singleton<RadarInfo>
 		EventCenter.Instance.AddPushListener(2623, (opcode, msg) => { Refresh(null); });
 	}
 
-	public void PutRadarOnShip(P_RadarInfo equiped, P_RadarInfo check, int shipId, Action callback)
+	public void PutRadarOnShip(P_RadarInfo equiped, P_RadarInfo check, int shipId, Action callback = null)
 	{
 		Rpc.SendWithTouchBlocking<P_ShipAndRadar>("putRadarOnShip", Json.ToJsonString(check.id, shipId), data =>
 		{

@@ -586,7 +586,7 @@ public class GiftManager : Singleton<GiftManager> {
             });
     }
 
-    public void GetGiftPointReward(int point, Action callback) {
+    public void GetGiftPointReward(int point, Action callback = null) {
         Rpc.SendWithTouchBlocking<P_GetGiftPointReward>(
             "getGiftPointReward",
             Json.ToJsonString(new object[] { point }),

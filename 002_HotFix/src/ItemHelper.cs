@@ -1250,7 +1250,7 @@ public static class ItemHelper
     }
 
 
-    public static bool IsCountEnoughWithFalseHandle(int itemId, int count, Action callback)
+    public static bool IsCountEnoughWithFalseHandle(int itemId, int count, Action callback = null)
     {
         //对于物品不足的处理
         var item = FindItem(itemId, count);

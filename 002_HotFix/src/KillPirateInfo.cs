@@ -161,7 +161,7 @@ public class KillPirateInfo : Singleton<KillPirateInfo>
                 callback();
         });
     }
-    public void EndAutoAtkPirate(Action callback)
+    public void EndAutoAtkPirate(Action callback = null)
     {
         Rpc.SendWithTouchBlocking("endAutoAttackPirate", null, (P_None data) =>
         {

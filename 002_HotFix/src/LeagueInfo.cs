@@ -873,7 +873,7 @@ public class LeagueInfo : Singleton<LeagueInfo>
     /// <summary>
     /// 建设联盟基地
     /// </summary>
-    public void GloryBuild(System.Action callback)
+    public void GloryBuild(System.Action callback = null)
     {
         // The reward tier is taken from the count after this build, which is the current count +
         // 1. It is captured before the server reply overwrites build_count.

@@ -129,7 +129,7 @@ public class MatrixPlanInfo : Singleton<MatrixPlanInfo>
         });
     }
 
-    public void GetMissionReward(int id, int tid, System.Action callback)
+    public void GetMissionReward(int id, int tid, System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_GetMatrixMissionReward>("drawMatrixPlanMissionReward", Json.ToJsonString(id, tid), (data) =>
         {

@@ -13,7 +13,7 @@ public class ParticleMInfo : Singleton<ParticleMInfo>
     private Dictionary<int, P_ParticleM> _dic;
     private Dictionary<int, P_ParticleM> _shipParticleM;
     const int UnlockParMShipLv = 80;
-    public void Refresh(Action callback)
+    public void Refresh(Action callback = null)
     {
         Rpc.Send<List<P_ParticleM>>("getParticleMatrixList", null, data =>
         {

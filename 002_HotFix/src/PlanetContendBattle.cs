@@ -436,7 +436,7 @@ using UnityEngine;
         }
 
         public void DoContendFleetCommand(int targetId, int originId, int commandType, int targetLandType,
-            string teamIds, Action callback)
+            string teamIds, Action callback = null)
         {
             Rpc.SendWithTouchBlocking<string>(
                 "doSupremacyBattle",

@@ -18,7 +18,7 @@ public abstract class ProduceTeamInfo
     public virtual int MaxIncreasedTeamNum { get { return _maxIncreasedTeamNum; }}
     public virtual int MaxWorkShopIncreasedTeamNum {get{return _maxWorkShopIncreasedTeamNum;}}
 
-    public virtual void Refresh(Action callback)
+    public virtual void Refresh(Action callback = null)
     {
         // The server reply can include teams from other buildings. Only entries whose building_pos
         // matches this instance are kept.
@@ -55,7 +55,7 @@ public abstract class ProduceTeamInfo
         });
     }
 
-    public abstract void Harvest(int id, int buildingPos, Action<P_Item[]> callback);
+    public abstract void Harvest(int id, int buildingPos, Action<P_Item[]> callback = null);
 
     public int GetBusyTeamNum()
     {

@@ -320,7 +320,7 @@ public class StarMeetingInfo : Singleton<StarMeetingInfo> {
         });
     }
 
-    public void AddSoldierByGold(int pos, Action ac) {
+    public void AddSoldierByGold(int pos, Action ac = null) {
         Rpc.SendWithTouchBlocking<RepairByGold>("goldRepairShipInShied", Json.ToJsonString(pos), delegate(RepairByGold data) {
             Uinfo.Instance.Player.AddGold(-data.cost_gold);
             if (ac != null) ac();

@@ -48,7 +48,7 @@ public class RemainActKrInfo : Singleton<RemainActKrInfo>
     /// Cancels the investment: the refund is granted and shown, then Info is reset so the invest
     /// page closes.
     /// </summary>
-    public void DeleteInvest(Action ac)
+    public void DeleteInvest(Action ac = null)
     {
         Rpc.SendWithTouchBlocking("deleteInvest", null, (string data) =>
         {
@@ -67,7 +67,7 @@ public class RemainActKrInfo : Singleton<RemainActKrInfo>
     /// Deducts the invested amount as item 10, locally and before Info is replaced. For example,
     /// investing 500 deducts "10|500".
     /// </summary>
-    public void InvestGold(int num, Action ac)
+    public void InvestGold(int num, Action ac = null)
     {
         Rpc.SendWithTouchBlocking("investGold",Json.ToJsonString(num), (P_ActKr data) =>
         {
@@ -86,7 +86,7 @@ public class RemainActKrInfo : Singleton<RemainActKrInfo>
     /// Clear resets used to false, so gotReward is set afterwards to record that the reward was
     /// taken.
     /// </summary>
-    public void GetReturnGold(Action ac)
+    public void GetReturnGold(Action ac = null)
     {
         Rpc.SendWithTouchBlocking("getReturnGold", null, (string data) =>
         {

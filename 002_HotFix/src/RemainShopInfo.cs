@@ -154,7 +154,7 @@ public class RemainShopInfo : Singleton<RemainShopInfo>
     /// <param name="id">遗物库存id"，随机，每天刷新会变</param>
     /// <param name="type">遗物库存类型，固定</param>
     /// <param name="callback"></param>
-    public void BuyRemainShopItem(int id, int type, Action callback)
+    public void BuyRemainShopItem(int id, int type, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_RemainShopInfo>("buyRemainShopItem", Json.ToJsonString(id, type), data =>
         {

@@ -24,7 +24,7 @@ public class ResInfo : Singleton<ResInfo>
     /// </summary>
     public long TotalHeavyHydrogen => GetResNumWithWell(ResType.HeavyHydrogen);
 
-    public void Refresh(Action onFinish)
+    public void Refresh(Action onFinish = null)
     {
         Rpc.Send<P_ResInfo>("getUserResource", null, (resInfo) =>
                 {

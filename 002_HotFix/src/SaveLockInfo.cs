@@ -52,7 +52,7 @@ public class SaveLockInfo : Singleton<SaveLockInfo>
         EventCenter.Instance.SaveLockResetSuccess.Broadcast();
     }
 
-    public void SetPassPort(string passport, string newPass, Action callback)
+    public void SetPassPort(string passport, string newPass, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_None>("setPassword", Json.ToJsonString(passport, newPass),
             (data) => {

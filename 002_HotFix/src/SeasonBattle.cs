@@ -45,7 +45,7 @@ public class SeasonBattle : Singleton<SeasonBattle>
                 }
             });
     }
-    public void RetreatTeam(int planetId, int teamId, Action ac)
+    public void RetreatTeam(int planetId, int teamId, Action ac = null)
     {
         Rpc.SendWithTouchBlocking<P_None>("retreatTeamFromBHMonitor", Json.ToJsonString(planetId, teamId),
             data =>

@@ -33,7 +33,7 @@ public class ShipDockInfo : Singleton<ShipDockInfo>
         EventCenter.Instance.SpaceTunnelRefresh.AddListener(() => Refresh());
     }
 
-    public void AddDockPos(int buildingPos, Action callback)
+    public void AddDockPos(int buildingPos, Action callback = null)
     {
         Rpc.Send<P_Cost>("expandDockTraining", Json.ToJsonString(buildingPos),
             data =>

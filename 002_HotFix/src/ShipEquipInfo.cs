@@ -509,7 +509,7 @@ public class ShipEquipInfo : Singleton<ShipEquipInfo>
     /// <summary>
     /// 这个是新手功能强制刷新
     /// </summary>
-    public void ForceRefreshShipEquip(int id, Action<List<P_ShipEquip>> callback)
+    public void ForceRefreshShipEquip(int id, Action<List<P_ShipEquip>> callback = null)
     {
         Rpc.SendWithTouchBlocking<List<P_ShipEquip>>("getShipEquipInfo", Json.ToJsonString(id), data =>
         {

@@ -31,7 +31,7 @@ public class ShipPartShopInfo : Singleton<ShipPartShopInfo>
     /// 刷新商店信息
     /// </summary>
     /// <param name="ac"></param>
-    public void RefreshShipPartShopInfo(Action ac)
+    public void RefreshShipPartShopInfo(Action ac = null)
     {
         Rpc.SendWithTouchBlocking<P_ShipPartInfo>("getShipPartShopInfo", null, (P_ShipPartInfo data) =>
         {
@@ -69,7 +69,7 @@ public class ShipPartShopInfo : Singleton<ShipPartShopInfo>
     /// </summary>
     /// <param name="itemId"></param>
     /// <param name="ac"></param>
-    public void ForcerefreshShipPartShop(int itemId, Action ac)
+    public void ForcerefreshShipPartShop(int itemId, Action ac = null)
     {
         // The reply replaces only sell_info; next_refresh_ts, shop_lv and the wish are kept from
         // the last full fetch.
@@ -96,7 +96,7 @@ public class ShipPartShopInfo : Singleton<ShipPartShopInfo>
     /// </summary>
     /// <param name="id"></param>
     /// <param name="ac"></param>
-    public void BuyShipPart(int id, Action ac)
+    public void BuyShipPart(int id, Action ac = null)
     {
         Rpc.SendWithTouchBlocking<P_ShipPartInfoRefresh>("buyShipPart", Json.ToJsonString(new object[] { id }), (P_ShipPartInfoRefresh data) =>
         {

@@ -515,7 +515,7 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
 
     #region Rpc
 
-    public void Refresh(Action callback)
+    public void Refresh(Action callback = null)
     {
         Rpc.Send<P_ShipYardInfo>("getShipYardInfo", null, data =>
         {
@@ -674,7 +674,7 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
     }
 
 
-    public void RefreshMainAndDockShipInfo(Action callback)
+    public void RefreshMainAndDockShipInfo(Action callback = null)
     {
         Rpc.Send<List<P_ShipInfo>>("getDockAndMainShips", null, data =>
         {
@@ -1815,7 +1815,7 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
     /// CheckSingleShipAttrChange overwrites it. For laser, gun and pronunciamento it lands in
     /// laser, and for plane and missile in aircraft.
     /// </summary>
-    public void ActiveTechClone(int shipid, string cloneid, Action callback)
+    public void ActiveTechClone(int shipid, string cloneid, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_ShipInfo>("openShipTechClone", Json.ToJsonString(shipid, cloneid), (data) =>
         {

@@ -31,7 +31,7 @@ public class ShipYardShieldInfo : Singleton<ShipYardShieldInfo>
         });
     }
 
-    public void RefreshYardShield(Action callback)
+    public void RefreshYardShield(Action callback = null)
     {
         Rpc.SendWithTouchBlocking<List<P_ShipYardShieldByPos>>(
                 "getShipYardShieldInfo", null,
@@ -67,7 +67,7 @@ public class ShipYardShieldInfo : Singleton<ShipYardShieldInfo>
     }
 
     // type:1 普通 2快捷
-    public void RepairShipShieldByNotice(int buildingPos, int type, Action callback)
+    public void RepairShipShieldByNotice(int buildingPos, int type, Action callback = null)
     {
         // A paid repair (type 2) needs the rare item and a player confirmation; if the item count
         // is short, nothing is sent and no prompt is shown.

@@ -93,7 +93,7 @@ public class StarTravelInfo : Singleton<StarTravelInfo>
     /// pos is 1-based. isBattle picks which half of the reply is read (battle or random), so it
     /// must match the node type.
     /// </summary>
-    public void DoArmedRebelBattle(int pos, bool isBattle, Action callback)
+    public void DoArmedRebelBattle(int pos, bool isBattle, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_AtkArmedResult>("atkArmedRebel", Json.ToJsonString(new object[] { pos }), (data) =>
         {
@@ -161,7 +161,7 @@ public class StarTravelInfo : Singleton<StarTravelInfo>
     /// Buff types 100 and 101 come from task rewards. They are not added to the local list or
     /// animated here.
     /// </summary>
-    public void SelectBuff(P_ST_Buff buff, Action callback)
+    public void SelectBuff(P_ST_Buff buff, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_ST_SelectBuffResult>("selectOneBuff", Json.ToJsonString(new object[] { buff.buffId, buff.id }), (data) =>
         {
@@ -186,7 +186,7 @@ public class StarTravelInfo : Singleton<StarTravelInfo>
     /// <summary>
     /// Once the boss is claimed, CurrentPos moves to the task count, which is the last position.
     /// </summary>
-    public void GetBossReward(Action callback)
+    public void GetBossReward(Action callback = null)
     {
         Rpc.SendWithTouchBlocking<string>("getBossRewards", Json.ToJsonString(Array.Empty<object>()), (data) =>
         {

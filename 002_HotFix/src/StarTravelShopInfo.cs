@@ -58,7 +58,7 @@ public class StarTravelShopInfo : Singleton<StarTravelShopInfo>
     /// Pairs are sent as "a|b" and singles as "a", so shop_id2 == 0 means there is no second item.
     /// This mirrors ParseItem.
     /// </summary>
-    public void BuyItem(P_ST_ShopItem pairItem, Action onFinish)
+    public void BuyItem(P_ST_ShopItem pairItem, Action onFinish = null)
     {
         string p1 = string.Empty;
         if (pairItem.shop_id2 == 0)
@@ -106,7 +106,7 @@ public class StarTravelShopInfo : Singleton<StarTravelShopInfo>
         });
     }
 
-    public void TakeOffArmedEquip(int shipId, Action onFinish)
+    public void TakeOffArmedEquip(int shipId, Action onFinish = null)
     {
         Rpc.SendWithTouchBlocking<P_ST_StoreResult>("takeOffArmedEquip", Json.ToJsonString(new object[] { shipId }), data =>
         {

@@ -180,7 +180,7 @@ public class StateGiftInfo : Singleton<StateGiftInfo>
         }
     }
 
-    public void DeleteOneStateGift(P_StateGiftItem gift, Action callback)
+    public void DeleteOneStateGift(P_StateGiftItem gift, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_None>("deleteOneStateGift", Json.ToJsonString(new object[] { gift.sg_id }), (data) =>
         {
@@ -193,7 +193,7 @@ public class StateGiftInfo : Singleton<StateGiftInfo>
         });
     }
 
-    public void OpenUserStateGiftInfo(P_StateGiftItem gift, Action callback)
+    public void OpenUserStateGiftInfo(P_StateGiftItem gift, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_GiftItem>("openUserStateGiftInfo", Json.ToJsonString(new object[] { gift.sg_id }), (data) =>
         {
@@ -214,7 +214,7 @@ public class StateGiftInfo : Singleton<StateGiftInfo>
     /// Sends up to the first five gifts in current list order as a comma list, e.g. "12,15,20";
     /// with an empty list the string sent is empty.
     /// </summary>
-    public void OpenFiveStateGift(Action callback)
+    public void OpenFiveStateGift(Action callback = null)
     {
         string gifts = string.Empty;
         int temp = Mathf.Min(5, Info.gifts.Count);
@@ -288,7 +288,7 @@ public class StateGiftInfo : Singleton<StateGiftInfo>
         return 2;
     }
 
-    public void DeleteAllStateGift(Action callback)
+    public void DeleteAllStateGift(Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_None>("deleteAllStateGift", null, (data) =>
         {

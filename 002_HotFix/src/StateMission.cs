@@ -39,7 +39,7 @@ public class StateMissionInfo : Singleton<StateMissionInfo>
     /// Both refresh paths overwrite the whole cached state from the reply, so they must stay in
     /// step when fields are added.
     /// </summary>
-    public void Refresh(Action callback)
+    public void Refresh(Action callback = null)
     {
         Rpc.Send("getUserStateMission", null,
             (P_StateMissionInfo data) =>
@@ -157,7 +157,7 @@ public class StateMissionInfo : Singleton<StateMissionInfo>
     public long GetRefreshTime() { return _time; }
 
     // 领取国家日常进度奖励
-    public void GetStateMissionProcessReward(int rewardId, Action callback)
+    public void GetStateMissionProcessReward(int rewardId, Action callback = null)
     {
         Rpc.SendWithTouchBlocking("getStateMissionDailyReward", Json.ToJsonString(rewardId),
             (P_GetStateMissionProcessReward data) =>

@@ -171,7 +171,7 @@ public class StateTacticInfo : Singleton<StateTacticInfo>
         });
     }
 
-    public void ProductTacticOtherFreeAccByBuild(P_ProduceItem teamInfo,Action<List<P_ProduceItem>> callback)
+    public void ProductTacticOtherFreeAccByBuild(P_ProduceItem teamInfo,Action<List<P_ProduceItem>> callback = null)
     {
         // The last argument selects the free kind: 1 here, 2 for the VIP variant.
         Rpc.SendWithTouchBlocking<List<P_ProduceItem>>("nationTacticalNowFreeByBuild", Json.ToJsonString(teamInfo.team_id,1), data =>
@@ -181,7 +181,7 @@ public class StateTacticInfo : Singleton<StateTacticInfo>
         });
     }
 
-    public void ProductTacticOtherFreeAccByTech(P_ProduceItem teamInfo, Action<List<P_ProduceItem>> callback)
+    public void ProductTacticOtherFreeAccByTech(P_ProduceItem teamInfo, Action<List<P_ProduceItem>> callback = null)
     {
         Rpc.SendWithTouchBlocking<List<P_ProduceItem>>("nationTacticalNowFreeByTech", Json.ToJsonString(teamInfo.team_id, 1), data =>
         {
@@ -190,7 +190,7 @@ public class StateTacticInfo : Singleton<StateTacticInfo>
         });
     }
 
-    public void ProductTacticVipFreeAccByBuild(P_ProduceItem teamInfo, Action<List<P_ProduceItem>> callback)
+    public void ProductTacticVipFreeAccByBuild(P_ProduceItem teamInfo, Action<List<P_ProduceItem>> callback = null)
     {
         Rpc.SendWithTouchBlocking<List<P_ProduceItem>>("nationTacticalNowFreeByBuild", Json.ToJsonString(teamInfo.team_id, 2), data =>
         {
@@ -198,7 +198,7 @@ public class StateTacticInfo : Singleton<StateTacticInfo>
             callback?.Invoke(_produceBuildTeam);
         });
     }
-    public void ProductTacticTalentFreeByTech(P_ProduceItem teamInfo, Action<List<P_ProduceItem>> callback)
+    public void ProductTacticTalentFreeByTech(P_ProduceItem teamInfo, Action<List<P_ProduceItem>> callback = null)
     {
         Rpc.SendWithTouchBlocking<List<P_ProduceItem>>("nationTacticalAccByTalent", Json.ToJsonString(teamInfo.team_id), data =>
         {

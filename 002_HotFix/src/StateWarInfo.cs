@@ -53,7 +53,7 @@ public class StateWarInfo : Singleton<StateWarInfo>
         });
     }
 
-    public void GetDetail(int gtid, Action<P_WarDetailForShow> callback)
+    public void GetDetail(int gtid, Action<P_WarDetailForShow> callback = null)
     {
         Rpc.SendWithTouchBlocking<P_WarDetail>("getStateWarDetail", Json.ToJsonString(gtid), (P_WarDetail data) =>
         {

@@ -99,7 +99,7 @@ public class TalkBoardInfo : Singleton<TalkBoardInfo>
     /// 点赞
     /// </summary>
     /// <param name="id"></param>
-    public void PraiseMessageBoard(int id, Action callback)
+    public void PraiseMessageBoard(int id, Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_None>("praiseMessageBoard", Json.ToJsonString(id), data =>
         {

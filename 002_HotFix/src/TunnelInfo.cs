@@ -89,7 +89,7 @@ public class TunnelInfo : Singleton<TunnelInfo>
         });
     }
 
-    public void CancelTransfer(P_TunnelInfo info, Action callback)
+    public void CancelTransfer(P_TunnelInfo info, Action callback = null)
     {
         Rpc.Send<P_TunnelInfo>("cancelSpaceTunnelTransfer", Json.ToJsonString(info.id), delegate(P_TunnelInfo data)
         {

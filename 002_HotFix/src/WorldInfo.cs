@@ -747,7 +747,7 @@ public class WorldInfo
         }, null, true, false, 0);
     }
 
-    public void ExchangePlanetShopReward(int castleId, int landLv, int buildLv, P_Item2 item, Action callback)
+    public void ExchangePlanetShopReward(int castleId, int landLv, int buildLv, P_Item2 item, Action callback = null)
     {
         // Packs the item as "id|count|Extra" into a single string argument.
         var extraValue = item.id.ToString() + "|" + item.count.ToString() + "|" + item.Extra.ToString();

@@ -259,7 +259,7 @@ public class WorldNetwork
     /// Refills a single fleet. isIn2108 sends the request through ActInfo_2108 instead of the plain
     /// autoGiveSoldierForTeam call.
     /// </summary>
-    public void HealOneFleet(int teamId, Action callback, Action callback_false = null, bool isIn2108 = false)
+    public void HealOneFleet(int teamId, Action callback = null, Action callback_false = null, bool isIn2108 = false)
     {
         if (Singleton<SoldierInfo>.Instance.GetAllSoldierNum() > 0)
         {

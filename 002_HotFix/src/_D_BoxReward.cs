@@ -110,7 +110,7 @@ public class _D_BoxReward : Dialog
     /// and the first entry removed before the card list is built, and progress cards are appended
     /// after the drawn cards.
     /// </summary>
-    public void OnShow(P_ShipShopGet info, P_DrawShipInfo oldDrawInfo , DrawSpend mode, int count, P_ShipShopUnlock origin, Action callback)
+    public void OnShow(P_ShipShopGet info, P_DrawShipInfo oldDrawInfo , DrawSpend mode, int count, P_ShipShopUnlock origin, Action callback = null)
     {
         _realGetPrezes = info.get_items;
         string drawItems = info.draw_items;

@@ -106,7 +106,7 @@ public class _D_CaptainGet : Dialog
     /// <summary>
     /// ac runs on every close of this dialog, including the close done by the appoint button.
     /// </summary>
-    public void OnShow(P_Captain info, System.Action ac)
+    public void OnShow(P_Captain info, System.Action ac = null)
     {
         // Starts the flip first; the close button stays disabled until the 0.5 s rotation
         // completes.

@@ -1350,7 +1350,7 @@ public class _D_SelectSpeedUp : Dialog
     /// _type, so changing _type first would leave the old listeners attached. Building sends the
     /// player's speed-up choice to the callback stored here.
     /// </summary>
-    public void OnShowBuilding(int buildingPos, Action<int> callback)
+    public void OnShowBuilding(int buildingPos, Action<int> callback = null)
     {
         this.RemoveObserver();
         this._buildingPos = buildingPos;

@@ -274,7 +274,7 @@ public class _D_StateMission : Dialog
     }
 
     //刷新仓库数据
-    public void GetStateStoreInfo(Action callback)
+    public void GetStateStoreInfo(Action callback = null)
     {
         if (IsDestroyed())
         {

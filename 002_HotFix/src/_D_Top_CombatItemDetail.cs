@@ -86,7 +86,7 @@ public class _D_Top_CombatItemDetail : Dialog
         });
     }
 
-    public void OnShow(int fid, System.Action<int> callback)
+    public void OnShow(int fid, System.Action<int> callback = null)
     {
         _fid = fid;
         _callback = callback;

@@ -84,7 +84,7 @@ public class _ExploreShipSelectItem : ListItem
         }
     }
 
-    public void Init(P_ExploreShip mineShip, Action<P_ExploreShip, bool> callback)
+    public void Init(P_ExploreShip mineShip, Action<P_ExploreShip, bool> callback = null)
     {
         _mineShip = mineShip;
         _selectCallBack = callback;

@@ -140,7 +140,7 @@ public class _D_QuickGetProp : Dialog
     /// <summary>
     /// _count and _callback must be set before InitInfo and InitList, which both read them.
     /// </summary>
-    public void OnShowDrawing(int itemId, int count, System.Action callback)
+    public void OnShowDrawing(int itemId, int count, System.Action callback = null)
     {
         _callback = callback;
         this._itemId = itemId;

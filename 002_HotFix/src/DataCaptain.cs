@@ -607,7 +607,7 @@ public class DataCaptain
     /// <param name="cid"></param>
     /// <param name="headType">头像类型，全身像OR 头像</param>
     /// <returns></returns>
-    public Sprite GetCaptainPhoto(int cid, int headType)
+    public Sprite GetCaptainPhoto(int cid, int headType = 0)
     {
         // Only captain OriginCaptainId gets an asset suffix, chosen by GlobalUtils.IsNorvefen().
         // All other captains use the bare name.
@@ -1273,7 +1273,7 @@ public class DataCaptain
         return _captainSkillData[sid].type == 3;
     }
 
-    public Sprite GetCaptainSamplePhoto(int id, int headType)
+    public Sprite GetCaptainSamplePhoto(int id, int headType = 0)
     {
         return GetCaptainPhoto(GetTempCaptainData(id).captain_id, headType);
     }

@@ -72,7 +72,7 @@ public class DataRole
         return point;
     }
 
-    public Sprite GetHeadIcon(int iconId, int headType)
+    public Sprite GetHeadIcon(int iconId, int headType = 0)
     {
         // Ids above 10000 name a captain, e.g. 10003 is captain 3.
         if (iconId > CaptainBodyIconStart)

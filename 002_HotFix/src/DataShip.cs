@@ -568,7 +568,7 @@ public class DataShip
         return sprite;
     }
 
-    public UnityEngine.Sprite GetShipTypeIcon(int shipType, bool isHighLight)
+    public UnityEngine.Sprite GetShipTypeIcon(int shipType, bool isHighLight = false)
     {
         var arg = isHighLight ? 1 : 0;
         return JDResources.Load<UnityEngine.Sprite>(string.Format("ShipTypeIcons/{0}_0_{1}", shipType, arg));

@@ -54,7 +54,7 @@ public class ObjectOnOff : JDBehaviour
     /// <param name="active">激活？</param>
     /// <param name="index">索引</param>
     /// <returns>返回设置后的开关值</returns>
-    public bool SetActive(bool active, int index)
+    public bool SetActive(bool active, int index = Index0)
     {
         // A negative index throws; any larger index grows the array first.
         TryExtendArray(index + 1);

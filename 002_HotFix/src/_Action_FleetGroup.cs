@@ -1303,7 +1303,7 @@ public class _Action_FleetGroup
 
     //打开这个页面的时候
     public void Refresh(FLEET_ACTION_TYPE type, P_WorldUnitInfo targetInfo
-        , int reachTimeLimit, long reachTimeEndline
+        , int reachTimeLimit, long reachTimeEndline = 0
         , PlayerWarType playerWarType = PlayerWarType.Undefine)
     {
         if (targetInfo != null)

@@ -124,7 +124,7 @@ public class _D_BIFlightRebel : IntelligenceShipBasePage
         }
     }
 
-    public override void OnShow(BaseIntelligenceShipInfo.EmergencyInfo info)
+    public override void OnShow(EmergencyInfo info)
     {
         if (info==null)
         {

@@ -32,7 +32,7 @@ public class _D_BILimitedTimeShop:IntelligenceShipBasePage
         _closeButton.onClick.AddListener(OnClose);
     }
 
-    public override void OnShow(BaseIntelligenceShipInfo.EmergencyInfo info=null)
+    public override void OnShow(EmergencyInfo info=null)
     {
         if (info==null)
         {

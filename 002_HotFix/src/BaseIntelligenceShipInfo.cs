@@ -81,17 +81,38 @@ public class BaseIntelligenceShipInfo : Singleton<BaseIntelligenceShipInfo>
     public List<int> GetExploringShips()
     {
         var ships = new List<int>();
+        foreach (var mission in GetExploringMissions())
+            ships.AddRange(DispatchedShips(mission));
+        return ships;
+    }
+
+    /// <summary>
+    /// The exploration under way that the ship is out on, or null.
+    /// </summary>
+    public BIFleetExploreMission GetExploreMissionByShipId(int shipId)
+    {
+        return GetExploringMissions().Find(m => DispatchedShips(m).Contains(shipId));
+    }
+
+    private List<BIFleetExploreMission> GetExploringMissions()
+    {
+        var missions = new List<BIFleetExploreMission>();
         foreach (var task in _tasks.emergency_tasks)
         {
-            if (task.status != 1 || Cfg.EmergencyTask.GetEmergencyInfoByEid(task.eid).type != 3)
-                continue;
-            var detail = JsonMapper.ToObject<BIFleetExploreMission>(task.detail);
-            foreach (var pair in detail.cur_dispatch_shipIds.Split(','))
-            {
-                var shipId = int.Parse(pair.Split('|')[1]);
-                if (shipId > 0)
-                    ships.Add(shipId);
-            }
+            if (task.status == 1 && Cfg.EmergencyTask.GetEmergencyInfoByEid(task.eid).type == 3)
+                missions.Add(JsonMapper.ToObject<BIFleetExploreMission>(task.detail));
+        }
+        return missions;
+    }
+
+    private static List<int> DispatchedShips(BIFleetExploreMission mission)
+    {
+        var ships = new List<int>();
+        foreach (var pair in mission.cur_dispatch_shipIds.Split(','))
+        {
+            var shipId = int.Parse(pair.Split('|')[1]);
+            if (shipId > 0)
+                ships.Add(shipId);
         }
         return ships;
     }
@@ -283,6 +304,7 @@ public class BIFlightRebel
 public class BIFleetExploreMission
 {
     public int rate; // 成功率, 10000 = 100%
+    public long start_ts;
     public long end_ts;
     public string cur_dispatch_shipIds; // "index|shipId,..."
     public string reward1;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 
-using static UiTool;
 
 /// <summary>
 /// Holds the drop and cost fields for capturing a castle. Both stay as raw strings.

@@ -5,7 +5,6 @@ using DG.Tweening;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
-using static JDP;
 using Random = UnityEngine.Random;
 
 /// <summary>

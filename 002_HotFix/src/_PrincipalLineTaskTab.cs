@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static EC.Cfg.Mission;
 
 /// <summary>
 /// Main-story task tab for one line: type 1 is the city list, any other type the dead-star list.

@@ -64,7 +64,7 @@ public static class VersionManager
             var data = JsonMapper.ToObject<P_UpdateData>(response);
             if (data.type == UpdateType.Package)
             {
-                PlatformSdk.GetInstance().DoPackageUpdate(data.url, (int)data.mode, data.force);
+                PlatformSdk.GetInstance().DoPackageUpdate(data.url, (int)data.mode, data.force, null);
             }
             else if (data.type == UpdateType.HotUpdate)
             {

@@ -302,7 +302,7 @@ public class _D_ServerList : Dialog
             BattleServerInfo info = sortlist[j];
             if (info.uid != 0)
             {
-                _serverList.AddItem<ServerListItem>().Refresh(_currentBattleServerInfo, info, OnClickServerListItem);
+                _serverList.AddItem<ServerListItem>().Refresh(cuh, info, OnClickServerListItem);
             }
         }
 
@@ -311,7 +311,7 @@ public class _D_ServerList : Dialog
             BattleServerInfo info = sortlist[j];
             if (info.uid == 0)
             {
-                _serverList.AddItem<ServerListItem>().Refresh(_currentBattleServerInfo, info, OnClickServerListItem);
+                _serverList.AddItem<ServerListItem>().Refresh(cuh, info, OnClickServerListItem);
             }
         }
 

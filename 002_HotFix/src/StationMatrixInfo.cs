@@ -315,7 +315,7 @@ public class StationMatrixInfo : Singleton<StationMatrixInfo>
             for (int i = 0; i < m.Attr.Count; i++)
             {
                 int attrId = m.Attr[i];
-                FissionMatrix fissionMatrix = Cfg.FissionMatrix.GetData(attrId);
+                cfg_fission_matrix_stat fissionMatrix = Cfg.FissionMatrix.GetData(attrId);
                 Dictionary<int, int> dic = fissionMatrix.DicBuff;
                 foreach (KeyValuePair<int, int> pair in dic)
                 {

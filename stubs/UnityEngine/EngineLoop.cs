@@ -1,5 +1,6 @@
 // Stand-in of the engine: the frame loop. This is the stand-in's host hook: the host (player/) calls EngineLoop.Frame() once per frame;
-// a frame advances Time, runs pending Awake/Start, Update, coroutines, Invoke timers, LateUpdate, end-of-frame work and the destroy queue.
+// a frame advances Time, runs pending Start, Update, coroutines, Invoke timers, LateUpdate, the destroy queue, then end-of-frame work
+// (WaitForEndOfFrame, scene loads).
 // An exception in a script is logged and does not stop the loop, as in the engine.
 using System;
 using System.Collections;
@@ -42,13 +43,13 @@ namespace UnityEngine
                 if (!inv.owner.destroyed) inv.owner.Call(inv.method);
             }
             foreach (var m in all) if (m.started && m.enabled && m.live) m.Call("LateUpdate");
+            foreach (var d in s_destroy.ToArray())
+                if (d.at <= Time.time) { s_destroy.Remove(d); Object.DestroyNow(d.obj); }
             s_tick++;
             RunCoroutines(EndPhase);
             var eof = s_endOfFrame.ToArray();
             s_endOfFrame.Clear();
             foreach (var a in eof) Run(a);
-            foreach (var d in s_destroy.ToArray())
-                if (d.at <= Time.time) { s_destroy.Remove(d); Object.DestroyNow(d.obj); }
             s_tick++;
         }
 

@@ -118,7 +118,7 @@ namespace DG.Tweening
                 start = getter();
                 if (t.isRelative) end = add(start, endValue);
             };
-            t.apply = e => setter(lerp(start, end, e));
+            t.apply = e => setter(e == 1 ? end : lerp(start, end, e));
             DOTween.Add(t);
             return t;
         }

@@ -19,7 +19,7 @@ public static class GlobalUtils
     /// Input is comma-separated entries of "id|count[|extra[|extra2]]"; null or empty gives an
     /// empty array, and a non-numeric field throws from Convert.ToInt32.
     /// </summary>
-    public static P_Item[] ParseItem(string items)
+    public static P_Item[] ParseItem(this string items)
     {
         if (string.IsNullOrEmpty(items))
         {
@@ -68,7 +68,7 @@ public static class GlobalUtils
         return itemsAR;
     }
 
-    public static P_Item3[] ParseItem3(string items)
+    public static P_Item3[] ParseItem3(this string items)
     {
         if (string.IsNullOrEmpty(items))
         {

@@ -244,6 +244,7 @@ public class DataActivity2081
 
     #region æ´»åŠ¨å•†åº—
 
+    public readonly int ACT_2081 = 2081;
     public readonly int MAX_ACT_TILI = 24;
     public readonly int ATK_BOSS_COST_TILI = 2;
 

@@ -1,0 +1,9 @@
+/// <summary>
+/// Building types by name (see BuildingType; ID_1050 is the building of type 1050).
+/// </summary>
+public static class BuildingID
+{
+    public const int Command_Center = 10; //指挥中心
+    public const int JumpGate = 20; //空间隧道
+    public const int ID_1050 = 1050;
+}

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 public class DataActivity2089
 {
+    public readonly int ACT_2089 = 2089;
     private Dictionary<int, cfg_act_2089_form> _starForm;
     private List<cfg_act_2089> _actData;
 

@@ -32,6 +32,14 @@ public class Core2Tests
     class TestDialog : Dialog
     {
         public int Closed;
+        // The prefab's close button, which Dialog.Awake requires.
+        public override void Awake()
+        {
+            var close = new GameObject("__BtnClose");
+            close.AddComponent<Button>();
+            close.transform.SetParent(transform);
+            base.Awake();
+        }
         protected override void InitRef() { }
         public override bool IsFullScreen() { return true; }
         protected override void OnCreate() { }

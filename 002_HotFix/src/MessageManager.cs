@@ -745,7 +745,7 @@ public static class SpriteConfig
 	/// Each unit type has an active and an inactive icon. Any other unit throws, so callers must
 	/// pass one of these six.
 	/// </summary>
-	public static Sprite GetUnitSprit(int unit, bool active)
+	public static Sprite GetUnitSprit(int unit, bool active = false)
 	{
 		switch (unit) {
 		case (int)Battlefield.Unit.B:

@@ -529,7 +529,7 @@ public static class MessageManager
 			tween = trans.DOMove(endPos, duration);
 		} else {
 			Vector3[] path = Bezier2Path(trans.position, controllPos, endPos, countPoint);
-			tween = trans.DOPath(path, duration, PathType.Linear);
+			tween = trans.DOPath(path, duration, DG.Tweening.PathType.Linear);
 		}
 		// InQuad starts slowly and speeds up toward the target, whichever path is chosen.
 		tween.SetEase(Ease.InQuad);

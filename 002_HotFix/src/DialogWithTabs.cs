@@ -13,6 +13,11 @@ public abstract class DialogWithTabs : Dialog, ITabViewer
 
     public TabViewHelper TabHelper { get; private set; }
 
+    protected UIFinder UIFinder
+    {
+        get { return new UIFinder(transform); }
+    }
+
     /// <summary>
     /// 子类在 OnCreate 里先调用 base.OnCreate，再 RegisterTab
     /// </summary>

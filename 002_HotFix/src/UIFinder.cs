@@ -15,7 +15,7 @@ public class UIFinder
 
     public Button Button(string path)
     {
-        return _root.Find<Button>(path, true);
+        return _root.Find(path).GetComponent<Button>();
     }
 
     public Transform Transform(string path)

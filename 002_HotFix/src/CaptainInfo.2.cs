@@ -135,15 +135,15 @@ public class CaptainInfo : Singleton<CaptainInfo>
         EventCenter.Instance.CaptatinMatchChange.AddListener(ClearSkillTotalValue);
         EventCenter.Instance.CaptatinLvUp.AddListener((oldlv, newlv) => { ClearSkillTotalValue(); });
         EventCenter.Instance.UnlockCaptain.AddListener(cid => { ClearSkillTotalValue(); });
-        EventCenter.Instance.AddPushListener((int)OpType.CaptArrested, OnCaptStatusChange);
+        EventCenter.Instance.AddPushListener((int)PushOpcode.CaptArrested, OnCaptStatusChange);
         // Taking down all ship parts triggers a full reload of captains and training info.
         EventCenter.Instance.ShipTakeDownAllParts.AddListener(() => Refresh(null));
         //免费次数刷新
-        EventCenter.Instance.AddPushListener((int)OpType.CaptainTrainCount, OnFreeCaptainTrainCountUpdate);
+        EventCenter.Instance.AddPushListener((int)PushOpcode.CaptainTrainCount, OnFreeCaptainTrainCountUpdate);
         //经验更新
-        EventCenter.Instance.AddPushListener((int)OpType.CaptainExpUpdate, OnUpdateCaptainExp);
+        EventCenter.Instance.AddPushListener((int)PushOpcode.CaptainExpUpdate, OnUpdateCaptainExp);
         //刷新舰长
-        EventCenter.Instance.AddPushListener((int)OpType.RefreshCaptainInfo, OnRefreshCaptainInfo);
+        EventCenter.Instance.AddPushListener((int)PushOpcode.RefreshCaptainInfo, OnRefreshCaptainInfo);
     }
 
     //刷新所有舰长并获取舰长训练信息

@@ -545,7 +545,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
             data =>
         {
             //扣除氪晶
-            Uinfo.Instance.AddItem(ConstItem.Crystal, -data, false);
+            Uinfo.Instance.AddItem(ItemId.Crystal, -data, false);
 
             EventCenter.Instance.RepairShipRefresh.Broadcast();
 
@@ -603,7 +603,7 @@ public class ExploreShipsInfo : Singleton<ExploreShipsInfo>
             // The gold check runs after the dialog closes, so a shortage only shows the failure
             // handling and no request is sent.
             if (
-                !ItemHelper.IsCountEnoughWithFalseHandle((int)ConstItem.Gold,
+                !ItemHelper.IsCountEnoughWithFalseHandle(ItemId.Gold,
                     realNeedGold))
             {
                 return;

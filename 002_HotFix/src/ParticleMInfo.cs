@@ -75,11 +75,11 @@ public class ParticleMInfo : Singleton<ParticleMInfo>
 
     public void AddPushListener()
     {
-        EventCenter.Instance.AddPushListener((int)MiscPushEventCode.EmpClearParticleM, (code, data) =>
+        EventCenter.Instance.AddPushListener((int)PushOpcode.EmpClearParticleM, (code, data) =>
         {
             ClearParticleM();
         });
-        EventCenter.Instance.AddPushListener((int)MiscPushEventCode.AddParticleM, (code, data) =>
+        EventCenter.Instance.AddPushListener((int)PushOpcode.AddParticleM, (code, data) =>
         {
             AddParticleMList(data);
         });

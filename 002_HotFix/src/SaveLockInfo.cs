@@ -35,7 +35,7 @@ public class SaveLockInfo : Singleton<SaveLockInfo>
     {
         EventCenter.Instance.Push.AddListener((opcode, msg) =>
         {
-            if (opcode != (int)PushCode.LockReset)
+            if (opcode != (int)PushOpcode.LockReset)
             {
                 return;
             }

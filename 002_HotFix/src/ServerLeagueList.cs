@@ -16,7 +16,7 @@ public class ServerLeagueList : Singleton<ServerLeagueList>
         base.Begin();
         _infoList = new Dictionary<int, P_LeagueBasicInfo>();
         // A league list push reloads the whole list.
-        EventCenter.Instance.AddPushListener((int)PushCode.UpdateLeagueUserList, (id, data) => //军团联盟页面更新
+        EventCenter.Instance.AddPushListener((int)PushOpcode.UpdateLeagueUserList, (id, data) => //军团联盟页面更新
         {
             Refresh(null);
         });

@@ -186,7 +186,7 @@ public class SpecialShipInfo : Singleton<SpecialShipInfo>
             //免费 = 0 ，付费货币枚举 = 10
             var price = Cfg.ShipUnlock.GetShipUnlock(ship_id, displayId).gold;
             // The gold price from config is deducted locally, only for paid draws.
-            if (!free) Uinfo.Instance.AddItem((int)ResourceType.Gold, -price, true);
+            if (!free) Uinfo.Instance.AddItem(ItemId.Gold, -price, true);
 
             EventCenter.Instance.ShipSpecialOneUpdate.Broadcast();
 

@@ -16,7 +16,7 @@ public class TunnelInfo : Singleton<TunnelInfo>
         // refetched, then a notice shows.
         EventCenter.Instance.Push.AddListener((op, data) =>
         {
-            if (op == (int)PushOperation.SpaceVehicle)
+            if (op == (int)PushOpcode.SpaceVehicle)
             {
                 Singleton<ShipYardInfo>.Instance.Refresh(null);
                 Refresh(() =>

@@ -16,7 +16,7 @@ public class BaseRebuildInfo : Singleton<BaseRebuildInfo> {
         EventCenter.Instance.ConstructingFinish.AddListener(delegate(P_BuildingTeamInfo teamInfo) {
             // Each finished construction at position 30 at level 4 or above bumps the senior
             // rebuild counter locally without a server round trip.
-            if (teamInfo.building_pos == 30 && Uinfo.Instance.Building.GetBuildingInfo(30, isIndex:true).building_level >= 4) {
+            if (teamInfo.building_pos == 30 && Uinfo.Instance.Building.GetBuildingInfo(30).building_level >= 4) {
                 Info.senior_rebuild_count++;
             }
         });

@@ -97,7 +97,7 @@ public class CoatingInfo : Singleton<CoatingInfo>
     public bool FuncUnlock()
     {
         // The feature opens when the arsenal building reaches level 20.
-        return Singleton<BuildingInfo>.Instance.GetBuildingLv(BuildingInfo.Bid_Arsenal) >= 20;
+        return Singleton<BuildingInfo>.Instance.GetBuildingLv(BuildingTypes.CaptEquipFactory) >= 20;
     }
     #endregion
 

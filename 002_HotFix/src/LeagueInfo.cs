@@ -641,7 +641,7 @@ public class LeagueInfo : Singleton<LeagueInfo>
             int add = Info.exp - before;
             Uinfo.Instance.Player.AddHonor(data.face);
             var needItems = GlobalUtils.ParseItem(data.need_items);
-            for (int i = 0, count = needItems.Count; i < count; ++i)
+            for (int i = 0, count = needItems.Length; i < count; ++i)
             {
                 P_Item item = needItems[i];
                 // Resources are subtracted locally as negative AddRes calls, once per parsed item.

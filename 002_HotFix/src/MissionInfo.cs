@@ -362,7 +362,7 @@ public class MissionInfo : Singleton<MissionInfo>
 
     public void Refresh(System.Action callback)
     {
-        Rpc.Send<P_MissionList>("getUserMission", callback: (data) =>
+        Rpc.Send<P_MissionList>("getUserMission", null, callback: (data) =>
         {
             // UpdateMissionList runs before InitFinishedMissionSet, which walks the merged list.
             // The chapter ids are set with isInit, so a reload shows no chapter dialogs.
@@ -391,7 +391,7 @@ public class MissionInfo : Singleton<MissionInfo>
                 callback?.Invoke(data);
                 OnUpdatedOrFlagChanged(UpdateTrigger.Update);
                 var itemStr = GlobalUtils.ToItemStr3(data.get_items);
-                Uinfo.Instance.AddItem(itemStr, showMessage: true);
+                Uinfo.Instance.AddItemAndShow(itemStr);
                 MessageManager.ShowRewards(itemStr);
                 EventCenter.Instance.MissionGotReward.Broadcast(mid);
                 EventCenter.Instance.MissionRefresh.Broadcast(MissionList);
@@ -409,7 +409,7 @@ public class MissionInfo : Singleton<MissionInfo>
             UpdateMissionList(data.mission);
             _isDirty = true;
             OnUpdatedOrFlagChanged(UpdateTrigger.Update);
-            Uinfo.Instance.AddItem(data.get_item, showMessage: true);
+            Uinfo.Instance.AddItemAndShow(data.get_item);
             DialogManager.Show<_D_GetRewards>().ShowByGetAllMissionRewards(data.get_item);
             for (int i = 0, size = tidList.Count; i < size; i++)
             {
@@ -480,7 +480,7 @@ public class MissionInfo : Singleton<MissionInfo>
         if (pm.get_reward == 1)
         {
             // 获取奖励
-            Uinfo.Instance.AddItem(pm.get_items, showMessage: true);
+            Uinfo.Instance.AddItemAndShow(pm.get_items);
             MessageManager.ShowRewards(pm.get_items);
             if (pm.mission == null)
             {

@@ -767,7 +767,7 @@ public abstract class ProduceTeamInfo
         int count = Infos.Count;
         for (var i = 0; i < Infos.Count; i++)
         {
-            if (Infos[i].used == ProduceState.Idle || Infos[i].used == ProduceState.Finish)
+            if (Infos[i].used == ProduceState.Free || Infos[i].used == ProduceState.Finish)
             {
                 count--;
             }

@@ -319,19 +319,19 @@ public class RemainShopInfo : Singleton<RemainShopInfo>
             // below 100 into 0, which is treated as free; for example 99/100 = 0.
             if (_shopInfo.buy_count == 0)
             {
-                dis = shopData.discount1/100;
+                dis = (int)shopData.discount1/100;
             }
             else if (_shopInfo.buy_count == 1)
             {
-                dis = shopData.discount2/100;
+                dis = (int)shopData.discount2/100;
             }
             else if (_shopInfo.buy_count == 2)
             {
-                dis = shopData.discount3/100;
+                dis = (int)shopData.discount3/100;
             }
             else
             {
-                dis = shopData.discount4/100;
+                dis = (int)shopData.discount4/100;
             }
 
             if (dis == 0)

@@ -440,11 +440,11 @@ public class StateTacticInfo : Singleton<StateTacticInfo>
                         EventCenter.Instance.ProduceFinish.Broadcast(type, newInfo);
                     }
 
-                    if (teamInfo.used == ProduceState.Busy && newInfo.used == ProduceState.Empty)
+                    if (teamInfo.used == ProduceState.Busy && newInfo.used == ProduceState.Free)
                     {
                         EventCenter.Instance.ProduceFinish.Broadcast(type, newInfo);
                     }
-                    if ((teamInfo.used == ProduceState.Wait || teamInfo.used == ProduceState.Empty) && newInfo.used == ProduceState.Busy)
+                    if ((teamInfo.used == ProduceState.Wait || teamInfo.used == ProduceState.Free) && newInfo.used == ProduceState.Busy)
                     {
                         EventCenter.Instance.ProduceStart.Broadcast(type, newInfo);
                     }
@@ -469,7 +469,7 @@ public class StateTacticInfo : Singleton<StateTacticInfo>
         // Skips Empty slots, so an idle team id returns null.
         for (int i = 0; i < _produceBuildTeam.Count; i++)
         {
-            if (_produceBuildTeam[i].team_id == teamId && _produceBuildTeam[i].used != ProduceState.Empty)
+            if (_produceBuildTeam[i].team_id == teamId && _produceBuildTeam[i].used != ProduceState.Free)
                 return _produceBuildTeam[i];
         }
         return null;
@@ -486,7 +486,7 @@ public class StateTacticInfo : Singleton<StateTacticInfo>
     {
         for (int i = 0; i < _produceTechTeam.Count; i++)
         {
-            if (_produceTechTeam[i].place == place && _produceTechTeam[i].used != ProduceState.Empty)
+            if (_produceTechTeam[i].place == place && _produceTechTeam[i].used != ProduceState.Free)
                 return _produceTechTeam[i];
         }
         return null;
@@ -545,7 +545,7 @@ public class StateTacticInfo : Singleton<StateTacticInfo>
         if (Cfg.StateTactic.IsStudyTypeFinished(id))
             return false;
         var needItems = Cfg.StateTactic.GetStudyNeedItems(id);
-        for (var i = 0; i < needItems.Count; i++)
+        for (var i = 0; i < needItems.Length; i++)
         {
             var item = needItems[i];
             if (Singleton<BagInfo>.Instance.GetItemCount(item.id) < item.count)
@@ -559,7 +559,7 @@ public class StateTacticInfo : Singleton<StateTacticInfo>
     public P_ProduceItem GetStudyTeam()
     {
         // Throws if the study list is null; it is set only once a study team reply arrives.
-        if (_studyTeam.Count > 0 && _studyTeam[0].used != ProduceState.Empty)
+        if (_studyTeam.Count > 0 && _studyTeam[0].used != ProduceState.Free)
         {
             return _studyTeam[0];
         }

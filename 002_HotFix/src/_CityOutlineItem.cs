@@ -249,7 +249,7 @@ public class OutlineConstructItem : _CityOutlineItem
                 {
                     _tipLock.gameObject.SetActive(false);
                 }
-                if (tactics != null && tactics.used != ProduceState.Idle)
+                if (tactics != null && tactics.used != ProduceState.Free)
                 {
                     _unlock.gameObject.SetActive(true);
                     _free.gameObject.SetActive(false);
@@ -310,7 +310,7 @@ public class OutlineConstructItem : _CityOutlineItem
                 var info = builds[i];
                 if (info.team_id == teamId1 && _constructingType == 0)
                 {
-                    if (info.used == ProduceState.Idle)
+                    if (info.used == ProduceState.Free)
                     {
                         _freeNotice = true;
                         _unlock.gameObject.SetActive(false);
@@ -354,7 +354,7 @@ public class OutlineConstructItem : _CityOutlineItem
                 if (info.team_id == 2 && _constructingType == 1)
                 {
                     _tipLock.gameObject.SetActive(false);
-                    if (info.used == ProduceState.Idle)
+                    if (info.used == ProduceState.Free)
                     {
                         _freeNotice = true;
                         _unlock.gameObject.SetActive(false);

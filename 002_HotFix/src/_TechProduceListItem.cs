@@ -110,7 +110,7 @@ public class _TechProduceListItem
         // 帮助时间
         _helpFree = StateHelpInfo.Instance.CanGetStateHelp(_info.pid, (int)HelpStateType.Tech, 0);
 
-        if (info.used == ProduceState.Idle)
+        if (info.used == ProduceState.Free)
         {
             SetBusy(false);
             return;

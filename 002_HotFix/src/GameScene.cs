@@ -61,7 +61,7 @@ public abstract class GameScene
   /// <summary>
   /// Throws with the full path instead of returning null, so a missing object fails at lookup time.
   /// </summary>
-  protected GameObject Find(string path)
+  protected GameObject Find(string path, bool logMissing = false)
   {
     CheckRootNull();
     Transform child = transform.Find(path);

@@ -53,7 +53,7 @@ public static class WarningUI
         // tween.
         if (_seq == null)
         {
-            Image image = go.transform.Find<Image>("Image", isRecursively: true);
+            Image image = go.transform.Find<Image>("Image", true);
             image.color = new Color(1f, 1f, 1f, 0.1f);
             // Fades the image between 0.1 and 1 alpha, one second each way, and loops forever.
             Tweener t = image.DOFade(1f, 1f).SetEase(Ease.Linear);

@@ -418,7 +418,7 @@ public class ActivityManager : Singleton<ActivityManager>
 
     public void RequestUpdateActivityById(int aid, Action callback = null)
     {
-        string jsonStr = MiniJSON.Json.ToJsonString(new object[] { aid });
+        string jsonStr = Json.ToJsonString(new object[] { aid });
 
         Rpc.Send<P_ActivityInfo>("getActDetail", jsonStr, (data) => 
         {
@@ -575,12 +575,12 @@ public class ActivityManager : Singleton<ActivityManager>
             return null;
         }
 
-        if (!IsActivityEnable(ActivityID.DailySignIn))
+        if (!IsActivityEnable(ActivityID.EveryDaySignIn))
         {
             return null;
         }
 
-        var act = (ActInfo_2058)GetActivityInfo(ActivityID.DailySignIn);
+        var act = (ActInfo_2058)GetActivityInfo(ActivityID.EveryDaySignIn);
         if (act.HasRemind)
         {
             return null;
@@ -599,7 +599,7 @@ public class ActivityManager : Singleton<ActivityManager>
 
         protected override void Start()
         {
-            DialogManager.Show<_D_ActCalendar>().OnShow(ActivityID.DailySignIn);
+            DialogManager.Show<_D_ActCalendar>().OnShow(ActivityID.EveryDaySignIn);
         }
 
         public override void Update()

@@ -31,6 +31,11 @@ public static class CommanderConst
     public const int BATTLE_SHIP_CHAIN_LIGHT_ON_FIRE = 24; // 船只连环开火时
     public const int BATTLE_SHIP_HP_AFTER_BATTLE = 25;   //战斗后血量
     public const int BATTLE_SHIP_ENERGY = 26;           // 当前船的能量
+    // Commander equipment's attribute changes, by the attribute codes above.
+    public const int AfterPowerPer3 = BATTLE_SHIP_LASER;
+    public const int AfterPowerPer4 = BATTLE_SHIP_PLANE;
+    public const int AfterPowerPer6 = BATTLE_SHIP_SHIELD;
+    public const int AfterPowerPer7 = BATTLE_SHIP_ANTI_AIRCRAFT;
     /// <summary>
     /// Percent buffs sit at the base code plus 30, e.g. cannon 1 -&gt; 31, HP max 8 -&gt; 38. Code
     /// 35 is not defined, so armor has no percent form here.

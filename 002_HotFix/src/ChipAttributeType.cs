@@ -8,4 +8,5 @@ public class ChipAttributeType
     public const int Attr3 = 3;
     public const int Attr4 = 4;
     public const int AttrHide = 101; //隐藏属性
+    public const int INFECTED_ATTRIBUTE = 5; //感染属性
 }

@@ -404,7 +404,7 @@ public class BuffInfo : Singleton<BuffInfo>
     /// </summary>
     /// <param name="teamInfo"></param>
     /// <returns></returns>
-    public int GetRealRobotCap(SoldierProduceInfo teamInfo)
+    public int GetRealRobotCap(ProduceTeamInfo teamInfo)
     {
         //小心 修改了这个返回值  有顾问任务需要看到上限的时候会找不到
         if (_campCapacity.ContainsKey(teamInfo.BuildingPos) == false)

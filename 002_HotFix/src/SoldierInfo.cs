@@ -63,7 +63,7 @@ public class SoldierInfo : Singleton<SoldierInfo>
         });
     }
 
-    public void Refresh(Action onFinish = null)
+    public void Refresh(Action onFinish)
     {
         Rpc.Send<P_AllSoldiers>("getAllSoldiers", null, data =>
         {
@@ -194,7 +194,7 @@ public class SoldierInfo : Singleton<SoldierInfo>
     {
         int count = GetInfo(buildingPos).soldier_count;
         // The capacity is read for the position's produce team, not for buildingPos itself.
-        int cap = Singleton<BuffInfo>.Instance.GetRealRobotCap(buildingPos);
+        int cap = Singleton<BuffInfo>.Instance.GetRealRobotCap(Singleton<ProduceManager>.Instance.GetProduceTeam(buildingPos));
         //人数为n小于等于当前容量为n+1
         if (count > cap)
         {

@@ -63,7 +63,7 @@ public class SoldierInfo : Singleton<SoldierInfo>
         });
     }
 
-    public void Refresh(Action onFinish)
+    public void Refresh(Action onFinish = null)
     {
         Rpc.Send<P_AllSoldiers>("getAllSoldiers", null, data =>
         {

@@ -44,7 +44,7 @@ public class InfoForShare
         _shareNeedKr = 5;
         _spendKr = string.Format(Lang.Get("本日免费分享次数用尽，继续分享需消耗{0}x{1}"), Lang.Get("氪晶"),_shareNeedKr);
     }
-    public void ShareOnClick(object[] objs)
+    public void ShareOnClick(params object[] objs)
     {
         // The share goes through chat, so the alliance-chat level requirement applies to every
         // channel, world included.

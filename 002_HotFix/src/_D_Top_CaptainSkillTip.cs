@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using P_2081SupportArm = msg.proto.SmallStarActivity.P_2081SupportArm;
 
 /// <summary>
 /// Skill tooltip for captain skills, boss skills and support weapon skills. It lists the level 1

@@ -1,28 +1,18 @@
-// Stand-in of the engine: UnityEngine.UI.Dropdown keeps its options (their texts) and the chosen one; choosing raises onValueChanged.
-using System;
+// Stand-in of the engine: UnityEngine.UI.Dropdown keeps its options (their texts) and the chosen one.
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
     public class Dropdown : Selectable
     {
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int> { }
-
         int _value;
         readonly List<string> _options = new List<string>();
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
+        /// <summary>An index into the options, clamped to them (kept while there are none).</summary>
         public int value
         {
             get => _value;
-            set
-            {
-                if (_value == value) return;
-                _value = value;
-                onValueChanged.Invoke(value);
-            }
+            set { if (_options.Count > 0) _value = Mathf.Clamp(value, 0, _options.Count - 1); }
         }
 
         public void ClearOptions() => _options.Clear();

@@ -1,5 +1,5 @@
-// Stand-in of the engine: UnityEngine.UI.InputField keeps its text; the host types into it (setting text raises onValueChanged,
-// then the host ends the edit with onEndEdit).
+// Stand-in of the engine: UnityEngine.UI.InputField keeps its text; the host types into it (sets the text, then ends the edit
+// with onEndEdit).
 using System;
 using UnityEngine.Events;
 
@@ -8,29 +8,12 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable]
         public class SubmitEvent : UnityEvent<string> { }
-
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
-        string _text = "";
-        public OnValidateInput onValidateInput;
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public string text { get; set; } = "";
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-
-        /// <summary>A change raises onValueChanged.</summary>
-        public string text
-        {
-            get => _text;
-            set
-            {
-                var v = value ?? "";
-                if (_text == v) return;
-                _text = v;
-                onValueChanged.Invoke(v);
-            }
-        }
+        public OnValidateInput onValidateInput;
 
         /// <summary>Gives the field the keyboard focus: it becomes the selected object.</summary>
         public void ActivateInputField() => Select();

@@ -56,9 +56,19 @@ namespace UnityEngine.UI
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
-        float _value;
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
+        float _value, _minValue, _maxValue = 1f;
+
+        /// <summary>A new bound clamps the value into the range again.</summary>
+        public float minValue
+        {
+            get => _minValue;
+            set { _minValue = value; Set(_value); }
+        }
+        public float maxValue
+        {
+            get => _maxValue;
+            set { _maxValue = value; Set(_value); }
+        }
         public RectTransform fillRect { get; set; }
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
@@ -66,7 +76,7 @@ namespace UnityEngine.UI
         public virtual float value
         {
             get => _value;
-            set => Set(value, true);
+            set => Set(value);
         }
         public float normalizedValue
         {
@@ -74,12 +84,12 @@ namespace UnityEngine.UI
             set => this.value = Mathf.Lerp(minValue, maxValue, value);
         }
 
-        protected virtual void Set(float input, bool sendCallback)
+        void Set(float input)
         {
             float v = Mathf.Clamp(input, minValue, maxValue);
             if (_value == v) return;
             _value = v;
-            if (sendCallback) onValueChanged.Invoke(v);
+            onValueChanged.Invoke(v);
         }
     }
 }

@@ -46,6 +46,6 @@ public class ActInfo_2105 : ActivityInfo
 public class P_2105NebulaInfo
 {
     /// <summary>When the nebula closes, and who holds it (empty: the pirates).</summary>
-    public long end_ts;
+    public int end_ts;
     public string nebula_name;
 }

@@ -418,7 +418,7 @@ public class ActivityManager : Singleton<ActivityManager>
 
     public void RequestUpdateActivityById(int aid, Action callback = null)
     {
-        string jsonStr = MiniJSON.Json.ToJsonString(new object[] { aid });
+        string jsonStr = Json.ToJsonString(new object[] { aid });
 
         Rpc.Send<P_ActivityInfo>("getActDetail", jsonStr, (data) => 
         {

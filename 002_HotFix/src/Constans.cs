@@ -318,6 +318,7 @@ public static class ActivityID
 
     public const int PirateSpeedUp = 2012;
     public const int EveryDaySignIn = 2058;
+    public const int DailySignIn = EveryDaySignIn;
     public const int SpaceSupply = 2017;
     public const int FissionParticleRank = 2065;
     public const int DefenceShip = 2066;
@@ -333,6 +334,7 @@ public static class ActivityID
     public const int FirstCharge = 2001;
 
     public const int NebulaCompetition = 2105; //星云争霸
+    public const int NebulaWar = NebulaCompetition;
     /// <summary>
     /// This field is static rather than const, so it is read at runtime and can be reassigned. A
     /// const is copied into every caller when it is compiled.

@@ -318,7 +318,6 @@ public static class ActivityID
 
     public const int PirateSpeedUp = 2012;
     public const int EveryDaySignIn = 2058;
-    public const int DailySignIn = EveryDaySignIn;
     public const int SpaceSupply = 2017;
     public const int FissionParticleRank = 2065;
     public const int DefenceShip = 2066;

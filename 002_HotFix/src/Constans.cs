@@ -333,7 +333,6 @@ public static class ActivityID
     public const int FirstCharge = 2001;
 
     public const int NebulaCompetition = 2105; //星云争霸
-    public const int NebulaWar = NebulaCompetition;
     /// <summary>
     /// This field is static rather than const, so it is read at runtime and can be reassigned. A
     /// const is copied into every caller when it is compiled.

@@ -96,7 +96,7 @@ public class _PlnDlg_nebula : _PlanetPage
         // 重置显示
         _textLeftOpenTime.gameObject.SetActive(false);
         _textOccupyName.gameObject.SetActive(false);
-        var info = Singleton<ActivityManager>.Instance.GetActivityInfo(ActivityID.NebulaWar) as ActInfo_2105;
+        var info = Singleton<ActivityManager>.Instance.GetActivityInfo(ActivityID.NebulaCompetition) as ActInfo_2105;
         if (info != null)
         {
             info.GetNebulaCastleInfo(GetPlanetInfo().planet_id, (data) =>

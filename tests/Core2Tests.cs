@@ -49,6 +49,8 @@ public class Core2Tests
     [Fact]
     public void Dialog_ShowsOnTopOnceAndLeavesTheShownListOnClose()
     {
+        // A blank prefab also answers for the gold label, which shows the player's gold.
+        Singleton<PlayerInfo>.Instance.CreateEmpty();
         var d = DialogManager.Show<TestDialog>();
         Assert.Same(d, DialogManager.Show<TestDialog>());
         Assert.Same(d, DialogManager.GetTopDialog());

@@ -1523,7 +1523,7 @@ public class _Battle
             if (arr[7] == 1)
             {
                 var tar = GetShipByUuid(arr[3]);
-                var sceneObj = BattleEffectSystem.Instance.ShowSceneEffect(effId, FireId, lv);
+                BattleEffectSystem.Instance.ShowSceneEffect(effId, FireId, lv);
             }
             else
             {

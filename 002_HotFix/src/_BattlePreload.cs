@@ -69,7 +69,7 @@ public class _BattlePreload : JDBehaviour
         });
 
         Instance = this;
-        DontDestroyOnLoad(gameObject);
+        Object.DontDestroyOnLoad(gameObject);
         // Overrides any serialized pool root, so the child named PoolRoot must exist under this
         // object.
         _poolRoot = transform.Find<Transform>("PoolRoot", true);

@@ -168,11 +168,11 @@ public class _BuildingUI
             }
 
             //因为这3种类型建筑不是很确定显示到哪里去，所以需要复用
-            GameObject go = JDObject.Instantiate(JDResources.Load<GameObject>("pfb_BuildingDetailName"),
+            GameObject go = JDBehaviour.Instantiate(JDResources.Load<GameObject>("pfb_BuildingDetailName"),
                 _BuildingManager.Instance.DetailNameRoot);
             go.transform.rotation = Quaternion.Euler(new Vector3(35, -35, 0));
 
-            GameObject goBg = JDObject.Instantiate(JDResources.Load<GameObject>("pfb_BuildingDetailBg"),
+            GameObject goBg = JDBehaviour.Instantiate(JDResources.Load<GameObject>("pfb_BuildingDetailBg"),
                 _BuildingManager.Instance.DetailNameBgRoot);
             goBg.transform.rotation = Quaternion.Euler(new Vector3(35, -35, 0));
 
@@ -216,11 +216,11 @@ public class _BuildingUI
 
         } else {
 
-            GameObject go = JDObject.Instantiate(JDResources.Load<GameObject>("pfb_BuildingDetailName"),
+            GameObject go = JDBehaviour.Instantiate(JDResources.Load<GameObject>("pfb_BuildingDetailName"),
                 _BuildingManager.Instance.DetailNameRoot);
             go.transform.rotation = Quaternion.Euler(new Vector3(35, -35, 0));
 
-            GameObject goBg = JDObject.Instantiate(JDResources.Load<GameObject>("pfb_BuildingDetailBg"),
+            GameObject goBg = JDBehaviour.Instantiate(JDResources.Load<GameObject>("pfb_BuildingDetailBg"),
                 _BuildingManager.Instance.DetailNameBgRoot);
             goBg.transform.rotation = Quaternion.Euler(new Vector3(35, -35, 0));
 
@@ -284,9 +284,9 @@ public class _BuildingUI
         GameObject goNameBG = JDResources.Load<GameObject>("pfb_BuildingLockNameBg");
         GameObject goName = JDResources.Load<GameObject>("pfb_BuildingLockName");
 
-        GameObject goLockObj = JDObject.Instantiate(goLockIcon, _BuildingManager.Instance.BuildingLockRoot);
-        GameObject goNameBGObj = JDObject.Instantiate(goNameBG, _BuildingManager.Instance.BuildingLockNameBgRoot);
-        GameObject goNameObj = JDObject.Instantiate(goName, _BuildingManager.Instance.BuildingLockNameRoot);
+        GameObject goLockObj = JDBehaviour.Instantiate(goLockIcon, _BuildingManager.Instance.BuildingLockRoot);
+        GameObject goNameBGObj = JDBehaviour.Instantiate(goNameBG, _BuildingManager.Instance.BuildingLockNameBgRoot);
+        GameObject goNameObj = JDBehaviour.Instantiate(goName, _BuildingManager.Instance.BuildingLockNameRoot);
 
         // Uses the cached _entity field, so Entity must have been read first, as Start does.
         goLockObj.transform.position = _entity.transform.position;
@@ -347,7 +347,7 @@ public class _BuildingUI
     {
         if (BubbleTip == null && createIfNot)
         {
-            var go = JDObject.Instantiate(JDResources.Load<GameObject>("pfb_BuildingTip"), _BuildingManager.Instance.TipRoot);
+            var go = JDBehaviour.Instantiate(JDResources.Load<GameObject>("pfb_BuildingTip"), _BuildingManager.Instance.TipRoot);
             BubbleTip = new _bubbleTipIcon(go.transform, _buildingItem);
             // Placed at the current TipsPos; a later SetBuildingBoxPos does not move an already
             // created tip.
@@ -389,7 +389,7 @@ public class _BuildingUI
 
         if (ResTip == null && createIfNot)
         {
-            var tf = JDObject.Instantiate(
+            var tf = JDBehaviour.Instantiate(
                 JDResources.Load<GameObject>("pfb_BuildingResTip" + BuildingType.ToString()), _BuildingManager.Instance.ResTipRoot).transform;
             tf.position = TipsPos;
 

@@ -82,7 +82,7 @@ public class _CoatingItem : ListItem
             // The exchange prompt only appears when 20,000,000 metal is owned; otherwise the click
             // does nothing.
             if (ItemHelper.IsCountEnough(
-                (int)ResType.ResMetalId, 20000000))
+                (int)ResType.Metal, 20000000))
             {
                 var tip = Alert.YesNo(Lang.Get("是否消耗{0}金属兑换钢铁堡垒(永久)", GLobal.NumFormatRes(20000000)));
                 tip.SetYesCallback(() =>

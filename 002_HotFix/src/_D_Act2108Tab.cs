@@ -69,7 +69,7 @@ public class _D_Top_2108Mission : DialogWithTabs
         // Any remind change for this activity rebuilds both tabs so the red points follow.
         this.AddEvent<int, bool>(EventCenter.Instance.RemindActivity, (aid, remind) =>
         {
-            if (aid == (int)ACTIVITY_ENUM.ACT_2108)
+            if (aid == ActivityID.CircularRuinsBattle)
             {
                 RefreshMissionList();
             }

@@ -157,7 +157,7 @@ public class _D_Top_BeNpcPlanetLord : Dialog
                 int i;
                 // Dark matter goes in slot 0 and every other type in slot 1, so with two
                 // non-dark-matter entries the later one overwrites the earlier.
-                if (resType == (int)ResType.R_DARKMATTER)
+                if (resType == (int)ResType.HeavyHydrogen)
                 {
                     i = 0;
                 }

@@ -537,13 +537,13 @@ public class _D_Top_Building : Dialog
 		var energy = config.need_energy;
 
 		if (crystal > 0)
-			_listViewCondition.AddItem<_buildingTabConditionItem>().InitRes((int) ResType.crystal, crystal);
+			_listViewCondition.AddItem<_buildingTabConditionItem>().InitRes((int) ResType.Crystal, crystal);
 
 		if (metal > 0)
-			_listViewCondition.AddItem<_buildingTabConditionItem>().InitRes((int) ResType.metal, metal);
+			_listViewCondition.AddItem<_buildingTabConditionItem>().InitRes((int) ResType.Metal, metal);
 
 		if (energy > 0)
-			_listViewCondition.AddItem<_buildingTabConditionItem>().InitRes((int) ResType.energy, energy);
+			_listViewCondition.AddItem<_buildingTabConditionItem>().InitRes((int) ResType.Energy, energy);
 
 		var gold = config.need_golditem;
 		if (gold > 0)

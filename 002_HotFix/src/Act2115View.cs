@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -103,7 +104,7 @@ internal class _Act2115ShopItem : ListItem
             if(cfg == null)
                 return;
 
-            List<P_Item> list = GlobalUtils.ParseItem(cfg.items);
+            List<P_Item> list = GlobalUtils.ParseItem(cfg.items).ToList();
             P_Item showItem = list[0];
             DialogManager.Show<_D_ItemTip>().OnShow(showItem.id, showItem.count, _btnItemDetail.transform.position);
         });

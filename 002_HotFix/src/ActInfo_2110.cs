@@ -28,7 +28,7 @@ public class ActInfo_2110 : ActivityInfo
     public override bool OnInited()
     {
         // When the server pushes a boss appearance, a dialog opens.
-        EventCenter.Instance.AddPushListener((int)Pb.PUSH_ENUMS.PUSH_ACT_2110_BOSS_APPEAR, (opcode, data) =>
+        EventCenter.Instance.AddPushListener(OpcodePush.ACT_2110_BOSS_APPEAR, (opcode, data) =>
         {
             DialogManager.Show<_D_Top_2110BossAppear>();
         });

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using static ActInfo_2081;
 
 [Serializable]
 public class P_Battle

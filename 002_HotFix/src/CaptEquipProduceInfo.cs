@@ -45,6 +45,11 @@ public class CaptEquipProduceInfo : ProduceTeamInfo
         return "cdrEquipBuildFinishNow";
     }
 
+    protected override string GetIncreaseTeamFunctionName()
+    {
+        return "promoteCdrEquipTeamByGold";
+    }
+
     protected override string GetRefreshFunctionName()
     {
         return "getCdrEquipmentOnBuilding";

@@ -138,7 +138,7 @@ public class DataFuncAttr
     {
         switch (state)
         {
-            case StationMatrixReformType.Upgrade:
+            case StationMatrixReformType.Reform:
                 return GetAttrByName(particleMReform);
             case StationMatrixReformType.Persist:
                 return GetAttrByName(particleMPerpetuate);

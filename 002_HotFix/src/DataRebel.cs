@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static Cfg;
 
 /// <summary>
 /// Indexes rebel stage config by mid and builds row, constellation, boss and reward lookups; every
@@ -350,7 +351,7 @@ public class DataRebel
         }
         else
         {
-            return Item.GetItemIcon(rewardId);
+            return Cfg.Item.GetItemIcon(rewardId);
         }
     }
 
@@ -371,7 +372,7 @@ public class DataRebel
         }
         else
         {
-            return Item.GetItemQua(rewardId);
+            return Cfg.Item.GetItemQua(rewardId);
         }
     }
 

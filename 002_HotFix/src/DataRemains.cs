@@ -74,7 +74,7 @@ public class DataRemains
                 {
                     _attrRemains.Add(mtid);
                 }
-                else if (conditionType == (int) Action.StageOver)
+                else if (conditionType == RemainsActionCondition.StageOver)
                 {
                     _chooseRemains.Add(mtid);
                 }
@@ -100,12 +100,12 @@ public class DataRemains
             }
 
             var pool = this._displayPools[i];
-            if (pool.type == (int) RemainShopType.Draw && pool.id < DrawIdMin)
+            if (pool.type == (int) InfoType.CastleDraw && pool.id < DrawIdMin)
             {
                 DrawIdMin = pool.id;
             }
 
-            if (pool.type == (int) RemainShopType.Shop && pool.id < ShopIdMin)
+            if (pool.type == (int) InfoType.CastleShop && pool.id < ShopIdMin)
             {
                 ShopIdMin = pool.id;
             }
@@ -116,7 +116,7 @@ public class DataRemains
                 int type;
                 int mtid;
 
-                if (pool.type == (int) RemainShopType.Shop)
+                if (pool.type == (int) InfoType.CastleShop)
                 {
                     // Shop entries are "type|unlockLv", e.g. "58|3" maps mtid 30058 to unlock
                     // level 3; other pools list bare types.
@@ -276,7 +276,7 @@ public class DataRemains
     {
         var tactic = this.GetData(mtid, lv);
         // Cumulative actions are recognised by a "type|" prefix on the action string.
-        return tactic.action.StartsWith(((int) Action.Cumulative) + "|");
+        return tactic.action.StartsWith(RemainsAction.CUMULATIVE_REWARD + "|");
     }
 
     // 计算得到预览的值(addLv表示增加几级)

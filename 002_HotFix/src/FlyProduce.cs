@@ -182,6 +182,8 @@ public class TechProduceInfo : ProduceTeamInfo
 	}
 	protected override string GetSpeedupFunctionName() { return "techProFinishNow"; }
 
+	protected override string GetIncreaseTeamFunctionName() { return "promoteTechTeamByGold"; }
+
 	protected override string GetRefreshFunctionName() { return "getTechFactoryInfo"; }
 
 	public void Produce(int tid, Action callback)

@@ -12,4 +12,6 @@ public enum GiftType
     Pay2 = 12,
     Pay3 = 13,
     Pay4 = 14,
+    MonthCard = 15,
+    RandomItems = 16,
 }

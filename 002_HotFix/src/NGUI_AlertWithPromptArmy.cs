@@ -65,7 +65,7 @@ public static class _AlertWithPrompt
 
 	/*------------------设置Yes或No------------------*/
 	//YesNo
-	public static _AlertYesNoWithPrompt YesNo(string msg,float price = 0,bool prompt = true,int align = 0)
+	public static _AlertYesNoWithPrompt YesNo(string msg,float price = 0,bool prompt = true,int align = 0,bool onlyYes = false)
 	{
 		var item = UnityEngine.Object.Instantiate(JDResources.Load<UnityEngine.GameObject>("AlertYesNoWithPrompt")) as UnityEngine.GameObject;
 		if (item.GetBehaviour<_AlertYesNoWithPrompt>() == null)
@@ -97,6 +97,7 @@ public static class _AlertWithPrompt
 			{
 				ret.SetPrompt(price, prompt);
 			}
+			if (onlyYes) ret._btnNo.gameObject.SetActive(false);
 		}
 		SetRootForParent(item.transform);
 		return ret;

@@ -292,6 +292,8 @@ public static class OpcodePush
 
     public const int ACT_2118_RECHARGE = 2667;
 
+    public const int PUSH_EVENT_NPC_CHANGE = 2668; // number chosen: next free
+
     /// <summary>
     /// Codes for world-map events. Some use the 10001 to 10003 range, while others share the 20xx
     /// range with the outer list, so a value must be unique across both classes.

@@ -687,4 +687,5 @@ public class RemainsAction
 public class RemainsActionCondition
 {
     public const int ChooseAndUse = 9;
+    public const int StageOver = 10; // value chosen: next free
 }

@@ -6,7 +6,7 @@ public static class SdkHelper
     /// <summary>
     /// Builds the payment record from the current player and server; role_vip is always sent as 0.
     /// </summary>
-    public static P_PaymentSendData CreatePayData(string orderId, string prodectId, string productName, float price, int buyCount)
+    public static P_PaymentSendData CreatePayData(string orderId, string prodectId, string productName, float price, int buyCount = 1)
     {
         var sendData = new P_PaymentSendData()
         {

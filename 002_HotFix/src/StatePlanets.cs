@@ -197,7 +197,7 @@ public class _StatePlanets : TabViewBase
         _planetList = new List<P_StatePlanet>();
         _noneLog = transform.Find("NoneLog").gameObject;
 
-        EventCenter.Instance.AddPushListener((int)PUSH_EVENT.PUSH_EVENT_NPC_CHANGE, (code, pid) =>
+        EventCenter.Instance.AddPushListener(OpcodePush.PUSH_EVENT_NPC_CHANGE, (code, pid) =>
         {
             if (!gameObject.activeSelf) return;
             // Pushes are ignored while the tab is hidden or when the changed planet is not one of

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using static ActInfo_2081;
 
 public class _Act2081ExchangeItem : ListItem
 {

@@ -1,6 +1,7 @@
 
 using UnityEngine;
 using UnityEngine.UI;
+using static ActInfo_2081;
 
 public class _Act2081MissionItem : ListItem
 {

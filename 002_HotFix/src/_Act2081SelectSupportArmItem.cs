@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using static ActInfo_2081;
 
 /// <summary>
 /// Plain wrapper around a transform, not a list item, so the caller creates and refreshes it.

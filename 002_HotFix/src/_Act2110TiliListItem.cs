@@ -16,7 +16,7 @@ internal class _Act2110TiliListItem : ListItem
     private Button _btnBuyByGold;
     private Button _btnBuyByRMB;
     private Button _btnBuyLimit;
-    private readonly int _actId = (int)ActIdCls.Activity2110;
+    private readonly int _actId = ActivityID.LyraBattle;
 
     private JDText _textCostGold;
     private JDText _textCostRMB;
@@ -78,7 +78,7 @@ internal class _Act2110TiliListItem : ListItem
         if (_itemInfo.count > 0)
         {
             int type = (int)CurrencyType.ActExpendGold2110;
-            long curCount = Uinfo.Instance.Prompt.GetValue(type);
+            var curCount = Uinfo.Instance.Prompt.GetValue(type);
 
             int price = _costGold;
             var alert = Alert.YesNo(string.Format(Lang.Get("确定花费{0}氪晶购买{1}×{2}吗？"), price, Cfg.Item.GetItemName(_itemInfo.id), _itemInfo.count));

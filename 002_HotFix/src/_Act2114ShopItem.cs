@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,7 +46,7 @@ internal class _Act2114ShopItem : ListItem
 
             // Only the first parsed item is shown or tipped; an entry whose items field parses to
             // nothing would throw here.
-            List<P_Item> list = GlobalUtils.ParseItem(cfg.items);
+            List<P_Item> list = GlobalUtils.ParseItem(cfg.items).ToList();
             P_Item showItem = list[0];
             DialogManager.Show<_D_ItemTip>().OnShow(showItem.id, showItem.count, _btnItemDetail.transform.position);
         });

@@ -1,9 +1,9 @@
 /// <summary>
-/// State of a 2112 repair team, as the server sends it (values in the order the dialog handles them).
+/// A 2112 team: waiting, out on its task, or finished.
 /// </summary>
 public enum Act2112TeamStatus
 {
-    Busy,
     Wait,
+    Busy,
     Finish,
 }

@@ -1,12 +1,12 @@
 /// <summary>
-/// Captain skill types of cfg_captain_skill: 5 attribute skills carry buffs, 4 is the break-train
-/// skill (BreakTrainSkillType), 3 counts as unlocked on sample cards; 1 and 2 chosen for the rest.
+/// cfg_captain_skill.type.
 /// </summary>
 public enum CaptainSkillType
 {
-    BattleSkill = 1,
-    PassiveSkill = 2,
-    TalentSkill = 3,
-    PassiveSkill2 = 4,
-    AttributeSkill = 5,
+    AttributeSkill = 1, //属性技
+    TalentSkill = 2, //天赋技
+    BattleSkill = 3, //战斗技
+    PassiveSkill = 4, //被动技
+    PassiveSkill2 = 5,
+    Metal = 6,
 }

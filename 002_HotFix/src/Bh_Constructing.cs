@@ -3,6 +3,6 @@
 /// </summary>
 public enum Bh_Constructing
 {
-    // Its main-base position sits beside 1010/2010/3010 (the same building on the other bases) in _BuildingEntry.SetShowAdapt.
+    // The command center (BuildingTypes.CommandCenter): its coating entry and its place beside 1010/2010/3010 in _BuildingEntry.SetShowAdapt.
     Barrack = 10,
 }

@@ -800,6 +800,7 @@ public static class ItemId
     public const int CombatAgent = 70091;
     public const int CombatCrystal = 70092;
     public const int CombatGem = 70093;
+    public const int VlvinaFile = 70094;
 
     public static int DepartmentPass = 70079;
     public static int DepartmentBadge = 70080;

@@ -210,14 +210,14 @@ public class _D_BIAttackTask : IntelligenceShipBasePage
                 var pos = WorldPositionCul.PlanetId_to_WorldPosV2(playerCoord[0]);
                 var pos2 = WorldPositionCul.PlanetId_to_WorldPosV2(playerCoord[1]);
                 _desc.text = Lang.Get("·{0}已于{1}<Color=#FFCC00>[{2},{3}]</Color>和<Color=#FFCC00>[{4},{5}]</Color>出现，请于60分钟内攻击；\n·{6}{7}", monster.name,
-                                      Cfg.CastleName.GetAreaName(WorldPositionCul.GetAreaIndex(pos)), pos.x, pos.y, pos2.x, pos2.y, monster.name,
+                                      Cfg.CastleName.GetAreaName(WorldPositionCul.GetAreaIndex(pos.x, pos.y)), pos.x, pos.y, pos2.x, pos2.y, monster.name,
                                       hint);
             }
             else
             {
                 var pos = WorldPositionCul.PlanetId_to_WorldPosV2(playerCoord[0]);
                 _desc.text = Lang.Get("·{0}已于{1}<Color=#FFCC00>[{2},{3}]</Color>出现，请于60分钟内攻击；\n·{4}{5}", monster.name,
-                                      Cfg.CastleName.GetAreaName(WorldPositionCul.GetAreaIndex(pos)), pos.x, pos.y, monster.name,
+                                      Cfg.CastleName.GetAreaName(WorldPositionCul.GetAreaIndex(pos.x, pos.y)), pos.x, pos.y, monster.name,
                                       hint);
             }
             
@@ -282,7 +282,7 @@ public class _D_BIAttackTask : IntelligenceShipBasePage
         {
             _modelRoot.transform.DestroyChildren();
         }
-        var model = GameObject.Instantiate(path.Load<GameObject>(), _modelRoot.transform);
+        var model = GameObject.Instantiate(JDResources.Load<GameObject>(path), _modelRoot.transform);
         model.AddComponent<EffectOrderUtil>();
         model.GetComponent<EffectOrderUtil>().MeshType = MeshTypeFliter.SkinnedMeshRendererAndMeshRenderer;
         model.transform.localScale                     = Vector3.one * 10;

@@ -236,7 +236,7 @@ public class _D_BIExplorationMission : IntelligenceShipBasePage
         {
             _modelRoot.transform.DestroyChildren();
         }
-        var model = GameObject.Instantiate(path.Load<GameObject>(),_modelRoot.transform);
+        var model = GameObject.Instantiate(JDResources.Load<GameObject>(path),_modelRoot.transform);
         model.AddComponent<EffectOrderUtil>();
         model.GetComponent<EffectOrderUtil>().MeshType = MeshTypeFliter.SkinnedMeshRendererAndMeshRenderer;
         model.transform.localScale = Vector3.one * 10;

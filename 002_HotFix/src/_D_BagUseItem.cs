@@ -194,7 +194,7 @@ public class _D_BagUseItem : Dialog
             if (Cfg.Gilding.IsGildingMat(itemId))
             {
                 _textSpecialDetail.gameObject.SetActive(true);
-                _textSpecialDetail.text = Cfg.Gilding.GetSuitBuffDesc(itemId);
+                _textSpecialDetail.text = Cfg.Gilding.GetSuitBuffDesc(itemId, -1);
             }
             else
             {

@@ -269,7 +269,7 @@ public class _D_BaseTeleport : Dialog
 		foreach (var info in Singleton<ShipYardInfo>.Instance.GetTeamInfosByPos(GameRules.BaseTypeToBasePos(BaseType.MainBase)))
 		{
 			var stateType = WorldUtils.GetFleetStatu(Singleton<ShipYardInfo>.Instance.GetShipsByTeam(info.team_id));
-			if (stateType != (int) BattleStatusFilter.Free)
+			if (stateType != (int) ShipAtkState.Idle)
 			{
 				_mainBaseFleetBusy = true;
 				break;
@@ -279,7 +279,7 @@ public class _D_BaseTeleport : Dialog
 		foreach (var info in Singleton<ShipYardInfo>.Instance.GetTeamInfosByPos(GameRules.BaseTypeToBasePos(BaseType.DeadStar)))
 		{
 			var stateType = WorldUtils.GetFleetStatu(Singleton<ShipYardInfo>.Instance.GetShipsByTeam(info.team_id));
-			if (stateType != (int)BattleStatusFilter.Free)
+			if (stateType != (int)ShipAtkState.Idle)
 			{
 				_deadstarBaseFleetBusy = true;
 				break;

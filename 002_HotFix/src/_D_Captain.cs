@@ -636,7 +636,7 @@ public class _D_Captain : Dialog
         _lastLoadCid = cid;
         _lastLoadCatched = isCatched;
 
-        _captainStand.SetCaptainStand(cid, isCatched ? _catchedMat.Ref<Material>() : null);
+        _captainStand.SetCaptainStand(cid, isCatched ? transform.GetComponent<ObjectGroup>().Ref<Material>(_catchedMat) : null);
     }
 
     private void OnDragToRight()

@@ -161,12 +161,12 @@ public class _D_FissionStation:BuildingDialog
 
     public override int GetBuildingType()
     {
-        return (int)BaseDefend.Type.FissionStation;
+        return BuildingTypes.FissionSpaceStation;
     }
 
     public override int GetBuildingPos()
     {
-        return (int)BaseMapConfig.Pos.FissionStation;
+        return BuildingTypes.FissionSpaceStation;
     }
     /// <summary>
     /// Entry point; a finished event shows an alert and closes before any state is read.

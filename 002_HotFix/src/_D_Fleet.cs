@@ -264,7 +264,7 @@ public class _D_Fleet : DialogWithTabs
         SetFleetState();
         // The fleet info button appears only when the building at the Auth position is level 9 or
         // higher.
-        _btnSetFleetInfo.gameObject.SetActive(Singleton<BuildingInfo>.Instance.GetBuildingLv((int) BaseMapConfig.Pos.Auth) >= 9);
+        _btnSetFleetInfo.gameObject.SetActive(Singleton<BuildingInfo>.Instance.GetBuildingLv(BuildingTypes.CommandCenter) >= 9);
         // Makes SwitchTab rebuild even if the asked-for tab is already selected, so a reopened
         // dialog shows fresh data.
         _onShowRefresh = true;
@@ -344,7 +344,7 @@ public class _D_Fleet : DialogWithTabs
                 else
                 {
                     var state = WorldUtils.GetFleetStatu(ships);
-                    if (state == (int) ShipAtkState.NoArmy)//舰队没有兵
+                    if (state == (int) ShipAtkState.Idle)//舰队没有兵
                     {
                         Busy[i].SetActive(false);
                         Idle[i].SetActive(true);

@@ -77,7 +77,7 @@ public class _D_GiftList : Dialog
         _itemName.text = Cfg.Gift.GetName(id);
         // Random gifts list their possible rewards, taken from the manager, not the gift's own
         // items.
-        if (Cfg.Gift.GetGiftData(id).type == GiftType.Rondom)
+        if (Cfg.Gift.GetGiftData(id).type == (int)GiftType.RandomItems)
         {
             _itemList = Singleton<GiftManager>.Instance.GetRandomGiftRewards(id);
         }

@@ -78,7 +78,7 @@ public class _D_RobotFactory : BuildingDialog
         {
             // The shop prompt only opens when neither recruit item is held and the VIP 5 gift has
             // not been bought.
-            if (Singleton<BagInfo>.Instance.GetItemCount((int)ItemId.Recruit1) <= 0 && Singleton<BagInfo>.Instance.GetItemCount((int)ItemId.Recruit2) <= 0)
+            if (Singleton<BagInfo>.Instance.GetItemCount((int)ItemId.RecruitSpeedUp) <= 0 && Singleton<BagInfo>.Instance.GetItemCount((int)ItemId.SeniorRecruitSpeedUp) <= 0)
             {
                 var giftid = Singleton<GiftManager>.Instance.GetGiftByVipLevel(Viplv);
                 if (!Singleton<GiftManager>.Instance.HasVipGiftByLv(Viplv))
@@ -108,13 +108,13 @@ public class _D_RobotFactory : BuildingDialog
                 {
                     // Buff item 1002 is tried first, and item 1001 is used when 1002 is not for
                     // sale.
-                    if (Singleton<VipShopInfo>.Instance.GetSellInfo((int)ItemId.System_buff_1002, 0) != null)
+                    if (Singleton<VipShopInfo>.Instance.GetSellInfo((int)ItemId.ServBuff_SeniorRecruitSpeedUp, 0) != null)
                     {
-                        DialogManager.Show<_D_Mall>().OnShow(_D_Mall.Id_Shop, (int)ItemId.System_buff_1002);
+                        DialogManager.Show<_D_Mall>().OnShow(_D_Mall.Id_Shop, (int)ItemId.ServBuff_SeniorRecruitSpeedUp);
                     }
-                    else if (Singleton<VipShopInfo>.Instance.GetSellInfo((int)ItemId.System_buff_1001, 0) != null)
+                    else if (Singleton<VipShopInfo>.Instance.GetSellInfo((int)ItemId.ServBuff_RecruitSpeedUp, 0) != null)
                     {
-                        DialogManager.Show<_D_Mall>().OnShow(_D_Mall.Id_Shop, (int)ItemId.System_buff_1001);
+                        DialogManager.Show<_D_Mall>().OnShow(_D_Mall.Id_Shop, (int)ItemId.ServBuff_RecruitSpeedUp);
                     }
                     else
                     {
@@ -273,7 +273,7 @@ public class _D_RobotFactory : BuildingDialog
         _curBuildingPos = buildingPos;
         // Position 3022 is only available during an active season. Outside a season the dialog
         // closes right after opening.
-        helpType = buildingPos == 3022 ? HelpType.Phantom : HelpType.Camp;
+        helpType = buildingPos == 3022 ? HelpType.SeasonCamp : HelpType.Camp;
         if (buildingPos == 3022 && !Singleton<ServerStateList>.Instance.SeasonActive)
         {
             Alert.Ok(Lang.Get("{0}参与赛季匹配后开放", Cfg.Building.GetBuildingName(buildingPos)));

@@ -188,7 +188,7 @@ public class _D_Top_ChipBreak : Dialog
             else
             {
                 var alert = _AlertWithPrompt.YesNo(Lang.Get("拆解后所选芯片将会消失，是否确定拆解"),
-                    showPrompt: hasNoLongerShow);
+                    prompt: hasNoLongerShow);
                 alert.SetYesCallbackWithPrompt(() =>
                 {
                     // The checkbox choice is saved before the break is attempted, so it is kept

@@ -38,4 +38,5 @@ public enum BaseType
     Union,
     Wormhole,
     statedef,
+    Red,
 }

@@ -206,7 +206,7 @@ public class DataFleetChip
             return string.Format("[{0}]{1}", nextData.name, Lang.Get(nextData.desc, list.ToArray()));
     }
 
-    public string GetChipName(int chipId, int lv, bool showLV = true)
+    public string GetChipName(int chipId, int lv = 0, bool showLV = true)
     {
         // Level 0 shows the bare name; otherwise the name gains a suffix, e.g. level 3 gives "Name
         // +3".

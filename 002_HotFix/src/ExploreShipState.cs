@@ -9,4 +9,5 @@ public enum ExploreShipState
     Collecting,
     Exploring,
     Repairing,
+    Lock,
 }

@@ -15,6 +15,11 @@ public static class GlobalUtils
 
     private const int Kilo    = 1000;//1000
 
+    public static string Fmt(this string format, params object[] args)
+    {
+        return string.Format(format, args);
+    }
+
     /// <summary>
     /// Input is comma-separated entries of "id|count[|extra[|extra2]]"; null or empty gives an
     /// empty array, and a non-numeric field throws from Convert.ToInt32.

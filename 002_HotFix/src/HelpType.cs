@@ -259,4 +259,8 @@ public enum HelpType
     /// Highest value so far; the next free topic after it is 129.
     /// </summary>
     Act2118 = 128,
+    //机甲战赛季提示
+    MachineWarSeasonTips = 129,
+    //机甲战
+    MachineWarSystem = 130,
 }

@@ -1357,7 +1357,7 @@ public static class ItemHelper
         return item.Get(itemId, param2);
     }
 
-    public static void ShowTip(int itemid, int count, Transform transform, int extraId = -1, bool beneath = true)
+    public static void ShowTip(int itemid, int count = 0, Transform transform = null, int extraId = -1, bool beneath = true)
     {
         // Radar tips use extraId as the radar reference, not count.
         if (itemid == 300)

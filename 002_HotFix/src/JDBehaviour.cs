@@ -105,6 +105,14 @@ public abstract class JDBehaviour
         return gameObject.GetComponentInChildren<T>();
     }
 
+    /// <summary>
+    /// 按路径查找 trans 下的节点或组件；logMissing 为 true 时找不到会输出警告
+    /// </summary>
+    protected static T Find<T>(Transform trans, string path, bool logMissing = true) where T : Object
+    {
+        return trans.Find<T>(path, logMissing);
+    }
+
     public static T Instantiate<T>(T original) where T : Object
     {
         return Object.Instantiate(original);

@@ -43,6 +43,11 @@ public abstract class BindTransform
         this.transform = trans;
     }
 
+    protected static T Find<T>(Transform trans, string path, bool logMissing = true) where T : Object
+    {
+        return trans.Find<T>(path, logMissing);
+    }
+
     /// <summary>
     /// 设置显隐，兼容性处理
     /// </summary>

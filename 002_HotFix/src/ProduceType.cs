@@ -8,8 +8,10 @@ public enum ProduceType {
     Soldier      = 1   , //兵营(兵员)
     Mat          = 2   , //材料工厂(材料)
     Tech         = 3   , //科技中心(科技)
+    Mat2         = 4   , //材料
     CaptEquip    = 5   , //船长装备工厂
     ShipReform   = 6   , //改造部件
+    PolymerRobot = 7   , //机器人工厂(聚合机器人)，工厂产物的最后一项
     /// <summary>
     /// Values from 100 are a separate band from the factory types above.
     /// </summary>

@@ -9,9 +9,9 @@ public static class UguiExtension
 {
     /// <summary>
     /// 按路径查找子节点，返回节点本身(GameObject/Transform)或其上的组件；
-    /// logMissing 为 true 时找不到会输出警告
+    /// isLanguageText 为 true 时找不到会输出警告
     /// </summary>
-    public static T Find<T>(this Transform transform, string path, bool logMissing = false) where T : Object
+    public static T Find<T>(this Transform transform, string path, bool isLanguageText = false) where T : Object
     {
         Transform child = transform.Find(path);
         T result = null;
@@ -30,7 +30,7 @@ public static class UguiExtension
                 result = child.GetComponent(typeof(T)) as T;
             }
         }
-        if (logMissing)
+        if (isLanguageText)
         {
             OutputCallStack.IsNotNull(result, "{0} can't find {1} at {2}", transform.name, typeof(T).Name, path);
         }

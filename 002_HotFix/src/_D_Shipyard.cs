@@ -67,7 +67,7 @@ public class _D_Shipyard : BuildingDialog
         return _curBuildingPos;
     }
 
-    public void OnShow(int buildingPos, int tabIndex)
+    public void OnShow(int buildingPos, int tabIndex = -1)
     {
         // SetTab runs before SwitchTab so the defence button's visibility is set before a tab is
         // chosen.

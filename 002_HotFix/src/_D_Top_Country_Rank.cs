@@ -112,7 +112,7 @@ public class _D_Top_Country_Rank : DialogWithTabs {
             if (list[x] == RewardState.Claimed) {
                 result = x;
                 if (x + 1 < list.Count) {
-                    if (list[x + 1] == RewardState.NotGet)
+                    if (list[x + 1] == RewardState.NotReach)
                         return x + 1;
                 }
             }

@@ -112,7 +112,7 @@ public class _D_Top_Research : Dialog
             int needCount = item.Count;
             // Ids up to 3 are read as resources, including the well amount. Everything else is
             // counted from the bag.
-            int count = itemId <= 3 ? Singleton<ResInfo>.Instance.GetResNumWithWell((ResType)itemId) : Singleton<BagInfo>.Instance.GetItemCount(itemId);
+            long count = itemId <= 3 ? Singleton<ResInfo>.Instance.GetResNumWithWell((ResType)itemId) : Singleton<BagInfo>.Instance.GetItemCount(itemId);
             if (count < needCount)
             {
                 if (DataItem.IsRes(itemId))

@@ -1,3 +1,4 @@
+using UnityEngine.UI;
 using System.Collections.Generic;
 
 /// <summary>

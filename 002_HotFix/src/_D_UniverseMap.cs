@@ -571,7 +571,7 @@ public class _D_UniverseMap : Dialog
             }
             _point.gameObject.SetActive(false);
             _lock.gameObject.SetActive(false);
-            _name.text = CastleName.GetAreaName(index);
+            _name.text = Cfg.CastleName.GetAreaName(index);
             // Closed areas (showing the unknown-area label) ignore taps, and the event area
             // ignores taps while its activity is not running.
             _button.onClick.AddListener(() =>
@@ -581,7 +581,7 @@ public class _D_UniverseMap : Dialog
                     return;
                 }
                 //处理活动环形废墟争夺战
-                if (Activity2108.WorldPos == index)
+                if (Cfg.Activity2108.WorldPos == index)
                 {
                     var activity2108 = ActInfo_2108.Instance;
                     if (activity2108 == null || activity2108.IsDuration() == false)
@@ -596,7 +596,7 @@ public class _D_UniverseMap : Dialog
 
             // The event area starts highlighted, and ShutDown skips any item that has a time text,
             // so that area stays lit.
-            if (index == Activity2108.WorldPos)
+            if (index == Cfg.Activity2108.WorldPos)
             {
                 LigthOn();
             }
@@ -609,7 +609,7 @@ public class _D_UniverseMap : Dialog
         public void LigthOn()
         {
             //2108区域特殊处理
-            if (Activity2108.WorldPos == _index)
+            if (Cfg.Activity2108.WorldPos == _index)
             {
                 _highLight.color = _act2108AreaColor;
             }

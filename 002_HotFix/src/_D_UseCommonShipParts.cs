@@ -135,7 +135,7 @@ public class _D_UseCommonShipParts : Dialog
             _itemUseNum = Mathf.Min(defaultUseNum, _oneUseMaxNum);
             return;
         }
-        if (!Item.SelectItemType(_itemId, true))
+        if (!Cfg.Item.SelectItemType(_itemId, true))
         {
             _itemUseNum = 1;
             return;
@@ -183,7 +183,7 @@ public class _D_UseCommonShipParts : Dialog
         _textName.text = Cfg.Item.GetItemName(itemId);
         _textDesc.text = Cfg.Item.GetItemDesc(itemId);
         _textTotalCount.text = $"x{GLobal.NumFormat_2(haveCount)}";
-        var qua = Item.GetItemQua(itemId);
+        var qua = Cfg.Item.GetItemQua(itemId);
         _quaImg.color = _ColorConfig.GetQuaColorHSV(qua);
     }
 

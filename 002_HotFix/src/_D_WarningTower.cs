@@ -28,12 +28,12 @@ public class _D_WarningTower : BuildingDialog
         helpType = HelpType.WarningTower;
 		// Creation resets the static position to the tower build type; OnShow overwrites it with
 		// the passed position.
-		_curBuildingPos = (int) BuildType.WarningTower;
+		_curBuildingPos = (int) BuildingType.BUILDING_WARNING_TOWER;
     }
 
     public override int GetBuildingType()// 预警高塔只有一种
     {
-        return (int)BuildType.WarningTower;
+        return (int) BuildingType.BUILDING_WARNING_TOWER;
     }
 
     public override int GetBuildingPos()// 预警高塔只有一种

@@ -48,12 +48,12 @@ public class _D_Workshop : BuildingDialog
 
     public override int GetBuildingType()
     {
-        return (int) BuildType.War_Ind;
+        return (int) BuildingType.Workshop;
     }
 
     public override int GetBuildingPos()
     {
-        return (int)BuildType.War_Ind;
+        return (int)BuildingType.Workshop;
     }
 
     public void OnShow(int tab = -1)
@@ -99,11 +99,11 @@ public class _D_Workshop : BuildingDialog
     {
         if(tabIndex == 0)
         {
-            (TabHelper.SwitchTab(0) as _WorkshopTab3).OnShow((int) BuildType.War_Ind, false);
+            (TabHelper.SwitchTab(0) as _WorkshopTab3).OnShow((int) BuildingType.Workshop, false);
         }
         else if (tabIndex == 1)
         {
-            (TabHelper.SwitchTab(1) as _WorkshopTab4).OnShow((int)BuildType.War_Ind, false);
+            (TabHelper.SwitchTab(1) as _WorkshopTab4).OnShow((int)BuildingType.Workshop, false);
         }
         else
         {

@@ -1,3 +1,4 @@
+using UnityEngine.UI;
 using UnityEngine;
 
 public class _OutpostDefenceTeamItem : ListItem

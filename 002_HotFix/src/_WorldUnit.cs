@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using msg.proto.SmallStarActivity;
 
 /// <summary>
 /// One pooled map object: frame prefab plus planet model, with its effects, UI, pirate animation

@@ -400,7 +400,7 @@ public class _bubbleTipIcon
 
 		var shop = Uinfo.Instance.ShipShop;
 		var special = Uinfo.Instance.SpecialShip;
-		if (Cfg.Building.GetBaseTypeByPos(pos) == BuildingBaseType.Red)
+		if (Cfg.Building.GetBaseTypeByPos(pos) == BaseType.Red)
 		{
 			if (shop.HaveRedPoint(pos) || special.IsAvailable(pos) || Singleton<LuckDrawInfo>.Instance.IsRemind)
 			{

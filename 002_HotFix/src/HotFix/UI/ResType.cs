@@ -14,5 +14,7 @@ namespace HotFix.UI
         WellMetal = 5,
         WellCrystal = 6,
         WellEnergy = 7,
+        Plan = 8, //图纸
+        Krypton = 10, //氪晶
     }
 }

@@ -1,8 +1,8 @@
 /// <summary>
-/// 建筑 (building type and its home position): Barrack is the main base, 10, whose other bases sit
-/// at 1010, 2010 and 3010.
+/// Building types read by the building popups.
 /// </summary>
 public enum Bh_Constructing
 {
+    // Its main-base position sits beside 1010/2010/3010 (the same building on the other bases) in _BuildingEntry.SetShowAdapt.
     Barrack = 10,
 }

@@ -636,7 +636,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
         EventCenter.Instance.FissionShopUpdate.Broadcast();
     }
 
-    public P_FissionStationBaseInfo HandleShopItem(int deviceId, int count)
+    public P_FissionStationBaseInfo HandleShopItem(int deviceId, int count = 1)
     {
         var dData = Cfg.FissionShop.GetData(deviceId);
         var item = new P_FissionStationBaseInfo()

@@ -642,7 +642,7 @@ public class _Battle
         return LitJson.JsonMapper.ToObject<P_Battle>(battleLog);
     }
 
-    public void Show(P_Battle battleLog, System.Action onFinish, bool watchDefSide = false)
+    public void Show(P_Battle battleLog, System.Action onFinish = null, bool watchDefSide = false)
     {
         _mid = battleLog.mid;
         _ownerUid = User.Uid;

@@ -241,7 +241,7 @@ public class _FemaleCaptPickDecode : JDBehaviour
 		// which suppresses the card.
 		if (!_drag)
 		{
-			DialogManager.Show<_D_CaptainCard>().OnShow(_cid, isInChapter: false);
+			DialogManager.Show<_D_CaptainCard>().OnShow(_cid, showSpShip: false);
 			Game.Instance.AudioManager.PlaySound(AudioType.context, 9, 1f, 0f);
 		}
 	}
@@ -482,7 +482,7 @@ public class _FemaleCaptPickDecode : JDBehaviour
 	{
 		// Clamped at 0 so the countdown never shows a negative time after end_ts has passed.
 		int time = (int)Mathf.Max(0f, _endTs - ts);
-		_time.text = Lang.Get("能量消失倒计时 {0}", GLobal.TimeFormat(time, format: false));
+		_time.text = Lang.Get("能量消失倒计时 {0}", GLobal.TimeFormat(time, toDay: false));
 	}
 
 	private void SetTopNotice()

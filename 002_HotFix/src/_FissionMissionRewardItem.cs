@@ -30,7 +30,7 @@ public class _FissionMissionRewardItem
 			// count label.
 			if (_id != 810)
 			{
-				DialogManager.Show<_D_ItemTip>().OnShow(_id, _count, _btnTip.transform.position, isShow: true);
+				DialogManager.Show<_D_ItemTip>().OnShow(_id, _count, _btnTip.transform.position, beneath: true);
 			}
 			else
 			{

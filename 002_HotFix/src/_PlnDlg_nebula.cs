@@ -21,7 +21,7 @@ public class _PlnDlg_nebula : _PlanetPage
     _StateFlag _state;
 
     // 结束时间
-    int _endTs;
+    long _endTs;
 
     public override void Init(GameObject obj, _D_Top_Star a)
     {

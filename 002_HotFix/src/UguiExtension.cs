@@ -9,47 +9,49 @@ public static class UguiExtension
 {
     /// <summary>
     /// 按路径查找子节点，返回节点本身(GameObject/Transform)或其上的组件；
-    /// isLanguageText 为 true 时找不到会输出警告
+    /// isRecursively 为 true 时直接路径找不到会到所有子孙节点下再找
     /// </summary>
-    public static T Find<T>(this Transform transform, string path, bool isLanguageText = false) where T : Object
+    public static T Find<T>(this Transform transform, string path, bool isRecursively = false) where T : Object
     {
-        Transform child = transform.Find(path);
-        T result = null;
-        if (child != null)
+        Transform child = isRecursively ? FindRecursively(transform, path) : transform.Find(path);
+        if (child == null)
         {
-            if (typeof(T) == typeof(GameObject))
-            {
-                result = child.gameObject as T;
-            }
-            else if (typeof(T) == typeof(Transform))
-            {
-                result = child as T;
-            }
-            else
-            {
-                result = child.GetComponent(typeof(T)) as T;
-            }
+            return null;
         }
-        if (isLanguageText)
+        if (typeof(T) == typeof(GameObject))
         {
-            OutputCallStack.IsNotNull(result, "{0} can't find {1} at {2}", transform.name, typeof(T).Name, path);
+            return child.gameObject as T;
         }
-        return result;
+        if (typeof(T) == typeof(Transform))
+        {
+            return child as T;
+        }
+        return child.GetComponent(typeof(T)) as T;
     }
 
-    public static Button FindButton(this Transform transform, string path, bool logMissing = false)
+    static Transform FindRecursively(Transform transform, string path)
     {
-        return Find<Button>(transform, path, logMissing);
+        Transform found = transform.Find(path);
+        for (int i = 0; found == null && i < transform.childCount; i++)
+        {
+            found = FindRecursively(transform.GetChild(i), path);
+        }
+        return found;
     }
 
-    public static Text FindText(this Transform transform, string path, bool logMissing = false)
+    public static Button FindButton(this Transform transform, string path, bool isRecursively = false)
     {
-        return Find<Text>(transform, path, logMissing);
+        return Find<Button>(transform, path, isRecursively);
     }
 
-    public static Image FindImage(this Transform transform, string path, bool logMissing = false)
+    public static Text FindText(this Transform transform, string path, bool isRecursively = false)
     {
-        return Find<Image>(transform, path, logMissing);
+        return Find<Text>(transform, path, isRecursively);
+    }
+
+    public static Image FindImage(this Transform transform, string path, bool isRecursively = false)
+    {
+        return Find<Image>(transform, path, isRecursively);
     }
 
     /// <summary>

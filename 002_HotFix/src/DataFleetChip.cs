@@ -126,7 +126,7 @@ public class DataFleetChip
         return null;
     }
 
-    public string GetChipAttributeDesc(int attrId, int lv, bool isBaseOrHideAttri = false)
+    public string GetChipAttributeDesc(int attrId, int lv = 1, bool isBaseOrHideAttri = false)
     {
         cfg_team_chip_attribute data = GetChipAttributeData(attrId, lv);
         // Base or hidden attributes skip the name prefix and the value colouring.

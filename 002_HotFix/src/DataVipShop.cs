@@ -200,7 +200,7 @@ public class DataVipShop
         return false;
     }
 
-    public int GetIntimacy(int id, int type)
+    public int GetIntimacy(int id, int type = 4)
     {
         var data = GetData(id);
         if (data != null)

@@ -87,7 +87,7 @@ public static class FissionUtils
         {
             // finishCall is queued after everything else, so it runs once all animations have
             // ended.
-            _manager.AddState(new CallbackState().Init(finishCall));
+            _manager.AddState((CallbackState)new CallbackState().Init(finishCall));
         }
 
         // When the dialog is not open, the queue is cleared and null is returned. The finish

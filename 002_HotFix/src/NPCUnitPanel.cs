@@ -109,7 +109,7 @@ public class NPCUnitPanel : UnitPanel
                 planetUIObj.transform.localPosition = new Vector3(-11f, 18f, 0f);
             }
             _rottenPlanetFlag.SetActive(active: true);
-            _rottenPlanetFlag.SetState(_planetInfo.corrosion_castle_state, force: false, default(Color), 22);
+            _rottenPlanetFlag.SetState(_planetInfo.corrosion_castle_state, showLeagueName: false, default(Color), 22);
         }
         else if (planetType == PlanetType.CircularRuins)
         {

@@ -23,7 +23,7 @@ public class G_MoveToBuilding : GuideFlow
     protected override void Start()
     {
         _GameSceneManager vInst = _GameSceneManager.Instance;
-        string sceceName = GameRules.BaseTypeToSceneName(Building.GetBaseTypeByPos(_building_pos));
+        string sceceName = GameRules.BaseTypeToSceneName(Cfg.Building.GetBaseTypeByPos(_building_pos));
         if (vInst.CurrentScene.Name != sceceName)
         {
             // The scene is switched first, so the camera move runs in the scene that contains the

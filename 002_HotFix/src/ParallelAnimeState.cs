@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class ParallelAnimeState : IStateCore
 {
     private List<IStateCore> _list   = new List<IStateCore>();
-    private UpdateStatus     _status = UpdateStatus.None;
+    private UpdateStatus     _status = UpdateStatus.BeforeStart;
 
     public string Name { get; }
 
@@ -17,7 +17,7 @@ public class ParallelAnimeState : IStateCore
 
     public void OnEnter()
     {
-        if (_status == UpdateStatus.None)
+        if (_status == UpdateStatus.BeforeStart)
         {
             _status = UpdateStatus.Playing;
         }
@@ -49,7 +49,7 @@ public class ParallelAnimeState : IStateCore
         for (int i = 0, size = _list.Count; i < size; i++)
         {
             IStateCore state = _list[i];
-            if (state.GetStatus() == UpdateStatus.None)
+            if (state.GetStatus() == UpdateStatus.BeforeStart)
             {
                 state.OnEnter();
             }
@@ -81,7 +81,7 @@ public class ParallelAnimeState : IStateCore
         {
             IStateCore state     = _list[i];
             var        stateType = state.GetStatus();
-            if (stateType != UpdateStatus.End && stateType != UpdateStatus.None)
+            if (stateType != UpdateStatus.End && stateType != UpdateStatus.BeforeStart)
             {
                 state.OnLeave();
             }

@@ -29,7 +29,7 @@ public class ParticleMReformItem : JDBehaviour
     {
         _info = info;
 
-        ItemForShow item = ItemForShow.Create(itemId: _info.itemid, count: 1,idx:_info.id);
+        ItemForShow item = ItemForShow.Create(itemid: _info.itemid, count: 1,extra:_info.id);
         _particleMName.text = item.GetName();
 
         //展示界面采用特定的icon

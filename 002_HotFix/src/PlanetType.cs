@@ -92,4 +92,6 @@ public enum PlanetType
     Act2108Boss = 0x4d,//boss:2108
     Act2110Boss = 0x4e,//海盗母舰2110反击战,boss
     RebelAutonomousMech = 0x4f,//复苏机器人
+    LAND_TYPE_ACT_218 = 218, // 活动地块 218 to 225, values by their names
+    LAND_TYPE_ACT_225 = 225,
 }

@@ -7,7 +7,7 @@ public class SequenceAnimeState : IStateCore
 {
     private int              _index  = 0;
     private List<IStateCore> _list   = new List<IStateCore>();
-    private UpdateStatus     _status = UpdateStatus.None;
+    private UpdateStatus     _status = UpdateStatus.BeforeStart;
 
     public string Name { get; }
 
@@ -18,7 +18,7 @@ public class SequenceAnimeState : IStateCore
 
     public void OnEnter()
     {
-        if (_status == UpdateStatus.None)
+        if (_status == UpdateStatus.BeforeStart)
         {
             _status = UpdateStatus.Playing;
         }
@@ -46,7 +46,7 @@ public class SequenceAnimeState : IStateCore
         }
 
         IStateCore state = _list[_index];
-        if (state.GetStatus() == UpdateStatus.None)
+        if (state.GetStatus() == UpdateStatus.BeforeStart)
         {
             state.OnEnter();
         }
@@ -85,7 +85,7 @@ public class SequenceAnimeState : IStateCore
         {
             IStateCore state     = _list[i];
             var        stateType = state.GetStatus();
-            if (stateType != UpdateStatus.End && stateType != UpdateStatus.None)
+            if (stateType != UpdateStatus.End && stateType != UpdateStatus.BeforeStart)
             {
                 state.OnLeave();
             }

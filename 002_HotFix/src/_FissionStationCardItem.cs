@@ -273,7 +273,7 @@ public class _FissionStationCardItem : ListItem
         }
     }
 
-    public void ShowEffect(Sequence seq)
+    public void ShowEffect(Sequence seq = null)
     {
         EffLight.SetActive(false);
         // Setting EffLight off and then on restarts its effect even if it was already showing.

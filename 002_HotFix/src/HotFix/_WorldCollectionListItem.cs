@@ -102,7 +102,7 @@ namespace HotFix
             _reachTimeText.text = "";
             // Empty space in the saved list has no owner or icon, so it shows only its coordinates
             // and skips the full refresh.
-            if (_collection.land_type == (int)PlanetType.Space)
+            if (_collection.land_type == (int)PlanetType.Undefined)
             {
                 _nameText.text = Lang.Get("空地");
                 _posText.text = string.Format(Lang.Get("{0}: {1}"), Lang.Get("坐标"), WorldPositionCul.PlanetId_to_WorldPos_String(_collection.planet_id));

@@ -8,5 +8,7 @@ namespace HotFix.UI
         Lock = 0,
         Unlock = 1,
         Actived = 2,
+        /// <summary>Not activated yet: the Lock that an unknown id reads as.</summary>
+        Undefine = Lock,
     }
 }

@@ -527,7 +527,7 @@ public class DataEquipEnhance
 	/// 获取基础信息.根据eid,tag,lv .即基础装备id,标签id,等级
 	/// </summary>
 	/// <returns></returns>
-	public cfg_equip_enhance GetDataByIdSectAndLv(int id, int sect, int lv)
+	public cfg_equip_enhance GetDataByIdSectAndLv(int id, int sect, int lv = 1)
 	{
 		cfg_equip_enhance cfg;
 		int key = GetIdSectLvKey(id, sect, lv);

@@ -39,6 +39,14 @@ public class DataItem
 
     private static int[] PrivilegeItemList = new[] {12001, 12002, 12003};
 
+    // 遗迹: AncientRemain is the pseudo item whose count is an mtid (as BeanID.Remain); the mtids below are chosen
+    public const int AncientRemain = 600;
+    public const int GpsSignal = 30002;
+    public const int RemainSpy = 30003;
+    public const int RemainGoal = 30004;
+    public const int RemainGenerosity = 30005;
+    public const int RemainResentment = 30015;
+
     /// <summary>
     /// The category list properties hand out the live list stored in SpecialItemList, so a caller
     /// that edits it changes it for everyone; a category with no items yields a fresh empty list

@@ -48,4 +48,5 @@ public enum FLEET_ACTION_TYPE
     ACT_2110_PIRATE_BOSS = 35,//2110反击战
     ACT_AURORA_PIRATE=36,//极光行动
     ACT_2071_REBEL=37,//2071狩猎
+    NONE = -1, //无动作 (value chosen: below every action)
 }

@@ -113,6 +113,14 @@ public abstract class JDBehaviour
         return trans.Find<T>(path, logMissing);
     }
 
+    /// <summary>
+    /// 按路径查找本节点下的节点或组件
+    /// </summary>
+    protected T Find<T>(string path, bool logMissing = true) where T : Object
+    {
+        return transform.Find<T>(path, logMissing);
+    }
+
     public static T Instantiate<T>(T original) where T : Object
     {
         return Object.Instantiate(original);

@@ -294,6 +294,8 @@ public static class OpcodePush
 
     public const int PUSH_EVENT_NPC_CHANGE = 2668; // number chosen: next free
 
+    public const int PUSH_CIRCLERUINS_END = 2669; // number chosen: next free
+
     /// <summary>
     /// Codes for world-map events. Some use the 10001 to 10003 range, while others share the 20xx
     /// range with the outer list, so a value must be unique across both classes.

@@ -542,7 +542,7 @@ public class RemainsInfo : Singleton<RemainsInfo>
     /// <returns></returns>
     public int NeedExpToMaxLv(P_Remain remain)
     {
-        return NeedExpToLv(remain, Remains.MaxLv);
+        return NeedExpToLv(remain, DataRemains.MaxLv);
     }
 
     /// <summary>
@@ -554,7 +554,7 @@ public class RemainsInfo : Singleton<RemainsInfo>
     public int GetAddLv(P_Remain remain, int addExp)
     {
         int lv = remain.lv;
-        int max = Remains.MaxLv;
+        int max = DataRemains.MaxLv;
         int upLv = lv;
         for (; upLv < max; upLv++)
         {

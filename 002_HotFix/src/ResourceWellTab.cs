@@ -75,9 +75,9 @@ public class ResourceWellTab : TabViewBase
         if (!_isShowing)
             return;
         // Capacity ids differ from display order: 6 is crystal, 5 is metal and 7 is energy.
-        _crystal.Refresh(Uinfo.Instance.ResourceWell.GetCapacity(6), ResType.Crystal);
-        _metal.Refresh(Uinfo.Instance.ResourceWell.GetCapacity(5), ResType.Metal);
-        _energy.Refresh(Uinfo.Instance.ResourceWell.GetCapacity(7), ResType.Energy);
+        _crystal.Refresh(Uinfo.Instance.ResourceWell.GetCapacity(6), ResType.Crystal, 0, 1);
+        _metal.Refresh(Uinfo.Instance.ResourceWell.GetCapacity(5), ResType.Metal, 0, 1);
+        _energy.Refresh(Uinfo.Instance.ResourceWell.GetCapacity(7), ResType.Energy, 0, 1);
     }
 
     public override void OnClose()

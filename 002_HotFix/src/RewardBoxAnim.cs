@@ -74,6 +74,6 @@ public class RewardBoxAnim : JDBehaviour
         // same point.
         _anim.Play("ani_box_body", -1, fromTs);
         _anim.speed = 1f;
-        Game.Instance.AudioManager.PlaySound((JDEngine.AudioType)AudioType.UI, 80, 1);
+        Game.Instance.AudioManager.PlaySound(AudioType.UI, 80, 1);
     }
 }

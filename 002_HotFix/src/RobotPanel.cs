@@ -91,7 +91,7 @@ public class RobotPanel
             {
                 OnShow(_type, true);
             });
-            Game.Instance.AudioManager.PlaySound((JDEngine.AudioType)AudioType.UI, 73, 1);
+            Game.Instance.AudioManager.PlaySound(AudioType.UI, 73, 1);
         });
 
         _btnLvUp.onClick.AddListener(() =>
@@ -108,7 +108,7 @@ public class RobotPanel
                 {
                     OnShow(_type, true);
                 });
-            Game.Instance.AudioManager.PlaySound((JDEngine.AudioType)AudioType.UI, 73, 1);
+            Game.Instance.AudioManager.PlaySound(AudioType.UI, 73, 1);
         });
 
         _btnTip.onClick.AddListener(() =>

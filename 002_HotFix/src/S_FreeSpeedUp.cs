@@ -26,7 +26,7 @@ public struct S_FreeSpeedUp : IExposedObj
                 return true;
         }
 
-        if (_type == ProgressBarType.Building)
+        if (_type == ProgressBarType.Build)
         {
             M_UpgradeSameBuilding building = SingletonMark.TryGetMark<M_UpgradeSameBuilding>();
             // Other bar types fall through to false.

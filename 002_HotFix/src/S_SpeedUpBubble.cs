@@ -18,7 +18,7 @@ public struct S_SpeedUpBubble : IExposedObj
 
     public bool Check()
     {
-        if (_type != ProgressBarType.Building)
+        if (_type != ProgressBarType.Build)
         {
             return false;
         }

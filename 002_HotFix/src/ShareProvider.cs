@@ -48,7 +48,7 @@ public class InfoForShare
     {
         // The share goes through chat, so the alliance-chat level requirement applies to every
         // channel, world included.
-        int lv_cha =Cfg.TalkLimit.GetData(TalkType.ToLeague).user_lv;
+        int lv_cha =Cfg.TalkLimit.GetData((int)TalkType.ToLeague).user_lv;
         if (Uinfo.Instance.Player.Info.ulevel< lv_cha)
         {
             Alert.Ok(string.Format(Lang.Get("需要指挥官{0}级才能发送消息"),lv_cha),null);
@@ -58,7 +58,7 @@ public class InfoForShare
         // Three prompt modes: over the free limit shows the cost, a non-negative count shows
         // shares left, and a negative count (the fleet share) shows a plain confirm.
         if (count >= max_count)
-            _freeShare = string.Format(_spendKr, _shareNeedKr,(int)ItemType.KR);
+            _freeShare = string.Format(_spendKr, _shareNeedKr,ItemId.Gold);
         else
             if (count >= 0)
             _freeShare = string.Format(Lang.Get("是否将该信息分享到聊天频道？您今日还可以分享{0}次"), (max_count - count));
@@ -111,7 +111,7 @@ public class InfoForShare
     void SharePrompt(object[] objs)
     {
         // If the player cannot pay, nothing is sent and nothing further is shown from here.
-        if (ItemHelper.IsCountEnough(ItemType.GOLD,_shareNeedKr))
+        if (ItemHelper.IsCountEnough(ItemId.Gold,_shareNeedKr))
         {
             ShareInfo(objs);
         }

@@ -785,7 +785,7 @@ public class ShipEquipInfo : Singleton<ShipEquipInfo>
         P_Item[] items = GlobalUtils.ParseItem(needitem);
         return MatEnough(items, judgeRes);
     }
-    public bool MatEnough(P_Item[] needitem, bool judgeRes)
+    public bool MatEnough(P_Item[] needitem, bool judgeRes = true)
     {
         for (int i = 0; i < needitem.Length; i++)
         {

@@ -706,7 +706,7 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
     /// <summary>
     /// Joins ids as "a,b,c". An empty list sends null.
     /// </summary>
-    public void RefreshShipInfoList(List<int> teamidList, Action callback)
+    public void RefreshShipInfoList(List<int> teamidList, Action callback = null)
     {
         string value = null;
         foreach (var one in teamidList)

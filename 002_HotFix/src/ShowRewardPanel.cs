@@ -115,7 +115,7 @@ public class ShowRewardPanel
             name.color = _ColorConfig.GetQuaColor(i.GetQua());
             num.text = i.GetCountText();
 
-            if(_tempCaptainCorner!=null) _tempCaptainCorner.gameObject.SetActive(item.Id == (int)ItemType.Captain);
+            if(_tempCaptainCorner!=null) _tempCaptainCorner.gameObject.SetActive(item.Id == (int)AwardType.CAPTAIN);
             // Extra 999 turns on the rare tag and 10000 the always tag.
             if (_rareTag != null) _rareTag.gameObject.SetActive(item.Extra == 999);
             if (_alwaysTag != null) _alwaysTag.gameObject.SetActive(item.Extra == 10000);
@@ -134,10 +134,10 @@ public class ShowRewardPanel
             name.text = i.GetName();
             // Gold names get the gold colour; every other item uses the fixed normal colour, not
             // its quality colour.
-            name.color = _item2.id == (int)ItemType.GOLD ? _goldColor : _normalColor;
+            name.color = _item2.id == ItemId.Gold ? _goldColor : _normalColor;
 
 
-            if (_tempCaptainCorner != null) _tempCaptainCorner.gameObject.SetActive(item2.id == (int)ItemType.Captain);
+            if (_tempCaptainCorner != null) _tempCaptainCorner.gameObject.SetActive(item2.id == (int)AwardType.CAPTAIN);
             if (_rareTag != null) _rareTag.gameObject.SetActive(item2.Extra == 999);
             if (_alwaysTag != null) _alwaysTag.gameObject.SetActive(item2.rate == 10000);
         }

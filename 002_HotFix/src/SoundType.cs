@@ -194,6 +194,10 @@ public static class SoundType
     public const int ID_2200 = 155; 
     public const int ID_2201 = 156; 
     public const int ID_2202 = 157; 
+    // 报告音效 (values chosen: next free)
+    public const int BUILD_COMPLETE = 158;
+    public const int RES_COLLECT = 159;
+    public const int RECRUIT_HERO = 160;
 
     //通用音效用的策划音效
     public const int ID_10001 = 10001;

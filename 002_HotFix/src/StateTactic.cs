@@ -131,7 +131,7 @@ public class _StateTacticItem : JDBehaviour
                 return;
             }
 
-            if (_status == TacticStudyStatus.Locked)
+            if (_status == TacticStudyStatus.Lock)
             {
                 // A locked tactic gives a different message depending on whether glory level or a
                 // national challenge is the blocker.
@@ -164,7 +164,7 @@ public class _StateTacticItem : JDBehaviour
         _objLock.SetActive(false);
         _objUp.SetActive(false);
         _status = Singleton<StateTacticInfo>.Instance.GetTacticStudyStatus(id);
-        if (_status == TacticStudyStatus.Locked)
+        if (_status == TacticStudyStatus.Lock)
         {
             _objLock.SetActive(true);
             // The challenge number is shown only when the glory level is met and a required
@@ -202,7 +202,7 @@ public class _StateTacticItem : JDBehaviour
             int lvDiff = data.need_prospers_lv - preData.need_prospers_lv;
             int pos = Cfg.StateTactic.GetTacticPosInStudy(preData.type);
             //需要亮的情况
-            if (Singleton<StateTacticInfo>.Instance.GetTacticStudyStatus(preData.id) != TacticStudyStatus.Locked)
+            if (Singleton<StateTacticInfo>.Instance.GetTacticStudyStatus(preData.id) != TacticStudyStatus.Lock)
             {
                 // Line length spans the full rows between the two levels plus a partial height
                 // that depends on the prerequisite's slot, e.g. two levels apart from slot 2 gives

@@ -38,4 +38,9 @@ public enum TalkType
     /// 世界 语音
     /// </summary>
     WorldVoice = 7,
+
+    /// <summary>
+    /// 联盟 (value chosen: next free)
+    /// </summary>
+    ToLeague = 8,
 }

@@ -51,21 +51,21 @@ public class WorldMainMenu_Right : JDBehaviour
                 Uinfo.Instance.MapSearch.GetPirateInfo(null, 1);
 
 
-                _pirateBtn.gameObject.SetActive(Singleton<VipShopInfo>.Instance.IsFuncStart(VipFunc.Strike));    //Vip开启打击海盗
+                _pirateBtn.gameObject.SetActive(Singleton<VipShopInfo>.Instance.IsFuncStart(ItemId.AutoKillPriate));    //Vip开启打击海盗
             }
             // Status 1 marks an ongoing pirate raid and shows the glow effect on the button.
             if (Singleton<KillPirateInfo>.Instance.GetStatus() == 1)
                 AddEffectToBtn();
         });
         EventCenter.Instance.GetNewFunc.AddListener((int id) => {
-            if (id == (int)VipFunc.Strike)
+            if (id == ItemId.AutoKillPriate)
             {
                 CheckPirateButton();
             }
         });
         EventCenter.Instance.Push.AddListener((id, data) => {
             // The end push of the circle-ruins event turns off the button glow.
-            if (id == (int)SFSModule.Opcode.PUSH_CIRCLERUINS_END)
+            if (id == OpcodePush.PUSH_CIRCLERUINS_END)
             {
                 RemoveEffect(_pirateBtn);
             }
@@ -76,7 +76,7 @@ public class WorldMainMenu_Right : JDBehaviour
 
     public void CheckPirateButton()
     {
-        _pirateBtn.gameObject.SetActive(Singleton<VipShopInfo>.Instance.IsFuncStart(VipFunc.Strike));
+        _pirateBtn.gameObject.SetActive(Singleton<VipShopInfo>.Instance.IsFuncStart(ItemId.AutoKillPriate));
     }
 
     void CheckStrategyBtn()

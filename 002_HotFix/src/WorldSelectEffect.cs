@@ -113,7 +113,7 @@ public class WorldSelectEffect : HelperBase
     #endregion
 
     #region Stellar
-    public void ShowClickStellar(No1.proto.P_WorldUnitInfo stellarPoint)
+    public void ShowClickStellar(P_WorldUnitInfo stellarPoint)
     {
         _clickStellarPlanet.OnClick(stellarPoint);
         HideEmptyClick();
@@ -121,7 +121,7 @@ public class WorldSelectEffect : HelperBase
     #endregion
 
     #region Circle Ruins
-    public void ShowCircleRuins(No1.proto.P_WorldUnitInfo planetInfo)
+    public void ShowCircleRuins(P_WorldUnitInfo planetInfo)
     {
         _clickCircleRuins.OnClick(planetInfo);
         HideEmptyClick();
@@ -141,15 +141,15 @@ public class WorldSelectEffect : HelperBase
 
         if (actStellarStatus)
         {
-            No1.proto.P_WorldUnitInfo palnetInfo = null;
+            P_WorldUnitInfo palnetInfo = null;
             _WorldUnit stellar;
             // Looks for a stellar point within range 2 first, then a focus planet; palnetInfo
             // stays null if neither is found.
-            if (WorldConfig.WorldController.FindLandTypeInRange(planetId, No1.proto.PlanetType.StellarPoint, 2, out stellar))
+            if (WorldConfig.WorldController.FindLandTypeInRange(planetId, PlanetType.StellarPoint, 2, out stellar))
             {
                 palnetInfo = stellar.GetPlanetInfo();
             }
-            else if (WorldConfig.WorldController.FindLandTypeInRange(planetId, No1.proto.PlanetType.FocusPlanet, 2, out stellar))
+            else if (WorldConfig.WorldController.FindLandTypeInRange(planetId, PlanetType.FocusPlanet, 2, out stellar))
             {
                 palnetInfo = stellar.GetPlanetInfo();
             }

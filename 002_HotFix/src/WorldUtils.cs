@@ -303,7 +303,7 @@ public class WorldUtils
         
         int oriPos = Uinfo.Instance.Player.Info.castle_id;
         EventCenter.Instance.MovePlanet.Broadcast(oriPos, new P_MovePlanet(cid, 1));
-        TO_Report.Inst.PlaySound(SFX_Sheet._10005);
+        TO_Report.Inst.PlaySound(SoundType.ID_10005);
         // This computes time left so the warp animation lasts 1.15 in total. Time.deltaTime is a
         // per-frame value, so the subtraction only measures frame-length differences.
         time = 1.15f - (Time.deltaTime - time);
@@ -346,7 +346,7 @@ public class WorldUtils
                 alert.SetYesCallback(() =>
                 {
                     alert.Close();
-                    DialogManager.Show<_D_BuyProp>().SetPlanet(targetId).OnShow_2(isTostellar ? PropType.FlyToStellarBace : PropType.BaseMigration, (useItem, type, cost_price) =>
+                    DialogManager.Show<_D_BuyProp>().SetPlanet(targetId).OnShow_2(isTostellar ? PropType.BaseMoveToStellar : PropType.BaseMigration, (useItem, type, cost_price) =>
                    {
                        int oriPos, costType;
                        oriPos = Uinfo.Instance.Player.Info.castle_id;
@@ -446,7 +446,7 @@ public class WorldUtils
                     return;
                 }
             }
-            DialogManager.Show<_D_BuyProp>().SetPlanet(targetId).OnShow_2(isTostellar?PropType.FlyToStellarBace:PropType.BaseMigration,(useItem, type, cost_price) =>
+            DialogManager.Show<_D_BuyProp>().SetPlanet(targetId).OnShow_2(isTostellar?PropType.BaseMoveToStellar:PropType.BaseMigration,(useItem, type, cost_price) =>
             {
                 int oriPos, usetype;
                 oriPos = Uinfo.Instance.Player.Info.castle_id;
@@ -573,7 +573,7 @@ public class WorldUtils
                 float time = Time.deltaTime;
                 ActInfo_2108.Instance.MoveInAreaSpace(itemType, costType, targetId, (pid) =>
                 {
-                    TO_Report.Inst.PlaySound(SFX_Sheet._10005);
+                    TO_Report.Inst.PlaySound(SoundType.ID_10005);
                     time = 1.15f - (Time.deltaTime - time);
                     if (time > 0)
                     {
@@ -638,7 +638,7 @@ public class WorldUtils
             EventCenter.Instance.MovePlanet.Broadcast(oriPos, new P_MovePlanet(newPos, 0));
         }
         Rpc.SendWithTouchBlocking<P_MoveCastle>(rpcName, rpcParams, (P_MoveCastle data) => {
-            TO_Report.Inst.PlaySound(SFX_Sheet._10005);
+            TO_Report.Inst.PlaySound(SoundType.ID_10005);
             // The RPC callback runs after the request, and any remaining time is spent in a
             // DOScaleX tween on _dgRoot before the done message. _dgRoot must be set through SetDG
             // first.
@@ -1111,7 +1111,7 @@ public class WorldUtils
     public void Init()
     {
         RefreshMapStep(null);
-        EventCenter.Instance.Push.AddListener<int, string>((id, data) =>
+        EventCenter.Instance.Push.AddListener((id, data) =>
         {
             if (id == 2035)
             {

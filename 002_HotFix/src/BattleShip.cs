@@ -569,8 +569,8 @@ public class BattleShip:ShipUnitSlice
 				                                                      				if (!_Battle.Instance.IsAccToNextRound() && atkInfo.WeaponType != WeaponEffectType.Undefined)
 				                                    {
 				                                        DoFire(weaponIndex, defShip, effectLevel, atkInfo);
-				                                    }},
-				                                    null));
+				                                    }}
+				                                    ));
 			}
 		}
 	}

@@ -44,41 +44,41 @@ public class BuildingProgressBar
     private readonly Dictionary<int, Vector3> _progressDiviationPos = new Dictionary<int, Vector3>()
     {
         // 特殊的建筑
-        {(int) ModelDefine.BuildingType.dark_expert_1, new Vector3(-0.5f, -5, 0)},
-        {(int) ModelDefine.BuildingType.dark_expert_2, new Vector3(-0.5f, -5, 0)},
-        {(int) ModelDefine.BuildingType.dark_expert_3, new Vector3(-0.5f, -5, 0)},
-        {(int) ModelDefine.BuildingType.radar_tower, new Vector3(1.9f, -5, 0)},
-        {(int) ModelDefine.BuildingType.wall, new Vector3(-0.5f, -12, 0)},
-        {(int) ModelDefine.BuildingType.picture_hall, new Vector3(1, -5, 0)},//画像
-        {(int) ModelDefine.BuildingType.refugee, new Vector3(-1, -5, 0)},//难民
-        {(int) ModelDefine.BuildingType.monster, new Vector3(-1.7f, -5, 0)},//猎杀怪物
-        {(int) ModelDefine.BuildingType.robot, new Vector3(-0.5f, -5, 0)},//机械
-        {(int) ModelDefine.BuildingType.dog, new Vector3(-0.5f, -5, 0)},//警犬
-        {(int) ModelDefine.BuildingType.field_hospital, new Vector3(-0.5f, -5, 0)},//野战医院
-        {(int) ModelDefine.BuildingType.tent, new Vector3(-0.5f, -8, 0)},
+        {(int)BuildingType.dark_expert_1, new Vector3(-0.5f, -5, 0)},
+        {(int)BuildingType.dark_expert_2, new Vector3(-0.5f, -5, 0)},
+        {(int)BuildingType.dark_expert_3, new Vector3(-0.5f, -5, 0)},
+        {(int)BuildingType.radar_tower, new Vector3(1.9f, -5, 0)},
+        {(int)BuildingType.wall, new Vector3(-0.5f, -12, 0)},
+        {(int)BuildingType.picture_hall, new Vector3(1, -5, 0)},//画像
+        {(int)BuildingType.refugee, new Vector3(-1, -5, 0)},//难民
+        {(int)BuildingType.monster, new Vector3(-1.7f, -5, 0)},//猎杀怪物
+        {(int)BuildingType.robot, new Vector3(-0.5f, -5, 0)},//机械
+        {(int)BuildingType.dog, new Vector3(-0.5f, -5, 0)},//警犬
+        {(int)BuildingType.field_hospital, new Vector3(-0.5f, -5, 0)},//野战医院
+        {(int)BuildingType.tent, new Vector3(-0.5f, -8, 0)},
 
-        { ((int)ModelDefine.BuildingType.dark_expert_1 + 1000), new Vector3(-0.5f, -5, 0)},
-        { ((int)ModelDefine.BuildingType.dark_expert_1 + 2000), new Vector3(-0.5f, -5, 0)},
-        { ((int)ModelDefine.BuildingType.dark_expert_1 + 3000), new Vector3(-0.5f, -5, 0)},
+        { ((int)BuildingType.dark_expert_1 + 1000), new Vector3(-0.5f, -5, 0)},
+        { ((int)BuildingType.dark_expert_1 + 2000), new Vector3(-0.5f, -5, 0)},
+        { ((int)BuildingType.dark_expert_1 + 3000), new Vector3(-0.5f, -5, 0)},
 
-        { ((int)ModelDefine.BuildingType.dark_expert_2 + 3000), new Vector3(-0.5f, -5, 0)},
-        { ((int)ModelDefine.BuildingType.dark_expert_3 + 3000), new Vector3(-0.5f, -5, 0)},
+        { ((int)BuildingType.dark_expert_2 + 3000), new Vector3(-0.5f, -5, 0)},
+        { ((int)BuildingType.dark_expert_3 + 3000), new Vector3(-0.5f, -5, 0)},
         
-        { ((int)ModelDefine.BuildingType.picture_hall + 1000), new Vector3(1, -5, 0)},
-        { ((int)ModelDefine.BuildingType.picture_hall + 2000), new Vector3(1, -5, 0)},
-        { ((int)ModelDefine.BuildingType.picture_hall + 3000), new Vector3(1, -5, 0)},
+        { ((int)BuildingType.picture_hall + 1000), new Vector3(1, -5, 0)},
+        { ((int)BuildingType.picture_hall + 2000), new Vector3(1, -5, 0)},
+        { ((int)BuildingType.picture_hall + 3000), new Vector3(1, -5, 0)},
         
-        { ((int)ModelDefine.BuildingType.wall + 1000), new Vector3(-0.5f, -12, 0)},
-        { ((int)ModelDefine.BuildingType.wall + 2000), new Vector3(-0.5f, -12, 0)},
-        { ((int)ModelDefine.BuildingType.wall + 3000), new Vector3(-0.5f, -12, 0)},
+        { ((int)BuildingType.wall + 1000), new Vector3(-0.5f, -12, 0)},
+        { ((int)BuildingType.wall + 2000), new Vector3(-0.5f, -12, 0)},
+        { ((int)BuildingType.wall + 3000), new Vector3(-0.5f, -12, 0)},
         
         { 1020, new Vector3(-0.5f, -12, 0)},
         { 2020, new Vector3(-0.5f, -12, 0)},
         { 3020, new Vector3(-0.5f, -12, 0)},
         
-        { ((int)ModelDefine.BuildingType.radar_tower + 1000), new Vector3(3.7f, -9, 0)},
-        { ((int)ModelDefine.BuildingType.radar_tower + 2000), new Vector3(3.7f, -9, 0)},
-        { ((int)ModelDefine.BuildingType.radar_tower + 3000), new Vector3(3.7f, -9, 0)},
+        { ((int)BuildingType.radar_tower + 1000), new Vector3(3.7f, -9, 0)},
+        { ((int)BuildingType.radar_tower + 2000), new Vector3(3.7f, -9, 0)},
+        { ((int)BuildingType.radar_tower + 3000), new Vector3(3.7f, -9, 0)},
 
         { 3051, new Vector3(-2.7f, -20.2f, 8.5f)},
     };

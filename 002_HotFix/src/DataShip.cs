@@ -1274,4 +1274,11 @@ public class ShipType
     public const int ZhanLie = 4;
 
     public const int HangMu = 5;
+
+    // 按武器称呼 (chosen from the type traits: 1 and 4 laser, 5 carrier planes, 3 anti-air)
+    public const int Lazer = HuWei;
+    public const int Gun = QuZhu;
+    public const int Missile = XunYang;
+    public const int Pronunciamento = ZhanLie;
+    public const int Plane = HangMu;
 }

@@ -21,7 +21,7 @@ public class FemaleCaptainInfo : Singleton<FemaleCaptainInfo>
      
     public void AddListenAfterRefresh()
     {
-        cfg_icon_open open = Cfg.IconOpen.GetData(IconType.FemaleCaptain);
+        cfg_icon_open open = Cfg.IconOpen.GetData(IconTag.ButtonNvCaptain);
         _openLv = open.user_lv;
 
         DayFreeCharge = Cfg.FuncAttr.GetIntAttrByName("female_captain_free_charge_num");

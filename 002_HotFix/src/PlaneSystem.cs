@@ -16,7 +16,7 @@ public class PlaneSystem : WeaponSystem {
 
   protected override WeaponEffectType EffectType { get { return WeaponEffectType.Plane; } }
 
-  public FireInfo Fire(FireInfo stdFire, WeaponDirection dir, Transform weapon, Vector3 flyVector, Transform fireTarget, int effectLevel, Action<FireInfo> onHit, bool attack) {
+  public FireInfo Fire(FireInfo stdFire, WeaponDirection dir, Transform weapon, Vector3 flyVector, Transform fireTarget, int effectLevel, Action<FireInfo> onHit, bool attack = true) {
     var fireInfo = CreateFireInfo(weapon, fireTarget, effectLevel, onHit, true);
     fireInfo.StdFire = stdFire;
 

@@ -513,7 +513,7 @@ public class _Action_Fleet
         Refresh(p_ShipInfos, teamId, null, FLEET_ACTION_TYPE.SIMULATE_BASE);
         _txtNotInAction.gameObject.SetActive(false);
         // A defense-friend action shows the defense tag. Any other action shows busy.
-        var  actionInfos = Singleton<WorldFleetInfo>.Instance.GetPlayerFleetActionIn2108(filterReturn: false);
+        var  actionInfos = Singleton<WorldFleetInfo>.Instance.GetPlayerFleetActionIn2108(_sort: false);
         if (actionInfos.ContainsKey(_teamId))
         {
             if (actionInfos[_teamId].GetActionType() == FleetActionType.DefenseFriend)

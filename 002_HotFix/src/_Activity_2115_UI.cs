@@ -250,7 +250,7 @@ public class _Act2115DrawItem : ListItem
                 // Only the first item parsed from the pool entry is shown on the card and in the
                 // tip.
                 P_Item item = GlobalUtils.ParseItem(Cfg.Activity2115.GetPoolData(_id).items)[0];
-                DialogManager.Show<_D_ItemTip>().OnShow(item.id, item.count, _btnItemTips.transform.position, followPosition: true);
+                DialogManager.Show<_D_ItemTip>().OnShow(item.id, item.count, _btnItemTips.transform.position, beneath: true);
             }
         });
     }

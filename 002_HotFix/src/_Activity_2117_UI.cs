@@ -104,7 +104,7 @@ public class _Activity_2117_UI : ActivityUI
         }
         // Negative LeftTime is clamped to 0 so the display never goes below zero.
         iLeftTime = actInfo.LeftTime > 0 ? actInfo.LeftTime : 0;
-        _textCountDown.text = TimeDateShow.ActivityLeftTime(iLeftTime);
+        _textCountDown.text = TimeDateShow.ActivityLeftTime(iLeftTime, true);
 
         if (_objBattlePanel.activeSelf)
         {

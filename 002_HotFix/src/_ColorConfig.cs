@@ -250,7 +250,7 @@ public static class _ColorConfig
     /// </summary>
     /// <param name="qua"></param>
     /// <returns></returns>
-	public static string GetQuaColorText(int qua)
+	public static string GetQuaColorText(this int qua)
 	{
         if (qua < 0 || qua >= _quaColorText.Length)
             qua = 1;

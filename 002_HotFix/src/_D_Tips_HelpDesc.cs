@@ -38,7 +38,7 @@ public class _D_Tips_HelpDesc : TipDialog
         _type = HelpType.None;
     }
     
-    public void OnShow(HelpType type, Vector3 itemPos, Direction direct, float width)
+    public void OnShow(HelpType type, Vector3 itemPos, Direction direct = Direction.LeftDown, float width = 400f)
     {
         OnShow(type, itemPos, direct, width, new Vector2(-25f, -25f));
     }

@@ -339,7 +339,7 @@ public class DataFissionShop
     /// </summary>
     /// <param name="showType"></param>
     /// <returns></returns>
-    public List<cfg_fission_quick_install> GetQuickInstallItems(int showType)
+    public List<cfg_fission_quick_install> GetQuickInstallItems(int showType = -1)
     {
         // A negative showType returns the full list itself, not a copy, so callers must not change
         // it.

@@ -74,23 +74,23 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
         EventCenter.Instance.OnBuildingUnlock.AddListener((pos) =>
         {
             //宇宙工厂解锁的时候
-            if (pos == (int)BuildingManager.BUILDING_ID.BUILDING_ID_UNIVERSE_FACTORY)
+            if (pos == BuildingTypes.FissionSpaceStation)
             {
                 var actmanager = ActivityManager.Instance;
-                actmanager.RequestUpdateActivityById((int)ActType.FissionParticleRank);
+                actmanager.RequestUpdateActivityById(ActivityID.FissionParticleRank);
             }
         });
 
         EventCenter.Instance.RemindActivity.AddListener((aid, remind) =>
         {
-            if (aid == (int)ActType.FissionParticleRank)
+            if (aid == ActivityID.FissionParticleRank)
             {
                 RankActRemindMark();
             }
         });
 
         // 裂变商店 商店等级刷新推送
-        EventCenter.Instance.AddPushListener((int)ServerOpcode.FissionShopLvUp, (int opcode, string data) =>
+        EventCenter.Instance.AddPushListener(OpcodePush.FISSION_SHOP_LV_UPDATE, (int opcode, string data) =>
         {
             // The push payload is the bare level as text, e.g. "5"; int.Parse throws on anything
             // else.
@@ -126,7 +126,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
     public override void OnLoadingFinish()
     {
         // 裂变商店推送
-        EventCenter.Instance.AddPushListener((int)ServerOpcode.FissionStationUpdate, (opcode, data) =>
+        EventCenter.Instance.AddPushListener(OpcodePush.FISSION_SPACE_CHANGE, (opcode, data) =>
         {
             if (Block)
             {
@@ -151,7 +151,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
         });
 
         // 裂变器产能更新
-        EventCenter.Instance.AddPushListener((int)ServerOpcode.FissionStationParticleUpdate, (opcode, data) =>
+        EventCenter.Instance.AddPushListener(OpcodePush.FISSION_SPACE_STORE_CHANGE, (opcode, data) =>
         {
             var pInfo = LitJson.JsonMapper.ToObject<P_FissionStationStoreItem>(data);
             var findData = GetLatestData(pInfo.id);
@@ -178,13 +178,13 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
         });
 
         // 裂变器任务更新
-        EventCenter.Instance.AddPushListener((int)ServerOpcode.FissionStationMissionUpdate, (opcode, data) =>
+        EventCenter.Instance.AddPushListener(OpcodePush.FISSION_STATION_MISSION_UPDATE, (opcode, data) =>
         {
             GetMissionInfo();
         });
 
         // 监听裂变道具更新
-        EventCenter.Instance.AddPushListener((int)ServerOpcode.FissionStationExchangeUpdate, (opcode, data) =>
+        EventCenter.Instance.AddPushListener(OpcodePush.FISSION_DEVICE_COIN_UPDATE, (opcode, data) =>
         {
             RequestFissionDeviceCoinInfo(null);
         });
@@ -232,12 +232,12 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
 
         // Baseline box counts; HandleShopItems reruns only when one of them changes, because box
         // count feeds the quick-install check.
-        long lowBoxCount = Singleton<BagInfo>.Instance.GetItemCount(ItemIds.FissionDeviceLowBox);
-        long highBoxCount = Singleton<BagInfo>.Instance.GetItemCount(ItemIds.FissionDeviceHighBox);
+        long lowBoxCount = Singleton<BagInfo>.Instance.GetItemCount(ItemId.LowDeviceBox);
+        long highBoxCount = Singleton<BagInfo>.Instance.GetItemCount(ItemId.HighDeviceBox);
         EventCenter.Instance.UpdatePlayerItem.AddListener(() =>
         {
-            var newLowBoxCount = Singleton<BagInfo>.Instance.GetItemCount(ItemIds.FissionDeviceLowBox);
-            var newHighBoxCount = Singleton<BagInfo>.Instance.GetItemCount(ItemIds.FissionDeviceHighBox);
+            var newLowBoxCount = Singleton<BagInfo>.Instance.GetItemCount(ItemId.LowDeviceBox);
+            var newHighBoxCount = Singleton<BagInfo>.Instance.GetItemCount(ItemId.HighDeviceBox);
             if (lowBoxCount != newLowBoxCount || highBoxCount != newHighBoxCount)
             {
                 lowBoxCount = newLowBoxCount;
@@ -309,8 +309,8 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
         {
             // 从空间站返回 活动已结算 防止数量越界
             RankInfo = null;
-            long count = Singleton<BagInfo>.Instance.GetItemCount(ItemIds.FissionParticle);
-            Uinfo.Instance.AddItem(ItemIds.FissionParticle, -(int)count);
+            long count = Singleton<BagInfo>.Instance.GetItemCount(ItemId.FissionParticle);
+            Uinfo.Instance.AddItem(ItemId.FissionParticle, -(int)count);
             EventCenter.Instance.FissionParticleRankFinished.Broadcast();
         }
         else
@@ -338,7 +338,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
     // 粒子排行领奖基础接口
     public void GetRewardById(int id, Action ac)
     {
-        var aid = (int)ActType.FissionParticleRank;
+        var aid = ActivityID.FissionParticleRank;
         Rpc.SendWithTouchBlocking<ActivityInfo.P_ActCommonReward>(Protocol.GetFissionActRankReward,
             Json.ToJsonString(new object[] { aid, id }),
             (data) =>
@@ -405,7 +405,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
 
                 // The third argument is taken to replace the coin count with the server's coin_num
                 // rather than add to it, matching the Start and Uninstall replies.
-                Singleton<BagInfo>.Instance.AddItem(ItemIds.SpaceCoin, data.coin_num, true);
+                Singleton<BagInfo>.Instance.AddItem(ItemId.SpaceCoin, data.coin_num, true);
                 HandleShopItems();
                 EventCenter.Instance.FissionSpaceStationUpdate.Broadcast();
                 EventCenter.Instance.SpaceCoinRefresh.Broadcast();
@@ -475,8 +475,8 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
 
         Rpc.SendWithTouchBlocking<P_FissionStationStartResult>(Protocol.StartUpDevice, Json.ToJsonString(new object[] { id }), (data) =>
         {
-            Singleton<BagInfo>.Instance.AddItem(ItemIds.SpaceCoin, data.fission_coin, true);
-            Uinfo.Instance.AddItem(ItemIds.FissionParticle, data.particle);
+            Singleton<BagInfo>.Instance.AddItem(ItemId.SpaceCoin, data.fission_coin, true);
+            Uinfo.Instance.AddItem(ItemId.FissionParticle, data.particle);
             StoreItemsCache = data.device_list;
             FissionStationInfo.shop_info = data.shop_info;
             HandleShopItems();
@@ -495,7 +495,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
 
         Rpc.SendWithTouchBlocking<P_FissionStationDelResult>(Protocol.DeleteFission, Json.ToJsonString(new object[] { item.id }), (data) =>
         {
-            Singleton<BagInfo>.Instance.AddItem(ItemIds.SpaceCoin, data.fission_coin, true);
+            Singleton<BagInfo>.Instance.AddItem(ItemId.SpaceCoin, data.fission_coin, true);
 
             // Only a reply carrying an animation triggers a warehouse refetch; an empty exec_seq
             // leaves the warehouse list as is.
@@ -552,7 +552,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
                 }
 
                 // Warns when a mission reward pushes space coins past SpaceCoinLimit (200).
-                if (data.get_items != null && Singleton<BagInfo>.Instance.GetItemCount(ItemIds.SpaceCoin) > SpaceCoinLimit)
+                if (data.get_items != null && Singleton<BagInfo>.Instance.GetItemCount(ItemId.SpaceCoin) > SpaceCoinLimit)
                 {
                     MessageManager.Show(Lang.Get("空间币数量超过200，请尽快使用"));
                 }
@@ -926,19 +926,19 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
         {
             case FissionDeviceShowType.GN:
                 {
-                    return ItemIds.GNFissionDeviceCoin;
+                    return ItemId.FissionCoinGN;
                 }
             case FissionDeviceShowType.TN:
                 {
-                    return ItemIds.TNFissionDeviceCoin;
+                    return ItemId.FissionCoinTN;
                 }
             case FissionDeviceShowType.SN:
                 {
-                    return ItemIds.SNFissionDeviceCoin;
+                    return ItemId.FissionCoinSN;
                 }
             default:
                 {
-                    return ItemIds.NullFissionDeviceCoin;
+                    return ItemId.FissionCoinGeneral;
                 }
         }
     }
@@ -1039,9 +1039,9 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
         {
             FissionStationInfo.card_list = data.card_list;
             Uinfo.Instance.AddAndReduceItem(string.Empty, data.cost_item, false);
-            Singleton<BagInfo>.Instance.AddItem(ItemIds.SpaceCoin, data.return_coin, false);
-            FissionStationInfo.coin_num = (int)Singleton<BagInfo>.Instance.GetItemCount(ItemIds.SpaceCoin);
-            Uinfo.Instance.AddItem(ItemIds.FissionParticle, data.particle);
+            Singleton<BagInfo>.Instance.AddItem(ItemId.SpaceCoin, data.return_coin, false);
+            FissionStationInfo.coin_num = (int)Singleton<BagInfo>.Instance.GetItemCount(ItemId.SpaceCoin);
+            Uinfo.Instance.AddItem(ItemId.FissionParticle, data.particle);
 
             HandleShopItems();
             EventCenter.Instance.FissionSpaceStationUpdate.Broadcast();
@@ -1058,7 +1058,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
         // from unaffordable to affordable.
         var cache = CanQuickInstallIds.Contains(data.id);
         // 判断空间币
-        if (Singleton<BagInfo>.Instance.GetItemCount(ItemIds.SpaceCoin) < data.cost_coin2)
+        if (Singleton<BagInfo>.Instance.GetItemCount(ItemId.SpaceCoin) < data.cost_coin2)
         {
             if (cache) CanQuickInstallIds.Remove(data.id);
             return false;

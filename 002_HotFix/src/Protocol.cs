@@ -74,3 +74,18 @@ public class P_ReplaceMineShip
     /// </summary>
     public P_ShipInfo old_ship_detail;
 }
+
+/// <summary>
+/// Names of the fission station's server calls (the call names in camel case, as the other Rpc calls are written).
+/// </summary>
+public static class Protocol
+{
+    public const string GetFissionActRankReward = "getFissionActRankReward";
+    public const string GetFissionShopInfo = "getFissionShopInfo";
+    public const string GetUserFissionDevice = "getUserFissionDevice";
+    public const string StartUpDevice = "startUpDevice";
+    public const string DeleteFission = "deleteFission";
+    public const string GetFissionMissionReward = "getFissionMissionReward";
+    public const string GetFissionDeviceCoinInfo = "getFissionDeviceCoinInfo";
+    public const string FissionQuickInstall = "fissionQuickInstall";
+}

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using static ActInfo_2081;
+using msg.proto.SmallStarActivity;
 
 [Serializable]
 public class P_Battle

@@ -1,7 +1,7 @@
 
 using UnityEngine;
 using UnityEngine.UI;
-using static ActInfo_2081;
+using msg.proto.SmallStarActivity;
 
 public class _Act2081MissionItem : ListItem
 {

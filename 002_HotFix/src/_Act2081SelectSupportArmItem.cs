@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using static ActInfo_2081;
+using msg.proto.SmallStarActivity;
 
 /// <summary>
 /// Plain wrapper around a transform, not a list item, so the caller creates and refreshes it.

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using static ActInfo_2081;
+using msg.proto.SmallStarActivity;
 
 /// <summary>
 ///     武装辅助滚动条的上的辅助武装项

@@ -1,8 +1,9 @@
 /// <summary>
 /// Currencies by item id, and the confirmation opcodes of spending them.
 /// </summary>
-public enum CurrencyType
+public static class CurrencyType
 {
-    GoldStone = ItemId.Gold,
-    ActExpendGold2110 = 2110,
+    public const int Gold = ItemId.Gold; //氪晶
+    public const int GoldStone = ItemId.Gold;
+    public const int ActExpendGold2110 = 2110; // prompt opcode, value chosen
 }

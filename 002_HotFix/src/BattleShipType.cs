@@ -1,11 +1,11 @@
 /// <summary>
-/// A battle ship's type by its weapon; the same numbers as ShipType's weapon names.
+/// A battle ship's type by its weapon; the same numbers as ShipType's weapon names (DataShip.cs).
 /// </summary>
 public enum BattleShipType
 {
-    LaserGun = ShipType.Lazer,
-    Cannon = ShipType.Gun,
-    Missile = ShipType.Missile,
-    LargeLaser = ShipType.Pronunciamento,
-    PlaneSquadron = ShipType.Plane,
+    LaserGun = 1,
+    Cannon = 2,
+    Missile = 3,
+    LargeLaser = 4,
+    PlaneSquadron = 5,
 }

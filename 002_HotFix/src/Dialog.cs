@@ -296,6 +296,11 @@ public abstract class Dialog : JDBehaviour
         return transform.Find<T>(path);
     }
 
+    protected T Find<T>(Transform root, string path) where T : UnityEngine.Object
+    {
+        return root.Find<T>(path);
+    }
+
     /// <summary>
     /// find transform
     /// </summary>

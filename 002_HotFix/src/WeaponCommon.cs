@@ -2,7 +2,8 @@ public enum WeaponDirection
 {
     Left,
     Right,
-    Forward
+    Forward,
+    AtkToDef
 }
 
 public enum WeaponEffectStage

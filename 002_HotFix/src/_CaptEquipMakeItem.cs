@@ -61,7 +61,7 @@ public class _CaptEquipMakeItem
     private void RefreshIcon()
     {
         int pid = _info.pid;
-        ItemForShow item = ItemForShow.Create((int)ItemType.CaptEquip, pid);
+        ItemForShow item = ItemForShow.Create(ItemId.CaptEquip, pid);
         _icon.sprite = item.GetIcon();
         _qua.color = _ColorConfig.GetQuaColorHSV(item.GetQua());
         _name.text = item.GetName();
@@ -92,9 +92,9 @@ public class _CaptEquipMakeItem
                 _leftTime.text = Lang.Get("完成");
                 // The highlight effect is only added when none exists on the gain button, so
                 // repeated finish events don't stack it.
-                if (EffectManager.FindEffect<RectBtnEffect>(_gain.transform, _EffectID.HighLight) == null)
+                if (EffectManager.FindEffect<RectBtnEffect>(_gain.transform, IconTag.EquipMake) == null)
                 {
-                    new RectBtnEffect(_gain.transform, 12, _EffectID.HighLight);
+                    new RectBtnEffect(_gain.transform, 12, IconTag.EquipMake);
                 }
                 break;
         }

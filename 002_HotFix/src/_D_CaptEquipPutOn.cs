@@ -37,7 +37,7 @@ public class _D_CaptEquipPutOn:Dialog
         cfg_commander_equip data = Cfg.CaptEquip.GetData(info.id);
         for (int index = 0; index < 4; index++)
         {
-            int slotIndex = data.slotType;
+            int slotIndex = data.slot;
             if (index * 6 + slotIndex <= open)
             {
                 // Bar numbers passed on are 1-based.
@@ -99,7 +99,7 @@ public class _CaptEquipReplaceListItem2 : ListItem
         _suitName.text = suitName;
         // CommanderWear is indexed by bar then slot, both 0-based, hence the minus ones; 0 means
         // the slot is empty.
-        _oldId = Singleton<CaptEquipInfo>.Instance.CommanderWear[index - 1][_data.slotType - 1];
+        _oldId = Singleton<CaptEquipInfo>.Instance.CommanderWear[index - 1][_data.slot - 1];
         if (_oldId == 0)
         {
             _name.text = String.Empty;

@@ -249,7 +249,7 @@ public class _D_CaptEquipReform:Dialog
         }
         int finalCurrIndex = Cfg.CaptEquip.GetQua(_chooseData.id);
         // Opens the tab of whichever equipment was chosen last above.
-        _quaBtns.ClickBySpId(finalCurrIndex, false);
+        _quaBtns.ClickBySpId(finalCurrIndex);
         
     }
 }

@@ -52,7 +52,7 @@ public class _D_CaptainHome : Dialog
         helpType = HelpType.CaptainHome;
 
         _btnFemaleCaptain.onClick.AddListener(() => {
-            int needLv = Cfg.IconOpen.GetData((int)EnumIconUnlock.FemaleCaptaintBtn).user_lv;
+            int needLv = Cfg.IconOpen.GetData(IconTag.ButtonNvCaptain).user_lv;
             if (Singleton<PlayerInfo>.Instance.Info.ulevel < needLv)
             {
                 MessageManager.Show(Lang.Get("指挥官等级{0}级开启AI女舰长", needLv));
@@ -127,7 +127,7 @@ public class _D_CaptainHome : Dialog
         AddEvent(EventCenter.Instance.CaptainGroupUpdate, SetCaptainGroup);
 
         AddEvent(EventCenter.Instance.OnIconUnlock, (int unlockId) => {
-            if (unlockId == (int)EnumIconUnlock.FreeCaptain)
+            if (unlockId == IconTag.ButtonCaptain)
             {
                 RefreshFreeCaptainBtn();
             }

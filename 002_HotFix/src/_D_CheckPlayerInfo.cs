@@ -104,7 +104,7 @@ public class _D_CheckPlayerInfo : Dialog
         {
             // The permission is checked again on click, because the button was shown from the
             // permissions as they stood when the dialog opened.
-            if (!ChiefRights.IsChiefEnough(Singleton<LeagueInfo>.Instance.GetAppointAuthority(), _playerMsg.uchief))
+            if (!Cfg.ChiefRights.IsChiefEnough(Singleton<LeagueInfo>.Instance.GetAppointAuthority(), _playerMsg.uchief))
             {
                 MessageManager.Show(Lang.Get("当前权限不能罢免该官职"));
                 return;
@@ -229,7 +229,7 @@ public class _D_CheckPlayerInfo : Dialog
         OnShow(msg);
         _blockMsg.gameObject.SetActive(false);
         _btnRemoveChief.gameObject.SetActive(
-            ChiefRights.IsChiefEnough(Singleton<LeagueInfo>.Instance.GetAppointAuthority(), msg.uchief) && msg.uid != User.Uid);
+            Cfg.ChiefRights.IsChiefEnough(Singleton<LeagueInfo>.Instance.GetAppointAuthority(), msg.uchief) && msg.uid != User.Uid);
     }
 
     private void SetLeagueState(int leagueId)

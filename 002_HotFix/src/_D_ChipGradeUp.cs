@@ -281,7 +281,7 @@ public  class _D_ChipGradeUp : Dialog
     /// <summary>
     /// 打开强化
     /// </summary>
-    public void OnShow(P_FleetChipInfo chipInfo)
+    public void OnShow(P_FleetChipInfo chipInfo = null)
     {
         _selectChipInfo = chipInfo;
         if (_selectChipInfo == null)

@@ -86,7 +86,7 @@ public class _D_FemaleCaptGet : Dialog
         else if (_info.period == 1)
         {
             //解析充值
-            _captCharge.SetVisible();
+            _captCharge.SetVisible(true);
             _captCharge.OnShow(byRefresh);
             _captpick.gameObject.SetActive(false);
 

@@ -103,8 +103,8 @@ public class _FemaleCaptPreviewItem : ListItem
         int cid = cidAndLv.id;
         int unlockLv = cidAndLv.count;
 
-        _name.text = Captain.GetCaptainName(cid);
-        _icon.sprite = Captain.GetCaptainPhoto(cid, 0);
+        _name.text = Cfg.Captain.GetCaptainName(cid);
+        _icon.sprite = Cfg.Captain.GetCaptainPhoto(cid, 0);
 
         _detail.onClick.SetListener(() =>
         {

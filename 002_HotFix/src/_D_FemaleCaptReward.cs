@@ -113,12 +113,12 @@ public class _D_FemaleCaptReward : Dialog
 
         if (Singleton<BagInfo>.Instance.GetItemCount(60002) > 0)
         {
-            _costIcon1.sprite = Item.GetItemIcon2(60002);
+            _costIcon1.sprite = Cfg.Item.GetItemIcon2(60002);
             _costNum.text = "x" + FemaleCaptainInfo.DrawCostTicket.ToString();
         }
         else
         {
-            _costIcon1.sprite = Item.GetItemIcon2(10);
+            _costIcon1.sprite = Cfg.Item.GetItemIcon2(10);
             _costNum.text = FemaleCaptainInfo.DrawCost.ToString();
         }
     }
@@ -128,7 +128,7 @@ public class _D_FemaleCaptReward : Dialog
         _ok.onClick.AddListener(Close);
         _metalBtn.onClick.AddListener(
             () => {
-                var id = Captain.GetCaptainPatchId(_cid);
+                var id = Cfg.Captain.GetCaptainPatchId(_cid);
                 DialogManager.Show<_D_ItemTip>().OnShow(id, 1, _metalBtn.transform.position);
             });
         _draw.onClick.AddListener(OnDrawClick);
@@ -200,7 +200,7 @@ public class _D_FemaleCaptReward : Dialog
         probability = Mathf.Min(probability, 10000);
 
         _luckText.text = Lang.Get("获得<Color={2}>{0}</Color>勋章的几率为<Color=#00FF33FF>{1}%</Color>",
-                                    Captain.GetCaptainName(_cid), probability / 100.0, _ColorConfig.GetQuaColorText(capt.qua));
+                                    Cfg.Captain.GetCaptainName(_cid), probability / 100.0, _ColorConfig.GetQuaColorText(capt.qua));
     }
 
     /// <summary>
@@ -270,7 +270,7 @@ public class _D_FemaleCaptReward : Dialog
     /// </summary>
     private void SetMetalCount()
     {
-        int patchId = Captain.GetCaptainPatchId(_cid);
+        int patchId = Cfg.Captain.GetCaptainPatchId(_cid);
         var count = Singleton<BagInfo>.Instance.GetItemCount(patchId);
 
         var item = ItemForShow.Create(patchId, 1, -1);
@@ -287,7 +287,7 @@ public class _D_FemaleCaptReward : Dialog
         }
 
         var captain = Singleton<CaptainInfo>.Instance.CaptainDic[_cid];
-        int costCount = Captain.GetQuaUpPathCost(_cid, captain.qua);
+        int costCount = Cfg.Captain.GetQuaUpPathCost(_cid, captain.qua);
 
         if (costCount > 0)
         {
@@ -301,7 +301,7 @@ public class _D_FemaleCaptReward : Dialog
             _fullQua.gameObject.SetActive(true);
             _fullQua.text = Lang.Get("<Color={0}>{1}</Color>品质已提升至上限",
                                         _ColorConfig.GetQuaColorText(captain.qua),
-                                        Captain.GetCaptainName(_cid));
+                                        Cfg.Captain.GetCaptainName(_cid));
         }
 
     }
@@ -319,7 +319,7 @@ public class _D_FemaleCaptReward : Dialog
             itemId = 10;
         }
 
-        _costIcon.sprite = Item.GetItemIcon2(itemId);
+        _costIcon.sprite = Cfg.Item.GetItemIcon2(itemId);
         _haveNum.text = "x" + GLobal.NumFormat(Singleton<BagInfo>.Instance.GetItemCount(itemId));
 
         // The background grows with the text: 60 px padding around the number, 40 px high.

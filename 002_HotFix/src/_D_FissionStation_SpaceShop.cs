@@ -49,7 +49,7 @@ public class LocalMoveInstallFly : LocalMoveState
         // change it.
         vItem.transform.SetParent(vRoom.Content);
         vItem.transform.localScale = Vector3.one;
-        this.Init(vItem.transform, vNextPos);
+        this.Init(vItem.transform, vNextPos, 0.5f);
     }
 
 

@@ -45,7 +45,7 @@ public class MoveRingTrailState2 : MoveState
         _aniGo.transform.position = _itemTarget.ImgType.transform.position;
         _aniGo.SetActive(true);
         _itemTarget.Cg.alpha = 1;
-        this.Init(_aniGo.transform, vPos);
+        this.Init(_aniGo.transform, vPos, 0.5f);
     }
 
     public override void OnLeave()
@@ -92,7 +92,7 @@ public class FadeOutEffectState : FadeState
         _itemTarget.Cg.alpha = 1;
         _itemTarget.EffFadeOut.SetActive(true);
         _itemTarget.EffStart.SetActive(false);
-        this.Init(_itemTarget.Cg, 0);
+        this.Init(_itemTarget.Cg, 0, 0.5f);
     }
 
     public override void OnLeave()

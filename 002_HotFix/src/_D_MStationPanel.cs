@@ -215,7 +215,7 @@ public class _D_MStationPanel : Dialog
         {
             case 0:
             case 1:
-                int t = _planetInfo.longProtectTime;
+                long t = _planetInfo.longProtectTime;
                 _startTs.text = Lang.Get("{0}后监测站开放", WorldUtils.getLastTime_DHMS(t));
                 break;
             case 2:

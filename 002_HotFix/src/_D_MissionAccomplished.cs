@@ -180,7 +180,7 @@ public class _D_MissionAccomplished : Dialog
     /// </summary>
     private void SetRewardEffect(bool enable)
     {
-        RectBarBtnEffect rectBarBtnEffect = EffectManager.FindEffect<RectBarBtnEffect>(_btnGetReward.transform, (int)EffectKey.Btn_Hooklight_Yellow);
+        RectBarBtnEffect rectBarBtnEffect = EffectManager.FindEffect<RectBarBtnEffect>(_btnGetReward.transform, IconTag.MissionRewardGetButton);
         if (enable)
         {
             if (rectBarBtnEffect != null)
@@ -189,7 +189,7 @@ public class _D_MissionAccomplished : Dialog
             }
             else
             {
-                new RectBarBtnEffect(_btnGetReward.transform, 12, (int)EffectKey.Btn_Hooklight_Yellow);
+                new RectBarBtnEffect(_btnGetReward.transform, 12, IconTag.MissionRewardGetButton);
             }
         }
         else

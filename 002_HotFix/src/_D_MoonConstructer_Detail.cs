@@ -11,7 +11,7 @@ public class _D_MoonConstructer_Detail : BuildingDialog
     private Button _btnTab1;
     private Building_LvTab _tab1;
 
-    public override int GetBuildingType() { return (int)EnumBuilding.Building_MoonConstructer; }
+    public override int GetBuildingType() { return BuildingType.MoonConstructor; }
     public override int GetBuildingPos() { return _buildingPos; }
 
     public override bool IsFullScreen()

@@ -260,7 +260,7 @@ public class _D_RemainsReform : Dialog
         _name.color = _ColorConfig.GetQuaColor(fake.GetQua());
         _icon.sprite = fake.GetIcon();
         _qua.color = _ColorConfig.GetQuaColorHSV(fake.GetQua());
-        _desc1.text = string.Format(Lang.Get("当前效果:\n{0}"), Cfg.Remains.GetPreviewLvDesc(_remain.mtid, _remain.lv));
+        _desc1.text = string.Format(Lang.Get("当前效果:\n{0}"), Cfg.Remains.GetPreviewLvDesc(_remain.mtid, _remain.lv, 0));
         var tactic1 = Cfg.Remains.GetData(_remain.mtid, _remain.lv);
         if (tactic1.cd == 0)
         {

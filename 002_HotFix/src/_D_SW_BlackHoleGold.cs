@@ -43,7 +43,7 @@ public class _D_SW_BlackHoleGold : Dialog
         {
             AudioManager.Instace.PlaySound(AudioType.UI, 9); 
             DialogManager.Show<_D_Tips_HelpDesc>().OnShow(HelpType.ServerWar2, _helpBtn.transform.position,
-                Direction.RightDown);
+                Direction.RightDown, 400f);
         });
         _slider = cuh.Get<Slider>("Slider");
         _textCount = cuh.Get<Text>("TextExp");

@@ -260,6 +260,7 @@ public class _D_SW_StateRank : Dialog
 /// </summary>
 internal class StateRankItem : ListItem
 {
+    public string ItemModelType; // full name of the item class this row was made as
     string[] stateFlagParams;
 
     private P_getSeasonMatchList _serverStateInfo;

@@ -296,7 +296,7 @@ public class _D_SectStrategy : Dialog
         _txtDesc.text = Cfg.CaptSect.GetCaptainSectDesc(type);
         // 设置特定的阵容舰队信息
         SectStrategyTypeFleetInfo targetInfo = Singleton<SectStrategyInfo>.Instance.GetInfoByPageNum(teamPage);
-        var isBuildActived = Singleton<BuildingInfo>.Instance.IsBuildingActive((int)BuildingName.BattleShip);
+        var isBuildActived = Singleton<BuildingInfo>.Instance.IsBuildingActive(BuildingType.SpaceRadar);
         var iIndex = 0;
         for (int i = 0; i < _sectInfos.Length; i++)
         {

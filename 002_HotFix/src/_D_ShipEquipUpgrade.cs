@@ -90,7 +90,7 @@ public class _D_ShipEquipUpgrade : Dialog
         RefreshRedPoint();
         RefreshTabBtnText();
         // With _equip just set to null this always hides the gilding tab for an empty slot.
-        _gildingTabBtn.gameObject.SetActive(Cfg.IconOpen.IsUnlock(IconOpenType.Gildings) && _equip != null && _equip.qua >= 5);
+        _gildingTabBtn.gameObject.SetActive(Cfg.IconOpen.IsUnlock(IconTag.ButtonGilding) && _equip != null && _equip.qua >= 5);
         // Default for an empty slot: Replace when a spare of this type exists, otherwise Upgrade
         // (which then forges).
         if (tab == -1)
@@ -122,7 +122,7 @@ public class _D_ShipEquipUpgrade : Dialog
         RefreshTabBtnText();
         // Gilding is offered only once unlocked and for quality 5 or higher; this must run before
         // the tab choice below, which reads activeSelf.
-        _gildingTabBtn.gameObject.SetActive(Cfg.IconOpen.IsUnlock(IconOpenType.Gildings) && _equip != null && _equip.qua >= 5);
+        _gildingTabBtn.gameObject.SetActive(Cfg.IconOpen.IsUnlock(IconTag.ButtonGilding) && _equip != null && _equip.qua >= 5);
         // Priority when no tab is given: Upgrade if possible, then Replace if a better spare
         // exists, otherwise the remembered tab, falling back to Upgrade when that tab was Gilding
         // and Gilding is now hidden.

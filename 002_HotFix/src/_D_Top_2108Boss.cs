@@ -82,13 +82,13 @@ public class _D_Top_2108Boss : Dialog
             }
             // The challenge cost is paid in this item, not in a separate action-point value, so
             // the same count drives the counter text and this check.
-            int hasItemCount = Singleton<BagInfo>.Instance.GetItemCount((int)ItemEnum.TongYuanSensor_70086);
+            int hasItemCount = Singleton<BagInfo>.Instance.GetItemCount(ItemId.Act2108Navigation);
             int gravityCost = info.BossInfo.GetChallengeCost();
             // When short of the item, a message is shown and the dialog for earning more is opened
             // instead of starting the fleet action.
             if (hasItemCount < gravityCost)
             {
-                MessageManager.Show(Lang.Get("拥有{0}数量不足{1}", Cfg.Item.GetItemName((int)ItemEnum.TongYuanSensor_70086), gravityCost));
+                MessageManager.Show(Lang.Get("拥有{0}数量不足{1}", Cfg.Item.GetItemName(ItemId.Act2108Navigation), gravityCost));
                 DialogManager.Show<_D_Top_2108GetTili>();
                 return;
             }
@@ -138,7 +138,7 @@ public class _D_Top_2108Boss : Dialog
         {
             return;
         }
-        _textActActionPoint.text = string.Format("<color=#{2}>{0}</color>/{1}", Singleton<BagInfo>.Instance.GetItemCount((int)ItemEnum.TongYuanSensor_70086), Cfg.Activity2108.MAX_ACT_TILI, "52d86b");
+        _textActActionPoint.text = string.Format("<color=#{2}>{0}</color>/{1}", Singleton<BagInfo>.Instance.GetItemCount(ItemId.Act2108Navigation), Cfg.Activity2108.MAX_ACT_TILI, "52d86b");
     }
 
 

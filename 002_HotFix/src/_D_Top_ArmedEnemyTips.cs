@@ -49,7 +49,7 @@ public class _D_Top_ArmedEnemyTips : Dialog
         for (int i = 0, count = skills.Count; i < count; i++)
         {
             int id = skills[i];
-            if (Cfg.Captain.GetSkillType(id) == CaptainSkillType.Metal)
+            if (Cfg.Captain.GetSkillType(id) == (int)CaptainSkillType.Metal)
                 metalSkillNames.Add(Cfg.Captain.GetSkillName(id));
         }
 

@@ -355,7 +355,7 @@ public class _D_Top_AtkMine : Dialog
 		{
 			return 1;
 		}
-		else if (a.status == ExploreShipState.Mining)
+		else if (a.status == ExploreShipState.Collecting)
 		{
 			return 2;
 		}

@@ -88,7 +88,7 @@ class _BuyAgendaCostItem : JDBehaviour
         _btnBuy.onClick.AddListener(()=> {
             // The currency check comes first, so the confirm prompt only appears when the player
             // can afford the cost.
-            if(ItemHelper.IsCountEnoughWithFalseHandle(CurrencyType.Gold, _data.cost_gold))
+            if(ItemHelper.IsCountEnoughWithFalseHandle(ItemId.Gold, _data.cost_gold))
             {
                 var itemId = _data.ItemData.id;
                 var itemCount = _data.ItemData.count;

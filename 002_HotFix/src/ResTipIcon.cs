@@ -11,6 +11,8 @@ public enum ResTipIconType
     Ore = 1,
     Gas = 2,
     Promote = 3,        //财政加成
+    Half = 4,           //半个 (as HotFix.UI.Res.ResTipIconType)
+    Full = 5,           //满
 }
 
 /// <summary>

@@ -160,11 +160,11 @@ public class _CityMenu : JDBehaviour
     {
         // Every id from CRYSTAL_ICON_ID through SOLDIER_ICON_ID is tried in turn, and ids that
         // FindIconById does not map are skipped because they return null.
-        for (int iconId = IconType.CRYSTAL_ICON_ID; iconId <= IconType.SOLDIER_ICON_ID; iconId++)
+        for (int iconId = IconTag.IconCrysal; iconId <= IconTag.IconSoldier; iconId++)
         {
             var icon = FindIconById(iconId);
             if (icon != null)
-                icon.transform.parent.gameObject.SetActive(IconOpen.IsUnlock(iconId));
+                icon.transform.parent.gameObject.SetActive(Cfg.IconOpen.IsUnlock(iconId));
         }
     }
 
@@ -172,15 +172,15 @@ public class _CityMenu : JDBehaviour
     {
         switch (iconId)
         {
-            case IconType.CRYSTAL_ICON_ID:
+            case IconTag.IconCrysal:
                 return _textCrystal.gameObject;
-            case IconType.METAL_ICON_ID:
+            case IconTag.IconMetal:
                 return _textMetal.gameObject;
-            case IconType.ENERGY_ICON_ID:
+            case IconTag.IconEnergy:
                 return _textEnergy.gameObject;
-            case IconType.SOLDIER_ICON_ID:
+            case IconTag.IconSoldier:
                 return _textSoldierNum.gameObject;
-            case IconType.PLAYER_INFO_ICON_ID:
+            case IconTag.PlayerHeadButton:
                 return _btnPlayerInfo.gameObject;
         }
         return null;

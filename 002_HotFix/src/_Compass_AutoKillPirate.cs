@@ -98,7 +98,7 @@ public class _Compass_AutoKillPirate : JDBehaviour
             }
             _culSelectedLv--;
             _txtLv.text = Lang.Get("Lv.") + _culSelectedLv.ToString();
-            WorldNetwork.Inst.GetDrop((int)SceneObjType.Pirate, _culSelectedLv, (reward) =>
+            WorldNetwork.Inst.GetDrop((int)PlanetType.Pirate, _culSelectedLv, (reward) =>
             {
                 // Drop data arrives asynchronously, so the callback checks whether this object has
                 // been destroyed before touching the UI.
@@ -119,7 +119,7 @@ public class _Compass_AutoKillPirate : JDBehaviour
             }
             _culSelectedLv++;
             _txtLv.text = Lang.Get("Lv.") + _culSelectedLv.ToString();
-            WorldNetwork.Inst.GetDrop((int)SceneObjType.Pirate, _culSelectedLv, (reward) =>
+            WorldNetwork.Inst.GetDrop((int)PlanetType.Pirate, _culSelectedLv, (reward) =>
             {
                 if (gameObject == null)
                 {
@@ -169,7 +169,7 @@ public class _Compass_AutoKillPirate : JDBehaviour
         EventCenter.Instance.Push.AddListener((id, data) =>
         {
             // A server push about pirate attack data reloads the info and shows the result view.
-            if (id == (int)PushName.WorldPirateAttackDataChange)
+            if (id == OpcodePush.AUTO_KILL_PRIATE_RESULT)
             {
                 Singleton<KillPirateInfo>.Instance.Refresh(InitMain3);
             }
@@ -268,7 +268,7 @@ public class _Compass_AutoKillPirate : JDBehaviour
         + Lang.Get("能源不足；\n")
         + Lang.Get("兵营兵力不足"), str);
         _maxPirateLv = WorldUtils.Inst.GetWinPritateMaxLv();
-        List<int> idxs = Cfg.Compass.GetPirateLvMap((int)SceneObjType.Pirate, level);
+        List<int> idxs = Cfg.Compass.GetPirateLvMap((int)PlanetType.Pirate, level);
         int maxLv = 0;
         for(int i = 0; i < idxs.Count; i++)
         {
@@ -302,7 +302,7 @@ public class _Compass_AutoKillPirate : JDBehaviour
         _txtLv.text = isValid ? (_txtLv.text = Lang.Get("Lv.") + _culSelectedLv.ToString()) : Lang.Get("未找到合适的海盗");
         if (isValid)
         {
-            WorldNetwork.Inst.GetDrop((int)SceneObjType.Pirate, _culSelectedLv, (reward) =>
+            WorldNetwork.Inst.GetDrop((int)PlanetType.Pirate, _culSelectedLv, (reward) =>
             {
                 if (gameObject == null)
                 {
@@ -445,7 +445,7 @@ public class _Compass_AutoKillPirate : JDBehaviour
                 // Fission items and DRaffle are not summed. Each distinct count keeps its own
                 // entry, and repeats of the same count raise rate instead. So two drops of 5 and
                 // one of 3 become {count 5, rate 2} and {count 3, rate 1}.
-                if (Cfg.Item.IsFissionItemForShow(itemid) || itemid == (int)ResourceId.DRaffle)
+                if (Cfg.Item.IsFissionItemForShow(itemid) || itemid == ItemId.LuckDrawItemId)
                 {
                     if (_rewards[i].count == count)
                     {

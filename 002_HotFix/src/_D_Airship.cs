@@ -575,7 +575,7 @@ public class _D_Airship : Dialog
 
     void CheckCanTrain()
     {
-        bool isYulianOpen = Singleton<BuildingInfo>.Instance.IsBuildingActive((int)_BuildUnlockType.Yulian);
+        bool isYulianOpen = Singleton<BuildingInfo>.Instance.IsBuildingActive(BuildingType.CaptainHome);
         _btnTraining.gameObject.SetActive(isYulianOpen);
     }
 

@@ -293,8 +293,8 @@ public class _D_BattleContrast : Dialog
         _btnNext.onClick.AddListener(() =>
         {
             Close();
-            // Only stages below Rebel.MaxMid mark a next stage to open.
-            if(_battleLog.mid < Rebel.MaxMid)
+            // Only stages below Cfg.Rebel.MaxMid mark a next stage to open.
+            if(_battleLog.mid < Cfg.Rebel.MaxMid)
             {
                 //显示下一关通知
                 int pos = _battleLog.mid + 1;
@@ -477,7 +477,7 @@ public class _D_BattleContrast : Dialog
         else if (battleLog.btype == 100 && Singleton<StageInfo>.Instance.RebelStatesInfo[battleLog.mid - 1].win_count == 1 &&//黑雾要塞第一次击破 
                 Cfg.Rebel.GetRebelReward(battleLog.mid) == null &&
                 Cfg.Rebel.GetUnlockBuildingPos(battleLog.mid) == 0 &&
-                Rebel.GetRebelDugeonData(battleLog.mid).chapter >3)
+                Cfg.Rebel.GetRebelDugeonData(battleLog.mid).chapter >3)
         {
             _btnReplay.gameObject.SetActive(true);
             _btnNext.gameObject.SetActive(true);
@@ -650,16 +650,16 @@ public class _D_BattleContrast : Dialog
 
             P_ShipFightingInfo curShip = shipsData[i];
             _shipObjects[i].SetActive(true);
-            _shipIcons[i].sprite = Ship.GetShipIcon(curShip.display);
-            _shipTypeIcons[i].sprite = Ship.GetShipTypeNewIcon(curShip.type);
+            _shipIcons[i].sprite = Cfg.Ship.GetShipIcon(curShip.display);
+            _shipTypeIcons[i].sprite = Cfg.Ship.GetShipTypeNewIcon(curShip.type);
             string name = curShip.ShipName;
             _shipNames[i].text = string.Format(Lang.Get("Lv.{0} {1}"), curShip.ship_lv, name);
             _shipNames[i].color = _ColorConfig.GetQuaColor(curShip.qua);
             _shipExpTexts[i].text = string.Format("Exp+{0}", curShip.battle_add_exp);
 
             int shipType = curShip.type;
-            long nextLvExp = Ship.GetShipLvUpExp(shipType, curShip.ship_lv + 1);
-            long nextLvNeedExp = nextLvExp - Ship.GetShipLvUpExp(shipType, curShip.ship_lv);
+            long nextLvExp = Cfg.Ship.GetShipLvUpExp(shipType, curShip.ship_lv + 1);
+            long nextLvNeedExp = nextLvExp - Cfg.Ship.GetShipLvUpExp(shipType, curShip.ship_lv);
             _shipLvUpInfos.Add(new ShipLvUpInfo {
                 CurrentLv = curShip.ship_lv,
                 TotalAddedExp = curShip.battle_add_exp,
@@ -796,16 +796,16 @@ public class _D_BattleContrast : Dialog
 
             P_ShipFightingInfo curShip = shipsData[i];
             _shipObjects[i].SetActive(true);
-            _shipIcons[i].sprite = Ship.GetShipIcon(curShip.display);
-            _shipTypeIcons[i].sprite = Ship.GetShipTypeNewIcon(curShip.type);
+            _shipIcons[i].sprite = Cfg.Ship.GetShipIcon(curShip.display);
+            _shipTypeIcons[i].sprite = Cfg.Ship.GetShipTypeNewIcon(curShip.type);
             string name = curShip.ShipName;
             _shipNames[i].text = string.Format(Lang.Get("Lv.{0} {1}"), curShip.ship_lv, name);
             _shipNames[i].color = _ColorConfig.GetQuaColor(curShip.qua);
             _shipExpTexts[i].text = string.Format("Exp+{0}", curShip.battle_add_exp);
 
             int shipType = curShip.type;
-            long nextLvExp = Ship.GetShipLvUpExp(shipType, curShip.ship_lv + 1);
-            long nextLvNeedExp = nextLvExp - Ship.GetShipLvUpExp(shipType, curShip.ship_lv);
+            long nextLvExp = Cfg.Ship.GetShipLvUpExp(shipType, curShip.ship_lv + 1);
+            long nextLvNeedExp = nextLvExp - Cfg.Ship.GetShipLvUpExp(shipType, curShip.ship_lv);
             _shipLvUpInfos.Add(new ShipLvUpInfo {
                 CurrentLv = curShip.ship_lv,
                 TotalAddedExp = curShip.battle_add_exp,
@@ -910,7 +910,7 @@ public class _D_BattleContrast : Dialog
                     {
                         _prizeIconBgs[icount].color = Color.white;
                         _prizeIcons[icount].gameObject.SetActive(true);
-                        _prizeIcons[icount].sprite = Ship.GetShipIcon(shipinfo.display);
+                        _prizeIcons[icount].sprite = Cfg.Ship.GetShipIcon(shipinfo.display);
                         _prizeIconQuas[icount].gameObject.SetActive(true);
                         _prizeIconQuas[icount].color = _ColorConfig.GetQuaColorHSV(shipinfo.qua);
 
@@ -1012,7 +1012,7 @@ public class _D_BattleContrast : Dialog
             return;
         }
 
-        var dungeonData = Rebel.GetRebelDugeonData(mid);
+        var dungeonData = Cfg.Rebel.GetRebelDugeonData(mid);
         if(dungeonData == null)
         {
             return;
@@ -1175,8 +1175,8 @@ public class _D_BattleContrast : Dialog
             if(curInfo.CurrentExp >= curInfo.NextLvExp)
             {
                 curInfo.CurrentLv++;
-                curInfo.NextLvExp = Ship.GetShipLvUpExp(curInfo.ShipType, curInfo.CurrentLv + 1);
-                curInfo.NextLvNeedExp = curInfo.NextLvExp - Ship.GetShipLvUpExp(curInfo.ShipType, curInfo.CurrentLv);
+                curInfo.NextLvExp = Cfg.Ship.GetShipLvUpExp(curInfo.ShipType, curInfo.CurrentLv + 1);
+                curInfo.NextLvNeedExp = curInfo.NextLvExp - Cfg.Ship.GetShipLvUpExp(curInfo.ShipType, curInfo.CurrentLv);
                 _shipNames[curInfo.ShipIndex].text = string.Format(Lang.Get("Lv.{0} {1}"), curInfo.CurrentLv, curInfo.ShipName);
             }
         }

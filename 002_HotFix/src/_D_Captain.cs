@@ -454,8 +454,8 @@ public class _D_Captain : Dialog
         bool qualityMaxed = Cfg.Captain.GetCaptainQuaMax(_cid) <= Singleton<CaptainInfo>.Instance.GetCaptainQua(_cid);
 
         // Captured or bail-recruit status takes priority over the temp and training panels.
-        if (pcapt.capture_info.status == (int)CaptainCatchStatus.BailRecruit
-            || pcapt.capture_info.status == (int)CaptainCatchStatus.Catched)
+        if (pcapt.capture_info.status == CaptStatus.Reliving
+            || pcapt.capture_info.status == CaptStatus.Catched)
         {
             //舰长被俘状态
             SwitchBottomPanel(Panel.Arrested);
@@ -617,8 +617,8 @@ public class _D_Captain : Dialog
         if (Singleton<CaptainInfo>.Instance.ContainsCapt(_cid))
         {
             var captureInfo = Singleton<CaptainInfo>.Instance.CaptainDic[_cid].capture_info;
-            if (captureInfo.status == (int)CaptainCatchStatus.BailRecruit
-                || captureInfo.status == (int)CaptainCatchStatus.Catched)
+            if (captureInfo.status == CaptStatus.Reliving
+                || captureInfo.status == CaptStatus.Catched)
             {
                 isCatched = true;
             }

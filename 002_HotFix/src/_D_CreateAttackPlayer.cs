@@ -702,7 +702,7 @@ public class _D_CreateAttackPlayer : Dialog
         _baseReachList.Clear();
         var allBaseInRange = true;
         var actionType = (_targetInfo.GetPlanetType() == PlanetType.CircularRuins || _targetInfo.GetPlanetType() == PlanetType.Act2108StarGate) ?
-            FLEET_ACTION_TYPE.BaseToCallIn : FLEET_ACTION_TYPE.BaseToAssault;
+            FLEET_ACTION_TYPE.CIRCLE_RUINS : FLEET_ACTION_TYPE.CREATE_PLAYERATTACK;
         if (WorldUtils.Inst.CheckFleetCrossArea(BaseType.MainBase, actionType, _targetInfo.planet_id, sameArea, sameArea, Singleton<PlayerInfo>.Instance.Info.castle_id))
         {
             // The jammer delay goes into the per-base list only. reachTime is kept as the raw

@@ -335,7 +335,7 @@ public class _D_LuckDraw : Dialog
         // When it is on, a yes/no dialog is shown, and its checkbox saves the new flag.
         if (!prompt)
         {
-            if (ItemHelper.IsCountEnough((int)ItemIdDefine.NORMAL_SINGOT, price))
+            if (ItemHelper.IsCountEnough(ItemId.Gold, price))
             {
                 // The mask blocks input, and _isDrawing keeps UpdateContent from firing during the
                 // spin. Both are cleared when the animation ends, or in Close.
@@ -351,7 +351,7 @@ public class _D_LuckDraw : Dialog
             dialog.SetYesCallbackWithPrompt(() =>
             {
                 Uinfo.Instance.Prompt.SetPrompt((int)opcode, dialog.setPrompt);
-                if (ItemHelper.IsCountEnough((int)ItemIdDefine.NORMAL_SINGOT, price))
+                if (ItemHelper.IsCountEnough(ItemId.Gold, price))
                 {
                     _maskGo.SetActive(true);
                     _isDrawing = true;

@@ -290,7 +290,7 @@ public class _D_ParticleMReform : Dialog
             var item = ItemForShow.Create(_costItem.id, _costItem.count,
                 -1);
             _costIcon.sprite = item.GetIcon();
-            _costNum.text = "x" + Singleton<BagInfo>.Instance.GetItemCount(_costItem.id).NumFormat();
+            _costNum.text = "x" + GLobal.NumFormat(Singleton<BagInfo>.Instance.GetItemCount(_costItem.id));
             switch (state)
             {
                 case PMReform.Upgrade:
@@ -427,7 +427,7 @@ public class _D_ParticleMReform : Dialog
             {
                 // Time left until decay, floored at 0 once expired.
                 var ts = Mathf.Max(0, _info.ts - (int) nowTs);
-                _txtTime.text = Lang.Get("<Color=#00ccffff>衰变：{0}</Color>", ts.TimeFormat3());
+                _txtTime.text = Lang.Get("<Color=#00ccffff>衰变：{0}</Color>", GLobal.TimeFormat3(ts));
             }
             else
             {

@@ -251,7 +251,7 @@ class _RepairSoldierFreeMode
             var cost = (int)(soldierNum / 10000f * cfg.need_energy);
             // When there is not enough energy, the helper handles the shortfall itself and no
             // queue is created.
-            if (ItemHelper.IsCountEnoughWithFalseHandle((int)SpecialItemId.Energy, cost))
+            if (ItemHelper.IsCountEnoughWithFalseHandle(ItemId.Energy, cost))
             {
                 ActInfo_2112.Instance.CreateRepairTeam();
             }

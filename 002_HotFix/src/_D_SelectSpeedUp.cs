@@ -973,9 +973,9 @@ public class _D_SelectSpeedUp : Dialog
                     case ItemType.ActionPoint:
                         EventCenter.Instance.UpdatePlayerTili.AddListener(OnActionUpdate);
                         break;
-                    case ItemType.ResWood:
-                    case ItemType.ResSteel:
-                    case ItemType.ResOil:
+                    case ItemType.CrystalBag:
+                    case ItemType.MetalBag:
+                    case ItemType.EnergyBag:
                         EventCenter.Instance.UpdateResInfo.AddListener(OnResInfoUpdate);
                         EventCenter.Instance.BuyShopItem.AddListener(OnBuyResUseGold);
                         break;
@@ -1076,9 +1076,9 @@ public class _D_SelectSpeedUp : Dialog
                     case ItemType.ActionPoint:
                         EventCenter.Instance.UpdatePlayerTili.RemoveListener(OnActionUpdate);
                         break;
-                    case ItemType.ResWood:
-                    case ItemType.ResSteel:
-                    case ItemType.ResOil:
+                    case ItemType.CrystalBag:
+                    case ItemType.MetalBag:
+                    case ItemType.EnergyBag:
                         EventCenter.Instance.UpdateResInfo.RemoveListener(OnResInfoUpdate);
                         EventCenter.Instance.BuyShopItem.RemoveListener(OnBuyResUseGold);
                         break;

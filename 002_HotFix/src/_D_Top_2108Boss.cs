@@ -82,7 +82,7 @@ public class _D_Top_2108Boss : Dialog
             }
             // The challenge cost is paid in this item, not in a separate action-point value, so
             // the same count drives the counter text and this check.
-            int hasItemCount = Singleton<BagInfo>.Instance.GetItemCount(ItemId.Act2108Navigation);
+            long hasItemCount = Singleton<BagInfo>.Instance.GetItemCount(ItemId.Act2108Navigation);
             int gravityCost = info.BossInfo.GetChallengeCost();
             // When short of the item, a message is shown and the dialog for earning more is opened
             // instead of starting the fleet action.

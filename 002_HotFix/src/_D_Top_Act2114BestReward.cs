@@ -23,7 +23,7 @@ public class _D_Top_Act2114BestReward : Dialog
         var awardItem = new AwardItem();
         string chatItem1 = "Icon0";
         // The dialog uses one fixed slot, Icon0 under Content1.
-        awardItem.Icon = transform.FindButton(Content1.transform, chatItem1);
+        awardItem.Icon = Content1.transform.FindButton(chatItem1);
         awardItem.ImageIcon = awardItem.Icon.transform.Find<Image>("ImageIcon");
         awardItem.TextCount = awardItem.Icon.transform.FindText("TextCount");
         awardItem.TextName = awardItem.Icon.transform.FindText("TextName");

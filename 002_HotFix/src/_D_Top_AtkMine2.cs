@@ -82,7 +82,7 @@ public class _D_Top_AtkMine2 : Dialog
 
         // A server push carries the planet id as text; other planets are ignored, and if the
         // planet is gone or has changed type the dialog closes instead of redrawing stale data.
-        AddPushEvent((int)Opcodes.MINE_STATUS_CHANGE, (opcode, data) => {
+        AddPushEvent(OpcodePush.UPDATE_POS, (opcode, data) => {
             if (IsShowing == false) return;
             if (_planetInfo == null) return;
             int planetId = int.Parse(data);
@@ -378,7 +378,7 @@ public class _D_Top_AtkMine2 : Dialog
 
         Singleton<ExploreShipsInfo>.Instance.AtkMine(_planetInfo.planet_id, _selectMineShip.ship_id, () =>
         {
-            TO_Report.Inst.PlaySound(SoundKey.ID_10003);
+            TO_Report.Inst.PlaySound(SoundType.ID_10003);
             Close();
         });
     }

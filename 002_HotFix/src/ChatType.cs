@@ -51,4 +51,15 @@ public enum ChatType
     League_Change_Name_Icon = 405,//军团改名icon通知
     League_Change_Name_Lang = 406,//军团改名语言通知
 
+    // No code fixes these: the next free numbers after 39.
+    Cross = 40,
+    Map = 41,
+    ChatIdAttackRelocate = 42,
+    ChatIdDefendRelocate = 43,
+    ChatIdEnoughMoveAttack = 44,
+    FisherHelper = 45,
+    CrossSys = 46,
+    WildSys = 47,
+    BossSys = 48,
+
 }

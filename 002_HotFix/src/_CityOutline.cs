@@ -500,14 +500,14 @@ public class _CityOutline : JDBehaviour
 
             _iconBuildingTask.sprite = Cfg.StateTactic.GetProduceIcon(
                 pi.produceType == ProduceType.TacticByBuild
-                    ? (Int32) PropType.Building
-                    : (Int32) PropType.Tech);
+                    ? 1
+                    : 2);
 
             _textBtTime.text = GLobal.TimeFormat(pi.left_time);
             _textBuildingName.text = Cfg.StateTactic.GetProduceName(
                 pi.produceType == ProduceType.TacticByBuild
-                    ? (Int32) PropType.Building
-                    : (Int32) PropType.Tech);
+                    ? 1
+                    : 2);
 
             // The free icon wins when no free time is left to wait or another free speed-up is
             // available. Otherwise help is shown if it was requested, and if neither applies the
@@ -696,13 +696,13 @@ public class _CityOutline : JDBehaviour
 
             _iconBussinessTask.sprite = Cfg.StateTactic.GetProduceIcon(
                 pi.produceType == ProduceType.TacticByBuild
-                    ? (Int32) PropType.Building
-                    : (Int32) PropType.Tech);
+                    ? 1
+                    : 2);
             _textBussinessTeamTime.text = GLobal.TimeFormat(pi.left_time);
             _textBussinessName.text = Cfg.StateTactic.GetProduceName(
                 pi.produceType == ProduceType.TacticByBuild
-                    ? (Int32) PropType.Building
-                    : (Int32) PropType.Tech);
+                    ? 1
+                    : 2);
 
             _textBussinessName.color = Color.white;
 
@@ -854,13 +854,13 @@ public class _CityOutline : JDBehaviour
 
             _iconTechTask.sprite = Cfg.StateTactic.GetProduceIcon(
                 pi.produceType == ProduceType.TacticByBuild
-                    ? (Int32) PropType.Building
-                    : (Int32) PropType.Tech);
+                    ? 1
+                    : 2);
             _textTtTime.text = GLobal.TimeFormat(pi.left_time);
             _textTechName.text = Cfg.StateTactic.GetProduceName(
                 pi.produceType == ProduceType.TacticByBuild
-                    ? (Int32) PropType.Building
-                    : (Int32) PropType.Tech);
+                    ? 1
+                    : 2);
 
             if (pi.GetCanFreeTalentSpeedUpLeftTime() == 0 || pi.other_free > 0)
             {

@@ -37,7 +37,7 @@ public class _D_CallAllies : Dialog
 	
 	void DoCallAllies_send()
 	{
-		var num = (int)Uinfo.Instance.Bag.GetItemCount((int)Item.Warp);
+		var num = (int)Uinfo.Instance.Bag.GetItemCount(ItemId.LowerBase);
 		// cost_items is read as "id|count" pairs joined by commas; only the count of the first
 		// pair is used here.
 		var costItemNum = int.Parse(_sumninfo.cost_items.Split(',')[0].Split('|')[1]);
@@ -51,11 +51,11 @@ public class _D_CallAllies : Dialog
 		if (num < costItemNum)
 		{
 			var costItemCount = costItemNum - num;
-			var price = Cfg.ShopItem.GetItemGoldPrice((int)Item.Warp) * costItemCount;
+			var price = Cfg.ShopItem.GetItemGoldPrice(ItemId.LowerBase) * costItemCount;
 
 			// With the buy prompt turned off, the shortfall is paid in gold without asking and the
 			// request carries 0.
-			if (!Uinfo.Instance.Prompt.GetValue((int)Hudong.ShowDialog.LowGroupWarpNotEnough_Buy))
+			if (!Uinfo.Instance.Prompt.GetValue((int)PromptCode.BuyGold))
 			{
 				if (!ItemHelper.IsCountEnough(10, price))
 				{
@@ -72,7 +72,7 @@ public class _D_CallAllies : Dialog
 				return;
 			}
 
-			var _needIndex = (int)Hudong.ShowDialog.LowGroupWarpNotEnough_Buy;
+			var _needIndex = (int)PromptCode.BuyGold;
 			var isKeepPrompt = Uinfo.Instance.Prompt.GetValue(_needIndex);
 			var txt = string.Format(Lang.Get("低级迁移基地数量不足，是否需要花费{0}氪晶购买{1}个低级迁移基地？"), price, costItemCount);
 
@@ -85,11 +85,11 @@ public class _D_CallAllies : Dialog
 					// gold and every warp item held, since all are spent.
 					Rpc.Send<singSummonsData>("singsSummons", Json.ToJsonString(1), delegate(singSummonsData data)
 					{
-						TO_Report.Inst.PlaySound((int)UISound.UpgradeSuccess);
+						TO_Report.Inst.PlaySound(SoundType.ID_10006);
 						Uinfo.Instance.Player.AddGold(-price);
 						if (num > 0)
 						{
-							Uinfo.Instance.Bag.AddItem((int)Item.Warp, -num);
+							Uinfo.Instance.Bag.AddItem(ItemId.LowerBase, -num);
 						}
 						Alert.Ok(Lang.TranslateJsonString(data.desc), null);
 						WorldTrigger.Inst.SetWorldUpdate(true);
@@ -103,13 +103,13 @@ public class _D_CallAllies : Dialog
 		}
 		Rpc.Send<singSummonsData>("singsSummons", Json.ToJsonString(), delegate(singSummonsData data)
 		{
-			TO_Report.Inst.PlaySound((int)UISound.UpgradeSuccess);
+			TO_Report.Inst.PlaySound(SoundType.ID_10006);
 			Alert.Ok(Lang.TranslateJsonString(data.desc), null);
 			
             // Only the item cost is taken from the bag, and only when the player holds some.
             if(num > 0)
             {
-                Uinfo.Instance.Bag.AddItem((int)Item.Warp, -costItemNum, false);
+                Uinfo.Instance.Bag.AddItem(ItemId.LowerBase, -costItemNum, false);
             }
             WorldTrigger.Inst.SetWorldUpdate(true);
             Close();
@@ -146,7 +146,7 @@ public class _D_CallAllies : Dialog
 		{
 			// Outside a player planet the call goes through the relic's group warp effect instead
 			// of the summons request.
-			Singleton<RemainsEffInfo>.Instance.DoRemainEffect1((int)RemainsType.GROUP_WARP, -1, Close);
+			Singleton<RemainsEffInfo>.Instance.DoRemainEffect1(RemainMtid.DeadStarCallAllies, -1, Close);
 			return;
 		}
 	}
@@ -214,7 +214,7 @@ public class _D_CallAllies : Dialog
 			if (_planetInfo.cqr_uid == User.Uid)
 			{
 				//火箭冷却时间
-				_timeCooldown = Singleton<RemainsInfo>.Instance.GetRemainByMtid((int)Hudong.RemainsType.GROUP_WARP).next_use_time;
+				_timeCooldown = Singleton<RemainsInfo>.Instance.GetRemainByMtid(RemainMtid.DeadStarCallAllies).next_use_time;
 			}
 			
 			_textDesc1.text = Lang.Get("使用星海奇观中召唤遗迹功能，召唤本势力其他指挥官到附近区域");

@@ -155,7 +155,7 @@ public class _D_FleetAction_base : Dialog, DialogFleetAction
         DoGetReadyForBattle(
             () =>
             {
-                PlanetType planetType = PlanetType.None;
+                PlanetType planetType = PlanetType.Undefined;
                 switch (_battleType)
                 {
                     // PLANET and PLAYER send the same addToDefGroup request with the war group id.
@@ -731,7 +731,7 @@ public class _D_FleetAction_base : Dialog, DialogFleetAction
                                 // cost_item string.
                                 if(!string.IsNullOrEmpty(data.cost_item))
                                 {
-                                     Uinfo.Instance.AddAndReduceItem(string.Empty, data.cost_item, addItemCallback: false, needFilter: false);
+                                     Uinfo.Instance.AddAndReduceItem(string.Empty, data.cost_item);
                                 }
                                 RefreshWhenAction(atkList);
                                 TO_Report.Inst.PlaySound(10003);
@@ -906,7 +906,7 @@ public class _D_FleetAction_base : Dialog, DialogFleetAction
 
                 // A DeepWorm planet replaces the title with a punitive-attack title, whichever
                 // alliance holds it.
-                if (_targetInfo.land_type == (int)LandType.DeepWorm)
+                if (_targetInfo.land_type == (int)PlanetType.WormHole)
                 {
                     sbattle = Lang.Get("讨伐{0}", _targetInfo.planet_name);
                 }
@@ -1425,7 +1425,7 @@ public class _D_FleetAction_base : Dialog, DialogFleetAction
             BaseType tempBaseType = (BaseType)_dataAtkBaseList[i];
             // Each base's reach time gets 60 added per jammer near the target, e.g. 2 jammers add
             // 120.
-            var baseReachTime = WorldUtils.GetReachTime(Uinfo.Instance.Moon.GetStrongholdPlanetID((int)tempBaseType), _targetInfo.planet_id) + _jammerCount * 60;
+            var baseReachTime = WorldUtils.GetReachTime(Uinfo.Instance.Moon.GetStrongholdPlanetID((int)tempBaseType), _targetInfo.planet_id, _targetInfo.GetPlanetType()) + _jammerCount * 60;
             var _ssTemp = _D_CreateAttackPlayer.GetActionTimeEnable(_actionTypeParams.type, baseReachTime);
             JDDebug.Dump(_ssTemp, " FLEET_ACTION_TYPE.CREATE_PLAYERATTACK ");
             if (_ssTemp.basicTime > _actionTypeParams.basicTime)

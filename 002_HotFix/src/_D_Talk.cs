@@ -226,7 +226,7 @@ public class _D_Talk : Dialog
                 return;
             }
             data.msg = GlobalUtils.SolveLine(data.msg);
-            if (data.channel == (int)ChannelType.ChAll)
+            if (data.channel == ChatChannel.Broadcast)
             {
                 // One message can land in two lists. An alliance-channel relocate or move-attack
                 // notice goes to both State and Sys.
@@ -238,12 +238,12 @@ public class _D_Talk : Dialog
                 InitList(_chatList2, data, ChatUiChannelType.World);
             }
 
-            if (data.channel == (int)ChannelType.Chalience)
+            if (data.channel == ChatChannel.State)
             {
                 InitList(_chatList3,data,ChatUiChannelType.State);
             }
 
-            if (data.channel == (int)ChannelType.Advice || (data.channel == (int)ChannelType.Chalience && (data.mtype == (int)ChatType.ChatIdAttackRelocate || 
+            if (data.channel == ChatChannel.System || (data.channel == ChatChannel.State && (data.mtype == (int)ChatType.ChatIdAttackRelocate || 
                                                                                                           data.mtype == (int)ChatType.ChatIdDefendRelocate || 
                                                                                                           data.mtype == (int)ChatType.ChatIdEnoughMoveAttack)))
             {
@@ -279,14 +279,14 @@ public class _D_Talk : Dialog
 
         // msgChannel: 1 = system row, 0 = own message, -1 = other player. The player's own
         // Advice-channel messages render as system rows.
-        if (data.uid == (int)ChatId.Advice)
+        if (data.uid == 0)
         {
             //系统消息
             msgChannel = 1;
         }
         else if (data.uid == User.Uid)
         {
-            if (data.channel == (int) ChannelType.Advice)
+            if (data.channel == ChatChannel.System)
             {
                 msgChannel = 1;
             }
@@ -583,7 +583,7 @@ public class _D_Talk : Dialog
     /// </summary>
     private void CheckSysNew(P_Chat chat)
     {
-        if (chat.channel != (int)ChannelType.Advice)
+        if (chat.channel != ChatChannel.System)
         {
             return;
         }

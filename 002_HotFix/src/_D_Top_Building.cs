@@ -309,7 +309,7 @@ public class _D_Top_Building : Dialog
 				return;
 			if (type == ProduceType.Tech)
 			{
-				if (Cfg.Tech.GetTechType(data.pid) == (int) TechType.构造效率)
+				if (Cfg.Tech.GetTechType(data.pid) == (int) TechType.ConstructingSpeedup)
 				{
 					SetButton();
 				}

@@ -52,6 +52,19 @@ public class MatrixPlanInfo : Singleton<MatrixPlanInfo>
         });
     }
 
+    /// <summary>
+    /// Unlocks the pro tier with a badge (item 16401); Refresh then reads the new lv_prize.
+    /// </summary>
+    public void UpGrade()
+    {
+        if (Singleton<BagInfo>.Instance.GetItemCount(ItemId.MatrixBadge) <= 0)
+        {
+            Alert.Ok(Lang.Get("{0}数量不足", Cfg.Item.GetItemName(ItemId.MatrixBadge)));
+            return;
+        }
+        ItemHelper.UseItem(ItemId.MatrixBadge, 1, s => Refresh(() => EventCenter.Instance.UpdateMatrixPlan.Broadcast()));
+    }
+
     public void Refresh(System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_MatrixPlanData>("getMatrixPlanPrizeInfo", null, (data) =>

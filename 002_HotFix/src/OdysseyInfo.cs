@@ -47,6 +47,19 @@ public class OdysseyInfo : Singleton<OdysseyInfo>
         });
     }
 
+    /// <summary>
+    /// Pays for the pro tier (PayConfig.UnLockOdyssey) as GiftManager pays a gift; push 2212 tells
+    /// when it is unlocked.
+    /// </summary>
+    public void UpGrade()
+    {
+        P_Pay pay = PayConfig.UnLockOdyssey;
+        IPlatform platform = PlatformSdk.GetInstance();
+        Rpc.SendWithTouchBlocking<int>("buyGiftPackageByRMB",
+            Json.ToJsonString(new object[] { platform.getPlatformName(), 0, User.BattleServer.index, 12, pay._giftId }),
+            orderId => platform.DoPay(SdkHelper.CreatePayData(orderId.ToString(), pay._id.ToString(), pay.GetName(), 0, 1)));
+    }
+
     public void Refresh(System.Action callback = null)
     {
         Rpc.SendWithTouchBlocking<P_OdysseyData>("getOdysseyPlanInfo", null, (data) =>

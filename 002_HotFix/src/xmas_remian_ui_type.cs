@@ -1,7 +1,7 @@
 /// <summary>
 /// Tabs of _D_RemainsOverView.
 /// </summary>
-public enum xmas_remian_ui_type
+public static class xmas_remian_ui_type
 {
-    area = 0, // the first tab, the one OnShow opens by default
+    public const int area = 0; // the first tab, the one OnShow opens by default
 }

@@ -35,7 +35,7 @@ public class BlackListInfo : Singleton<BlackListInfo>
     /// <summary>
     /// Blocking yourself is refused locally with an alert, and no request is sent.
     /// </summary>
-    public void BlockChatUid(P_Block info, Action ac)
+    public void BlockChatUid(P_Block info, Action ac = null)
     {
         if (info.buid == User.Uid)
         {
@@ -68,7 +68,7 @@ public class BlackListInfo : Singleton<BlackListInfo>
         UnblockChatUid(info, ac);
     }
 
-    public void UnblockChatUid(P_Block info, Action ac)
+    public void UnblockChatUid(P_Block info, Action ac = null)
     {
         Rpc.SendWithTouchBlocking<P_None>("unblockChatUid", Json.ToJsonString(new object[] { info.buid }),
             delegate(P_None data)

@@ -113,6 +113,11 @@ public abstract class JDBehaviour
         return trans.Find<T>(path, logMissing);
     }
 
+    protected static T AddBehaviour<T>(GameObject go) where T : JDBehaviour
+    {
+        return go.AddBehaviour<T>();
+    }
+
     public static T Instantiate<T>(T original) where T : Object
     {
         return Object.Instantiate(original);

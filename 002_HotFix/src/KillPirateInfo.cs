@@ -18,6 +18,14 @@ public class KillPirateInfo : Singleton<KillPirateInfo>
     public const int AutoAttackPirateTip_FleetShort = 6;
     public const int AutoAttackPirateTip_EnergyShort = 7;
 
+    /// <summary>
+    /// 挂机状态 (status): push 2086 stops the run and sets 2.
+    /// </summary>
+    public static class KillPirateStatus
+    {
+        public const int StopAndStay = 2;
+    }
+
     public JDEvent<int> StartAutoAttackPirateEvent = new JDEvent<int>("");
 
     public override void Begin()

@@ -92,4 +92,13 @@ public enum PlanetType
     Act2108Boss = 0x4d,//boss:2108
     Act2110Boss = 0x4e,//海盗母舰2110反击战,boss
     RebelAutonomousMech = 0x4f,//复苏机器人
+    RadarJam1 = 0x50,//电磁干扰
+    RadarJam2 = 0x51,
+    RadarJam3 = 0x52,
+    Deco_Flower = 0x53,//装饰星球
+    Deco_Memorial = 0x54,
+    Deco_GoldenFleet = 0x55,
+    RemainA = 0x56,//遗迹
+    RemainB = 0x57,
+    RemainC = 0x58,
 }

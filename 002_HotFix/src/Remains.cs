@@ -302,7 +302,7 @@ public class RemainsInfo : Singleton<RemainsInfo>
     }
     
     //遗物界面操作
-    public bool CanRemainLvUp(P_Remain remain, bool includeItemExp)
+    public bool CanRemainLvUp(P_Remain remain, bool includeItemExp = false)
     {
         // GpsSignal can never be levelled.
         if (remain.mtid == DataItem.GpsSignal)

@@ -651,7 +651,7 @@ public class P_Current_RebelPos
 /// </summary>
 public static class Vector2Extension
 {
-    public static Vector2 VectorForPlanetID(int planetID)
+    public static Vector2 VectorForPlanetID(this int planetID)
     {
         // Inverse of ToPlanetID: 1012345 / 1000 = 1012, and 1012 % 1000 = 12 gives x, while
         // 1012345 % 1000 = 345 gives y. The leading million is dropped by the modulo.

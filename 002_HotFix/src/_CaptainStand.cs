@@ -12,7 +12,7 @@ public class _CaptainStand
     private Canvas _canvasCaptainRoot;
     private Transform _imageCaptainRoot;
 
-    public _CaptainStand(Transform trans, Dialog dialog)
+    public _CaptainStand(Transform trans, Dialog dialog = null)
     {
         gameObject = trans.gameObject;
         _dialog = dialog;

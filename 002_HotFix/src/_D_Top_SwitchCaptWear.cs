@@ -52,7 +52,7 @@ public class _D_Top_SwitchCaptWear : Dialog
             Close();
 
             // 检查建筑解锁
-            if (!Singleton<BuildingInfo>.Instance.IsBuildingActive(ReservedBuilding.CaptEquipFactory))
+            if (!Singleton<BuildingInfo>.Instance.IsBuildingActive(BuildingTypes.CaptEquipFactory))
             {
                 Alert.Ok(Lang.Get("该建筑尚未解锁"));
                 return;

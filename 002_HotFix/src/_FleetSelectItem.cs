@@ -398,7 +398,7 @@ public class _FleetSelectItem : ListItem
 
             P_ShipInfo info = Singleton<ShipYardInfo>.Instance.GetShipBaseInfo(_info.ship_id);
 
-            cfg_ship_shipcfg cfgShipCfg = Cfg.Ship.GetPlayerShipData(_info.ship_id);
+            cfg_battle_ship cfgShipCfg = Cfg.Ship.GetPlayerShipData(_info.ship_id);
             cfg_ship_trait attr_cfg = Cfg.Ship.GetShipTrait(cfgShipCfg.ship_trait);
 
             float per_damage = attr_cfg.fire / 100f;

@@ -92,8 +92,8 @@ public class _FleetTab : JDBehaviour
         // descending, then by ship_id ascending, so the order stays stable across refreshes.
         teamShips.Sort((a, b) =>
         {
-            cfg_ship_shipcfg acfg = Cfg.Ship.GetPlayerShipData(a.ship_id);
-            cfg_ship_shipcfg bcfg = Cfg.Ship.GetPlayerShipData(b.ship_id);
+            cfg_battle_ship acfg = Cfg.Ship.GetPlayerShipData(a.ship_id);
+            cfg_battle_ship bcfg = Cfg.Ship.GetPlayerShipData(b.ship_id);
 
             int qua1 = acfg.battle_weight;
             int qua2 = bcfg.battle_weight;

@@ -375,7 +375,7 @@ public class _MainMenu : JDBehaviour
             // league's grade-up condition.
             bool canUpdateLeague = ((leg == 0 && Singleton<BagInfo>.Instance.GetItemCount(500103) > 0) || (leg > 0 && Singleton<LeagueInfo>.Instance.IsMeetGradeUpCondition()));
             // Without an ActInfo_2112 instance the repair station never adds to the dot.
-            bool repairRed = ActInfo_2112.Instance == null ? false : (Singleton<PromptInfo>.Instance.GetValue(PromptTypeEnum.RepairStation) || ActInfo_2112.Instance.NeedShowRepairHarvestRedPoint());
+            bool repairRed = ActInfo_2112.Instance == null ? false : (Singleton<PromptInfo>.Instance.GetValue(PromptOpcode.RepairStationOpenTip) || ActInfo_2112.Instance.NeedShowRepairHarvestRedPoint());
             bool heroRed = Singleton<LeagueInfo>.Instance.GloryInfo != null && Singleton<LeagueInfo>.Instance.GloryInfo.build_count == 0;
             // Non-short-circuit ORs, so every condition above is evaluated on each call.
             show = requestFlag | stateMissionFlag | stateBuildFlag | stateRewardFlag | stateOfficerFlag | stateGiftFlag | stateHelp | planetWar | canUpdateLeague | repairRed | heroRed;
@@ -849,7 +849,7 @@ public class _MainMenu : JDBehaviour
                 //星际巡逻赛定位到平安乡  个人地图开启时屏蔽   所有的界面回到基地都回到
                 if (this.gameObject.activeSelf && heartLocated == Cfg.Activity2108.WorldPos)
                 {
-                    if (ActInfo_2108.Instance == null || !Singleton<ActivityManager>.Instance.IsActDuration(Service.AT_ACTIVITY_2108))
+                    if (ActInfo_2108.Instance == null || !Singleton<ActivityManager>.Instance.IsActDuration(ActivityID.CircularRuinsBattle))
                     {
                         WorldConfig.WorldController.EnterWorld(false, WorldPosition.GetPlayerPlanetId());
                         return;

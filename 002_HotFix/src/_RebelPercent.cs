@@ -27,7 +27,7 @@ public class _RebelPercent
     }
 
     Tween _tween;
-    public void DoCountDown(int finalValue, bool isWin, float time)
+    public void DoCountDown(int finalValue, bool isWin, float time = 1f)
     {
         // Any running tween is killed first, so two tweens never write the text at once.
         if (_tween != null)

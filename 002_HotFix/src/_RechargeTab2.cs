@@ -163,7 +163,7 @@ public class _RechargeTab2 : TabViewBase
                 // its own item.
                 go.GetComponent<Button>().onClick.SetListener(() => {
                     var dialog = DialogManager.Show<_D_ItemTip>();
-                    dialog.OnShow(item.id, item.count, worldPos:go.transform.position, noButton:true);
+                    dialog.OnShow(item.id, item.count, go.transform.position);
                 });
             }
         }

@@ -44,8 +44,8 @@ public class _ShipRadarItem
             {
                 m_RadarFree.SetActive(false);
                 m_RadarIcon.SetActive(true);
-                m_RadarQuaImg.color = _ColorConfig.GetQuaColorHSV(Radar.GetQuailty(radar.radar_id));
-                m_RadarIconImg.sprite = Radar.GetIcon2(radar.radar_id);
+                m_RadarQuaImg.color = _ColorConfig.GetQuaColorHSV(Cfg.Radar.GetQuailty(radar.radar_id));
+                m_RadarIconImg.sprite = Cfg.Radar.GetIcon2(radar.radar_id);
             }
             else
             {

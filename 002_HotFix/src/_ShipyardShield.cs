@@ -133,7 +133,7 @@ public class _ShipyardShield : JDBehaviour
         _baseName.text = Lang.Get("{0}护盾", GameText.GetBaseName(type));
         _baseName2.text = Lang.Get("{0}护盾", GameText.GetBaseName(type));
 
-        bool IsBuffTypeActive = Singleton<RemainsEffInfo>.Instance.IsBuffTypeActive(BuffType.ExtraDefenseTeamShipHp);
+        bool IsBuffTypeActive = Singleton<RemainsEffInfo>.Instance.IsBuffTypeActive((int)BuffType.ExtraDefenseTeamShipHp);
         // With the link buff active the split texts (base value plus linked bonus) replace the
         // single value text.
         _objShieldLinkTexts.SetActive(IsBuffTypeActive);
@@ -153,7 +153,7 @@ public class _ShipyardShield : JDBehaviour
             // empty and grows in the second step.
             _shieldSlider.fillAmount = (float)_oldBaseShieldValue / buildingMaxShield;
             _shieldSliderAdd.fillAmount = 0;
-            if (Singleton<RemainsEffInfo>.Instance.IsBuffTypeActive(BuffType.ExtraDefenseTeamShipHp))
+            if (Singleton<RemainsEffInfo>.Instance.IsBuffTypeActive((int)BuffType.ExtraDefenseTeamShipHp))
             {
                 float animTime = 0.5f;
                 // Step durations share 0.5s in proportion to each step's distance. Example: old

@@ -30,7 +30,7 @@ public class _ShipyardTabDef : TabViewBase
         // mail is ignored.
         EventCenter.Instance.NewMail.AddListener((mail) =>
         {
-            if (mail.mtype == (int) MailType.REDE || mail.mtype == (int) MailType.SWEDE)
+            if (mail.mtype == (int) MailType.MailStarDestroyer || mail.mtype == (int) MailType.MailBaseDestroyByStar)
             {
                 Singleton<StarMeetingInfo>.Instance.GetAllShipForSd(RefreshShowInfo);
                 _shipyardShield.Refresh();
@@ -71,7 +71,7 @@ public class _ShipyardTabDef : TabViewBase
         int refreshLv = Singleton<StarMeetingInfo>.Instance.GetOpenLv(2);
         // The fleet block unfolds only in the home base and once building 26 has reached the level
         // returned by GetOpenLv(2).
-        bool isUnfold = _GameSceneManager.Instance.GetCurrentBaseType() == CurrentBaseType.Home && Singleton<BuildingInfo>.Instance.GetBuildingLv(26)>= refreshLv;
+        bool isUnfold = _GameSceneManager.Instance.GetCurrentBaseType() == BaseType.MainBase && Singleton<BuildingInfo>.Instance.GetBuildingLv(26)>= refreshLv;
                            
         _objFleet.SetActive(isUnfold);
     }
@@ -85,7 +85,7 @@ public class _ShipyardTabDef : TabViewBase
     {
         // Defence ships are only listed in the home base; elsewhere the model keeps whatever it
         // last showed.
-        if (_GameSceneManager.Instance.GetCurrentBaseType() != CurrentBaseType.Home)
+        if (_GameSceneManager.Instance.GetCurrentBaseType() != BaseType.MainBase)
         {
             return;
         }

@@ -26,7 +26,7 @@ public class _TowerEmenyInfo : TabViewBase
 //        推送GlobalData.PUSHCODE_Tower_BIW的Id为2085
         EventCenter.Instance.Push.AddListener((code, data) =>
             {
-                if (code == GlobalData.PUSHCODE_Tower_BIW)
+                if (code == OpcodePush.WARNING_TOWER_REFRESH)
                 {
                     // 同一个警戒塔并推送一次
                     Uinfo.Instance.TowerWaring.Refresh(_D_WarningTower._curBuildingPos,delegate

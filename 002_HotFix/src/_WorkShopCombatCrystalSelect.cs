@@ -170,7 +170,7 @@ internal class _WorkShopCombatCrystalSelect : JDBehaviour
 
   private void RefreshProduceMode()
   {
-    var lv = Singleton<BuildingInfo>.Instance.GetBuildingLv((int) BuildingIndex.Workshop);
+    var lv = Singleton<BuildingInfo>.Instance.GetBuildingLv((int) BuildingType.Workshop);
     _CrystalProduceMode[] pmodes;
     // pmodes stays null for any grade outside 3..5, and the loop below would then throw;
     // SetQuaButton keeps _btnType within range as long as callers pass those constants.
@@ -260,7 +260,7 @@ internal class _WorkShopCombatCrystalSelect : JDBehaviour
     _info = info;
     _type = type;
     _produceInfo =
-      Singleton<ProduceManager>.Instance.GetProduceTeam((int) BuildingIndex.Workshop) as MatProduceInfo;
+      Singleton<ProduceManager>.Instance.GetProduceTeam((int) BuildingType.Workshop) as MatProduceInfo;
     // Every time the panel opens it resets to the green grade and that grade's lowest mode,
     // dropping any earlier choice.
     SetQuaButton(WorkShopTimeCrystalBtnType.ButtonGreen);
@@ -332,7 +332,7 @@ internal class _CrystalProduceMode : JDBehaviour
     // never be chosen.
     _btnSelect.onClick.AddListener((() =>
     {
-      var lv = Singleton<BuildingInfo>.Instance.GetBuildingLv((int) BuildingIndex.Workshop);
+      var lv = Singleton<BuildingInfo>.Instance.GetBuildingLv((int) BuildingType.Workshop);
       if (lv >= _data.blv_need)
       {
         _callback(_data.team_type);
@@ -401,7 +401,7 @@ internal class _CrystalProduceMode : JDBehaviour
     _textCostTime.text = string.Format(Lang.Get("耗时 {0}"), GLobal.TimeFormat(duration, false, true));
 
     _textGetCrystal.text = $"x{_data.show_item_out_num}";
-    var lv = Singleton<BuildingInfo>.Instance.GetBuildingLv((int) BuildingIndex.Workshop);
+    var lv = Singleton<BuildingInfo>.Instance.GetBuildingLv((int) BuildingType.Workshop);
     if (lv < _data.blv_need)
     {
       _objBlock.SetActive(true);

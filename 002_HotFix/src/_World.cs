@@ -870,9 +870,9 @@ public class _World
             _areaBoard.ShowArea(Cfg.CastleName.GetAreaName(index));
         });
         EventCenter.Instance.MovePlanet.AddListener(DoMovePlanet);
-        EventCenter.Instance.AddPushListener(PLAYER_TYPE.KILL_WILD_PIRATE, OnBeatWildPiratePush);
-        EventCenter.Instance.AddPushListener(PLAYER_TYPE.WARP_LEAVE, OnBaseWarpLeavePush);
-        EventCenter.Instance.AddPushListener(PLAYER_TYPE.UPDATE_POS, OnUpdatePosPush);
+        EventCenter.Instance.AddPushListener(OpcodePush.BEAT_WILD_PRIATES, OnBeatWildPiratePush);
+        EventCenter.Instance.AddPushListener(OpcodePush.BASE_WARP_LEAVE, OnBaseWarpLeavePush);
+        EventCenter.Instance.AddPushListener(OpcodePush.UPDATE_POS, OnUpdatePosPush);
         
         WorldInfo.Inst.StarDestroyerStatusEvent.AddListener(StarDestroyerPush);
         EventCenter.Instance.GetWildDropInfoFailire.AddListener((pid) =>

@@ -60,7 +60,7 @@ public class _mapFleetLine
         mesh.mesh.uv = uv;
 
         // Normal lines keep the mesh's existing vertex colours.
-        if (type != FleetLineType.Normal)
+        if (type != FleetLineType.Undefine)
         {
             Color[] cs = new Color[4];
 

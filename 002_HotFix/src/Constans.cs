@@ -9,6 +9,7 @@ using UnityEngine;
 public class Constans
 {
     public const string DefaultUiTextDesc = "---";
+    public const int AtkNpcRestrictedLv = 30; //宣战NPC星球的指挥官等级, as the base battles
     /// <summary>
     /// Index 0 holds "0" so a level can index the array directly: RomaNum[3] gives "III". Valid
     /// indices run from 0 to 10, and anything higher throws.

@@ -8,6 +8,8 @@ using System.Linq;
 /// </summary>
 public class LeagueInfo : Singleton<LeagueInfo>
 {
+    public const int NoLeagueID = 0; //未加入联盟
+
     /// <summary>
     /// 加入联盟的时间
     /// </summary>

@@ -18,6 +18,19 @@ public class WorldUtils
     private Dictionary<int, P_FleetAction_common> _fleetActions;
 
 
+    /// <summary>
+    /// 出征兵力数据: mine tells whether the target lies in the player's own area.
+    /// </summary>
+    public class SoldierData
+    {
+        public bool mine;
+    }
+
+    public static SoldierData getSoldierData(bool mine)
+    {
+        return new SoldierData { mine = mine };
+    }
+
     public static int GetFleetStatu(List<P_ShipInfo> _fleetInfo)
     {
         if (_fleetInfo != null && _fleetInfo.Count > 0)

@@ -227,7 +227,7 @@ public class _PlnDlg_Npc_enemy : _PlnDlg_npc_mod
             var soldier = WorldUtils.getSoldierData(planetAreaIndex == WorldPosition.GetPlayerAreaIndex());
 
             // 1. 首先判断自己主基地是否可行
-            if (WorldUtils.CheckFleetCrossArea(BaseType.MainBase, FLEET_ACTION_TYPE.PLAYER, planetID,
+            if (WorldUtils.Inst.CheckFleetCrossArea(BaseType.MainBase, FLEET_ACTION_TYPE.PLAYER, planetID,
                                                soldier.mine, planetAreaIndex == WorldPositionCul.GetAreaIndex(Singleton<PlayerInfo>.Instance.Info.castle_id),
                                                Singleton<PlayerInfo>.Instance.Info.castle_id))
             {
@@ -244,7 +244,7 @@ public class _PlnDlg_Npc_enemy : _PlnDlg_npc_mod
                     continue;
                 }
 
-                if (WorldUtils.CheckFleetCrossArea(kv.Key, FLEET_ACTION_TYPE.PLAYER, planetID,
+                if (WorldUtils.Inst.CheckFleetCrossArea(kv.Key, FLEET_ACTION_TYPE.PLAYER, planetID,
                                                    soldier.mine,
                                                    planetAreaIndex == WorldPositionCul.GetAreaIndex(kv.Value)))
                 {

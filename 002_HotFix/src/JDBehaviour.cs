@@ -121,6 +121,11 @@ public abstract class JDBehaviour
         return transform.Find<T>(path, logMissing);
     }
 
+    protected static T AddBehaviour<T>(GameObject go) where T : JDBehaviour
+    {
+        return go.AddBehaviour<T>();
+    }
+
     public static T Instantiate<T>(T original) where T : Object
     {
         return Object.Instantiate(original);

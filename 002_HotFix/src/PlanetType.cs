@@ -94,4 +94,13 @@ public enum PlanetType
     RebelAutonomousMech = 0x4f,//复苏机器人
     LAND_TYPE_ACT_218 = 218, // 活动地块 218 to 225, values by their names
     LAND_TYPE_ACT_225 = 225,
+    RadarJam1 = 0x50,//电磁干扰
+    RadarJam2 = 0x51,
+    RadarJam3 = 0x52,
+    Deco_Flower = 0x53,//装饰星球
+    Deco_Memorial = 0x54,
+    Deco_GoldenFleet = 0x55,
+    RemainA = 0x56,//遗迹
+    RemainB = 0x57,
+    RemainC = 0x58,
 }

@@ -1274,4 +1274,15 @@ public class ShipType
     public const int ZhanLie = 4;
 
     public const int HangMu = 5;
+
+    // Weapon of each type, as GetFirePower reads them: 1 cannon, 2 missile, 3/4 laser, 5 plane.
+    public const int Gun = 1;
+
+    public const int Missile = 2;
+
+    public const int Lazer = 3;
+
+    public const int Pronunciamento = 4;
+
+    public const int Plane = 5;
 }

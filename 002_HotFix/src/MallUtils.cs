@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// 商城列表的公共处理：普通商店的过滤与星星商店的商品
+/// Goods lists of the normal (VIP) shop and the star shop, shared by the mall tabs and VipShopInfo.
 /// </summary>
 public static class MallUtils
 {
     /// <summary>
-    /// 过滤不需要展示的东西 (as _MallShopTab.FilterItem): types 1, 5, -1 and sold-out offers go, and
-    /// a type 3 or 4 offer goes when a type 6 offer sells the same item.
+    /// Same filter as _MallShopTab.FilterItem: drops types 1, 5 and -1 and sold-out goods, then type 3
+    /// and 4 goods whose item is also sold as type 6.
     /// </summary>
     public static void FilterItem(List<P_VipShopInfo> infos)
     {
@@ -23,35 +23,55 @@ public static class MallUtils
     }
 
     /// <summary>
-    /// The offers shown in the normal shop, in the server's order; useFirst (the list's use-first
-    /// switch) does not change which offers are shown.
+    /// A type 3 good with group exchanges (type 4, paid with items, see DataVipShop.InitGroup) on sale shows
+    /// those exchanges instead when useFirst is on, else itself; goods are ordered by place, then id.
     /// </summary>
     public static List<P_VipShopInfo> GetSellItemsInNormalShop(List<P_VipShopInfo> infos, bool useFirst)
     {
-        return new List<P_VipShopInfo>(infos);
+        var result = new List<P_VipShopInfo>();
+        foreach (var item in infos)
+        {
+            var data = Cfg.VipShop.GetData(item.id);
+            if (item.type == 4 && data != null && data.group_exchange > 0)
+                continue;
+            var group = item.type == 3 ? Cfg.VipShop.GetGroupItemId(item.id) : null;
+            var exchanges = group == null ? new List<P_VipShopInfo>() : infos.FindAll(i => group.Contains(i.id));
+            if (useFirst && exchanges.Count > 0)
+                result.AddRange(exchanges);
+            else
+                result.Add(item);
+        }
+        result.Sort((a, b) =>
+        {
+            var place = Cfg.VipShop.GetPlace(a.id).CompareTo(Cfg.VipShop.GetPlace(b.id));
+            return place != 0 ? place : a.id - b.id;
+        });
+        return result;
     }
 
     /// <summary>
-    /// 读取星星商店：sellItems is refilled from the server, then save gets it and callback runs.
+    /// Loads the star shop goods into sellItems, hands the shown ones to setSellList, then calls callBack.
     /// </summary>
-    public static void InitStarShopSellInfo(List<P_StopItem> sellItems, Action callback, Action<List<P_StopItem>> save = null)
+    public static void InitStarShopSellInfo(List<P_StopItem> sellItems, Action callBack,
+        Action<List<P_StopItem>> setSellList = null)
     {
-        Rpc.Send<List<P_StopItem>>("getStarShopInfo", null, data =>
+        Rpc.Send<List<P_StopItem>>("getFragmentShopInfo", null, data =>
         {
             sellItems.Clear();
             sellItems.AddRange(data);
-            if (save != null) save(sellItems);
-            if (callback != null) callback();
-        }, null, true, false);
+            setSellList?.Invoke(GetSellItemsInStarShop(sellItems));
+            callBack?.Invoke();
+        });
     }
 
     /// <summary>
-    /// Goods above the player's display level and goods whose purchase cap is reached are left out
-    /// (as the friend shop); max_count 0 means no cap.
+    /// As the friend shop: goods above the player's display level or at their purchase cap (max_count 0
+    /// means none) are not shown.
     /// </summary>
     public static List<P_StopItem> GetSellItemsInStarShop(List<P_StopItem> sellItems)
     {
-        int lv = Singleton<PlayerInfo>.Instance.Info.ulevel;
-        return sellItems.FindAll(item => lv >= item.display_lv && (item.max_count == 0 || item.buy_count < item.max_count));
+        var lv = Singleton<PlayerInfo>.Instance.Info.ulevel;
+        return sellItems.FindAll(item =>
+            lv >= item.display_lv && (item.max_count == 0 || item.buy_count < item.max_count));
     }
 }

@@ -9,14 +9,22 @@ public static class UguiExtension
 {
     /// <summary>
     /// 按路径查找子节点，返回节点本身(GameObject/Transform)或其上的组件；
-    /// isRecursively 为 true 时直接路径找不到会到所有子孙节点下再找
+    /// isRecursively 为 true 时直接路径找不到会到所有子孙节点下再找；
+    /// isLanguageText 为 true 时节点上的文字是多语言文字，按当前语言翻译
     /// </summary>
-    public static T Find<T>(this Transform transform, string path, bool isRecursively = false) where T : Object
+    public static T Find<T>(this Transform transform, string path, bool isRecursively = false, bool isLanguageText = false) where T : Object
     {
         Transform child = isRecursively ? FindRecursively(transform, path) : transform.Find(path);
         if (child == null)
         {
             return null;
+        }
+        if (isLanguageText)
+        {
+            foreach (var text in child.GetComponentsInChildren<Text>(true))
+            {
+                text.text = Lang.Get(text.text);
+            }
         }
         if (typeof(T) == typeof(GameObject))
         {

@@ -26,6 +26,7 @@ public class StartTests
     public void GameStartsFromMainAndRunsTheHotFixGame()
     {
         var output = Run("wait 3", "show", "quit");
+        Assert.DoesNotContain("HotFix.dll", output); // the build put it where the game's DllLoader reads it
         Assert.Contains("start game", output);
         Assert.Contains("\nMain", output);
     }

@@ -172,7 +172,7 @@ public class KeyEqualsTester<T>
         {
             return new KeyEqualsTesterInt() as KeyEqualsTester<T>;
         }
-        else if (tInsType == typeof(_FrameConfig.CSVMsgIDEnum.BaseType))
+        else if (tInsType == typeof(BaseType))
         {
             return new KeyEqualsTesterBaseType() as KeyEqualsTester<T>;
         }
@@ -188,9 +188,9 @@ public class KeyEqualsTesterInt : KeyEqualsTester<int>
     }
 }
 
-public class KeyEqualsTesterBaseType : KeyEqualsTester<_FrameConfig.CSVMsgIDEnum.BaseType>
+public class KeyEqualsTesterBaseType : KeyEqualsTester<BaseType>
 {
-    public override bool Equals(_FrameConfig.CSVMsgIDEnum.BaseType k1, _FrameConfig.CSVMsgIDEnum.BaseType k2)
+    public override bool Equals(BaseType k1, BaseType k2)
     {
         return k1 == k2;
     }

@@ -116,9 +116,9 @@ public abstract class JDBehaviour
     /// <summary>
     /// 按路径查找本节点下的节点或组件
     /// </summary>
-    protected T Find<T>(string path, bool logMissing = true) where T : Object
+    protected T Find<T>(string path, bool isRecursively = false) where T : Object
     {
-        return transform.Find<T>(path, logMissing);
+        return transform.Find<T>(path, isRecursively);
     }
 
     protected static T AddBehaviour<T>(GameObject go) where T : JDBehaviour

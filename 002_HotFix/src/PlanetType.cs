@@ -101,4 +101,6 @@ public enum PlanetType
     RemainA = 0x56,//遗迹
     RemainB = 0x57,
     RemainC = 0x58,
+    LAND_TYPE_ACT_218 = 218, // 活动地块 218 to 225, values by their names
+    LAND_TYPE_ACT_225 = 225,
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// 竖直排布
+/// 竖直方向的对齐
 /// </summary>
 public enum VerticalLayout
 {

@@ -256,7 +256,7 @@ public enum HelpType
     //新版本迁移
     Act2117 = 127,
     /// <summary>
-    /// Highest value so far; the next free topic after it is 129.
+    /// The machine-war topics follow it at 129 and 130.
     /// </summary>
     Act2118 = 128,
     //机甲战赛季提示

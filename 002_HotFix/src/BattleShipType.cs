@@ -1,11 +1,12 @@
 /// <summary>
-/// A battle ship's type by its weapon; the same numbers as ShipType's weapon names (DataShip.cs).
+/// Ship type in battle, the same numbers as ShipType: 1 cannon, 2 missile, 3 laser, 4 large laser
+/// (ZhanLie), 5 plane squadron (HangMu).
 /// </summary>
 public enum BattleShipType
 {
-    LaserGun = 1,
-    Cannon = 2,
-    Missile = 3,
+    Cannon = 1,
+    Missile = 2,
+    LaserGun = 3,
     LargeLaser = 4,
     PlaneSquadron = 5,
 }

@@ -1275,10 +1275,14 @@ public class ShipType
 
     public const int HangMu = 5;
 
-    // 按武器称呼 (chosen from the type traits: 1 and 4 laser, 5 carrier planes, 3 anti-air)
-    public const int Lazer = HuWei;
-    public const int Gun = QuZhu;
-    public const int Missile = XunYang;
-    public const int Pronunciamento = ZhanLie;
-    public const int Plane = HangMu;
+    // Weapon of each type, as GetFirePower reads them: 1 cannon, 2 missile, 3/4 laser, 5 plane.
+    public const int Gun = 1;
+
+    public const int Missile = 2;
+
+    public const int Lazer = 3;
+
+    public const int Pronunciamento = 4;
+
+    public const int Plane = 5;
 }

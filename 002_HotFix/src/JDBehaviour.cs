@@ -113,17 +113,17 @@ public abstract class JDBehaviour
         return trans.Find<T>(path, logMissing);
     }
 
-    protected static T AddBehaviour<T>(GameObject go) where T : JDBehaviour
-    {
-        return go.AddBehaviour<T>();
-    }
-
     /// <summary>
     /// 按路径查找本节点下的节点或组件
     /// </summary>
     protected T Find<T>(string path, bool logMissing = true) where T : Object
     {
         return transform.Find<T>(path, logMissing);
+    }
+
+    protected static T AddBehaviour<T>(GameObject go) where T : JDBehaviour
+    {
+        return go.AddBehaviour<T>();
     }
 
     public static T Instantiate<T>(T original) where T : Object

@@ -92,6 +92,8 @@ public enum PlanetType
     Act2108Boss = 0x4d,//boss:2108
     Act2110Boss = 0x4e,//海盗母舰2110反击战,boss
     RebelAutonomousMech = 0x4f,//复苏机器人
+    LAND_TYPE_ACT_218 = 218, // 活动地块 218 to 225, values by their names
+    LAND_TYPE_ACT_225 = 225,
     RadarJam1 = 0x50,//电磁干扰
     RadarJam2 = 0x51,
     RadarJam3 = 0x52,
@@ -101,6 +103,4 @@ public enum PlanetType
     RemainA = 0x56,//遗迹
     RemainB = 0x57,
     RemainC = 0x58,
-    LAND_TYPE_ACT_218 = 218, // 活动地块 218 to 225, values by their names
-    LAND_TYPE_ACT_225 = 225,
 }

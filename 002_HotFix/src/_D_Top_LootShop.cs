@@ -26,7 +26,7 @@ public class _D_Top_LootShop : Dialog
         _listExchangeReward.AddItemModel<StageExchangeShipsItem>(
             transform.Find("Main/Content/Scroll View/Viewport/Content/ListItemModel1").gameObject
         );
-        tipGo = transform.Find<GameObject>("Main/Content/Empty", isLanguageText: true);
+        tipGo = transform.Find<GameObject>("Main/Content/Empty");
     }
 
     protected override void OnCreate()

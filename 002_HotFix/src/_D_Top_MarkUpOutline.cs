@@ -21,7 +21,7 @@ public class _D_Top_MarkUpOutline : Dialog
 
     protected override void InitRef()
     {
-        _textDetail = transform.Find<JDText>("Main/Scroll View/Viewport/TextDetail", isLanguageText: true);
+        _textDetail = transform.Find<JDText>("Main/Scroll View/Viewport/TextDetail");
     }
 
     public override bool IsFullScreen()

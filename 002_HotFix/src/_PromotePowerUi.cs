@@ -43,7 +43,7 @@ public class _PromotePowerUi : JDBehaviour
             {
                 //逃出囚牢 跳转战舰工厂
                 var _d = DialogManager.Show<_D_ShipFactory>();
-                _d.OnShow(WarshipTab.Equipment);
+                _d.OnShow();
                 Close();
             }
             else if (_info.id == 3)

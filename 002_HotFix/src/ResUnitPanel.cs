@@ -16,8 +16,8 @@ public class ResUnitPanel : UnitPanel
         if (_btnRes == null)
         {
             GameObject planetUIObj = GetPlanetUIObj("ResButtons");
-            _btnRes = planetUIObj.transform.Find<Button>("Button_Res", isLanguageText: true);
-            _btnRes_InHarvest = planetUIObj.transform.Find<Button>("Button_ResInHarvest", isLanguageText: true);
+            _btnRes = planetUIObj.transform.Find<Button>("Button_Res");
+            _btnRes_InHarvest = planetUIObj.transform.Find<Button>("Button_ResInHarvest");
             // Both buttons open the same dialog. Soldier-type resource planets use the second
             // variant.
             _btnRes.onClick.AddListener(delegate

@@ -5,5 +5,6 @@ public static class BuildingID
 {
     public const int Command_Center = 10; //指挥中心
     public const int JumpGate = 20; //空间隧道
+    public const int TimeMechine = 52; //时光机 (value chosen: a type BuildingTypes leaves free)
     public const int ID_1050 = 1050;
 }

@@ -68,7 +68,7 @@ public class DataRebelSchedule
             // These three items are only offered while the TimeMechine building is active.
             if (item.id == 70050 || item.id == 70052 || item.id == 70051)
             {
-                if (Singleton<BuildingInfo>.Instance.IsBuildingActive(BuildingId.TimeMechine))
+                if (Singleton<BuildingInfo>.Instance.IsBuildingActive(BuildingID.TimeMechine))
                 {
                     rewards.Add(item);
                 }

@@ -24,7 +24,7 @@ public class _D_Top_LimitTimeRecharge : Dialog
     protected override void InitRef()
     {
         _listView = ListView.Create<_LimitTimeRechargeItem>(transform.Find("Main/Scroll View"));
-        _textCountDown = transform.Find<JDText>("Main/TextCountDown");
+        _textCountDown = transform.Find<JDText>("Main/TextCountDown", isLanguageText: true);
     }
 
     protected override void OnCreate()
@@ -108,15 +108,15 @@ internal class _LimitTimeRechargeItem : ListItem
 
     public override void OnCreate()
     {
-        _textDesc = transform.Find<JDText>("TextName");
-        _icon = transform.Find<Image>("ItemIcon/Icon");
-        _btnItem = transform.Find<Button>("ItemIcon/Icon");
-        _iconQua = transform.Find<Image>("ItemIcon/Img_qua");
-        _textProcess = transform.Find<JDText>("TextPro");
-        _textCount = transform.Find<JDText>("ItemIcon/TextCount");
-        _textItemName = transform.Find<JDText>("TextDesc");
-        _btnGetReward = transform.Find<Button>("BtnGet");
-        _objUnGetReward = transform.Find<GameObject>("UnGet");
+        _textDesc = transform.Find<JDText>("TextName", isLanguageText: true);
+        _icon = transform.Find<Image>("ItemIcon/Icon", isLanguageText: true);
+        _btnItem = transform.Find<Button>("ItemIcon/Icon", isLanguageText: true);
+        _iconQua = transform.Find<Image>("ItemIcon/Img_qua", isLanguageText: true);
+        _textProcess = transform.Find<JDText>("TextPro", isLanguageText: true);
+        _textCount = transform.Find<JDText>("ItemIcon/TextCount", isLanguageText: true);
+        _textItemName = transform.Find<JDText>("TextDesc", isLanguageText: true);
+        _btnGetReward = transform.Find<Button>("BtnGet", isLanguageText: true);
+        _objUnGetReward = transform.Find<GameObject>("UnGet", isLanguageText: true);
         _btnItem.onClick.AddListener(
             (UnityAction)delegate
             {

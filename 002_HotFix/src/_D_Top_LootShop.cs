@@ -26,7 +26,7 @@ public class _D_Top_LootShop : Dialog
         _listExchangeReward.AddItemModel<StageExchangeShipsItem>(
             transform.Find("Main/Content/Scroll View/Viewport/Content/ListItemModel1").gameObject
         );
-        tipGo = transform.Find<GameObject>("Main/Content/Empty");
+        tipGo = transform.Find<GameObject>("Main/Content/Empty", isLanguageText: true);
     }
 
     protected override void OnCreate()

@@ -21,7 +21,7 @@ public class _D_Top_MarkUpOutline : Dialog
 
     protected override void InitRef()
     {
-        _textDetail = transform.Find<JDText>("Main/Scroll View/Viewport/TextDetail");
+        _textDetail = transform.Find<JDText>("Main/Scroll View/Viewport/TextDetail", isLanguageText: true);
     }
 
     public override bool IsFullScreen()

@@ -31,15 +31,16 @@ public class _D_Top_ModifyPlayerInfo : Dialog
 
     protected override void InitRef()
     {
-        _btnModifyName = transform.Find<Button>("Main/Main/BtnModifyName");
-        _btnModifyHeadFrame = transform.Find<Button>("Main/Main/BtnModifyHeadFrame");
-        _btnModifyPlate = transform.Find<Button>("Main/Main/BtnModifyPlate");
-        _btnCancel = transform.Find<Button>("Main/BtnCancel");
-        _txtTitle = transform.Find<JDText>("Main/Bg/Text_Title");
-        _txtDesc = transform.Find<JDText>("Main/TextTitle");
-        _txtNameTxt = transform.Find<JDText>("Main/Main/BtnModifyName/Text");
+        _btnModifyName = transform.Find<Button>("Main/Main/BtnModifyName", isLanguageText: true);
+        _btnModifyHeadFrame = transform.Find<Button>("Main/Main/BtnModifyHeadFrame", isLanguageText: true);
+        _btnModifyPlate = transform.Find<Button>("Main/Main/BtnModifyPlate", isLanguageText: true);
+        _btnCancel = transform.Find<Button>("Main/BtnCancel", isLanguageText: true);
+        _txtTitle = transform.Find<JDText>("Main/Bg/Text_Title", isLanguageText: true);
+        _txtDesc = transform.Find<JDText>("Main/TextTitle", isLanguageText: true);
+        _txtNameTxt = transform.Find<JDText>("Main/Main/BtnModifyName/Text", isLanguageText: true);
         _txtChangeHead = transform.Find<JDText>(
-            "Main/Main/BtnModifyHeadFrame/Text"
+            "Main/Main/BtnModifyHeadFrame/Text",
+            isLanguageText: true
         );
         _objImg = transform.Find("Main/Main/BtnModifyHeadFrame/Image").gameObject;
     }

@@ -28,7 +28,7 @@ public class _D_Top_NamePlate : Dialog
     protected override void OnCreate()
     {
         _listView = ListView.Create<PlateItem>(transform.Find("Content/Scroll View"));
-        _closeBtn = transform.Find<Button>("CloseButton");
+        _closeBtn = transform.Find<Button>("CloseButton", isLanguageText: true);
         _closeBtn.onClick.AddListener(Close);
     }
 
@@ -87,11 +87,11 @@ public class PlateItem : ListItem
 
     public override void OnCreate()
     {
-        _title = transform.Find<Image>("Icon/Img_title");
+        _title = transform.Find<Image>("Icon/Img_title", isLanguageText: true);
         _wearingObj = transform.Find("Img_wearing").gameObject;
-        _name = transform.Find<Text>("Text_name");
-        _desc = transform.Find<Text>("Text_desc");
-        _wear = transform.Find<Button>("Btn_wear");
+        _name = transform.Find<Text>("Text_name", isLanguageText: true);
+        _desc = transform.Find<Text>("Text_desc", isLanguageText: true);
+        _wear = transform.Find<Button>("Btn_wear", isLanguageText: true);
         _notHave = transform.Find("Obj_note").gameObject;
 
         _wear.onClick.AddListener(delegate

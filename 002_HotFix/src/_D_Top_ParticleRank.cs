@@ -40,12 +40,12 @@ public class _D_Top_ParticleRank : Dialog
         _listViewReward = ListView.Create<_ActRankRewards>(transform.Find("Main/ScrollView2"));
         _tabBtns = new Button[2]
         {
-            transform.Find<Button>("Main/TabBtn1"),
-            transform.Find<Button>("Main/TabBtn2")
+            transform.Find<Button>("Main/TabBtn1", isLanguageText: true),
+            transform.Find<Button>("Main/TabBtn2", isLanguageText: true)
         };
         _objTitle = transform.Find("Main/Title").gameObject;
         _btnSprites = new Sprite[2] { cuh.Sprite("BtnSelect"), cuh.Sprite("BtnUnSelect") };
-        _btnClose = transform.Find<Button>("Main/BackCloseBtn");
+        _btnClose = transform.Find<Button>("Main/BackCloseBtn", isLanguageText: true);
         _actInfo = Singleton<FissionSpaceStationInfo>.Instance.RankInfo;
         _aid = 2065;
     }

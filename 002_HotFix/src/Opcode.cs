@@ -1,7 +1,0 @@
-/// <summary>
-/// PromptInfo codes of confirm dialogs.
-/// </summary>
-public enum Opcode
-{
-    JIEYA = 86, // the luck draw's gold confirm; no code fixes it: the next after P_NotHintTipsOpcode's 85
-}

@@ -284,9 +284,9 @@ public partial class JDResources
 #endif
         }
 
-        LoadDependenciesOf(assetBundle);
+        loadedAssetBundle[assetBundleName] = assetBundle; //先记下再加载依赖, 否则清单包(MainManifest)会无限递归
 
-        loadedAssetBundle[assetBundleName] = assetBundle;
+        LoadDependenciesOf(assetBundle);
 
         return assetBundle;
     }

@@ -36,8 +36,8 @@ public class _JDHttp : MonoBehaviour
 
         if (callback != null)
         {
-            // The callback gets the error string, which is null on success, plus the body text.
-            callback(request.error, request.downloadHandler.text);
+            // The callback gets the body text, plus the error string, which is null on success.
+            callback(request.downloadHandler.text, request.error);
         }
 
         // Disposed after the callback, so the callback must not keep the request.

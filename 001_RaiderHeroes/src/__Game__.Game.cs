@@ -35,7 +35,7 @@ public partial class __Game__
         /// </summary>
         public static void CheckUpdate(string major, Action<string> onReply)
         {
-            _JDHttp.Instance.Send("", Config.GetServerUpdateUrl() + "?major=" + major, (error, text) => onReply(text));
+            _JDHttp.Instance.Send("", Config.GetServerUpdateUrl() + "?major=" + major, (text, error) => onReply(text));
         }
     }
 

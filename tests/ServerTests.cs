@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Threading;
 using LitJson;
 using Microsoft.Data.Sqlite;
+using RaiderHeroes.App.Scripts;
 using UnityEngine;
 using Xunit;
 

@@ -1,33 +1,66 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 
-// The start as the README runs it: the built player as a subprocess, typed commands on stdin, a temporary data folder.
+// The start as the README runs it: the built player as a subprocess, typed commands on stdin, a temporary data folder,
+// GAME_SERVER pointing at the game server's stand-in on 127.0.0.1 (run here in-process).
 public class StartTests
 {
-    static string Run(params string[] commands)
+    static readonly int ServerPort = FreePort(), ClosedPort = FreePort();
+
+    static StartTests() => new Thread(() => GameServer.Main(new[] { ServerPort.ToString() })) { IsBackground = true }.Start();
+
+    static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    static string Run(int serverPort, params string[] commands)
     {
         var bin = new DirectoryInfo(AppContext.BaseDirectory); // tests/bin/<Configuration>/<tfm>/
         var player = Path.GetFullPath(Path.Combine(bin.FullName, "../../../../player/bin", bin.Parent.Name, bin.Name, "Player.dll"));
         var data = Directory.CreateTempSubdirectory("player-data").FullName;
         var psi = new ProcessStartInfo("dotnet", $"\"{player}\" \"{data}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        psi.Environment["GAME_SERVER"] = $"http://127.0.0.1:{serverPort}";
         using var p = Process.Start(psi);
         var err = p.StandardError.ReadToEndAsync();
         foreach (var c in commands) p.StandardInput.WriteLine(c);
         p.StandardInput.Close();
-        var output = p.StandardOutput.ReadToEnd();
+        var output = p.StandardOutput.ReadToEndAsync();
         Assert.True(p.WaitForExit(60000), "the player did not end");
         Directory.Delete(data, true);
-        return output + err.Result;
+        return output.Result + err.Result;
     }
 
     [Fact]
     public void GameStartsFromMainAndRunsTheHotFixGame()
     {
-        var output = Run("wait 3", "show", "quit");
+        var output = Run(ServerPort, "wait 3", "show", "quit");
         Assert.DoesNotContain("HotFix.dll", output); // the build put it where the game's DllLoader reads it
         Assert.Contains("start game", output);
         Assert.Contains("\nMain", output);
+    }
+
+    // Game.DelayStart ends in the login screen, which asks the server list over HTTP: with the server up it shows the
+    // chosen server and the start button; with it down, a retry alert over the login screen.
+    [Theory]
+    [InlineData(true, "TextServerName: \"Stand-in\"")]
+    [InlineData(false, "获取服务列表失败:Connection refused")]
+    public void StartReachesTheLoginScreen(bool serverUp, string expected)
+    {
+        var output = Run(serverUp ? ServerPort : ClosedPort, "wait 6", "show pfb_Login(Clone)", "show Alert", "quit");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("pfb_Login(Clone)\n  Canvas\n    TextVersion: \"1.0\"", output);
+        Assert.Contains("Btn_Account", output);
+        Assert.Contains(expected, output);
+        Assert.Equal(serverUp, output.Contains("ButtonStartGame"));
     }
 }

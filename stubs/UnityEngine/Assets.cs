@@ -63,9 +63,16 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) =>
-            AsyncOperation.Done(new AssetBundleCreateRequest { assetBundle = new AssetBundle { name = Path.GetFileName(path) } });
-        public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileName(path) };
+        static readonly HashSet<string> s_loaded = new HashSet<string>();
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => AsyncOperation.Done(new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) });
+        /// <summary>A blank placeholder bundle; as in the engine, a bundle that is already loaded can't be loaded again (null).</summary>
+        public static AssetBundle LoadFromFile(string path)
+        {
+            var name = Path.GetFileName(path);
+            if (s_loaded.Add(name)) return new AssetBundle { name = name };
+            Debug.LogError($"The AssetBundle '{path}' can't be loaded because another AssetBundle with the same files is already loaded.");
+            return null;
+        }
         public Object LoadAsset(string name) => Placeholder.Create(typeof(GameObject), name);
         public Object LoadAsset(string name, Type type) => Placeholder.Create(type, name);
         public T LoadAsset<T>(string name) where T : Object => (T)Placeholder.Create(typeof(T), name);
@@ -73,7 +80,7 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
         public AssetBundleRequest LoadAllAssetsAsync() => AsyncOperation.Done(new AssetBundleRequest());
         public string[] GetAllAssetNames() => new string[0];
-        public void Unload(bool unloadAllLoadedObjects) => destroyed = true;
+        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; s_loaded.Remove(name); }
         public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
     }
     public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }

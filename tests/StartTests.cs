@@ -29,5 +29,6 @@ public class StartTests
         Assert.DoesNotContain("HotFix.dll", output); // the build put it where the game's DllLoader reads it
         Assert.Contains("start game", output);
         Assert.Contains("\nMain", output);
+        Assert.Contains("\npfb_Login(Clone)", output); // HotFix's Game ran its start over several frames and opened the login
     }
 }

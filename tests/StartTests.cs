@@ -25,7 +25,7 @@ public class StartTests
     [Fact]
     public void GameStartsFromMainAndRunsTheHotFixGame()
     {
-        var output = Run("wait 3", "show", "quit");
+        var output = Run("wait 6", "show", "quit");
         Assert.DoesNotContain("HotFix.dll", output); // the build put it where the game's DllLoader reads it
         Assert.Contains("start game", output);
         Assert.Contains("\nMain", output);

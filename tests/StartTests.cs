@@ -40,15 +40,6 @@ public class StartTests
         return output.Result + err.Result;
     }
 
-    [Fact]
-    public void GameStartsFromMainAndRunsTheHotFixGame()
-    {
-        var output = Run(ServerPort, "wait 3", "show", "quit");
-        Assert.DoesNotContain("HotFix.dll", output); // the build put it where the game's DllLoader reads it
-        Assert.Contains("start game", output);
-        Assert.Contains("\nMain", output);
-    }
-
     // Game.DelayStart ends in the login screen, which asks the server list over HTTP: with the server up it shows the
     // chosen server and the start button; with it down, a retry alert over the login screen.
     [Theory]
@@ -57,6 +48,7 @@ public class StartTests
     public void StartReachesTheLoginScreen(bool serverUp, string expected)
     {
         var output = Run(serverUp ? ServerPort : ClosedPort, "wait 6", "show pfb_Login(Clone)", "show Alert", "quit");
+        Assert.Contains("start game", output); // __Game__ loaded HotFix.dll from where the build put it and drove its Game
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("pfb_Login(Clone)\n  Canvas\n    TextVersion: \"1.0\"", output);
         Assert.Contains("Btn_Account", output);

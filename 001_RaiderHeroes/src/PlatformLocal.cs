@@ -75,9 +75,13 @@ public class PlatformLocal : IPlatform
         return "local";
     }
 
+    /// <summary>
+    /// The GAME_SERVER environment variable (as in Config) points the server list at another host.
+    /// </summary>
     public virtual string GetMainServerUrl()
     {
-        return "http://10.30.42.140:9999/api/server_list";
+        var host = System.Environment.GetEnvironmentVariable("GAME_SERVER");
+        return (host ?? "http://10.30.42.140:9999") + "/api/server_list";
     }
 
     public string GetPlatformOSType()

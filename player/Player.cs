@@ -28,7 +28,7 @@ static class Player
         Application.persistentDataPath = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("PLAYER_DATA") ?? Path.Combine(output, "PersistentData");
         Application.temporaryCachePath = Path.Combine(Application.persistentDataPath, "Cache");
         Directory.CreateDirectory(Application.temporaryCachePath);
-        SceneManager.hostBuildScene = name => { if (name == "Login") BuildStartScene(); };
+        SceneManager.hostBuildScene = name => { if (name == "Login") BuildStartScene(); else GameObject.CreatePlaceholder(name); }; // a game scene: its root
         BuildStartScene();
 
         var commands = new BlockingCollection<string>();

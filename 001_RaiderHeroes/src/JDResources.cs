@@ -75,7 +75,7 @@ public partial class JDResources
             if (_mainManifest == null)
             {
                 AssetBundle assetBundle = LoadAssetBundle(NAME_OF_EDITOR); //unity不同平台使用不同的AB包
-                _mainManifest = (AssetBundleManifest)LoadAsset(assetBundle, "AssetBundleManifest", typeof(AssetBundleManifest));
+                _mainManifest = (AssetBundleManifest)LoadAssetFromAssetBundle(assetBundle, "AssetBundleManifest", typeof(AssetBundleManifest));
             }
             return _mainManifest;
         }
@@ -89,7 +89,7 @@ public partial class JDResources
             if (!_assetChecked)
             {
                 AssetChecked();
-                _resLookup = LoadAsset(LoadAssetBundle(NAME_OF_R), "ResLookup", typeof(JDResourcesLookup)) as JDResourcesLookup;
+                _resLookup = LoadAssetFromAssetBundle(LoadAssetBundle(NAME_OF_R), "ResLookup", typeof(JDResourcesLookup)) as JDResourcesLookup;
             }
             return _resLookup;
         }
@@ -437,6 +437,17 @@ public partial class JDResources
                 loader.OnLoaded = null;
 
                 asynBundleLoaders.Remove(loader);
+                break;
+            }
+        }
+
+        //场景的公共资源和场景资源都加载完后执行onloadded
+        foreach (MultiBundleLoader multiLoader in multiBundleLoaders)
+        {
+            if (multiLoader.IsDone())
+            {
+                multiBundleLoaders.Remove(multiLoader);
+                multiLoader.OnAllLoaded();
                 break;
             }
         }

@@ -20,7 +20,14 @@ namespace UnityEngine
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
+        /// <summary>A placeholder answers an index past its children (or the last of none, childCount - 1) with blank placeholder
+        /// children, as it answers Find.</summary>
+        public Transform GetChild(int index)
+        {
+            if (gameObject.placeholder && index == -1 && children.Count == 0) index = 0;
+            while (gameObject.placeholder && index >= children.Count) GameObject.CreatePlaceholder(name + "_" + children.Count, this);
+            return children[index];
+        }
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
         public bool hasChanged { get; set; }
 

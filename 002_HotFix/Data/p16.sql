@@ -255,3 +255,6 @@ CREATE TABLE cfg_world_compass (type, name, land_type, icon);
 CREATE TABLE cfg_world_compass_land_lv (circle, land_type, min_lv, max_lv, name);
 CREATE TABLE cfg_world_mission_detail (tid, mission_advise, mission_desc, mission_desc2);
 CREATE TABLE cfg_wreckage_reform (wreckage_obj_id, wreckage_ids, main_lv, user_lv, cost_wreckage, desc, desc2);
+INSERT INTO cfg_nation_prospers_lv VALUES (0, 0);
+INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
+INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);

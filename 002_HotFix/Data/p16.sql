@@ -258,3 +258,4 @@ CREATE TABLE cfg_wreckage_reform (wreckage_obj_id, wreckage_ids, main_lv, user_l
 INSERT INTO cfg_nation_prospers_lv VALUES (0, 0);
 INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
 INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
+INSERT INTO cfg_mission_chapter VALUES (3, '', '', '', 1, '');

@@ -259,3 +259,4 @@ INSERT INTO cfg_nation_prospers_lv VALUES (0, 0);
 INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
 INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
 INSERT INTO cfg_mission_chapter VALUES (3, '', '', '', 1, '');
+INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);

@@ -260,3 +260,7 @@ INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
 INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
 INSERT INTO cfg_mission_chapter VALUES (3, '', '', '', 1, '');
 INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);
+INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 64);
+INSERT INTO cfg_func_attr VALUES ('female_captain_free_charge_num', '0');
+INSERT INTO cfg_func_attr VALUES ('female_captain_charge_gold', '0');
+INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '0');

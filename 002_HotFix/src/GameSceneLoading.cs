@@ -229,6 +229,7 @@ public class GameSceneLoading : GameScene
 			ExceptionExtension_Script.ShowAlert(ex, null, false, true);
 		}
 		_GameSceneManager.Instance.SwitchScene("City");
+		Game.Instance.CurrentGameState = GameState.InCity;
 		PlatformSdk.GetInstance().SubmitUinfo(SdkHelper.CreatePlayerInfo());
 		PlatformSdk.GetInstance().PlatformLogEvent("_tdFinishLoading", User.Uid.ToString());
 		if (PlatformWrap.IsOversea() && PayConfig.PayCurrency == PayCurrency.USD)

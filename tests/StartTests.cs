@@ -55,4 +55,37 @@ public class StartTests
         Assert.Contains(expected, output);
         Assert.Equal(serverUp, output.Contains("ButtonStartGame"));
     }
+
+    // The login job: the tester types a local account, taps start, confirms the sign-in and taps start again; the game logs in,
+    // loads its tables and the loading scene, and enters the city (its main menu up). Escape asks to go back to the login
+    // screen, and yes returns there.
+    static readonly string[] SignIn = { "wait 4", "type LocalAccount(Clone)/InputAccount tester", "type LocalAccount(Clone)/InputPasswords pw",
+        "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "wait 1", "tap AlertSelect(Clone)/Btn_Ok", "wait 2",
+        "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame" };
+
+    [Fact]
+    public void LoginEntersTheCityAndLogsOut()
+    {
+        var output = Run(ServerPort, [.. SignIn, "wait 8", "show CityUIRoot(Clone)", "key escape", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 4", "show pfb_Login(Clone)", "quit"]);
+        var city = output.IndexOf("CityUIRoot(Clone)\n  pfb_CityMainMenu(Clone)");
+        Assert.True(city > 0, output);
+        Assert.DoesNotContain("Exception", output.Substring(0, city));
+        Assert.Contains("是否返回登录界面?", output);
+        Assert.Contains("pfb_Login(Clone)\n  Canvas", output.Substring(output.IndexOf("是否返回登录界面?")));
+    }
+
+    // A login reply with an error code: the login screen shows the server's error text in the game's alert.
+    [Fact]
+    public void LoginErrorShowsTheAlert()
+    {
+        var replies = Directory.CreateTempSubdirectory("replies").FullName;
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "replies", "get_server_list.json"), Path.Combine(replies, "get_server_list.json"));
+        File.WriteAllText(Path.Combine(replies, "login.json"), "[0,\"refused by the stand-in\"]");
+        int port = FreePort();
+        new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        var output = Run(port, [.. SignIn, "wait 2", "show Alert", "quit"]);
+        Assert.Contains("refused by the stand-in", output);
+        Assert.DoesNotContain("CityUIRoot", output);
+    }
 }

@@ -10,11 +10,11 @@ using Xunit;
 // GAME_SERVER pointing at the game server's stand-in on 127.0.0.1 (run here in-process).
 public class StartTests
 {
-    static readonly int ServerPort = FreePort(), ClosedPort = FreePort();
+    internal static readonly int ServerPort = FreePort(), ClosedPort = FreePort();
 
     static StartTests() => new Thread(() => GameServer.Main(new[] { ServerPort.ToString() })) { IsBackground = true }.Start();
 
-    static int FreePort()
+    internal static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -23,7 +23,7 @@ public class StartTests
         return port;
     }
 
-    static string Run(int serverPort, params string[] commands)
+    internal static string Run(int serverPort, params string[] commands)
     {
         var bin = new DirectoryInfo(AppContext.BaseDirectory); // tests/bin/<Configuration>/<tfm>/
         var player = Path.GetFullPath(Path.Combine(bin.FullName, "../../../../player/bin", bin.Parent.Name, bin.Name, "Player.dll"));
@@ -59,7 +59,7 @@ public class StartTests
     // The login job: the tester types a local account, taps start, confirms the sign-in and taps start again; the game logs in,
     // loads its tables and the loading scene, and enters the city (its main menu up). Escape asks to go back to the login
     // screen, and yes returns there.
-    static readonly string[] SignIn = { "wait 4", "type LocalAccount(Clone)/InputAccount tester", "type LocalAccount(Clone)/InputPasswords pw",
+    internal static readonly string[] SignIn = { "wait 4", "type LocalAccount(Clone)/InputAccount tester", "type LocalAccount(Clone)/InputPasswords pw",
         "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "wait 1", "tap AlertSelect(Clone)/Btn_Ok", "wait 2",
         "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame" };
 

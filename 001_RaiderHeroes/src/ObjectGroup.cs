@@ -79,7 +79,7 @@ public partial class ObjectGroup : MonoBehaviour
         while (tempTrans.parent != null)
             tempTrans = tempTrans.parent;
             
-        var go = SeekChildWithName(tempTrans, objName);
+        var go = SeekChildWithName(tempTrans.gameObject, objName);
         if (go != null)
         {
             _dicObj[key] = (result = go) as Object;

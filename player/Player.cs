@@ -19,7 +19,7 @@ static class Player
     const double FrameSeconds = 1.0 / 60;
     // the start scene's manager components whose Instance the code reads: on Main beside __Game__, and each on its own object
     static readonly string[] MainComponents = { "AudioManager" };
-    static readonly string[] Managers = { "_Scheduler", "_TouchBlockLayer", "_NetworkLoading", "_JDSocketManager", "_JDHttp", "_LoadingProfiler", "_LoginBg" };
+    static readonly string[] Managers = { "_Scheduler", "_TouchBlockLayer", "_NetworkLoading", "_JDSocketManager", "_JDHttp", "_LoadingProfiler", "_LoginBg", "ActBottomLayer" };
 
     static void Main(string[] args)
     {
@@ -47,10 +47,10 @@ static class Player
             {
                 switch (parts[0])
                 {
-                    case "tap": Tap(Find(parts[1])); break;
+                    case "tap": Tap(Find(command.Trim().Substring(4))); break; // a path may hold spaces ("Scroll View")
                     case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
                     case "key": Input.PressKey(parts[1]); break;
-                    case "show": Show(parts.Length > 1 ? Find(parts[1]).transform : null); break;
+                    case "show": Show(parts.Length > 1 ? Find(command.Trim().Substring(5)).transform : null); break;
                     case "wait": runUntil = clock.Elapsed.TotalSeconds + double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture); break;
                     case "quit": Application.Quit(); break;
                     default: Console.WriteLine($"unknown command: {parts[0]}"); break;

@@ -272,7 +272,8 @@ INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
 INSERT INTO cfg_talent VALUES (2001, 1, 0, 0, 0, 6, 1, 0);
 -- fleets and captains
 INSERT INTO cfg_icon_open VALUES (18, 4, 0, 0, 0);
-INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
 INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);

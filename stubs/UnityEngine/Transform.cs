@@ -61,9 +61,11 @@ namespace UnityEngine
             destroyed = true;
         }
 
+        /// <summary>An empty path is the transform itself, as in the engine.</summary>
         public Transform Find(string path)
         {
             var t = this;
+            if (path == "") return t;
             foreach (var part in path.Split('/'))
             {
                 Transform next = null;

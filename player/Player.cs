@@ -43,14 +43,15 @@ static class Player
             if (!commands.TryTake(out var command)) { if (commands.IsCompleted) break; continue; }
             var parts = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) continue;
+            var path = command.Trim().Substring(parts[0].Length).Trim(); // tap and show: the rest of the line (a name may hold a space)
             try
             {
                 switch (parts[0])
                 {
-                    case "tap": Tap(Find(parts[1])); break;
+                    case "tap": Tap(Find(path)); break;
                     case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
                     case "key": Input.PressKey(parts[1]); break;
-                    case "show": Show(parts.Length > 1 ? Find(parts[1]).transform : null); break;
+                    case "show": Show(path.Length > 0 ? Find(path).transform : null); break;
                     case "wait": runUntil = clock.Elapsed.TotalSeconds + double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture); break;
                     case "quit": Application.Quit(); break;
                     default: Console.WriteLine($"unknown command: {parts[0]}"); break;

@@ -12,7 +12,13 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         Vector2 _normalizedPosition = new Vector2(0, 1);
-        public RectTransform content { get; set; }
+        RectTransform _content;
+        /// <summary>On a placeholder (an unshipped prefab) the content is its Viewport/Content child, as such prefabs set it.</summary>
+        public RectTransform content
+        {
+            get => _content ??= gameObject.placeholder ? transform.Find("Viewport/Content") as RectTransform : null;
+            set => _content = value;
+        }
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;

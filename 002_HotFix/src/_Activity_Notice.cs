@@ -21,7 +21,7 @@ public class _Activity_Notice : JDBehaviour
     public void Show(int actId)
     {
         gameObject.SetActive(true);
-        ActivityInfo info = Singleton<ActivityManager>.Instance.GetActivityInfo(actId);
+        ActivityInfo info = Singleton<ActivityManager>.Instance.GetActivityInfo(actId) ?? Singleton<ActivityManager>.Instance.GetFutureActivityInfo(actId);
         if (info == null)
             return;
         _tittleText.text = info._name;

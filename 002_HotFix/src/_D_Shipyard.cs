@@ -49,10 +49,8 @@ public class _D_Shipyard : BuildingDialog
     protected override void OnCreate()
     {
         base.OnCreate();
-        // Each tab is registered to the button passed with it, so the pairing here decides which
-        // content each button opens.
-        RegisterTab(_tabDef, _btnTabIdle);
-        RegisterTab(_tabIdle, _btnTabDef);
+        RegisterTab(_tabIdle, _btnTabIdle);
+        RegisterTab(_tabDef, _btnTabDef);
         RegisterTab(_tabEmbassy, _btnEmbassy);
         helpType = HelpType.ShipYard;
     }

@@ -63,6 +63,7 @@ namespace UnityEngine
 
         public Transform Find(string path)
         {
+            if (path == "") return this; // as the engine: an empty path names the transform itself
             var t = this;
             foreach (var part in path.Split('/'))
             {

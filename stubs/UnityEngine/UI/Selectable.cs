@@ -69,7 +69,13 @@ namespace UnityEngine.UI
             get => _maxValue;
             set { _maxValue = value; Set(_value); }
         }
-        public RectTransform fillRect { get; set; }
+        RectTransform _fillRect;
+        /// <summary>On a placeholder slider (its prefab not shipped) the fill is a blank placeholder child, as the prefab would wire it.</summary>
+        public RectTransform fillRect
+        {
+            get => _fillRect ??= gameObject.placeholder ? (RectTransform)GameObject.CreatePlaceholder("Fill", transform).transform : null;
+            set => _fillRect = value;
+        }
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         /// <summary>Clamped to [minValue, maxValue]; a change raises onValueChanged.</summary>

@@ -1,7 +1,7 @@
 /// <summary>
-/// 建筑类型 (building_type). The numbered ones follow the building names of GameText; the others
-/// only need to differ from them and from each other. Plain ints: callers pass them as building
-/// types and positions.
+/// 建筑类型 (building_type). The numbered ones follow the building names of GameText, the ones that
+/// BuildingItem opens a dialog for follow BuildingDialog's types; the others only need to differ
+/// from them and from each other. Plain ints: callers pass them as building types and positions.
 /// </summary>
 public static class BuildingType
 {
@@ -22,8 +22,8 @@ public static class BuildingType
     public const int radar_tower = 11; //雷达站
     public const int SpaceRadar = 11;
     public const int Officer = 12; //战略科工所
-    public const int Lab = 13; //军备实验室
-    public const int Mail = 14; //大使馆
+    public const int Lab = 6; //研究中心 (BuildingItem opens _D_TechCenter)
+    public const int Mail = 9; //商城 (BuildingItem opens _D_Mall)
     public const int FissionStation = 15; //裂变空间站
     public const int BUILDING_WARNING_TOWER = 16; //警戒塔
     public const int Dock = 17; //船坞
@@ -38,17 +38,17 @@ public static class BuildingType
     public const int CaptPrison = 50; //星狱
     public const int CatPrison = 50;
     public const int StarSeaWonders = 51; //星海奇观
-    public const int Apocalypse = 101;
+    public const int Apocalypse = 12;
     public const int BuffFactory = 102;
     public const int Building_Orbit = 103;
     public const int CaptFactory = 104;
-    public const int CaptainEquipFac = 105;
+    public const int CaptainEquipFac = 13;
     public const int Draw = 106;
-    public const int FireRobotFactory = 107;
-    public const int FissEnergyFact = 108;
-    public const int Fort = 109;
-    public const int GuardRobotFactory = 110;
-    public const int HuntRobotFactory = 111;
+    public const int FireRobotFactory = 21;
+    public const int FissEnergyFact = 15;
+    public const int Fort = 16;
+    public const int GuardRobotFactory = 22;
+    public const int HuntRobotFactory = 23;
     public const int RadarShop = 112;
     public const int Remains = 113;
     public const int RepairTower = 114;

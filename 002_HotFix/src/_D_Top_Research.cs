@@ -136,7 +136,7 @@ public class _D_Top_Research : Dialog
     }
 
 
-    public void OnShow(cfg_tech techInfo, bool show = false)
+    public void OnShow(cfg_tech techInfo, bool show = true)
     {
         _info = techInfo;
         _show = show;

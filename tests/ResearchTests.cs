@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using Xunit;
+
+// Research: the tech center (its tech list, research, the queue and the robot's speed-up), the robot talent, the commander.
+public class ResearchTests
+{
+    static cfg_tech Tech(int tid, int ttype, int tlv, string blvneed, int tidneed = 0) =>
+        new cfg_tech { tid = tid, ttype = ttype, tlv = tlv, blvneed = blvneed, tidneed = tidneed, totalstep = 2 };
+
+    // A tech is unlocked when the building named in blvneed ("pos|level") has that level and its tidneed is finished;
+    // the center's level lists the techs it unlocks, and a type's first level is offered first.
+    [Fact]
+    public void TechUnlock_NeedsTheCentersLevelAndThePreviousTech()
+    {
+        Cfg.Tech.Init(new Dictionary<int, cfg_tech>
+        {
+            [1001] = Tech(1001, 1000, 1, "6|1"), [1002] = Tech(1002, 1000, 2, "6|1", 1001),
+            [12001] = Tech(12001, 12000, 1, "6|10"),
+        });
+        Singleton<BuildingInfo>.Instance.InitBuildInfos(new List<P_BuildingInfo> { new P_BuildingInfo { building_pos = 6, building_type = 6, building_level = 5 } }, null);
+        var tech = Singleton<TechInfo>.Instance;
+        Assert.True(tech.IsUnlock(1001));
+        Assert.False(tech.IsUnlock(1002)); // 1001 not finished
+        Assert.False(tech.IsUnlock(12001)); // center Lv.5 < 10
+        Assert.Equal(new List<int> { 12001 }, Cfg.Tech.GetUnlockTech(6, 10));
+        Assert.Equal(1001, tech.GetNextLvTech(1000));
+    }
+
+    // The tech robot's energy points: every 10 points (rounded up, at most 5) add one upgrade_buff to its speed-up,
+    // and a queue is sped up for free only when that covers the time left.
+    [Theory]
+    [InlineData(0, 300, false)]
+    [InlineData(1, 360, true)]
+    [InlineData(11, 420, true)]
+    [InlineData(60, 600, true)]
+    public void TalentPoints_RaiseTheRobotsSpeedUp(int points, int buff, bool coversTheQueue)
+    {
+        Cfg.Talent.Init(new Dictionary<int, cfg_talent> { [2001] = new cfg_talent { id = 2001, level = 1, buff = 300, upgrade_buff = 60, building_type = 6, building_level = 1 } });
+        var talent = Singleton<TalentInfo>.Instance;
+        talent.SetTalentInfo(new P_TalentInfo { talent = 2, id = 2001, point = points });
+        Assert.Equal(buff, talent.GetTalentBuff(BuffBotType.TechRobot));
+        Assert.Equal(coversTheQueue, talent.CanTechTalentSpeedUp(new P_ProduceItem { left_time = 350 }));
+    }
+}

@@ -283,3 +283,10 @@ INSERT INTO cfg_tech VALUES (1002, 1000, '晶体开采', '6|1', 1001, 2, 1200, '
 INSERT INTO cfg_tech VALUES (2001, 2000, '金属冶炼', '6|1', 0, 1, 600, '1|50000', 2, '金属产量提高5%', 5, 'tech_2000', '');
 INSERT INTO cfg_tech VALUES (12001, 12000, '舰船攻击', '6|10', 0, 1, 3600, '1|1000', 3, '舰船攻击提高2%', 2, 'tech_12000', '');
 INSERT INTO cfg_lv_role VALUES (2, 200, 0, 0, '', '', 1, 24);
+-- items and shops
+INSERT INTO cfg_item VALUES (20001, 999, 202, 2, 1, '获得{0}合金', 1000, 2, 0, 0, 1, 'item_20001', '', '', '合金箱', '使用后获得1000合金');
+INSERT INTO cfg_item VALUES (70001, 999, 1, 1, 2, '开启{0}个宝箱', 1, 3, 0, 0, 1, 'item_70001', '', '', '资源宝箱', '使用后获得合金和水晶');
+INSERT INTO cfg_item VALUES (17001, 999, 1, 3, 0, '', 0, 1, 0, 0, 1, 'item_17001', '', '', '基础材料', '用于建造');
+INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
+INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '');
+INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');

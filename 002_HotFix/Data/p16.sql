@@ -270,3 +270,5 @@ INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
 INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
 INSERT INTO cfg_talent VALUES (2001, 1, 0, 0, 0, 6, 1, 0);
+-- chat, mail, rank
+INSERT INTO cfg_talk_limit VALUES (6, 1, 0);

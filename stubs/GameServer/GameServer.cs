@@ -4,7 +4,9 @@
 // request [ushort-string func][ushort-string params], the call named func; opcode 10 is the call
 // "login". Each is answered with the same index and opcode and the text of replies/<call>.json
 // ("{port}" in it becomes this port), else an empty success: [1,{}] (HTTP: {}). Any other
-// opcode N is answered only from replies/opN.json.
+// opcode N is answered only from replies/opN.json, or from opN-K.json where its body starts with the
+// int K and that file stands; each line of such a reply is sent as one message (a push), and "{msg}"
+// in it becomes the text of a chat message (opcode 17, K 2: [int channel][int channel2][ushort-string msg]).
 // Usage: GameServer [port, default GAME_SERVER_PORT or 7001] [replies folder]
 using System;
 using System.Buffers.Binary;
@@ -63,10 +65,15 @@ public static class GameServer
                     int opcode = BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(4));
                     string call = opcode == 1 ? Encoding.UTF8.GetString(frame, 10, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(8)))
                         : opcode == 10 ? "login" : "op" + opcode;
-                    string reply = Reply(replies, port, call, opcode == 1 || opcode == 10 ? "[1,{}]" : null);
-                    if (reply != null)
+                    bool push = opcode != 1 && opcode != 10;
+                    if (push && frame.Length >= 12 && File.Exists(Path.Combine(replies, call + "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8)) + ".json")))
+                        call += "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8));
+                    string reply = Reply(replies, port, call, push ? null : "[1,{}]");
+                    if (push && reply != null && opcode == 17 && frame.Length >= 22)
+                        reply = reply.Replace("{msg}", System.Text.Json.JsonEncodedText.Encode(Encoding.UTF8.GetString(frame, 22, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(20)))).ToString());
+                    foreach (string line in reply == null ? [] : push ? reply.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) : [reply])
                     {
-                        byte[] body = Encoding.UTF8.GetBytes(reply);
+                        byte[] body = Encoding.UTF8.GetBytes(line);
                         var message = new byte[12 + body.Length];
                         BinaryPrimitives.WriteInt32BigEndian(message, 8 + body.Length);
                         frame.AsSpan(0, 8).CopyTo(message.AsSpan(4));

@@ -272,3 +272,8 @@ INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
 INSERT INTO cfg_talent VALUES (2001, 1, 0, 0, 0, 6, 1, 0);
 -- chat, mail, rank
 INSERT INTO cfg_talk_limit VALUES (6, 1, 0);
+INSERT INTO cfg_mail VALUES (101, 1, 'Supply crate', 'Your supply crate has arrived.', 'Supply crate', 'Commander, your supply crate is attached.');
+INSERT INTO cfg_mail VALUES (102, 1, 'Welcome', 'Welcome aboard, commander.', 'Welcome', 'Welcome aboard, commander. Good luck out there.');
+INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pirates.', 'Battle report', 'Your fleet fought the pirates.');
+INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
+INSERT INTO cfg_talk_limit VALUES (5, 1, 0);

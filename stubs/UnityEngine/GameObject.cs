@@ -73,6 +73,8 @@ namespace UnityEngine
             c.gameObject = this;
             components.Add(c);
             if (placeholder) Placeholder.Wire(c);
+            // A scroll view's prefab sets its viewport and content: Viewport and Viewport/Content as the engine's default scroll view has them.
+            if (placeholder && c is UI.ScrollRect s) { s.viewport = (RectTransform)transform.Find("Viewport").gameObject.AddComponent(typeof(RectTransform)); s.content = (RectTransform)transform.Find("Viewport/Content").gameObject.AddComponent(typeof(RectTransform)); }
             if (c is MonoBehaviour m && live) m.Activated();
             return c;
         }

@@ -70,8 +70,7 @@ internal class _D_Rank : Dialog, ITabViewer
             JDResources.Load<Sprite>("Button/btn_12"),
             JDResources.Load<Sprite>("Button/btn_13")
         };
-        _worldMyInfoItem = new _UniverseRankListItem();
-        _worldMyInfoItem.gameObject = transform.Find("Tab_01/UserInf").gameObject;
+        _worldMyInfoItem = transform.Find("Tab_01/UserInf").gameObject.AddBehaviour<_UniverseRankListItem>();
         _worldMyInfoItem.OnCreate();
 
         // Four header rows on the galaxy tab, one per base position. They start hidden and are
@@ -79,9 +78,8 @@ internal class _D_Rank : Dialog, ITabViewer
         _localMyInfoItems = new _UniverseRankListItem[4];
         for (int i = 0, len = _localMyInfoItems.Length; i < len; i++)
         {
-            _localMyInfoItems[i] = new _UniverseRankListItem();
+            _localMyInfoItems[i] = transform.Find("Tab_02/UserInf/Base" + (i + 1)).gameObject.AddBehaviour<_UniverseRankListItem>();
             var temp = _localMyInfoItems[i];
-            temp.gameObject = transform.Find("Tab_02/UserInf/Base" + (i + 1)).gameObject;
             temp.gameObject.SetActive(false);
             temp.OnCreate();
         }

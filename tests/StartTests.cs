@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -25,9 +28,17 @@ public class StartTests
 
     internal static string Run(int serverPort, params string[] commands)
     {
+        var data = Directory.CreateTempSubdirectory("player-data").FullName;
+        var output = RunIn(data, serverPort, commands);
+        Directory.Delete(data, true);
+        return output;
+    }
+
+    // The same in a given data folder, kept for the next start.
+    internal static string RunIn(string data, int serverPort, params string[] commands)
+    {
         var bin = new DirectoryInfo(AppContext.BaseDirectory); // tests/bin/<Configuration>/<tfm>/
         var player = Path.GetFullPath(Path.Combine(bin.FullName, "../../../../player/bin", bin.Parent.Name, bin.Name, "Player.dll"));
-        var data = Directory.CreateTempSubdirectory("player-data").FullName;
         var psi = new ProcessStartInfo("dotnet", $"\"{player}\" \"{data}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
         psi.Environment["GAME_SERVER"] = $"http://127.0.0.1:{serverPort}";
         using var p = Process.Start(psi);
@@ -36,7 +47,6 @@ public class StartTests
         p.StandardInput.Close();
         var output = p.StandardOutput.ReadToEndAsync();
         Assert.True(p.WaitForExit(60000), "the player did not end");
-        Directory.Delete(data, true);
         return output.Result + err.Result;
     }
 
@@ -87,5 +97,64 @@ public class StartTests
         var output = Run(port, [.. SignIn, "wait 2", "show Alert", "quit"]);
         Assert.Contains("refused by the stand-in", output);
         Assert.DoesNotContain("CityUIRoot", output);
+    }
+
+    // The login screen's notice shows the stand-in's notice text; the server list shows its two servers, and the one chosen
+    // is the one the login goes to (its index in the login, as the platform's setServer event reports it).
+    [Fact]
+    public void ServerListChoosesTheServerTheLoginGoesTo()
+    {
+        var output = Run(ServerPort, ["wait 6", "tap pfb_Login(Clone)/Canvas/Layout/Btn_Notice", "wait 1", "show DialogRoot",
+            "tap DialogRoot/_D_Notice(Clone)/Main/Button", "tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
+            "show DialogRoot", "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer",
+            .. SignIn, "wait 8", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "quit"]);
+        Assert.Contains("Content: \"Stand-in notice: the servers are open.\"", output);
+        Assert.Contains("TextServerName: \"Stand-in 2\"\n              Text: \"\"\n            ServerListItem(Clone)", output);
+        Assert.Contains("setServer, extra: 10001|2", output);
+        Assert.Contains("TextName: \"Commander\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // The debug panel (five taps on the version, its password) runs the update check: the stand-in's patch list names the
+    // hot-fix assembly, which is downloaded into the hot-fix folder with the merged list, and the next start loads it and
+    // shows the new version. A patch missing from the stand-in fails its download with the error alert and writes nothing.
+    [Theory]
+    [InlineData("HotFix.dll", "游戏更新成功,需要重新启动游戏以使更新生效!")]
+    [InlineData("Missing.dll", "HTTP/1.1 404 Not Found")]
+    public void HotUpdateDownloadsThePatchThatTheNextStartLoads(string patch, string alert)
+    {
+        var server = Directory.CreateTempSubdirectory("server").FullName;
+        Directory.CreateDirectory(Path.Combine(server, "replies"));
+        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies")))
+            File.Copy(file, Path.Combine(server, "replies", Path.GetFileName(file)));
+        Directory.CreateDirectory(Path.Combine(server, "patches"));
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "HotFix.dll"), Path.Combine(server, "patches", "HotFix.dll"));
+        File.WriteAllText(Path.Combine(server, "patches", "filelist.txt"), $"1|{patch} patch-1\n");
+        int port = FreePort();
+        new Thread(() => GameServer.Main(new[] { port.ToString(), Path.Combine(server, "replies") })) { IsBackground = true }.Start();
+        var data = Directory.CreateTempSubdirectory("player-data").FullName;
+        var output = RunIn(data, port, ["wait 6", .. Enumerable.Repeat("tap pfb_Login(Clone)/Canvas/TextVersion", 5), "wait 1",
+            "type pfb_SwitchServerList(Clone)/InputField DEBUG_PASSWORD_PLACEHOLDER", "tap pfb_SwitchServerList(Clone)/ButtonHotUpdate", "wait 2",
+            "show Alert", "quit"]);
+        Assert.Contains(alert, output);
+        Assert.Equal(patch == "HotFix.dll", File.Exists(Path.Combine(data, "hotfix", "filelist.txt")));
+        var next = RunIn(data, port, "wait 6", "show pfb_Login(Clone)/Canvas/TextVersion", "quit");
+        Assert.Equal(patch == "HotFix.dll", next.Contains("load patch " + Path.Combine(data, "hotfix", "HotFix.dll")));
+        Assert.Contains(patch == "HotFix.dll" ? "TextVersion: \"1.0.1\"" : "TextVersion: \"1.0\"", next);
+        Directory.Delete(data, true);
+    }
+
+    // HotUpdateManager's changed-file list: a patch that the local list lacks or holds with another md5 is downloaded; the
+    // merged list is the local one with the new entries over it.
+    [Fact]
+    public void HotUpdateListsTheChangedPatches()
+    {
+        UnityEngine.Application.persistentDataPath = Directory.CreateTempSubdirectory("player-data").FullName;
+        Directory.CreateDirectory(Path.Combine(UnityEngine.Application.persistentDataPath, "hotfix"));
+        File.WriteAllText(Path.Combine(UnityEngine.Application.persistentDataPath, "hotfix", "filelist.txt"), "1|a.dll m1\n1|b.dll m1\n1|d.dll m1\n");
+        var args = new object[] { "1|a.dll m1\r\n2|b.dll m2\n\n3|c.dll m3\nbad line\n", null };
+        var updates = (List<HotfixMetaInfo>)typeof(HotUpdateManager).GetMethod("GetUpdateList", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        Assert.Equal(["b.dll", "c.dll"], updates.ConvertAll(u => u.Path));
+        Assert.Equal("1|a.dll m1\n2|b.dll m2\n1|d.dll m1\n3|c.dll m3\n", args[1]);
     }
 }

@@ -109,7 +109,7 @@ public abstract class Dialog : JDBehaviour
             // goes through AddEvent, so OnDestroy drops it.
             if (textMoney)
             {
-                textMoney.text = Singleton<PlayerInfo>.Instance.Info.ugold.ToString();
+                textMoney.text = Singleton<PlayerInfo>.Instance.Info?.ugold.ToString();
                 AddEvent(EventCenter.Instance.UpdateGold, OnGoldUpdated);
             }
         }

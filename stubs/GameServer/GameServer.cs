@@ -4,7 +4,9 @@
 // request [ushort-string func][ushort-string params], the call named func; opcode 10 is the call
 // "login". Each is answered with the same index and opcode and the text of replies/<call>.json
 // ("{port}" in it becomes this port), else an empty success: [1,{}] (HTTP: {}). Any other
-// opcode N is answered only from replies/opN.json.
+// opcode N is answered only from replies/opN.json. GET /patches/<path> serves the file of the
+// patches folder beside the replies folder (the hot update's patch files), else 404. The server
+// list's second server ("{port2}" in the replies) is the same stand-in on a second, free port.
 // Usage: GameServer [port, default GAME_SERVER_PORT or 7001] [replies folder]
 using System;
 using System.Buffers.Binary;
@@ -23,21 +25,31 @@ public static class GameServer
         var listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Console.WriteLine("game server stand-in on 127.0.0.1:" + port);
+        // The server list's second server: the same stand-in on a free port ("{port2}" in the replies).
+        var second = new TcpListener(IPAddress.Loopback, 0);
+        second.Start();
+        int port2 = ((IPEndPoint)second.LocalEndpoint).Port;
+        Task.Run(() => Accept(second, port, port2, replies));
+        Accept(listener, port, port2, replies);
+    }
+
+    static void Accept(TcpListener listener, int port, int port2, string replies)
+    {
         while (true)
         {
             TcpClient client = listener.AcceptTcpClient();
-            Task.Run(() => Serve(client, port, replies));
+            Task.Run(() => Serve(client, port, port2, replies));
         }
     }
 
-    static string Reply(string replies, int port, string call, string empty)
+    static string Reply(string replies, int port, int port2, string call, string empty)
     {
         Console.WriteLine("call " + call);
         string file = Path.Combine(replies, call + ".json");
-        return File.Exists(file) ? File.ReadAllText(file).Replace("{port}", port.ToString()) : empty;
+        return File.Exists(file) ? File.ReadAllText(file).Replace("{port}", port.ToString()).Replace("{port2}", port2.ToString()) : empty;
     }
 
-    static void Serve(TcpClient client, int port, string replies)
+    static void Serve(TcpClient client, int port, int port2, string replies)
     {
         using (client)
         {
@@ -51,11 +63,18 @@ public static class GameServer
                     var reader = new StreamReader(stream);
                     string path = reader.ReadLine().Split(' ', '?')[0];
                     while (reader.ReadLine().Length > 0) { }
-                    byte[] body = Encoding.UTF8.GetBytes(Reply(replies, port, Path.GetFileNameWithoutExtension(path), "{}"));
-                    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
+                    string patch = Path.Combine(replies, "..", path.TrimStart('/'));
+                    bool isPatch = path.StartsWith("/patches/");
+                    if (isPatch) Console.WriteLine("get " + path);
+                    byte[] body = isPatch ? (File.Exists(patch) ? File.ReadAllBytes(patch) : null)
+                        : Encoding.UTF8.GetBytes(Reply(replies, port, port2, Path.GetFileNameWithoutExtension(path), "{}"));
+                    string status = body != null ? "200 OK" : "404 Not Found";
+                    body ??= Array.Empty<byte>();
+                    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
                     stream.Write(body);
                     return;
                 }
+                Console.WriteLine("socket on " + client.Client.LocalEndPoint);
                 while (true)
                 {
                     var frame = new byte[BinaryPrimitives.ReadInt32BigEndian(head)];
@@ -63,7 +82,7 @@ public static class GameServer
                     int opcode = BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(4));
                     string call = opcode == 1 ? Encoding.UTF8.GetString(frame, 10, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(8)))
                         : opcode == 10 ? "login" : "op" + opcode;
-                    string reply = Reply(replies, port, call, opcode == 1 || opcode == 10 ? "[1,{}]" : null);
+                    string reply = Reply(replies, port, port2, call, opcode == 1 || opcode == 10 ? "[1,{}]" : null);
                     if (reply != null)
                     {
                         byte[] body = Encoding.UTF8.GetBytes(reply);

@@ -269,7 +269,6 @@ INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
 INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
-INSERT INTO cfg_talent VALUES (2001, 1, 0, 0, 0, 6, 1, 0);
 -- ships
 INSERT INTO cfg_battle_ship VALUES (10101001, 'Frigate', 1, 'quzhu_1', 1, 1, 1, 0, 1, 2, 'A frigate', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 100, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1, 0, 1, 3, 'A cruiser', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 200, '', 0, 0, '');

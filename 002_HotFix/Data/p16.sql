@@ -260,7 +260,7 @@ INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
 INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
 INSERT INTO cfg_mission_chapter VALUES (3, '', '', '', 1, '');
 INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);
-INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 64);
+INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 12);
 INSERT INTO cfg_func_attr VALUES ('female_captain_free_charge_num', '0');
 INSERT INTO cfg_func_attr VALUES ('female_captain_charge_gold', '0');
 INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '0');
@@ -276,3 +276,30 @@ INSERT INTO cfg_act VALUES (2054, 20, '司令的任务', '完成任务后由司�
 INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟司令所在区域', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
 INSERT INTO cfg_act_2054 VALUES (1, '联盟成员达到10人', '20001|1', 10);
+-- ships
+INSERT INTO cfg_battle_ship VALUES (10101001, 'Frigate', 1, 'quzhu_1', 1, 1, 1, 0, 1, 2, 'A frigate', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1, 0, 1, 3, 'A cruiser', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 200, '', 0, 0, '');
+INSERT INTO cfg_ship_qua VALUES (1, 1, 0.1, 1, 0.1);
+INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
+INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);
+INSERT INTO cfg_talent VALUES (2001, 1, 300, 60, 0, 6, 1, 0);
+-- research
+INSERT INTO cfg_tech VALUES (1001, 1000, '晶体开采', '6|1', 0, 1, 600, '', 2, '晶体产量提高5%', 5, 'tech_1000', '');
+INSERT INTO cfg_tech VALUES (1002, 1000, '晶体开采', '6|1', 1001, 2, 1200, '', 2, '晶体产量提高10%', 10, 'tech_1000', '');
+INSERT INTO cfg_tech VALUES (2001, 2000, '金属冶炼', '6|1', 0, 1, 600, '1|50000', 2, '金属产量提高5%', 5, 'tech_2000', '');
+INSERT INTO cfg_tech VALUES (12001, 12000, '舰船攻击', '6|10', 0, 1, 3600, '1|1000', 3, '舰船攻击提高2%', 2, 'tech_12000', '');
+INSERT INTO cfg_lv_role VALUES (2, 200, 0, 0, '', '', 1, 24);
+-- items and shops
+INSERT INTO cfg_item VALUES (20001, 999, 202, 2, 1, '获得{0}合金', 1000, 2, 0, 0, 1, 'item_20001', '', '', '合金箱', '使用后获得1000合金');
+INSERT INTO cfg_item VALUES (70001, 999, 1, 1, 2, '开启{0}个宝箱', 1, 3, 0, 0, 1, 'item_70001', '', '', '资源宝箱', '使用后获得合金和水晶');
+INSERT INTO cfg_item VALUES (17001, 999, 1, 3, 0, '', 0, 1, 0, 0, 1, 'item_17001', '', '', '基础材料', '用于建造');
+INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
+INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '');
+INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
+-- chat, mail, rank
+INSERT INTO cfg_talk_limit VALUES (6, 1, 0);
+INSERT INTO cfg_mail VALUES (101, 1, 'Supply crate', 'Your supply crate has arrived.', 'Supply crate', 'Commander, your supply crate is attached.');
+INSERT INTO cfg_mail VALUES (102, 1, 'Welcome', 'Welcome aboard, commander.', 'Welcome', 'Welcome aboard, commander. Good luck out there.');
+INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pirates.', 'Battle report', 'Your fleet fought the pirates.');
+INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
+INSERT INTO cfg_talk_limit VALUES (5, 1, 0);

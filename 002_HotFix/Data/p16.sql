@@ -269,7 +269,6 @@ INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
 INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
-INSERT INTO cfg_talent VALUES (2001, 1, 0, 0, 0, 6, 1, 0);
 -- activities
 INSERT INTO cfg_icon_open VALUES (9, 2, 0, 0, 0);
 INSERT INTO cfg_act VALUES (2054, 20, '司令的任务', '完成任务后由司令领取奖励', 0, '', 0, '', 0, '', 0);

@@ -302,3 +302,9 @@ INSERT INTO cfg_mail VALUES (102, 1, 'Welcome', 'Welcome aboard, commander.', 'W
 INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pirates.', 'Battle report', 'Your fleet fought the pirates.');
 INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
 INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
+-- fleets and captains
+INSERT INTO cfg_icon_open VALUES (18, 4, 0, 0, 0);
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);

@@ -41,4 +41,22 @@ public class ResearchTests
         Assert.Equal(buff, talent.GetTalentBuff(BuffBotType.TechRobot));
         Assert.Equal(coversTheQueue, talent.CanTechTalentSpeedUp(new P_ProduceItem { left_time = 350 }));
     }
+
+    // The commander (the city menu's player button): its loadout pages, as many as the level's equip_num unlocks
+    // (6 a page), then the next page locked with the level that opens it; the close button leaves it.
+    [Fact]
+    public void CommanderShowsItsPagesFromTheCityMenu()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/ButtonPlayerInfo", "wait 1", "show DialogRoot",
+            "tap DialogRoot/_D_Commander(Clone)/__BtnClose", "wait 1", "show DialogRoot", "quit"]);
+        int shown = output.IndexOf("DialogRoot\n  _D_Commander(Clone)");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        var dialog = output.Substring(shown);
+        Assert.Contains("TextName: \"Commander\"", dialog);
+        Assert.Equal(3, dialog.Split("Btn_style(Clone)").Length - 1);
+        Assert.Contains("Text: \"Lv.2\n开启\"", dialog);
+        Assert.DoesNotContain("_D_Commander", output.Substring(output.LastIndexOf("DialogRoot")));
+    }
 }

@@ -276,3 +276,6 @@ INSERT INTO cfg_tech VALUES (1002, 1000, '晶体开采', '6|1', 1001, 2, 1200, '
 INSERT INTO cfg_tech VALUES (2001, 2000, '金属冶炼', '6|1', 0, 1, 600, '1|50000', 2, '金属产量提高5%', 5, 'tech_2000', '');
 INSERT INTO cfg_tech VALUES (12001, 12000, '舰船攻击', '6|10', 0, 1, 3600, '1|1000', 3, '舰船攻击提高2%', 2, 'tech_12000', '');
 INSERT INTO cfg_lv_role VALUES (2, 200, 0, 0, '', '', 1, 24);
+-- base facilities
+INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
+INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);

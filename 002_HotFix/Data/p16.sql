@@ -269,6 +269,13 @@ INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
 INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
+INSERT INTO cfg_talent VALUES (2001, 1, 0, 0, 0, 6, 1, 0);
+-- ships
+INSERT INTO cfg_battle_ship VALUES (10101001, 'Frigate', 1, 'quzhu_1', 1, 1, 1, 0, 1, 2, 'A frigate', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1, 0, 1, 3, 'A cruiser', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 200, '', 0, 0, '');
+INSERT INTO cfg_ship_qua VALUES (1, 1, 0.1, 1, 0.1);
+INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
+INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);
 INSERT INTO cfg_talent VALUES (2001, 1, 300, 60, 0, 6, 1, 0);
 -- research
 INSERT INTO cfg_tech VALUES (1001, 1000, '晶体开采', '6|1', 0, 1, 600, '', 2, '晶体产量提高5%', 5, 'tech_1000', '');
@@ -279,3 +286,17 @@ INSERT INTO cfg_lv_role VALUES (2, 200, 0, 0, '', '', 1, 24);
 -- base facilities
 INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
 INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
+-- items and shops
+INSERT INTO cfg_item VALUES (20001, 999, 202, 2, 1, '获得{0}合金', 1000, 2, 0, 0, 1, 'item_20001', '', '', '合金箱', '使用后获得1000合金');
+INSERT INTO cfg_item VALUES (70001, 999, 1, 1, 2, '开启{0}个宝箱', 1, 3, 0, 0, 1, 'item_70001', '', '', '资源宝箱', '使用后获得合金和水晶');
+INSERT INTO cfg_item VALUES (17001, 999, 1, 3, 0, '', 0, 1, 0, 0, 1, 'item_17001', '', '', '基础材料', '用于建造');
+INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
+INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '');
+INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
+-- chat, mail, rank
+INSERT INTO cfg_talk_limit VALUES (6, 1, 0);
+INSERT INTO cfg_mail VALUES (101, 1, 'Supply crate', 'Your supply crate has arrived.', 'Supply crate', 'Commander, your supply crate is attached.');
+INSERT INTO cfg_mail VALUES (102, 1, 'Welcome', 'Welcome aboard, commander.', 'Welcome', 'Welcome aboard, commander. Good luck out there.');
+INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pirates.', 'Battle report', 'Your fleet fought the pirates.');
+INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
+INSERT INTO cfg_talk_limit VALUES (5, 1, 0);

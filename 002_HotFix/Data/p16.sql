@@ -308,3 +308,6 @@ INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 0, 0,
 INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
 INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+-- base facilities
+INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
+INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);

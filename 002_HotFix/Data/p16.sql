@@ -277,3 +277,13 @@ INSERT INTO cfg_item VALUES (17001, 999, 1, 3, 0, '', 0, 1, 0, 0, 1, 'item_17001
 INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
 INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '');
 INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
+-- gifts, recharge and VIP
+INSERT INTO cfg_payment VALUES (20071, '30', 300, 300, '月卡', '每天可领取100氪晶', '', '', 4, '4.99', 20071, 0);
+INSERT INTO cfg_payment VALUES (20091, '6', 60, 60, '60氪晶', '', '', '', 1, '0.99', 20091, 0);
+INSERT INTO cfg_payment VALUES (20092, '30', 300, 300, '300氪晶', '', '', '10|30', 2, '4.99', 20092, 0);
+INSERT INTO cfg_payment VALUES (20093, '68', 680, 680, '680氪晶', '', '', '10|80', 3, '9.99', 20093, 0);
+INSERT INTO cfg_payment VALUES (20095, '198', 1980, 1980, '1980氪晶', '', '', '10|300', 4, '29.99', 20095, 0);
+INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', '10|1200', 5, '99.99', 20096, 0);
+INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);
+INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间减少1分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);

@@ -38,7 +38,7 @@ public abstract class DialogWithTabs : Dialog, ITabViewer
 
     public virtual void SwitchTab(int tabIndex)
     {
-        TabHelper.SwitchTab(tabIndex);
+        TabHelper.SwitchTab(tabIndex)?.OnShow();
     }
 
     public int GetCurrentTabIndex()

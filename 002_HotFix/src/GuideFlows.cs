@@ -86,7 +86,8 @@ public class G_HighLightMainMenuButton : GuideFlow
     private GameObject FindButton(int iconTag)
     {
         GameObject btn = _MainMenu.Instance.FindBtnById(iconTag);
-        if (null == btn)
+        // The main menu's Awake builds its guides before it adds the quick buttons, which set Instance in Start.
+        if (null == btn && _QuickButtons.Instance != null)
         {
             btn = _QuickButtons.Instance.FindBtnById(iconTag);
         }

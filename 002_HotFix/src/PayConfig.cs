@@ -142,7 +142,7 @@ public static class PayConfig
         switch (PayCurrency)
         {
             case (PayCurrency.STORE):
-                if (_storeProducts.TryGetValue(cfg_payment.id_price_level.ToString(), out var product))
+                if (_storeProducts != null && _storeProducts.TryGetValue(cfg_payment.id_price_level.ToString(), out var product))
                 {
                     LogStr += $"\nPay:{PayCurrency}|level:{cfg_payment.id_price_level}";
                     return product.price;

@@ -47,10 +47,10 @@ static class Player
             {
                 switch (parts[0])
                 {
-                    case "tap": Tap(Find(parts[1])); break;
+                    case "tap": Tap(Find(string.Join(" ", parts[1..]))); break;
                     case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
                     case "key": Input.PressKey(parts[1]); break;
-                    case "show": Show(parts.Length > 1 ? Find(parts[1]).transform : null); break;
+                    case "show": Show(parts.Length > 1 ? Find(string.Join(" ", parts[1..])).transform : null); break;
                     case "wait": runUntil = clock.Elapsed.TotalSeconds + double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture); break;
                     case "quit": Application.Quit(); break;
                     default: Console.WriteLine($"unknown command: {parts[0]}"); break;

@@ -157,4 +157,26 @@ public class StartTests
         Assert.Equal(["b.dll", "c.dll"], updates.ConvertAll(u => u.Path));
         Assert.Equal("1|a.dll m1\n2|b.dll m2\n1|d.dll m1\n3|c.dll m3\n", args[1]);
     }
+
+    // Reconnect: the stand-in closes the socket on the setting's customer-service call (its reply file says "close"); the
+    // game reconnects to the same server and logs in again there, and goes on in the city.
+    [Fact]
+    public void ReconnectAfterTheServerClosesTheSocket()
+    {
+        var replies = Directory.CreateTempSubdirectory("replies").FullName;
+        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies")))
+            File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+        File.WriteAllText(Path.Combine(replies, "getUserPayfeeSum.json"), "close");
+        int port = FreePort();
+        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "GameServer.dll")}\" {port} \"{replies}\"") { RedirectStandardOutput = true };
+        using var server = Process.Start(psi);
+        server.StandardOutput.ReadLine(); // the stand-in listens
+        var output = Run(port, ["wait 2", .. SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", "wait 1",
+            "tap DialogRoot/_D_Setting(Clone)/Scroll View/Viewport/Content/08", "wait 2", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "quit"]);
+        server.Kill();
+        var log = server.StandardOutput.ReadToEnd();
+        Assert.Contains("jd try reconnect...", output);
+        Assert.Contains("TextName: \"Commander\"", output.Substring(output.IndexOf("jd try reconnect...")));
+        Assert.Matches("socket closed on getUserPayfeeSum\nsocket on [^\n]*\ncall login\n", log);
+    }
 }

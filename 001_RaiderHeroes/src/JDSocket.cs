@@ -102,9 +102,13 @@ public class JDSocket
         }
         catch (Exception e)
         {
-            // A socket closed by Close is not an error.
+            // A socket closed by Close is not an error; one that the server closed is Disconnecting.
             if (_socket == socket)
             {
+                if (e is System.IO.EndOfStreamException)
+                {
+                    e = new SocketException((int)SocketError.Disconnecting);
+                }
                 OnRecv(e.RaiseToJDException(JDException.TriggerType.Receive, e.Message));
             }
         }

@@ -120,6 +120,17 @@ public class _JDSocketManager : MonoBehaviour
             try
             {
                 _reconnectSocket.NetReceiveThreadHandle();
+                // 重连成功: the reconnect socket becomes the default one, and the game logs in again.
+                if (_reconnectCount > 0 && _reconnectSocket.Connected)
+                {
+                    _reconnectCount = 0;
+                    if (DefaultSocket != _reconnectSocket)
+                    {
+                        SwitchSocket();
+                    }
+                    _NetworkLoading.Instance.Hide(Constant.NetworkLoadingIndex_Reconnect);
+                    OnReconnected();
+                }
             }
             catch (JDException jdException)
             {

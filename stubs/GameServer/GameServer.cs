@@ -4,7 +4,8 @@
 // request [ushort-string func][ushort-string params], the call named func; opcode 10 is the call
 // "login". Each is answered with the same index and opcode and the text of replies/<call>.json
 // ("{port}" in it becomes this port), else an empty success: [1,{}] (HTTP: {}). Any other
-// opcode N is answered only from replies/opN.json. GET /patches/<path> serves the file of the
+// opcode N is answered only from replies/opN.json; a reply file holding "close" closes the socket
+// instead (the lost connection). GET /patches/<path> serves the file of the
 // patches folder beside the replies folder (the hot update's patch files), else 404. The server
 // list's second server ("{port2}" in the replies) is the same stand-in on a second, free port.
 // Usage: GameServer [port, default GAME_SERVER_PORT or 7001] [replies folder]
@@ -83,6 +84,11 @@ public static class GameServer
                     string call = opcode == 1 ? Encoding.UTF8.GetString(frame, 10, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(8)))
                         : opcode == 10 ? "login" : "op" + opcode;
                     string reply = Reply(replies, port, port2, call, opcode == 1 || opcode == 10 ? "[1,{}]" : null);
+                    if (reply?.Trim() == "close")
+                    {
+                        Console.WriteLine("socket closed on " + call);
+                        return;
+                    }
                     if (reply != null)
                     {
                         byte[] body = Encoding.UTF8.GetBytes(reply);

@@ -4,10 +4,13 @@
 // request [ushort-string func][ushort-string params], the call named func; opcode 10 is the call
 // "login". Each is answered with the same index and opcode and the text of replies/<call>.json
 // ("{port}" in it becomes this port), else an empty success: [1,{}] (HTTP: {}). Any other
-// opcode N is answered only from replies/opN.json; a reply file holding "close" closes the socket
-// instead (the lost connection). GET /patches/<path> serves the file of the
-// patches folder beside the replies folder (the hot update's patch files), else 404. The server
-// list's second server ("{port2}" in the replies) is the same stand-in on a second, free port.
+// opcode N is answered only from replies/opN.json, or from opN-K.json where its body starts with the
+// int K and that file stands; each line of such a reply is sent as one message (a push), and "{msg}"
+// in it becomes the text of a chat message (opcode 17, K 2: [int channel][int channel2][ushort-string msg]).
+// A reply file holding "close" closes the socket instead (the lost connection).
+// GET /patches/<path> serves the file of the patches folder beside the replies folder (the hot
+// update's patch files), else 404. The server list's second server ("{port2}" in the replies) is the
+// same stand-in on a second, free port.
 // Usage: GameServer [port, default GAME_SERVER_PORT or 7001] [replies folder]
 using System;
 using System.Buffers.Binary;
@@ -83,15 +86,20 @@ public static class GameServer
                     int opcode = BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(4));
                     string call = opcode == 1 ? Encoding.UTF8.GetString(frame, 10, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(8)))
                         : opcode == 10 ? "login" : "op" + opcode;
-                    string reply = Reply(replies, port, port2, call, opcode == 1 || opcode == 10 ? "[1,{}]" : null);
+                    bool push = opcode != 1 && opcode != 10;
+                    if (push && frame.Length >= 12 && File.Exists(Path.Combine(replies, call + "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8)) + ".json")))
+                        call += "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8));
+                    string reply = Reply(replies, port, port2, call, push ? null : "[1,{}]");
                     if (reply?.Trim() == "close")
                     {
                         Console.WriteLine("socket closed on " + call);
                         return;
                     }
-                    if (reply != null)
+                    if (push && reply != null && opcode == 17 && frame.Length >= 22)
+                        reply = reply.Replace("{msg}", System.Text.Json.JsonEncodedText.Encode(Encoding.UTF8.GetString(frame, 22, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(20)))).ToString());
+                    foreach (string line in reply == null ? [] : push ? reply.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) : [reply])
                     {
-                        byte[] body = Encoding.UTF8.GetBytes(reply);
+                        byte[] body = Encoding.UTF8.GetBytes(line);
                         var message = new byte[12 + body.Length];
                         BinaryPrimitives.WriteInt32BigEndian(message, 8 + body.Length);
                         frame.AsSpan(0, 8).CopyTo(message.AsSpan(4));

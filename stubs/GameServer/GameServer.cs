@@ -7,6 +7,7 @@
 // opcode N is answered only from replies/opN.json, or from opN-K.json where its body starts with the
 // int K and that file stands; each line of such a reply is sent as one message (a push), and "{msg}"
 // in it becomes the text of a chat message (opcode 17, K 2: [int channel][int channel2][ushort-string msg]).
+// A reply file holding "close" closes the socket instead (the lost connection).
 // GET /patches/<path> serves the file of the patches folder beside the replies folder (the hot
 // update's patch files), else 404. The server list's second server ("{port2}" in the replies) is the
 // same stand-in on a second, free port.
@@ -89,6 +90,11 @@ public static class GameServer
                     if (push && frame.Length >= 12 && File.Exists(Path.Combine(replies, call + "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8)) + ".json")))
                         call += "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8));
                     string reply = Reply(replies, port, port2, call, push ? null : "[1,{}]");
+                    if (reply?.Trim() == "close")
+                    {
+                        Console.WriteLine("socket closed on " + call);
+                        return;
+                    }
                     if (push && reply != null && opcode == 17 && frame.Length >= 22)
                         reply = reply.Replace("{msg}", System.Text.Json.JsonEncodedText.Encode(Encoding.UTF8.GetString(frame, 22, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(20)))).ToString());
                     foreach (string line in reply == null ? [] : push ? reply.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) : [reply])

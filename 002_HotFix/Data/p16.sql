@@ -260,7 +260,6 @@ INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
 INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
 INSERT INTO cfg_mission_chapter VALUES (3, '', '', '', 1, '');
 INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);
-INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 64);
 INSERT INTO cfg_func_attr VALUES ('female_captain_free_charge_num', '0');
 INSERT INTO cfg_func_attr VALUES ('female_captain_charge_gold', '0');
 INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '0');
@@ -269,7 +268,6 @@ INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
 INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
-INSERT INTO cfg_talent VALUES (2001, 1, 0, 0, 0, 6, 1, 0);
 -- fleets and captains
 INSERT INTO cfg_icon_open VALUES (18, 4, 0, 0, 0);
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
@@ -277,3 +275,50 @@ INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 901, 
 INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
 INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
 INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);
+INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 12);
+-- activities
+INSERT INTO cfg_icon_open VALUES (9, 2, 0, 0, 0);
+INSERT INTO cfg_act VALUES (2054, 20, '司令的任务', '完成任务后由司令领取奖励', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟司令所在区域', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_act_2054 VALUES (1, '联盟成员达到10人', '20001|1', 10);
+-- ships
+INSERT INTO cfg_battle_ship VALUES (10101001, 'Frigate', 1, 'quzhu_1', 1, 1, 1, 0, 1, 2, 'A frigate', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1, 0, 1, 3, 'A cruiser', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 200, '', 0, 0, '');
+INSERT INTO cfg_ship_qua VALUES (1, 1, 0.1, 1, 0.1);
+INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
+INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);
+INSERT INTO cfg_talent VALUES (2001, 1, 300, 60, 0, 6, 1, 0);
+-- research
+INSERT INTO cfg_tech VALUES (1001, 1000, '晶体开采', '6|1', 0, 1, 600, '', 2, '晶体产量提高5%', 5, 'tech_1000', '');
+INSERT INTO cfg_tech VALUES (1002, 1000, '晶体开采', '6|1', 1001, 2, 1200, '', 2, '晶体产量提高10%', 10, 'tech_1000', '');
+INSERT INTO cfg_tech VALUES (2001, 2000, '金属冶炼', '6|1', 0, 1, 600, '1|50000', 2, '金属产量提高5%', 5, 'tech_2000', '');
+INSERT INTO cfg_tech VALUES (12001, 12000, '舰船攻击', '6|10', 0, 1, 3600, '1|1000', 3, '舰船攻击提高2%', 2, 'tech_12000', '');
+INSERT INTO cfg_lv_role VALUES (2, 200, 0, 0, '', '', 1, 24);
+-- items and shops
+INSERT INTO cfg_item VALUES (20001, 999, 202, 2, 1, '获得{0}合金', 1000, 2, 0, 0, 1, 'item_20001', '', '', '合金箱', '使用后获得1000合金');
+INSERT INTO cfg_item VALUES (70001, 999, 1, 1, 2, '开启{0}个宝箱', 1, 3, 0, 0, 1, 'item_70001', '', '', '资源宝箱', '使用后获得合金和水晶');
+INSERT INTO cfg_item VALUES (17001, 999, 1, 3, 0, '', 0, 1, 0, 0, 1, 'item_17001', '', '', '基础材料', '用于建造');
+INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
+INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '');
+INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
+-- chat, mail, rank
+INSERT INTO cfg_talk_limit VALUES (6, 1, 0);
+INSERT INTO cfg_mail VALUES (101, 1, 'Supply crate', 'Your supply crate has arrived.', 'Supply crate', 'Commander, your supply crate is attached.');
+INSERT INTO cfg_mail VALUES (102, 1, 'Welcome', 'Welcome aboard, commander.', 'Welcome', 'Welcome aboard, commander. Good luck out there.');
+INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pirates.', 'Battle report', 'Your fleet fought the pirates.');
+INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
+INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
+-- base facilities
+INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
+INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
+-- gifts, recharge and VIP
+INSERT INTO cfg_payment VALUES (20071, '30', 300, 300, '月卡', '每天可领取100氪晶', '', '', 4, '4.99', 20071, 0);
+INSERT INTO cfg_payment VALUES (20091, '6', 60, 60, '60氪晶', '', '', '', 1, '0.99', 20091, 0);
+INSERT INTO cfg_payment VALUES (20092, '30', 300, 300, '300氪晶', '', '', '10|30', 2, '4.99', 20092, 0);
+INSERT INTO cfg_payment VALUES (20093, '68', 680, 680, '680氪晶', '', '', '10|80', 3, '9.99', 20093, 0);
+INSERT INTO cfg_payment VALUES (20095, '198', 1980, 1980, '1980氪晶', '', '', '10|300', 4, '29.99', 20095, 0);
+INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', '10|1200', 5, '99.99', 20096, 0);
+INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);
+INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间减少1分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);

@@ -270,11 +270,12 @@ INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
 INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
 -- fleets and captains
 INSERT INTO cfg_icon_open VALUES (18, 4, 0, 0, 0);
-INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
 INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
 INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);
+INSERT INTO cfg_func_attr VALUES ('ship_team_num_6_need_lv', '30');
 INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 12);
 -- activities
 INSERT INTO cfg_icon_open VALUES (9, 2, 0, 0, 0);
@@ -283,8 +284,8 @@ INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟�
 INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
 INSERT INTO cfg_act_2054 VALUES (1, '联盟成员达到10人', '20001|1', 10);
 -- ships
-INSERT INTO cfg_battle_ship VALUES (10101001, 'Frigate', 1, 'quzhu_1', 1, 1, 1, 0, 1, 2, 'A frigate', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 100, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1, 0, 1, 3, 'A cruiser', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 200, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10101001, 'Frigate', 1, 'quzhu_1', 1, 1, 1, 0, 1, 2, 'A frigate', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1, 0, 1, 3, 'A cruiser', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 200, '', 0, 0, '');
 INSERT INTO cfg_ship_qua VALUES (1, 1, 0.1, 1, 0.1);
 INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
 INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);

@@ -276,6 +276,8 @@ INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 901
 INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
 INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);
 INSERT INTO cfg_func_attr VALUES ('ship_team_num_6_need_lv', '30');
+INSERT INTO cfg_icon_open VALUES (46, 0, 0, 0, 0);
+INSERT INTO cfg_icon_open VALUES (48, 0, 0, 0, 0);
 INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 12);
 -- activities
 INSERT INTO cfg_icon_open VALUES (9, 2, 0, 0, 0);
@@ -323,3 +325,10 @@ INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', 
 INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);
 INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间减少1分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);
+INSERT INTO cfg_captain VALUES (1001, 1, 'Reed', 'A cruiser captain', 10, '10|20', '2001,1|5', 0, 0, 'head1', 'head1', 'stand1', 0, '', 0, 0, '', 0);
+INSERT INTO cfg_captain VALUES (1002, 2, 'Vega', 'A frigate captain', 10, '10|20', '2002,3|6', 0, 0, 'head2', 'head2', 'stand2', 0, '', 0, 0, '', 0);
+INSERT INTO cfg_captain_skill VALUES (1, 2001, 1, 'Broadside', 'Cannon damage +{0}', '500', '1', 1, '1', '', 'skill1', '');
+INSERT INTO cfg_captain_skill VALUES (1, 2002, 1, 'Evasion', 'Dodge +{0}', '300', '2', 1, '1', '', 'skill2', '');
+INSERT INTO cfg_lv_captain_train VALUES (1, 100, '', '', '', '');
+INSERT INTO cfg_lv_captain_train VALUES (2, 200, '', '', '', '');
+INSERT INTO cfg_lv_captain_train VALUES (3, 400, '', '', '', '');

@@ -12,13 +12,7 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         Vector2 _normalizedPosition = new Vector2(0, 1);
-        RectTransform _content;
-        /// <summary>On a placeholder, the content that the unshipped prefab sets: its Viewport/Content.</summary>
-        public RectTransform content
-        {
-            get => _content ??= gameObject.placeholder ? transform.Find("Viewport/Content").GetComponent<RectTransform>() : null;
-            set => _content = value;
-        }
+        public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;

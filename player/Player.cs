@@ -44,6 +44,10 @@ static class Player
             var parts = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) continue;
             var path = command.Trim().Substring(parts[0].Length).Trim(); // tap and show: the rest of the line (a name may hold a space)
+            // a player taps or types into what the screen shows: a slow frame loop gets up to 10 s to show it
+            var target = parts[0] == "tap" ? path : parts[0] == "type" && parts.Length > 1 ? parts[1] : null;
+            for (var until = clock.Elapsed.TotalSeconds + 10; target != null && !Shown(target) && clock.Elapsed.TotalSeconds < until && !EngineLoop.QuitRequested;)
+                Frame(ref next, clock);
             try
             {
                 switch (parts[0])
@@ -109,6 +113,12 @@ static class Player
             t = next;
         }
         return t != null ? t.gameObject : throw new ArgumentException($"no active object {path}");
+    }
+
+    static bool Shown(string path)
+    {
+        try { return Find(path) != null; }
+        catch (ArgumentException) { return false; }
     }
 
     static void Tap(GameObject go)

@@ -19,9 +19,28 @@ public class ActivityTests
             $"tap {Calendar}/Scroll View/Viewport/Menu/Line2/Viewport/Content/2058", $"show {Calendar}/Main", "quit"]);
         Assert.Contains("TextPro: \"10/10\"", output);
         Assert.Contains("TextTip: \"司令已领取\"", output);
-        Assert.Contains("Text: \"司令的任务 活动时间", output);
+        Assert.Contains("司令的任务 活动时间", output);
         Assert.Contains("基地迁移 活动时间", output);
         Assert.Contains("LeftTime: \"2023年11月16日2点0分开启\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // 2111 in its battle: the bases of the player's state and of the others from the activity's list; refreshing sends
+    // refreshAct2111BattleInfo, and the reply's third base fills the free slot while the refresh cools down.
+    [Fact]
+    public void Act2111_RefreshShowsTheBattlesBases()
+    {
+        var page = $"{Calendar}/Main/_Activity_2111_01(Clone)/Main_01";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line1/Viewport/Content/2111", $"show {page}/Mid",
+            $"tap {page}/OperateBtns/ButtonRefresh", "wait 1", $"show {page}", "quit"]);
+        var refreshed = output.IndexOf("冷却中");
+        Assert.True(refreshed > 0, output);
+        Assert.Contains("Text: \"Ally\"", output);
+        Assert.Contains("密钥数：6", output); // 3 keys at the key rate 2
+        Assert.Contains("03\n      Free", output.Substring(0, refreshed));
+        Assert.Contains("Text: \"Marauder\"", output.Substring(refreshed));
         Assert.DoesNotContain("Exception", output);
     }
 

@@ -321,3 +321,5 @@ INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', 
 INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);
 INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间减少1分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);
+INSERT INTO cfg_act VALUES (2111, 30, '电磁风暴', '争夺信号流并转化为密钥', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2111 VALUES (1, 1, 10, 2, 0, '', '', '');

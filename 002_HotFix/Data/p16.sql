@@ -332,3 +332,5 @@ INSERT INTO cfg_captain_skill VALUES (1, 2002, 1, 'Evasion', 'Dodge +{0}', '300'
 INSERT INTO cfg_lv_captain_train VALUES (1, 100, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (2, 200, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (3, 400, '', '', '', '');
+INSERT INTO cfg_act VALUES (2111, 30, '电磁风暴', '争夺信号流并转化为密钥', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2111 VALUES (1, 1, 10, 2, 0, '', '', '');

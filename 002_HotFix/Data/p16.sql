@@ -334,3 +334,6 @@ INSERT INTO cfg_lv_captain_train VALUES (2, 200, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (3, 400, '', '', '', '');
 INSERT INTO cfg_act VALUES (2111, 30, '电磁风暴', '争夺信号流并转化为密钥', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act_2111 VALUES (1, 1, 10, 2, 0, '', '', '');
+INSERT INTO cfg_team_chip VALUES (301, 1, 0, '', '', '', '', '', '', '', 2, 15, '', 0, 0, 1, 0, 'Alpha-Core', 0);
+INSERT INTO cfg_team_chip VALUES (302, 1, 0, '', '', '', '', '', '', '', 3, 15, '', 0, 0, 2, 0, 'Beta-Core', 0);
+INSERT INTO cfg_team_chip_attribute VALUES (1, 1, 1, 2, 'Cannon', 'Cannon +{0}', '100', 0);

@@ -73,13 +73,9 @@ public partial class ObjectGroup : MonoBehaviour
             return result as GameObject;
         }
 
-        // On a cache miss the search starts from the topmost ancestor, so it can return an object
-        // outside this group's own children.
-        var tempTrans = transform;
-        while (tempTrans.parent != null)
-            tempTrans = tempTrans.parent;
-            
-        var go = SeekChildWithName(tempTrans.gameObject, objName);
+        // On a cache miss the group's own hierarchy is searched (from the topmost ancestor, another
+        // dialog's object of the same name answered: its close button closed the other dialog).
+        var go = SeekChildWithName(gameObject, objName);
         if (go != null)
         {
             _dicObj[key] = (result = go) as Object;

@@ -28,7 +28,7 @@ static class Player
         Application.persistentDataPath = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("PLAYER_DATA") ?? Path.Combine(output, "PersistentData");
         Application.temporaryCachePath = Path.Combine(Application.persistentDataPath, "Cache");
         Directory.CreateDirectory(Application.temporaryCachePath);
-        SceneManager.hostBuildScene = name => { if (name == "Login") BuildStartScene(); else GameObject.CreatePlaceholder(name); }; // a game scene: its root
+        SceneManager.hostBuildScene = name => { if (name == "Login") BuildStartScene(); else BuildGameScene(name); };
         BuildStartScene();
 
         var commands = new BlockingCollection<string>();
@@ -93,6 +93,20 @@ static class Player
         appMode.SetValue(game, Enum.Parse(appMode.FieldType, "HybridHotFix"));
         main.SetActive(true);
     }
+
+    /// <summary>A game scene: its root; the city also holds a slot per building place, named with the place's last three digits
+    /// (the building managers read the place from the name), each a blank placeholder.</summary>
+    static void BuildGameScene(string name)
+    {
+        var root = GameObject.CreatePlaceholder(name).transform;
+        if (name != "City") return;
+        foreach (var (group, places) in CitySlots)
+            foreach (var place in places) GameObject.CreatePlaceholder($"Building_{place:D3}", root.Find(group));
+    }
+
+    static readonly (string, int[])[] CitySlots = {
+        ("Scene/MainBuildings", new[] { 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 20, 21, 26, 28, 30, 45, 50, 51 }),
+        ("Scene/MetalFields", new[] { 101, 102 }), ("Scene/CrystalFields", new[] { 201 }), ("Scene/EnergyFields", new[] { 301 }) };
 
     static Transform[] Roots() => Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.parent == null);
 

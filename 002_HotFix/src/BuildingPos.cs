@@ -4,7 +4,7 @@
 /// </summary>
 public enum BuildingPos
 {
-    SILICON_FACTORY = 2,
+    SILICON_FACTORY = 28, //材料工厂
     Shop = 9, //商城
     MAIN = 10, //主基地
     Radar = 11, //雷达

@@ -6,10 +6,10 @@
 public static class BuildingType
 {
     public const int MetalMine1 = 1; //金属矿场
-    public const int MetalFactory = 1;
+    public const int MetalFactory = 6; //研究中心 (its research harvest)
     public const int CrystalMine1 = 2; //晶体矿场
     public const int CrystalMine = 2;
-    public const int SiliconFactory = 2;
+    public const int SiliconFactory = 28; //材料工厂 (its produce)
     public const int EnergyMine1 = 3; //能源矿场
     public const int Building_Tech = 6; //研究中心
     public const int ShipFactory = 7; //战舰工厂
@@ -55,7 +55,7 @@ public static class BuildingType
     public const int RobotAlloy = 115;
     public const int RobotCrystal = 116;
     public const int RobotPolymer = 117;
-    public const int ShieldBuilding = 118;
+    public const int ShieldBuilding = 8; //军港 (its shield)
     public const int SpecialBuilding = 119;
     public const int StarTravelCenter = 120;
     public const int TimeWorkShop = 121;

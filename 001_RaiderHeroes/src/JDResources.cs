@@ -430,10 +430,12 @@ public partial class JDResources
         {
             if (loader.Request.isDone)
             {
-                LoadDependenciesOf(loader.Request.assetBundle);
-                loadedAssetBundle[loader.Request.assetBundle.name] = loader.Request.assetBundle;
+                //已加载的AB包不能再加载(返回null), 复用已加载的
+                var assetBundle = loader.Request.assetBundle ?? loadedAssetBundle[loader.AssetBundleName];
+                LoadDependenciesOf(assetBundle);
+                loadedAssetBundle[assetBundle.name] = assetBundle;
 
-                loader.OnLoaded(loader.Request.assetBundle);
+                loader.OnLoaded(assetBundle);
                 loader.OnLoaded = null;
 
                 asynBundleLoaders.Remove(loader);

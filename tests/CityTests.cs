@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+// The city: its clean start, the re-login and the restart after an error alert, its buildings' rules.
+public class CityTests
+{
+    // the sign-in, with time for the login screen on a loaded machine
+    internal static readonly string[] SignIn = ["wait 4", .. StartTests.SignIn];
+    static readonly string[] Relogin = { "key escape", "wait 1", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 5",
+        "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "wait 10" };
+
+    // The city starts clean: the player's buildings stand (getBuildingInfo's places), the main menu's buttons show; logging
+    // out and in again in one run reaches the city again (the scenes' loaded bundles reused).
+    [Fact]
+    public void CityStartsCleanAndReloginReachesItAgain()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. SignIn, "wait 10", "show City/Scene/MainBuildings",
+            "show Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main", "show Loading/pfb_MainMenuBottom/CanvasHigher",
+            .. Relogin, "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("MainBuildings\n  Building_006\n", output);
+        Assert.Contains("  Building_010\n", output);
+        Assert.Contains("  Building_051\n", output);
+        foreach (var button in new[] { "Button_Fleet", "Button_Mail", "Button_State", "Button_Stages", "Button_Bag", "ButtonWorld" })
+            Assert.Contains(button, output);
+        Assert.Contains("User\n  TextName: \"Commander\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // An exception in the city (a reply the code can't parse: the building team's recommended place) shows the error alert;
+    // its OK logs out to the login screen.
+    [Fact]
+    public void ErrorAlertOkRestartsToTheLoginScreen()
+    {
+        var replies = Directory.CreateTempSubdirectory("replies").FullName;
+        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies")))
+            File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+        File.WriteAllText(Path.Combine(replies, "getRecommendBuildingList.json"), "[1,\"x\"]"); // not the place (an int) the code parses
+        int port = StartTests.FreePort();
+        new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        var output = StartTests.Run(port, [.. SignIn, "wait 10",
+            "tap CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList/BtnBuildingTeam", "wait 2", "show AlertError(Clone)", "tap AlertError(Clone)/Btn_Ok",
+            "wait 5", "show pfb_Login(Clone)", "quit"]);
+        Assert.Contains("AlertError(Clone)\n  Text: \"System.FormatException", output);
+        Assert.Contains("pfb_Login(Clone)\n  Canvas", output);
+        Assert.Contains("ButtonStartGame", output);
+    }
+
+    // A building's place: its type plus 1000 per base, found only where its config rows stand; a resource field's level
+    // rows are its type's (pos / 100).
+    [Fact]
+    public void BuildingPlaceLookup()
+    {
+        var building = new DataBuilding();
+        building.Init([new cfg_lv_building { building_type = 8, place = 0, building_level = 1 },
+            new cfg_lv_building { building_type = 8, place = 1, building_level = 1 },
+            new cfg_lv_building { building_type = 1, place = 0, building_level = 2 }], [], new());
+        Assert.Equal(8, building.GetBuildingPosByBaseTBuildT(0, BuildingType.ShieldBuilding));
+        Assert.Equal(1008, building.GetBuildingPosByBaseTBuildT(1, BuildingType.Shipyard));
+        Assert.Contains("find no pos = 2008", Assert.Throws<Exception>(() => building.GetBuildingPosByBaseTBuildT(2, 8)).Message);
+        Assert.Equal(2, building.GetData(102, 2).building_level);
+        Assert.Null(building.GetData(102, 3));
+        Assert.Equal(1, building.GetBuildingTypeByPos(102));
+        Assert.Equal(8, building.GetBuildingTypeByPos(1008));
+    }
+}

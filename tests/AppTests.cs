@@ -60,11 +60,11 @@ public class AppTests
 
     [Theory]
     [InlineData(0, false)]
-    [InlineData(10000, false)]
-    [InlineData(10001, true)]
-    [InlineData(12999, true)]
-    [InlineData(13004, false)]
-    public void IsShip_FiveDigitIdsBelowTheItems(int id, bool expected)
+    [InlineData(10001, false)]
+    [InlineData(10000000, true)]
+    [InlineData(20107001, true)]
+    [InlineData(100000000, false)]
+    public void IsShip_TheEightDigitPlayerShipIds(int id, bool expected)
     {
         Assert.Equal(expected, GLobal.IsShip(id));
     }

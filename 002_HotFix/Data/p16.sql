@@ -276,3 +276,14 @@ INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1
 INSERT INTO cfg_ship_qua VALUES (1, 1, 0.1, 1, 0.1);
 INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
 INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);
+INSERT INTO cfg_ship_display VALUES (1, 10, 10, '10101001|0,10301001|1', 14007, 100, 900, 1, 1, 1, 'Basic build', 'Frigate or cruiser', 'FFFFFF', 'A cruiser within {0} builds', '', '', 100);
+INSERT INTO cfg_ship_display VALUES (2, 10, 10, '10201001|1', 14007, 200, 1800, 1, 1, 1, 'Advanced build', 'Cruiser', 'FFCC00', 'A cruiser within {0} builds', '', '', 100);
+INSERT INTO cfg_item VALUES (14007, 999, 1, 1, 0, '', 0, 1, 0, 0, 1, 'item_14007', '', '', '战舰经验', '');
+INSERT INTO cfg_item VALUES (30006, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, 'item_30006', '', '', '蓝图', '');
+INSERT INTO cfg_item VALUES (30007, 999, 1, 1, 0, '', 0, 3, 0, 0, 1, 'item_30007', '', '', '高级蓝图', '');
+INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 5, 0, 0, 0, 'item_10', '', '', '氪晶', '');
+INSERT INTO cfg_ship_trait VALUES (1, 60, 40, 50, 30, 70);
+INSERT INTO cfg_equip VALUES (101, 1, 'Cannon', 'A cannon', 1, 10, 0, 0, 0, 0, 0, 0, 0, '', 'equip_101', 'equip_101_2');
+INSERT INTO cfg_equip VALUES (201, 2, 'Missile', 'A missile', 1, 0, 0, 10, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_battle_ship VALUES (10301001, 'Destroyer', 3, 'quzhu_2', 2, 1, 1, 0, 1, 2, 'A destroyer', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 150, '', 0, 0, '');
+INSERT INTO cfg_equip VALUES (301, 3, 'Laser', 'A laser', 1, 0, 10, 0, 0, 0, 0, 0, 0, '', 'equip_301', 'equip_301_2');

@@ -133,10 +133,10 @@ namespace RaiderHeroes.App.Scripts
             Array.ConvertAll(ParseWithMark(str, mark1), part => part.Split(mark2));
 
         /// <summary>
-        /// Ship ids are the five-digit ids 10001 to 12999; item ids start at 13000.
+        /// Player ship ids are the eight-digit ids 10000000 to 99999999 (as the ship table's player ships).
         /// </summary>
         public static bool IsShip(int id) => 
-            id > 10000 && id < 13000;
+            id >= 10000000 && id <= 99999999;
 
         /// <summary>
         /// t = sqrt(2d / a) from rest under constant acceleration, e.g. d 8 and a 4 give 2. An acc

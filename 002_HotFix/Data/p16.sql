@@ -279,7 +279,6 @@ INSERT INTO cfg_ship_display VALUES (2, 10, 10, '10201001|1', 14007, 200, 1800, 
 INSERT INTO cfg_item VALUES (14007, 999, 1, 1, 0, '', 0, 1, 0, 0, 1, 'item_14007', '', '', '战舰经验', '');
 INSERT INTO cfg_item VALUES (30006, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, 'item_30006', '', '', '蓝图', '');
 INSERT INTO cfg_item VALUES (30007, 999, 1, 1, 0, '', 0, 3, 0, 0, 1, 'item_30007', '', '', '高级蓝图', '');
-INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 5, 0, 0, 0, 'item_10', '', '', '氪晶', '');
 INSERT INTO cfg_ship_trait VALUES (1, 60, 40, 50, 30, 70);
 INSERT INTO cfg_equip VALUES (101, 1, 'Cannon', 'A cannon', 1, 10, 0, 0, 0, 0, 0, 0, 0, '', 'equip_101', 'equip_101_2');
 INSERT INTO cfg_equip VALUES (201, 2, 'Missile', 'A missile', 1, 0, 0, 10, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
@@ -287,7 +286,6 @@ INSERT INTO cfg_battle_ship VALUES (10301001, 'Destroyer', 3, 'quzhu_2', 2, 1, 1
 INSERT INTO cfg_equip VALUES (301, 3, 'Laser', 'A laser', 1, 0, 10, 0, 0, 0, 0, 0, 0, '', 'equip_301', 'equip_301_2');
 INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 12);
 -- activities
-INSERT INTO cfg_icon_open VALUES (9, 2, 0, 0, 0);
 INSERT INTO cfg_act VALUES (2054, 20, '司令的任务', '完成任务后由司令领取奖励', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟司令所在区域', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
@@ -304,8 +302,6 @@ INSERT INTO cfg_item VALUES (20001, 999, 202, 2, 1, '获得{0}合金', 1000, 2, 
 INSERT INTO cfg_item VALUES (70001, 999, 1, 1, 2, '开启{0}个宝箱', 1, 3, 0, 0, 1, 'item_70001', '', '', '资源宝箱', '使用后获得合金和水晶');
 INSERT INTO cfg_item VALUES (17001, 999, 1, 3, 0, '', 0, 1, 0, 0, 1, 'item_17001', '', '', '基础材料', '用于建造');
 INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
-INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '');
-INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
 -- chat, mail, rank
 INSERT INTO cfg_talk_limit VALUES (6, 1, 0);
 INSERT INTO cfg_mail VALUES (101, 1, 'Supply crate', 'Your supply crate has arrived.', 'Supply crate', 'Commander, your supply crate is attached.');
@@ -314,10 +310,6 @@ INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pir
 INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
 INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
 -- fleets and captains
-INSERT INTO cfg_icon_open VALUES (18, 4, 0, 0, 0);
-INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
 INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
 -- base facilities
 INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
@@ -432,3 +424,6 @@ INSERT INTO cfg_icon_open VALUES (44, 4, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (13, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (38, 2, 1, 0, 0);
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');

@@ -379,7 +379,7 @@ public sealed class BuildingItem
         //如果已经忽略了未上阻挡的tip，则直接返回
         if (ignoreUnblockTip)
         {
-            if (BuildingType == (int)global::BuildingType.Shipyard || BuildingType != (int)global::BuildingType.ShipFactory || BuildingType != (int)global::BuildingType.Dock)
+            if (BuildingType == (int)global::BuildingType.Shipyard || BuildingType == (int)global::BuildingType.ShipFactory || BuildingType == (int)global::BuildingType.Dock)
             {
                 callback?.Invoke();
                 return;

@@ -375,8 +375,6 @@ INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟�
 INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
 INSERT INTO cfg_act_2054 VALUES (1, '联盟成员达到10人', '20001|1', 10);
 -- ships
-INSERT INTO cfg_battle_ship VALUES (10101001, 'Frigate', 1, 'quzhu_1', 1, 1, 1, 0, 1, 2, 'A frigate', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 100, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1, 0, 1, 3, 'A cruiser', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 200, '', 0, 0, '');
 INSERT INTO cfg_ship_qua VALUES (1, 1, 0.1, 1, 0.1);
 INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
 INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);
@@ -429,3 +427,19 @@ INSERT INTO cfg_equip VALUES (301, 3, 'Laser', 'A laser', 1, 0, 10, 0, 0, 0, 0, 
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);
+INSERT INTO cfg_func_attr VALUES ('ship_team_num_6_need_lv', '30');
+INSERT INTO cfg_icon_open VALUES (46, 0, 0, 0, 0);
+INSERT INTO cfg_icon_open VALUES (48, 0, 0, 0, 0);
+INSERT INTO cfg_battle_ship VALUES (10101001, 'Frigate', 1, 'quzhu_1', 1, 1, 1, 0, 1, 2, 'A frigate', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1, 0, 1, 3, 'A cruiser', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 200, '', 0, 0, '');
+INSERT INTO cfg_captain VALUES (1001, 1, 'Reed', 'A cruiser captain', 10, '10|20', '2001,1|5', 0, 0, 'head1', 'head1', 'stand1', 0, '', 0, 0, '', 0);
+INSERT INTO cfg_captain VALUES (1002, 2, 'Vega', 'A frigate captain', 10, '10|20', '2002,3|6', 0, 0, 'head2', 'head2', 'stand2', 0, '', 0, 0, '', 0);
+INSERT INTO cfg_captain_skill VALUES (1, 2001, 1, 'Broadside', 'Cannon damage +{0}', '500', '1', 1, '1', '', 'skill1', '');
+INSERT INTO cfg_captain_skill VALUES (1, 2002, 1, 'Evasion', 'Dodge +{0}', '300', '2', 1, '1', '', 'skill2', '');
+INSERT INTO cfg_lv_captain_train VALUES (1, 100, '', '', '', '');
+INSERT INTO cfg_lv_captain_train VALUES (2, 200, '', '', '', '');
+INSERT INTO cfg_lv_captain_train VALUES (3, 400, '', '', '', '');

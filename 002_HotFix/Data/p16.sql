@@ -417,3 +417,5 @@ INSERT INTO cfg_icon_open VALUES (35, 0, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (44, 4, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (13, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (38, 2, 1, 0, 0);
+INSERT INTO cfg_act VALUES (2111, 30, '电磁风暴', '争夺信号流并转化为密钥', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2111 VALUES (1, 1, 10, 2, 0, '', '', '');

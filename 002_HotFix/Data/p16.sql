@@ -285,6 +285,9 @@ INSERT INTO cfg_payment VALUES (20092, '30', 300, 300, '300氪晶', '', '', '10|
 INSERT INTO cfg_payment VALUES (20093, '68', 680, 680, '680氪晶', '', '', '10|80', 3, '9.99', 20093, 0);
 INSERT INTO cfg_payment VALUES (20095, '198', 1980, 1980, '1980氪晶', '', '', '10|300', 4, '29.99', 20095, 0);
 INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', '10|1200', 5, '99.99', 20096, 0);
+INSERT INTO cfg_icon_open VALUES (13, 2, 0, 0, 0);
+INSERT INTO cfg_gift_package VALUES (1001, '资源礼包', '合金箱和合金', 100, 2, 0, 0, '20001|2,1|1000', '资源礼包', '', 1, 1, '', '', 0, 0, 1, 0, 1, 300, 0);
+INSERT INTO cfg_gift_package VALUES (1002, '氪晶礼包', '300氪晶', 0, 1, 0, 0, '10|300', '氪晶礼包', '', 11, 1, '', '', 0, 0, 1, 20092, 1, 0, 0);
 INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);
 INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间减少1分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);

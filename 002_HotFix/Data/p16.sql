@@ -273,7 +273,7 @@ INSERT INTO cfg_item VALUES (20001, 999, 202, 2, 1, '获得{0}合金', 1000, 2, 
 INSERT INTO cfg_item VALUES (70001, 999, 1, 1, 2, '开启{0}个宝箱', 1, 3, 0, 0, 1, 'item_70001', '', '', '资源宝箱', '使用后获得合金和水晶');
 INSERT INTO cfg_item VALUES (17001, 999, 1, 3, 0, '', 0, 1, 0, 0, 1, 'item_17001', '', '', '基础材料', '用于建造');
 INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
-INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '');
+INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '建造和研究所需的基础资源');
 INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
 INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
 INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '', 0, 0);

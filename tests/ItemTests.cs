@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using Xunit;
+
+// Items and shops: the bag (its tabs, an item's tip and rewards, using a chosen count), the mall.
+public class ItemTests
+{
+    const string Bag = "DialogRoot/_D_Bag(Clone)", Row = Bag + "/Tap_T1/Scroll_root/Viewport/ContentsAll/Content_0/List_01(Clone)",
+        Use = "DialogRoot/_D_BagUseItem(Clone)/Main", Rewards = "DialogRoot/_D_ShowRewards(Clone)";
+
+    // The bag button lists the stand-in's items in their tabs; the box's icon shows what it gives and a reward's tip; using it:
+    // typing more than the player holds is cut to what they hold, two are used (useItem) and the rewards and the new count show.
+    [Fact]
+    public void Bag_ListsTheItemsShowsTipsAndUsesTwo()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, ["wait 6", .. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Bag", "wait 1", $"show {Row}",
+            $"tap {Row}/Icon", "wait 1", $"tap {Rewards}/Main1/Scroll View/Viewport/Content/PrizeItems(Clone)", "wait 1",
+            "show DialogRoot/_D_ItemTip(Clone)", "key escape", "wait 1", "key escape", "wait 1",
+            $"tap {Bag}/Btn_Tap/Btn_03", "wait 1", $"show {Bag}/Tap_T1", $"tap {Bag}/Btn_Tap/Btn_00", "wait 1",
+            $"tap {Row}/Btn_use", "wait 1", $"type {Use}/UsePart/InputField 99", $"show {Use}/UsePart",
+            $"tap {Use}/UsePart/Btn_reduce", $"tap {Use}/UsePart/Btn_reduce", $"tap {Use}/UsePart/Btn_reduce",
+            $"tap {Use}/Button/Btn_use", "wait 1", $"show {Rewards}", $"show {Row}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_tip: \"x5\"", output);
+        Assert.Contains("Text_name: \"<Color=#00FF33FF>资源宝箱</Color>\"", output);
+        Assert.Contains("Text_Name: \"合金\"\n    Text_desc: \"建造和研究所需的基础资源\"", output); // the reward's tip
+        Assert.Contains("CountText: \"×8\"", output); // the material in the other tab
+        Assert.Contains("Text_get: \"开启5个宝箱\"", output); // 99 typed, 5 held
+        Assert.Contains("Text_note: \"您已获得以下道具\"", output);
+        Assert.Contains("Text_name: \"水晶\"", output);
+        Assert.Contains("Text_tip: \"x3\"\n    Img_detail", output); // 5 - 2
+    }
+
+    static void Items() => Cfg.Item.Init(new Dictionary<int, cfg_item>
+    {
+        [70001] = new cfg_item { itemid = 70001, type = 1, usage = 2, show_in_bag = 1 },
+        [17001] = new cfg_item { itemid = 17001, type = 1, usage = 0, show_in_bag = 1 },
+        [20002] = new cfg_item { itemid = 20002, type = 1, usage = 1, show_in_bag = 0 },
+    });
+
+    // An item that can be used goes to the first tab, one that can't to the last, one not shown in the bag to none; the bag
+    // says an item is short when more is asked than it holds, and a count never goes below zero.
+    [Fact]
+    public void BagTabsAndCounts()
+    {
+        Items();
+        var bag = Singleton<BagInfo>.Instance;
+        Assert.Equal(BagTab.Common, bag.GetTabByData(70001));
+        Assert.Equal(BagTab.Other, bag.GetTabByData(17001));
+        Assert.Equal(BagTab.Undefined, bag.GetTabByData(20002));
+        bag.AddItemWithoutBroadCast(70001, 5, true);
+        Assert.True(ItemHelper.IsCountEnough(70001, 5));
+        Assert.False(ItemHelper.IsCountEnough(70001, 6));
+        Assert.Throws<System.Exception>(() => bag.AddItemWithoutBroadCast(70001, -6));
+    }
+}

@@ -312,3 +312,20 @@ INSERT INTO cfg_mail VALUES (102, 1, 'Welcome', 'Welcome aboard, commander.', 'W
 INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pirates.', 'Battle report', 'Your fleet fought the pirates.');
 INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
 INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
+-- activities
+INSERT INTO cfg_icon_open VALUES (9, 2, 0, 0, 0);
+INSERT INTO cfg_act VALUES (2054, 20, '司令的任务', '完成任务后由司令领取奖励', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟司令所在区域', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_act_2054 VALUES (1, '联盟成员达到10人', '20001|1', 10);
+-- fleets and captains
+INSERT INTO cfg_icon_open VALUES (18, 4, 0, 0, 0);
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+-- base facilities
+INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
+INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
+INSERT INTO cfg_act VALUES (2111, 30, '电磁风暴', '争夺信号流并转化为密钥', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2111 VALUES (1, 1, 10, 2, 0, '', '', '');

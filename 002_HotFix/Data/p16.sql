@@ -439,3 +439,10 @@ INSERT INTO cfg_captain_skill VALUES (1, 2002, 1, 'Evasion', 'Dodge +{0}', '300'
 INSERT INTO cfg_lv_captain_train VALUES (1, 100, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (2, 200, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (3, 400, '', '', '', '');
+INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '建造和研究所需的基础资源');
+INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
+INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '', 0, 0);
+INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '', 0, 0);
+INSERT INTO cfg_icon_open VALUES (13, 2, 0, 0, 0);
+INSERT INTO cfg_gift_package VALUES (1001, '资源礼包', '合金箱和合金', 100, 2, 0, 0, '20001|2,1|1000', '资源礼包', '', 1, 1, '', '', 0, 0, 1, 0, 1, 300, 0);
+INSERT INTO cfg_gift_package VALUES (1002, '氪晶礼包', '300氪晶', 0, 1, 0, 0, '10|300', '氪晶礼包', '', 11, 1, '', '', 0, 0, 1, 20092, 1, 0, 0);

@@ -244,6 +244,7 @@ public class TabViewHelper
                 currentTabView = CreateTab();
             }
             Viewer.ShowTabView(currentTabView);
+            currentTabView.OnShow();
         }
     }
 

@@ -31,6 +31,10 @@ namespace UnityEngine
             s_depth++;
             try
             {
+                // Engine components keep the references the prefab gives them: an animation's (blank) default clip, a scroll view's
+                // Viewport and Viewport/Content.
+                if (c is Animation anim && anim.clip == null) anim.clip = (AnimationClip)Create(typeof(AnimationClip), c.name);
+                if (c is UI.ScrollRect sr && sr.content == null) { sr.viewport = (RectTransform)c.transform.Find("Viewport"); sr.content = (RectTransform)sr.viewport.Find("Content"); }
                 for (var t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {

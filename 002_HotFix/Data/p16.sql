@@ -101,7 +101,6 @@ CREATE TABLE cfg_commander_equip (id, slot, type, need_lv, qua, attribute, desc_
 CREATE TABLE cfg_department (id, name, icon, skill_unlock_node, need_match_count, skill_id, desc, type);
 CREATE TABLE cfg_department_buy (id, cost_gold, items);
 CREATE TABLE cfg_department_node (id, dept_id, round, pos_x, pos_y, active_item, attribute, target_ship_type, icon, desc);
-CREATE TABLE cfg_dialogue (id, title, icon, param);
 CREATE TABLE cfg_dungeon_monst (ship_id, name, type, display, qua, ship_lv, atk_interval, atk_weapon, first_atk_ts, battle_weight, skill_ids, boss_skills, monst_equip);
 CREATE TABLE cfg_emergency (id, qua, pool_type, type, name, last_ts, need_ts, desc, cost_item, icon);
 CREATE TABLE cfg_emergency_explore (id, need_ts);
@@ -258,12 +257,10 @@ CREATE TABLE cfg_wreckage_reform (wreckage_obj_id, wreckage_ids, main_lv, user_l
 INSERT INTO cfg_nation_prospers_lv VALUES (0, 0);
 INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
 INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
-INSERT INTO cfg_mission_chapter VALUES (3, '', '', '', 1, '');
 INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);
 INSERT INTO cfg_func_attr VALUES ('female_captain_free_charge_num', '0');
 INSERT INTO cfg_func_attr VALUES ('female_captain_charge_gold', '0');
 INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '0');
-INSERT INTO cfg_mission_chapter VALUES (1, '', '', '', 1, '');
 INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
@@ -345,7 +342,6 @@ INSERT INTO cfg_lv_yard_shield VALUES (2, 2000, '200|3600', 20);
 INSERT INTO cfg_func_attr VALUES ('free_repair_yard_field_count', '1');
 INSERT INTO cfg_func_attr VALUES ('gold_repair_yard_field', '10|100');
 INSERT INTO cfg_item VALUES (3, 0, 0, 3, 0, '', 0, 1, 0, 0, 0, 'item_3', '', '', '能源', '');
-INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
 INSERT INTO cfg_item VALUES (40, 0, 0, 40, 0, '', 0, 3, 0, 0, 0, 'item_40', '', '', '探索能量', '');
 INSERT INTO cfg_chief_rights VALUES (8, 0, 1, 1, 0, 0);
 -- city: the main menu's buttons (area 4: chat, world, base, fleet, mail, bag, setting, rank, state, stages, VIP team, sect, star sea; the more button 35 is laid out, area 0) and the quick buttons (area 2: activity, gift, season)
@@ -420,12 +416,9 @@ INSERT INTO cfg_equip VALUES (101, 1, 'Cannon', 'A cannon', 1, 10, 0, 0, 0, 0, 0
 INSERT INTO cfg_equip VALUES (201, 2, 'Missile', 'A missile', 1, 0, 0, 10, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
 INSERT INTO cfg_battle_ship VALUES (10301001, 'Destroyer', 3, 'quzhu_2', 2, 1, 1, 0, 1, 2, 'A destroyer', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 150, '', 0, 0, '');
 INSERT INTO cfg_equip VALUES (301, 3, 'Laser', 'A laser', 1, 0, 10, 0, 0, 0, 0, 0, 0, '', 'equip_301', 'equip_301_2');
-INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 100, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
 INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);
 INSERT INTO cfg_func_attr VALUES ('ship_team_num_6_need_lv', '30');
 INSERT INTO cfg_icon_open VALUES (46, 0, 0, 0, 0);
@@ -443,6 +436,21 @@ INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '',
 INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
 INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '', 0, 0);
 INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '', 0, 0);
-INSERT INTO cfg_icon_open VALUES (13, 2, 0, 0, 0);
 INSERT INTO cfg_gift_package VALUES (1001, '资源礼包', '合金箱和合金', 100, 2, 0, 0, '20001|2,1|1000', '资源礼包', '', 1, 1, '', '', 0, 0, 1, 0, 1, 300, 0);
 INSERT INTO cfg_gift_package VALUES (1002, '氪晶礼包', '300氪晶', 0, 1, 0, 0, '10|300', '氪晶礼包', '', 11, 1, '', '', 0, 0, 1, 20092, 1, 0, 0);
+CREATE TABLE cfg_dialogue (id, title, icon, param, word);
+INSERT INTO cfg_mission_chapter VALUES (3, 'Chapter 2', 'Fleet', '', 1, '');
+INSERT INTO cfg_mission_chapter VALUES (1, 'Chapter 1', 'Stages', '', 1, '22|3');
+-- missions
+INSERT INTO cfg_icon_open VALUES (19, 0, 0, 0, 0);
+INSERT INTO cfg_mission VALUES (101, 'Build the base', 'Upgrade the command center', '10|50', 1, '', 0, 0, 1, '', '', 0, 0, 0, 0, 1, 1);
+INSERT INTO cfg_mission VALUES (102, 'Beat the rebels', 'Win the first stage', '10|20', 1, '2|1|2,22|3', 101, 0, 2, '', '', 0, 0, 1, 0, 1, 1);
+INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '22|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
+INSERT INTO cfg_mission VALUES (201, 'Collect metal', '', '10|5', 0, '', 0, 0, 1, '', '', 0, 0, 0, 0, 3, 0);
+INSERT INTO cfg_mission VALUES (202, 'Clear stage 2', '', '10|10', 0, '22|3|2', 0, 0, 2, '', '', 0, 0, 2, 0, 3, 0);
+INSERT INTO cfg_dialogue VALUES (1, 'Adjutant', 0, '', 'Commander, rebels were seen near the base.');
+INSERT INTO cfg_dialogue VALUES (2, '', 0, '', 'Open the star map and drive them off.');
+INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '10|20', 1, 1, '', 0, 1, '');
+INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
+INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
+INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0, 2, '', '', '');

@@ -69,7 +69,7 @@ public class StartTests
     // The login job: the tester types a local account, taps start, confirms the sign-in and taps start again; the game logs in,
     // loads its tables and the loading scene, and enters the city (its main menu up). Escape asks to go back to the login
     // screen, and yes returns there.
-    internal static readonly string[] SignIn = { "wait 4", "type LocalAccount(Clone)/InputAccount tester", "type LocalAccount(Clone)/InputPasswords pw",
+    internal static readonly string[] SignIn = { "wait 6", "type LocalAccount(Clone)/InputAccount tester", "type LocalAccount(Clone)/InputPasswords pw",
         "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "wait 1", "tap AlertSelect(Clone)/Btn_Ok", "wait 2",
         "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame" };
 
@@ -171,7 +171,7 @@ public class StartTests
         var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "GameServer.dll")}\" {port} \"{replies}\"") { RedirectStandardOutput = true };
         using var server = Process.Start(psi);
         server.StandardOutput.ReadLine(); // the stand-in listens
-        var output = Run(port, ["wait 2", .. SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", "wait 1",
+        var output = Run(port, [.. SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", "wait 1",
             "tap DialogRoot/_D_Setting(Clone)/Scroll View/Viewport/Content/08", "wait 2", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "quit"]);
         server.Kill();
         var log = server.StandardOutput.ReadToEnd();

@@ -269,6 +269,12 @@ INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
 INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
+-- activities
+INSERT INTO cfg_icon_open VALUES (9, 2, 0, 0, 0);
+INSERT INTO cfg_act VALUES (2054, 20, '司令的任务', '完成任务后由司令领取奖励', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟司令所在区域', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_act_2054 VALUES (1, '联盟成员达到10人', '20001|1', 10);
 -- ships
 INSERT INTO cfg_battle_ship VALUES (10101001, 'Frigate', 1, 'quzhu_1', 1, 1, 1, 0, 1, 2, 'A frigate', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 100, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10201001, 'Cruiser', 2, 'xunyang_1', 2, 1, 1, 0, 1, 3, 'A cruiser', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 200, '', 0, 0, '');
@@ -296,3 +302,22 @@ INSERT INTO cfg_mail VALUES (102, 1, 'Welcome', 'Welcome aboard, commander.', 'W
 INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pirates.', 'Battle report', 'Your fleet fought the pirates.');
 INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
 INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
+-- fleets and captains
+INSERT INTO cfg_icon_open VALUES (18, 4, 0, 0, 0);
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
+INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+-- base facilities
+INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
+INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
+-- gifts, recharge and VIP
+INSERT INTO cfg_payment VALUES (20071, '30', 300, 300, '月卡', '每天可领取100氪晶', '', '', 4, '4.99', 20071, 0);
+INSERT INTO cfg_payment VALUES (20091, '6', 60, 60, '60氪晶', '', '', '', 1, '0.99', 20091, 0);
+INSERT INTO cfg_payment VALUES (20092, '30', 300, 300, '300氪晶', '', '', '10|30', 2, '4.99', 20092, 0);
+INSERT INTO cfg_payment VALUES (20093, '68', 680, 680, '680氪晶', '', '', '10|80', 3, '9.99', 20093, 0);
+INSERT INTO cfg_payment VALUES (20095, '198', 1980, 1980, '1980氪晶', '', '', '10|300', 4, '29.99', 20095, 0);
+INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', '10|1200', 5, '99.99', 20096, 0);
+INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);
+INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间减少1分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);

@@ -105,6 +105,9 @@ static class Player
     {
         var root = GameObject.CreatePlaceholder(name).transform;
         if (name != "City") return;
+        var camera = root.Find("CameraRoot/MainCamera").gameObject; // the scene's main camera (Camera.main) that the buildings' menus sit by
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
         foreach (var (group, places) in CitySlots)
             foreach (var place in places) GameObject.CreatePlaceholder($"Building_{place:D3}", root.Find(group));
     }
@@ -141,6 +144,9 @@ static class Player
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+        // a 3D model (a city building) gets the engine's mouse messages for a click on its collider
+        go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver);
     }
 
     static void Type(GameObject go, string text)

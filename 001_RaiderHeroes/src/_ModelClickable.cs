@@ -16,8 +16,10 @@ public class _ModelClickable : MonoBehaviour
 
     void OnMouseUpAsButton()
     {
-        // _hitUi is never set, so this always logs false; OnClick is not called here.
-        Debug.Log(_hitUi);
+        if (!_hitUi && OnClick != null)
+        {
+            OnClick();
+        }
 
     }
 

@@ -315,8 +315,8 @@ INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', 
 INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);
 INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间减少1分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);
-INSERT INTO cfg_captain VALUES (1001, 1, 'Reed', 'A cruiser captain', 10, '10|20', '2001,1|5', 0, 0, 'head1', 'head1', 'stand1', 0, '', 0, 0, '', 0);
-INSERT INTO cfg_captain VALUES (1002, 2, 'Vega', 'A frigate captain', 10, '10|20', '2002,3|6', 0, 0, 'head2', 'head2', 'stand2', 0, '', 0, 0, '', 0);
+INSERT INTO cfg_captain VALUES (1001, 1, 'Reed', 'A cruiser captain', 10, '10|20', '2001,1|5', 0, 50011, 'head1', 'head1', 'stand1', 0, '', 0, 0, '', 0);
+INSERT INTO cfg_captain VALUES (1002, 2, 'Vega', 'A frigate captain', 10, '10|20', '2002,3|6', 0, 50021, 'head2', 'head2', 'stand2', 0, '', 0, 0, '', 0);
 INSERT INTO cfg_captain_skill VALUES (1, 2001, 1, 'Broadside', 'Cannon damage +{0}', '500', '1', 1, '1', '', 'skill1', '');
 INSERT INTO cfg_captain_skill VALUES (1, 2002, 1, 'Evasion', 'Dodge +{0}', '300', '2', 1, '1', '', 'skill2', '');
 INSERT INTO cfg_lv_captain_train VALUES (1, 100, '', '', '', '');

@@ -457,3 +457,7 @@ INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '1
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
 INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0, 2, '', '', '');
+INSERT INTO cfg_func_attr VALUES ('captain_training_sync_max', '3');
+INSERT INTO cfg_func_attr VALUES ('captain_training_break_max', '3');
+INSERT INTO cfg_func_attr VALUES ('captain_training_cost', '100');
+INSERT INTO cfg_func_attr VALUES ('female_capt_btnlv', '30');

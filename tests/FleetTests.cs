@@ -56,4 +56,42 @@ public class FleetTests
         Assert.Equal(7, yard.GetTeamTotalPower(2));
         Assert.Equal(0, yard.GetTeamTotalPower(3));
     }
+
+    // The fleet frame (the fleet's chip button) shows the fleet's ships at their battle places and three chip slots; a free
+    // slot lists the player's two chips (getShipTeamChipInfo), one shows its detail, and equip puts it on the fleet.
+    [Fact]
+    public void ChipGoesOnTheFleet()
+    {
+        const string Select = "DialogRoot/_D_SelectFleetChip(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1", $"tap {Fleet}/ButtonFleetChip", "wait 1",
+            "show DialogRoot/_D_FleetFrame(Clone)/Tab/Cards", "tap DialogRoot/_D_FleetFrame(Clone)/Tab/ChipInf/01/Free/Icon", "wait 1",
+            $"tap {Select}/Bag/Scroll View/Viewport/Content/_SelectFleetChipItem(Clone)/ImageIcon", "wait 1", $"show {Select}",
+            $"tap {Select}/Mid/Busy/ButtonEquip", "wait 1", $"show {Select}/Menu", "quit"]);
+        int frame = output.IndexOf("Cards\n  01");
+        Assert.True(frame > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextName: \"Lv.3 Frigate\"", output.Substring(frame));
+        Assert.Contains("TextName: \"Lv.5 Cruiser\"", output.Substring(frame));
+        var list = output.Substring(output.IndexOf("_D_SelectFleetChip(Clone)\n  Menu"));
+        Assert.Equal(2, list.Split("_SelectFleetChipItem(Clone)").Length - 1);
+        Assert.Contains("Text_name: \"Beta-Core +2\"", list);
+        Assert.Contains("Cannon +100", list);
+        Assert.Contains("TextChipName: \"Beta-Core +2\"", output.Substring(output.LastIndexOf("Menu\n  Image")));
+    }
+
+    // A chip can be graded up unless it is food for other chips (is_dog_food).
+    [Fact]
+    public void ChipGradeUp_OnlyForChipsThatAreNotFood()
+    {
+        var chips = new DataFleetChip();
+        chips.Init(new Dictionary<int, cfg_team_chip>
+            {
+                [301] = new cfg_team_chip { id = 301, slot = 1, quality = 2, max_level = 15, name = "Alpha-Core", captain_group = "" },
+                [401] = new cfg_team_chip { id = 401, slot = 1, quality = 1, max_level = 1, name = "Food", captain_group = "", is_dog_food = 1 },
+            }, new List<cfg_team_chip_attribute>(), new Dictionary<int, cfg_team_chip_food>(), new List<cfg_team_chip_lv>(),
+            new Dictionary<int, cfg_team_chip_material_cost>(), new Dictionary<int, cfg_team_chip_material_exchange>(), new Dictionary<int, cfg_team_chip_reform_cost>());
+        Assert.True(chips.CheckGradeUp(301, 1));
+        Assert.False(chips.CheckGradeUp(401, 1));
+    }
 }

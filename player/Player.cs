@@ -35,18 +35,19 @@ static class Player
         new Thread(() => { string line; while ((line = Console.ReadLine()) != null) commands.Add(line); commands.CompleteAdding(); }) { IsBackground = true }.Start();
 
         var clock = Stopwatch.StartNew();
-        double next = 0, runUntil = 0;
+        double next = 0;
+        long framesLeft = 0; // wait: counted in frames, so a slow frame loop (a loaded machine) still gives the game its frames
         while (!EngineLoop.QuitRequested)
         {
             Frame(ref next, clock);
-            if (clock.Elapsed.TotalSeconds < runUntil) continue;
+            if (framesLeft-- > 0) continue;
             if (!commands.TryTake(out var command)) { if (commands.IsCompleted) break; continue; }
             var parts = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) continue;
             var path = command.Trim().Substring(parts[0].Length).Trim(); // tap and show: the rest of the line (a name may hold a space)
-            // a player taps or types into what the screen shows: a slow frame loop gets up to 10 s to show it
+            // a player taps or types into what the screen shows: the game gets up to 10 s of frames to show it
             var target = parts[0] == "tap" ? path : parts[0] == "type" && parts.Length > 1 ? parts[1] : null;
-            for (var until = clock.Elapsed.TotalSeconds + 10; target != null && !Shown(target) && clock.Elapsed.TotalSeconds < until && !EngineLoop.QuitRequested;)
+            for (var frames = 0; target != null && !Shown(target) && frames < 10 / FrameSeconds && !EngineLoop.QuitRequested; frames++)
                 Frame(ref next, clock);
             try
             {
@@ -56,7 +57,7 @@ static class Player
                     case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
                     case "key": Input.PressKey(parts[1]); break;
                     case "show": Show(path.Length > 0 ? Find(path).transform : null); break;
-                    case "wait": runUntil = clock.Elapsed.TotalSeconds + double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture); break;
+                    case "wait": framesLeft = (long)(double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) / FrameSeconds); break;
                     case "quit": Application.Quit(); break;
                     default: Console.WriteLine($"unknown command: {parts[0]}"); break;
                 }

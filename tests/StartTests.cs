@@ -46,7 +46,7 @@ public class StartTests
         foreach (var c in commands) p.StandardInput.WriteLine(c);
         p.StandardInput.Close();
         var output = p.StandardOutput.ReadToEndAsync();
-        Assert.True(p.WaitForExit(60000), "the player did not end");
+        Assert.True(p.WaitForExit(180000), "the player did not end");
         return output.Result + err.Result;
     }
 

@@ -99,12 +99,13 @@ static class Player
         main.SetActive(true);
     }
 
-    /// <summary>A game scene: its root; the city also holds a slot per building place, named with the place's last three digits
+    /// <summary>A game scene: its root; the city also holds its main camera (tagged so) and a slot per building place, named with the place's last three digits
     /// (the building managers read the place from the name), each a blank placeholder.</summary>
     static void BuildGameScene(string name)
     {
         var root = GameObject.CreatePlaceholder(name).transform;
         if (name != "City") return;
+        root.Find("CameraRoot/MainCamera").gameObject.tag = "MainCamera"; // the scene's main camera
         foreach (var (group, places) in CitySlots)
             foreach (var place in places) GameObject.CreatePlaceholder($"Building_{place:D3}", root.Find(group));
     }
@@ -141,6 +142,8 @@ static class Player
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+        go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver); // a model in the scene: the engine's mouse messages
+        go.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver);
     }
 
     static void Type(GameObject go, string text)

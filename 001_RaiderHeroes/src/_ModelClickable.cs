@@ -12,13 +12,14 @@ public class _ModelClickable : MonoBehaviour
 
     void OnMouseDown()
     {
+        // A touch that lands on the UI is not a click on the model.
+        _hitUi = UnityEngine.EventSystems.EventSystem.current != null && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject();
     }
 
     void OnMouseUpAsButton()
     {
-        // _hitUi is never set, so this always logs false; OnClick is not called here.
-        Debug.Log(_hitUi);
-
+        if (!_hitUi && OnClick != null)
+            OnClick();
     }
 
     public void RemoveAllListener()

@@ -344,8 +344,6 @@ INSERT INTO cfg_lv_yard_shield VALUES (1, 1000, '100|3600', 10);
 INSERT INTO cfg_lv_yard_shield VALUES (2, 2000, '200|3600', 20);
 INSERT INTO cfg_func_attr VALUES ('free_repair_yard_field_count', '1');
 INSERT INTO cfg_func_attr VALUES ('gold_repair_yard_field', '10|100');
-INSERT INTO cfg_item VALUES (1, 0, 0, 1, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '金属', '');
-INSERT INTO cfg_item VALUES (2, 0, 0, 2, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '晶体', '');
 INSERT INTO cfg_item VALUES (3, 0, 0, 3, 0, '', 0, 1, 0, 0, 0, 'item_3', '', '', '能源', '');
 INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
 INSERT INTO cfg_item VALUES (40, 0, 0, 40, 0, '', 0, 3, 0, 0, 0, 'item_40', '', '', '探索能量', '');
@@ -370,7 +368,6 @@ INSERT INTO cfg_icon_open VALUES (13, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (38, 2, 1, 0, 0);
 INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 12);
 -- activities
-INSERT INTO cfg_icon_open VALUES (9, 2, 0, 0, 0);
 INSERT INTO cfg_act VALUES (2054, 20, '司令的任务', '完成任务后由司令领取奖励', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟司令所在区域', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
@@ -403,11 +400,10 @@ INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pir
 INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
 INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
 -- fleets and captains
-INSERT INTO cfg_icon_open VALUES (18, 4, 0, 0, 0);
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 0, '', 0, 0, '');
-INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+INSERT INTO cfg_tech VALUES (15001, 15000, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
 -- base facilities
 INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
 INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
@@ -423,3 +419,8 @@ INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间�
 INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);
 INSERT INTO cfg_act VALUES (2111, 30, '电磁风暴', '争夺信号流并转化为密钥', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act_2111 VALUES (1, 1, 10, 2, 0, '', '', '');
+-- city: the top bar's crystal, metal, energy and soldier counts
+INSERT INTO cfg_icon_open VALUES (1, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (2, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (3, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (4, 1, 1, 0, 0);

@@ -29,6 +29,28 @@ public class CityTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // Tapping the command center opens its menu; its upgrade (_D_Top_Building) sends doBuildingLvUp: the reply's cost comes
+    // off the top bar and the building queue shows it; reopened, its speed-up asks the league's help, then opens _D_SelectSpeedUp.
+    [Fact]
+    public void BuildingUpgradeAndSpeedUp()
+    {
+        const string building = "City/Scene/MainBuildings/Building_010/Building_010_0/Building_010_0_0",
+            lvUp = "CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnLvUp",
+            speedUp = "DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/ConstructingView/BtnSpeedup";
+        var output = StartTests.Run(StartTests.ServerPort, [.. SignIn, "wait 10", "tap " + building, "wait 1", "tap " + lvUp, "wait 2",
+            "show DialogRoot", "tap DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/NormalView/BtnLvUp", "wait 2",
+            "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Nub", "show CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList",
+            "tap " + building, "wait 1", "tap " + lvUp, "wait 2", "tap " + speedUp, "wait 1", "tap " + speedUp, "wait 2",
+            "show DialogRoot/_D_SelectSpeedUp(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_Title: \"Lv.1 指挥中心\"", output);
+        Assert.Contains("Text_01: \"合金\"\n                  Text_02: \"1000\"\n                  Text_03: \"5000\"", output);
+        Assert.Contains("TextMetal: \"4000\"", output);
+        Assert.Contains("TextEnergy: \"1500\"", output);
+        Assert.Contains("TextName: \"指挥中心\"", output);
+        Assert.Contains("NameText: \"指挥中心 Lv.1 -> Lv.2\"", output);
+    }
+
     // An exception in the city (a reply the code can't parse: the building team's recommended place) shows the error alert;
     // its OK logs out to the login screen.
     [Fact]

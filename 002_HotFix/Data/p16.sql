@@ -302,7 +302,7 @@ INSERT INTO cfg_lv_building VALUES (2, 26, 0, 1000, 1000, 500, 0, 600, 0, '', 1,
 INSERT INTO cfg_lv_building VALUES (1, 28, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 28, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 30, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
-INSERT INTO cfg_lv_building VALUES (2, 30, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
+INSERT INTO cfg_lv_building VALUES (2, 30, 0, 100000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 45, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 45, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 50, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
@@ -340,6 +340,7 @@ INSERT INTO cfg_lv_building_desc VALUES (2, 0, '晶体矿场', '晶体矿场', '
 INSERT INTO cfg_lv_building_desc VALUES (3, 0, '能源矿场', '能源矿场', '');
 INSERT INTO cfg_lv_barr VALUES (1, 0, 0, 10, 100, 60, 1, 0);
 INSERT INTO cfg_lv_barr VALUES (2, 0, 0, 10, 200, 60, 1, 0);
+INSERT INTO cfg_lv_store VALUES (2, 10, 200000);
 INSERT INTO cfg_lv_yard_shield VALUES (1, 1000, '100|3600', 10);
 INSERT INTO cfg_lv_yard_shield VALUES (2, 2000, '200|3600', 20);
 INSERT INTO cfg_func_attr VALUES ('free_repair_yard_field_count', '1');

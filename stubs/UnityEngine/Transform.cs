@@ -61,10 +61,12 @@ namespace UnityEngine
             destroyed = true;
         }
 
+        /// <summary>An empty path is the transform itself, as in the engine.</summary>
         public Transform Find(string path)
         {
             if (path == "") return this; // as the engine: an empty path names the transform itself
             var t = this;
+            if (path == "") return t;
             foreach (var part in path.Split('/'))
             {
                 Transform next = null;

@@ -299,7 +299,7 @@ INSERT INTO cfg_lv_building VALUES (2, 26, 0, 1000, 1000, 500, 0, 600, 0, '', 1,
 INSERT INTO cfg_lv_building VALUES (1, 28, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 28, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 30, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
-INSERT INTO cfg_lv_building VALUES (2, 30, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
+INSERT INTO cfg_lv_building VALUES (2, 30, 0, 100000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 45, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 45, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 50, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
@@ -337,6 +337,7 @@ INSERT INTO cfg_lv_building_desc VALUES (2, 0, '晶体矿场', '晶体矿场', '
 INSERT INTO cfg_lv_building_desc VALUES (3, 0, '能源矿场', '能源矿场', '');
 INSERT INTO cfg_lv_barr VALUES (1, 0, 0, 10, 100, 60, 1, 0);
 INSERT INTO cfg_lv_barr VALUES (2, 0, 0, 10, 200, 60, 1, 0);
+INSERT INTO cfg_lv_store VALUES (2, 10, 200000);
 INSERT INTO cfg_lv_yard_shield VALUES (1, 1000, '100|3600', 10);
 INSERT INTO cfg_lv_yard_shield VALUES (2, 2000, '200|3600', 20);
 INSERT INTO cfg_func_attr VALUES ('free_repair_yard_field_count', '1');
@@ -390,7 +391,7 @@ INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pir
 INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
 INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
 -- fleets and captains
-INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+INSERT INTO cfg_tech VALUES (15001, 15000, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
 -- base facilities
 INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
 INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
@@ -406,6 +407,11 @@ INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间�
 INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);
 INSERT INTO cfg_act VALUES (2111, 30, '电磁风暴', '争夺信号流并转化为密钥', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act_2111 VALUES (1, 1, 10, 2, 0, '', '', '');
+-- city: the top bar's crystal, metal, energy and soldier counts
+INSERT INTO cfg_icon_open VALUES (1, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (2, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (3, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (4, 1, 1, 0, 0);
 INSERT INTO cfg_ship_display VALUES (1, 10, 10, '10101001|0,10301001|1', 14007, 100, 900, 1, 1, 1, 'Basic build', 'Frigate or cruiser', 'FFFFFF', 'A cruiser within {0} builds', '', '', 100);
 INSERT INTO cfg_ship_display VALUES (2, 10, 10, '10201001|1', 14007, 200, 1800, 1, 1, 1, 'Advanced build', 'Cruiser', 'FFCC00', 'A cruiser within {0} builds', '', '', 100);
 INSERT INTO cfg_item VALUES (14007, 999, 1, 1, 0, '', 0, 1, 0, 0, 1, 'item_14007', '', '', '战舰经验', '');

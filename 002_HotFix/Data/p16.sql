@@ -427,3 +427,5 @@ INSERT INTO cfg_icon_open VALUES (38, 2, 1, 0, 0);
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 0, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '', '', 0, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
+INSERT INTO cfg_item VALUES (30009, 999, 1, 1, 0, '', 0, 4, 0, 0, 1, 'item_30009', '', '', '特殊蓝图', '');
+INSERT INTO cfg_captain VALUES (2, 1, 'Adjutant', 'The adjutant', 0, '10|20', '2001,1|5', 0, 0, 'head_2', 'head_2', 'stand_2', 0, '', 0, 0, '', 0);

@@ -106,7 +106,9 @@ static class Player
     {
         var root = GameObject.CreatePlaceholder(name).transform;
         if (name != "City") return;
-        root.Find("CameraRoot/MainCamera").gameObject.tag = "MainCamera"; // the scene's main camera
+        var camera = root.Find("CameraRoot/MainCamera").gameObject; // the scene's main camera (Camera.main) that the buildings' menus sit by
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
         foreach (var (group, places) in CitySlots)
             foreach (var place in places) GameObject.CreatePlaceholder($"Building_{place:D3}", root.Find(group));
     }

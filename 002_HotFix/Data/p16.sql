@@ -390,7 +390,6 @@ INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pir
 INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
 INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
 -- fleets and captains
-INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
 -- base facilities
 INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
 INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
@@ -454,3 +453,9 @@ INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '1
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
 INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0, 2, '', '', '');
+INSERT INTO cfg_tech VALUES (15001, 15000, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+-- city: the top bar's crystal, metal, energy and soldier counts
+INSERT INTO cfg_icon_open VALUES (1, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (2, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (3, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (4, 1, 1, 0, 0);

@@ -286,6 +286,7 @@ INSERT INTO cfg_payment VALUES (20093, '68', 680, 680, '680氪晶', '', '', '10|
 INSERT INTO cfg_payment VALUES (20095, '198', 1980, 1980, '1980氪晶', '', '', '10|300', 4, '29.99', 20095, 0);
 INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', '10|1200', 5, '99.99', 20096, 0);
 INSERT INTO cfg_icon_open VALUES (13, 2, 0, 0, 0);
+INSERT INTO cfg_item VALUES (70072, 0, 1, 0, 0, '', 0, 3, 0, 0, 0, 'item_70072', '', '', '礼包点数', '购买礼包获得的点数');
 INSERT INTO cfg_gift_package VALUES (1001, '资源礼包', '合金箱和合金', 100, 2, 0, 0, '20001|2,1|1000', '资源礼包', '', 1, 1, '', '', 0, 0, 1, 0, 1, 300, 0);
 INSERT INTO cfg_gift_package VALUES (1002, '氪晶礼包', '300氪晶', 0, 1, 0, 0, '10|300', '氪晶礼包', '', 11, 1, '', '', 0, 0, 1, 20092, 1, 0, 0);
 INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);

@@ -12,20 +12,22 @@ public class GiftTests
         Daily = "DialogRoot/_D_Gift(Clone)/GiftDaily/Scroll View/Viewport/Content/DailyGiftItem(Clone)", Yes = "Alert/AlertYesNo(Clone)/Main/Button/BtnYes";
 
     // The gift button lists the stand-in's packs with their prices; a pack's contents show; buying the gold pack asks, sends
-    // buyGiftPackageByGold and its price leaves the player's gold (500 - 100).
+    // buyGiftPackageByGold and its price leaves the player's gold (500 - 100). The VIP team button shows the server's VIP text.
     [Fact]
     public void Gifts_ListsThePacksAndBuysOneWithGold()
     {
         var output = StartTests.Run(StartTests.ServerPort, ["wait 6", .. StartTests.SignIn, "wait 8", $"tap {GiftButton}", "wait 1",
             "show DialogRoot/_D_Gift(Clone)/GiftDaily", $"tap {Daily}/Rewards", "wait 1", "show DialogRoot/_D_GiftList(Clone)",
             "tap DialogRoot/_D_GiftList(Clone)/CloseButton", $"tap {Daily}/BuyButton", "wait 1", "show Alert", $"tap {Yes}", "wait 1",
-            "key escape", "wait 1", $"show {Pay}", "quit"]);
+            "key escape", "wait 1", $"show {Pay}", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Vipteam", "wait 1",
+            "show DialogRoot/_D_VipTeam(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("TextTittle: \"资源礼包\"", output);
         Assert.Contains("TextPay: \"￥30\"", output); // the paid pack
         Assert.Contains("NameText: \"合金箱\"", output);
         Assert.Contains("确定花费100氪晶购买礼包资源礼包么?", output);
         Assert.Contains("TextGold: \"400\"", output);
+        Assert.Contains("Text: \"VIP专属服务：V1及以上的指挥官可联系专属客服\"", output); // the VIP team button's dialog
     }
 
     // Money goes through IPlatform.DoPay to the local platform, which asks and never pays: confirming does nothing, cancelling

@@ -13,7 +13,7 @@ public class ItemTests
     public void Bag_ListsTheItemsShowsTipsAndUsesTwo()
     {
         var output = StartTests.Run(StartTests.ServerPort, ["wait 6", .. StartTests.SignIn, "wait 8",
-            "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Bag", "wait 1", $"show {Row}",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", $"show {Row}",
             $"tap {Row}/Icon", "wait 1", $"tap {Rewards}/Main1/Scroll View/Viewport/Content/PrizeItems(Clone)", "wait 1",
             "show DialogRoot/_D_ItemTip(Clone)", "key escape", "wait 1", "key escape", "wait 1",
             $"tap {Bag}/Btn_Tap/Btn_03", "wait 1", $"show {Bag}/Tap_T1", $"tap {Bag}/Btn_Tap/Btn_00", "wait 1",
@@ -52,5 +52,27 @@ public class ItemTests
         Assert.True(ItemHelper.IsCountEnough(70001, 5));
         Assert.False(ItemHelper.IsCountEnough(70001, 6));
         Assert.Throws<System.Exception>(() => bag.AddItemWithoutBroadCast(70001, -6));
+    }
+
+    // The mall's shop lists the goods on sale, sold-out ones (max_buy 0) and gift types (1, 5) left out, ordered by place;
+    // a good costs its max_gold each without a discount, and gold pays when the player holds that much.
+    [Fact]
+    public void MallGoodsAndGoldCheck()
+    {
+        Cfg.VipShop.Init(new Dictionary<int, cfg_vip_shop>
+        {
+            [101] = new cfg_vip_shop { id = 101, itemid = 20001, type = 3, place = 2, max_gold = 100 },
+            [102] = new cfg_vip_shop { id = 102, itemid = 70001, type = 3, place = 1, max_gold = 1000 },
+            [103] = new cfg_vip_shop { id = 103, itemid = 17001, type = 3, place = 0 },
+            [104] = new cfg_vip_shop { id = 104, itemid = 17001, type = 1, place = 0 },
+        });
+        var goods = new List<P_VipShopInfo> { new() { id = 101, type = 3, max_buy = 99 }, new() { id = 102, type = 3, max_buy = 99 },
+            new() { id = 103, type = 3, max_buy = 0 }, new() { id = 104, type = 1, max_buy = 9 } };
+        MallUtils.FilterItem(goods);
+        Assert.Equal(new[] { 102, 101 }, MallUtils.GetSellItemsInNormalShop(goods, true).ConvertAll(g => g.id));
+        if (Singleton<PlayerInfo>.Instance.Info == null) Singleton<PlayerInfo>.Instance.CreateEmpty();
+        Singleton<PlayerInfo>.Instance.Info.ugold = 500;
+        Assert.True(ItemHelper.IsCountEnough(10, 5 * Cfg.VipShop.GetData(101).max_gold));
+        Assert.True(ItemHelper.IsCountEnough(10, 0));
     }
 }

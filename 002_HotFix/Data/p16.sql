@@ -483,3 +483,5 @@ INSERT INTO cfg_captain VALUES (1002, 2, 'Vega', 'A frigate captain', 10, '10|20
 INSERT INTO cfg_team_chip VALUES (301, 1, 0, '', '', '', '', '', '', '', 2, 15, '', 0, 0, 1, 0, 'Alpha-Core', 0);
 INSERT INTO cfg_team_chip VALUES (302, 1, 0, '', '', '', '', '', '', '', 3, 15, '', 0, 0, 2, 0, 'Beta-Core', 0);
 INSERT INTO cfg_team_chip_attribute VALUES (1, 1, 1, 2, 'Cannon', 'Cannon +{0}', '100', 0);
+INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
+INSERT INTO cfg_item VALUES (70072, 0, 1, 0, 0, '', 0, 3, 0, 0, 0, 'item_70072', '', '', '礼包点数', '购买礼包获得的点数');

@@ -485,3 +485,5 @@ INSERT INTO cfg_team_chip VALUES (302, 1, 0, '', '', '', '', '', '', '', 3, 15, 
 INSERT INTO cfg_team_chip_attribute VALUES (1, 1, 1, 2, 'Cannon', 'Cannon +{0}', '100', 0);
 INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
 INSERT INTO cfg_item VALUES (70072, 0, 1, 0, 0, '', 0, 3, 0, 0, 0, 'item_70072', '', '', '礼包点数', '购买礼包获得的点数');
+INSERT INTO cfg_item VALUES (13008, 1, 5, 1, 0, '', 0, 3, 0, 0, 0, '', '', '', 'Silver crown', 'A silver head frame.');
+INSERT INTO cfg_item VALUES (13007, 1, 5, 1, 0, '', 0, 4, 0, 0, 0, '', '', '', 'Golden crown', 'A golden head frame.');

@@ -454,3 +454,6 @@ INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '1
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
 INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0, 2, '', '', '');
+-- league
+INSERT INTO cfg_lv_state VALUES (2, 0, 2000, 0, 0, 30, '', 0, '');
+INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');

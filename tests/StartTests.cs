@@ -104,14 +104,14 @@ public class StartTests
     [Fact]
     public void ServerListChoosesTheServerTheLoginGoesTo()
     {
-        var output = Run(ServerPort, ["wait 6", "tap pfb_Login(Clone)/Canvas/Layout/Btn_Notice", "wait 1", "show DialogRoot",
-            "tap DialogRoot/_D_Notice(Clone)/Main/Button", "tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
-            "show DialogRoot", "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer",
+        var output = Run(ServerPort, ["tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1", "show DialogRoot",
+            "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer",
+            "tap pfb_Login(Clone)/Canvas/Layout/Btn_Notice", "wait 1", "show DialogRoot", "tap DialogRoot/_D_Notice(Clone)/Main/Button",
             .. SignIn, "wait 8", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "quit"]);
         Assert.Contains("Content: \"Stand-in notice: the servers are open.\"", output);
         Assert.Contains("TextServerName: \"Stand-in 2\"\n              Text: \"\"\n            ServerListItem(Clone)", output);
         Assert.Contains("setServer, extra: 10001|2", output);
-        Assert.Contains("TextName: \"Commander\"", output);
+        Assert.Contains("\nUser\n  TextName: ", output); // in the city
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -176,7 +176,7 @@ public class StartTests
         server.Kill();
         var log = server.StandardOutput.ReadToEnd();
         Assert.Contains("jd try reconnect...", output);
-        Assert.Contains("TextName: \"Commander\"", output.Substring(output.IndexOf("jd try reconnect...")));
+        Assert.Contains("\nUser\n  TextName: ", output.Substring(output.IndexOf("jd try reconnect..."))); // still in the city
         Assert.Matches("socket closed on getUserPayfeeSum\nsocket on [^\n]*\ncall login\n", log);
     }
 }

@@ -299,7 +299,6 @@ INSERT INTO cfg_lv_building VALUES (2, 26, 0, 1000, 1000, 500, 0, 600, 0, '', 1,
 INSERT INTO cfg_lv_building VALUES (1, 28, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 28, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 30, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
-INSERT INTO cfg_lv_building VALUES (2, 30, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 45, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 45, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 50, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
@@ -390,7 +389,6 @@ INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pir
 INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
 INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
 -- fleets and captains
-INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
 -- base facilities
 INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
 INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
@@ -457,3 +455,11 @@ INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0
 -- league
 INSERT INTO cfg_lv_state VALUES (2, 0, 2000, 0, 0, 30, '', 0, '');
 INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');
+INSERT INTO cfg_lv_building VALUES (2, 30, 0, 100000, 1000, 500, 0, 600, 0, '', 1, '');
+INSERT INTO cfg_lv_store VALUES (2, 10, 200000);
+INSERT INTO cfg_tech VALUES (15001, 15000, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+-- city: the top bar's crystal, metal, energy and soldier counts
+INSERT INTO cfg_icon_open VALUES (1, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (2, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (3, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (4, 1, 1, 0, 0);

@@ -487,3 +487,6 @@ INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '',
 INSERT INTO cfg_item VALUES (70072, 0, 1, 0, 0, '', 0, 3, 0, 0, 0, 'item_70072', '', '', '礼包点数', '购买礼包获得的点数');
 INSERT INTO cfg_item VALUES (13008, 1, 5, 1, 0, '', 0, 3, 0, 0, 0, '', '', '', 'Silver crown', 'A silver head frame.');
 INSERT INTO cfg_item VALUES (13007, 1, 5, 1, 0, '', 0, 4, 0, 0, 0, '', '', '', 'Golden crown', 'A golden head frame.');
+-- league
+INSERT INTO cfg_lv_state VALUES (2, 0, 2000, 0, 0, 30, '', 0, '');
+INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');

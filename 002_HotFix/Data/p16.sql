@@ -490,3 +490,5 @@ INSERT INTO cfg_item VALUES (13007, 1, 5, 1, 0, '', 0, 4, 0, 0, 0, '', '', '', '
 -- league
 INSERT INTO cfg_lv_state VALUES (2, 0, 2000, 0, 0, 30, '', 0, '');
 INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');
+INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (18, 4, 1, 0, 0);

@@ -1,0 +1,78 @@
+using Xunit;
+
+// Ships: the shipyard's list, building ships in the ship factory, the dock's training room; the rules they rest on.
+public class ShipTests
+{
+    const string Factory = "City/Scene/MainBuildings/Building_007/Building_007_0/Building_007_0_0";
+    const string Pools = "DialogRoot/_D_ShipFactory(Clone)/ContentPanel/ShipDetail/ShipFactory0/ViewPort/content/";
+    const string Build = "DialogRoot/_D_SpaceSales(Clone)/Tab/Btns/";
+
+    // a building with a menu (shipyard 8, dock 17): tap its model, then the menu's enter button
+    static string[] Enter(int pos) => [$"tap City/Scene/MainBuildings/Building_0{pos:00}/Building_0{pos:00}_0/Building_0{pos:00}_0_0", "wait 1",
+        "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1"];
+
+    // The factory's basic pool builds as many ships as the blueprints allow (3, x3): drawShip's new ship is shown, the pool's
+    // cost turns red (no blueprint left), and the shipyard lists the new ship beside the stand-in's five.
+    [Fact]
+    public void FactoryBuildsShipsAndTheShipyardListsThem()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", $"tap {Factory}", "wait 1",
+            $"tap {Pools}Main_01/Btn", "wait 1", $"show {Build}Btn_more", $"tap {Build}Btn_more", "wait 2",
+            "show DialogRoot/_D_ShipDisplay(Clone)/UI/Text_title", "key escape", "key escape", "key escape", "key escape", "wait 1",
+            $"show {Pools}Main_01/Img_icon", "key escape", "wait 1", .. Enter(8),
+            "show DialogRoot/_D_Shipyard(Clone)/Tab_Idle", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Btn_more\n  Btn_text: \"造舰3次\"\n  Cost\n    Img_icon\n    Text_num: \"x3\"", output);
+        Assert.Contains("Text_title: \"恭喜获得\"", output);
+        Assert.Contains("Text_cost: \"<color=#FF3333FF>x1</color>\"", output);
+        Assert.Contains("TextNum: \"当前上阵战舰数量：2/5\"", output);
+        Assert.Equal(6, output.Split("_ShipyardItemIdle(Clone)").Length - 1);
+        Assert.Contains("Text_01: \"<Color=#00CCFFFF>Lv.1  Destroyer </Color>\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // The advanced pool with no blueprint costs crystal (200, 10 for 1800): more than the player's 1000 shows the game's
+    // prompt to recharge, and nothing is sent.
+    [Fact]
+    public void BuildWithoutEnoughCrystalShowsTheRechargePrompt()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", $"tap {Factory}", "wait 1",
+            $"tap {Pools}Main_02/Btn", "wait 1", $"tap {Build}Btn_more", "wait 1",
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "show DialogRoot/_D_BoxReward(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", output);
+        Assert.Contains("show failed: no active object DialogRoot/_D_BoxReward(Clone)", output);
+    }
+
+    // The dock's training room (level 1: two rooms) starts empty; a ship chosen for it (changeDockTrainingShip) shows there.
+    [Fact]
+    public void DockTrainsAChosenShip()
+    {
+        const string rooms = "DialogRoot/_D_Dock(Clone)/Tab_01/Scroll View/Viewport/Content/_ShipTrainItem(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", .. Enter(17), $"show {rooms}",
+            $"tap {rooms}/ButtonAdd", "wait 1",
+            "tap DialogRoot/_D_Top_ChangeBattleFleet(Clone)/Main/Scroll View/Viewport/Content/Ships/Main/Busy/Scroll View/Viewport/Content/_FleetSelectItem(Clone)/Busy/Btn_01",
+            "wait 1", $"show {rooms}", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_ShipTrainItem(Clone)\n  ButtonAdd\n", output);
+        Assert.Contains("TextName: \"<Color=#00CCFFFF>Lv.2 Cruiser</Color>\"", output);
+        Assert.Contains("Text_Exp: \"25.0%\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // The build pools' rules: odd ids are the low pools (5 free builds a day, blueprint 30006), even ids the paid ones (1 a
+    // day, blueprint 30007); a pool's next level is 10 up in the main base, 1 down on the moons.
+    [Fact]
+    public void BuildPoolRules()
+    {
+        var pools = new DataShipDisplay();
+        Assert.True(pools.IsLowLvDraw(1));
+        Assert.Equal(5, pools.GetFreeCountOneDay(1));
+        Assert.Equal(1, pools.GetFreeCountOneDay(2));
+        Assert.Equal(30006, pools.GetNormalBlueDraw(1));
+        Assert.Equal(30007, pools.GetNormalBlueDraw(2));
+        Assert.Equal(12, pools.NextLv(2));
+        Assert.Equal(BaseType.Moon1, pools.GetBaseTypeById(100));
+        Assert.Equal(99, pools.NextLv(100));
+    }
+}

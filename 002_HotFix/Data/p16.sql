@@ -422,9 +422,6 @@ INSERT INTO cfg_equip VALUES (101, 1, 'Cannon', 'A cannon', 1, 10, 0, 0, 0, 0, 0
 INSERT INTO cfg_equip VALUES (201, 2, 'Missile', 'A missile', 1, 0, 0, 10, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
 INSERT INTO cfg_battle_ship VALUES (10301001, 'Destroyer', 3, 'quzhu_2', 2, 1, 1, 0, 1, 2, 'A destroyer', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 150, '', 0, 0, '');
 INSERT INTO cfg_equip VALUES (301, 3, 'Laser', 'A laser', 1, 0, 10, 0, 0, 0, 0, 0, 0, '', 'equip_301', 'equip_301_2');
-INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
 INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);
 INSERT INTO cfg_func_attr VALUES ('ship_team_num_6_need_lv', '30');
 INSERT INTO cfg_icon_open VALUES (46, 0, 0, 0, 0);
@@ -492,3 +489,6 @@ INSERT INTO cfg_lv_state VALUES (2, 0, 2000, 0, 0, 30, '', 0, '');
 INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');
 INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (18, 4, 1, 0, 0);
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');

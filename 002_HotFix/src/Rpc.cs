@@ -32,13 +32,15 @@ public class Rpc
 
             string data = BaseRpc.GetData(message);
             object result = null;
-            // int and long replies are parsed as plain numbers and P_None leaves the result null;
-            // every other type goes through the JSON mapper.
+            // int and long replies are parsed as plain numbers, a string reply is read as the plain
+            // text and P_None leaves the result null; every other type goes through the JSON mapper.
             Type resultType = typeof(T);
             if (resultType == typeof(int))
                 result = int.Parse(data);
             else if (resultType == typeof(long))
                 result = long.Parse(data);
+            else if (resultType == typeof(string))
+                result = (string)LitJson.JsonMapper.ToObject(message)[1];
             else if (resultType != typeof(P_None))
                 result = LitJson.JsonMapper.ToObject<T>(data);
 

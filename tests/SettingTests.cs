@@ -1,0 +1,94 @@
+using System.IO;
+using Xunit;
+
+// Settings and account, from the city by taps (issue 25).
+public class SettingTests
+{
+    const string Setting = "DialogRoot/_D_Setting(Clone)/Scroll View/Viewport/Content";
+    static readonly string[] OpenSetting = { "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", "wait 1" };
+
+    // The setting's options switch (auto refill before battle) is kept in PlayerPrefs: after a restart of the player it shows
+    // as the player left it.
+    [Fact]
+    public void OptionsKeepTheirValueAcrossARestart()
+    {
+        const string Options = "DialogRoot/_D_Options(Clone)/Main/03";
+        var data = Directory.CreateTempSubdirectory("player-data").FullName;
+        string[] open = [.. StartTests.SignIn, .. OpenSetting, $"tap {Setting}/04", "wait 1"];
+        var first = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Options}", $"tap {Options}/Button_Open", "wait 1",
+            "show HintWithBg(Clone)", "tap DialogRoot/_D_Options(Clone)/CloseButton", "wait 1", "quit"]);
+        var second = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Options}", "quit"]);
+        Directory.Delete(data, true);
+        Assert.DoesNotContain("Exception", first + second);
+        Assert.Contains("03\n  Button_Open", first);
+        Assert.Contains("战前自动补兵已关闭", first);
+        Assert.Contains("03\n  Button_Close", second);
+    }
+
+    // The language list marks the current language; choosing another asks first, and yes keeps the choice ("lang") for the
+    // next start, whose list marks it.
+    [Fact]
+    public void LanguageChoiceIsKeptForTheNextStart()
+    {
+        const string Langs = "DialogRoot/_D_Language(Clone)/Scroll View/Viewport/Content";
+        var data = Directory.CreateTempSubdirectory("player-data").FullName;
+        string[] open = [.. StartTests.SignIn, .. OpenSetting, $"tap {Setting}/03", "wait 1"];
+        var first = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Langs}/English", $"tap {Langs}/Chinese/ButtonDefault", "wait 1",
+            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", "quit"]);
+        var second = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Langs}/Chinese", "quit"]);
+        Directory.Delete(data, true);
+        Assert.DoesNotContain("Exception", first + second);
+        Assert.Contains("English\n  ButtonSelect\n  Text: \"English\"", first);
+        Assert.Contains("确定要将语言更改为简体中文吗？该功能会重启您的游戏。", first);
+        Assert.Contains("Chinese\n  ButtonSelect\n  Text: \"简体中文\"", second);
+    }
+
+    // The CD key dialog sends the typed key, and the gift of the reply shows as a reward.
+    [Fact]
+    public void CdkeyIsSentAndItsGiftShows()
+    {
+        const string Cdkey = "DialogRoot/_D_Cdkey(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, .. OpenSetting, $"tap {Setting}/07", "wait 1",
+            $"type {Cdkey}/Input_Field GIFT2026", $"tap {Cdkey}/Btn_Confirm", "wait 1", "show MessageRoot/HintReward2(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("RewardItem(Clone)\n", output);
+        Assert.Contains("Text: \"x1\"", ChatMailTests.Shown(output, "HintReward2(Clone)"));
+    }
+
+    // The top bar's head opens the commander, whose name button leads to the name dialog: an empty name is refused with the
+    // game's alert; a new one is bought with gold after the prompt, and the top bar shows it. (The commander's style buttons
+    // throw on their blank art before that: the talents' area.)
+    [Fact]
+    public void NameChangeShowsOnTheTopBar()
+    {
+        const string Name = "DialogRoot/_D_Top_ChangePlayerName(Clone)/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/ButtonPlayerInfo", "wait 1", "tap DialogRoot/_D_Commander(Clone)/Button/Btn_changeName",
+            "wait 1", "tap DialogRoot/_D_Top_ModifyPlayerInfo(Clone)/Main/Main/BtnModifyName", "wait 1", $"type {Name}/Main/Input/InputField",
+            $"tap {Name}/Button", "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", $"type {Name}/Main/Input/InputField Nova",
+            $"tap {Name}/Button", "wait 1", "show AlertRoot", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1",
+            "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", "tap DialogRoot/_D_Commander(Clone)/__BtnClose", "wait 1",
+            "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "quit"]);
+        Assert.DoesNotContain("Exception", output.Substring(output.IndexOf("\nAlert\n")));
+        Assert.Contains("Text: \"请输入名字！\"", output);
+        Assert.Contains("确定花费500氪晶购买身份芯片×1吗？", output);
+        Assert.Contains("道具购买成功，人物信息已修改", ChatMailTests.Shown(output, "Alert"));
+        Assert.Contains("TextName: \"Nova\"", ChatMailTests.Shown(output, "User"));
+    }
+
+    // The chat setting's head button lists the head frames (the default and two owned); wearing the default one moves the
+    // wearing mark to it.
+    [Fact]
+    public void HeadFrameIsWorn()
+    {
+        const string Frames = "DialogRoot/_D_HeadFrame(Clone)/Content/Scroll View/Viewport/Content";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Bars/Chat/Image",
+            "wait 1", "tap DialogRoot/_D_Talk(Clone)/Title/Btn_blocklist", "wait 1", "tap DialogRoot/_D_ChatSetting(Clone)/Main/Btn_head", "wait 1",
+            $"show {Frames}", $"tap {Frames}/HeadItem(Clone)/Btn_wear", "wait 1", $"show {Frames}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        var before = output.Substring(0, output.LastIndexOf("\nContent\n"));
+        Assert.Contains("Img_wearing\n    Img_head\n    Text_name: \"Silver crown\"", before);
+        Assert.Contains("Text_name: \"Golden crown\"", before);
+        Assert.Contains("Img_wearing\n    Img_head\n    Text_name: \"铜冠头饰\"", ChatMailTests.Shown(output, "Content"));
+    }
+}

@@ -59,4 +59,43 @@ public class ResearchTests
         Assert.Contains("Text: \"Lv.2\n开启\"", dialog);
         Assert.DoesNotContain("_D_Commander", output.Substring(output.LastIndexOf("DialogRoot")));
     }
+
+    const string Center = "DialogRoot/_D_TechCenter(Clone)";
+
+    // The tech center from its building: the unlocked techs with the player's steps; the robot is enabled (openTalent),
+    // a tech is researched (produceTech) and its queue shows it; the robot speeds it up for 3 of its energy points
+    // (techTalentAcc) and the harvest finishes the level (gainTech); charging the robot costs 100 gold (chargeTalent);
+    // in the tree a locked tech's tip gives the center level it needs; escape leaves.
+    [Fact]
+    public void TechCenterResearchesATech()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_006/Building_006_0/Building_006_0_0",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 1",
+            $"show {Center}/Tab_2/Study",
+            $"tap {Center}/Tab_2/Banner/ButtonPower/ButtonLvUp",
+            $"tap {Center}/Tab_2/Study/Scroll View/Viewport/Content/_TechListItem(Clone)/Busy/Btn_02",
+            "tap DialogRoot/_D_Top_Research(Clone)/Main/Btn/Button", "wait 1",
+            $"show {Center}/Tab_2/Studying",
+            $"tap {Center}/Tab_2/Studying/TopInf/Busy/BtnFreeSpeedup",
+            $"tap {Center}/Tab_2/Studying/TopInf/Busy/BtnHarvest", "wait 1",
+            "show MessageRoot/TechHint(Clone)",
+            $"tap {Center}/Tab_2/Banner/ButtonPower/ButtonPower",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
+            $"show {Center}/Tab_2/Banner/Inf_01", $"show {Center}/__BtnRecharge",
+            $"tap {Center}/Btn_Tab3",
+            $"tap {Center}/Tab_3/Main/Viewport/ContentAll/Content/_TechTreeItem(Clone)", "wait 1",
+            $"show {Center}/Tab_3/Tips", "key escape", "wait 1", "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("failed", output);
+        Assert.Contains("TextTechName: \"晶体开采 Lv.2\"\n            TextTechDesc: \"晶体产量提高10%\"\n            TextTechStep: \"研究进度: 1/2\"", output);
+        Assert.Contains("TextTechName: \"金属冶炼 Lv.1\"", output);
+        Assert.Contains("Studying\n  TopInf\n    Busy\n      TextTechStep: \"研究进度: 1/2\"", output);
+        Assert.Contains("BtnFreeSpeedup", output);
+        Assert.Contains("TextName: \"Lv.2晶体开采(2/2)\"", output);
+        Assert.Contains("TextPower: \"能量点数:20/50\"", output);
+        Assert.Contains("__BtnRecharge: \"400\"", output);
+        Assert.Contains("解锁条件：主基地研究中心 Lv.10", output);
+        Assert.DoesNotContain("_D_TechCenter", output.Substring(output.LastIndexOf("DialogRoot")));
+    }
 }

@@ -373,10 +373,10 @@ INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
 INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);
 INSERT INTO cfg_talent VALUES (2001, 1, 300, 60, 0, 6, 1, 0);
 -- research
+INSERT INTO cfg_tech VALUES (12001, 12000, '舰船攻击', '6|10', 0, 1, 3600, '1|1000', 3, '舰船攻击提高2%', 2, 'tech_12000', '');
 INSERT INTO cfg_tech VALUES (1001, 1000, '晶体开采', '6|1', 0, 1, 600, '', 2, '晶体产量提高5%', 5, 'tech_1000', '');
 INSERT INTO cfg_tech VALUES (1002, 1000, '晶体开采', '6|1', 1001, 2, 1200, '', 2, '晶体产量提高10%', 10, 'tech_1000', '');
 INSERT INTO cfg_tech VALUES (2001, 2000, '金属冶炼', '6|1', 0, 1, 600, '1|50000', 2, '金属产量提高5%', 5, 'tech_2000', '');
-INSERT INTO cfg_tech VALUES (12001, 12000, '舰船攻击', '6|10', 0, 1, 3600, '1|1000', 3, '舰船攻击提高2%', 2, 'tech_12000', '');
 INSERT INTO cfg_lv_role VALUES (2, 200, 0, 0, '', '', 1, 24);
 -- items and shops
 INSERT INTO cfg_item VALUES (20001, 999, 202, 2, 1, '获得{0}合金', 1000, 2, 0, 0, 1, 'item_20001', '', '', '合金箱', '使用后获得1000合金');

@@ -313,7 +313,6 @@ INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟�
 INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
 INSERT INTO cfg_act_2054 VALUES (1, '联盟成员达到10人', '20001|1', 10);
 -- fleets and captains
-INSERT INTO cfg_tech VALUES (15001, 150, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
 -- base facilities
 INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
 INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
@@ -353,7 +352,6 @@ INSERT INTO cfg_lv_building VALUES (2, 26, 0, 1000, 1000, 500, 0, 600, 0, '', 1,
 INSERT INTO cfg_lv_building VALUES (1, 28, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 28, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 30, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
-INSERT INTO cfg_lv_building VALUES (2, 30, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 45, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 45, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 50, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
@@ -456,3 +454,11 @@ INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '1
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
 INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0, 2, '', '', '');
+INSERT INTO cfg_lv_building VALUES (2, 30, 0, 100000, 1000, 500, 0, 600, 0, '', 1, '');
+INSERT INTO cfg_lv_store VALUES (2, 10, 200000);
+INSERT INTO cfg_tech VALUES (15001, 15000, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+-- city: the top bar's crystal, metal, energy and soldier counts
+INSERT INTO cfg_icon_open VALUES (1, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (2, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (3, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (4, 1, 1, 0, 0);

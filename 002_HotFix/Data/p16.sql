@@ -505,6 +505,3 @@ INSERT INTO cfg_captain_sect VALUES (4, 'Sect 4', '', '1,1003,0', '1,1003,0', '1
 INSERT INTO cfg_captain_sect VALUES (5, 'Sect 5', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect5');
 INSERT INTO cfg_captain_sect VALUES (6, 'Sect 6', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect6');
 INSERT INTO cfg_captain_sect VALUES (7, 'Sect 7', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect7');
-INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
-INSERT INTO cfg_captain VALUES (1001, 1, 'Reed', 'A cruiser captain', 10, '10|20', '2001,1|5', 0, 31001, 'head1', 'head1', 'stand1', 0, '', 0, 0, '', 0);
-INSERT INTO cfg_captain VALUES (1002, 2, 'Vega', 'A frigate captain', 10, '10|20', '2002,3|6', 0, 31002, 'head2', 'head2', 'stand2', 0, '', 0, 0, '', 0);

@@ -12,15 +12,14 @@ public class _ModelClickable : MonoBehaviour
 
     void OnMouseDown()
     {
+        // A touch that lands on the UI is not a click on the model.
+        _hitUi = UnityEngine.EventSystems.EventSystem.current != null && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject();
     }
 
     void OnMouseUpAsButton()
     {
         if (!_hitUi && OnClick != null)
-        {
             OnClick();
-        }
-
     }
 
     public void RemoveAllListener()

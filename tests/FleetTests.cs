@@ -94,4 +94,24 @@ public class FleetTests
         Assert.True(chips.CheckGradeUp(301, 1));
         Assert.False(chips.CheckGradeUp(401, 1));
     }
+
+    // The fleet frame's empty combat system opens the choice of the player's unlocked combat systems (two, from
+    // getAutonomousFleetIntellectInfo); select puts the first on the fleet, and it moves to the banner with the fleet's mark.
+    [Fact]
+    public void CombatSystemIsChosenForTheFleet()
+    {
+        const string Choose = "DialogRoot/_D_Top_SelectCombatSystem(Clone)/Main/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1", $"tap {Fleet}/ButtonFleetChip", "wait 1",
+            "tap DialogRoot/_D_FleetFrame(Clone)/Tab/CombatEmpty/Button", "wait 1", $"show {Choose}",
+            $"tap {Choose}/Scroll View/Viewport/Content/_FleetCombatItem(Clone)/ButtonSelect", "wait 1", $"show {Choose}", "quit"]);
+        int shown = output.IndexOf("Main\n  Scroll View");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        var views = output.Substring(shown).Split("\nMain\n");
+        Assert.Contains("Name: \"Mk.I Hornet\"", views[0]);
+        Assert.Contains("Name: \"Mk.I Aegis\"", views[0]);
+        Assert.Contains("Banner\n    Icon\n      Icon\n      FleetBack\n        FleetText: \"1\"\n    Name: \"Mk.I Hornet\"", views[1]);
+        Assert.Equal(1, views[1].Split("_FleetCombatItem(Clone)").Length - 1);
+    }
 }

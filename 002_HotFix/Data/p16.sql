@@ -505,3 +505,7 @@ INSERT INTO cfg_captain_sect VALUES (4, 'Sect 4', '', '1,1003,0', '1,1003,0', '1
 INSERT INTO cfg_captain_sect VALUES (5, 'Sect 5', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect5');
 INSERT INTO cfg_captain_sect VALUES (6, 'Sect 6', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect6');
 INSERT INTO cfg_captain_sect VALUES (7, 'Sect 7', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect7');
+INSERT INTO cfg_autonomous_fleet_intellect VALUES ('Strike drones', 'combat1', 1, 'Hornet', 'Mk.I', 1, 0, 0, 0);
+INSERT INTO cfg_autonomous_fleet_intellect VALUES ('Shield drones', 'combat2', 2, 'Aegis', 'Mk.I', 1, 0, 0, 0);
+INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Damage +5%', 100, 1, 1, 'Damage +8%', '', '');
+INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Shield +5%', 100, 2, 1, 'Shield +8%', '', '');

@@ -23,8 +23,7 @@ public class _D_Top_SelectCombatSystem : Dialog
 
     protected override void InitRef()
     {
-        _selectItem = new _FleetCombatItem();
-        _selectItem.gameObject = transform.Find("Main/Main/Banner").gameObject;
+        _selectItem = transform.Find("Main/Main/Banner").gameObject.AddBehaviour<_FleetCombatItem>();
         _selectItem.OnCreate();
         _listView = ListView.Create<_FleetCombatItem>(transform.Find("Main/Main/Scroll View"));
         _objFreePage = Find<GameObject>(transform, "Main/Main/FreePage");

@@ -273,8 +273,8 @@ INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
 INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '建造和研究所需的基础资源');
 INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
 INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
-INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '', 0, 0);
-INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '', 0, 0);
+INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '0|0|0', 0, 0);
+INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);
 -- gifts, recharge and VIP
 INSERT INTO cfg_payment VALUES (20071, '30', 300, 300, '月卡', '每天可领取100氪晶', '', '', 4, '4.99', 20071, 0);
 INSERT INTO cfg_payment VALUES (20091, '6', 60, 60, '60氪晶', '', '', '', 1, '0.99', 20091, 0);

@@ -31,6 +31,27 @@ public class ItemTests
         Assert.Contains("Text_tip: \"x3\"\n    Img_detail", output); // 5 - 2
     }
 
+    // The mall building's entry opens the mall: its shop lists the stand-in's goods with their prices; buying one sends
+    // buyVipShopItem and its price leaves the player's gold (500 - 100); eleven cost more than the player holds: the game's tip.
+    [Fact]
+    public void Mall_ListsTheGoodsBuysOneAndTipsWhenGoldIsShort()
+    {
+        const string goods = "DialogRoot/_D_Mall(Clone)/MallDetail/_Mall_001/Scroll View/Viewport/Content/GoodsItem(Clone)/Content",
+            buy = "DialogRoot/_D_BuyMallItem(Clone)/Main_02";
+        var output = StartTests.Run(StartTests.ServerPort, ["wait 6", .. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_009/Building_009_0/Building_009_0_0", "wait 2",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            "show DialogRoot/_D_Mall(Clone)/MallDetail", $"tap {goods}", "wait 1", $"tap {buy}/Button_02", "wait 2", $"tap {goods}", "wait 1",
+            $"tap {buy}/ButtonNub/ButtonA10", $"show {buy}", $"tap {buy}/Button_02", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_Title: \"合金箱\"", output);
+        Assert.Contains("Text_Title: \"资源宝箱\"", output);
+        Assert.Contains("Text_01: \"1000\"", output);
+        Assert.Contains("TextPriceWithDis: \"1100\"", output);
+        Assert.Contains("指挥官，您的氪晶不足!", output);
+        Assert.Contains("__BtnRecharge: \"400\"", output);
+    }
+
     static void Items() => Cfg.Item.Init(new Dictionary<int, cfg_item>
     {
         [70001] = new cfg_item { itemid = 70001, type = 1, usage = 2, show_in_bag = 1 },

@@ -12,13 +12,15 @@ public class GiftTests
         Daily = "DialogRoot/_D_Gift(Clone)/GiftDaily/Scroll View/Viewport/Content/DailyGiftItem(Clone)", Yes = "Alert/AlertYesNo(Clone)/Main/Button/BtnYes";
 
     // The gift button lists the stand-in's packs with their prices; a pack's contents show; buying the gold pack asks, sends
-    // buyGiftPackageByGold and its price leaves the player's gold (500 - 100). The VIP team button shows the server's VIP text.
+    // buyGiftPackageByGold and its price leaves the player's gold (500 - 100); the gift points open the limited-time recharge with
+    // its thresholds. The VIP team button shows the server's VIP text.
     [Fact]
     public void Gifts_ListsThePacksAndBuysOneWithGold()
     {
         var output = StartTests.Run(StartTests.ServerPort, ["wait 6", .. StartTests.SignIn, "wait 8", $"tap {GiftButton}", "wait 1",
             "show DialogRoot/_D_Gift(Clone)/GiftDaily", $"tap {Daily}/Rewards", "wait 1", "show DialogRoot/_D_GiftList(Clone)",
             "tap DialogRoot/_D_GiftList(Clone)/CloseButton", $"tap {Daily}/BuyButton", "wait 1", "show Alert", $"tap {Yes}", "wait 1",
+            "tap DialogRoot/_D_Gift(Clone)/ButtonPointReward", "wait 1", "show DialogRoot/_D_Top_LimitTimeRecharge(Clone)", "key escape", "wait 1",
             "key escape", "wait 1", $"show {Pay}", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Vipteam", "wait 1",
             "show DialogRoot/_D_VipTeam(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
@@ -27,6 +29,8 @@ public class GiftTests
         Assert.Contains("NameText: \"合金箱\"", output);
         Assert.Contains("确定花费100氪晶购买礼包资源礼包么?", output);
         Assert.Contains("TextGold: \"400\"", output);
+        Assert.Contains("TextPro: \"<Color=#00ff00>150</Color>/100\"", output); // the limited-time recharge's points (getGiftPointInfo)
+        Assert.Matches("TextCountDown: \"重置倒计时 [67]天", output);
         Assert.Contains("Text: \"VIP专属服务：V1及以上的指挥官可联系专属客服\"", output); // the VIP team button's dialog
     }
 

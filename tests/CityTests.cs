@@ -30,25 +30,37 @@ public class CityTests
     }
 
     // Tapping the command center opens its menu; its upgrade (_D_Top_Building) sends doBuildingLvUp: the reply's cost comes
-    // off the top bar and the building queue shows it; reopened, its speed-up asks the league's help, then opens _D_SelectSpeedUp.
+    // off the top bar and the building queue shows it. Reopened, its speed-up asks the league's help, then opens
+    // _D_SelectSpeedUp: an item (_D_Top_SpeedUpComplex, useAccTimeItemMutiple) takes 5 minutes off, gold finishes it
+    // (BuildingLvUpNowCharge): the gold comes off, the queue is idle and the building stands at level 2.
     [Fact]
-    public void BuildingUpgradeAndSpeedUp()
+    public void BuildingUpgradeAndSpeedUps()
     {
         const string building = "City/Scene/MainBuildings/Building_010/Building_010_0/Building_010_0_0",
             lvUp = "CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnLvUp",
-            speedUp = "DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/ConstructingView/BtnSpeedup";
+            speedUp = "DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/ConstructingView/BtnSpeedup",
+            select = "DialogRoot/_D_SelectSpeedUp(Clone)/Main/";
         var output = StartTests.Run(StartTests.ServerPort, [.. SignIn, "wait 10", "tap " + building, "wait 1", "tap " + lvUp, "wait 2",
             "show DialogRoot", "tap DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/NormalView/BtnLvUp", "wait 2",
             "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Nub", "show CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList",
             "tap " + building, "wait 1", "tap " + lvUp, "wait 2", "tap " + speedUp, "wait 1", "tap " + speedUp, "wait 2",
-            "show DialogRoot/_D_SelectSpeedUp(Clone)", "quit"]);
+            "show " + select + "Banner", "tap " + select + "List2/ScrollView/Viewport/Content/SelectSpeedUpItem(Clone)/BtnItem/UseBtns/BtnUseItem",
+            "wait 1", "tap DialogRoot/_D_Top_SpeedUpComplex(Clone)/Main/Button/BtnUse", "wait 2", "show " + select + "Banner",
+            "tap " + select + "List1/01/GoldButton", "wait 1", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 3",
+            "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Money", "show CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList",
+            "show CityUIRoot(Clone)/CityBuildingUI/LvRoot", "quit"]);
         Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("failed", output);
         Assert.Contains("Text_Title: \"Lv.1 指挥中心\"", output);
         Assert.Contains("Text_01: \"合金\"\n                  Text_02: \"1000\"\n                  Text_03: \"5000\"", output);
         Assert.Contains("TextMetal: \"4000\"", output);
         Assert.Contains("TextEnergy: \"1500\"", output);
         Assert.Contains("TextName: \"指挥中心\"", output);
-        Assert.Contains("NameText: \"指挥中心 Lv.1 -> Lv.2\"", output);
+        Assert.Contains("NameText: \"指挥中心 Lv.1 -> Lv.2\"\n  Slider\n    TimeText: \"00:08:", output);
+        Assert.Contains("TimeText: \"00:03:", output);
+        Assert.Contains("TextGold: \"486\"", output);
+        Assert.Contains("BtnBuildingTeam\n    PFB_idle\n    TextState: \"空闲中\"", output.Substring(output.LastIndexOf("BtnList")));
+        Assert.Contains("pfb_BuildingUILv(Clone): \"2\"", output);
     }
 
     // An exception in the city (a reply the code can't parse: the building team's recommended place) shows the error alert;

@@ -461,3 +461,8 @@ INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '1
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
 INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0, 2, '', '', '');
+-- city: general speed-up items (5 minutes, 1 hour) and their gold prices (the speed-up dialog prices the time left by them)
+INSERT INTO cfg_item VALUES (13007, 999, 300, 1, 1, '', 300, 2, 0, 0, 1, 'item_13007', '', '', '5分钟加速', '减少5分钟建造或生产时间');
+INSERT INTO cfg_item VALUES (13008, 999, 300, 2, 1, '', 3600, 3, 0, 0, 1, 'item_13008', '', '', '1小时加速', '减少1小时建造或生产时间');
+INSERT INTO cfg_item_price VALUES (13007, 10);
+INSERT INTO cfg_item_price VALUES (13008, 60);

@@ -63,6 +63,28 @@ public class CityTests
         Assert.Contains("pfb_BuildingUILv(Clone): \"2\"", output);
     }
 
+    // Building on a free place: the metal field 102 (level 0) opens on a tap (unlockBuilding) and stands at level 1.
+    // Collecting: the command center's tax tab (where a field's resource tip leads) collects (gainTax) and the top bar's
+    // counts grow by the reply's resources.
+    [Fact]
+    public void BuildOnAFreePlaceAndCollect()
+    {
+        const string lvRoot = "show CityUIRoot(Clone)/CityBuildingUI/LvRoot";
+        var output = StartTests.Run(StartTests.ServerPort, [.. SignIn, "wait 10", lvRoot,
+            "tap City/Scene/MetalFields/Building_102/Building_102_0/Building_102_0_0", "wait 2", lvRoot,
+            "tap City/Scene/MainBuildings/Building_010/Building_010_0/Building_010_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 2",
+            "tap DialogRoot/_D_CommandCenter(Clone)/Tab_2/Button/ButtonHarvest", "wait 2", "show DialogRoot/_D_CommandCenter(Clone)/Tab_2/Main_02/07",
+            "key escape", "wait 1", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Nub", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("failed", output);
+        var levels = output.Split("LvRoot\n");
+        Assert.Equal(23, levels[1].Split("pfb_BuildingUILv(Clone): \"1\"").Length - 1);
+        Assert.Equal(24, levels[2].Split("pfb_BuildingUILv(Clone): \"1\"").Length - 1);
+        Assert.Contains("07\n  Text_Res1: \"1000\"\n  Text_Res2: \"400\"\n  Text_Res3: \"200\"", output); // the fields' output an hour
+        Assert.Contains("TextMetal: \"6000\"\n  02\n    TextCrystal: \"5800\"\n  03\n    TextEnergy: \"2400\"", output);
+    }
+
     // An exception in the city (a reply the code can't parse: the building team's recommended place) shows the error alert;
     // its OK logs out to the login screen.
     [Fact]

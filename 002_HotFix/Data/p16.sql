@@ -466,3 +466,12 @@ INSERT INTO cfg_item VALUES (13007, 999, 300, 1, 1, '', 300, 2, 0, 0, 1, 'item_1
 INSERT INTO cfg_item VALUES (13008, 999, 300, 2, 1, '', 3600, 3, 0, 0, 1, 'item_13008', '', '', '1小时加速', '减少1小时建造或生产时间');
 INSERT INTO cfg_item_price VALUES (13007, 10);
 INSERT INTO cfg_item_price VALUES (13008, 60);
+-- city: the resource fields' output per hour (levels 1, 2)
+INSERT INTO cfg_lv_res VALUES (1, 1, 500);
+INSERT INTO cfg_lv_res VALUES (1, 2, 800);
+INSERT INTO cfg_lv_res VALUES (2, 1, 400);
+INSERT INTO cfg_lv_res VALUES (2, 2, 700);
+INSERT INTO cfg_lv_res VALUES (3, 1, 200);
+INSERT INTO cfg_lv_res VALUES (3, 2, 300);
+-- city: the free metal field 102 opens from commander level 1
+INSERT INTO cfg_building_unlock VALUES (102, '', '', '1|1', '');

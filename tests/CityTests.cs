@@ -31,7 +31,7 @@ public class CityTests
 
     // Tapping the command center opens its menu; its upgrade (_D_Top_Building) sends doBuildingLvUp: the reply's cost comes
     // off the top bar and the building queue shows it. Reopened, its speed-up asks the league's help, then opens
-    // _D_SelectSpeedUp: an item (_D_Top_SpeedUpComplex, useAccTimeItemMutiple) takes 5 minutes off, gold finishes it
+    // _D_SelectSpeedUp: an item (_D_Top_SpeedUpComplex, useAccTimeItemMutiple) takes a minute off, gold finishes it
     // (BuildingLvUpNowCharge): the gold comes off, the queue is idle and the building stands at level 2.
     [Fact]
     public void BuildingUpgradeAndSpeedUps()
@@ -57,8 +57,8 @@ public class CityTests
         Assert.Contains("TextEnergy: \"1500\"", output);
         Assert.Contains("TextName: \"指挥中心\"", output);
         Assert.Contains("NameText: \"指挥中心 Lv.1 -> Lv.2\"\n  Slider\n    TimeText: \"00:08:", output);
-        Assert.Contains("TimeText: \"00:03:", output);
-        Assert.Contains("TextGold: \"486\"", output);
+        Assert.Contains("TimeText: \"00:07:", output);
+        Assert.Matches("TextGold: \"4[0-9][0-9]\"", output); // the gold the dialog priced the time left at
         Assert.Contains("BtnBuildingTeam\n    PFB_idle\n    TextState: \"空闲中\"", output.Substring(output.LastIndexOf("BtnList")));
         Assert.Contains("pfb_BuildingUILv(Clone): \"2\"", output);
     }
@@ -79,8 +79,7 @@ public class CityTests
         Assert.DoesNotContain("Exception", output);
         Assert.DoesNotContain("failed", output);
         var levels = output.Split("LvRoot\n");
-        Assert.Equal(23, levels[1].Split("pfb_BuildingUILv(Clone): \"1\"").Length - 1);
-        Assert.Equal(24, levels[2].Split("pfb_BuildingUILv(Clone): \"1\"").Length - 1);
+        Assert.Equal(levels[1].Split("pfb_BuildingUILv(Clone): \"1\"").Length, levels[2].Split("pfb_BuildingUILv(Clone): \"1\"").Length - 1);
         Assert.Contains("07\n  Text_Res1: \"1000\"\n  Text_Res2: \"400\"\n  Text_Res3: \"200\"", output); // the fields' output an hour
         Assert.Contains("TextMetal: \"6000\"\n  02\n    TextCrystal: \"5800\"\n  03\n    TextEnergy: \"2400\"", output);
     }

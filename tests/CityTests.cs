@@ -65,7 +65,7 @@ public class CityTests
 
     // Building on a free place: the metal field 102 (level 0) opens on a tap (unlockBuilding) and stands at level 1.
     // Collecting: the command center's tax tab (where a field's resource tip leads) collects (gainTax) and the top bar's
-    // counts grow by the reply's resources.
+    // counts grow by the reply's resources. Not enough metal for the warehouse's upgrade: the game's resource dialog.
     [Fact]
     public void BuildOnAFreePlaceAndCollect()
     {
@@ -75,12 +75,16 @@ public class CityTests
             "tap City/Scene/MainBuildings/Building_010/Building_010_0/Building_010_0_0", "wait 1",
             "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 2",
             "tap DialogRoot/_D_CommandCenter(Clone)/Tab_2/Button/ButtonHarvest", "wait 2", "show DialogRoot/_D_CommandCenter(Clone)/Tab_2/Main_02/07",
-            "key escape", "wait 1", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Nub", "quit"]);
+            "key escape", "wait 1", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Nub",
+            "tap City/Scene/MainBuildings/Building_030/Building_030_0/Building_030_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnLvUp", "wait 2",
+            "tap DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/NormalView/BtnLvUp", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.DoesNotContain("failed", output);
         var levels = output.Split("LvRoot\n");
         Assert.Equal(levels[1].Split("pfb_BuildingUILv(Clone): \"1\"").Length, levels[2].Split("pfb_BuildingUILv(Clone): \"1\"").Length - 1);
         Assert.Contains("07\n  Text_Res1: \"1000\"\n  Text_Res2: \"400\"\n  Text_Res3: \"200\"", output); // the fields' output an hour
+        Assert.Contains("Inf_01\n    Text: \"指挥官，您的金属不足！", output); // the warehouse's level 2 needs 100000 metal
         Assert.Contains("TextMetal: \"6000\"\n  02\n    TextCrystal: \"5800\"\n  03\n    TextEnergy: \"2400\"", output);
     }
 

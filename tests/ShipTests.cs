@@ -60,17 +60,20 @@ public class ShipTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
-    // A ship of the shipyard's list opens its detail (_D_Airship); its info opens the property tip, its level button the
-    // upgrade with the level's exp (350 of type 2's levels 3 at 300 and 4 at 600) and the exp books held (2 of 14007).
+    // A ship of the shipyard's list opens its detail (_D_Airship): its locked reform tells the level it opens at; its info opens
+    // the property tip, its level button the upgrade with the level's exp (350 of type 2's levels 3 at 300 and 4 at 600) and
+    // the exp books held (2 of 14007).
     [Fact]
     public void ShipDetailOpensItsPropertiesAndItsUpgrade()
     {
         const string ship = "DialogRoot/_D_Airship(Clone)/_D_Airship02/";
         var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", .. Enter(8),
             "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
+            $"tap {ship}Button1/02Lock", "wait 1", "show HintWithBg(Clone)",
             $"tap {ship}Equip1/Inf", "wait 1", "show DialogRoot/_D_ShipPropertyTip(Clone)/Main", "key escape",
             $"tap {ship}Button1/03", "wait 1", "show DialogRoot/_D_ShipUpgrade(Clone)/Main/Main", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
+        Assert.Contains("HintWithBg(Clone): \"需要指挥官20级解锁\"", output); // the reform opens at commander level 20
         Assert.Contains("TextName: \"<Color=#00CCFFFF>Frigate  Lv.3</Color>\"", output);
         Assert.Contains("TextFurstAtk: \"<Color=#00ccffff>首次攻击</Color>: 1.0 秒\"", output);
         Assert.Contains("TextExp: \"<Color=#ffcc00>50</Color>/300\"", output);

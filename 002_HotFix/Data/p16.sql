@@ -423,9 +423,6 @@ INSERT INTO cfg_equip VALUES (101, 1, 'Cannon', 'A cannon', 1, 10, 0, 0, 0, 0, 0
 INSERT INTO cfg_equip VALUES (201, 2, 'Missile', 'A missile', 1, 0, 0, 10, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
 INSERT INTO cfg_battle_ship VALUES (10301001, 'Destroyer', 3, 'quzhu_2', 2, 1, 1, 0, 1, 2, 'A destroyer', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 150, '', 0, 0, '');
 INSERT INTO cfg_equip VALUES (301, 3, 'Laser', 'A laser', 1, 0, 10, 0, 0, 0, 0, 0, 0, '', 'equip_301', 'equip_301_2');
-INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 901, 0, 0, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
 INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);
 INSERT INTO cfg_func_attr VALUES ('ship_team_num_6_need_lv', '30');
 INSERT INTO cfg_icon_open VALUES (46, 0, 0, 0, 0);
@@ -491,3 +488,21 @@ INSERT INTO cfg_item VALUES (13007, 1, 5, 1, 0, '', 0, 4, 0, 0, 0, '', '', '', '
 -- league
 INSERT INTO cfg_lv_state VALUES (2, 0, 2000, 0, 0, 30, '', 0, '');
 INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');
+INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (18, 4, 1, 0, 0);
+INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
+INSERT INTO cfg_func_attr VALUES ('captain_training_sync_max', '3');
+INSERT INTO cfg_func_attr VALUES ('captain_training_break_max', '3');
+INSERT INTO cfg_func_attr VALUES ('captain_training_cost', '100');
+INSERT INTO cfg_func_attr VALUES ('female_capt_btnlv', '30');
+INSERT INTO cfg_captain VALUES (1003, 3, 'Orion', 'A destroyer captain', 10, '10|20', '2001,1|5', 1, 50031, 'head3', 'head3', 'stand3', 0, '', 0, 0, '', 0);
+INSERT INTO cfg_captain VALUES (1004, 1, 'Lyra', 'A veteran captain', 10, '10|20', '2002,1|5', 10, 50041, 'head4', 'head4', 'stand4', 0, '', 0, 0, '', 0);
+INSERT INTO cfg_captain_sect VALUES (1, 'Sect 1', '', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '', 'sect1');
+INSERT INTO cfg_captain_sect VALUES (2, 'Sect 2', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect2');
+INSERT INTO cfg_captain_sect VALUES (3, 'Sect 3', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect3');
+INSERT INTO cfg_captain_sect VALUES (4, 'Sect 4', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect4');
+INSERT INTO cfg_captain_sect VALUES (5, 'Sect 5', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect5');
+INSERT INTO cfg_captain_sect VALUES (6, 'Sect 6', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect6');
+INSERT INTO cfg_captain_sect VALUES (7, 'Sect 7', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect7');

@@ -38,4 +38,19 @@ public class BaseTests
         Assert.True(history.IndexOf("星际海盗") < history.IndexOf("叛军舰队"), history);
         Assert.Contains("TextTime: \"我方战败\"", history);
     }
+
+    // The command center: each resource's hourly output from the fields (cfg_lv_res); collecting the tax (gainTax)
+    // shows what it brought and starts the next countdown.
+    [Fact]
+    public void CommandCenterCollectsTheTax()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(10),
+            "show DialogRoot/_D_CommandCenter(Clone)/Tab_2/Main_02/02",
+            "tap DialogRoot/_D_CommandCenter(Clone)/Tab_2/Button/ButtonHarvest", "wait 1",
+            "show DialogRoot/_D_CommandCenter(Clone)/Tab_2/Button/Text", "show MessageRoot/HintReward2(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("02\n  Text_Res1: \"2000\"\n  Text_Res2: \"800\"\n  Text_Res3: \"500\"", output);
+        Assert.Contains("Text_CoundDown: \"<Color=#99FFFFFF>征收恢复中</Color> 01:00:00\"", output);
+        Assert.Contains("Text: \"x1000\"", output);
+    }
 }

@@ -396,6 +396,9 @@ INSERT INTO cfg_tech VALUES (15001, 15000, 'Auto Repair', '6|1', 0, 1, 0, '', 1,
 INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
 INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
 INSERT INTO cfg_rebel_dungeon VALUES (32, 'Rebel fortress', '5,6', '9002|1', '', '10|30', 1, 9, '', 0, 9, '');
+INSERT INTO cfg_lv_res VALUES (1, 1, 1000);
+INSERT INTO cfg_lv_res VALUES (2, 1, 800);
+INSERT INTO cfg_lv_res VALUES (3, 1, 500);
 -- gifts, recharge and VIP
 INSERT INTO cfg_payment VALUES (20071, '30', 300, 300, '月卡', '每天可领取100氪晶', '', '', 4, '4.99', 20071, 0);
 INSERT INTO cfg_payment VALUES (20091, '6', 60, 60, '60氪晶', '', '', '', 1, '0.99', 20091, 0);

@@ -98,4 +98,22 @@ public class ResearchTests
         Assert.Contains("解锁条件：主基地研究中心 Lv.10", output);
         Assert.DoesNotContain("_D_TechCenter", output.Substring(output.LastIndexOf("DialogRoot")));
     }
+
+    // Tactics: the main menu's sect button opens the sects' recommended lineups (getShipTeamHotInfo) with the sects they
+    // combine; the right arrow turns to the next lineup; the player's own captains are marked; escape leaves.
+    [Fact]
+    public void SectStrategyTurnsItsLineups()
+    {
+        const string sect = "DialogRoot/_D_SectStrategy(Clone)/Main_01";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Show2nd",
+            "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Sect", "wait 1",
+            $"show {sect}/Text", $"show {sect}/Inf_01/01", $"tap {sect}/ButtonRight", "wait 1", $"show {sect}/Inf_01/01",
+            "key escape", "wait 1", "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("01\n    Text: \"Sect 1\"\n  02\n    Text: \"Sect 2\"", output);
+        Assert.Contains("TextName: \"Reed\"\n      ImageHave", output);
+        Assert.Contains("TextName: \"Vega(专属)\"", output);
+        Assert.DoesNotContain("_D_SectStrategy", output.Substring(output.LastIndexOf("DialogRoot")));
+    }
 }

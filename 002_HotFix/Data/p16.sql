@@ -373,6 +373,7 @@ INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
 INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);
 INSERT INTO cfg_talent VALUES (2001, 1, 300, 60, 0, 6, 1, 0);
 -- research
+INSERT INTO cfg_captain_sect VALUES (8, 'Sect 8', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect8');
 INSERT INTO cfg_tech VALUES (12001, 12000, '舰船攻击', '6|10', 0, 1, 3600, '1|1000', 3, '舰船攻击提高2%', 2, 'tech_12000', '');
 INSERT INTO cfg_tech VALUES (1001, 1000, '晶体开采', '6|1', 0, 1, 600, '', 2, '晶体产量提高5%', 5, 'tech_1000', '');
 INSERT INTO cfg_tech VALUES (1002, 1000, '晶体开采', '6|1', 1001, 2, 1200, '', 2, '晶体产量提高10%', 10, 'tech_1000', '');

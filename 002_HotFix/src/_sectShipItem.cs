@@ -76,9 +76,7 @@ public class _sectShipItem
         _imgHead.sprite = Cfg.Captain.GetCaptainPhoto(_sectInfo.captain_id);
         _txtType.text = Cfg.Ship.GetShipTypeNameByType(shiptype);
         bool isCaptainOwn = Singleton<CaptainInfo>.Instance.CaptainDic.ContainsKey(_sectInfo.captain_id);
-        // The "have" marker is shown when the player does not own this captain, the reverse of
-        // what its name suggests.
-        _objHave.SetActive(!isCaptainOwn);
+        _objHave.SetActive(isCaptainOwn);
         var captainName = Cfg.Captain.GetCaptainName(_sectInfo.captain_id);
         if (_sectInfo.special_tag)
         {

@@ -22,6 +22,9 @@ namespace UnityEngine
             return o;
         }
 
+        /// <summary>A blank clip; it lasts a second, as a clip has some length.</summary>
+        static AnimationClip BlankClip(string name) => new AnimationClip { name = name, length = 1f };
+
         static int s_depth;
         /// <summary>A script on a placeholder gets its serialized fields as the unshipped scene or prefab would have them: text, lists and
         /// serializable values not null, and references to objects pointing at blank placeholder children named after the field.</summary>
@@ -31,9 +34,12 @@ namespace UnityEngine
             s_depth++;
             try
             {
-                // Engine components keep the references the prefab gives them: an animation's (blank) default clip, a scroll view's
-                // Viewport and Viewport/Content.
-                if (c is Animation anim && anim.clip == null) anim.clip = (AnimationClip)Create(typeof(AnimationClip), c.name);
+                // Engine components keep the references the prefab gives them: an animation's (blank) default clip, an animator's
+                // (blank) controller with its clip, a canvas's (blank) camera, a scroll view's Viewport and Viewport/Content.
+                if (c is Animation anim && anim.clip == null) anim.clip = BlankClip(c.name);
+                if (c is Canvas cv && cv.worldCamera == null) cv.worldCamera = (Camera)Create(typeof(Camera), c.name);
+                if (c is Animator anr && anr.runtimeAnimatorController == null)
+                    anr.runtimeAnimatorController = new RuntimeAnimatorController { name = c.name, animationClips = new[] { BlankClip(c.name) } };
                 if (c is UI.ScrollRect sr && sr.content == null) { sr.viewport = (RectTransform)c.transform.Find("Viewport"); sr.content = (RectTransform)sr.viewport.Find("Content"); }
                 for (var t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -209,7 +215,7 @@ namespace UnityEngine
     }
     public class Font : Object { }
     public class AnimationClip : Object { public float length { get; set; } }
-    public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; } = new AnimationClip[0]; }
+    public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; internal set; } = new AnimationClip[0]; }
 
     public struct Bounds
     {

@@ -339,7 +339,7 @@ public static class MissionUtils
     /// <param name="onFinish"></param>
     public static void DoCustomFlow(string str, System.Action onFinish = null)
     {
-        GuideFlowChain customChain = CreateFlowsByString(str);
+        GuideFlowChain customChain = CreateFlowsByString(str, -1, onFinish);
         //自动杀死
         customChain.SetAutoKill(true);
         _customFlowChains.Add(customChain);

@@ -1,0 +1,85 @@
+using System;
+using Xunit;
+
+// Missions: the task bar on the bottom menu opens the mission dialog (getUserMission's main and branch missions, cfg_mission
+// rows); a finished one's reward is claimed (getMissionReward) and the chapter it ends shows, whose button runs the chapter's
+// guide flow to the stages. A mission's go button runs its click flow: a talk (_D_NoviceBoot) and then the dialog it names.
+public class MissionTests
+{
+    static void Has(string output, string text) => Assert.True(output.Contains(text), text + "\n---\n" + output);
+
+    const string Bar = "Loading/pfb_MainMenuBottom/Canvas/Menu/Bars/TaskBar/Root/Mask/Main/Image";
+    const string Principal = "DialogRoot/_D_Mission(Clone)/Main/PrincipalLine/ScrollView_Main/Viewport/Content/ItemMission(Clone)";
+    static readonly string[] OpenAndClaim = { "wait 8", $"show {Bar}/Mid", $"tap {Bar}/Head/Btn_OpenMissionDia", "wait 1", "show DialogRoot/_D_Mission(Clone)/Main",
+        "tap DialogRoot/_D_Mission(Clone)/Btn_Tap/Btn_Tab1", "wait 1", "show DialogRoot/_D_Mission(Clone)/Main", $"tap {Principal}/BtnGet", "wait 2" };
+
+    [Fact]
+    public void MissionsListClaimAndEndTheChapter()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, .. OpenAndClaim, "show DialogRoot/_D_ChapterFinished(Clone)",
+            "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Money", "tap DialogRoot/_D_ChapterFinished(Clone)/Main/Bg/Button", "wait 2",
+            "show DialogRoot/_D_Stages(Clone)/Scroll View", "quit"]);
+        Assert.False(output.Contains("Exception"), output);
+        // the bar shows the first main mission; the dialog opens on the branch tab (a branch reward waits)
+        Has(output, "Text_desc: \"Build the base");
+        Has(output, "Desc: \"Collect metal\"\n            BtnGet");
+        // an unfinished mission offers its go button, not a claim (ItemMission shows one of the two)
+        Has(output, "Desc: \"Clear stage 2 <Color=#00FF66FF>1</Color>/2\"\n            Btn_Forward");
+        Has(output, "Desc: \"Beat the rebels <Color=#00FF66FF>0</Color>/1\"\n            Desc2: \"<Color=#2e8ac7ff>Win the first stage</Color>\"\n            Btn_Forward");
+        Has(output, "ChapterName\n        Text: \"Chapter 1\"");
+        // the claim: 50 gold, and the reply's chapter 3 ends chapter 1
+        Has(output, "Title: \"Chapter 1完成\"");
+        Has(output, "TextGold: \"50\"");
+        // the chapter's guide flow (22|3) opens the stages
+        Has(output, "Text: \"1-1\"");
+    }
+
+    [Fact]
+    public void GoButtonTalksAndOpensTheStages()
+    {
+        const string talk = "DialogRoot/_D_NoviceBoot(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, .. OpenAndClaim, "key escape", "wait 1",
+            "show DialogRoot/_D_Mission(Clone)/Main", $"tap {Principal}/Btn_Forward", "wait 3", $"show {talk}", $"tap {talk}/Btn_Mask", "wait 1",
+            $"show {talk}", $"tap {talk}/Btn_Mask", "wait 1", "show DialogRoot", "quit"]);
+        Assert.False(output.Contains("Exception"), output);
+        // after the claim the list holds chapter 3's mission, whose click is 2|1|2,22|3
+        Has(output, "Desc: \"Grow the fleet\"\n            Btn_Forward");
+        Has(output, "Text_Title: \"Adjutant\"\n    Text_Content: \"Commander, rebels were seen near the base.\"");
+        Has(output, "Text_Content: \"Open the star map and drive them off.\"");
+        var last = output.Substring(output.LastIndexOf("DialogRoot\n", StringComparison.Ordinal));
+        Assert.DoesNotContain("_D_NoviceBoot", last);
+        Has(last, "_D_Stages(Clone)");
+    }
+
+    // DoCustomFlow's step string: steps split on ',', each step's type before '|'; an empty string makes no steps, a
+    // type that is not a number stops the chain, and an unknown type is skipped.
+    [Fact]
+    public void FlowStringMakesItsSteps()
+    {
+        var chain = MissionUtils.CreateFlowsByString("2|1|2,22|3,99|1", 103);
+        Assert.Equal(103, chain.Mid);
+        Assert.Equal(2, chain.GetChildrenCount());
+        Assert.IsType<G_Conversation>(chain.GetChild(0));
+        Assert.Equal(22, ((GuideFlow)chain.GetChild(1)).GuideType);
+        Assert.Equal(0, MissionUtils.CreateFlowsByString("").GetChildrenCount());
+        Assert.Throws<FormatException>(() => MissionUtils.CreateFlowsByString("go|3"));
+    }
+
+    // A mission's progress: finished missions sort first, then main before branch, then show_seq; the branch tab groups
+    // a finished one under "done" (index 0) and an open base mission under index 1.
+    [Fact]
+    public void MissionProgressOrdersAndGroups()
+    {
+        Cfg.Mission.Init(new System.Collections.Generic.Dictionary<int, cfg_mission>
+        {
+            [1] = new cfg_mission { tid = 1, if_main_mission = 1, show_seq = 2 },
+            [2] = new cfg_mission { tid = 2, if_main_mission = 0, show_seq = 1 },
+        });
+        var done = new P_Mission { tid = 2, finished = 1 };
+        var open = new P_Mission { tid = 1, finished = 0, do_number = 1 };
+        Assert.True(MissionInfo.ComparePriority(done, open) < 0);
+        Assert.True(MissionInfo.ComparePriority(open, new P_Mission { tid = 2 }) < 0);
+        Assert.Equal(0, done.GetIndex());
+        Assert.Equal(1, open.GetIndex());
+    }
+}

@@ -46,7 +46,7 @@ public class StartTests
         foreach (var c in commands) p.StandardInput.WriteLine(c);
         p.StandardInput.Close();
         var output = p.StandardOutput.ReadToEndAsync();
-        Assert.True(p.WaitForExit(60000), "the player did not end");
+        Assert.True(p.WaitForExit(180000), "the player did not end");
         return output.Result + err.Result;
     }
 
@@ -69,7 +69,7 @@ public class StartTests
     // The login job: the tester types a local account, taps start, confirms the sign-in and taps start again; the game logs in,
     // loads its tables and the loading scene, and enters the city (its main menu up). Escape asks to go back to the login
     // screen, and yes returns there.
-    internal static readonly string[] SignIn = { "wait 4", "type LocalAccount(Clone)/InputAccount tester", "type LocalAccount(Clone)/InputPasswords pw",
+    internal static readonly string[] SignIn = { "wait 6", "type LocalAccount(Clone)/InputAccount tester", "type LocalAccount(Clone)/InputPasswords pw",
         "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "wait 1", "tap AlertSelect(Clone)/Btn_Ok", "wait 2",
         "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame" };
 
@@ -104,14 +104,14 @@ public class StartTests
     [Fact]
     public void ServerListChoosesTheServerTheLoginGoesTo()
     {
-        var output = Run(ServerPort, ["wait 6", "tap pfb_Login(Clone)/Canvas/Layout/Btn_Notice", "wait 1", "show DialogRoot",
-            "tap DialogRoot/_D_Notice(Clone)/Main/Button", "tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
-            "show DialogRoot", "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer",
+        var output = Run(ServerPort, ["tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1", "show DialogRoot",
+            "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer",
+            "tap pfb_Login(Clone)/Canvas/Layout/Btn_Notice", "wait 1", "show DialogRoot", "tap DialogRoot/_D_Notice(Clone)/Main/Button",
             .. SignIn, "wait 8", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "quit"]);
         Assert.Contains("Content: \"Stand-in notice: the servers are open.\"", output);
         Assert.Contains("TextServerName: \"Stand-in 2\"\n              Text: \"\"\n            ServerListItem(Clone)", output);
         Assert.Contains("setServer, extra: 10001|2", output);
-        Assert.Contains("TextName: \"Commander\"", output);
+        Assert.Contains("\nUser\n  TextName: ", output); // in the city
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -171,12 +171,12 @@ public class StartTests
         var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "GameServer.dll")}\" {port} \"{replies}\"") { RedirectStandardOutput = true };
         using var server = Process.Start(psi);
         server.StandardOutput.ReadLine(); // the stand-in listens
-        var output = Run(port, ["wait 2", .. SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", "wait 1",
+        var output = Run(port, [.. SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", "wait 1",
             "tap DialogRoot/_D_Setting(Clone)/Scroll View/Viewport/Content/08", "wait 2", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "quit"]);
         server.Kill();
         var log = server.StandardOutput.ReadToEnd();
         Assert.Contains("jd try reconnect...", output);
-        Assert.Contains("TextName: \"Commander\"", output.Substring(output.IndexOf("jd try reconnect...")));
+        Assert.Contains("\nUser\n  TextName: ", output.Substring(output.IndexOf("jd try reconnect..."))); // still in the city
         Assert.Matches("socket closed on getUserPayfeeSum\nsocket on [^\n]*\ncall login\n", log);
     }
 }

@@ -19,7 +19,7 @@ public class BattleTests
         Assert.False(output.Contains("Exception"), output);
         Has(output, "Text: \"1-2\"");
         Has(output, "Text_Title: \"1-2 <Color=#FFCC00>(推荐战力:1200)</Color>\"");
-        Has(output, "Text: \"氪晶\"\n                TextCount: \"x30\"");
+        Has(output, "Text: \"氪晶\"\n              TextCount: \"x30\"");
         // the report's two ships stand in the battle scene
         Has(output, "PFB_ship_ship_1(Clone)");
         Has(output, "PFB_ship_ship_2(Clone)");
@@ -42,7 +42,9 @@ public class BattleTests
         var round = report.group_round_infos[0];
         Assert.Equal(1, round.group_win);
         var shot = round.round_detail[1].fire[0];
-        Assert.Equal(report.GetShipByUuid(20001).hp_before, shot[5]);
+        var target = report.GetShipByUuid(shot[4]);
+        Assert.Equal(2, target.Side);
+        Assert.Equal(target.hp_before - shot[5], target.hp);
         Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => report.GetShipByUuid(3));
     }
 }

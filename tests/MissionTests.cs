@@ -17,7 +17,7 @@ public class MissionTests
     public void MissionsListClaimAndEndTheChapter()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, .. OpenAndClaim, "show DialogRoot/_D_ChapterFinished(Clone)",
-            "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Money", "tap DialogRoot/_D_ChapterFinished(Clone)/Main/Bg/Button", "wait 2",
+            "tap DialogRoot/_D_ChapterFinished(Clone)/Main/Bg/Button", "wait 2",
             "show DialogRoot/_D_Stages(Clone)/Scroll View", "quit"]);
         Assert.False(output.Contains("Exception"), output);
         // the bar shows the first main mission; the dialog opens on the branch tab (a branch reward waits)
@@ -27,9 +27,9 @@ public class MissionTests
         Has(output, "Desc: \"Clear stage 2 <Color=#00FF66FF>1</Color>/2\"\n            Btn_Forward");
         Has(output, "Desc: \"Beat the rebels <Color=#00FF66FF>0</Color>/1\"\n            Desc2: \"<Color=#2e8ac7ff>Win the first stage</Color>\"\n            Btn_Forward");
         Has(output, "ChapterName\n        Text: \"Chapter 1\"");
-        // the claim: 50 gold, and the reply's chapter 3 ends chapter 1
+        // the claim: 50 gold (item 10), and the reply's chapter 3 ends chapter 1
         Has(output, "Title: \"Chapter 1完成\"");
-        Has(output, "TextGold: \"50\"");
+        Has(output, "__BtnRecharge: \"550\""); // the player's 500 gold and the reward's 50
         // the chapter's guide flow (22|3) opens the stages
         Has(output, "Text: \"1-1\"");
     }
@@ -44,7 +44,7 @@ public class MissionTests
         Assert.False(output.Contains("Exception"), output);
         // after the claim the list holds chapter 3's mission, whose click is 2|1|2,22|3
         Has(output, "Desc: \"Grow the fleet\"\n            Btn_Forward");
-        Has(output, "Text_Title: \"Adjutant\"\n    Text_Content: \"Commander, rebels were seen near the base.\"");
+        Has(output, "Text_Title: \"Adjutant\"\n  Text_Content: \"Commander, rebels were seen near the base.\"");
         Has(output, "Text_Content: \"Open the star map and drive them off.\"");
         var last = output.Substring(output.LastIndexOf("DialogRoot\n", StringComparison.Ordinal));
         Assert.DoesNotContain("_D_NoviceBoot", last);

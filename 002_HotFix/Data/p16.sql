@@ -435,7 +435,6 @@ INSERT INTO cfg_lv_captain_train VALUES (1, 100, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (2, 200, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (3, 400, '', '', '', '');
 INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '建造和研究所需的基础资源');
-INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
 INSERT INTO cfg_gift_package VALUES (1001, '资源礼包', '合金箱和合金', 100, 2, 0, 0, '20001|2,1|1000', '资源礼包', '', 1, 1, '', '', 0, 0, 1, 0, 1, 300, 0);
 INSERT INTO cfg_gift_package VALUES (1002, '氪晶礼包', '300氪晶', 0, 1, 0, 0, '10|300', '氪晶礼包', '', 11, 1, '', '', 0, 0, 1, 20092, 1, 0, 0);
 CREATE TABLE cfg_dialogue (id, title, icon, param, word);
@@ -445,11 +444,8 @@ INSERT INTO cfg_mission_chapter VALUES (1, 'Chapter 1', 'Stages', '', 1, '22|3')
 INSERT INTO cfg_icon_open VALUES (19, 0, 0, 0, 0);
 INSERT INTO cfg_mission VALUES (101, 'Build the base', 'Upgrade the command center', '10|50', 1, '', 0, 0, 1, '', '', 0, 0, 0, 0, 1, 1);
 INSERT INTO cfg_mission VALUES (102, 'Beat the rebels', 'Win the first stage', '10|20', 1, '2|1|2,22|3', 101, 0, 2, '', '', 0, 0, 1, 0, 1, 1);
-INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '22|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
 INSERT INTO cfg_mission VALUES (201, 'Collect metal', '', '10|5', 0, '', 0, 0, 1, '', '', 0, 0, 0, 0, 3, 0);
 INSERT INTO cfg_mission VALUES (202, 'Clear stage 2', '', '10|10', 0, '22|3|2', 0, 0, 2, '', '', 0, 0, 2, 0, 3, 0);
-INSERT INTO cfg_dialogue VALUES (1, 'Adjutant', 0, '', 'Commander, rebels were seen near the base.');
-INSERT INTO cfg_dialogue VALUES (2, '', 0, '', 'Open the star map and drive them off.');
 INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '10|20', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
@@ -521,3 +517,7 @@ INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后�
 INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);
 INSERT INTO cfg_captain_sect VALUES (8, 'Sect 8', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect8');
 INSERT INTO cfg_rebel_dungeon VALUES (32, 'Rebel fortress', '5,6', '9002|1', '', '10|30', 1, 9, '', 0, 9, '');
+INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '2|1|2,22|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
+INSERT INTO cfg_dialogue VALUES (1, 'Adjutant', 2, '', 'Commander, rebels were seen near the base.');
+INSERT INTO cfg_dialogue VALUES (2, '', 2, '', 'Open the star map and drive them off.');
+INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');

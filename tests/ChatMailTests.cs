@@ -86,6 +86,26 @@ public class ChatMailTests
         Assert.Contains("Text_name: \"Pirates\"", report);
     }
 
+    // A chat line's head opens the player's info, whose mail button writes to the player: the cost is asked first; meaningless
+    // (empty) text is refused with the game's alert, a message is sent and its cost paid.
+    [Fact]
+    public void MailIsWrittenToAPlayer()
+    {
+        const string Write = "DialogRoot/_D_Tips_SendMail(Clone)", Yes = "AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, .. OpenChat,
+            $"tap {Talk}/MainWorld/Viewport/Content/ListItemModelOther(Clone)/Img_Head", "wait 1",
+            "tap DialogRoot/_D_CheckPlayerInfo(Clone)/GameObject/Layout/_btnSendMsg", "wait 1", $"show {Write}", $"tap {Write}/Button/Btn_send",
+            "wait 1", "show AlertRoot", $"tap {Yes}", "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
+            $"type {Write}/InputField Good fight today!", $"tap {Write}/Button/Btn_send", "wait 1", $"tap {Yes}", "wait 1",
+            "show HintWithBg(Clone)", "show DialogRoot/_D_CheckPlayerInfo(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_receive: \"<Color=ffffff>-</Color> Orion\"", output);
+        Assert.Contains("本次发送需要消耗氪晶×2，确定发送么？", Shown(output, "AlertRoot"));
+        Assert.Contains("请不要发送无意义的信息", Shown(output, "Alert"));
+        Assert.Contains("HintWithBg(Clone): \"邮件已发送\"", output);
+        Assert.Contains("__BtnRecharge: \"498\"", Shown(output, "_D_CheckPlayerInfo(Clone)"));
+    }
+
     // The rank button shows the universe, galaxy and league lists and the player's own rank; an entry opens the player's info.
     [Fact]
     public void RankListsShowAndAnEntryOpensThePlayer()

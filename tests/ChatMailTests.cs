@@ -111,7 +111,7 @@ public class ChatMailTests
     public void RankListsShowAndAnEntryOpensThePlayer()
     {
         const string Rank = "DialogRoot/_D_Rank(Clone)";
-        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", $"tap {Menu}/Button_Root_Main/Button_Rank", "wait 3",
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Rank", "wait 3",
             $"show {Rank}", $"tap {Rank}/ScrollView_1/Viewport/Content/_UniverseRankListItem(Clone)/Busy", "wait 1",
             "show DialogRoot/_D_CheckPlayerInfo(Clone)/GameObject/Text", "quit"]);
         Assert.DoesNotContain("Exception", output);

@@ -503,8 +503,8 @@ INSERT INTO cfg_captain_sect VALUES (4, 'Sect 4', '', '1,1003,0', '1,1003,0', '1
 INSERT INTO cfg_captain_sect VALUES (5, 'Sect 5', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect5');
 INSERT INTO cfg_captain_sect VALUES (6, 'Sect 6', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect6');
 INSERT INTO cfg_captain_sect VALUES (7, 'Sect 7', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect7');
+INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '0|0|0', 0, 0);
+INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
-INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '0|0|0', 0, 0);
-INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);

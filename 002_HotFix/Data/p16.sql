@@ -265,6 +265,59 @@ INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
 INSERT INTO cfg_talent VALUES (1001, 1, 0, 0, 0, 10, 1, 0);
+-- items and shops
+INSERT INTO cfg_item VALUES (20001, 999, 202, 2, 1, '获得{0}合金', 1000, 2, 0, 0, 1, 'item_20001', '', '', '合金箱', '使用后获得1000合金');
+INSERT INTO cfg_item VALUES (70001, 999, 1, 1, 2, '开启{0}个宝箱', 1, 3, 0, 0, 1, 'item_70001', '', '', '资源宝箱', '使用后获得合金和水晶');
+INSERT INTO cfg_item VALUES (17001, 999, 1, 3, 0, '', 0, 1, 0, 0, 1, 'item_17001', '', '', '基础材料', '用于建造');
+INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
+INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '建造和研究所需的基础资源');
+INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
+INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
+INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '0|0|0', 0, 0);
+INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);
+-- gifts, recharge and VIP
+INSERT INTO cfg_payment VALUES (20071, '30', 300, 300, '月卡', '每天可领取100氪晶', '', '', 4, '4.99', 20071, 0);
+INSERT INTO cfg_payment VALUES (20091, '6', 60, 60, '60氪晶', '', '', '', 1, '0.99', 20091, 0);
+INSERT INTO cfg_payment VALUES (20092, '30', 300, 300, '300氪晶', '', '', '10|30', 2, '4.99', 20092, 0);
+INSERT INTO cfg_payment VALUES (20093, '68', 680, 680, '680氪晶', '', '', '10|80', 3, '9.99', 20093, 0);
+INSERT INTO cfg_payment VALUES (20095, '198', 1980, 1980, '1980氪晶', '', '', '10|300', 4, '29.99', 20095, 0);
+INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', '10|1200', 5, '99.99', 20096, 0);
+INSERT INTO cfg_item VALUES (70072, 0, 1, 0, 0, '', 0, 3, 0, 0, 0, 'item_70072', '', '', '礼包点数', '购买礼包获得的点数');
+INSERT INTO cfg_gift_package VALUES (1001, '资源礼包', '合金箱和合金', 100, 2, 0, 0, '20001|2,1|1000', '资源礼包', '', 1, 1, '', '', 0, 0, 1, 0, 1, 300, 0);
+INSERT INTO cfg_gift_package VALUES (1002, '氪晶礼包', '300氪晶', 0, 1, 0, 0, '10|300', '氪晶礼包', '', 11, 1, '', '', 0, 0, 1, 20092, 1, 0, 0);
+INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);
+INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间减少1分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);
+INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 12);
+-- ships
+INSERT INTO cfg_ship_qua VALUES (1, 1, 0.1, 1, 0.1);
+INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
+INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);
+INSERT INTO cfg_talent VALUES (2001, 1, 300, 60, 0, 6, 1, 0);
+-- research
+INSERT INTO cfg_tech VALUES (1001, 1000, '晶体开采', '6|1', 0, 1, 600, '', 2, '晶体产量提高5%', 5, 'tech_1000', '');
+INSERT INTO cfg_tech VALUES (1002, 1000, '晶体开采', '6|1', 1001, 2, 1200, '', 2, '晶体产量提高10%', 10, 'tech_1000', '');
+INSERT INTO cfg_tech VALUES (2001, 2000, '金属冶炼', '6|1', 0, 1, 600, '1|50000', 2, '金属产量提高5%', 5, 'tech_2000', '');
+INSERT INTO cfg_tech VALUES (12001, 12000, '舰船攻击', '6|10', 0, 1, 3600, '1|1000', 3, '舰船攻击提高2%', 2, 'tech_12000', '');
+INSERT INTO cfg_lv_role VALUES (2, 200, 0, 0, '', '', 1, 24);
+-- chat, mail, rank
+INSERT INTO cfg_talk_limit VALUES (6, 1, 0);
+INSERT INTO cfg_mail VALUES (101, 1, 'Supply crate', 'Your supply crate has arrived.', 'Supply crate', 'Commander, your supply crate is attached.');
+INSERT INTO cfg_mail VALUES (102, 1, 'Welcome', 'Welcome aboard, commander.', 'Welcome', 'Welcome aboard, commander. Good luck out there.');
+INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pirates.', 'Battle report', 'Your fleet fought the pirates.');
+INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
+INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
+-- activities
+INSERT INTO cfg_act VALUES (2054, 20, '司令的任务', '完成任务后由司令领取奖励', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟司令所在区域', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_act_2054 VALUES (1, '联盟成员达到10人', '20001|1', 10);
+-- fleets and captains
+-- base facilities
+INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
+INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
+INSERT INTO cfg_act VALUES (2111, 30, '电磁风暴', '争夺信号流并转化为密钥', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2111 VALUES (1, 1, 10, 2, 0, '', '', '');
 -- city: the buildings of the main base (place 0), levels 1 and 2; their descriptions
 INSERT INTO cfg_lv_building VALUES (1, 6, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 6, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
@@ -299,7 +352,6 @@ INSERT INTO cfg_lv_building VALUES (2, 26, 0, 1000, 1000, 500, 0, 600, 0, '', 1,
 INSERT INTO cfg_lv_building VALUES (1, 28, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 28, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 30, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
-INSERT INTO cfg_lv_building VALUES (2, 30, 0, 100000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 45, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (2, 45, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 50, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
@@ -337,7 +389,6 @@ INSERT INTO cfg_lv_building_desc VALUES (2, 0, '晶体矿场', '晶体矿场', '
 INSERT INTO cfg_lv_building_desc VALUES (3, 0, '能源矿场', '能源矿场', '');
 INSERT INTO cfg_lv_barr VALUES (1, 0, 0, 10, 100, 60, 1, 0);
 INSERT INTO cfg_lv_barr VALUES (2, 0, 0, 10, 200, 60, 1, 0);
-INSERT INTO cfg_lv_store VALUES (2, 10, 200000);
 INSERT INTO cfg_lv_yard_shield VALUES (1, 1000, '100|3600', 10);
 INSERT INTO cfg_lv_yard_shield VALUES (2, 2000, '200|3600', 20);
 INSERT INTO cfg_func_attr VALUES ('free_repair_yard_field_count', '1');
@@ -361,57 +412,6 @@ INSERT INTO cfg_icon_open VALUES (35, 0, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (44, 4, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (13, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (38, 2, 1, 0, 0);
-INSERT INTO cfg_lv_role VALUES (1, 100, 0, 0, '', '', 0, 12);
--- activities
-INSERT INTO cfg_act VALUES (2054, 20, '司令的任务', '完成任务后由司令领取奖励', 0, '', 0, '', 0, '', 0);
-INSERT INTO cfg_act VALUES (2056, 10, '基地迁移', '将基地迁移到联盟司令所在区域', 0, '', 0, '', 0, '', 0);
-INSERT INTO cfg_act VALUES (2058, 5, '每日签到', '每天登录签到领取奖励', 0, '', 0, '', 1, '', 0);
-INSERT INTO cfg_act_2054 VALUES (1, '联盟成员达到10人', '20001|1', 10);
--- ships
-INSERT INTO cfg_ship_qua VALUES (1, 1, 0.1, 1, 0.1);
-INSERT INTO cfg_ship_qua VALUES (2, 1.2, 0.1, 1.2, 0.1);
-INSERT INTO cfg_lv_yard VALUES (1, 10, 1, 1, 10, 2, 1, 1, 1, 1);
-INSERT INTO cfg_talent VALUES (2001, 1, 300, 60, 0, 6, 1, 0);
--- research
-INSERT INTO cfg_tech VALUES (1001, 1000, '晶体开采', '6|1', 0, 1, 600, '', 2, '晶体产量提高5%', 5, 'tech_1000', '');
-INSERT INTO cfg_tech VALUES (1002, 1000, '晶体开采', '6|1', 1001, 2, 1200, '', 2, '晶体产量提高10%', 10, 'tech_1000', '');
-INSERT INTO cfg_tech VALUES (2001, 2000, '金属冶炼', '6|1', 0, 1, 600, '1|50000', 2, '金属产量提高5%', 5, 'tech_2000', '');
-INSERT INTO cfg_tech VALUES (12001, 12000, '舰船攻击', '6|10', 0, 1, 3600, '1|1000', 3, '舰船攻击提高2%', 2, 'tech_12000', '');
-INSERT INTO cfg_lv_role VALUES (2, 200, 0, 0, '', '', 1, 24);
--- items and shops
-INSERT INTO cfg_item VALUES (20001, 999, 202, 2, 1, '获得{0}合金', 1000, 2, 0, 0, 1, 'item_20001', '', '', '合金箱', '使用后获得1000合金');
-INSERT INTO cfg_item VALUES (70001, 999, 1, 1, 2, '开启{0}个宝箱', 1, 3, 0, 0, 1, 'item_70001', '', '', '资源宝箱', '使用后获得合金和水晶');
-INSERT INTO cfg_item VALUES (17001, 999, 1, 3, 0, '', 0, 1, 0, 0, 1, 'item_17001', '', '', '基础材料', '用于建造');
-INSERT INTO cfg_item_use VALUES (70001, '1|1000,2|1000');
--- chat, mail, rank
-INSERT INTO cfg_talk_limit VALUES (6, 1, 0);
-INSERT INTO cfg_mail VALUES (101, 1, 'Supply crate', 'Your supply crate has arrived.', 'Supply crate', 'Commander, your supply crate is attached.');
-INSERT INTO cfg_mail VALUES (102, 1, 'Welcome', 'Welcome aboard, commander.', 'Welcome', 'Welcome aboard, commander. Good luck out there.');
-INSERT INTO cfg_mail VALUES (201, 2, 'Battle report', 'Your fleet fought the pirates.', 'Battle report', 'Your fleet fought the pirates.');
-INSERT INTO cfg_item VALUES (14001, 999, 1, 1, 0, '', 0, 2, 0, 0, 1, '', '', '', 'Interstellar broadcast', 'Sends a message to the whole galaxy.');
-INSERT INTO cfg_talk_limit VALUES (5, 1, 0);
--- fleets and captains
-INSERT INTO cfg_tech VALUES (15001, 15000, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
--- base facilities
-INSERT INTO cfg_lv_store VALUES (1, 10, 100000);
-INSERT INTO cfg_lv_warning_tower VALUES (1, 3, 20);
--- gifts, recharge and VIP
-INSERT INTO cfg_payment VALUES (20071, '30', 300, 300, '月卡', '每天可领取100氪晶', '', '', 4, '4.99', 20071, 0);
-INSERT INTO cfg_payment VALUES (20091, '6', 60, 60, '60氪晶', '', '', '', 1, '0.99', 20091, 0);
-INSERT INTO cfg_payment VALUES (20092, '30', 300, 300, '300氪晶', '', '', '10|30', 2, '4.99', 20092, 0);
-INSERT INTO cfg_payment VALUES (20093, '68', 680, 680, '680氪晶', '', '', '10|80', 3, '9.99', 20093, 0);
-INSERT INTO cfg_payment VALUES (20095, '198', 1980, 1980, '1980氪晶', '', '', '10|300', 4, '29.99', 20095, 0);
-INSERT INTO cfg_payment VALUES (20096, '648', 6480, 6480, '6480氪晶', '', '', '10|1200', 5, '99.99', 20096, 0);
-INSERT INTO cfg_lv_shop VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', 0);
-INSERT INTO cfg_lv_shop VALUES (1, 100, 1, 60, 0, 0, 0, 0, 0, 0, '建造时间减少1分钟', 0);
-INSERT INTO cfg_lv_shop VALUES (2, 500, 2, 300, 0, 1, 0, 0, 0, 0, '建造时间减少5分钟\n可跳过战斗', 0);
-INSERT INTO cfg_act VALUES (2111, 30, '电磁风暴', '争夺信号流并转化为密钥', 0, '', 0, '', 0, '', 0);
-INSERT INTO cfg_act_2111 VALUES (1, 1, 10, 2, 0, '', '', '');
--- city: the top bar's crystal, metal, energy and soldier counts
-INSERT INTO cfg_icon_open VALUES (1, 1, 1, 0, 0);
-INSERT INTO cfg_icon_open VALUES (2, 1, 1, 0, 0);
-INSERT INTO cfg_icon_open VALUES (3, 1, 1, 0, 0);
-INSERT INTO cfg_icon_open VALUES (4, 1, 1, 0, 0);
 INSERT INTO cfg_ship_display VALUES (1, 10, 10, '10101001|0,10301001|1', 14007, 100, 900, 1, 1, 1, 'Basic build', 'Frigate or cruiser', 'FFFFFF', 'A cruiser within {0} builds', '', '', 100);
 INSERT INTO cfg_ship_display VALUES (2, 10, 10, '10201001|1', 14007, 200, 1800, 1, 1, 1, 'Advanced build', 'Cruiser', 'FFCC00', 'A cruiser within {0} builds', '', '', 100);
 INSERT INTO cfg_item VALUES (14007, 999, 1, 1, 0, '', 0, 1, 0, 0, 1, 'item_14007', '', '', '战舰经验', '');
@@ -433,10 +433,6 @@ INSERT INTO cfg_captain_skill VALUES (1, 2002, 1, 'Evasion', 'Dodge +{0}', '300'
 INSERT INTO cfg_lv_captain_train VALUES (1, 100, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (2, 200, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (3, 400, '', '', '', '');
-INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '建造和研究所需的基础资源');
-INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
-INSERT INTO cfg_gift_package VALUES (1001, '资源礼包', '合金箱和合金', 100, 2, 0, 0, '20001|2,1|1000', '资源礼包', '', 1, 1, '', '', 0, 0, 1, 0, 1, 300, 0);
-INSERT INTO cfg_gift_package VALUES (1002, '氪晶礼包', '300氪晶', 0, 1, 0, 0, '10|300', '氪晶礼包', '', 11, 1, '', '', 0, 0, 1, 20092, 1, 0, 0);
 CREATE TABLE cfg_dialogue (id, title, icon, param, word);
 INSERT INTO cfg_mission_chapter VALUES (3, 'Chapter 2', 'Fleet', '', 1, '');
 INSERT INTO cfg_mission_chapter VALUES (1, 'Chapter 1', 'Stages', '', 1, '22|3');
@@ -453,6 +449,14 @@ INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '1
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
 INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0, 2, '', '', '');
+INSERT INTO cfg_lv_building VALUES (2, 30, 0, 100000, 1000, 500, 0, 600, 0, '', 1, '');
+INSERT INTO cfg_lv_store VALUES (2, 10, 200000);
+INSERT INTO cfg_tech VALUES (15001, 15000, 'Auto Repair', '6|1', 0, 1, 0, '', 1, '', 0, '', 0);
+-- city: the top bar's crystal, metal, energy and soldier counts
+INSERT INTO cfg_icon_open VALUES (1, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (2, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (3, 1, 1, 0, 0);
+INSERT INTO cfg_icon_open VALUES (4, 1, 1, 0, 0);
 INSERT INTO cfg_item VALUES (30009, 999, 1, 1, 0, '', 0, 4, 0, 0, 1, 'item_30009', '', '', '特殊蓝图', '');
 INSERT INTO cfg_captain VALUES (2, 1, 'Adjutant', 'The adjutant', 0, '10|20', '2001,1|5', 0, 31003, 'head_2', 'head_2', 'stand_2', 0, '', 0, 0, '', 0);
 INSERT INTO cfg_ship_dock VALUES (1, 0, 2, 1);
@@ -478,8 +482,6 @@ INSERT INTO cfg_captain VALUES (1002, 2, 'Vega', 'A frigate captain', 10, '10|20
 INSERT INTO cfg_team_chip VALUES (301, 1, 0, '', '', '', '', '', '', '', 2, 15, '', 0, 0, 1, 0, 'Alpha-Core', 0);
 INSERT INTO cfg_team_chip VALUES (302, 1, 0, '', '', '', '', '', '', '', 3, 15, '', 0, 0, 2, 0, 'Beta-Core', 0);
 INSERT INTO cfg_team_chip_attribute VALUES (1, 1, 1, 2, 'Cannon', 'Cannon +{0}', '100', 0);
-INSERT INTO cfg_item VALUES (2, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_2', '', '', '水晶', '');
-INSERT INTO cfg_item VALUES (70072, 0, 1, 0, 0, '', 0, 3, 0, 0, 0, 'item_70072', '', '', '礼包点数', '购买礼包获得的点数');
 INSERT INTO cfg_item VALUES (13008, 1, 5, 1, 0, '', 0, 3, 0, 0, 0, '', '', '', 'Silver crown', 'A silver head frame.');
 INSERT INTO cfg_item VALUES (13007, 1, 5, 1, 0, '', 0, 4, 0, 0, 0, '', '', '', 'Golden crown', 'A golden head frame.');
 -- league
@@ -503,8 +505,6 @@ INSERT INTO cfg_captain_sect VALUES (4, 'Sect 4', '', '1,1003,0', '1,1003,0', '1
 INSERT INTO cfg_captain_sect VALUES (5, 'Sect 5', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect5');
 INSERT INTO cfg_captain_sect VALUES (6, 'Sect 6', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect6');
 INSERT INTO cfg_captain_sect VALUES (7, 'Sect 7', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect7');
-INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '0|0|0', 0, 0);
-INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');

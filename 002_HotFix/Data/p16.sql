@@ -521,3 +521,6 @@ INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '2|1|2,22
 INSERT INTO cfg_dialogue VALUES (1, 'Adjutant', 2, '', 'Commander, rebels were seen near the base.');
 INSERT INTO cfg_dialogue VALUES (2, '', 2, '', 'Open the star map and drive them off.');
 INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
+-- world
+INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
+INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');

@@ -434,9 +434,6 @@ INSERT INTO cfg_lv_captain_train VALUES (1, 100, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (2, 200, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (3, 400, '', '', '', '');
 INSERT INTO cfg_item VALUES (1, 0, 1, 0, 0, '', 0, 1, 0, 0, 0, 'item_1', '', '', '合金', '建造和研究所需的基础资源');
-INSERT INTO cfg_item VALUES (10, 0, 1, 0, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
-INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '', 0, 0);
-INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '', 0, 0);
 INSERT INTO cfg_gift_package VALUES (1001, '资源礼包', '合金箱和合金', 100, 2, 0, 0, '20001|2,1|1000', '资源礼包', '', 1, 1, '', '', 0, 0, 1, 0, 1, 300, 0);
 INSERT INTO cfg_gift_package VALUES (1002, '氪晶礼包', '300氪晶', 0, 1, 0, 0, '10|300', '氪晶礼包', '', 11, 1, '', '', 0, 0, 1, 20092, 1, 0, 0);
 CREATE TABLE cfg_dialogue (id, title, icon, param, word);
@@ -446,11 +443,8 @@ INSERT INTO cfg_mission_chapter VALUES (1, 'Chapter 1', 'Stages', '', 1, '22|3')
 INSERT INTO cfg_icon_open VALUES (19, 0, 0, 0, 0);
 INSERT INTO cfg_mission VALUES (101, 'Build the base', 'Upgrade the command center', '10|50', 1, '', 0, 0, 1, '', '', 0, 0, 0, 0, 1, 1);
 INSERT INTO cfg_mission VALUES (102, 'Beat the rebels', 'Win the first stage', '10|20', 1, '2|1|2,22|3', 101, 0, 2, '', '', 0, 0, 1, 0, 1, 1);
-INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '22|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
 INSERT INTO cfg_mission VALUES (201, 'Collect metal', '', '10|5', 0, '', 0, 0, 1, '', '', 0, 0, 0, 0, 3, 0);
 INSERT INTO cfg_mission VALUES (202, 'Clear stage 2', '', '10|10', 0, '22|3|2', 0, 0, 2, '', '', 0, 0, 2, 0, 3, 0);
-INSERT INTO cfg_dialogue VALUES (1, 'Adjutant', 0, '', 'Commander, rebels were seen near the base.');
-INSERT INTO cfg_dialogue VALUES (2, '', 0, '', 'Open the star map and drive them off.');
 INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '10|20', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
@@ -509,3 +503,28 @@ INSERT INTO cfg_autonomous_fleet_intellect VALUES ('Strike drones', 'combat1', 1
 INSERT INTO cfg_autonomous_fleet_intellect VALUES ('Shield drones', 'combat2', 2, 'Aegis', 'Mk.I', 1, 0, 0, 0);
 INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Damage +5%', 100, 1, 1, 'Damage +8%', '', '');
 INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Shield +5%', 100, 2, 1, 'Shield +8%', '', '');
+-- city: general speed-up items (1 minute, 1 hour) and their gold prices (the speed-up dialog prices the time left by them)
+INSERT INTO cfg_item VALUES (13100, 999, 300, 1, 1, '', 60, 2, 0, 0, 1, 'item_13100', '', '', '1分钟加速', '减少1分钟建造或生产时间');
+INSERT INTO cfg_item VALUES (13112, 999, 300, 2, 1, '', 3600, 3, 0, 0, 1, 'item_13112', '', '', '1小时加速', '减少1小时建造或生产时间');
+INSERT INTO cfg_item_price VALUES (13100, 1);
+INSERT INTO cfg_item_price VALUES (13112, 60);
+-- city: the resource fields' output per hour (levels 1, 2)
+INSERT INTO cfg_lv_res VALUES (1, 1, 500);
+INSERT INTO cfg_lv_res VALUES (1, 2, 800);
+INSERT INTO cfg_lv_res VALUES (2, 1, 400);
+INSERT INTO cfg_lv_res VALUES (2, 2, 700);
+INSERT INTO cfg_lv_res VALUES (3, 1, 200);
+INSERT INTO cfg_lv_res VALUES (3, 2, 300);
+-- city: the free metal field 102 opens from commander level 1
+INSERT INTO cfg_building_unlock VALUES (102, '', '', '1|1', '');
+INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '0|0|0', 0, 0);
+INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);
+INSERT INTO cfg_captain_sect VALUES (8, 'Sect 8', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect8');
+INSERT INTO cfg_rebel_dungeon VALUES (32, 'Rebel fortress', '5,6', '9002|1', '', '10|30', 1, 9, '', 0, 9, '');
+INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '2|1|2,22|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
+INSERT INTO cfg_dialogue VALUES (1, 'Adjutant', 2, '', 'Commander, rebels were seen near the base.');
+INSERT INTO cfg_dialogue VALUES (2, '', 2, '', 'Open the star map and drive them off.');
+INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
+-- world
+INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
+INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');

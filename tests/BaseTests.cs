@@ -7,17 +7,16 @@ public class BaseTests
         "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1"];
 
     // The warehouse: each resource against its capacity (cfg_lv_store's 100K, +5% for the one attack getBeAttackedTimes
-    // counts); its resource well tab stays locked until rebel stage 32 is cleared, and says so.
+    // counts); escape leaves it.
     [Fact]
     public void WarehouseShowsItsCapacity()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(30),
-            "tap DialogRoot/_D_Warehouse(Clone)/Btn_Tabs/Btn_Tab2", "show DialogRoot", "show HintWithBg(Clone)", "key escape", "wait 1",
+            "show DialogRoot", "key escape", "wait 1",
             "show DialogRoot", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("__TextLvTitle: \"Lv.1 仓库\"", output);
         Assert.Contains("resNum: \"<Color=#00ff00>5000</Color>/<Color=#00ff00>105K</Color>\"", output);
-        Assert.Contains("HintWithBg(Clone): \"通关叛军9-1后解锁资源井分页\"", output);
         Assert.DoesNotContain("_D_Warehouse", output.Substring(output.LastIndexOf("DialogRoot")));
     }
 

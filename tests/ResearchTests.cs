@@ -65,7 +65,7 @@ public class ResearchTests
     // The tech center from its building: the unlocked techs with the player's steps; the robot is enabled (openTalent),
     // a tech is researched (produceTech) and its queue shows it; the robot speeds it up for 3 of its energy points
     // (techTalentAcc) and the harvest finishes the level (gainTech); charging the robot costs 100 gold (chargeTalent);
-    // in the tree a locked tech's tip gives the center level it needs; escape leaves.
+    // in the tree a tech whose center level is not reached is locked, and a tech's tip shows its level; escape leaves.
     [Fact]
     public void TechCenterResearchesATech()
     {
@@ -83,7 +83,7 @@ public class ResearchTests
             $"tap {Center}/Tab_2/Banner/ButtonPower/ButtonPower",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
             $"show {Center}/Tab_2/Banner/Inf_01", $"show {Center}/__BtnRecharge",
-            $"tap {Center}/Btn_Tab3",
+            $"tap {Center}/Btn_Tab3", $"show {Center}/Tab_3/Main",
             $"tap {Center}/Tab_3/Main/Viewport/ContentAll/Content/_TechTreeItem(Clone)", "wait 1",
             $"show {Center}/Tab_3/Tips", "key escape", "wait 1", "show DialogRoot", "quit"]);
         Assert.DoesNotContain("Exception", output);
@@ -95,7 +95,8 @@ public class ResearchTests
         Assert.Contains("TextName: \"Lv.2晶体开采(2/2)\"", output);
         Assert.Contains("TextPower: \"能量点数:20/50\"", output);
         Assert.Contains("__BtnRecharge: \"400\"", output);
-        Assert.Contains("解锁条件：主基地研究中心 Lv.10", output);
+        Assert.Contains("Text: \"舰船攻击\"\n          Lv: \"Lv.1\"\n          Lock", output); // its center level (10) not reached
+        Assert.Contains("TextName: \"Lv.2 晶体开采\"", output.Substring(output.LastIndexOf("Tips")));
         Assert.DoesNotContain("_D_TechCenter", output.Substring(output.LastIndexOf("DialogRoot")));
     }
 

@@ -73,8 +73,7 @@ public partial class ObjectGroup : MonoBehaviour
             return result as GameObject;
         }
 
-        // On a cache miss the group's own hierarchy is searched (from the topmost ancestor, another
-        // dialog's object of the same name answered: its close button closed the other dialog).
+        // On a cache miss the group's own hierarchy is searched.
         var go = SeekChildWithName(gameObject, objName);
         if (go != null)
         {

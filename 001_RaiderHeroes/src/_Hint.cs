@@ -54,7 +54,7 @@ public partial class _Hint : MonoBehaviour
 
                 // Extends the rise by how much taller the hint text is than the background, so
                 // tall text still clears the bottom layer.
-                SetTime(Time).SetDistance(Distance + GetComponent<ActBottomLayer>().txtHint.preferredHeight - _back.rectTransform.sizeDelta.y);
+                SetTime(Time).SetDistance(Distance + GameObject.FindObjectOfType<ActBottomLayer>().txtHint.preferredHeight - _back.rectTransform.sizeDelta.y);
 
                 // Stops all running coroutines on this hint, including an earlier show, before
                 // fading out.

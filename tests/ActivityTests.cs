@@ -68,4 +68,87 @@ public class ActivityTests
         act.InitInfo(new P_ActivityInfo { aid = 2054, avalue = new Dictionary<string, object> { ["do_number"] = 10, ["get_reward"] = claimed, ["tid"] = 1, ["finished"] = finished } });
         Assert.Equal(canClaim, act.CanGetAward());
     }
+    // 2115's board: nine cards, the drawn one (pos 2) face up from the activity's pool. A face-down card sends
+    // drawAct2115Pool with its place, turns up the reply's new pool entry and the ticket is spent.
+    [Fact]
+    public void Act2115_DrawTurnsACardAndSpendsTheTicket()
+    {
+        var page = $"{Calendar}/Main/_Activity_2115_01(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line2/Viewport/Content/2115", $"show {page}",
+            $"tap {page}/IconMid/Scroll View/Viewport/Content/_Act2115DrawItem(Clone)/Free", "wait 2", $"show {page}", "quit"]);
+        var drawn = output.LastIndexOf("_Activity_2115_01(Clone)");
+        Assert.True(drawn > 0, output);
+        Assert.Matches(@"Content\s+_Act2115DrawItem\(Clone\)\s+Free\s+_Act2115DrawItem\(Clone\)\s+Busy\s+Img_icon\s+qua\s+Text_num: ""1""", output.Substring(0, drawn));
+        Assert.Matches(@"Content\s+_Act2115DrawItem\(Clone\)\s+Busy\s+Img_icon\s+qua\s+Text_num: ""2""", output.Substring(drawn)); // pool entry 1, 20001|2
+        Assert.Matches(@"ImageIcon\s+Button\s+Text: ""0""", output.Substring(drawn));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // 2113's gift: buying before a gift is chosen shows the game's tip; with each shelf filled the buy asks to confirm
+    // the gift's price, sends createAct2113PayOrder and hands the order to the platform, whose purchase is never paid.
+    [Fact]
+    public void Act2113_BuyNeedsEveryShelfAndGoesToThePlatformsPayment()
+    {
+        var page = $"{Calendar}/Main/_Activity_2113_01(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line2/Viewport/Content/2113", $"tap {page}/ButtonBuy", "show HintWithBg(Clone)",
+            $"tap {page}/01/CommodityList/01/ButtonSelect", $"tap {page}/02/CommodityList/02/ButtonSelect",
+            $"tap {page}/03/CommodityList/01/ButtonSelect", $"tap {page}/03/CommodityList/03/ButtonSelect", $"show {page}/ButtonBuy",
+            $"tap {page}/ButtonBuy", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", "show AlertSelect(Clone)", "quit"]);
+        Assert.Contains("HintWithBg(Clone): \"礼物货柜须选购1件商品\"", output);
+        Assert.Contains("Text: \"确定以￥6价格购买礼包组合?\"", output);
+        Assert.Contains("Text: \"Purchase?\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // A ranking (2021): its users in rank order; its reward panel lets the player take the tier of their own rank
+    // (getActRankReward), and a tier not reached stays closed.
+    [Fact]
+    public void ActivityRank_ListsTheRankingAndTakesTheOwnTiersReward()
+    {
+        var page = $"{Calendar}/Main/_Activity_Rank_01(Clone)";
+        var tiers = $"{page}/MainView/_Activity_Rank_01_Inf(Clone)/Scrollview";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line1/Viewport/Content/2021", $"tap {page}/Btn_reward", $"show {page}",
+            $"tap {tiers}/Viewport/Content/_ActRankRewards(Clone)/Btn_get", "wait 1", $"show {tiers}", "quit"]);
+        var taken = output.LastIndexOf("Scrollview");
+        Assert.True(taken > 0, output);
+        Assert.Matches(@"Text_name: ""Commander""\s+Text_count: ""42""\s+Text_reward: ""1""", output);
+        Assert.Contains("Text_title: \"建设排行\"", output);
+        Assert.Contains("Text: \"领取\"", output.Substring(0, taken));
+        Assert.Matches(@"Text_rank: ""第1名""\s+Text_reward: ""合金箱x5""\s+Text_desc: ""[^""]*""\s+Btn_get\s+Text: ""已领取""", output.Substring(taken));
+        Assert.Matches(@"Text_rank: ""第2-10名""\s+Text_reward: ""合金箱x2""\s+Text_desc: ""[^""]*""\s+Btn_get\s+Text: ""未达成""", output.Substring(taken));
+        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("AlertError", output);
+    }
+
+    // A ranking's tier is the one whose rank range holds the rank; 0 outside every tier.
+    [Theory]
+    [InlineData(1, 1)]
+    [InlineData(2, 2)]
+    [InlineData(10, 2)]
+    [InlineData(11, 0)]
+    public void ActivityRank_TierHoldsTheRank(int rank, int tier)
+    {
+        var act = new ActInfo_ActivityRank();
+        act._rewardData = [new P_RewardData { id = 1, min_rank = 1, max_rank = 1 }, new P_RewardData { id = 2, min_rank = 2, max_rank = 10 }];
+        Assert.Equal(tier, act.GetRankLv(rank));
+    }
+
+    // 2115's drawn card is the pool entry the reply adds; when the reply empties the board, the first entry not yet
+    // drawn; any other reply is refused.
+    [Fact]
+    public void Act2115_TheDrawnEntryIsTheOneTheReplyAdds()
+    {
+        var data = new DataActivity2115();
+        data.Init([], [], new Dictionary<int, cfg_act_2115_pool> { [1] = new() { id = 1 }, [2] = new() { id = 2 }, [3] = new() { id = 3 } });
+        List<P_2115PoolItem> before = [new() { id = 2, pos = 2 }];
+        Assert.Equal(1, data.GetNewPoolId(before, [new() { id = 2, pos = 2 }, new() { id = 1, pos = 1 }]));
+        Assert.Equal(1, data.GetNewPoolId(before, []));
+        Assert.Throws<System.Exception>(() => data.GetNewPoolId(before, [new() { id = 3, pos = 1 }]));
+    }
 }

@@ -527,3 +527,13 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
+-- activities: 2115's draw (its ticket 72009 and its pool)
+INSERT INTO cfg_act VALUES (2115, 25, '金蛋乱斗', '砸开金蛋获得奖励', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_item VALUES (72009, 999, 1, 9, 0, '', 0, 3, 0, 0, 1, 'item_72009', '', '', '金蛋锤', '用于砸开金蛋');
+INSERT INTO cfg_act_2115_pool VALUES (1, '20001|2', 0);
+INSERT INTO cfg_act_2115_pool VALUES (2, '70001|1', 0);
+INSERT INTO cfg_act_2115_pool VALUES (3, '17001|5', 1);
+-- activities: 2113's gift shelves
+INSERT INTO cfg_act VALUES (2113, 24, '双11礼包', '自选礼包组合', 0, '', 0, '', 1, '', 0);
+-- activities: a ranking (2021, building)
+INSERT INTO cfg_act VALUES (2021, 15, '建设排行', '活动期间建设次数越多排名越高', 0, '', 0, '', 0, '', 0);

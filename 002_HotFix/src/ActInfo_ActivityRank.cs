@@ -51,7 +51,7 @@ public class ActInfo_ActivityRank : ActivityInfo
         Rpc.SendWithTouchBlocking<P_ActCommonReward>("getActRankReward", Json.ToJsonString(new object[] { _aid, id }),
             data =>
             {
-                Uinfo.Instance.AddItem(GlobalUtils.ToItemStr3(data.get_items));
+                Uinfo.Instance.AddItem(data.get_items, true);
                 MessageManager.ShowRewards(data.get_items);
                 ac?.Invoke();
             });

@@ -104,6 +104,27 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // 2118's firecrackers: lighting one without a firecracker shows the game's alert; making one sends act2118MakeFirecracker
+    // and spends the three materials, lighting it sends act2118FireFirecracker and the reply's points fill the slider.
+    [Fact]
+    public void Act2118_MakesAFirecrackerAndLightsIt()
+    {
+        var page = $"{Calendar}/Main/_Activity_2118_01(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line2/Viewport/Content/2118", $"tap {page}/Min_01/FireCrackers/Ani/baozu", "show Alert",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {page}/Min_01/Btn_makeFire", "wait 1", $"show {page}",
+            $"tap {page}/Min_01/FireCrackers/Ani/baozu", "wait 1", $"show {page}", "quit"]);
+        var lit = output.LastIndexOf("_Activity_2118_01(Clone)");
+        Assert.True(lit > 0, output);
+        Assert.Contains("Text: \"<color=#00FF33FF>爆竹</color>不足1\"", output);
+        Assert.Matches(@"Text_fireNum: ""当前拥有爆竹：1""\s+Icon1\s+Text: ""拥有:0""", output.Substring(0, lit));
+        Assert.Contains("TextValue: \"20/100\"", output.Substring(0, lit));
+        Assert.Contains("Text_fireNum: \"当前拥有爆竹：0\"", output.Substring(lit));
+        Assert.Contains("TextValue: \"40/100\"", output.Substring(lit));
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // A ranking (2021): its users in rank order; its reward panel lets the player take the tier of their own rank
     // (getActRankReward), and a tier not reached stays closed.
     [Fact]

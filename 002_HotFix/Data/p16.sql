@@ -537,3 +537,11 @@ INSERT INTO cfg_act_2115_pool VALUES (3, '17001|5', 1);
 INSERT INTO cfg_act VALUES (2113, 24, '双11礼包', '自选礼包组合', 0, '', 0, '', 1, '', 0);
 -- activities: a ranking (2021, building)
 INSERT INTO cfg_act VALUES (2021, 15, '建设排行', '活动期间建设次数越多排名越高', 0, '', 0, '', 0, '', 0);
+-- activities: 2118's firecrackers (the three materials, the firecracker, the super rewards' points)
+INSERT INTO cfg_act VALUES (2118, 22, '新春爆竹', '合成爆竹并燃放获得奖励', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_item VALUES (80101, 999, 1, 101, 0, '', 0, 2, 0, 0, 1, 'item_80101', '', '', '红纸', '合成爆竹的材料');
+INSERT INTO cfg_item VALUES (80102, 999, 1, 102, 0, '', 0, 2, 0, 0, 1, 'item_80102', '', '', '火药', '合成爆竹的材料');
+INSERT INTO cfg_item VALUES (80103, 999, 1, 103, 0, '', 0, 2, 0, 0, 1, 'item_80103', '', '', '引线', '合成爆竹的材料');
+INSERT INTO cfg_item VALUES (80104, 999, 1, 104, 0, '', 0, 3, 0, 0, 1, 'item_80104', '', '', '爆竹', '燃放获得奖励和烟花积分');
+INSERT INTO cfg_act_2118_super_reward VALUES (1, 100, '20001|5', 1);
+INSERT INTO cfg_act_2118_super_reward VALUES (2, 300, '20001|10', 1);

@@ -53,7 +53,7 @@ static class Player
             {
                 switch (parts[0])
                 {
-                    case "tap": Tap(Find(path)); break;
+                    case "tap": var pressed = Press(Find(path)); Frame(ref next, clock); Release(pressed); break; // a finger stays down for a frame
                     case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
                     case "key": Input.PressKey(parts[1]); break;
                     case "show": Show(path.Length > 0 ? Find(path).transform : null); break;
@@ -139,10 +139,15 @@ static class Player
         catch (ArgumentException) { return false; }
     }
 
-    static void Tap(GameObject go)
+    static GameObject Press(GameObject go)
+    {
+        ExecuteEvents.ExecuteHierarchy(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+        return go;
+    }
+
+    static void Release(GameObject go)
     {
         var data = new PointerEventData(EventSystem.current);
-        ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
         go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver); // a model in the scene: the engine's mouse messages

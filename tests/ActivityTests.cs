@@ -125,6 +125,27 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // 2110's boss hunt: the bosses found, the player's own first; refreshing one's level asks with the free refreshes left,
+    // sends refreshAct2110BossLv and the reply's boss takes its place. With no prism core the core panel offers none to open.
+    [Fact]
+    public void Act2110_RefreshesAFoundBossesLevel()
+    {
+        var page = $"{Calendar}/Main/_Activity_2110_01(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line1/Viewport/Content/2110", $"show {page}",
+            $"tap {page}/Main_01/Mid_02/Scroll View/Viewport/Content/_2110SearchBossItem(Clone)/ButtonRefresh", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {page}/Main_01/Mid_02",
+            $"tap {page}/Main_01/ButtonCore", $"show {page}/Main_Tips02", "quit"]);
+        var refreshed = output.LastIndexOf("Mid_02\n");
+        Assert.True(refreshed > 0, output);
+        Assert.Matches(@"TextName: ""Lv.5 Prism Dreadnought""\s+TextFinder: ""Commander""[\s\S]*?TextName: ""Lv.6 Prism Dreadnought""\s+TextFinder: ""Orion""", output.Substring(0, refreshed));
+        Assert.Contains("Text: \"还剩5次免费刷新，是否刷新Boss等级？\"", output);
+        Assert.Matches(@"TextName: ""Lv.6 Prism Dreadnought""\s+TextFinder: ""Commander""[\s\S]*?Text_solider: ""12K/12K""", output.Substring(refreshed));
+        Assert.Contains("Text: \"还可开启0个棱镜核心\"", output.Substring(refreshed));
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // A ranking (2021): its users in rank order; its reward panel lets the player take the tier of their own rank
     // (getActRankReward), and a tier not reached stays closed.
     [Fact]

@@ -545,3 +545,8 @@ INSERT INTO cfg_item VALUES (80103, 999, 1, 103, 0, '', 0, 2, 0, 0, 1, 'item_801
 INSERT INTO cfg_item VALUES (80104, 999, 1, 104, 0, '', 0, 3, 0, 0, 1, 'item_80104', '', '', '爆竹', '燃放获得奖励和烟花积分');
 INSERT INTO cfg_act_2118_super_reward VALUES (1, 100, '20001|5', 1);
 INSERT INTO cfg_act_2118_super_reward VALUES (2, 300, '20001|10', 1);
+-- activities: 2110's boss hunt (two boss levels of one world monster)
+INSERT INTO cfg_act VALUES (2110, 21, '棱镜猎杀', '追踪游荡的Boss并讨伐', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_monst VALUES (9001, 'Prism Dreadnought', 1, 0, 4, 5, 0, 0, 0, '', '');
+INSERT INTO cfg_act_2110_boss VALUES (1, 5, 3600, '', '9001', 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO cfg_act_2110_boss VALUES (2, 6, 3600, '', '9001', 0, 0, 0, 0, 0, 0, 0, 0);

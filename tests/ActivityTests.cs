@@ -44,6 +44,26 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The season: the quick buttons' season button shows while the season info says so; its dialog tells the next season's
+    // times (getNextSeasonInfo), joining sends applyToJoinSeason and the tab says the player is in; the wandering planet's
+    // rank button lists the season's rewards by rank (getSeasonEndReward).
+    [Fact]
+    public void SeasonTellsTheNextSeasonJoinsItAndListsItsRewards()
+    {
+        const string season = "DialogRoot/_D_SW_Season(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
+            $"tap {season}/Btn_Tap/Btn_Tab1", $"show {season}/Main3", $"tap {season}/Main3/BtnJoin", "wait 1", $"show {season}/Main3",
+            $"tap {season}/Btn_Tap/Btn_Tab2", $"tap {season}/Main1/BtnRank", "wait 1", "show DialogRoot/_D_SW_SeasonAward(Clone)/Main", "quit"]);
+        var joined = output.LastIndexOf("Main3");
+        Assert.True(joined > 0, output);
+        Assert.Contains("开始时间：11月23日 00:40", output);
+        Assert.Contains("BtnJoin", output.Substring(0, joined));
+        Assert.Contains("JoinedTip: \"报名成功\"", output.Substring(joined));
+        Assert.Matches(@"index: ""1""\s+member: ""50""\s+commander1: ""100""[\s\S]*index: ""2-3""\s+member: ""20""", output.Substring(joined));
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // Both ends of an activity's time are in it; it has ended only after its end.
     [Theory]
     [InlineData(99, false, false)]

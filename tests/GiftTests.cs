@@ -17,7 +17,7 @@ public class GiftTests
     [Fact]
     public void Gifts_ListsThePacksAndBuysOneWithGold()
     {
-        var output = StartTests.Run(StartTests.ServerPort, ["wait 6", .. StartTests.SignIn, "wait 8", $"tap {GiftButton}", "wait 1",
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", $"tap {GiftButton}", "wait 1",
             "show DialogRoot/_D_Gift(Clone)/GiftDaily", $"tap {Daily}/Rewards", "wait 1", "show DialogRoot/_D_GiftList(Clone)",
             "tap DialogRoot/_D_GiftList(Clone)/CloseButton", $"tap {Daily}/BuyButton", "wait 1", "show Alert", $"tap {Yes}", "wait 1",
             "tap DialogRoot/_D_Gift(Clone)/ButtonPointReward", "wait 1", "show DialogRoot/_D_Top_LimitTimeRecharge(Clone)", "key escape", "wait 1",
@@ -46,7 +46,7 @@ public class GiftTests
             "[1,{\"giftPackage_Info\":[{\"gift_id\":1002}],\"vip_buy_gift\":\"\",\"random_ship_part_gift\":{\"contents\":\"\"},\"daily_gift\":[]}]");
         int port = StartTests.FreePort();
         new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
-        var output = StartTests.Run(port, ["wait 6", .. StartTests.SignIn, "wait 8", $"tap {Pay}/ButtonPay", "wait 1", $"show {Recharge}",
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", $"tap {Pay}/ButtonPay", "wait 1", $"show {Recharge}",
             $"tap {Recharge}/Tab_1/Scroll View/Viewport/Content/PayItem(Clone)/ButtonBuy", "wait 1", "show AlertSelect(Clone)",
             "tap AlertSelect(Clone)/Btn_Cancel", "wait 1", $"tap {Recharge}/Btn_Tab2", "wait 1", $"show {Recharge}", "key escape", "wait 1",
             $"tap {GiftButton}", "wait 1", $"tap {Daily}/BuyButton", "wait 1", "show Alert", $"tap {Yes}", "wait 1",

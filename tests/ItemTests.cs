@@ -12,7 +12,7 @@ public class ItemTests
     [Fact]
     public void Bag_ListsTheItemsShowsTipsAndUsesTwo()
     {
-        var output = StartTests.Run(StartTests.ServerPort, ["wait 6", .. StartTests.SignIn, "wait 8",
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", $"show {Row}",
             $"tap {Row}/Icon", "wait 1", $"tap {Rewards}/Main1/Scroll View/Viewport/Content/PrizeItems(Clone)", "wait 1",
             "show DialogRoot/_D_ItemTip(Clone)", "key escape", "wait 1", "key escape", "wait 1",
@@ -38,7 +38,7 @@ public class ItemTests
     {
         const string goods = "DialogRoot/_D_Mall(Clone)/MallDetail/_Mall_001/Scroll View/Viewport/Content/GoodsItem(Clone)/Content",
             buy = "DialogRoot/_D_BuyMallItem(Clone)/Main_02";
-        var output = StartTests.Run(StartTests.ServerPort, ["wait 6", .. StartTests.SignIn, "wait 8",
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap City/Scene/MainBuildings/Building_009/Building_009_0/Building_009_0_0", "wait 2",
             "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
             "show DialogRoot/_D_Mall(Clone)/MallDetail", $"tap {goods}", "wait 1", $"tap {buy}/Button_02", "wait 2", $"tap {goods}", "wait 1",
@@ -50,6 +50,63 @@ public class ItemTests
         Assert.Contains("TextPriceWithDis: \"1100\"", output);
         Assert.Contains("指挥官，您的氪晶不足!", output);
         Assert.Contains("__BtnRecharge: \"400\"", output);
+    }
+
+    // The command center's shield button offers the two shields at their gold prices; buying the 8-hour one asks, sends
+    // doLockCastleByGold and the protection's time and the gold (500 - 200) show; the 24-hour one costs more than is left: the game's tip.
+    [Fact]
+    public void ShieldOffer_BuysOneWithGoldAndTipsWhenGoldIsShort()
+    {
+        const string prop = "DialogRoot/_D_BuyProp(Clone)", yes = "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_010/Building_010_0/Building_010_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 2",
+            "tap DialogRoot/_D_CommandCenter(Clone)/Btn_Tab3", "wait 1", "tap DialogRoot/_D_CommandCenter(Clone)/Tab_3/List_01/01/Button", "wait 2",
+            $"show {prop}", $"tap {prop}/_itemList0/Button", "wait 1", "show Alert", yes, "wait 1", $"show {prop}",
+            $"tap {prop}/_itemList1/Button", "wait 1", yes, "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("NameText: \"24小时护盾\"\n    DescText: \"基地获得24小时保护\"\n    Nub\n      PriceText: \"600\"", output);
+        Assert.Contains("Text: \"确定花费200氪晶购买8小时护盾×1吗？\"", output);
+        Assert.Contains("_timeText: \"08:00:00\"", output);
+        Assert.Contains("__BtnRecharge: \"300\"", output);
+        Assert.Contains("指挥官，您的氪晶不足!", output);
+    }
+
+    // The ship factory's build opens the box's rewards (the built ship's card, the blueprints left); the card opens where the
+    // ship is got (_D_ShipWay: its get_ways row).
+    [Fact]
+    public void BoxReward_ShowsTheBuiltShipAndWhereToGetIt()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_007/Building_007_0/Building_007_0_0", "wait 1",
+            "tap DialogRoot/_D_ShipFactory(Clone)/ContentPanel/ShipDetail/ShipFactory0/ViewPort/content/Main_01/Btn", "wait 1",
+            "tap DialogRoot/_D_SpaceSales(Clone)/Tab/Btns/Btn_more", "wait 2", "key escape", "wait 2", "show DialogRoot/_D_BoxReward(Clone)",
+            "tap DialogRoot/_D_BoxReward(Clone)/Rewards/ship(Clone)/Img_icon", "wait 4", "show DialogRoot/_D_ShipWay(Clone)/Main", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_num: \"<color=#00FF33FF>0</color>/100\"", output); // the blueprints left
+        Assert.Contains("ship(Clone)\n      Img_bg\n      Text_name: \"Destroyer\"", output);
+        Assert.Contains("TextWay: \"获取途径：基地造舰\"", output);
+        Assert.Contains("TextPoint: \"战舰评分 150\"", output);
+    }
+
+    // The mall's state shop lists the stand-in's goods at their help-point prices; the count stops at what the points pay for
+    // (100 / 10); two are bought (buyItemByHelpScore) and their points leave the player's (100 - 20).
+    [Fact]
+    public void StateShop_ListsTheGoodsAndBuysTwoWithHelpPoints()
+    {
+        const string shop = "DialogRoot/_D_Mall(Clone)/MallDetail/_Mall_003", buy = "DialogRoot/_D_BuyStateItem(Clone)/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_009/Building_009_0/Building_009_0_0", "wait 2",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            "tap DialogRoot/_D_Mall(Clone)/Btn_Menu3", "wait 1", $"show {shop}", $"tap {shop}/Scroll View/Viewport/Content/_StateShopItem(Clone)/Content",
+            "wait 1", $"tap {buy}/ButtonNub/ButtonA10", $"tap {buy}/ButtonNub/ButtonA10", $"show {buy}/Button_02", $"tap {buy}/ButtonNub/ButtonR10",
+            $"tap {buy}/ButtonNub/ButtonA1", $"show {buy}/IconInf", $"tap {buy}/Button_02", "wait 1", $"show {shop}/Banner", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_Title: \"资源宝箱\"", output);
+        Assert.Contains("TextLimit: \"限购3/3次\"", output);
+        Assert.Contains("TextPriceWithDis: \"100\"", output); // 10 at most
+        Assert.Contains("Text_Count: \"合金箱x2\"", output);
+        Assert.Contains("TextScore: \"80\"", output);
     }
 
     static void Items() => Cfg.Item.Init(new Dictionary<int, cfg_item>

@@ -420,7 +420,7 @@ INSERT INTO cfg_item VALUES (30007, 999, 1, 1, 0, '', 0, 3, 0, 0, 1, 'item_30007
 INSERT INTO cfg_ship_trait VALUES (1, 60, 40, 50, 30, 70);
 INSERT INTO cfg_equip VALUES (101, 1, 'Cannon', 'A cannon', 1, 10, 0, 0, 0, 0, 0, 0, 0, '', 'equip_101', 'equip_101_2');
 INSERT INTO cfg_equip VALUES (201, 2, 'Missile', 'A missile', 1, 0, 0, 10, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
-INSERT INTO cfg_battle_ship VALUES (10301001, 'Destroyer', 3, 'quzhu_2', 2, 1, 1, 0, 1, 2, 'A destroyer', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 150, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10301001, 'Destroyer', 3, 'quzhu_2', 2, 1, 1, 0, 1, 2, 'A destroyer', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 150, '20', 0, 0, '');
 INSERT INTO cfg_equip VALUES (301, 3, 'Laser', 'A laser', 1, 0, 10, 0, 0, 0, 0, 0, 0, '', 'equip_301', 'equip_301_2');
 INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);
 INSERT INTO cfg_func_attr VALUES ('ship_team_num_6_need_lv', '30');
@@ -527,3 +527,14 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
+-- items and shops: the base shields (8 and 24 hours) and their gold prices (the command center's shield button offers them)
+INSERT INTO cfg_item VALUES (11007, 999, 1, 4, 1, '', 0, 2, 0, 0, 1, 'item_11007', '', '', '8小时护盾', '基地获得8小时保护');
+INSERT INTO cfg_item VALUES (11008, 999, 1, 5, 1, '', 0, 3, 0, 0, 1, 'item_11008', '', '', '24小时护盾', '基地获得24小时保护');
+INSERT INTO cfg_item_price VALUES (11007, 200);
+INSERT INTO cfg_item_price VALUES (11008, 600);
+-- items and shops: the help points that pay in the mall's state shop
+INSERT INTO cfg_item VALUES (42, 0, 0, 42, 0, '', 0, 3, 0, 0, 0, 'item_42', '', '', '帮助积分', '帮助盟友获得的积分');
+-- gifts, recharge and VIP: the first charge (activity 2001, opened from the odyssey plan) and the odyssey's pro unlock priced as the 30 tier
+INSERT INTO cfg_act VALUES (2001, 50, '首充', '首次充值任意金额即可领取', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_odyssey_package VALUES (10000, '奥德赛高级奖励', '解锁奥德赛计划的高级奖励', 20092);
+INSERT INTO cfg_battle_ship VALUES (50105000, 'Carrier', 3, 'ship_3', 5, 1, 1, 0, 1, 2, 'A carrier', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 300, '70', 0, 0, '');

@@ -51,6 +51,41 @@ public class MissionTests
         Has(last, "_D_Stages(Clone)");
     }
 
+    // The mission dialog's milepost tab (icon 33): the nodes of cfg_milestone_desc, the first open with both tasks done
+    // (getUserMileStoneInfo) and its reward claimed (getMilestoneReward); the second node not reached yet shows its tasks as
+    // not open, and its claim button stays off.
+    [Fact]
+    public void MilepostShowsItsNodesAndClaimsAReward()
+    {
+        const string Tab = "DialogRoot/_D_Mission(Clone)/Main/Milepost";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", $"tap {Bar}/Head/Btn_OpenMissionDia", "wait 1",
+            "tap DialogRoot/_D_Mission(Clone)/Btn_Tap/Btn_Tab4", "wait 2", $"show {Tab}", $"tap {Tab}/Inf/Button", "wait 1",
+            "show MessageRoot/HintReward2(Clone)", $"tap {Tab}/Scroll View/Viewport/Content/_MilepostRow(Clone)/Node(Clone)", "wait 1",
+            $"show {Tab}/Inf", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Has(output, "ImageLocked\n            Text: \"Fleet builder\"");
+        Has(output, "TextName: \"First steps\"\n    TextTask1: \"·Reach level 2\"\n    TextTask2: \"·Win 3 stages\"\n    TextDo1: \"已完成\"\n    TextDo2: \"已完成\"");
+        Has(ChatMailTests.Shown(output, "HintReward2(Clone)"), "Text: \"x100\"");
+        Has(ChatMailTests.Shown(output, "Inf"), "TextName: \"Fleet builder\"\n  TextTask1: \"·Build a dock\"\n  TextTask2: \"·Train 100 soldiers\"\n  TextDo1: \"未开启\"");
+    }
+
+    // A world mission (show_in_world 2) shows on the world map's menu, not in the city's lists; its button opens its detail with
+    // the progress and reward, and the confirm runs its action: the map moves to the next pirate that mapSearch lists.
+    [Fact]
+    public void WorldMissionFindsAPirate()
+    {
+        const string Menu = "World/WorldWithoutCamera/pfb_WorldMainMenu", Detail = "DialogRoot/_D_WorldMission_WantedPirate(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            $"show {Menu}/_txtWorldMission", $"tap {Menu}/MapActList/_btnWorldMission", "wait 1", $"show {Detail}", $"tap {Detail}/_BtnConfirm", "wait 3",
+            $"show {Menu}/_txtPosition", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Has(output, "_txtWorldMission: \"Hunt pirates\"");
+        Has(output, "_TextTitle: \"Hunt pirates\"\n  _TextDesc1: \"Pirates gather near your base\"");
+        Has(output, "当前进度 : <Color=#00ff33ff>1</Color>/3");
+        Has(output, "Name: \"氪晶\"\n          Text_num: \"x15\"");
+        Has(output, "_txtPosition: \"坐标 [140,150]\"");
+    }
+
     // DoCustomFlow's step string: steps split on ',', each step's type before '|'; an empty string makes no steps, a
     // type that is not a number stops the chain, and an unknown type is skipped.
     [Fact]

@@ -91,4 +91,47 @@ public class SettingTests
         Assert.Contains("Text_name: \"Golden crown\"", before);
         Assert.Contains("Img_wearing\n    Img_head\n    Text_name: \"铜冠头饰\"", ChatMailTests.Shown(output, "Content"));
     }
+    // The save lock opens from the bag's lock button at level 60 (a level-60 player's replies): a password set with a different
+    // repeat is refused, a matching one is set (setPassword) and the lock shows as set; changing it with an old password that
+    // the server does not take (an empty reply's check) is refused.
+    [Fact]
+    public void SaveLockSetsAPasswordAndRefusesAWrongOne()
+    {
+        var replies = Directory.CreateTempSubdirectory("replies").FullName;
+        foreach (var file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "replies")))
+            File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+        File.WriteAllText(Path.Combine(replies, "getPlayerInfo.json"), File.ReadAllText(Path.Combine(replies, "getPlayerInfo.json")).Replace("\"ulevel\":1,", "\"ulevel\":60,"));
+        int port = StartTests.FreePort();
+        new System.Threading.Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        const string Lock = "DialogRoot/_D_Bag(Clone)/CloseBtn/Btn_Lock", Set = "DialogRoot/_D_SaveLockSetPassPort(Clone)/Main_01",
+            Change = "DialogRoot/_D_SaveLockChangePassPort(Clone)/Main_01";
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1",
+            $"tap {Lock}", "wait 1", "tap DialogRoot/_D_SaveLock(Clone)/Main_01/Btn_set", $"type {Set}/Main/Input_01/InputField 1234",
+            $"type {Set}/Main/Input_02/InputField 1235", $"tap {Set}/Btn_ok", "wait 1", "show HintWithBg(Clone)", $"type {Set}/Main/Input_02/InputField 1234",
+            $"tap {Set}/Btn_ok", "wait 1", "show HintWithBg(Clone)", $"tap {Lock}", "wait 1", "show DialogRoot/_D_SaveLock(Clone)/Main_01",
+            "tap DialogRoot/_D_SaveLock(Clone)/Main_01/Btn_change", $"type {Change}/Main/Input_01/InputField 9999", $"type {Change}/Main/Input_02/InputField 5678",
+            $"type {Change}/Main/Input_03/InputField 5678", $"tap {Change}/Btn_ok", "wait 1", "show HintWithBg(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("密码不一致，请重新输入", output);
+        Assert.Contains("财产安全锁设置成功", output);
+        Assert.Contains("Main_01\n  Btn_change\n  Main\n    Text\n      Text_setted", output);
+        Assert.Contains("HintWithBg(Clone): \"旧密码不正确，请重新输入\"", output);
+    }
+
+    // The commander's portrait button lists the six default heads and the player's captains; a chosen head is sent
+    // (changeUserPhoto) and the change is told.
+    [Fact]
+    public void HeadListChangesThePortrait()
+    {
+        const string Heads = "DialogRoot/_D_Top_ChangePlayerHead(Clone)/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", "tap CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/ButtonPlayerInfo",
+            "wait 1", "tap DialogRoot/_D_Commander(Clone)/Button/BtnAssign", "wait 1", $"show {Heads}",
+            $"tap {Heads}/Main/Scroll View/Viewport/Content/_SelectCaptainItem(Clone)/Prop/BtnUnselect", $"tap {Heads}/Button/Button", "wait 1",
+            "show HintWithBg(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        var list = ChatMailTests.Shown(output, "Main");
+        Assert.Equal(9, list.Split("_SelectCaptainItem(Clone)").Length - 1); // six heads, two captains and a blank to fill the row
+        Assert.Contains("TextName: \"Reed\"", list);
+        Assert.Contains("更换指挥官形象成功", output);
+    }
 }

@@ -144,6 +144,29 @@ public class StartTests
         Directory.Delete(data, true);
     }
 
+    // A login answered with the version error (-7) and a hot update starts the download of the patch list's changed patches;
+    // its end offers to quit so that the next start loads them, and a failed download tells its error with the same quit.
+    [Theory]
+    [InlineData("HotFix.dll", "游戏更新成功,需要重新启动游戏以使更新生效!")]
+    [InlineData("Missing.dll", "很抱歉，游戏更新失败，请重试或联系客服.\n[HTTP/1.1 404 Not Found]")]
+    public void LoginVersionErrorStartsTheHotUpdate(string patch, string alert)
+    {
+        var server = Directory.CreateTempSubdirectory("server").FullName;
+        Directory.CreateDirectory(Path.Combine(server, "replies"));
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "replies", "get_server_list.json"), Path.Combine(server, "replies", "get_server_list.json"));
+        File.WriteAllText(Path.Combine(server, "replies", "login.json"),
+            "[-7,\"{\\\"type\\\":2,\\\"newver\\\":\\\"1.0.1\\\",\\\"url\\\":\\\"http://127.0.0.1:{port}/patches\\\",\\\"force\\\":1}\"]");
+        Directory.CreateDirectory(Path.Combine(server, "patches"));
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "HotFix.dll"), Path.Combine(server, "patches", "HotFix.dll"));
+        File.WriteAllText(Path.Combine(server, "patches", "filelist.txt"), $"1|{patch} patch-1\n");
+        int port = FreePort();
+        new Thread(() => GameServer.Main(new[] { port.ToString(), Path.Combine(server, "replies") })) { IsBackground = true }.Start();
+        var output = Run(port, [.. SignIn, "wait 3", "show Alert", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains(alert, output);
+        Assert.Contains("Text_Button: \"退出游戏\"", output);
+    }
+
     // HotUpdateManager's changed-file list: a patch that the local list lacks or holds with another md5 is downloaded; the
     // merged list is the local one with the new entries over it.
     [Fact]

@@ -527,3 +527,14 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
+-- missions: mileposts (the mission dialog's fourth tab, icon 33): two nodes, each with its two tasks
+INSERT INTO cfg_icon_open VALUES (33, 0, 0, 0, 0);
+INSERT INTO cfg_milestone_desc VALUES (1, 1, 'First steps', '', '10|100', '', '1,1');
+INSERT INTO cfg_milestone_desc VALUES (2, 1, 'Fleet builder', '', '10|200', '', '2,2');
+INSERT INTO cfg_milestone VALUES (1, 1, 1, 0, 0, 'Reach level 2', 0);
+INSERT INTO cfg_milestone VALUES (2, 1, 1, 0, 0, 'Win 3 stages', 3);
+INSERT INTO cfg_milestone VALUES (3, 2, 1, 0, 0, 'Build a dock', 0);
+INSERT INTO cfg_milestone VALUES (4, 2, 1, 0, 0, 'Train 100 soldiers', 100);
+-- missions: a world mission (shown on the world map's menu)
+INSERT INTO cfg_mission VALUES (20010, 'Hunt pirates', '', '10|15', 0, '', 0, 0, 1, '', '', 0, 2, 3, 0, 3, 0);
+INSERT INTO cfg_world_mission_detail VALUES (20010, 'Pirates gather near your base', 'Defeat pirate fleets', 'Pirate fleets defeated');

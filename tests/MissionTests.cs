@@ -34,20 +34,22 @@ public class MissionTests
         Has(output, "Text: \"1-1\"");
     }
 
+    // The go button runs the mission's click flow: a talk whose lines go on tap by tap, then the stages button highlighted
+    // (18|31) and the flow waiting until the player opens the stages with it (17|3).
     [Fact]
-    public void GoButtonTalksAndOpensTheStages()
+    public void GoButtonTalksAndHighlightsTheStagesButton()
     {
-        const string talk = "DialogRoot/_D_NoviceBoot(Clone)";
+        const string talk = "DialogRoot/_D_NoviceBoot(Clone)", Stages = "Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Stages";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, .. OpenAndClaim, "key escape", "wait 1",
             "show DialogRoot/_D_Mission(Clone)/Main", $"tap {Principal}/Btn_Forward", "wait 3", $"show {talk}", $"tap {talk}/Btn_Mask", "wait 1",
-            $"show {talk}", $"tap {talk}/Btn_Mask", "wait 1", "show DialogRoot", "quit"]);
+            $"show {talk}", $"tap {talk}/Btn_Mask", "wait 1", "show DialogRoot", $"show {Stages}", $"tap {Stages}", "wait 2", "show DialogRoot", "quit"]);
         Assert.False(output.Contains("Exception"), output);
-        // after the claim the list holds chapter 3's mission, whose click is 2|1|2,22|3
+        // after the claim the list holds chapter 3's mission, whose click is 2|1|2,18|31,17|3
         Has(output, "Desc: \"Grow the fleet\"\n            Btn_Forward");
         Has(output, "Text_Title: \"Adjutant\"\n  Text_Content: \"Commander, rebels were seen near the base.\"");
         Has(output, "Text_Content: \"Open the star map and drive them off.\"");
+        Has(output, "\nDialogRoot\nButton_Stages\n  PFB_Guide_Finger_circular(Clone)\n"); // the talk closed, the button highlighted
         var last = output.Substring(output.LastIndexOf("DialogRoot\n", StringComparison.Ordinal));
-        Assert.DoesNotContain("_D_NoviceBoot", last);
         Has(last, "_D_Stages(Clone)");
     }
 

@@ -520,7 +520,7 @@ INSERT INTO cfg_building_unlock VALUES (102, '', '', '1|1', '');
 INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '0|0|0', 0, 0);
 INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);
 INSERT INTO cfg_captain_sect VALUES (8, 'Sect 8', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect8');
-INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '2|1|2,22|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
+INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '2|1|2,18|31,17|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
 INSERT INTO cfg_dialogue VALUES (1, 'Adjutant', 2, '', 'Commander, rebels were seen near the base.');
 INSERT INTO cfg_dialogue VALUES (2, '', 2, '', 'Open the star map and drive them off.');
 INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');

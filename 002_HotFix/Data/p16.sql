@@ -519,7 +519,6 @@ INSERT INTO cfg_building_unlock VALUES (102, '', '', '1|1', '');
 INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '0|0|0', 0, 0);
 INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);
 INSERT INTO cfg_captain_sect VALUES (8, 'Sect 8', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect8');
-INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '2|1|2,22|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
 INSERT INTO cfg_dialogue VALUES (1, 'Adjutant', 2, '', 'Commander, rebels were seen near the base.');
 INSERT INTO cfg_dialogue VALUES (2, '', 2, '', 'Open the star map and drive them off.');
 INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
@@ -561,3 +560,15 @@ INSERT INTO cfg_item VALUES (42, 0, 0, 42, 0, '', 0, 3, 0, 0, 0, 'item_42', '', 
 INSERT INTO cfg_act VALUES (2001, 50, '首充', '首次充值任意金额即可领取', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_odyssey_package VALUES (10000, '奥德赛高级奖励', '解锁奥德赛计划的高级奖励', 20092);
 INSERT INTO cfg_battle_ship VALUES (50105000, 'Carrier', 3, 'ship_3', 5, 1, 1, 0, 1, 2, 'A carrier', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 300, '70', 0, 0, '');
+INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '2|1|2,18|31,17|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
+-- missions: mileposts (the mission dialog's fourth tab, icon 33): two nodes, each with its two tasks
+INSERT INTO cfg_icon_open VALUES (33, 0, 0, 0, 0);
+INSERT INTO cfg_milestone_desc VALUES (1, 1, 'First steps', '', '10|100', '', '1,1');
+INSERT INTO cfg_milestone_desc VALUES (2, 1, 'Fleet builder', '', '10|200', '', '2,2');
+INSERT INTO cfg_milestone VALUES (1, 1, 1, 0, 0, 'Reach level 2', 0);
+INSERT INTO cfg_milestone VALUES (2, 1, 1, 0, 0, 'Win 3 stages', 3);
+INSERT INTO cfg_milestone VALUES (3, 2, 1, 0, 0, 'Build a dock', 0);
+INSERT INTO cfg_milestone VALUES (4, 2, 1, 0, 0, 'Train 100 soldiers', 100);
+-- missions: a world mission (shown on the world map's menu)
+INSERT INTO cfg_mission VALUES (20010, 'Hunt pirates', '', '10|15', 0, '', 0, 0, 1, '', '', 0, 2, 3, 0, 3, 0);
+INSERT INTO cfg_world_mission_detail VALUES (20010, 'Pirates gather near your base', 'Defeat pirate fleets', 'Pirate fleets defeated');

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Reflection;
+using HotFix.UI;
 using Xunit;
 
 // Research: the tech center (its tech list, research, the queue and the robot's speed-up), the robot talent, the commander.
@@ -116,5 +118,62 @@ public class ResearchTests
         Assert.Contains("TextName: \"Reed\"\n      ImageHave", output);
         Assert.Contains("TextName: \"Vega(专属)\"", output);
         Assert.DoesNotContain("_D_SectStrategy", output.Substring(output.LastIndexOf("DialogRoot")));
+    }
+
+    // Tech clone, from a ship of the shipyard (its airship's clone button, red-pointed while one can be activated): the
+    // ship's clones with their conditions' progress; the one whose condition holds is activated (openShipTechClone) and
+    // its bonus sums at the top, the one not reached offers no button; the close button leaves it.
+    [Fact]
+    public void TechCloneActivatesTheCloneWhoseConditionHolds()
+    {
+        const string clone = "DialogRoot/_D_Top_TechClone(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_008/Building_008_0/Building_008_0_0",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1",
+            "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
+            "tap DialogRoot/_D_Airship(Clone)/_D_Airship02/Button1/02", "wait 1", $"show {clone}/Main/Main",
+            $"tap {clone}/Main/Main/Viewport/Content/_TechCloneItem(Clone)/Button/Button", "wait 1", $"show {clone}/Main",
+            $"tap {clone}/CloseButton", "wait 1", "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Button\n          Button\n        Name: \"导弹克隆 (2/1)\"", output);
+        Assert.Contains("UnActive\n            Text: \"未达成\"\n        Name: \"护盾克隆 (0/2)\"", output);
+        var after = output.Substring(output.LastIndexOf("TopInf"));
+        Assert.Contains("power: \"制空秒伤: <Color=#00ff66ff>+100</Color>\"", after);
+        Assert.Contains("Actived\n            Text: \"已激活\"\n          Button\n          Name: \"导弹克隆 (2/1)\"", after);
+        Assert.DoesNotContain("_D_Top_TechClone", output.Substring(output.LastIndexOf("DialogRoot")));
+    }
+
+    static cfg_ship_tech_clone Clone(string id, int type, int pro, string condition) =>
+        new cfg_ship_tech_clone { id = id, type = type, pro_id = pro, ship_id = 10100201, condition = condition };
+
+    // A clone's ship condition ("200,ship type,quality,count") counts the player's ships of that type and quality; an
+    // activated clone ("type|pro_id" in the ship's tech_clone) shows with its type's next level, not before.
+    [Fact]
+    public void TechClone_ShipConditionCountsTheShipsAndTheNextLevelFollowsTheActive()
+    {
+        Cfg.ShipTechClone.Init(new Dictionary<string, cfg_ship_tech_clone>
+        {
+            ["a0"] = Clone("a0", 1, 0, "200,2,2,1"), ["a1"] = Clone("a1", 1, 1, "200,2,2,2"), ["b0"] = Clone("b0", 2, 0, "200,1,3,1"),
+        });
+        var yard = Singleton<ShipYardInfo>.Instance;
+        var ship = new P_ShipInfo { ship_id = 10100201, type = 2, qua = 2 };
+        typeof(ShipYardInfo).GetField("_info", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(yard, new P_ShipYardInfo
+        {
+            all_ships = new List<P_ShipInfo> { ship, new P_ShipInfo { ship_id = 10100301, type = 2, qua = 1 }, new P_ShipInfo { ship_id = 10100101, type = 1, qua = 2 } },
+            team_names = new List<P_ShipTeamInfo>(),
+        });
+        yard.RebuildCacheShips();
+        var shown = yard.RefreshShowTechClone(10100201);
+        Assert.Equal(2, shown.Count);
+        Assert.DoesNotContain("a1", shown.Keys);
+        Assert.Equal(TechCloneStateType.Unlock, yard.GetTechCloneState("a0"));
+        Assert.Equal(TechCloneStateType.Lock, yard.GetTechCloneState("b0"));
+        Assert.Equal(1, yard.GetTechCloneFinishState("a0"));
+        Assert.True(yard.CheckHasTechCloneUnlock(10100201));
+        ship.tech_clone = "1|0";
+        Assert.Contains("a1", yard.RefreshShowTechClone(10100201).Keys);
+        Assert.Equal(TechCloneStateType.Actived, yard.GetTechCloneState("a0"));
+        Assert.Equal(TechCloneStateType.Lock, yard.GetTechCloneState("a1")); // 1 of 2 ships
+        Assert.False(yard.CheckHasTechCloneUnlock(10100201));
     }
 }

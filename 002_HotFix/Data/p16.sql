@@ -527,3 +527,6 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
+-- research: tech clone of the missile ship 10100201 (one whose ship condition holds, one still locked)
+INSERT INTO cfg_ship_tech_clone VALUES ('10100201_1', 1, 10100201, '导弹克隆', '200,2,2,1', '拥有1艘2品质导弹船', 0, 0, 0, 100, 0, 0, 0, 0, 0);
+INSERT INTO cfg_ship_tech_clone VALUES ('10100201_2', 2, 10100201, '护盾克隆', '200,1,3,2', '拥有2艘3品质炮船', 0, 0, 0, 0, 0, 50, 0, 0, 0);

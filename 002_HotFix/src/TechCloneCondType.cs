@@ -1,8 +1,8 @@
 /// <summary>
-/// Field 0 of cfg_ship_tech_clone.condition ("type,param,param").
+/// Field 0 of cfg_ship_tech_clone.condition (the values of TechCloneTypeStr; equipment conditions start "100,").
 /// </summary>
 public static class TechCloneCondType
 {
-    public const string Equip = "1"; // 有装备: "1,品质"
-    public const string Quality = "2"; // 战舰品质: "2,舰种,品质"
+    public const string Equip = "100"; // 有装备: "100,品质,件数"
+    public const string Quality = "200"; // 战舰品质: "200,舰种,品质,艘数"
 }

@@ -1,10 +1,11 @@
+using System.Collections.Generic;
 using Xunit;
 
 // Base facilities, each from its building's entry menu.
 public class BaseTests
 {
-    static string[] Enter(int pos) => [$"tap City/Scene/MainBuildings/Building_{pos:D3}/Building_{pos:D3}_0/Building_{pos:D3}_0_0",
-        "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1"];
+    static string[] Enter(int pos, int button = 2) => [$"tap City/Scene/MainBuildings/Building_{pos:D3}/Building_{pos:D3}_0/Building_{pos:D3}_0_0",
+        $"tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_{button:D2}/BtnEnter", "wait 1"];
 
     // The warehouse: each resource against its capacity (cfg_lv_store's 100K, +5% for the one attack getBeAttackedTimes
     // counts); escape leaves it.
@@ -36,5 +37,45 @@ public class BaseTests
         var history = output.Substring(output.IndexOf("Tab_02"));
         Assert.True(history.IndexOf("星际海盗") < history.IndexOf("叛军舰队"), history);
         Assert.Contains("TextTime: \"我方战败\"", history);
+    }
+
+    // The radar station: the player's ships and the radars in the bag (getUserRadarList); a radar whose main skill suits
+    // cruisers only asks before it goes on the frigate (putRadarOnShip), then shows as fitted; reform upgrades it for 10
+    // antennas (upgradeRadar), and the next level's 20 are more than the 5 left: the jump to dismantling.
+    [Fact]
+    public void RadarIsFittedAndUpgraded()
+    {
+        const string radar = "DialogRoot/_D_Radar(Clone)", reform = "DialogRoot/_D_RadarReform(Clone)/OutSize/Inf";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(11, 1),
+            $"tap {radar}/Bag/Scroll View/Viewport/Content/_RadarItem4(Clone)/ListItem1/ImageIcon",
+            $"tap {radar}/Mid/RadarInfo/ButtonEquip", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {radar}/Mid",
+            $"tap {radar}/Mid/RadarInfo/ButtonReform", "wait 1", $"tap {reform}/WireObj/Btn_reform", "wait 2", $"show {reform}",
+            $"tap {reform}/WireObj/Btn_reform", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_04", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"本雷达主技能仅巡洋舰可以发动，是否继续装备？\"", output);
+        Assert.Contains("RadarInfo\n    ButtonUnload\n    ButtonReform", output);
+        Assert.Contains("TextName: \"侦察雷达\"\n    TextProperty: \"<Color=#ffff66><Color=#00ffccff>[火力]</Color> 火力+20</Color>\n<Color=#00ffccff>[主技能]</Color> 命中+8%\"", output);
+        Assert.Contains("FlagImage", output);
+        Assert.Contains("Text_name: \"侦察雷达 +1\"\n  WireObj\n    Img_icon\n    Text_count: \"x5\"\n    Text_cost: \"消耗天线*20\"", output);
+        Assert.Contains("Text: \"指挥官，强化雷达需要天线\n您的天线不足，是否前往拆解\"", output);
+    }
+
+    // A radar's suit rule ("2|types" on its main skill): no question for a ship of those types, else the game's tip; its
+    // main attribute grows by the upgrade level's rate (20 at +1, rate 0.1: 22).
+    [Fact]
+    public void RadarSuitsItsShipTypesAndGrowsWithItsLevel()
+    {
+        Cfg.RadarAttribute.Init(new Dictionary<int, cfg_radar_attribute>
+        {
+            [1] = new cfg_radar_attribute { id = 1, name = "火力", desc = "火力+{0}", desc_params = "20", condition = "", type = 0 },
+            [1001] = new cfg_radar_attribute { id = 1001, name = "锁定", desc = "命中+{0}%", desc_params = "5", condition = "", type = RDAttrType.Main, unsuit_info = "2|3" },
+        });
+        Cfg.RadarLvUp.Init(new Dictionary<int, cfg_radar_upgrade> { [1] = new cfg_radar_upgrade { upgrade_lv = 1, need_wire = 10, value_add_rate = 0.1f } });
+        var radar = new P_RadarInfo { main_attr = 1, _extraAttr = new Dictionary<string, int> { ["1001"] = 1 } };
+        Assert.Null(Cfg.RadarAttribute.GetSuitTypeDesc(radar, 3));
+        Assert.Equal("本雷达主技能仅巡洋舰可以发动，是否继续装备？", Cfg.RadarAttribute.GetSuitTypeDesc(radar, 2));
+        Assert.Null(Cfg.RadarAttribute.GetSuitTypeDesc(new P_RadarInfo { main_attr = 1, _extraAttr = new Dictionary<string, int>() }, 2));
+        Assert.Equal("<Color=#00ffccff>[火力]</Color> 火力+22", Cfg.RadarAttribute.GetMainDescByLv(1, 1));
     }
 }

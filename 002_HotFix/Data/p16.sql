@@ -530,3 +530,12 @@ INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
 -- research: tech clone of the missile ship 10100201 (one whose ship condition holds, one still locked)
 INSERT INTO cfg_ship_tech_clone VALUES ('10100201_1', 1, 10100201, '导弹克隆', '200,2,2,1', '拥有1艘2品质导弹船', 0, 0, 0, 100, 0, 0, 0, 0, 0);
 INSERT INTO cfg_ship_tech_clone VALUES ('10100201_2', 2, 10100201, '护盾克隆', '200,1,3,2', '拥有2艘3品质炮船', 0, 0, 0, 0, 0, 50, 0, 0, 0);
+-- base: radars (two in the bag; the first one's main skill only suits cruisers, type 3)
+INSERT INTO cfg_radar VALUES (62001, '侦察雷达', '1', '1001', 2, 1, 1, 1, 5, '50002|10', 0, 62210, 63200, 1, '基础雷达');
+INSERT INTO cfg_radar VALUES (62002, '护盾雷达', '2', '', 1, 0, 0, 0, 5, '50002|5', 0, 62220, 63200, 1, '基础雷达');
+INSERT INTO cfg_radar_attribute VALUES (1, '火力', 1, 5, '', '', '', 0, '火力+{0}', '', '', 0, 0, 0, '火力', '', '20');
+INSERT INTO cfg_radar_attribute VALUES (2, '护盾', 1, 5, '', '', '', 0, '护盾+{0}', '', '', 0, 0, 0, '护盾', '', '30');
+INSERT INTO cfg_radar_attribute VALUES (1001, '锁定', 1, 5, '', '', '', 0, '命中+{0}%', '命中提高{0}%', '命中提高{0}%', 3, 0, 1, '', '2|3', '5|8|10');
+INSERT INTO cfg_radar_upgrade VALUES (1, 10, 0.1, 0, 5);
+INSERT INTO cfg_radar_upgrade VALUES (2, 20, 0.2, 0, 15);
+INSERT INTO cfg_item VALUES (50002, 0, 0, 50002, 0, '', 0, 3, 0, 0, 0, 'item_50002', '', '', '天线', '强化雷达的材料');

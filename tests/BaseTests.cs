@@ -78,4 +78,19 @@ public class BaseTests
         Assert.Null(Cfg.RadarAttribute.GetSuitTypeDesc(new P_RadarInfo { main_attr = 1, _extraAttr = new Dictionary<string, int>() }, 2));
         Assert.Equal("<Color=#00ffccff>[火力]</Color> 火力+22", Cfg.RadarAttribute.GetMainDescByLv(1, 1));
     }
+
+    // The robot factory: its free team recruits 50 robots for 30 energy each out of 2000 (produceSoldier); the team then
+    // shows busy with its count and time left.
+    [Fact]
+    public void RobotFactoryRecruitsRobots()
+    {
+        const string factory = "DialogRoot/_D_RobotFactory(Clone)/Tab_2";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(21), $"show {factory}",
+            $"tap {factory}/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)/normal/Btn_02", "wait 1", $"show {factory}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"能源：1500/2000\"\n            Nub\n              Text: \"50\"", output);
+        var after = output.Substring(output.LastIndexOf("Tab_2"));
+        Assert.Contains("Busy\n            TextName: \"士兵 <color=#00ff00> 50</color>\"", after);
+        Assert.Contains("__TextBusyTeam: \"1\"", after);
+    }
 }

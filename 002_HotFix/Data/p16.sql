@@ -539,3 +539,12 @@ INSERT INTO cfg_radar_attribute VALUES (1001, '锁定', 1, 5, '', '', '', 0, '�
 INSERT INTO cfg_radar_upgrade VALUES (1, 10, 0.1, 0, 5);
 INSERT INTO cfg_radar_upgrade VALUES (2, 20, 0.2, 0, 15);
 INSERT INTO cfg_item VALUES (50002, 0, 0, 50002, 0, '', 0, 3, 0, 0, 0, 'item_50002', '', '', '天线', '强化雷达的材料');
+-- base: VIP levels 3-8 (the robot factory asks for the VIP 5 and 8 gifts)
+INSERT INTO cfg_lv_shop VALUES (3, 1000, 3, 600, 0, 1, 0, 0, 0, 0, '建造时间减少10分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (4, 2000, 4, 900, 0, 1, 0, 0, 0, 0, '建造时间减少15分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (5, 5000, 5, 1200, 0, 1, 0, 0, 0, 0, '建造时间减少20分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (6, 10000, 6, 1500, 0, 1, 0, 0, 0, 0, '建造时间减少25分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (7, 20000, 7, 1800, 0, 1, 0, 0, 0, 0, '建造时间减少30分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (8, 50000, 8, 2400, 0, 1, 0, 0, 0, 0, '建造时间减少40分钟', 0);
+-- base: a robot costs 30 energy in the main base
+INSERT INTO cfg_soldier VALUES (0, 0, 30);

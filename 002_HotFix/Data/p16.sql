@@ -527,3 +527,11 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
+-- galaxy: two NPC forts of area 6 (a row's place is pos + the area's block: 30,40 in area 6 is 130,140)
+INSERT INTO cfg_npc_castle_name VALUES (30, 40, 6, 1, 'Vega Fort', 'Area 6', '');
+INSERT INTO cfg_npc_castle_name VALUES (60, 70, 6, 2, 'Lyra Gate', 'Area 6', '');
+-- world: the compass's kinds (pirates, alloy mines) and their levels in the player's ring (circle 2)
+INSERT INTO cfg_world_compass VALUES (1, '海盗', '201', 'compass_1');
+INSERT INTO cfg_world_compass VALUES (2, '合金矿', '101', 'compass_2');
+INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
+INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');

@@ -502,7 +502,7 @@ public class WorldCompassInfo : Singleton<WorldCompassInfo>
 
     public void SearchPirate(BaseType baseType, int landType, int pirateLv, Action<int> callback)
     {
-        Rpc.SendWithTouchBlocking<P_SearchPirate>("mapCompassSearch", Json.ToJsonString(baseType == BaseType.Planet ? 10001 : 10004, pirateLv, landType), data =>
+        Rpc.SendWithTouchBlocking<P_SearchPirate>("mapCompassSearch", Json.ToJsonString(baseType == BaseType.MainBase ? 10001 : 10004, pirateLv, landType), data =>
         {
             // A castle_id of 0 means no match. The callback is not invoked, and
             // LastSearchPiratePos keeps its earlier value.

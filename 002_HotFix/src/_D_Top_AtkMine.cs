@@ -232,10 +232,7 @@ public class _D_Top_AtkMine : Dialog
 					// and reused on later shows.
 					if (_workingItem == null)
 					{
-						_workingItem = new _ExploreShipSelectItem()
-						{
-							gameObject = _itemWorkingShip.gameObject,
-						};
+						_workingItem = _itemWorkingShip.gameObject.AddBehaviour<_ExploreShipSelectItem>();
 						_workingItem.OnCreate();
 					}
 

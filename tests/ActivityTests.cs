@@ -166,6 +166,22 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // 2117's dead star: the player's state's target planet and the corrupted fleets' attacks on bases, lowest level first;
+    // a base's button goes to it on the world map.
+    [Fact]
+    public void Act2117_ListsTheAttackedBasesAndGoesToOne()
+    {
+        var page = $"{Calendar}/Main/_Activity_2117_01(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line1/Viewport/Content/2117", $"show {page}",
+            $"tap {page}/Main_01/Mid/Scroll View/Viewport/Content/_Act2117BaseItem(Clone)/Button", "wait 5", "show World/WorldWithoutCamera/pfb_WorldMainMenu", "quit"]);
+        Assert.Matches(@"Text: ""Commander""\s+Base\s+Text: ""\[150,150\]""[\s\S]*Text: ""Orion""\s+Base\s+Text: ""\[60,70\]""", output);
+        Assert.Contains("本势力目标星球为<Color=#ffcc00>Vega Fort</Color>，坐标:[130,140]", output);
+        Assert.Contains("_txtPosition: \"坐标 [150,150]\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // A ranking (2021): its users in rank order; its reward panel lets the player take the tier of their own rank
     // (getActRankReward), and a tier not reached stays closed.
     [Fact]

@@ -601,3 +601,5 @@ INSERT INTO cfg_world_compass VALUES (1, '海盗', '201', 'compass_1');
 INSERT INTO cfg_world_compass VALUES (2, '合金矿', '101', 'compass_2');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');
+-- activities: 2117's dead star (the corrupted fleets' targets)
+INSERT INTO cfg_act VALUES (2117, 23, '腐蚀之星', '腐蚀舰队将进攻指挥官基地', 0, '', 0, '活动即将开启', 0, '', 0);

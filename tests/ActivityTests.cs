@@ -64,6 +64,21 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The season's state ranking (the wandering planet's state list, getSeasonLeagueRankList) lists the states of the war zone
+    // in rank order, and a state opens its details: name, chief commander, declaration.
+    [Fact]
+    public void SeasonStateRankListsTheStatesAndOpensOne()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
+            "tap DialogRoot/_D_SW_Season(Clone)/Main1/StateListButton", "wait 1", "show DialogRoot/_D_SW_StateRank(Clone)/ScrollView",
+            "tap DialogRoot/_D_SW_StateRank(Clone)/ScrollView/Viewport/Content/StateRankItem(Clone)", "wait 1",
+            "show DialogRoot/_D_SW_StateDetailInfo(Clone)", "quit"]);
+        Assert.Matches(@"_index: ""1""\s+_server: ""第3战区""\s+_name: ""Orion State""[\s\S]*_index: ""2""\s+_server: ""第3战区""\s+_name: ""Lyra State""", output);
+        Assert.Matches(@"_stateName: ""Orion State""\s+_stateInfo02: ""总司令：<Color=#00ffccff>Orion</Color>""[\s\S]*_stateAnnouncement: ""We hold the line.""", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // Both ends of an activity's time are in it; it has ended only after its end.
     [Theory]
     [InlineData(99, false, false)]

@@ -80,11 +80,8 @@ public class _D_SW_StateRank : Dialog
         RectTransform previewItem = cuh.Get<RectTransform>("ListItemModel_myrank");
         // Row height comes from the own-rank template and is used as the list's default offset.
         _rankItemHeight = (int)previewItem.rect.height;
-        _myRank = new StateRankItem()
-        {
-            gameObject = previewItem.gameObject,
-            ItemModelType = typeof(StateRankItem).FullName
-        };
+        _myRank = previewItem.gameObject.AddBehaviour<StateRankItem>();
+        _myRank.ItemModelType = typeof(StateRankItem).FullName;
         _myRank.OnCreate();
         _loopList = new LoopListView(this);
         _loopList.MinBorderDistance = 20;

@@ -27,6 +27,63 @@ public class LeagueTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The stand-in's second server holds the commander in a league (its replies/2/): the login goes there from the server list.
+    static readonly string[] InALeague = ["tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
+        "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn, "wait 10"];
+    const string Country = "DialogRoot/_D_Country(Clone)", Help = "DialogRoot/_D_StateHelp(Clone)";
+
+    // In a league, the state button opens the country: its name, commander, members of the level's population. The help bar
+    // counts the allies' two requests, and the country's help button lists them; helping one takes it off the list and adds
+    // the reply's score to the day's help score.
+    [Fact]
+    public void CountryShowsTheLeagueAndAnAllyIsHelped()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague, "show Loading/pfb_MainMenuBottom/Canvas/Menu/_btnStateHelp",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"show {Country}",
+            $"tap {Country}/Main/Button/BtnHelp", "wait 1", $"show {Help}",
+            $"tap {Help}/OtherInf/Viewport/Content/StateHelpItem(Clone)/HelpBtn", "wait 1", $"show {Help}", "quit"]);
+        Assert.Contains("_numStateHelp: \"2\"", output);
+        var country = ChatMailTests.Shown(output, "_D_Country(Clone)");
+        Assert.Contains("Text_Title: \"Orion\"", country);
+        Assert.Contains("TextCommander: \"司令：<Color=#ffcc00>Commander</Color>\"", country);
+        Assert.Contains("TextMemberCount: \"成员：<Color=#66e0ff>2/40</Color>\"", country);
+        var before = output.Substring(output.IndexOf("\n_D_StateHelp(Clone)\n"));
+        Assert.Contains("itemName: \"<color=#00CCFFFF>Vega</color> Lv.1 晶体开采\"", before);
+        Assert.Contains("itemName: \"<color=#00CCFFFF>Deneb</color> Lv.2 晶体开采\"", before);
+        Assert.Contains("Text: \"100/2000\"", before);
+        var after = ChatMailTests.Shown(output, "_D_StateHelp(Clone)");
+        Assert.DoesNotContain("Vega", after);
+        Assert.Contains("Deneb", after);
+        Assert.Contains("Text: \"120/2000\"", after);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // From the country: the state war lists the league's two base wars (attacker and defender, the time left); a state gift is
+    // opened and shows its reward; a glory build sends the build and the day's builds left go down.
+    [Fact]
+    public void StateWarGiftsAndGloryFromTheCountry()
+    {
+        const string Gift = "DialogRoot/_D_StateGift(Clone)/Main", Glory = "DialogRoot/_D_StateGlory(Clone)/Main_01";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
+            $"tap {Country}/Main/Button/BtnBattles/BtnBattle", "wait 1", "show DialogRoot/_D_StateWar(Clone)/Tab_01", "key escape", "wait 1",
+            $"tap {Country}/Main/Button/BtnGifts/BtnGift", "wait 1", $"tap {Gift}/ScrollView/Viewport/Content/StateGiftItem(Clone)/Btn_open",
+            "wait 1", $"show {Gift}", "key escape", "wait 1",
+            $"tap {Country}/ButtonTactic", "wait 1", $"show {Glory}", $"tap {Glory}/ButtonBuild", "wait 2", $"show {Glory}", "quit"]);
+        var war = ChatMailTests.Shown(output, "Tab_01");
+        Assert.Matches("Text_name: \"Lv.30 Vega\"\\s+Text_soldier: \"5000\"", war);
+        Assert.Contains("Text_name: \"Rigel\"", war);
+        Assert.Contains("Text_time: \"倒计时 01:00:00\"", war);
+        Assert.Contains("Text_name: \"Commander\"", war);
+        var gift = ChatMailTests.Shown(output, "Main");
+        Assert.Matches("Text_name: \"资源宝箱\"\\s+Text_reward: \"<color=#00CCFFFF>联盟荣誉x5</color>", gift);
+        Assert.Contains("Text_getLimit: \"领取上限：<Color=#00ff00ff>1</Color>/300\"", gift);
+        Assert.Contains("TextChallenge: \"Lv.1 国家挑战\n占领星球(<Color=#00ff00>1</Color>/2)\"", output);
+        Assert.Contains("TextMedalCount: \"今日可捐赠次数（<color=#00ff33>8</color>/8）\"", output);
+        Assert.Contains("TextMedalCount: \"今日可捐赠次数（<color=#00ff33>7</color>/8）\"", output.Substring(output.LastIndexOf("\nMain_01\n")));
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // A member's rights by rank: the chief_rights row 8 gives each rank (job1 commander ... job0 member) its approval right;
     // a rank that the row does not hold throws.
     [Fact]

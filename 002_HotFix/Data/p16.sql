@@ -527,3 +527,21 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
+-- league: the state rank rewards (three count steps each of city battle, state battle and build)
+INSERT INTO cfg_state_reward VALUES (101, 1, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (102, 1, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (103, 1, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (201, 2, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (202, 2, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (203, 2, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (301, 3, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (302, 3, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (303, 3, 3000, '1|300');
+INSERT INTO cfg_item VALUES (42, 0, 0, 42, 0, '', 0, 2, 0, 0, 0, 'item_42', '', '', '联盟荣誉', '');
+INSERT INTO cfg_nation_prospers_lv VALUES (1, 500);
+INSERT INTO cfg_nation_prospers_lv_mission VALUES (1, '占领星球', '', 1, 2, 9001);
+INSERT INTO cfg_nation_prospers_privilege VALUES ('联盟成员采集速度+5%', '5', 1, 1, 1);
+INSERT INTO cfg_nation_prospers_build VALUES (1, '3|100', '42|10', '42|20', 50, 100);
+INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '', '42|10', '', '', '', '', 'tactic_1', 0, 0);
+INSERT INTO cfg_item VALUES (50018, 0, 0, 50018, 0, '', 0, 3, 0, 0, 0, 'item_50018', '', '', '繁荣度', '');
+INSERT INTO cfg_nation_prospers_build VALUES (2, '3|200', '42|10', '42|20', 50, 100);

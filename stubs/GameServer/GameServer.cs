@@ -10,7 +10,8 @@
 // A reply file holding "close" closes the socket instead (the lost connection).
 // GET /patches/<path> serves the file of the patches folder beside the replies folder (the hot
 // update's patch files), else 404. The server list's second server ("{port2}" in the replies) is the
-// same stand-in on a second, free port.
+// same stand-in on a second, free port, where a file in replies/2/ stands for the one in replies/ (the
+// player's data on that server, e.g. a commander in a league).
 // Usage: GameServer [port, default GAME_SERVER_PORT or 7001] [replies folder]
 using System;
 using System.Buffers.Binary;
@@ -33,27 +34,34 @@ public static class GameServer
         var second = new TcpListener(IPAddress.Loopback, 0);
         second.Start();
         int port2 = ((IPEndPoint)second.LocalEndpoint).Port;
-        Task.Run(() => Accept(second, port, port2, replies));
-        Accept(listener, port, port2, replies);
+        Task.Run(() => Accept(second, port, port2, replies, Path.Combine(replies, "2")));
+        Accept(listener, port, port2, replies, replies);
     }
 
-    static void Accept(TcpListener listener, int port, int port2, string replies)
+    static void Accept(TcpListener listener, int port, int port2, string replies, string own)
     {
         while (true)
         {
             TcpClient client = listener.AcceptTcpClient();
-            Task.Run(() => Serve(client, port, port2, replies));
+            Task.Run(() => Serve(client, port, port2, replies, own));
         }
     }
 
-    static string Reply(string replies, int port, int port2, string call, string empty)
+    // The reply file of a call: this server's own (replies/2/ for the second), else the common one.
+    static string ReplyFile(string replies, string own, string call)
+    {
+        string file = Path.Combine(own, call + ".json");
+        return File.Exists(file) ? file : Path.Combine(replies, call + ".json");
+    }
+
+    static string Reply(string replies, string own, int port, int port2, string call, string empty)
     {
         Console.WriteLine("call " + call);
-        string file = Path.Combine(replies, call + ".json");
+        string file = ReplyFile(replies, own, call);
         return File.Exists(file) ? File.ReadAllText(file).Replace("{port}", port.ToString()).Replace("{port2}", port2.ToString()) : empty;
     }
 
-    static void Serve(TcpClient client, int port, int port2, string replies)
+    static void Serve(TcpClient client, int port, int port2, string replies, string own)
     {
         using (client)
         {
@@ -71,7 +79,7 @@ public static class GameServer
                     bool isPatch = path.StartsWith("/patches/");
                     if (isPatch) Console.WriteLine("get " + path);
                     byte[] body = isPatch ? (File.Exists(patch) ? File.ReadAllBytes(patch) : null)
-                        : Encoding.UTF8.GetBytes(Reply(replies, port, port2, Path.GetFileNameWithoutExtension(path), "{}"));
+                        : Encoding.UTF8.GetBytes(Reply(replies, own, port, port2, Path.GetFileNameWithoutExtension(path), "{}"));
                     string status = body != null ? "200 OK" : "404 Not Found";
                     body ??= Array.Empty<byte>();
                     stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
@@ -87,9 +95,9 @@ public static class GameServer
                     string call = opcode == 1 ? Encoding.UTF8.GetString(frame, 10, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(8)))
                         : opcode == 10 ? "login" : "op" + opcode;
                     bool push = opcode != 1 && opcode != 10;
-                    if (push && frame.Length >= 12 && File.Exists(Path.Combine(replies, call + "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8)) + ".json")))
+                    if (push && frame.Length >= 12 && File.Exists(ReplyFile(replies, own, call + "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8)))))
                         call += "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8));
-                    string reply = Reply(replies, port, port2, call, push ? null : "[1,{}]");
+                    string reply = Reply(replies, own, port, port2, call, push ? null : "[1,{}]");
                     if (reply?.Trim() == "close")
                     {
                         Console.WriteLine("socket closed on " + call);

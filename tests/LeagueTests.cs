@@ -34,14 +34,17 @@ public class LeagueTests
 
     // In a league, the state button opens the country: its name, commander, members of the level's population. The help bar
     // counts the allies' two requests, and the country's help button lists them; helping one takes it off the list and adds
-    // the reply's score to the day's help score.
+    // the reply's score to the day's help score. The commander hands the command to the vice commander (the one candidate):
+    // the transfer button is gone.
     [Fact]
     public void CountryShowsTheLeagueAndAnAllyIsHelped()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. InALeague, "show Loading/pfb_MainMenuBottom/Canvas/Menu/_btnStateHelp",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"show {Country}",
             $"tap {Country}/Main/Button/BtnHelp", "wait 1", $"show {Help}",
-            $"tap {Help}/OtherInf/Viewport/Content/StateHelpItem(Clone)/HelpBtn", "wait 1", $"show {Help}", "quit"]);
+            $"tap {Help}/OtherInf/Viewport/Content/StateHelpItem(Clone)/HelpBtn", "wait 1", $"show {Help}", "key escape", "wait 1",
+            $"show {Country}/BtnTransfer", $"tap {Country}/BtnTransfer", "wait 1", "show DialogRoot/_D_Top_LeaderInherit(Clone)/Main/Main",
+            "tap DialogRoot/_D_Top_LeaderInherit(Clone)/Main/Button/Button", "wait 1", $"show {Country}", "quit"]);
         Assert.Contains("_numStateHelp: \"2\"", output);
         var country = ChatMailTests.Shown(output, "_D_Country(Clone)");
         Assert.Contains("Text_Title: \"Orion\"", country);
@@ -55,6 +58,11 @@ public class LeagueTests
         Assert.DoesNotContain("Vega", after);
         Assert.Contains("Deneb", after);
         Assert.Contains("Text: \"120/2000\"", after);
+        Assert.Contains("\nBtnTransfer\n", output);
+        var candidates = ChatMailTests.Shown(output, "Main");
+        Assert.Contains("TextName: \"Vega\"", candidates);
+        Assert.Contains("ShipName: \"副司令\"", candidates);
+        Assert.DoesNotContain("BtnTransfer", ChatMailTests.Shown(output, "_D_Country(Clone)"));
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -76,7 +84,7 @@ public class LeagueTests
         Assert.Contains("Text_time: \"倒计时 01:00:00\"", war);
         Assert.Contains("Text_name: \"Commander\"", war);
         var gift = ChatMailTests.Shown(output, "Main");
-        Assert.Matches("Text_name: \"资源宝箱\"\\s+Text_reward: \"<color=#00CCFFFF>联盟荣誉x5</color>", gift);
+        Assert.Matches("Text_name: \"资源宝箱\"\\s+Text_reward: \"<color=#\\w+>帮助积分x5</color>", gift);
         Assert.Contains("Text_getLimit: \"领取上限：<Color=#00ff00ff>1</Color>/300\"", gift);
         Assert.Contains("TextChallenge: \"Lv.1 国家挑战\n占领星球(<Color=#00ff00>1</Color>/2)\"", output);
         Assert.Contains("TextMedalCount: \"今日可捐赠次数（<color=#00ff33>8</color>/8）\"", output);

@@ -603,3 +603,21 @@ INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');
 -- activities: 2117's dead star (the corrupted fleets' targets)
 INSERT INTO cfg_act VALUES (2117, 23, '腐蚀之星', '腐蚀舰队将进攻指挥官基地', 0, '', 0, '活动即将开启', 0, '', 0);
+-- league: the state rank rewards (three count steps each of city battle, state battle and build)
+INSERT INTO cfg_state_reward VALUES (101, 1, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (102, 1, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (103, 1, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (201, 2, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (202, 2, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (203, 2, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (301, 3, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (302, 3, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (303, 3, 3000, '1|300');
+INSERT INTO cfg_nation_prospers_lv VALUES (1, 500);
+INSERT INTO cfg_nation_prospers_lv_mission VALUES (1, '占领星球', '', 1, 2, 9001);
+INSERT INTO cfg_nation_prospers_privilege VALUES ('联盟成员采集速度+5%', '5', 1, 1, 1);
+INSERT INTO cfg_nation_prospers_build VALUES (1, '3|100', '42|10', '42|20', 50, 100);
+INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '', '42|10', '', '', '', '', 'tactic_1', 0, 0);
+INSERT INTO cfg_item VALUES (50018, 0, 0, 50018, 0, '', 0, 3, 0, 0, 0, 'item_50018', '', '', '繁荣度', '');
+INSERT INTO cfg_nation_prospers_build VALUES (2, '3|200', '42|10', '42|20', 50, 100);
+INSERT INTO cfg_chief_rights VALUES (10, 0, 3, 0, 0, 0);

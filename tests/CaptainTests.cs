@@ -3,20 +3,16 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Captains: the captains' home from its building, the rules of a captain's level and skills.
+// Captains: the captains' home from its building, recruit, training, the prison, the rules of a captain's level and skills.
 public class CaptainTests
 {
-    // Tapping the captains' home in the city opens its entry menu; enter opens _D_CaptainHome with the player's two captains
-    // (the stand-in's getCaptainInfo), the free training count, and the free recruit button (a free captain at Lv.1 is not
-    // owned yet); the close button leaves it.
+    // Tapping the captains' home in the city, whose bubble tells that a captain can rank up, opens _D_CaptainHome with the
+    // player's two captains (the stand-in's getCaptainInfo), the free training count, and the free recruit button (a free
+    // captain at Lv.1 is not owned yet); the close button leaves it.
     [Fact]
     public void CaptainHomeListsTheCaptainsFromItsBuilding()
     {
-        const string Home = "DialogRoot/_D_CaptainHome(Clone)";
-        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
-            "tap City/Scene/MainBuildings/Building_045/Building_045_0/Building_045_0_0", "wait 1",
-            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 1",
-            $"show {Home}", $"tap {Home}/__BtnClose", "wait 1", "show DialogRoot", "quit"]);
+        var output = StartTests.Run(StartTests.ServerPort, [.. ToHome, $"show {Home}", $"tap {Home}/__BtnClose", "wait 1", "show DialogRoot", "quit"]);
         int shown = output.IndexOf("_D_CaptainHome(Clone)\n  Scroll View");
         Assert.True(shown > 0, output);
         Assert.DoesNotContain("Exception", output);
@@ -26,6 +22,71 @@ public class CaptainTests
         Assert.Contains("Text_leftTrainTime: \"同步训练免费次数：0/3\"", home);
         Assert.Contains("BtnFreeCaptain", home);
         Assert.DoesNotContain("_D_CaptainHome", output.Substring(output.LastIndexOf("DialogRoot")));
+    }
+
+    const string Home = "DialogRoot/_D_CaptainHome(Clone)";
+    static readonly string[] ToHome = [.. StartTests.SignIn, "wait 8", "tap City/Scene/MainBuildings/Building_045/Building_045_0/Building_045_0_0", "wait 1"];
+
+    // The home's free recruit button opens the captains not yet owned (Orion, free from commander Lv.1); recruit sends
+    // summonCaptain and _D_CaptainGet shows who came. (Opening the recruit throws in DoSkillItemsAnime: it reads the last of
+    // the skill slots that the art's children make, and a blank placeholder has none.)
+    [Fact]
+    public void RecruitBringsAFreeCaptain()
+    {
+        const string Recruit = "DialogRoot/_D_CaptainRecruit(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. ToHome, $"tap {Home}/BtnFreeCaptain", "wait 1", $"show {Recruit}",
+            $"tap {Recruit}/Inf/IntroPanel/BtnRecruit", "wait 2", "show DialogRoot/_D_CaptainGet(Clone)", "quit"]);
+        int shown = output.IndexOf("_D_CaptainRecruit(Clone)\n  Hero");
+        Assert.True(shown > 0, output);
+        Assert.Contains("TextName: \"Orion\"", output.Substring(shown));
+        Assert.Contains("Condition: \"指挥官 Lv.1 即可招募\"", output.Substring(shown));
+        var got = output.Substring(output.IndexOf("_D_CaptainGet(Clone)\n  Main"));
+        Assert.Contains("Text_name: \"Orion\"", got);
+        Assert.Contains("Text_cidDesc: \"A destroyer captain\"", got);
+    }
+
+    // A captain's card (Reed, Lv.2, 50 of the 200 to Lv.3) trains for 100 gold after the game's question: captainTraining
+    // brings him to Lv.5, where his Broadside grows, and the skill's tip shows its next grade; the card then shows Lv.5.
+    [Fact]
+    public void TrainingLevelsACaptainUpAndGrowsHisSkill()
+    {
+        const string Card = "DialogRoot/_D_Captain(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. ToHome,
+            $"tap {Home}/Scroll View/Viewport/Content/_CommanderItem(Clone)/Image", "wait 1", $"show {Card}/Inf/EXP",
+            $"tap {Card}/Inf/UnlockedView/TrainPanel/SyncTrain/Btn_costTrain", "wait 1", "show AlertRoot",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 3", "show DialogRoot", "key escape", "wait 2", $"show {Card}/Inf", "quit"]);
+        int shown = output.IndexOf("EXP\n  Slider");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        var views = output.Substring(shown);
+        Assert.Contains("TextExp: \"50/200\"\n  TextLv: \"Lv.2\"", views);
+        Assert.Contains("Text: \"是否花费100氪晶进行同步训练？\"", views);
+        Assert.Contains("Name: \"Broadside\"", views);
+        Assert.Contains("LvUpInfo: \"<Color=#ffff66ff>Lv.2:Cannon damage +8</Color>", views);
+        Assert.Contains("__BtnRecharge: \"400\"", views);
+        Assert.Contains("TextName: \"Lv.5 Reed\"", views.Substring(views.LastIndexOf("\nInf\n")));
+    }
+
+    // The prison's building lists the captains it holds (getPrisonInfo: Orion of Draco, Lyra of Sirius); a prisoner's
+    // release asks first, and yes sends releaseCaptain: Orion leaves the list.
+    [Fact]
+    public void PrisonReleasesACaptain()
+    {
+        const string List = "DialogRoot/_D_CaptPrison(Clone)/Tab_01/List/Viewport/Content";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_050/Building_050_0/Building_050_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1",
+            $"show {List}", $"tap {List}/PrisonItem(Clone)/Busy/Btn", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {List}", "quit"]);
+        int shown = output.IndexOf("Content\n  PrisonItem(Clone)");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        var views = output.Substring(shown).Split("Content\n  PrisonItem(Clone)");
+        Assert.Contains("Text_name: \"Orion\"\n      Text_ownerName: \"所属:[-]Draco\"", views[1]);
+        Assert.Contains("Text_name: \"Lyra\"\n      Text_ownerName: \"所属:[-]Sirius\"", views[1]);
+        Assert.Contains("Text: \"确定释放Draco的Orion舰长？\"", views[1]);
+        Assert.DoesNotContain("Orion", views[2]);
+        Assert.Contains("Text_name: \"Lyra\"", views[2]);
     }
 
     static DataCaptain Captains()

@@ -80,6 +80,98 @@ public class FleetTests
         Assert.Contains("TextChipName: \"Beta-Core +2\"", output.Substring(output.LastIndexOf("Menu\n  Image")));
     }
 
+    const string Frame = "DialogRoot/_D_FleetFrame(Clone)", GradeUp = "DialogRoot/_D_ChipGradeUp(Clone)";
+    static readonly string[] ToGradeUp = ["tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1",
+        $"tap {Fleet}/ButtonFleetChip", "wait 1", $"tap {Frame}/CloseBtn/ButtonChip", "wait 1"];
+
+    // The fleet frame's chip button opens the grade-up of the first chip (Alpha-Core +1); one click puts the other idle chips
+    // in as material (their exp previewed: 150 of the 100 to +2), the quality-5 one among them asks first, and yes sends
+    // upgradeShipTeamChip: the bar runs to the reply's exp (+2, 50 of 200).
+    [Fact]
+    public void ChipIsGradedUpWithTheOtherChips()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. ToGradeUp,
+            $"tap {GradeUp}/Inf1/Item1/BtnOneClickSelect", "wait 1", $"show {GradeUp}/Inf1/EXP", $"tap {GradeUp}/Inf1/Btn_reform", "wait 1",
+            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", $"show {GradeUp}/Inf1/EXP", "quit"]);
+        int shown = output.IndexOf("EXP\n  Exp");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        var views = output.Substring(shown).Split("EXP\n");
+        Assert.Contains("Text: \"150/100\"\n  ExpReview\n  TextLvStart: \"+1\"\n  TextLvEnd: \"+2\"", views[1]);
+        Assert.Contains("Text: \"当前选择的素材存在高品质芯片，是否改进\"", views[1]);
+        Assert.Contains("Text: \"50/200\"\n  ExpReview\n  TextLvStart: \"+2\"\n  TextLvEnd: \"+2\"", views[2]);
+    }
+
+    // The grade-up's change button opens the chip refactor; its second tab lists the quality-5 chip that has a reform pair,
+    // shows it beside its pair with the cost (one reform crystal), and yes sends reformShipTeamChip: the chip comes back as
+    // its pair (Gamma-Core R, its main attribute the shield).
+    [Fact]
+    public void ChipIsReformedIntoItsPair()
+    {
+        const string Refactor = "DialogRoot/_D_ChipRefactor(Clone)", Chip = Refactor + "/Bag1/Scroll View/Viewport/Content/_changeChipSelectItem(Clone)/Busy";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. ToGradeUp,
+            $"tap {GradeUp}/CloseBtn/ButtonChange", "wait 1", $"tap {Refactor}/Btn_Tab/Btn_Tab2", "wait 1", $"tap {Chip}", "wait 1",
+            $"show {Refactor}/Inf", $"tap {Refactor}/Inf/02/02_02/Busy/Button", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"tap {Chip}", "wait 1", $"show {Refactor}/Inf", "quit"]);
+        int shown = output.IndexOf("Inf\n  02\n    01_02\n      Busy");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("AlertError", output);
+        var views = output.Substring(shown).Split("Inf\n  02\n");
+        Assert.Contains("Text: \"Gamma-Core +1\"", views[1]);
+        Assert.Contains("TextDesc1: \"Cannon +100\"\n        TextDesc2: \"Shield +200\"", views[1]);
+        Assert.Contains("Text: \"Reform crystal\"\n            TextCost: \"<Color=#00ff33>1</Color>/1\"", views[1]);
+        Assert.Contains("Text: \"是否消耗Reform crystalx1对芯片进行变构？\"", views[1]);
+        Assert.Contains("Text: \"Gamma-Core R +1\"", views[2]);
+        Assert.Contains("TextDesc1: \"Shield +200\"\n        TextDesc2: \"Cannon +100\"", views[2]);
+    }
+
+    // The grade-up's break button opens the chip break: break with nothing chosen shows the game's tip; one click chooses the
+    // idle chips of the qualities set to break (the quality-3 Beta-Core, its 10 chip crystals expected), and after the
+    // question breakDownTeamChip gives the crystals, the chips are fetched again and the slots are empty.
+    [Fact]
+    public void ChipsAreBrokenIntoCrystals()
+    {
+        const string Break = "DialogRoot/_D_Top_ChipBreak(Clone)/Main/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. ToGradeUp,
+            $"tap {GradeUp}/CloseBtn/ButtonBreak", "wait 1", $"tap {Break}/BtnBreak", "wait 1", "show Alert",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", "wait 1", $"tap {Break}/BtnOneClickSet", "wait 1", $"show {Break}",
+            $"tap {Break}/BtnBreak", "wait 1", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1",
+            $"show {Break}", "quit"]);
+        int shown = output.IndexOf("Alert\n  AlertOK(Clone)");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        var views = output.Substring(shown).Split("\nMain\n");
+        Assert.Contains("Text: \"请选择需要拆解的芯片\"", views[0]);
+        Assert.Contains("01\n    Busy\n      Img_icon\n      Img_qua\n      Text: \"+2\"", views[1]);
+        Assert.Contains("TextExpect: \"本次拆解预计获得<MixType = Image content=Item/item_70073/>x10\"", views[1]);
+        Assert.Contains("01\n    Btn_change\n    Free", views[2]);
+        Assert.Contains("TextExpect: \"\"", views[2]);
+    }
+
+    // The strategic arms' building (its bubble: a weapon can level up) opens the player's two weapons (getStrategicWeaponInfo)
+    // with their buffs and heavy hydrogen costs; level up sends upgradeStrategicWeaponLv, the reply raises the Ion lance to
+    // Lv.2 and takes its 100 heavy hydrogen; the next level's 1000 is more than is left, and the game says so.
+    [Fact]
+    public void StrategicArmLevelsUpAWeapon()
+    {
+        const string Arm = "DialogRoot/_D_StrategicArm(Clone)", Up = Arm + "/Main/Scroll View/Viewport/Content/StrategicArmItem(Clone)/Main/Btn_UpLevel";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_012/Building_012_0/Building_012_0_0", "wait 1", $"show {Arm}",
+            $"tap {Up}", "wait 1", $"show {Arm}", $"tap {Up}", "wait 1", "show HintWithBg(Clone)", "quit"]);
+        int shown = output.IndexOf("_D_StrategicArm(Clone)\n  Title_Main");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        var views = output.Substring(shown).Split("_D_StrategicArm(Clone)\n");
+        Assert.Contains("Text: \"500\"", views[1]);
+        Assert.Contains("Title: \"Ion lance Lv.1\"\n                BuffDes: \"激光秒伤+55\n\"", views[1]);
+        Assert.Contains("Title: \"Flak grid Lv.1\"\n                BuffDes: \"制空秒伤+45\n\"", views[1]);
+        Assert.Contains("Text_Slider: \"升级进度 40%\"\n              Btn_UpLevel\n                NeedHydroText: \"100\"", views[1]);
+        Assert.Contains("Text: \"400\"", views[2]);
+        Assert.Contains("Title: \"Ion lance Lv.2\"\n                BuffDes: \"激光秒伤+60\n\"", views[2]);
+        Assert.Contains("HintWithBg(Clone): \"拥有重氢不足1000\"", views[2]);
+    }
+
     // A chip can be graded up unless it is food for other chips (is_dog_food).
     [Fact]
     public void ChipGradeUp_OnlyForChipsThatAreNotFood()

@@ -527,3 +527,30 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
+-- fleets: chip levels (qualities 2, 3), a quality-5 chip and its reform pair, what breaking a chip gives and what reforming costs
+INSERT INTO cfg_team_chip_lv VALUES (0, 10, 1, 2);
+INSERT INTO cfg_team_chip_lv VALUES (100, 20, 2, 2);
+INSERT INTO cfg_team_chip_lv VALUES (200, 30, 3, 2);
+INSERT INTO cfg_team_chip_lv VALUES (0, 100, 1, 3);
+INSERT INTO cfg_team_chip_lv VALUES (100, 150, 2, 3);
+INSERT INTO cfg_team_chip VALUES (501, 2, 0, '1', '', '', '', '', '', '', 5, 15, '', 0, 0, 3, 0, 'Gamma-Core', 1);
+INSERT INTO cfg_team_chip VALUES (502, 2, 0, '2', '', '', '', '', '', '', 5, 15, '', 0, 0, 4, 0, 'Gamma-Core R', 2);
+INSERT INTO cfg_team_chip_attribute VALUES (2, 1, 1, 5, 'Shield', 'Shield +{0}', '200', 0);
+INSERT INTO cfg_team_chip_material_exchange VALUES (3, '70073|10');
+INSERT INTO cfg_team_chip_reform_cost VALUES (70074, 5);
+INSERT INTO cfg_item VALUES (70073, 999, 1, 1, 0, '', 0, 3, 0, 0, 1, 'item_70073', 'item_70073', '', 'Chip crystal', 'Got by breaking chips.');
+INSERT INTO cfg_item VALUES (70074, 999, 1, 1, 0, '', 0, 4, 0, 0, 0, 'item_70074', 'item_70074', '', 'Reform crystal', 'Reforms a chip.');
+-- fleets: strategic arms (two weapons, levels 1 to 3 at star 0; heavy hydrogen, item 4, pays a level: 100 for Lv.2, 1000 for Lv.3)
+INSERT INTO cfg_strategy_weapon VALUES (1, 1, 0, 'Ion lance', '', '1|50', 'weapon1', '4|10');
+INSERT INTO cfg_strategy_weapon VALUES (2, 2, 0, 'Flak grid', '', '2|40', 'weapon2', '4|10');
+INSERT INTO cfg_lv_strategy_weapon VALUES (1, 1, '4|100', '1|5', 10, 0);
+INSERT INTO cfg_lv_strategy_weapon VALUES (1, 2, '4|1000', '1|10', 20, 0);
+INSERT INTO cfg_lv_strategy_weapon VALUES (1, 3, '4|2000', '1|15', 30, 0);
+INSERT INTO cfg_lv_strategy_weapon VALUES (2, 1, '4|1000', '2|5', 10, 0);
+INSERT INTO cfg_lv_strategy_weapon VALUES (2, 2, '4|2000', '2|10', 20, 0);
+INSERT INTO cfg_item VALUES (4, 0, 0, 4, 0, '', 0, 3, 0, 0, 0, 'item_4', '', '', '重氢', '');
+-- captains: training levels 4 and 5 (Reed's Broadside grows at 5), the training's story, Broadside at Lv.2
+INSERT INTO cfg_lv_captain_train VALUES (4, 800, '', '', '', '');
+INSERT INTO cfg_lv_captain_train VALUES (5, 1600, '', '', '', '');
+INSERT INTO cfg_captain_story VALUES (1, 1, 1, 0);
+INSERT INTO cfg_captain_skill VALUES (2, 2001, 1, 'Broadside', 'Cannon damage +{0}', '800', '1', 1, '1', '', 'skill1', '');

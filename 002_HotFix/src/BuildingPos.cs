@@ -8,9 +8,9 @@ public enum BuildingPos
     Shop = 9, //商城
     MAIN = 10, //主基地
     Radar = 11, //雷达
-    Officer = 12, //战略科工所
+    Officer = 45, //舰长之家
     RadarShop = 112,
-    StarTravelCenter = 120,
+    StarTravelCenter = 12, //战略武装
     LASER_B1 = 201, //光炮
     LASER_M1,
     LASER_T1,

@@ -21,7 +21,7 @@ public static class BuildingType
     public const int MainBaseCommanderCenter = 10;
     public const int radar_tower = 11; //雷达站
     public const int SpaceRadar = 11;
-    public const int Officer = 12; //战略科工所
+    public const int Officer = 45; //舰长之家 (the bubble of its captains)
     public const int Lab = 6; //研究中心 (BuildingItem opens _D_TechCenter)
     public const int Mail = 9; //商城 (BuildingItem opens _D_Mall)
     public const int FissionStation = 15; //裂变空间站
@@ -57,7 +57,7 @@ public static class BuildingType
     public const int RobotPolymer = 117;
     public const int ShieldBuilding = 8; //军港 (its shield)
     public const int SpecialBuilding = 119;
-    public const int StarTravelCenter = 120;
+    public const int StarTravelCenter = 12; //战略武装 (the bubble of its strategic arms)
     public const int TimeWorkShop = 121;
     public const int dark_expert_1 = 122;
     public const int dark_expert_2 = 123;

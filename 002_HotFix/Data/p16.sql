@@ -420,7 +420,6 @@ INSERT INTO cfg_item VALUES (30007, 999, 1, 1, 0, '', 0, 3, 0, 0, 1, 'item_30007
 INSERT INTO cfg_ship_trait VALUES (1, 60, 40, 50, 30, 70);
 INSERT INTO cfg_equip VALUES (101, 1, 'Cannon', 'A cannon', 1, 10, 0, 0, 0, 0, 0, 0, 0, '', 'equip_101', 'equip_101_2');
 INSERT INTO cfg_equip VALUES (201, 2, 'Missile', 'A missile', 1, 0, 0, 10, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
-INSERT INTO cfg_battle_ship VALUES (10301001, 'Destroyer', 3, 'quzhu_2', 2, 1, 1, 0, 1, 2, 'A destroyer', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 150, '', 0, 0, '');
 INSERT INTO cfg_equip VALUES (301, 3, 'Laser', 'A laser', 1, 0, 10, 0, 0, 0, 0, 0, 0, '', 'equip_301', 'equip_301_2');
 INSERT INTO cfg_ship_trait VALUES (901, 60, 50, 50, 40, 70);
 INSERT INTO cfg_func_attr VALUES ('ship_team_num_6_need_lv', '30');
@@ -520,7 +519,6 @@ INSERT INTO cfg_building_unlock VALUES (102, '', '', '1|1', '');
 INSERT INTO cfg_vip_shop VALUES (101, 20001, 3, '', 1, '合金箱', '使用后获得1000合金', 1, 0, 100, 10, '', '0|0|0', 0, 0);
 INSERT INTO cfg_vip_shop VALUES (102, 70001, 3, '', 2, '资源宝箱', '使用后获得合金和水晶', 1, 0, 1000, 10, '', '0|0|0', 0, 0);
 INSERT INTO cfg_captain_sect VALUES (8, 'Sect 8', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect8');
-INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '2|1|2,22|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
 INSERT INTO cfg_dialogue VALUES (1, 'Adjutant', 2, '', 'Commander, rebels were seen near the base.');
 INSERT INTO cfg_dialogue VALUES (2, '', 2, '', 'Open the star map and drive them off.');
 INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', '', '氪晶', '');
@@ -554,3 +552,79 @@ INSERT INTO cfg_lv_captain_train VALUES (4, 800, '', '', '', '');
 INSERT INTO cfg_lv_captain_train VALUES (5, 1600, '', '', '', '');
 INSERT INTO cfg_captain_story VALUES (1, 1, 1, 0);
 INSERT INTO cfg_captain_skill VALUES (2, 2001, 1, 'Broadside', 'Cannon damage +{0}', '800', '1', 1, '1', '', 'skill1', '');
+-- activities: 2115's draw (its ticket 72009 and its pool)
+INSERT INTO cfg_act VALUES (2115, 25, '金蛋乱斗', '砸开金蛋获得奖励', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_item VALUES (72009, 999, 1, 9, 0, '', 0, 3, 0, 0, 1, 'item_72009', '', '', '金蛋锤', '用于砸开金蛋');
+INSERT INTO cfg_act_2115_pool VALUES (1, '20001|2', 0);
+INSERT INTO cfg_act_2115_pool VALUES (2, '70001|1', 0);
+INSERT INTO cfg_act_2115_pool VALUES (3, '17001|5', 1);
+-- activities: 2113's gift shelves
+INSERT INTO cfg_act VALUES (2113, 24, '双11礼包', '自选礼包组合', 0, '', 0, '', 1, '', 0);
+-- activities: a ranking (2021, building)
+INSERT INTO cfg_act VALUES (2021, 15, '建设排行', '活动期间建设次数越多排名越高', 0, '', 0, '', 0, '', 0);
+-- activities: 2118's firecrackers (the three materials, the firecracker, the super rewards' points)
+INSERT INTO cfg_act VALUES (2118, 22, '新春爆竹', '合成爆竹并燃放获得奖励', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_item VALUES (80101, 999, 1, 101, 0, '', 0, 2, 0, 0, 1, 'item_80101', '', '', '红纸', '合成爆竹的材料');
+INSERT INTO cfg_item VALUES (80102, 999, 1, 102, 0, '', 0, 2, 0, 0, 1, 'item_80102', '', '', '火药', '合成爆竹的材料');
+INSERT INTO cfg_item VALUES (80103, 999, 1, 103, 0, '', 0, 2, 0, 0, 1, 'item_80103', '', '', '引线', '合成爆竹的材料');
+INSERT INTO cfg_item VALUES (80104, 999, 1, 104, 0, '', 0, 3, 0, 0, 1, 'item_80104', '', '', '爆竹', '燃放获得奖励和烟花积分');
+INSERT INTO cfg_act_2118_super_reward VALUES (1, 100, '20001|5', 1);
+INSERT INTO cfg_act_2118_super_reward VALUES (2, 300, '20001|10', 1);
+-- activities: 2110's boss hunt (two boss levels of one world monster)
+INSERT INTO cfg_act VALUES (2110, 21, '棱镜猎杀', '追踪游荡的Boss并讨伐', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_monst VALUES (9001, 'Prism Dreadnought', 1, 0, 4, 5, 0, 0, 0, '', '');
+INSERT INTO cfg_act_2110_boss VALUES (1, 5, 3600, '', '9001', 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO cfg_act_2110_boss VALUES (2, 6, 3600, '', '9001', 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO cfg_battle_ship VALUES (10301001, 'Destroyer', 3, 'quzhu_2', 2, 1, 1, 0, 1, 2, 'A destroyer', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 150, '20', 0, 0, '');
+-- items and shops: the base shields (8 and 24 hours) and their gold prices (the command center's shield button offers them)
+INSERT INTO cfg_item VALUES (11007, 999, 1, 4, 1, '', 0, 2, 0, 0, 1, 'item_11007', '', '', '8小时护盾', '基地获得8小时保护');
+INSERT INTO cfg_item VALUES (11008, 999, 1, 5, 1, '', 0, 3, 0, 0, 1, 'item_11008', '', '', '24小时护盾', '基地获得24小时保护');
+INSERT INTO cfg_item_price VALUES (11007, 200);
+INSERT INTO cfg_item_price VALUES (11008, 600);
+-- items and shops: the help points that pay in the mall's state shop
+INSERT INTO cfg_item VALUES (42, 0, 0, 42, 0, '', 0, 3, 0, 0, 0, 'item_42', '', '', '帮助积分', '帮助盟友获得的积分');
+-- gifts, recharge and VIP: the first charge (activity 2001, opened from the odyssey plan) and the odyssey's pro unlock priced as the 30 tier
+INSERT INTO cfg_act VALUES (2001, 50, '首充', '首次充值任意金额即可领取', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_odyssey_package VALUES (10000, '奥德赛高级奖励', '解锁奥德赛计划的高级奖励', 20092);
+INSERT INTO cfg_battle_ship VALUES (50105000, 'Carrier', 3, 'ship_3', 5, 1, 1, 0, 1, 2, 'A carrier', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 300, '70', 0, 0, '');
+INSERT INTO cfg_mission VALUES (103, 'Grow the fleet', '', '10|30', 1, '2|1|2,18|31,17|3', 102, 0, 1, '', '', 0, 0, 0, 0, 1, 3);
+-- missions: mileposts (the mission dialog's fourth tab, icon 33): two nodes, each with its two tasks
+INSERT INTO cfg_icon_open VALUES (33, 0, 0, 0, 0);
+INSERT INTO cfg_milestone_desc VALUES (1, 1, 'First steps', '', '10|100', '', '1,1');
+INSERT INTO cfg_milestone_desc VALUES (2, 1, 'Fleet builder', '', '10|200', '', '2,2');
+INSERT INTO cfg_milestone VALUES (1, 1, 1, 0, 0, 'Reach level 2', 0);
+INSERT INTO cfg_milestone VALUES (2, 1, 1, 0, 0, 'Win 3 stages', 3);
+INSERT INTO cfg_milestone VALUES (3, 2, 1, 0, 0, 'Build a dock', 0);
+INSERT INTO cfg_milestone VALUES (4, 2, 1, 0, 0, 'Train 100 soldiers', 100);
+-- missions: a world mission (shown on the world map's menu)
+INSERT INTO cfg_mission VALUES (20010, 'Hunt pirates', '', '10|15', 0, '', 0, 0, 1, '', '', 0, 2, 3, 0, 3, 0);
+INSERT INTO cfg_world_mission_detail VALUES (20010, 'Pirates gather near your base', 'Defeat pirate fleets', 'Pirate fleets defeated');
+-- research: tech clone of the missile ship 10100201 (one whose ship condition holds, one still locked)
+INSERT INTO cfg_ship_tech_clone VALUES ('10100201_1', 1, 10100201, '导弹克隆', '200,2,2,1', '拥有1艘2品质导弹船', 0, 0, 0, 100, 0, 0, 0, 0, 0);
+INSERT INTO cfg_ship_tech_clone VALUES ('10100201_2', 2, 10100201, '护盾克隆', '200,1,3,2', '拥有2艘3品质炮船', 0, 0, 0, 0, 0, 50, 0, 0, 0);
+-- base: radars (two in the bag; the first one's main skill only suits cruisers, type 3)
+INSERT INTO cfg_radar VALUES (62001, '侦察雷达', '1', '1001', 2, 1, 1, 1, 5, '50002|10', 0, 62210, 63200, 1, '基础雷达');
+INSERT INTO cfg_radar VALUES (62002, '护盾雷达', '2', '', 1, 0, 0, 0, 5, '50002|5', 0, 62220, 63200, 1, '基础雷达');
+INSERT INTO cfg_radar_attribute VALUES (1, '火力', 1, 5, '', '', '', 0, '火力+{0}', '', '', 0, 0, 0, '火力', '', '20');
+INSERT INTO cfg_radar_attribute VALUES (2, '护盾', 1, 5, '', '', '', 0, '护盾+{0}', '', '', 0, 0, 0, '护盾', '', '30');
+INSERT INTO cfg_radar_attribute VALUES (1001, '锁定', 1, 5, '', '', '', 0, '命中+{0}%', '命中提高{0}%', '命中提高{0}%', 3, 0, 1, '', '2|3', '5|8|10');
+INSERT INTO cfg_radar_upgrade VALUES (1, 10, 0.1, 0, 5);
+INSERT INTO cfg_radar_upgrade VALUES (2, 20, 0.2, 0, 15);
+INSERT INTO cfg_item VALUES (50002, 0, 0, 50002, 0, '', 0, 3, 0, 0, 0, 'item_50002', '', '', '天线', '强化雷达的材料');
+-- base: VIP levels 3-8 (the robot factory asks for the VIP 5 and 8 gifts)
+INSERT INTO cfg_lv_shop VALUES (3, 1000, 3, 600, 0, 1, 0, 0, 0, 0, '建造时间减少10分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (4, 2000, 4, 900, 0, 1, 0, 0, 0, 0, '建造时间减少15分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (5, 5000, 5, 1200, 0, 1, 0, 0, 0, 0, '建造时间减少20分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (6, 10000, 6, 1500, 0, 1, 0, 0, 0, 0, '建造时间减少25分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (7, 20000, 7, 1800, 0, 1, 0, 0, 0, 0, '建造时间减少30分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (8, 50000, 8, 2400, 0, 1, 0, 0, 0, 0, '建造时间减少40分钟', 0);
+-- base: a robot costs 30 energy in the main base
+INSERT INTO cfg_soldier VALUES (0, 0, 30);
+-- galaxy: two NPC forts of area 6 (a row's place is pos + the area's block: 30,40 in area 6 is 130,140)
+INSERT INTO cfg_npc_castle_name VALUES (30, 40, 6, 1, 'Vega Fort', 'Area 6', '');
+INSERT INTO cfg_npc_castle_name VALUES (60, 70, 6, 2, 'Lyra Gate', 'Area 6', '');
+-- world: the compass's kinds (pirates, alloy mines) and their levels in the player's ring (circle 2)
+INSERT INTO cfg_world_compass VALUES (1, '海盗', '201', 'compass_1');
+INSERT INTO cfg_world_compass VALUES (2, '合金矿', '101', 'compass_2');
+INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
+INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Captains: the captains' home from its building, recruit, training, the prison, the rules of a captain's level and skills.
+// Captains: the captains' home from its building, recruit, training, the prison, groups, the rules of a captain's level and skills.
 public class CaptainTests
 {
     // Tapping the captains' home in the city, whose bubble tells that a captain can rank up, opens _D_CaptainHome with the
@@ -87,6 +87,31 @@ public class CaptainTests
         Assert.Contains("Text: \"确定释放Draco的Orion舰长？\"", views[1]);
         Assert.DoesNotContain("Orion", views[2]);
         Assert.Contains("Text_name: \"Lyra\"", views[2]);
+    }
+
+    // The home's group banner lists the player's groups (getCaptainGroupInfo: Vanguard with Reed and Vega, Far stars whose
+    // captains are not owned); a group's detail offers its full-member bonus, and activating it sends upgradeGroup: the
+    // bonus is active (Cannon damage +1%) and the next grade is offered.
+    [Fact]
+    public void CaptainGroupActivatesItsBonus()
+    {
+        const string Groups = "DialogRoot/_D_CaptainGroup(Clone)", Detail = "DialogRoot/_D_CaptainGroupDetail(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. ToHome, $"tap {Home}/Banner/Button", "wait 1", $"show {Groups}",
+            $"tap {Groups}/Scroll View/Viewport/Content/CaptainGroupItem(Clone)/Button", "wait 1", $"show {Detail}",
+            $"tap {Detail}/Main/ScrollRect/Viewport/Content/CaptainGroupDetailItem(Clone)/Button", "wait 1", $"show {Detail}",
+            "show HintWithBg(Clone)", "quit"]);
+        int shown = output.IndexOf("_D_CaptainGroup(Clone)\n  Scroll View");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        var views = output.Substring(shown).Split("_D_CaptainGroupDetail(Clone)\n");
+        Assert.Contains("TextTittle: \"Vanguard\"", views[0]);
+        Assert.Contains("Text_name: \"Reed\"", views[0]);
+        Assert.Contains("TextTittle: \"Far stars\"", views[0]);
+        Assert.Contains("Text_name: \"Orion\"\n              Obj_notHave", views[0]);
+        Assert.Contains("Condition: \"获得协战组合中的1个舰长\"\n            Button\n            DescText: \"Cannon damage +1%\"", views[1]);
+        Assert.Contains("TextDesc: \"Cannon damage +<Color=#CCFF33FF>1%</Color>\"", views[2]);
+        Assert.Contains("Condition: \"获得协战组合中的2个舰长\"", views[2]);
+        Assert.Contains("HintWithBg(Clone): \"成功激活属性\"", views[2]);
     }
 
     static DataCaptain Captains()

@@ -628,3 +628,10 @@ INSERT INTO cfg_world_compass VALUES (1, '海盗', '201', 'compass_1');
 INSERT INTO cfg_world_compass VALUES (2, '合金矿', '101', 'compass_2');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');
+-- captains: two groups (Reed and Vega; Orion and Lyra), each with a full-member bonus at 1 and 2 captains
+INSERT INTO cfg_captain_group VALUES (1, 'Vanguard', '', '1001,1002', '1|101');
+INSERT INTO cfg_captain_group VALUES (2, 'Far stars', '', '1003,1004', '1|102');
+INSERT INTO cfg_captain_group_skill VALUES (101, 1, 1, '1', 100, 1, 0, 'Cannon damage +{0}%');
+INSERT INTO cfg_captain_group_skill VALUES (101, 2, 1, '1', 200, 1, 0, 'Cannon damage +{0}%');
+INSERT INTO cfg_captain_group_skill VALUES (102, 1, 1, '2', 100, 1, 0, 'Dodge +{0}%');
+INSERT INTO cfg_captain_group_skill VALUES (102, 2, 1, '2', 200, 1, 0, 'Dodge +{0}%');

@@ -95,7 +95,7 @@ public class _CaptainEquipFactory : TabViewBase
 
     private void SetProduceView()
     {
-        _proInfo = (CaptEquipProduceInfo)Uinfo.Instance.Produce.GetProduceTeam((int)ProduceType.CaptEquip);
+        _proInfo = (CaptEquipProduceInfo)Uinfo.Instance.Produce.GetProduceTeam(BuildingTypes.CaptEquipFactory);
         // Only the first entry of the production team is shown; the workshop view handles one item
         // at a time.
         if (_proInfo.IsNotFree())

@@ -34,7 +34,7 @@ public class _CaptEquipListView : BindTransform
     {
         // Scrolls back to the top whenever a different suit is shown.
         _scroll.verticalNormalizedPosition = 1;
-        _proInfo = (CaptEquipProduceInfo)Uinfo.Instance.Produce.GetProduceTeam((int)ProduceType.CaptEquip);
+        _proInfo = (CaptEquipProduceInfo)Uinfo.Instance.Produce.GetProduceTeam(BuildingTypes.CaptEquipFactory);
         Refresh(suitType);
     }
 

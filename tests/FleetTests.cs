@@ -172,6 +172,22 @@ public class FleetTests
         Assert.Contains("HintWithBg(Clone): \"拥有重氢不足1000\"", views[2]);
     }
 
+    // A ship card's captain button in the fleet frame opens the captain choice with the idle captain (Vega) chosen; select
+    // sends appointCaptainToShip and the frigate's card shows its captain. (Choosing throws in _SelectCaptainDetail's
+    // RefreshSkills: it reads the first of the skill slots that the art's children make, and a blank placeholder has none.)
+    [Fact]
+    public void CaptainIsPutIntoTheFleet()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1", $"tap {Fleet}/ButtonFleetChip", "wait 1",
+            $"tap {Frame}/Tab/Cards/01/Ship/ImageCaptain", "wait 1", "show DialogRoot/_D_Top_SelectCaptain(Clone)/Main/UniquePanel/UniqueHero",
+            "tap DialogRoot/_D_Top_SelectCaptain(Clone)/Main/Button/ButtonSelect", "wait 1", $"show {Frame}/Tab/Cards/01", "quit"]);
+        int shown = output.IndexOf("UniqueHero\n  Hero");
+        Assert.True(shown > 0, output);
+        Assert.Contains("TextName: \"Vega\"", output.Substring(shown));
+        Assert.Contains("01\n  Captain\n    Icon\n      ImageHead\n      ImageQua\n      TextName: \"Lv.1 Vega\"", output.Substring(shown));
+    }
+
     // A chip can be graded up unless it is food for other chips (is_dog_food).
     [Fact]
     public void ChipGradeUp_OnlyForChipsThatAreNotFood()

@@ -62,6 +62,24 @@ public class GiftTests
         Assert.Contains("TextGold: \"500\"\n  ButtonPay\n    _txtVipLevel: \"1\"", output);
     }
 
+    // The odyssey plan's first-charge button shows the first charge (activity 2001 of the stand-in's list): its three rewards and
+    // its countdown; not yet paid, it offers the recharge (no claim), which opens the recharge's tiers.
+    [Fact]
+    public void FirstCharge_ShowsItsRewardsAndLeadsToTheRecharge()
+    {
+        const string first = "DialogRoot/_D_FirstChargeUI(Clone)/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/OdysseyButton", "wait 1",
+            "tap DialogRoot/_D_Odyssey(Clone)/Main/Banner/ButtonFirstCharge", "wait 1", $"show {first}", $"tap {first}/Btn_Recharge", "wait 1",
+            $"show {Recharge}/Tab_1", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("01\n      Text_Name: \"氪晶\"\n      Text_Count: \"x100\"", output);
+        Assert.Contains("03\n      Text_Name: \"资源宝箱\"\n      Text_Count: \"x1\"", output);
+        Assert.Matches("TextTime: \"活动倒计时 6天22小时[0-9]+分[0-9]+秒\"\n  Btn_Recharge\n", output);
+        Assert.DoesNotContain("Btn_Get", output);
+        Assert.Contains("TextPrice: \"￥648\"", output);
+    }
+
     // A store price falls back to the region's when the store sent no product list; a pack with no pay_id is paid with gold,
     // its coupon price a fifth of its gold price; the VIP level is the first whose experience is above the player's.
     [Fact]

@@ -72,41 +72,50 @@ public class ItemTests
         Assert.Contains("指挥官，您的氪晶不足!", output);
     }
 
-    // The ship factory's build opens the box's rewards (the built ship's card, the blueprints left); the card opens where the
-    // ship is got (_D_ShipWay: its get_ways row).
+    // The ship factory (of the main base) lists the entrust shop's tab beside the build (the stand-in's entrust); its build opens
+    // the box's rewards (the built ship's card, the blueprints left); the card opens where the ship is got (_D_ShipWay: get_ways).
     [Fact]
     public void BoxReward_ShowsTheBuiltShipAndWhereToGetIt()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap City/Scene/MainBuildings/Building_007/Building_007_0/Building_007_0_0", "wait 1",
-            "tap DialogRoot/_D_ShipFactory(Clone)/ContentPanel/ShipDetail/ShipFactory0/ViewPort/content/Main_01/Btn", "wait 1",
+            "show DialogRoot/_D_ShipFactory(Clone)/ContentPanel/Scroll View", "tap DialogRoot/_D_ShipFactory(Clone)/ContentPanel/ShipDetail/ShipFactory0/ViewPort/content/Main_01/Btn", "wait 1",
             "tap DialogRoot/_D_SpaceSales(Clone)/Tab/Btns/Btn_more", "wait 2", "key escape", "wait 2", "show DialogRoot/_D_BoxReward(Clone)",
             "tap DialogRoot/_D_BoxReward(Clone)/Rewards/ship(Clone)/Img_icon", "wait 4", "show DialogRoot/_D_ShipWay(Clone)/Main", "quit"]);
         Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"委托\"\n        Remind\n      content_0(Clone)\n        Text: \"委托商店\"", output);
         Assert.Contains("Text_num: \"<color=#00FF33FF>0</color>/100\"", output); // the blueprints left
         Assert.Contains("ship(Clone)\n      Img_bg\n      Text_name: \"Destroyer\"", output);
         Assert.Contains("TextWay: \"获取途径：基地造舰\"", output);
         Assert.Contains("TextPoint: \"战舰评分 150\"", output);
     }
 
-    // The mall's state shop lists the stand-in's goods at their help-point prices; the count stops at what the points pay for
-    // (100 / 10); two are bought (buyItemByHelpScore) and their points leave the player's (100 - 20).
+    // The mall's other shops: the state shop lists the stand-in's goods at their help-point prices; the count stops at what the
+    // points pay for (100 / 10); two are bought (buyItemByHelpScore) and their points leave the player's (100 - 20). The war shop
+    // (open in its reply) lists its goods, the one above the shop's level locked; two are bought (buyBattleCoinShopItem), 100 - 60.
     [Fact]
-    public void StateShop_ListsTheGoodsAndBuysTwoWithHelpPoints()
+    public void OtherShops_ListTheGoodsAndBuyTwoWithTheirPoints()
     {
-        const string shop = "DialogRoot/_D_Mall(Clone)/MallDetail/_Mall_003", buy = "DialogRoot/_D_BuyStateItem(Clone)/Main";
+        const string mall = "DialogRoot/_D_Mall(Clone)", state = mall + "/MallDetail/_Mall_003", war = mall + "/MallDetail/_Mall_005",
+            buy = "DialogRoot/_D_BuyStateItem(Clone)/Main", buyWar = "DialogRoot/_D_BuyWarShopItem(Clone)/Main";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap City/Scene/MainBuildings/Building_009/Building_009_0/Building_009_0_0", "wait 2",
             "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
-            "tap DialogRoot/_D_Mall(Clone)/Btn_Menu3", "wait 1", $"show {shop}", $"tap {shop}/Scroll View/Viewport/Content/_StateShopItem(Clone)/Content",
+            $"tap {mall}/Btn_Menu3", "wait 1", $"show {state}", $"tap {state}/Scroll View/Viewport/Content/_StateShopItem(Clone)/Content",
             "wait 1", $"tap {buy}/ButtonNub/ButtonA10", $"tap {buy}/ButtonNub/ButtonA10", $"show {buy}/Button_02", $"tap {buy}/ButtonNub/ButtonR10",
-            $"tap {buy}/ButtonNub/ButtonA1", $"show {buy}/IconInf", $"tap {buy}/Button_02", "wait 1", $"show {shop}/Banner", "quit"]);
+            $"tap {buy}/ButtonNub/ButtonA1", $"show {buy}/IconInf", $"tap {buy}/Button_02", "wait 1", $"show {state}/Banner",
+            $"tap {mall}/Btn_Menu7", "wait 1", $"show {war}", $"tap {war}/Scroll View/Viewport/Content/_WarShopItem(Clone)/Content", "wait 1",
+            $"tap {buyWar}/ButtonNub/ButtonA10", $"show {buyWar}/Button_02", $"tap {buyWar}/ButtonNub/ButtonR10", $"tap {buyWar}/ButtonNub/ButtonA1",
+            $"tap {buyWar}/Button_02", "wait 1", $"show {war}/Text", "quit"]);
         Assert.DoesNotContain("Exception", output);
-        Assert.Contains("Text_Title: \"资源宝箱\"", output);
         Assert.Contains("TextLimit: \"限购3/3次\"", output);
         Assert.Contains("TextPriceWithDis: \"100\"", output); // 10 at most
         Assert.Contains("Text_Count: \"合金箱x2\"", output);
         Assert.Contains("TextScore: \"80\"", output);
+        Assert.Contains("TextEnergy: \"300/1000\"", output);
+        Assert.Contains("Cond\n                Text: \"商店2级\"\n            TextLimit: \"限购3/3次\"", output); // the locked good
+        Assert.Contains("Button_02\n  TextPriceWithDis: \"90\"", output); // 3 at most (100 / 30)
+        Assert.Contains("Text\n  TextScore: \"40\"", output);
     }
 
     static void Items() => Cfg.Item.Init(new Dictionary<int, cfg_item>

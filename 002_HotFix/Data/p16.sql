@@ -538,3 +538,14 @@ INSERT INTO cfg_item VALUES (42, 0, 0, 42, 0, '', 0, 3, 0, 0, 0, 'item_42', '', 
 INSERT INTO cfg_act VALUES (2001, 50, '首充', '首次充值任意金额即可领取', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_odyssey_package VALUES (10000, '奥德赛高级奖励', '解锁奥德赛计划的高级奖励', 20092);
 INSERT INTO cfg_battle_ship VALUES (50105000, 'Carrier', 3, 'ship_3', 5, 1, 1, 0, 1, 2, 'A carrier', 0, 0, '1,2', '5000|5000|5000|5000|5000|5000|5000', '', 1, 0, 0, '1,1', 300, '70', 0, 0, '');
+-- items and shops: the entrust shop's vouchers and a ship's overflowing parts (the ship factory's entrust shop), the entrust's prices
+INSERT INTO cfg_item VALUES (70062, 0, 1, 62, 0, '', 0, 3, 0, 0, 0, 'item_70062', '', '', '委托券', '在委托商店兑换道具');
+INSERT INTO cfg_item VALUES (70063, 0, 1, 63, 0, '', 0, 4, 0, 0, 0, 'item_70063', '', '', '高级委托券', '在委托商店兑换稀有道具');
+INSERT INTO cfg_item VALUES (70032, 999, 1, 32, 0, '', 0, 3, 0, 0, 0, 'item_70032', '', '', '战舰零件', '溢出的零件可兑换委托券');
+INSERT INTO cfg_func_attr VALUES ('entrust_treasure_gold_one', '100');
+INSERT INTO cfg_func_attr VALUES ('entrust_treasure_gold_five', '450');
+INSERT INTO cfg_func_attr VALUES ('entrust_discount', '8');
+-- items and shops: the mall's war shop (open in the stand-in's reply): two goods paid with war points 60003, the second from shop level 2
+INSERT INTO cfg_item VALUES (60003, 0, 1, 63, 0, '', 0, 3, 0, 0, 0, 'item_60003', '', '', '战争积分', '在战争商店兑换道具');
+INSERT INTO cfg_battle_coin_shop VALUES (1, '20001|1', 0, '', '60003|30', 0, 1, '', '', '', 1);
+INSERT INTO cfg_battle_coin_shop VALUES (2, '70001|1', 3, '', '60003|50', 0, 2, '', '', '', 1);

@@ -30,7 +30,6 @@ public enum BaseType
     Moon,
     MyStarField,
     None,
-    Normal,
     Outpost,
     Planet,
     Res1,
@@ -39,4 +38,5 @@ public enum BaseType
     Wormhole,
     statedef,
     Red,
+    Normal = MainBase, //普通基地: the main base
 }

@@ -19,7 +19,7 @@ static class Player
     const double FrameSeconds = 1.0 / 60;
     // the start scene's manager components whose Instance the code reads: on Main beside __Game__, and each on its own object
     static readonly string[] MainComponents = { "AudioManager" };
-    static readonly string[] Managers = { "_Scheduler", "_TouchBlockLayer", "_NetworkLoading", "_JDSocketManager", "_JDHttp", "_LoadingProfiler", "_LoginBg", "ActBottomLayer" };
+    static readonly string[] Managers = { "_Scheduler", "_TouchBlockLayer", "_NetworkLoading", "_JDSocketManager", "_JDHttp", "_LoadingProfiler", "_LoginBg", "ActBottomLayer", "_StartAnimationIntroVideo", "CityController" };
 
     static void Main(string[] args)
     {

@@ -34,6 +34,23 @@ public class MissionTests
         Has(output, "Text: \"1-1\"");
     }
 
+    // The task bar's finished first mission opens the accomplished dialog with its reward; its button claims it
+    // (getMissionReward), which ends chapter 1.
+    [Fact]
+    public void TaskBarClaimsItsFinishedMission()
+    {
+        const string Done = "DialogRoot/_D_MissionAccomplished(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", $"tap {Bar}", "wait 1", $"show {Done}",
+            $"tap {Done}/Main/ButtonGet", "wait 2", "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Has(output, "TextDesc: \"Build the base\"\n    Text_Title: \"完成任务\"");
+        Has(output, "CountText: \"x50\"\n            NameText: \"氪晶\"");
+        var last = ChatMailTests.Shown(output, "DialogRoot");
+        Assert.DoesNotContain("_D_MissionAccomplished", last);
+        Has(last, "Title: \"Chapter 1完成\"");
+        Has(last, "__BtnRecharge: \"550\"");
+    }
+
     // The go button runs the mission's click flow: a talk whose lines go on tap by tap, then the stages button highlighted
     // (18|31) and the flow waiting until the player opens the stages with it (17|3).
     [Fact]

@@ -202,4 +202,22 @@ public class StartTests
         Assert.Contains("\nUser\n  TextName: ", output.Substring(output.IndexOf("jd try reconnect..."))); // still in the city
         Assert.Matches("socket closed on getUserPayfeeSum\nsocket on [^\n]*\ncall login\n", log);
     }
+    // The lost connection: the stand-in is gone (killed once it got the setting's customer-service call); the game's reconnect
+    // tries fail and it shows its reconnect loading over the city, without an error.
+    [Fact]
+    public void LostServerShowsTheReconnectLoading()
+    {
+        int port = FreePort();
+        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "GameServer.dll")}\" {port} \"{Path.Combine(AppContext.BaseDirectory, "replies")}\"") { RedirectStandardOutput = true };
+        using var server = Process.Start(psi);
+        new Thread(() => { while (server.StandardOutput.ReadLine() is string line) if (line == "call getUserPayfeeSum") server.Kill(); }) { IsBackground = true }.Start();
+        var output = Run(port, [.. SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", "wait 1",
+            "tap DialogRoot/_D_Setting(Clone)/Scroll View/Viewport/Content/08", "wait 6", "show _NetworkLoading", "show AlertError(Clone)", "quit"]);
+        Assert.True(server.HasExited);
+        Assert.Contains("jd try reconnect...", output);
+        Assert.Contains("Connection refused", output);
+        Assert.Contains("_NetworkLoading\n  _content\n", output);
+        Assert.DoesNotContain("\nException: ", output); // the game logs the socket errors it handles, but nothing throws
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
 }

@@ -93,4 +93,23 @@ public class BaseTests
         Assert.Contains("Busy\n            TextName: \"士兵 <color=#00ff00> 50</color>\"", after);
         Assert.Contains("__TextBusyTeam: \"1\"", after);
     }
+
+    // The workshop: its free team opens the choice of blueprints (a blue one, x2) with the cost of green material; produce
+    // (produceMaterial) takes 1000 crystal, 2000 metal and a blueprint; after the second the choice has no blueprint left.
+    [Fact]
+    public void WorkshopProducesMaterialFromBlueprints()
+    {
+        const string team = "tap DialogRoot/_D_Workshop(Clone)/Tab_2/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)/normal/Button";
+        const string select = "DialogRoot/_D_WorkshopSelect(Clone)/Main/Mid_01";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(28), team, "wait 1",
+            $"tap {select}/Button", "wait 1", team, "wait 1", $"show {select}", $"tap {select}/Button", "wait 1", team, "wait 1",
+            $"show {select}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextColor: \"绿色材料生产消耗：\"\n    TextDrawing: \"蓝色图纸x1\"\n    TextTime: \"生产时间 00:10:00\"\n" +
+            "    TextCry: \"<Color=#00ff00ff>4000</Color>/1000\"\n    TextMat: \"<Color=#00ff00ff>3000</Color>/2000\"", output);
+        Assert.Contains("01\n      ImageSelect\n      ImageIcon\n      Text: \"x1\"", output);
+        var last = output.Substring(output.LastIndexOf("Mid_01"));
+        Assert.Contains("Free_page\n    Text: \"当前无可消耗的蓝色图纸\"", last);
+        Assert.DoesNotContain("  Button\n", last);
+    }
 }

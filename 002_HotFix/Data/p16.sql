@@ -548,3 +548,6 @@ INSERT INTO cfg_lv_shop VALUES (7, 20000, 7, 1800, 0, 1, 0, 0, 0, 0, '建造时�
 INSERT INTO cfg_lv_shop VALUES (8, 50000, 8, 2400, 0, 1, 0, 0, 0, 0, '建造时间减少40分钟', 0);
 -- base: a robot costs 30 energy in the main base
 INSERT INTO cfg_soldier VALUES (0, 0, 30);
+-- base: the workshop's first tier (blue blueprints make green material) and a blue blueprint
+INSERT INTO cfg_work_shop VALUES (3, '2|1000,1|2000', 600, 1, 2, '', 0, 1, 1, 0);
+INSERT INTO cfg_item VALUES (2001, 999, 0, 2001, 0, '', 0, 2, 0, 0, 0, 'item_2001', '', '', '蓝色图纸', '生产绿色材料');

@@ -112,4 +112,20 @@ public class BaseTests
         Assert.Contains("Free_page\n    Text: \"当前无可消耗的蓝色图纸\"", last);
         Assert.DoesNotContain("  Button\n", last);
     }
+
+    // The barracks' added time, from the robot factory: 5 minutes a recruit, 10 after the next level for 3000 metal
+    // (upgradeBarrBuyTime, "加时成功"); with 2000 metal left the second buy jumps to getting metal.
+    [Fact]
+    public void BarracksBuysRecruitingTimeUntilMetalIsShort()
+    {
+        const string add = "tap DialogRoot/_D_RobotFactory(Clone)/CloseBtn/ButtonAddTime", buff = "DialogRoot/_D_BarracksBuff(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(21), add, "wait 1", $"show {buff}",
+            $"tap {buff}/Main/ButtonBuy", "show HintWithBg(Clone)", add, "wait 1", $"tap {buff}/Main/ButtonBuy", "wait 1",
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_01: \"当前每次募兵时间\n 5分钟\"", output);
+        Assert.Contains("Text_02: \"加时后每次募兵时间\n<Color=#FFCC00FF>10分钟</Color>\"\n    ButtonBuy\n      Text: \"3000\"", output);
+        Assert.Contains("HintWithBg(Clone): \"加时成功\"", output);
+        Assert.Contains("Text: \"指挥官，您的金属不足！\n是否通过下面途径前往获取\"", output);
+    }
 }

@@ -551,3 +551,5 @@ INSERT INTO cfg_soldier VALUES (0, 0, 30);
 -- base: the workshop's first tier (blue blueprints make green material) and a blue blueprint
 INSERT INTO cfg_work_shop VALUES (3, '2|1000,1|2000', 600, 1, 2, '', 0, 1, 1, 0);
 INSERT INTO cfg_item VALUES (2001, 999, 0, 2001, 0, '', 0, 2, 0, 0, 0, 'item_2001', '', '', '蓝色图纸', '生产绿色材料');
+-- base: the barracks' first added recruiting time (10 minutes for 3000 metal)
+INSERT INTO cfg_lv_barr_upgrade VALUES (1, 1, 600, '1|3000', 1);

@@ -128,4 +128,27 @@ public class BaseTests
         Assert.Contains("HintWithBg(Clone): \"加时成功\"", output);
         Assert.Contains("Text: \"指挥官，您的金属不足！\n是否通过下面途径前往获取\"", output);
     }
+
+    // The star sea wonders: the remains shop (level 1, 50/100) and the directed draw's progress; the shop offers a free
+    // box and one for 10 expansion parts; the free one is taken (buyRemainShopItem: its reward shows, 60/100, one offer
+    // left); the paid one without the parts is not bought.
+    [Fact]
+    public void StarSeaWondersRemainsShopGivesItsFreeOffer()
+    {
+        const string pool = "DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content", shop = "DialogRoot/_D_RemainsShop(Clone)/Tab_1";
+        const string buy = $"tap {shop}/Scroll View/Viewport/Content/SellItem(Clone)/Button";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(51, 1), $"show {pool}",
+            $"tap {pool}/_RemainShopItem/Button", "wait 1", $"show {shop}", buy, "wait 1", "show MessageRoot/HintReward2(Clone)/Grid",
+            buy, "wait 1", $"show {shop}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"遗迹商店\"\n    Text_tip: \"当前探索等级 Lv.1\"", output);
+        Assert.Contains("Text: \"定向探索\"\n    Slider\n      Text_pro: \"30.00%\"", output);
+        Assert.Contains("Text_exp: \"50/100\"", output);
+        Assert.Contains("Text_name: \"资源宝箱\"\n          Button\n            Text: \"免费\"", output);
+        Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x1\"", output);
+        var after = output.Substring(output.LastIndexOf("Banner_01"));
+        Assert.Contains("Text_exp: \"60/100\"", after);
+        Assert.Equal(2, after.Split("SellItem(Clone)").Length); // one offer left
+        Assert.Contains("Text_name: \"合金箱\"\n          Text\n            Text_cost: \"10\"", after);
+    }
 }

@@ -553,3 +553,12 @@ INSERT INTO cfg_work_shop VALUES (3, '2|1000,1|2000', 600, 1, 2, '', 0, 1, 1, 0)
 INSERT INTO cfg_item VALUES (2001, 999, 0, 2001, 0, '', 0, 2, 0, 0, 0, 'item_2001', '', '', '蓝色图纸', '生产绿色材料');
 -- base: the barracks' first added recruiting time (10 minutes for 3000 metal)
 INSERT INTO cfg_lv_barr_upgrade VALUES (1, 1, 600, '1|3000', 1);
+-- base: the star sea wonders' remains shop (level 1 of 2, one free and one paid offer) and its directed draw
+INSERT INTO cfg_remain_display VALUES (1, 1, 1, 0, 3, '1|1', '', '遗迹商店');
+INSERT INTO cfg_remain_display VALUES (101, 2, 0, 0, 3, '1', '', '定向探索');
+INSERT INTO cfg_remain_pool VALUES (1, 100);
+INSERT INTO cfg_remain_pool VALUES (2, 300);
+INSERT INTO cfg_remain_tactic_shop VALUES (1, 1, '70001|1', '14017|10', 0, 0, 0, 1, 10, 0, 0, 0, 0);
+INSERT INTO cfg_remain_tactic_shop VALUES (2, 1, '20001|1', '14017|10', 0, 0, 0, 1, 10, 10000, 10000, 10000, 10000);
+INSERT INTO cfg_func_attr VALUES ('remain_shop_refresh_cost', '10,20');
+INSERT INTO cfg_func_attr VALUES ('remain_shop_process_limit', '100');

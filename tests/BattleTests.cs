@@ -3,7 +3,8 @@ using Xunit;
 
 // The battle: the main menu's stages button opens the stages (getUserRebelInfo, getUserRebelStarInfo, cfg_rebel_dungeon);
 // the next stage's detail attacks (atkDungeon), whose report the battle scene plays: its ships enter, the next-round button
-// resolves the round's shots and their damage, the result follows, and escape leaves it back to the stages.
+// resolves the round's shots and their damage, the result follows (_D_BattleContrast: prizes, the two sides compared), and
+// escape leaves it back to the stages.
 public class BattleTests
 {
     static void Has(string output, string text) => Assert.True(output.Contains(text), text + "\n---\n" + output);
@@ -11,11 +12,12 @@ public class BattleTests
     [Fact]
     public void StageBattlePlaysToItsResultAndBack()
     {
-        const string detail = "DialogRoot/_D_StageDetail(Clone)/Monst_rebel";
+        const string detail = "DialogRoot/_D_StageDetail(Clone)/Monst_rebel", result = "DialogRoot/_D_BattleContrast(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Stages", "wait 2", "show DialogRoot/_D_Stages(Clone)/Scroll View",
             "tap DialogRoot/_D_Stages(Clone)/Title/Button_Components", "wait 1", $"show {detail}", $"tap {detail}/BottomButton/ButtonAttack", "wait 3",
-            "show Battle/Background/BossRoot", "tap Battle/BattleUI/Root_Skip/Btns/Btn_nextRound", "wait 6", "key escape", "wait 2", "show DialogRoot", "quit"]);
+            "show Battle/Background/BossRoot", "tap Battle/BattleUI/Root_Skip/Btns/Btn_nextRound", "wait 6",
+            $"tap {result}/Main/Detail/Button/02", "wait 1", $"show {result}", "key escape", "wait 2", "show DialogRoot", "show AlertError(Clone)", "quit"]);
         Assert.False(output.Contains("Exception"), output);
         Has(output, "Text: \"1-2\"");
         Has(output, "Text_Title: \"1-2 <Color=#FFCC00>(推荐战力:1200)</Color>\"");
@@ -23,10 +25,40 @@ public class BattleTests
         // the report's two ships stand in the battle scene
         Has(output, "PFB_ship_ship_1(Clone)");
         Has(output, "PFB_ship_ship_2(Clone)");
+        // the result: a victory with the report's prizes (commander exp, 30 crystal) and, on its second tab, the two sides' hp left
+        Has(output, "_D_BattleContrast(Clone)\n  Victory\n  TextExp: \"指挥官经验 +50\"");
+        Has(output, "Main_0_3: \"x30\"");
+        Has(output, "Text: \"进攻方 800/1000(80%)\"");
+        Has(output, "Text: \"防守方 50/300(17%)\"");
         // after the result, escape returns to the stages
         var last = output.Substring(output.LastIndexOf("DialogRoot\n", StringComparison.Ordinal));
         Has(last, "_D_Stages(Clone)");
         Assert.DoesNotContain("_D_StageDetail", last);
+        Has(output, "show failed: no active object AlertError(Clone)");
+    }
+
+    // A battle report in the mail (getMailDetail) shows both sides' losses and, round by round, each side's hp left; its
+    // replay fetches the log (getBattleLog), plays it in the battle scene, and escape after the result returns to the mail.
+    [Fact]
+    public void MailReportShowsItsRoundsAndItsReplayPlaysBack()
+    {
+        const string report = "DialogRoot/_D_Top_Email(Clone)/MailTab3(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Mail", "wait 1",
+            "tap DialogRoot/_D_Email(Clone)/List_Normal/Viewport/Content/_MailListItem(Clone)/Btn_open", "wait 1", $"show {report}/FightInf",
+            $"tap {report}/FightInf/Btns/Btn_replay", "wait 3", "show Battle/Background/BossRoot",
+            "tap Battle/BattleUI/Root_Skip/Btns/Btn_nextRound", "wait 6", "key escape", "wait 2", "show DialogRoot", "show AlertError(Clone)", "quit"]);
+        Assert.False(output.Contains("Exception"), output);
+        Has(output, "Text_soldier: \"损兵：200\"");
+        Has(output, "AtkName: \"Commander\"\n              DefName: \"Pirates\"");
+        Has(output, "TextContent: \"舰队-1\"\n                TextPercent: \"80%\"");
+        Has(output, "TextPercent: \"17%\"");
+        Has(output, "AtkBoss\n    PFB_ship_ship_1(Clone)");
+        Has(output, "DefBoss\n    PFB_ship_ship_2(Clone)");
+        var last = output.Substring(output.LastIndexOf("DialogRoot\n", StringComparison.Ordinal));
+        Has(last, "_D_Top_Email(Clone)");
+        Assert.DoesNotContain("_D_BattleContrast", last);
+        Has(output, "show failed: no active object AlertError(Clone)");
     }
 
     // The report the battle plays: a ship's side is its uuid's ten-thousands (1 attacks, 2 defends), a normal shot

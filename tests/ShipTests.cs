@@ -62,7 +62,8 @@ public class ShipTests
 
     // A ship of the shipyard's list opens its detail (_D_Airship): its locked reform tells the level it opens at; its info opens
     // the property tip, its level button the upgrade with the level's exp (350 of type 2's levels 3 at 300 and 4 at 600) and
-    // the exp books held (2 of 14007).
+    // the exp books held (2 of 14007); a press on the book counts (ShipExpBox) and meets the rule that a ship levels no higher
+    // than its commander (Lv.1 here), so the game's tip shows and nothing is sent.
     [Fact]
     public void ShipDetailOpensItsPropertiesAndItsUpgrade()
     {
@@ -71,13 +72,15 @@ public class ShipTests
             "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
             $"tap {ship}Button1/02Lock", "wait 1", "show HintWithBg(Clone)",
             $"tap {ship}Equip1/Inf", "wait 1", "show DialogRoot/_D_ShipPropertyTip(Clone)/Main", "key escape",
-            $"tap {ship}Button1/03", "wait 1", "show DialogRoot/_D_ShipUpgrade(Clone)/Main/Main", "show AlertError(Clone)", "quit"]);
+            $"tap {ship}Button1/03", "wait 1", "show DialogRoot/_D_ShipUpgrade(Clone)/Main/Main",
+            "tap DialogRoot/_D_ShipUpgrade(Clone)/Main/Main/Exp01/Button", "wait 1", "show Alert", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("HintWithBg(Clone): \"需要指挥官20级解锁\"", output); // the reform opens at commander level 20
         Assert.Contains("TextName: \"<Color=#00CCFFFF>Frigate  Lv.3</Color>\"", output);
         Assert.Contains("TextFurstAtk: \"<Color=#00ccffff>首次攻击</Color>: 1.0 秒\"", output);
         Assert.Contains("TextExp: \"<Color=#ffcc00>50</Color>/300\"", output);
         Assert.Contains("Exp01\n    Button\n    Box\n      TextCount: \"x2\"", output);
+        Assert.Contains("Text: \"战舰等级不能超过指挥官等级\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

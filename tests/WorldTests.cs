@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -50,5 +51,54 @@ public class WorldTests
         Assert.True(WorldPosition.CheckPositionOutRange(new Vector2(250, 501)));
         WorldPosition.Inst.SetPosition(999f, 0f);
         Assert.Equal("[500,001]", WorldPosition.Inst.ShowPositionFormat());
+    }
+
+    const string Compass = "DialogRoot/_D_Top_WorldCompass(Clone)/Main_01", Mine = "DialogRoot/_D_Top_AtkMine(Clone)/MainRoot";
+
+    // The compass lists its kinds from cfg_world_compass and getWorldCompassInfo; the pirates' level steps up to its max 5 and
+    // no further; the search (mapCompassSearch) closes the compass and the map jumps to the pirate it found.
+    [Fact]
+    public void CompassSearchesAPirateLevelAndTheMapJumpsThere()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Menu}/_btnCompass", "wait 2", $"show {Compass}/Menu",
+            .. Enumerable.Repeat($"tap {Compass}/01/Inf_01/Input/ButtonAdd", 5), $"show {Compass}/01/Inf_01", $"tap {Compass}/01/Inf_01/BtnOk", "wait 3",
+            "show DialogRoot", $"show {Menu}/_txtPosition", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"海盗\"", output);
+        Assert.Contains("Text: \"合金矿\"", output);
+        Assert.Contains("TextName: \"海盗等级设置\"", output);
+        Assert.Contains("TextLv: \"LV.5\"", output);
+        Assert.Contains("DialogRoot\n_txtPosition: \"坐标 [121,127]\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // The player's own mine (cqr_uid the player's uid) shows its button on the map; its panel reads getResCollectInfo (reserve,
+    // mining time) and the march time from the base; recall asks first, then gives the mine up (giveUpResCastle) and closes.
+    [Fact]
+    public void OwnMinesPanelShowsItsReserveAndRecallGivesItUp()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_res_JINSHU/UIroot/ResButtons(Clone)/Button_Res", "wait 2", $"show {Mine}/_infoMod",
+            $"tap {Mine}/_mod_Detail/ButtonList/_btnCallBack", "wait 1", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2",
+            "show DialogRoot", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_txt_playerName: \"所属: Commander\"", output);
+        Assert.Contains("_text_res_left: \"储量：<Color=#00ff33ff>1200</Color>/5000\"", output);
+        Assert.Contains("_txtReachTime: \"航行时间: 00:24\"", output);
+        Assert.Contains("Text: \"是否放弃该资源矿，放弃后将立刻获得已开采的资源，您还可以占领2个资源矿。\"", output);
+        Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output);
+    }
+
+    // A mine's reserve drops by its rate (max_count over max_time) from the server's last count (check_time), never below
+    // zero. (The march time from the base, 8 a grid step, is asserted through the panel: 航行时间 00:24 for 3 steps.)
+    [Fact]
+    public void MineReserveFallsAtItsRateFromTheLastCount()
+    {
+        var mine = new P_ResHarvest { res_count = 1200, max_count = 7200, max_time = 3600, check_time = 1000 }; // 2 a second
+        Assert.Equal(1200, mine.GetNowLeft(1000));
+        Assert.Equal(700, mine.GetNowLeft(1250));
+        Assert.Equal(0, mine.GetNowLeft(2000));
     }
 }

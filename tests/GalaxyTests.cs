@@ -25,4 +25,28 @@ public class GalaxyTests
         Assert.Contains("TextName: \"Commander\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
+
+    // The tunnel (city building 20) tells what it does; with no moon base's tunnel (1020, 2020, 3020) it shows its hint
+    // instead of the dispatch buttons. On the world map the black hole's monitor station shows its state (getBHMonitorInfo)
+    // over the planet; tapping it selects the planet, whose panel (_D_MStationPanel) names it with its place and march time.
+    [Fact]
+    public void TunnelTellsItsUseAndTheMonitorStationOpensFromTheMap()
+    {
+        const string Station = "World/WorldWithoutCamera/UnitAnchor/PFB_world_heidongjiancezhan/UIroot/MStationPlanetPrdc(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap City/Scene/MainBuildings/Building_020/Building_020_0/Building_020_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            "show DialogRoot/_D_Tunnel(Clone)", "tap DialogRoot/_D_Tunnel(Clone)/CloseButton", "wait 1",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"show {Station}", $"tap {Station}", "wait 2",
+            "show DialogRoot/_D_MStationPanel(Clone)/Main", "tap DialogRoot/_D_MStationPanel(Clone)/__BtnClose", "wait 1",
+            "show DialogRoot", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_D_Tunnel(Clone)\n  Main\n    TexSub\n    InputField\n      Text: \"1.经由空间隧道", output);
+        Assert.DoesNotContain("ButtonOK", output);
+        Assert.Contains("Text_state: \"等待黑洞开启\"", output);
+        Assert.Contains("Text_name: \"通用黑洞监测站\"", output);
+        Assert.Contains("Text_pos: \"坐标: [123,128]\"", output);
+        Assert.Contains("Text_time: \"航行时间: 00:40\"", output);
+        Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output);
+    }
 }

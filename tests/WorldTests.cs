@@ -53,23 +53,29 @@ public class WorldTests
         Assert.Equal("[500,001]", WorldPosition.Inst.ShowPositionFormat());
     }
 
-    const string Compass = "DialogRoot/_D_Top_WorldCompass(Clone)/Main_01", Mine = "DialogRoot/_D_Top_AtkMine(Clone)/MainRoot";
+    const string Compass = "DialogRoot/_D_Top_WorldCompass(Clone)/Main_01", Favourites = "DialogRoot/_D_World_Collection(Clone)", Mine = "DialogRoot/_D_Top_AtkMine(Clone)/MainRoot";
 
     // The compass lists its kinds from cfg_world_compass and getWorldCompassInfo; the pirates' level steps up to its max 5 and
-    // no further; the search (mapCompassSearch) closes the compass and the map jumps to the pirate it found.
+    // no further; the search (mapCompassSearch) closes the compass and the map jumps to the pirate it found. The favourites
+    // (the collection's second tab, getMapCollection) list planets with their place and march time; go jumps to one.
     [Fact]
-    public void CompassSearchesAPirateLevelAndTheMapJumpsThere()
+    public void CompassAndFavouritesMoveTheMapToAPlanet()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Menu}/_btnCompass", "wait 2", $"show {Compass}/Menu",
             .. Enumerable.Repeat($"tap {Compass}/01/Inf_01/Input/ButtonAdd", 5), $"show {Compass}/01/Inf_01", $"tap {Compass}/01/Inf_01/BtnOk", "wait 3",
-            "show DialogRoot", $"show {Menu}/_txtPosition", "show AlertError(Clone)", "quit"]);
+            "show DialogRoot", $"show {Menu}/_txtPosition", $"tap {Menu}/_btnCollection", "wait 2", $"tap {Favourites}/Btn_Tab2", "wait 1",
+            $"show {Favourites}/ScrollView_02", $"tap {Favourites}/ScrollView_02/Viewport/Content/_WorldCollectionListItem(Clone)/__BtnGoto", "wait 3",
+            $"show {Menu}/_txtPosition", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text: \"海盗\"", output);
         Assert.Contains("Text: \"合金矿\"", output);
         Assert.Contains("TextName: \"海盗等级设置\"", output);
         Assert.Contains("TextLv: \"LV.5\"", output);
         Assert.Contains("DialogRoot\n_txtPosition: \"坐标 [121,127]\"", output);
+        Assert.Contains("__TextName: \"Lv.3 Neighbour\"\n        __TextPos: \"坐标: [122,132]\"", output);
+        Assert.Contains("__TextName: \"Lv.1 海盗\"\n        __TextPos: \"坐标: [121,127]\"\n        __TextTime: \"航行时间：32秒\"", output);
+        Assert.Contains("__BtnCallResBack\n_txtPosition: \"坐标 [122,132]\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

@@ -119,7 +119,7 @@ static class Player
 
     static Transform[] Roots() => Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.parent == null);
 
-    /// <summary>The active object at a path from a root ("Main/a/b"); unlike Transform.Find it makes no placeholder.</summary>
+    /// <summary>The active object at a path from a root ("Main/a/b", "List/Item[2]" for the third of that name); unlike Transform.Find it makes no placeholder.</summary>
     static GameObject Find(string path)
     {
         var names = path.Trim('/').Split('/');
@@ -127,7 +127,9 @@ static class Player
         for (int i = 1; t != null && i < names.Length; i++)
         {
             Transform next = null;
-            foreach (Transform c in t) if (c.name == names[i] && c.gameObject.activeInHierarchy) { next = c; break; }
+            var m = System.Text.RegularExpressions.Regex.Match(names[i], @"^(.+)\[(\d+)\]$"); // name[K]: the K-th (from 0) shown one of that name
+            var (name, index) = m.Success ? (m.Groups[1].Value, int.Parse(m.Groups[2].Value)) : (names[i], 0);
+            foreach (Transform c in t) if (c.name == name && c.gameObject.activeInHierarchy && index-- == 0) { next = c; break; }
             t = next;
         }
         return t != null ? t.gameObject : throw new ArgumentException($"no active object {path}");

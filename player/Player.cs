@@ -1,6 +1,6 @@
 // The start (the host's part): makes what the start scene holds, runs the engine stand-in's frame loop at about 60 frames a second,
 // and reads typed commands between frames:
-//   tap PATH | type PATH TEXT | key NAME | show [PATH] | wait SECONDS | quit
+//   tap PATH | type PATH TEXT (an input field; a slider: its value) | key NAME | show [PATH] | wait SECONDS | quit
 // Usage: dotnet Player.dll [DATA_DIR]   (DATA_DIR, else $PLAYER_DATA, else <output>/PersistentData: Application.persistentDataPath)
 using System;
 using System.Collections.Concurrent;
@@ -158,6 +158,11 @@ static class Player
 
     static void Type(GameObject go, string text)
     {
+        if (go.GetComponents<Slider>() is [var slider]) // a slider: dragged to that value
+        {
+            slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+            return;
+        }
         var field = go.GetComponent<InputField>();
         field.text = text;
         field.onEndEdit.Invoke(field.text);

@@ -81,20 +81,27 @@ public class WorldTests
 
     // The player's own mine (cqr_uid the player's uid) shows its button on the map; its panel reads getResCollectInfo (reserve,
     // mining time) and the march time from the base; recall asks first, then gives the mine up (giveUpResCastle) and closes.
+    // Another player's mine shows its in-harvest button; its panel offers the attack, which stays disabled with no mining ship.
     [Fact]
-    public void OwnMinesPanelShowsItsReserveAndRecallGivesItUp()
+    public void MinesPanelsShowTheirOwnerRecallAndAttack()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_res_JINSHU/UIroot/ResButtons(Clone)/Button_Res", "wait 2", $"show {Mine}/_infoMod",
             $"tap {Mine}/_mod_Detail/ButtonList/_btnCallBack", "wait 1", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2",
-            "show DialogRoot", "show AlertError(Clone)", "quit"]);
+            "show DialogRoot", "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_res_NENGLIANG/UIroot/ResButtons(Clone)/Button_ResInHarvest", "wait 2",
+            $"show {Mine}", $"tap {Mine}/_mod_Detail/ButtonList/_btnAttack", "wait 1", "show Alert", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_txt_playerName: \"所属: Commander\"", output);
         Assert.Contains("_text_res_left: \"储量：<Color=#00ff33ff>1200</Color>/5000\"", output);
         Assert.Contains("_txtReachTime: \"航行时间: 00:24\"", output);
         Assert.Contains("Text: \"是否放弃该资源矿，放弃后将立刻获得已开采的资源，您还可以占领2个资源矿。\"", output);
-        Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output);
+        Assert.Contains("DialogRoot\nMainRoot", output); // the recall closed the panel
+        var other = output.IndexOf("_txt_playerName: \"所属: Vega\"");
+        Assert.True(other > 0, output);
+        Assert.Contains("_btnAttack\n        Text: \"前往占领\"", output.Substring(other));
+        Assert.Contains("Text: \"解锁星际议会\"", output.Substring(other)); // no mining ship: the attack stays disabled
+        Assert.Contains("Alert\nshow failed: no active object AlertError(Clone)", output.Substring(other));
     }
 
     // A mine's reserve drops by its rate (max_count over max_time) from the server's last count (check_time), never below

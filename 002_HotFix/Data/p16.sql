@@ -601,3 +601,82 @@ INSERT INTO cfg_world_compass VALUES (1, '海盗', '201', 'compass_1');
 INSERT INTO cfg_world_compass VALUES (2, '合金矿', '101', 'compass_2');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');
+-- activities: 2117's dead star (the corrupted fleets' targets)
+INSERT INTO cfg_act VALUES (2117, 23, '腐蚀之星', '腐蚀舰队将进攻指挥官基地', 0, '', 0, '活动即将开启', 0, '', 0);
+-- league: the state rank rewards (three count steps each of city battle, state battle and build)
+INSERT INTO cfg_state_reward VALUES (101, 1, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (102, 1, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (103, 1, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (201, 2, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (202, 2, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (203, 2, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (301, 3, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (302, 3, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (303, 3, 3000, '1|300');
+INSERT INTO cfg_nation_prospers_lv VALUES (1, 500);
+INSERT INTO cfg_nation_prospers_lv_mission VALUES (1, '占领星球', '', 1, 2, 9001);
+INSERT INTO cfg_nation_prospers_privilege VALUES ('联盟成员采集速度+5%', '5', 1, 1, 1);
+INSERT INTO cfg_nation_prospers_build VALUES (1, '3|100', '42|10', '42|20', 50, 100);
+INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '', '42|10', '', '', '', '', 'tactic_1', 0, 0);
+INSERT INTO cfg_item VALUES (50018, 0, 0, 50018, 0, '', 0, 3, 0, 0, 0, 'item_50018', '', '', '繁荣度', '');
+INSERT INTO cfg_nation_prospers_build VALUES (2, '3|200', '42|10', '42|20', 50, 100);
+INSERT INTO cfg_chief_rights VALUES (10, 0, 3, 0, 0, 0);
+-- fleets: chip levels (qualities 2, 3), a quality-5 chip and its reform pair, what breaking a chip gives and what reforming costs
+INSERT INTO cfg_team_chip_lv VALUES (0, 10, 1, 2);
+INSERT INTO cfg_team_chip_lv VALUES (100, 20, 2, 2);
+INSERT INTO cfg_team_chip_lv VALUES (200, 30, 3, 2);
+INSERT INTO cfg_team_chip_lv VALUES (0, 100, 1, 3);
+INSERT INTO cfg_team_chip_lv VALUES (100, 150, 2, 3);
+INSERT INTO cfg_team_chip VALUES (501, 2, 0, '1', '', '', '', '', '', '', 5, 15, '', 0, 0, 3, 0, 'Gamma-Core', 1);
+INSERT INTO cfg_team_chip VALUES (502, 2, 0, '2', '', '', '', '', '', '', 5, 15, '', 0, 0, 4, 0, 'Gamma-Core R', 2);
+INSERT INTO cfg_team_chip_attribute VALUES (2, 1, 1, 5, 'Shield', 'Shield +{0}', '200', 0);
+INSERT INTO cfg_team_chip_material_exchange VALUES (3, '70073|10');
+INSERT INTO cfg_team_chip_reform_cost VALUES (70074, 5);
+INSERT INTO cfg_item VALUES (70073, 999, 1, 1, 0, '', 0, 3, 0, 0, 1, 'item_70073', 'item_70073', '', 'Chip crystal', 'Got by breaking chips.');
+INSERT INTO cfg_item VALUES (70074, 999, 1, 1, 0, '', 0, 4, 0, 0, 0, 'item_70074', 'item_70074', '', 'Reform crystal', 'Reforms a chip.');
+-- fleets: strategic arms (two weapons, levels 1 to 3 at star 0; heavy hydrogen, item 4, pays a level: 100 for Lv.2, 1000 for Lv.3)
+INSERT INTO cfg_strategy_weapon VALUES (1, 1, 0, 'Ion lance', '', '1|50', 'weapon1', '4|10');
+INSERT INTO cfg_strategy_weapon VALUES (2, 2, 0, 'Flak grid', '', '2|40', 'weapon2', '4|10');
+INSERT INTO cfg_lv_strategy_weapon VALUES (1, 1, '4|100', '1|5', 10, 0);
+INSERT INTO cfg_lv_strategy_weapon VALUES (1, 2, '4|1000', '1|10', 20, 0);
+INSERT INTO cfg_lv_strategy_weapon VALUES (1, 3, '4|2000', '1|15', 30, 0);
+INSERT INTO cfg_lv_strategy_weapon VALUES (2, 1, '4|1000', '2|5', 10, 0);
+INSERT INTO cfg_lv_strategy_weapon VALUES (2, 2, '4|2000', '2|10', 20, 0);
+INSERT INTO cfg_item VALUES (4, 0, 0, 4, 0, '', 0, 3, 0, 0, 0, 'item_4', '', '', '重氢', '');
+-- captains: training levels 4 and 5 (Reed's Broadside grows at 5), the training's story, Broadside at Lv.2
+INSERT INTO cfg_lv_captain_train VALUES (4, 800, '', '', '', '');
+INSERT INTO cfg_lv_captain_train VALUES (5, 1600, '', '', '', '');
+INSERT INTO cfg_captain_story VALUES (1, 1, 1, 0);
+INSERT INTO cfg_captain_skill VALUES (2, 2001, 1, 'Broadside', 'Cannon damage +{0}', '800', '1', 1, '1', '', 'skill1', '');
+-- captains: two groups (Reed and Vega; Orion and Lyra), each with a full-member bonus at 1 and 2 captains
+INSERT INTO cfg_captain_group VALUES (1, 'Vanguard', '', '1001,1002', '1|101');
+INSERT INTO cfg_captain_group VALUES (2, 'Far stars', '', '1003,1004', '1|102');
+INSERT INTO cfg_captain_group_skill VALUES (101, 1, 1, '1', 100, 1, 0, 'Cannon damage +{0}%');
+INSERT INTO cfg_captain_group_skill VALUES (101, 2, 1, '1', 200, 1, 0, 'Cannon damage +{0}%');
+INSERT INTO cfg_captain_group_skill VALUES (102, 1, 1, '2', 100, 1, 0, 'Dodge +{0}%');
+INSERT INTO cfg_captain_group_skill VALUES (102, 2, 1, '2', 200, 1, 0, 'Dodge +{0}%');
+-- items and shops: the entrust shop's vouchers and a ship's overflowing parts (the ship factory's entrust shop), the entrust's prices
+INSERT INTO cfg_item VALUES (70062, 0, 1, 62, 0, '', 0, 3, 0, 0, 0, 'item_70062', '', '', '委托券', '在委托商店兑换道具');
+INSERT INTO cfg_item VALUES (70063, 0, 1, 63, 0, '', 0, 4, 0, 0, 0, 'item_70063', '', '', '高级委托券', '在委托商店兑换稀有道具');
+INSERT INTO cfg_item VALUES (70032, 999, 1, 32, 0, '', 0, 3, 0, 0, 0, 'item_70032', '', '', '战舰零件', '溢出的零件可兑换委托券');
+INSERT INTO cfg_func_attr VALUES ('entrust_treasure_gold_one', '100');
+INSERT INTO cfg_func_attr VALUES ('entrust_treasure_gold_five', '450');
+INSERT INTO cfg_func_attr VALUES ('entrust_discount', '8');
+-- items and shops: the mall's war shop (open in the stand-in's reply): two goods paid with war points 60003, the second from shop level 2
+INSERT INTO cfg_item VALUES (60003, 0, 1, 63, 0, '', 0, 3, 0, 0, 0, 'item_60003', '', '', '战争积分', '在战争商店兑换道具');
+INSERT INTO cfg_battle_coin_shop VALUES (1, '20001|1', 0, '', '60003|30', 0, 1, '', '', '', 1);
+INSERT INTO cfg_battle_coin_shop VALUES (2, '70001|1', 3, '', '60003|50', 0, 2, '', '', '', 1);
+-- base: the workshop's first tier (blue blueprints make green material) and a blue blueprint
+INSERT INTO cfg_work_shop VALUES (3, '2|1000,1|2000', 600, 1, 2, '', 0, 1, 1, 0);
+INSERT INTO cfg_item VALUES (2001, 999, 0, 2001, 0, '', 0, 2, 0, 0, 0, 'item_2001', '', '', '蓝色图纸', '生产绿色材料');
+-- base: the barracks' first added recruiting time (10 minutes for 3000 metal)
+INSERT INTO cfg_lv_barr_upgrade VALUES (1, 1, 600, '1|3000', 1);
+-- base: the star sea wonders' remains shop (level 1 of 2, one free and one paid offer) and its directed draw
+INSERT INTO cfg_remain_display VALUES (1, 1, 1, 0, 3, '1|1', '', '遗迹商店');
+INSERT INTO cfg_remain_display VALUES (101, 2, 0, 0, 3, '1', '', '定向探索');
+INSERT INTO cfg_remain_pool VALUES (1, 100);
+INSERT INTO cfg_remain_pool VALUES (2, 300);
+INSERT INTO cfg_remain_tactic_shop VALUES (1, 1, '70001|1', '14017|10', 0, 0, 0, 1, 10, 0, 0, 0, 0);
+INSERT INTO cfg_remain_tactic_shop VALUES (2, 1, '20001|1', '14017|10', 0, 0, 0, 1, 10, 10000, 10000, 10000, 10000);
+INSERT INTO cfg_func_attr VALUES ('remain_shop_refresh_cost', '10,20');
+INSERT INTO cfg_func_attr VALUES ('remain_shop_process_limit', '100');

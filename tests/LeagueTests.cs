@@ -92,6 +92,19 @@ public class LeagueTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The star meeting (its building in the city) shows its agenda tab when the player has a department: the department's name
+    // and round, the nodes opened of the round's nodes.
+    [Fact]
+    public void StarMeetingListsTheAgenda()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague, "tap City/Scene/MainBuildings/Building_026/Building_026_0/Building_026_0_0",
+            "wait 1", "tap DialogRoot/_D_StarMeeting(Clone)/Btn_Tap/Btn_Tab3", "wait 1", "show DialogRoot/_D_StarMeeting(Clone)/Main_03", "quit"]);
+        var agenda = ChatMailTests.Shown(output, "Main_03");
+        Assert.Contains("TextName: \"舰队后勤\"", agenda);
+        Assert.Contains("TextRound: \"轮次:1，议程节点:<Color=#00ff66>1</Color>/2\"", agenda);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // A member's rights by rank: the chief_rights row 8 gives each rank (job1 commander ... job0 member) its approval right;
     // a rank that the row does not hold throws.
     [Fact]

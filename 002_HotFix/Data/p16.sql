@@ -619,3 +619,9 @@ INSERT INTO cfg_world_compass VALUES (2, '合金矿', '101', 'compass_2');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');
 INSERT INTO cfg_chief_rights VALUES (10, 0, 3, 0, 0, 0);
+-- league: the star meeting's agenda (one department, its start node and the next, its support skill)
+INSERT INTO cfg_department VALUES (1, '舰队后勤', 'dpt_1', 2, 0, 101, '后勤议程', 0);
+INSERT INTO cfg_department_node VALUES (1, 1, 1, 0, 1, '42|10', '', 0, 'node_1', '舰船生命+1%');
+INSERT INTO cfg_department_node VALUES (2, 1, 1, 1, 1, '42|20', '', 0, 'node_2', '舰船攻击+1%');
+INSERT INTO cfg_support_skill VALUES (101, 1, '火力支援', '', 'skill_101', '');
+INSERT INTO cfg_item VALUES (70079, 999, 0, 70079, 0, '', 0, 3, 0, 0, 1, 'item_70079', '', '', '议程通行证', '用于开启议程节点');

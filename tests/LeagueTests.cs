@@ -67,7 +67,8 @@ public class LeagueTests
     }
 
     // From the country: the state war lists the league's two base wars (attacker and defender, the time left); a state gift is
-    // opened and shows its reward; a glory build sends the build and the day's builds left go down.
+    // opened and shows its reward; a glory build sends the build and the day's builds left go down; the state ranks list the
+    // city battle's leaders and the player's rank against the three reward steps.
     [Fact]
     public void StateWarGiftsAndGloryFromTheCountry()
     {
@@ -77,7 +78,8 @@ public class LeagueTests
             $"tap {Country}/Main/Button/BtnBattles/BtnBattle", "wait 1", "show DialogRoot/_D_StateWar(Clone)/Tab_01", "key escape", "wait 1",
             $"tap {Country}/Main/Button/BtnGifts/BtnGift", "wait 1", $"tap {Gift}/ScrollView/Viewport/Content/StateGiftItem(Clone)/Btn_open",
             "wait 1", $"show {Gift}", "key escape", "wait 1",
-            $"tap {Country}/ButtonTactic", "wait 1", $"show {Glory}", $"tap {Glory}/ButtonBuild", "wait 2", $"show {Glory}", "quit"]);
+            $"tap {Country}/ButtonTactic", "wait 1", $"show {Glory}", $"tap {Glory}/ButtonBuild", "wait 2", $"show {Glory}", "key escape", "wait 1",
+            $"tap {Country}/Main/Button/BtnRanks/BtnRankList", "wait 1", "show DialogRoot/_D_Top_Country_Rank(Clone)", "quit"]);
         var war = ChatMailTests.Shown(output, "Tab_01");
         Assert.Matches("Text_name: \"Lv.30 Vega\"\\s+Text_soldier: \"5000\"", war);
         Assert.Contains("Text_name: \"Rigel\"", war);
@@ -89,6 +91,10 @@ public class LeagueTests
         Assert.Contains("TextChallenge: \"Lv.1 国家挑战\n占领星球(<Color=#00ff00>1</Color>/2)\"", output);
         Assert.Contains("TextMedalCount: \"今日可捐赠次数（<color=#00ff33>8</color>/8）\"", output);
         Assert.Contains("TextMedalCount: \"今日可捐赠次数（<color=#00ff33>7</color>/8）\"", output.Substring(output.LastIndexOf("\nMain_01\n")));
+        var ranks = ChatMailTests.Shown(output, "_D_Top_Country_Rank(Clone)");
+        Assert.Matches("TextRank: \"1\"\\s+TextName: \"Vega\"\\s+TextCount: \"900\"", ranks);
+        Assert.Matches("Rank: \"当前排名: 2\"\\s+Count: \"当前次数: 300次\"", ranks);
+        Assert.Contains("Text: \"本周袭击成功1000次时可领取\"", ranks);
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -103,6 +109,21 @@ public class LeagueTests
         Assert.Contains("TextName: \"舰队后勤\"", agenda);
         Assert.Contains("TextRound: \"轮次:1，议程节点:<Color=#00ff66>1</Color>/2\"", agenda);
         Assert.DoesNotContain("Exception", output);
+    }
+
+    // The state war list groups the wars by their base type: "0" is the base war, "a,b" a base war around a body (the body's
+    // type before the base's), each weighted for the order; a glory mission counts as finished by its own row only.
+    [Fact]
+    public void WarsGroupByBaseTypeAndGloryMissionsByTheirRow()
+    {
+        Assert.Equal(("100", 100), (new P_War { base_type = "0" }.BaseType(), new P_War { base_type = "0" }.BaseWarTypeWeight()));
+        Assert.Equal(("20", 20), (new P_War { base_type = "0,2" }.BaseType(), new P_War { base_type = "0,2" }.BaseWarTypeWeight()));
+        Assert.Equal(("3", 3), (new P_War { base_type = "3" }.BaseType(), new P_War { base_type = "3" }.BaseWarTypeWeight()));
+        Assert.Equal(0, new P_War { base_type = "7" }.BaseWarTypeWeight());
+        var glory = new P_StateGlory { mission = [new P_StateMission { tid = 9001, finished = 1 }, new P_StateMission { tid = 9002 }] };
+        Assert.True(glory.IsGloryMissionFinished(9001));
+        Assert.False(glory.IsGloryMissionFinished(9002));
+        Assert.False(glory.IsGloryMissionFinished(9003));
     }
 
     // A member's rights by rank: the chief_rights row 8 gives each rank (job1 commander ... job0 member) its approval right;

@@ -93,4 +93,62 @@ public class BaseTests
         Assert.Contains("Busy\n            TextName: \"士兵 <color=#00ff00> 50</color>\"", after);
         Assert.Contains("__TextBusyTeam: \"1\"", after);
     }
+
+    // The workshop: its free team opens the choice of blueprints (a blue one, x2) with the cost of green material; produce
+    // (produceMaterial) takes 1000 crystal, 2000 metal and a blueprint; after the second the choice has no blueprint left.
+    [Fact]
+    public void WorkshopProducesMaterialFromBlueprints()
+    {
+        const string team = "tap DialogRoot/_D_Workshop(Clone)/Tab_2/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)/normal/Button";
+        const string select = "DialogRoot/_D_WorkshopSelect(Clone)/Main/Mid_01";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(28), team, "wait 1",
+            $"tap {select}/Button", "wait 1", team, "wait 1", $"show {select}", $"tap {select}/Button", "wait 1", team, "wait 1",
+            $"show {select}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextColor: \"绿色材料生产消耗：\"\n    TextDrawing: \"蓝色图纸x1\"\n    TextTime: \"生产时间 00:10:00\"\n" +
+            "    TextCry: \"<Color=#00ff00ff>4000</Color>/1000\"\n    TextMat: \"<Color=#00ff00ff>3000</Color>/2000\"", output);
+        Assert.Contains("01\n      ImageSelect\n      ImageIcon\n      Text: \"x1\"", output);
+        var last = output.Substring(output.LastIndexOf("Mid_01"));
+        Assert.Contains("Free_page\n    Text: \"当前无可消耗的蓝色图纸\"", last);
+        Assert.DoesNotContain("  Button\n", last);
+    }
+
+    // The barracks' added time, from the robot factory: 5 minutes a recruit, 10 after the next level for 3000 metal
+    // (upgradeBarrBuyTime, "加时成功"); with 2000 metal left the second buy jumps to getting metal.
+    [Fact]
+    public void BarracksBuysRecruitingTimeUntilMetalIsShort()
+    {
+        const string add = "tap DialogRoot/_D_RobotFactory(Clone)/CloseBtn/ButtonAddTime", buff = "DialogRoot/_D_BarracksBuff(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(21), add, "wait 1", $"show {buff}",
+            $"tap {buff}/Main/ButtonBuy", "show HintWithBg(Clone)", add, "wait 1", $"tap {buff}/Main/ButtonBuy", "wait 1",
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_01: \"当前每次募兵时间\n 5分钟\"", output);
+        Assert.Contains("Text_02: \"加时后每次募兵时间\n<Color=#FFCC00FF>10分钟</Color>\"\n    ButtonBuy\n      Text: \"3000\"", output);
+        Assert.Contains("HintWithBg(Clone): \"加时成功\"", output);
+        Assert.Contains("Text: \"指挥官，您的金属不足！\n是否通过下面途径前往获取\"", output);
+    }
+
+    // The star sea wonders: the remains shop (level 1, 50/100) and the directed draw's progress; the shop offers a free
+    // box and one for 10 expansion parts; the free one is taken (buyRemainShopItem: its reward shows, 60/100, one offer
+    // left); the paid one without the parts is not bought.
+    [Fact]
+    public void StarSeaWondersRemainsShopGivesItsFreeOffer()
+    {
+        const string pool = "DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content", shop = "DialogRoot/_D_RemainsShop(Clone)/Tab_1";
+        const string buy = $"tap {shop}/Scroll View/Viewport/Content/SellItem(Clone)/Button";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(51, 1), $"show {pool}",
+            $"tap {pool}/_RemainShopItem/Button", "wait 1", $"show {shop}", buy, "wait 1", "show MessageRoot/HintReward2(Clone)/Grid",
+            buy, "wait 1", $"show {shop}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"遗迹商店\"\n    Text_tip: \"当前探索等级 Lv.1\"", output);
+        Assert.Contains("Text: \"定向探索\"\n    Slider\n      Text_pro: \"30.00%\"", output);
+        Assert.Contains("Text_exp: \"50/100\"", output);
+        Assert.Contains("Text_name: \"资源宝箱\"\n          Button\n            Text: \"免费\"", output);
+        Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x1\"", output);
+        var after = output.Substring(output.LastIndexOf("Banner_01"));
+        Assert.Contains("Text_exp: \"60/100\"", after);
+        Assert.Equal(2, after.Split("SellItem(Clone)").Length); // one offer left
+        Assert.Contains("Text_name: \"合金箱\"\n          Text\n            Text_cost: \"10\"", after);
+    }
 }

@@ -1,0 +1,52 @@
+using Xunit;
+
+// The galaxy scene and the other scenes reached from the world map.
+public class GalaxyTests
+{
+    const string Galaxy = "Galaxy/Star_map", Menu = "World/WorldWithoutCamera/pfb_WorldMainMenu";
+
+    // The world's minimap opens the galaxy scene on the player's area: its name and its NPC forts (getAreaMap, named by the
+    // cfg_npc_castle_name rows); the universe stays locked at map step 0 with the game's tip; the focus button goes back to
+    // the world at the focused place (the player's planet), and the base button to the city.
+    [Fact]
+    public void MiniMapOpensTheGalaxyWithItsFortsAndTheFocusReturnsToTheWorld()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Menu}/MiniMap/BG", "wait 4", $"show {Galaxy}",
+            $"tap {Galaxy}/_btn_UniverseUnlock", "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
+            $"tap {Galaxy}/Focus", "wait 4", $"show {Menu}/_txtPosition", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonBase", "wait 5",
+            "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/TextName", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_Galaxy: \"Area 6\"", output);
+        Assert.Contains("name: \"Vega Fort\"", output);
+        Assert.Contains("name: \"Lyra Gate\"", output);
+        Assert.Contains("Text: \"攻占Area 6后开启宇宙!\"", output);
+        Assert.Contains("_txtPosition: \"坐标 [120,130]\"", output);
+        Assert.Contains("TextName: \"Commander\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // The tunnel (city building 20) tells what it does; with no moon base's tunnel (1020, 2020, 3020) it shows its hint
+    // instead of the dispatch buttons. On the world map the black hole's monitor station shows its state (getBHMonitorInfo)
+    // over the planet; tapping it selects the planet, whose panel (_D_MStationPanel) names it with its place and march time.
+    [Fact]
+    public void TunnelTellsItsUseAndTheMonitorStationOpensFromTheMap()
+    {
+        const string Station = "World/WorldWithoutCamera/UnitAnchor/PFB_world_heidongjiancezhan/UIroot/MStationPlanetPrdc(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap City/Scene/MainBuildings/Building_020/Building_020_0/Building_020_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            "show DialogRoot/_D_Tunnel(Clone)", "tap DialogRoot/_D_Tunnel(Clone)/CloseButton", "wait 1",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"show {Station}", $"tap {Station}", "wait 2",
+            "show DialogRoot/_D_MStationPanel(Clone)/Main", "tap DialogRoot/_D_MStationPanel(Clone)/__BtnClose", "wait 1",
+            "show DialogRoot", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_D_Tunnel(Clone)\n  Main\n    TexSub\n    InputField\n      Text: \"1.经由空间隧道", output);
+        Assert.DoesNotContain("ButtonOK", output);
+        Assert.Contains("Text_state: \"等待黑洞开启\"", output);
+        Assert.Contains("Text_name: \"通用黑洞监测站\"", output);
+        Assert.Contains("Text_pos: \"坐标: [123,128]\"", output);
+        Assert.Contains("Text_time: \"航行时间: 00:40\"", output);
+        Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output);
+    }
+}

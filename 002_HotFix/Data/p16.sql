@@ -525,6 +525,23 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
+-- league: the state rank rewards (three count steps each of city battle, state battle and build)
+INSERT INTO cfg_state_reward VALUES (101, 1, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (102, 1, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (103, 1, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (201, 2, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (202, 2, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (203, 2, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (301, 3, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (302, 3, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (303, 3, 3000, '1|300');
+INSERT INTO cfg_nation_prospers_lv VALUES (1, 500);
+INSERT INTO cfg_nation_prospers_lv_mission VALUES (1, '占领星球', '', 1, 2, 9001);
+INSERT INTO cfg_nation_prospers_privilege VALUES ('联盟成员采集速度+5%', '5', 1, 1, 1);
+INSERT INTO cfg_nation_prospers_build VALUES (1, '3|100', '42|10', '42|20', 50, 100);
+INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '', '42|10', '', '', '', '', 'tactic_1', 0, 0);
+INSERT INTO cfg_item VALUES (50018, 0, 0, 50018, 0, '', 0, 3, 0, 0, 0, 'item_50018', '', '', '繁荣度', '');
+INSERT INTO cfg_nation_prospers_build VALUES (2, '3|200', '42|10', '42|20', 50, 100);
 -- activities: 2115's draw (its ticket 72009 and its pool)
 INSERT INTO cfg_act VALUES (2115, 25, '金蛋乱斗', '砸开金蛋获得奖励', 0, '', 0, '', 1, '', 0);
 INSERT INTO cfg_item VALUES (72009, 999, 1, 9, 0, '', 0, 3, 0, 0, 1, 'item_72009', '', '', '金蛋锤', '用于砸开金蛋');
@@ -601,26 +618,15 @@ INSERT INTO cfg_world_compass VALUES (1, '海盗', '201', 'compass_1');
 INSERT INTO cfg_world_compass VALUES (2, '合金矿', '101', 'compass_2');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');
+INSERT INTO cfg_chief_rights VALUES (10, 0, 3, 0, 0, 0);
+-- league: the star meeting's agenda (one department, its start node and the next, its support skill)
+INSERT INTO cfg_department VALUES (1, '舰队后勤', 'dpt_1', 2, 0, 101, '后勤议程', 0);
+INSERT INTO cfg_department_node VALUES (1, 1, 1, 0, 1, '42|10', '', 0, 'node_1', '舰船生命+1%');
+INSERT INTO cfg_department_node VALUES (2, 1, 1, 1, 1, '42|20', '', 0, 'node_2', '舰船攻击+1%');
+INSERT INTO cfg_support_skill VALUES (101, 1, '火力支援', '', 'skill_101', '');
+INSERT INTO cfg_item VALUES (70079, 999, 0, 70079, 0, '', 0, 3, 0, 0, 1, 'item_70079', '', '', '议程通行证', '用于开启议程节点');
 -- activities: 2117's dead star (the corrupted fleets' targets)
 INSERT INTO cfg_act VALUES (2117, 23, '腐蚀之星', '腐蚀舰队将进攻指挥官基地', 0, '', 0, '活动即将开启', 0, '', 0);
--- league: the state rank rewards (three count steps each of city battle, state battle and build)
-INSERT INTO cfg_state_reward VALUES (101, 1, 1000, '1|100');
-INSERT INTO cfg_state_reward VALUES (102, 1, 2000, '1|200');
-INSERT INTO cfg_state_reward VALUES (103, 1, 3000, '1|300');
-INSERT INTO cfg_state_reward VALUES (201, 2, 1000, '1|100');
-INSERT INTO cfg_state_reward VALUES (202, 2, 2000, '1|200');
-INSERT INTO cfg_state_reward VALUES (203, 2, 3000, '1|300');
-INSERT INTO cfg_state_reward VALUES (301, 3, 1000, '1|100');
-INSERT INTO cfg_state_reward VALUES (302, 3, 2000, '1|200');
-INSERT INTO cfg_state_reward VALUES (303, 3, 3000, '1|300');
-INSERT INTO cfg_nation_prospers_lv VALUES (1, 500);
-INSERT INTO cfg_nation_prospers_lv_mission VALUES (1, '占领星球', '', 1, 2, 9001);
-INSERT INTO cfg_nation_prospers_privilege VALUES ('联盟成员采集速度+5%', '5', 1, 1, 1);
-INSERT INTO cfg_nation_prospers_build VALUES (1, '3|100', '42|10', '42|20', 50, 100);
-INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '', '42|10', '', '', '', '', 'tactic_1', 0, 0);
-INSERT INTO cfg_item VALUES (50018, 0, 0, 50018, 0, '', 0, 3, 0, 0, 0, 'item_50018', '', '', '繁荣度', '');
-INSERT INTO cfg_nation_prospers_build VALUES (2, '3|200', '42|10', '42|20', 50, 100);
-INSERT INTO cfg_chief_rights VALUES (10, 0, 3, 0, 0, 0);
 -- fleets: chip levels (qualities 2, 3), a quality-5 chip and its reform pair, what breaking a chip gives and what reforming costs
 INSERT INTO cfg_team_chip_lv VALUES (0, 10, 1, 2);
 INSERT INTO cfg_team_chip_lv VALUES (100, 20, 2, 2);

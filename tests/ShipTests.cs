@@ -1,6 +1,7 @@
 using Xunit;
 
-// Ships: the shipyard's list, building ships in the ship factory, the dock's training room; the rules they rest on.
+// Ships: the shipyard's list, building ships in the ship factory, the dock's training room, a ship's equipment; the rules
+// they rest on.
 public class ShipTests
 {
     const string Factory = "City/Scene/MainBuildings/Building_007/Building_007_0/Building_007_0_0";
@@ -81,6 +82,28 @@ public class ShipTests
         Assert.Contains("TextExp: \"<Color=#ffcc00>50</Color>/300\"", output);
         Assert.Contains("Exp01\n    Button\n    Box\n      TextCount: \"x2\"", output);
         Assert.Contains("Text: \"战舰等级不能超过指挥官等级\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // The ship's equipment (getAllShipEquipInfo: a spare missile): its free missile slot offers the spare, which goes on
+    // (putOnEquip); the fitted missile's upgrade shows the next quality and its cost (2 of the 8 basic materials held), and the
+    // upgrade (equipUpgrade) takes them and shows the quality after.
+    [Fact]
+    public void EquipmentGoesOnAndUpgrades()
+    {
+        const string slot = "DialogRoot/_D_Airship(Clone)/_D_Airship02/Equip1/Equip01/03", upgrade = "DialogRoot/_D_ShipEquipUpgrade(Clone)/ShipEquipUpgrade/";
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", .. Enter(8),
+            "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
+            $"tap {slot}/Image_Free/Image", "wait 1", $"show {upgrade}Main2", $"tap {upgrade}Main2/Scroll View/Viewport/Content/_EquipChangeListItem(Clone)/Button",
+            "wait 1", $"show {slot}", $"tap {slot}/Image", "wait 1", "tap DialogRoot/_D_QuickShipEquip(Clone)/Mid1/IconInf/Btns/ButtonLvUp", "wait 1",
+            $"show {upgrade}Main1", $"tap {upgrade}Main1/UpgradeView/Button", "wait 1", $"show {upgrade}Main1", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_EquipChangeListItem(Clone)\n          Name: \"Missile\"", output);
+        Assert.Contains("03\n  Image\n    ShipIcon_01", output); // the slot holds the missile
+        Assert.Contains("TextName: \"Missile II\"", output);
+        Assert.Contains("Text: \"<Color=#00ff00ff>8</Color>/2\"", output);
+        Assert.Contains("TextName: \"Missile III\"", output);
+        Assert.Contains("Text: \"<Color=#00ff00ff>6</Color>/4\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

@@ -484,7 +484,7 @@ INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');
 INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (18, 4, 1, 0, 0);
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
 INSERT INTO cfg_func_attr VALUES ('captain_training_sync_max', '3');
 INSERT INTO cfg_func_attr VALUES ('captain_training_break_max', '3');
@@ -527,3 +527,10 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 -- world
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
+-- ships: equipment
+INSERT INTO cfg_manufactory VALUES (101, 1, 1, 1, 1, 60, '14001|1', 100, '14001|1', '');
+INSERT INTO cfg_manufactory VALUES (201, 1, 2, 1, 1, 60, '14001|1', 100, '14001|1', '');
+INSERT INTO cfg_equip VALUES (202, 2, 'Missile II', 'A better missile', 2, 0, 0, 20, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (202, 2, 2, 1, 1, 120, '17001|2', 200, '17001|1', '');
+INSERT INTO cfg_equip VALUES (203, 2, 'Missile III', 'A heavy missile', 3, 0, 0, 40, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (203, 3, 2, 1, 1, 180, '17001|4', 400, '17001|2', '');

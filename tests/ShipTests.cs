@@ -107,6 +107,28 @@ public class ShipTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // A spare piece in the bag's equipment tab opens its resolve (what it gives back, from its cfg_manufactory row); resolving it
+    // (yes, resolveEquip) shows the rewards, and the tab keeps only the other spare.
+    [Fact]
+    public void SpareEquipmentIsResolvedFromTheBag()
+    {
+        const string bag = "DialogRoot/_D_Bag(Clone)/", spares = bag + "Tap_T1/Scroll_root/Viewport/ContentsAll/Content_2";
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", $"tap {bag}Btn_Tap/Btn_02", "wait 1", $"show {spares}",
+            $"tap {spares}/List_01(Clone)/Prop", "wait 1", "show DialogRoot/_D_ShipEquipResolve(Clone)/Main",
+            "tap DialogRoot/_D_ShipEquipResolve(Clone)/Main/Button/Btn", "wait 1", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
+            "show DialogRoot/_D_ShowRewards(Clone)/Main1", "tap DialogRoot/_D_ShowRewards(Clone)/Main1/Btn", "wait 1", $"tap {bag}Btn_Tap/Btn_01",
+            "wait 1", $"tap {bag}Btn_Tap/Btn_02", "wait 1", $"show {spares}", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        int resolve = output.IndexOf("Main\n  Text_name: \"Cannon\"");
+        Assert.True(resolve > 0, output);
+        Assert.Equal(2, output.Substring(0, resolve).Split("Prop").Length - 1);
+        Assert.Contains("Text_reward: \"分解可获得<color=#CCCCCCFF> 基础材料x1</color>\"", output);
+        Assert.Contains("Text_title: \"拆解完成\"", output);
+        Assert.Equal(1, output.Substring(output.LastIndexOf("Content_2")).Split("Prop").Length - 1);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
     // The build pools' rules: odd ids are the low pools (5 free builds a day, blueprint 30006), even ids the paid ones (1 a
     // day, blueprint 30007); a pool's next level is 10 up in the main base, 1 down on the moons.
     [Fact]

@@ -528,9 +528,9 @@ INSERT INTO cfg_item VALUES (10, 0, 0, 10, 0, '', 0, 4, 0, 0, 0, 'item_10', '', 
 INSERT INTO cfg_act_2108_reward VALUES (1, 1, '', '');
 INSERT INTO cfg_npc_castle_name VALUES (150, 150, 6, 1, 'Castle', 'Area 6', '');
 -- ships: equipment
-INSERT INTO cfg_manufactory VALUES (101, 1, 1, 1, 1, 60, '14001|1', 100, '14001|1', '');
-INSERT INTO cfg_manufactory VALUES (201, 1, 2, 1, 1, 60, '14001|1', 100, '14001|1', '');
+INSERT INTO cfg_manufactory VALUES (101, 1, 1, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
+INSERT INTO cfg_manufactory VALUES (201, 1, 2, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
 INSERT INTO cfg_equip VALUES (202, 2, 'Missile II', 'A better missile', 2, 0, 0, 20, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
-INSERT INTO cfg_manufactory VALUES (202, 2, 2, 1, 1, 120, '17001|2', 200, '17001|1', '');
+INSERT INTO cfg_manufactory VALUES (202, 2, 2, 1, 1, 120, '17001|2', 200, '17001|1|1', '');
 INSERT INTO cfg_equip VALUES (203, 2, 'Missile III', 'A heavy missile', 3, 0, 0, 40, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
-INSERT INTO cfg_manufactory VALUES (203, 3, 2, 1, 1, 180, '17001|4', 400, '17001|2', '');
+INSERT INTO cfg_manufactory VALUES (203, 3, 2, 1, 1, 180, '17001|4', 400, '17001|2|2', '');

@@ -1,10 +1,11 @@
+using System.Collections.Generic;
 using Xunit;
 
 // Base facilities, each from its building's entry menu.
 public class BaseTests
 {
-    static string[] Enter(int pos) => [$"tap City/Scene/MainBuildings/Building_{pos:D3}/Building_{pos:D3}_0/Building_{pos:D3}_0_0",
-        "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1"];
+    static string[] Enter(int pos, int button = 2) => [$"tap City/Scene/MainBuildings/Building_{pos:D3}/Building_{pos:D3}_0/Building_{pos:D3}_0_0",
+        $"tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_{button:D2}/BtnEnter", "wait 1"];
 
     // The warehouse: each resource against its capacity (cfg_lv_store's 100K, +5% for the one attack getBeAttackedTimes
     // counts); escape leaves it.
@@ -36,5 +37,118 @@ public class BaseTests
         var history = output.Substring(output.IndexOf("Tab_02"));
         Assert.True(history.IndexOf("星际海盗") < history.IndexOf("叛军舰队"), history);
         Assert.Contains("TextTime: \"我方战败\"", history);
+    }
+
+    // The radar station: the player's ships and the radars in the bag (getUserRadarList); a radar whose main skill suits
+    // cruisers only asks before it goes on the frigate (putRadarOnShip), then shows as fitted; reform upgrades it for 10
+    // antennas (upgradeRadar), and the next level's 20 are more than the 5 left: the jump to dismantling.
+    [Fact]
+    public void RadarIsFittedAndUpgraded()
+    {
+        const string radar = "DialogRoot/_D_Radar(Clone)", reform = "DialogRoot/_D_RadarReform(Clone)/OutSize/Inf";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(11, 1),
+            $"tap {radar}/Bag/Scroll View/Viewport/Content/_RadarItem4(Clone)/ListItem1/ImageIcon",
+            $"tap {radar}/Mid/RadarInfo/ButtonEquip", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {radar}/Mid",
+            $"tap {radar}/Mid/RadarInfo/ButtonReform", "wait 1", $"tap {reform}/WireObj/Btn_reform", "wait 2", $"show {reform}",
+            $"tap {reform}/WireObj/Btn_reform", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_04", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"本雷达主技能仅巡洋舰可以发动，是否继续装备？\"", output);
+        Assert.Contains("RadarInfo\n    ButtonUnload\n    ButtonReform", output);
+        Assert.Contains("TextName: \"侦察雷达\"\n    TextProperty: \"<Color=#ffff66><Color=#00ffccff>[火力]</Color> 火力+20</Color>\n<Color=#00ffccff>[主技能]</Color> 命中+8%\"", output);
+        Assert.Contains("FlagImage", output);
+        Assert.Contains("Text_name: \"侦察雷达 +1\"\n  WireObj\n    Img_icon\n    Text_count: \"x5\"\n    Text_cost: \"消耗天线*20\"", output);
+        Assert.Contains("Text: \"指挥官，强化雷达需要天线\n您的天线不足，是否前往拆解\"", output);
+    }
+
+    // A radar's suit rule ("2|types" on its main skill): no question for a ship of those types, else the game's tip; its
+    // main attribute grows by the upgrade level's rate (20 at +1, rate 0.1: 22).
+    [Fact]
+    public void RadarSuitsItsShipTypesAndGrowsWithItsLevel()
+    {
+        Cfg.RadarAttribute.Init(new Dictionary<int, cfg_radar_attribute>
+        {
+            [1] = new cfg_radar_attribute { id = 1, name = "火力", desc = "火力+{0}", desc_params = "20", condition = "", type = 0 },
+            [1001] = new cfg_radar_attribute { id = 1001, name = "锁定", desc = "命中+{0}%", desc_params = "5", condition = "", type = RDAttrType.Main, unsuit_info = "2|3" },
+        });
+        Cfg.RadarLvUp.Init(new Dictionary<int, cfg_radar_upgrade> { [1] = new cfg_radar_upgrade { upgrade_lv = 1, need_wire = 10, value_add_rate = 0.1f } });
+        var radar = new P_RadarInfo { main_attr = 1, _extraAttr = new Dictionary<string, int> { ["1001"] = 1 } };
+        Assert.Null(Cfg.RadarAttribute.GetSuitTypeDesc(radar, 3));
+        Assert.Equal("本雷达主技能仅巡洋舰可以发动，是否继续装备？", Cfg.RadarAttribute.GetSuitTypeDesc(radar, 2));
+        Assert.Null(Cfg.RadarAttribute.GetSuitTypeDesc(new P_RadarInfo { main_attr = 1, _extraAttr = new Dictionary<string, int>() }, 2));
+        Assert.Equal("<Color=#00ffccff>[火力]</Color> 火力+22", Cfg.RadarAttribute.GetMainDescByLv(1, 1));
+    }
+
+    // The robot factory: its free team recruits 50 robots for 30 energy each out of 2000 (produceSoldier); the team then
+    // shows busy with its count and time left.
+    [Fact]
+    public void RobotFactoryRecruitsRobots()
+    {
+        const string factory = "DialogRoot/_D_RobotFactory(Clone)/Tab_2";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(21), $"show {factory}",
+            $"tap {factory}/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)/normal/Btn_02", "wait 1", $"show {factory}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"能源：1500/2000\"\n            Nub\n              Text: \"50\"", output);
+        var after = output.Substring(output.LastIndexOf("Tab_2"));
+        Assert.Contains("Busy\n            TextName: \"士兵 <color=#00ff00> 50</color>\"", after);
+        Assert.Contains("__TextBusyTeam: \"1\"", after);
+    }
+
+    // The workshop: its free team opens the choice of blueprints (a blue one, x2) with the cost of green material; produce
+    // (produceMaterial) takes 1000 crystal, 2000 metal and a blueprint; after the second the choice has no blueprint left.
+    [Fact]
+    public void WorkshopProducesMaterialFromBlueprints()
+    {
+        const string team = "tap DialogRoot/_D_Workshop(Clone)/Tab_2/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)/normal/Button";
+        const string select = "DialogRoot/_D_WorkshopSelect(Clone)/Main/Mid_01";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(28), team, "wait 1",
+            $"tap {select}/Button", "wait 1", team, "wait 1", $"show {select}", $"tap {select}/Button", "wait 1", team, "wait 1",
+            $"show {select}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextColor: \"绿色材料生产消耗：\"\n    TextDrawing: \"蓝色图纸x1\"\n    TextTime: \"生产时间 00:10:00\"\n" +
+            "    TextCry: \"<Color=#00ff00ff>4000</Color>/1000\"\n    TextMat: \"<Color=#00ff00ff>3000</Color>/2000\"", output);
+        Assert.Contains("01\n      ImageSelect\n      ImageIcon\n      Text: \"x1\"", output);
+        var last = output.Substring(output.LastIndexOf("Mid_01"));
+        Assert.Contains("Free_page\n    Text: \"当前无可消耗的蓝色图纸\"", last);
+        Assert.DoesNotContain("  Button\n", last);
+    }
+
+    // The barracks' added time, from the robot factory: 5 minutes a recruit, 10 after the next level for 3000 metal
+    // (upgradeBarrBuyTime, "加时成功"); with 2000 metal left the second buy jumps to getting metal.
+    [Fact]
+    public void BarracksBuysRecruitingTimeUntilMetalIsShort()
+    {
+        const string add = "tap DialogRoot/_D_RobotFactory(Clone)/CloseBtn/ButtonAddTime", buff = "DialogRoot/_D_BarracksBuff(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(21), add, "wait 1", $"show {buff}",
+            $"tap {buff}/Main/ButtonBuy", "show HintWithBg(Clone)", add, "wait 1", $"tap {buff}/Main/ButtonBuy", "wait 1",
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_01: \"当前每次募兵时间\n 5分钟\"", output);
+        Assert.Contains("Text_02: \"加时后每次募兵时间\n<Color=#FFCC00FF>10分钟</Color>\"\n    ButtonBuy\n      Text: \"3000\"", output);
+        Assert.Contains("HintWithBg(Clone): \"加时成功\"", output);
+        Assert.Contains("Text: \"指挥官，您的金属不足！\n是否通过下面途径前往获取\"", output);
+    }
+
+    // The star sea wonders: the remains shop (level 1, 50/100) and the directed draw's progress; the shop offers a free
+    // box and one for 10 expansion parts; the free one is taken (buyRemainShopItem: its reward shows, 60/100, one offer
+    // left); the paid one without the parts is not bought.
+    [Fact]
+    public void StarSeaWondersRemainsShopGivesItsFreeOffer()
+    {
+        const string pool = "DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content", shop = "DialogRoot/_D_RemainsShop(Clone)/Tab_1";
+        const string buy = $"tap {shop}/Scroll View/Viewport/Content/SellItem(Clone)/Button";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(51, 1), $"show {pool}",
+            $"tap {pool}/_RemainShopItem/Button", "wait 1", $"show {shop}", buy, "wait 1", "show MessageRoot/HintReward2(Clone)/Grid",
+            buy, "wait 1", $"show {shop}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"遗迹商店\"\n    Text_tip: \"当前探索等级 Lv.1\"", output);
+        Assert.Contains("Text: \"定向探索\"\n    Slider\n      Text_pro: \"30.00%\"", output);
+        Assert.Contains("Text_exp: \"50/100\"", output);
+        Assert.Contains("Text_name: \"资源宝箱\"\n          Button\n            Text: \"免费\"", output);
+        Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x1\"", output);
+        var after = output.Substring(output.LastIndexOf("Banner_01"));
+        Assert.Contains("Text_exp: \"60/100\"", after);
+        Assert.Equal(2, after.Split("SellItem(Clone)").Length); // one offer left
+        Assert.Contains("Text_name: \"合金箱\"\n          Text\n            Text_cost: \"10\"", after);
     }
 }

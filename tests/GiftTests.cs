@@ -17,7 +17,7 @@ public class GiftTests
     [Fact]
     public void Gifts_ListsThePacksAndBuysOneWithGold()
     {
-        var output = StartTests.Run(StartTests.ServerPort, ["wait 6", .. StartTests.SignIn, "wait 8", $"tap {GiftButton}", "wait 1",
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", $"tap {GiftButton}", "wait 1",
             "show DialogRoot/_D_Gift(Clone)/GiftDaily", $"tap {Daily}/Rewards", "wait 1", "show DialogRoot/_D_GiftList(Clone)",
             "tap DialogRoot/_D_GiftList(Clone)/CloseButton", $"tap {Daily}/BuyButton", "wait 1", "show Alert", $"tap {Yes}", "wait 1",
             "tap DialogRoot/_D_Gift(Clone)/ButtonPointReward", "wait 1", "show DialogRoot/_D_Top_LimitTimeRecharge(Clone)", "key escape", "wait 1",
@@ -46,7 +46,7 @@ public class GiftTests
             "[1,{\"giftPackage_Info\":[{\"gift_id\":1002}],\"vip_buy_gift\":\"\",\"random_ship_part_gift\":{\"contents\":\"\"},\"daily_gift\":[]}]");
         int port = StartTests.FreePort();
         new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
-        var output = StartTests.Run(port, ["wait 6", .. StartTests.SignIn, "wait 8", $"tap {Pay}/ButtonPay", "wait 1", $"show {Recharge}",
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", $"tap {Pay}/ButtonPay", "wait 1", $"show {Recharge}",
             $"tap {Recharge}/Tab_1/Scroll View/Viewport/Content/PayItem(Clone)/ButtonBuy", "wait 1", "show AlertSelect(Clone)",
             "tap AlertSelect(Clone)/Btn_Cancel", "wait 1", $"tap {Recharge}/Btn_Tab2", "wait 1", $"show {Recharge}", "key escape", "wait 1",
             $"tap {GiftButton}", "wait 1", $"tap {Daily}/BuyButton", "wait 1", "show Alert", $"tap {Yes}", "wait 1",
@@ -60,6 +60,24 @@ public class GiftTests
         Assert.Contains("TextProgress: \"150/500\"", output);
         Assert.Contains("是否前往充值￥30购买礼包氪晶礼包?", output);
         Assert.Contains("TextGold: \"500\"\n  ButtonPay\n    _txtVipLevel: \"1\"", output);
+    }
+
+    // The odyssey plan's first-charge button shows the first charge (activity 2001 of the stand-in's list): its three rewards and
+    // its countdown; not yet paid, it offers the recharge (no claim), which opens the recharge's tiers.
+    [Fact]
+    public void FirstCharge_ShowsItsRewardsAndLeadsToTheRecharge()
+    {
+        const string first = "DialogRoot/_D_FirstChargeUI(Clone)/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/OdysseyButton", "wait 1",
+            "tap DialogRoot/_D_Odyssey(Clone)/Main/Banner/ButtonFirstCharge", "wait 1", $"show {first}", $"tap {first}/Btn_Recharge", "wait 1",
+            $"show {Recharge}/Tab_1", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("01\n      Text_Name: \"氪晶\"\n      Text_Count: \"x100\"", output);
+        Assert.Contains("03\n      Text_Name: \"资源宝箱\"\n      Text_Count: \"x1\"", output);
+        Assert.Matches("TextTime: \"活动倒计时 6天22小时[0-9]+分[0-9]+秒\"\n  Btn_Recharge\n", output);
+        Assert.DoesNotContain("Btn_Get", output);
+        Assert.Contains("TextPrice: \"￥648\"", output);
     }
 
     // A store price falls back to the region's when the store sent no product list; a pack with no pay_id is paid with gold,

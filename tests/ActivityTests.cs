@@ -25,6 +25,18 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // 2084 (overflow bonus) has no page of its own: while it runs, the world's buff bar opens the buffs, and the overflow buff
+    // (13036, from getBuffInfo) tells the bonus of the activity's reply (avalue buff 20) in its description.
+    [Fact]
+    public void Act2084_TheOverflowBuffTellsTheActivitysBonus()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            "tap World/WorldWithoutCamera/pfb_WorldMainMenu/Buff/_buffAnchor0", "wait 1", "show DialogRoot/_D_Buff(Clone)", "quit"]);
+        Assert.Matches(@"_txtName: ""资源溢出加成""\s+_txtTime: ""已激活""\s+_txtBuff: ""基地资源存储上限提升20%""", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // 2111 in its battle: the bases of the player's state and of the others from the activity's list; refreshing sends
     // refreshAct2111BattleInfo, and the reply's third base fills the free slot while the refresh cools down.
     [Fact]

@@ -693,3 +693,6 @@ INSERT INTO cfg_equip VALUES (202, 2, 'Missile II', 'A better missile', 2, 0, 0,
 INSERT INTO cfg_manufactory VALUES (202, 2, 2, 1, 1, 120, '17001|2', 200, '17001|1|1', '');
 INSERT INTO cfg_equip VALUES (203, 2, 'Missile III', 'A heavy missile', 3, 0, 0, 40, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
 INSERT INTO cfg_manufactory VALUES (203, 3, 2, 1, 1, 180, '17001|4', 400, '17001|2|2', '');
+-- activities 2001-2089
+INSERT INTO cfg_act VALUES (2084, 12, '溢出加成', '活动期间溢出加成效果提升', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_item VALUES (13036, 1, 0, 13036, 0, '', 0, 3, 0, 0, 0, 'item_13036', '', '', '资源溢出加成', '基地资源存储上限提升{0}%');

@@ -118,6 +118,33 @@ public class ItemTests
         Assert.Contains("Text\n  TextScore: \"40\"", output);
     }
 
+    // The ship factory's third tab (委托商店) lists the entrust shop's goods at their voucher prices; the count stops at what the
+    // vouchers pay for (30 / 10); two are bought (buyEntrustShopItem), their reward shows and the vouchers go 30 -> 10; the
+    // overflowing parts are converted (_D_ItemOverflow, entrustShopPartConversion) into 50 vouchers; escape leaves the factory.
+    [Fact]
+    public void EntrustShop_BuysTwoWithVouchersAndConvertsTheOverflowingParts()
+    {
+        const string factory = "DialogRoot/_D_ShipFactory(Clone)", shop = factory + "/ContentPanel/ShipDetail/_Mall_Entrust(Clone)",
+            buy = "DialogRoot/_D_BuyEntrustItem(Clone)/Main", overflow = "DialogRoot/_D_ItemOverflow(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_007/Building_007_0/Building_007_0_0", "wait 1",
+            $"tap {factory}/ContentPanel/Scroll View/Viewport/content/content_0(Clone)[2]", "wait 1", $"show {shop}",
+            $"tap {shop}/Scroll View/Viewport/Content/WTShopItem(Clone)", "wait 1", $"tap {buy}/ButtonNub/ButtonA10", $"show {buy}",
+            $"tap {buy}/ButtonNub/ButtonR1", $"tap {buy}/Button_02", "wait 1", "show MessageRoot", $"show {shop}/Inf",
+            $"tap {shop}/BtnExchange", "wait 1", $"show {overflow}", $"tap {overflow}/Main/ButtonOk", "wait 1", $"show {shop}/Inf",
+            "key escape", "wait 1", "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"10\"\n              Image1\n          TextLimit: \"\"\n          Text_Title: \"合金箱\"", output);
+        Assert.Contains("Text: \"5\"\n              Image2\n          TextLimit: \"\"\n          Text_Title: \"资源宝箱\"", output);
+        Assert.Contains("Text_Count: \"合金箱x3\"", output); // 11 asked, 3 paid for
+        Assert.Contains("TextPriceWithDis: \"30\"", output);
+        Assert.Contains("Text: \"x2\"", output);
+        Assert.Contains("Text_count1: \"10\"", output);
+        Assert.Contains("TextName: \"委托券\"", output);
+        Assert.Contains("Text_count1: \"60\"", output);
+        Assert.DoesNotContain("_D_ShipFactory", output.Substring(output.LastIndexOf("DialogRoot\n")));
+    }
+
     static void Items() => Cfg.Item.Init(new Dictionary<int, cfg_item>
     {
         [70001] = new cfg_item { itemid = 70001, type = 1, usage = 2, show_in_bag = 1 },

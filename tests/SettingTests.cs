@@ -25,6 +25,21 @@ public class SettingTests
         Assert.Contains("03\n  Button_Close", second);
     }
 
+    // The options' sound and music sliders, dragged, show their percentage; closing saves them (GameSetting.SetVoice), and the
+    // options opened anew (the setting closed, so the kept dialog is gone) show the saved values.
+    [Fact]
+    public void SoundSlidersKeepTheirValues()
+    {
+        const string Options = "DialogRoot/_D_Options(Clone)";
+        string[] open = ["tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", $"tap {Setting}/04"];
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. open, $"type {Options}/Main/01/Slider 0.3",
+            $"type {Options}/Main/02/Slider 0.55", $"tap {Options}/CloseButton", "tap DialogRoot/_D_Setting(Clone)/__BtnClose", "wait 1",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Show2nd", .. open, "wait 1", $"show {Options}/Main", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("01\n    TextValue: \"30%\"", output);
+        Assert.Contains("02\n    TextValue: \"55%\"", output);
+    }
+
     // The language list marks the current language; choosing another asks first, and yes keeps the choice ("lang") for the
     // next start, whose list marks it.
     [Fact]

@@ -188,6 +188,29 @@ public class FleetTests
         Assert.Contains("01\n  Captain\n    Icon\n      ImageHead\n      ImageQua\n      TextName: \"Lv.1 Vega\"", output.Substring(shown));
     }
 
+    // The fleet frame's combat button opens the upgrade of the player's combat systems (Hornet and Aegis at Lv.1, one time
+    // crystal held); the random upgrade sends upgradeAutonomousFleetIntellect: Hornet gets 120 exp and reaches Lv.2, and its
+    // detail shows the new grade; the crystal is spent, and the next upgrade says the game's shortage.
+    [Fact]
+    public void CombatSystemIsUpgraded()
+    {
+        const string Upgrade = "DialogRoot/_D_Top_UpgradeCombatSystem(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1", $"tap {Fleet}/ButtonFleetChip", "wait 1",
+            $"tap {Frame}/CloseBtn/ButtonCombat", "wait 1", $"show {Upgrade}/Main", $"tap {Upgrade}/Main/GradeUp/Button_random", "wait 3",
+            "show DialogRoot", $"tap {Upgrade}/Main/GradeUp/Button_random", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)", "quit"]);
+        int shown = output.IndexOf("Main\n  Main\n    Scroll View");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        var views = output.Substring(shown).Split("\nDialogRoot\n");
+        Assert.Contains("Name: \"Hornet\"\n            Type: \"Mk.I\"\n            Lv: \"Lv.1\"", views[0]);
+        Assert.Contains("Text: \"<color=#99FFFF>1</color>/1\"", views[0]);
+        Assert.Contains("Name: \"Hornet\"\n                Type: \"Mk.I\"\n                Lv: \"Lv.2\"", views[1]);
+        Assert.Contains("Name: \"Mk.I Hornet\"\n      Exp: \"20/200\"\n      Lv: \"Lv.2\"", views[1]);
+        Assert.Contains("NextLvDesc: \"下一级提升: Damage +11%\"", views[1]);
+        Assert.Contains("Text: \"时间水晶不足，可前往材料工厂进行生产\"", views[1]);
+    }
+
     // A chip can be graded up unless it is food for other chips (is_dog_food).
     [Fact]
     public void ChipGradeUp_OnlyForChipsThatAreNotFood()

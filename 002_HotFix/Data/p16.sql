@@ -635,3 +635,7 @@ INSERT INTO cfg_captain_group_skill VALUES (101, 1, 1, '1', 100, 1, 0, 'Cannon d
 INSERT INTO cfg_captain_group_skill VALUES (101, 2, 1, '1', 200, 1, 0, 'Cannon damage +{0}%');
 INSERT INTO cfg_captain_group_skill VALUES (102, 1, 1, '2', 100, 1, 0, 'Dodge +{0}%');
 INSERT INTO cfg_captain_group_skill VALUES (102, 2, 1, '2', 200, 1, 0, 'Dodge +{0}%');
+-- fleets: combat systems' Lv.2 and the time crystal that raises them (item 70092)
+INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Damage +8%', 200, 1, 2, 'Damage +11%', '', '');
+INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Shield +8%', 200, 2, 2, 'Shield +11%', '', '');
+INSERT INTO cfg_item VALUES (70092, 999, 1, 1, 0, '', 0, 3, 0, 0, 0, 'item_70092', '', '', '时间水晶', 'Raises combat systems.');

@@ -44,6 +44,41 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The season: the quick buttons' season button shows while the season info says so; its dialog tells the next season's
+    // times (getNextSeasonInfo), joining sends applyToJoinSeason and the tab says the player is in; the wandering planet's
+    // rank button lists the season's rewards by rank (getSeasonEndReward).
+    [Fact]
+    public void SeasonTellsTheNextSeasonJoinsItAndListsItsRewards()
+    {
+        const string season = "DialogRoot/_D_SW_Season(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
+            $"tap {season}/Btn_Tap/Btn_Tab1", $"show {season}/Main3", $"tap {season}/Main3/BtnJoin", "wait 1", $"show {season}/Main3",
+            $"tap {season}/Btn_Tap/Btn_Tab2", $"tap {season}/Main1/BtnRank", "wait 1", "show DialogRoot/_D_SW_SeasonAward(Clone)/Main", "quit"]);
+        var joined = output.LastIndexOf("Main3");
+        Assert.True(joined > 0, output);
+        Assert.Contains("开始时间：11月23日 00:40", output);
+        Assert.Contains("BtnJoin", output.Substring(0, joined));
+        Assert.Contains("JoinedTip: \"报名成功\"", output.Substring(joined));
+        Assert.Matches(@"index: ""1""\s+member: ""50""\s+commander1: ""100""[\s\S]*index: ""2-3""\s+member: ""20""", output.Substring(joined));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // The season's state ranking (the wandering planet's state list, getSeasonLeagueRankList) lists the states of the war zone
+    // in rank order, and a state opens its details: name, chief commander, declaration.
+    [Fact]
+    public void SeasonStateRankListsTheStatesAndOpensOne()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
+            "tap DialogRoot/_D_SW_Season(Clone)/Main1/StateListButton", "wait 1", "show DialogRoot/_D_SW_StateRank(Clone)/ScrollView",
+            "tap DialogRoot/_D_SW_StateRank(Clone)/ScrollView/Viewport/Content/StateRankItem(Clone)", "wait 1",
+            "show DialogRoot/_D_SW_StateDetailInfo(Clone)", "quit"]);
+        Assert.Matches(@"_index: ""1""\s+_server: ""第3战区""\s+_name: ""Orion State""[\s\S]*_index: ""2""\s+_server: ""第3战区""\s+_name: ""Lyra State""", output);
+        Assert.Matches(@"_stateName: ""Orion State""\s+_stateInfo02: ""总司令：<Color=#00ffccff>Orion</Color>""[\s\S]*_stateAnnouncement: ""We hold the line.""", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // Both ends of an activity's time are in it; it has ended only after its end.
     [Theory]
     [InlineData(99, false, false)]
@@ -143,6 +178,22 @@ public class ActivityTests
         Assert.Contains("Text: \"还剩5次免费刷新，是否刷新Boss等级？\"", output);
         Assert.Matches(@"TextName: ""Lv.6 Prism Dreadnought""\s+TextFinder: ""Commander""[\s\S]*?Text_solider: ""12K/12K""", output.Substring(refreshed));
         Assert.Contains("Text: \"还可开启0个棱镜核心\"", output.Substring(refreshed));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // 2117's dead star: the player's state's target planet and the corrupted fleets' attacks on bases, lowest level first;
+    // a base's button goes to it on the world map.
+    [Fact]
+    public void Act2117_ListsTheAttackedBasesAndGoesToOne()
+    {
+        var page = $"{Calendar}/Main/_Activity_2117_01(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line1/Viewport/Content/2117", $"show {page}",
+            $"tap {page}/Main_01/Mid/Scroll View/Viewport/Content/_Act2117BaseItem(Clone)/Button", "wait 5", "show World/WorldWithoutCamera/pfb_WorldMainMenu", "quit"]);
+        Assert.Matches(@"Text: ""Commander""\s+Base\s+Text: ""\[150,150\]""[\s\S]*Text: ""Orion""\s+Base\s+Text: ""\[60,70\]""", output);
+        Assert.Contains("本势力目标星球为<Color=#ffcc00>Vega Fort</Color>，坐标:[130,140]", output);
+        Assert.Contains("_txtPosition: \"坐标 [150,150]\"", output);
         Assert.DoesNotContain("Exception", output);
     }
 

@@ -483,7 +483,6 @@ INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');
 INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (18, 4, 1, 0, 0);
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
 INSERT INTO cfg_func_attr VALUES ('captain_training_sync_max', '3');
 INSERT INTO cfg_func_attr VALUES ('captain_training_break_max', '3');
@@ -639,3 +638,62 @@ INSERT INTO cfg_captain_group_skill VALUES (102, 2, 1, '2', 200, 1, 0, 'Dodge +{
 INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Damage +8%', 200, 1, 2, 'Damage +11%', '', '');
 INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Shield +8%', 200, 2, 2, 'Shield +11%', '', '');
 INSERT INTO cfg_item VALUES (70092, 999, 1, 1, 0, '', 0, 3, 0, 0, 0, 'item_70092', '', '', '时间水晶', 'Raises combat systems.');
+-- league: the state rank rewards (three count steps each of city battle, state battle and build)
+INSERT INTO cfg_state_reward VALUES (101, 1, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (102, 1, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (103, 1, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (201, 2, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (202, 2, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (203, 2, 3000, '1|300');
+INSERT INTO cfg_state_reward VALUES (301, 3, 1000, '1|100');
+INSERT INTO cfg_state_reward VALUES (302, 3, 2000, '1|200');
+INSERT INTO cfg_state_reward VALUES (303, 3, 3000, '1|300');
+INSERT INTO cfg_nation_prospers_lv VALUES (1, 500);
+INSERT INTO cfg_nation_prospers_lv_mission VALUES (1, '占领星球', '', 1, 2, 9001);
+INSERT INTO cfg_nation_prospers_privilege VALUES ('联盟成员采集速度+5%', '5', 1, 1, 1);
+INSERT INTO cfg_nation_prospers_build VALUES (1, '3|100', '42|10', '42|20', 50, 100);
+INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '', '42|10', '', '', '', '', 'tactic_1', 0, 0);
+INSERT INTO cfg_item VALUES (50018, 0, 0, 50018, 0, '', 0, 3, 0, 0, 0, 'item_50018', '', '', '繁荣度', '');
+INSERT INTO cfg_nation_prospers_build VALUES (2, '3|200', '42|10', '42|20', 50, 100);
+INSERT INTO cfg_chief_rights VALUES (10, 0, 3, 0, 0, 0);
+-- league: the star meeting's agenda (one department, its start node and the next, its support skill)
+INSERT INTO cfg_department VALUES (1, '舰队后勤', 'dpt_1', 2, 0, 101, '后勤议程', 0);
+INSERT INTO cfg_department_node VALUES (1, 1, 1, 0, 1, '42|10', '', 0, 'node_1', '舰船生命+1%');
+INSERT INTO cfg_department_node VALUES (2, 1, 1, 1, 1, '42|20', '', 0, 'node_2', '舰船攻击+1%');
+INSERT INTO cfg_support_skill VALUES (101, 1, '火力支援', '', 'skill_101', '');
+INSERT INTO cfg_item VALUES (70079, 999, 0, 70079, 0, '', 0, 3, 0, 0, 1, 'item_70079', '', '', '议程通行证', '用于开启议程节点');
+-- activities: 2117's dead star (the corrupted fleets' targets)
+INSERT INTO cfg_act VALUES (2117, 23, '腐蚀之星', '腐蚀舰队将进攻指挥官基地', 0, '', 0, '活动即将开启', 0, '', 0);
+-- items and shops: the entrust shop's vouchers and a ship's overflowing parts (the ship factory's entrust shop), the entrust's prices
+INSERT INTO cfg_item VALUES (70062, 0, 1, 62, 0, '', 0, 3, 0, 0, 0, 'item_70062', '', '', '委托券', '在委托商店兑换道具');
+INSERT INTO cfg_item VALUES (70063, 0, 1, 63, 0, '', 0, 4, 0, 0, 0, 'item_70063', '', '', '高级委托券', '在委托商店兑换稀有道具');
+INSERT INTO cfg_item VALUES (70032, 999, 1, 32, 0, '', 0, 3, 0, 0, 0, 'item_70032', '', '', '战舰零件', '溢出的零件可兑换委托券');
+INSERT INTO cfg_func_attr VALUES ('entrust_treasure_gold_one', '100');
+INSERT INTO cfg_func_attr VALUES ('entrust_treasure_gold_five', '450');
+INSERT INTO cfg_func_attr VALUES ('entrust_discount', '8');
+-- items and shops: the mall's war shop (open in the stand-in's reply): two goods paid with war points 60003, the second from shop level 2
+INSERT INTO cfg_item VALUES (60003, 0, 1, 63, 0, '', 0, 3, 0, 0, 0, 'item_60003', '', '', '战争积分', '在战争商店兑换道具');
+INSERT INTO cfg_battle_coin_shop VALUES (1, '20001|1', 0, '', '60003|30', 0, 1, '', '', '', 1);
+INSERT INTO cfg_battle_coin_shop VALUES (2, '70001|1', 3, '', '60003|50', 0, 2, '', '', '', 1);
+-- base: the workshop's first tier (blue blueprints make green material) and a blue blueprint
+INSERT INTO cfg_work_shop VALUES (3, '2|1000,1|2000', 600, 1, 2, '', 0, 1, 1, 0);
+INSERT INTO cfg_item VALUES (2001, 999, 0, 2001, 0, '', 0, 2, 0, 0, 0, 'item_2001', '', '', '蓝色图纸', '生产绿色材料');
+-- base: the barracks' first added recruiting time (10 minutes for 3000 metal)
+INSERT INTO cfg_lv_barr_upgrade VALUES (1, 1, 600, '1|3000', 1);
+-- base: the star sea wonders' remains shop (level 1 of 2, one free and one paid offer) and its directed draw
+INSERT INTO cfg_remain_display VALUES (1, 1, 1, 0, 3, '1|1', '', '遗迹商店');
+INSERT INTO cfg_remain_display VALUES (101, 2, 0, 0, 3, '1', '', '定向探索');
+INSERT INTO cfg_remain_pool VALUES (1, 100);
+INSERT INTO cfg_remain_pool VALUES (2, 300);
+INSERT INTO cfg_remain_tactic_shop VALUES (1, 1, '70001|1', '14017|10', 0, 0, 0, 1, 10, 0, 0, 0, 0);
+INSERT INTO cfg_remain_tactic_shop VALUES (2, 1, '20001|1', '14017|10', 0, 0, 0, 1, 10, 10000, 10000, 10000, 10000);
+INSERT INTO cfg_func_attr VALUES ('remain_shop_refresh_cost', '10,20');
+INSERT INTO cfg_func_attr VALUES ('remain_shop_process_limit', '100');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+-- ships: equipment
+INSERT INTO cfg_manufactory VALUES (101, 1, 1, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
+INSERT INTO cfg_manufactory VALUES (201, 1, 2, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
+INSERT INTO cfg_equip VALUES (202, 2, 'Missile II', 'A better missile', 2, 0, 0, 20, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (202, 2, 2, 1, 1, 120, '17001|2', 200, '17001|1|1', '');
+INSERT INTO cfg_equip VALUES (203, 2, 'Missile III', 'A heavy missile', 3, 0, 0, 40, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (203, 3, 2, 1, 1, 180, '17001|4', 400, '17001|2|2', '');

@@ -31,20 +31,26 @@ public class LeagueTests
     static readonly string[] InALeague = ["tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
         "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn, "wait 10"];
     const string Country = "DialogRoot/_D_Country(Clone)", Help = "DialogRoot/_D_StateHelp(Clone)";
+    static readonly string[] Setting = [$"tap {Country}/Main/Icon/Text/TextMainLanguage/BtnSetting", "wait 1",
+        "tap DialogRoot/_D_Top_CountrySetting(Clone)/Main/Main/BtnMainLang", "wait 1"];
 
     // In a league, the state button opens the country: its name, commander, members of the level's population. The help bar
     // counts the allies' two requests, and the country's help button lists them; helping one takes it off the list and adds
     // the reply's score to the day's help score. The commander hands the command to the vice commander (the one candidate):
-    // the transfer button is gone.
+    // the transfer button is gone. The league's main language is changed by the commander (modifyLeagueLanguage), and refused
+    // to him once he is no longer the commander.
     [Fact]
     public void CountryShowsTheLeagueAndAnAllyIsHelped()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. InALeague, "show Loading/pfb_MainMenuBottom/Canvas/Menu/_btnStateHelp",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"show {Country}",
+            .. Setting, "tap DialogRoot/_D_Top_LeagueLanguage(Clone)/Main/Main/Scroll View/Viewport/Content/Chinese/ButtonDefault",
+            "tap DialogRoot/_D_Top_LeagueLanguage(Clone)/Main/BtnSave", "wait 1", "tap Alert/League/Main/Button/BtnYes", "wait 1",
+            "tap DialogRoot/_D_Top_CountrySetting(Clone)/Main/BtnCancel", "wait 1", $"show {Country}/Main/Icon/Text",
             $"tap {Country}/Main/Button/BtnHelp", "wait 1", $"show {Help}",
             $"tap {Help}/OtherInf/Viewport/Content/StateHelpItem(Clone)/HelpBtn", "wait 1", $"show {Help}", "key escape", "wait 1",
             $"show {Country}/BtnTransfer", $"tap {Country}/BtnTransfer", "wait 1", "show DialogRoot/_D_Top_LeaderInherit(Clone)/Main/Main",
-            "tap DialogRoot/_D_Top_LeaderInherit(Clone)/Main/Button/Button", "wait 1", $"show {Country}", "quit"]);
+            "tap DialogRoot/_D_Top_LeaderInherit(Clone)/Main/Button/Button", "wait 1", $"show {Country}", .. Setting, "show Alert", "quit"]);
         Assert.Contains("_numStateHelp: \"2\"", output);
         var country = ChatMailTests.Shown(output, "_D_Country(Clone)");
         Assert.Contains("Text_Title: \"Orion\"", country);
@@ -63,6 +69,8 @@ public class LeagueTests
         Assert.Contains("TextName: \"Vega\"", candidates);
         Assert.Contains("ShipName: \"副司令\"", candidates);
         Assert.DoesNotContain("BtnTransfer", ChatMailTests.Shown(output, "_D_Country(Clone)"));
+        Assert.Contains("TextMainLanguage: \"主语言：<Color=#66e0ff>简体中文</Color>\"", output);
+        Assert.Contains("Text: \"您不是司令，无权变更\"", ChatMailTests.Shown(output, "Alert"));
         Assert.DoesNotContain("Exception", output);
     }
 

@@ -79,6 +79,23 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The season's key search (2109, its own tab): the free pool gives keys (takeAct2109FreePoolKey) and the tab moves on to the
+    // player's own pool, whose exchange the player's resources don't cover: the game's resource prompt.
+    [Fact]
+    public void SeasonKeySearchTakesTheFreeKeysAndChecksTheResources()
+    {
+        const string keys = "DialogRoot/_D_SW_Season(Clone)/Main4";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
+            "tap DialogRoot/_D_SW_Season(Clone)/Btn_Tap/Btn_Tab3", $"tap {keys}/Layout/Inf_01_01/Button", "wait 1",
+            "show HintWithBg(Clone)", $"show {keys}", $"tap {keys}/Layout/Inf_01_02/ButtonSubmitRes", "wait 1",
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "quit"]);
+        Assert.Contains("HintWithBg(Clone): \"获得密钥x2\"", output);
+        Assert.Matches(@"SliderExchange\s+Text: ""10/10""[\s\S]*TextMetal: ""x100K""[\s\S]*TextKeyCount: ""x6""", output);
+        Assert.Contains("指挥官，您的晶体不足！", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // Both ends of an activity's time are in it; it has ended only after its end.
     [Theory]
     [InlineData(99, false, false)]

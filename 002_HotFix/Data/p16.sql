@@ -603,3 +603,8 @@ INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');
 -- activities: 2117's dead star (the corrupted fleets' targets)
 INSERT INTO cfg_act VALUES (2117, 23, '腐蚀之星', '腐蚀舰队将进攻指挥官基地', 0, '', 0, '活动即将开启', 0, '', 0);
+-- season: 2109's key search (the free pool, the player's own pool and the state's pool)
+INSERT INTO cfg_act VALUES (2109, 1, '恩尼格玛', '搜寻太空密钥', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2109_key_pool VALUES (1, '', '', 50, 1);
+INSERT INTO cfg_act_2109_key_pool VALUES (2, '', '2|100000,3|100000', 10, 2);
+INSERT INTO cfg_act_2109_key_pool VALUES (3, '', '2|200000,3|200000', 20, 3);

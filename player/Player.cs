@@ -1,6 +1,6 @@
 // The start (the host's part): makes what the start scene holds, runs the engine stand-in's frame loop at about 60 frames a second,
 // and reads typed commands between frames:
-//   tap PATH | type PATH TEXT | key NAME | show [PATH] | wait SECONDS | quit
+//   tap PATH | type PATH TEXT (an input field; a slider: its value) | key NAME | show [PATH] | wait SECONDS | quit
 // Usage: dotnet Player.dll [DATA_DIR]   (DATA_DIR, else $PLAYER_DATA, else <output>/PersistentData: Application.persistentDataPath)
 using System;
 using System.Collections.Concurrent;
@@ -19,7 +19,7 @@ static class Player
     const double FrameSeconds = 1.0 / 60;
     // the start scene's manager components whose Instance the code reads: on Main beside __Game__, and each on its own object
     static readonly string[] MainComponents = { "AudioManager" };
-    static readonly string[] Managers = { "_Scheduler", "_TouchBlockLayer", "_NetworkLoading", "_JDSocketManager", "_JDHttp", "_LoadingProfiler", "_LoginBg", "ActBottomLayer" };
+    static readonly string[] Managers = { "_Scheduler", "_TouchBlockLayer", "_NetworkLoading", "_JDSocketManager", "_JDHttp", "_LoadingProfiler", "_LoginBg", "ActBottomLayer", "_StartAnimationIntroVideo", "CityController" };
 
     static void Main(string[] args)
     {
@@ -119,7 +119,7 @@ static class Player
 
     static Transform[] Roots() => Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.parent == null);
 
-    /// <summary>The active object at a path from a root ("Main/a/b"); unlike Transform.Find it makes no placeholder.</summary>
+    /// <summary>The active object at a path from a root ("Main/a/b", "List/Item[2]" for the third of that name); unlike Transform.Find it makes no placeholder.</summary>
     static GameObject Find(string path)
     {
         var names = path.Trim('/').Split('/');
@@ -127,7 +127,9 @@ static class Player
         for (int i = 1; t != null && i < names.Length; i++)
         {
             Transform next = null;
-            foreach (Transform c in t) if (c.name == names[i] && c.gameObject.activeInHierarchy) { next = c; break; }
+            var m = System.Text.RegularExpressions.Regex.Match(names[i], @"^(.+)\[(\d+)\]$"); // name[K]: the K-th (from 0) shown one of that name
+            var (name, index) = m.Success ? (m.Groups[1].Value, int.Parse(m.Groups[2].Value)) : (names[i], 0);
+            foreach (Transform c in t) if (c.name == name && c.gameObject.activeInHierarchy && index-- == 0) { next = c; break; }
             t = next;
         }
         return t != null ? t.gameObject : throw new ArgumentException($"no active object {path}");
@@ -156,6 +158,11 @@ static class Player
 
     static void Type(GameObject go, string text)
     {
+        if (go.GetComponents<Slider>() is [var slider]) // a slider: dragged to that value
+        {
+            slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+            return;
+        }
         var field = go.GetComponent<InputField>();
         field.text = text;
         field.onEndEdit.Invoke(field.text);

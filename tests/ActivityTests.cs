@@ -96,6 +96,35 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The key search's weekly rewards: a tier whose fixed keys are reached is taken (get2109WeekReward) and shows as got; a
+    // tier not reached stays closed.
+    [Fact]
+    public void SeasonKeyRewardsTakeAReachedTier()
+    {
+        const string rewards = "DialogRoot/_D_SW_KeySubmitReward(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
+            "tap DialogRoot/_D_SW_Season(Clone)/Btn_Tap/Btn_Tab3", "tap DialogRoot/_D_SW_Season(Clone)/Main4/Layout/Inf_03/Image/ButtonKeyReward",
+            $"show {rewards}", $"tap {rewards}/Main/Scroll View/Viewport/Content/_Act2109RewardsItem(Clone)/BtnGet", "wait 1", $"show {rewards}", "quit"]);
+        var taken = output.LastIndexOf("_D_SW_KeySubmitReward(Clone)");
+        Assert.True(taken > 0, output);
+        Assert.Matches(@"TextPro: ""<Color=#00ff00>6</Color>/5""\s+BtnGet[\s\S]*TextPro: ""<Color=#00ff00>6</Color>/10""\s+UnGet", output.Substring(0, taken));
+        Assert.Matches(@"TextPro: ""<Color=#00ff00>6</Color>/5""\s+Got[\s\S]*TextPro: ""<Color=#00ff00>6</Color>/10""\s+UnGet", output.Substring(taken));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // A key pool's exchange cost is the row whose range holds the keys left; the pool's rows are read from its last one back.
+    [Fact]
+    public void Act2109_ExchangeCostFollowsTheKeysLeft()
+    {
+        var data = new DataActivity2109();
+        data.Init([], [], [new cfg_act_2109_key_pool { type = 2, pool_num = 5, need_items = "2|300" }, new cfg_act_2109_key_pool { type = 2, pool_num = 10, need_items = "2|100" }]);
+        Assert.Equal(100, data.GetExchangeCost(2, 10)[0].count);
+        Assert.Equal(300, data.GetExchangeCost(2, 11)[0].count);
+        Assert.Null(data.GetExchangeCost(2, 16));
+        Assert.Equal(15, data.GetPoolMaxCount(2));
+    }
+
     // Both ends of an activity's time are in it; it has ended only after its end.
     [Theory]
     [InlineData(99, false, false)]

@@ -685,3 +685,5 @@ INSERT INTO cfg_remain_tactic_shop VALUES (1, 1, '70001|1', '14017|10', 0, 0, 0,
 INSERT INTO cfg_remain_tactic_shop VALUES (2, 1, '20001|1', '14017|10', 0, 0, 0, 1, 10, 10000, 10000, 10000, 10000);
 INSERT INTO cfg_func_attr VALUES ('remain_shop_refresh_cost', '10,20');
 INSERT INTO cfg_func_attr VALUES ('remain_shop_process_limit', '100');
+INSERT INTO cfg_2109_end_reward VALUES (1, 1, 5, '20001|3');
+INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');

@@ -697,3 +697,10 @@ INSERT INTO cfg_equip VALUES (202, 2, 'Missile II', 'A better missile', 2, 0, 0,
 INSERT INTO cfg_manufactory VALUES (202, 2, 2, 1, 1, 120, '17001|2', 200, '17001|1|1', '');
 INSERT INTO cfg_equip VALUES (203, 2, 'Missile III', 'A heavy missile', 3, 0, 0, 40, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
 INSERT INTO cfg_manufactory VALUES (203, 3, 2, 1, 1, 180, '17001|4', 400, '17001|2|2', '');
+-- season: 2109's key search (the free pool, the player's own pool and the state's pool)
+INSERT INTO cfg_act VALUES (2109, 1, '恩尼格玛', '搜寻太空密钥', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2109_key_pool VALUES (1, '', '', 50, 1);
+INSERT INTO cfg_act_2109_key_pool VALUES (2, '', '2|100000,3|100000', 10, 2);
+INSERT INTO cfg_act_2109_key_pool VALUES (3, '', '2|200000,3|200000', 20, 3);
+INSERT INTO cfg_2109_end_reward VALUES (1, 1, 5, '20001|3');
+INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');

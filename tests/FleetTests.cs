@@ -245,4 +245,21 @@ public class FleetTests
         Assert.Contains("Banner\n    Icon\n      Icon\n      FleetBack\n        FleetText: \"1\"\n    Name: \"Mk.I Hornet\"", views[1]);
         Assert.Equal(1, views[1].Split("_FleetCombatItem(Clone)").Length - 1);
     }
+
+    // At command center level 9 the fleet's power tip offers the rename: an empty name is refused with the game's tip, a
+    // name is sent (changeTeamName) and the fleet tab shows it.
+    [Fact]
+    public void FleetIsRenamedFromCommandCenterLevel9()
+    {
+        const string Name = "DialogRoot/_D_ChangeFleetName(Clone)/Main";
+        int port = StartTests.ServerWith("getBuildingInfo.json", "\"building_type\":10,\"building_level\":1", "\"building_type\":10,\"building_level\":9");
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1", $"tap {Fleet}/PowerTip/Button", "wait 1",
+            "tap DialogRoot/_D_SetFleetInfo(Clone)/Inf/ButtonName", "wait 1", $"tap {Name}/Button/saveBtn", "wait 1", "show Alert",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"type {Name}/Input/Text Aurora", $"tap {Name}/Button/saveBtn", "wait 1",
+            $"show {Fleet}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"舰队名不能为空\"", ChatMailTests.Shown(output, "Alert"));
+        Assert.Contains("Text_Tab1: \"Aurora\"", ChatMailTests.Shown(output, "_D_Fleet(Clone)"));
+    }
 }

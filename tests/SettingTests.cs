@@ -112,12 +112,7 @@ public class SettingTests
     [Fact]
     public void SaveLockSetsAPasswordAndRefusesAWrongOne()
     {
-        var replies = Directory.CreateTempSubdirectory("replies").FullName;
-        foreach (var file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "replies")))
-            File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
-        File.WriteAllText(Path.Combine(replies, "getPlayerInfo.json"), File.ReadAllText(Path.Combine(replies, "getPlayerInfo.json")).Replace("\"ulevel\":1,", "\"ulevel\":60,"));
-        int port = StartTests.FreePort();
-        new System.Threading.Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":60,");
         const string Lock = "DialogRoot/_D_Bag(Clone)/CloseBtn/Btn_Lock", Set = "DialogRoot/_D_SaveLockSetPassPort(Clone)/Main_01",
             Change = "DialogRoot/_D_SaveLockChangePassPort(Clone)/Main_01";
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1",

@@ -26,6 +26,18 @@ public class StartTests
         return port;
     }
 
+    // A stand-in on a free port answering from a copy of the replies with one reply file's text replaced (another player's state).
+    internal static int ServerWith(string reply, string from, string to)
+    {
+        var replies = Directory.CreateTempSubdirectory("replies").FullName;
+        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies")))
+            File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+        File.WriteAllText(Path.Combine(replies, reply), File.ReadAllText(Path.Combine(replies, reply)).Replace(from, to));
+        int port = FreePort();
+        new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        return port;
+    }
+
     internal static string Run(int serverPort, params string[] commands)
     {
         var data = Directory.CreateTempSubdirectory("player-data").FullName;

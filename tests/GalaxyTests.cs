@@ -49,4 +49,27 @@ public class GalaxyTests
         Assert.Contains("Text_time: \"航行时间: 00:40\"", output);
         Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output);
     }
+
+    // The league on the stand-in's second server holds black hole treasure past its cap (6 of 5): the country shows its button, and
+    // the treasure shows MAX with the winner's tag and the claim; claiming sends getHdmbReward and its items show; the reward's icon
+    // previews the winner's reward (cfg_func_attr hdmb_win_reward); closing goes back to the country, and its close to the city.
+    [Fact]
+    public void BlackHoleTreasureIsClaimedFromTheCountry()
+    {
+        const string Gold = "DialogRoot/_D_SW_BlackHoleGold(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, ["tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
+            "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn,
+            "wait 10", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
+            "tap DialogRoot/_D_Country(Clone)/_btnBlackHoleGold", "wait 2", $"show {Gold}", $"tap {Gold}/BtnGet", "wait 1",
+            "show MessageRoot/HintReward2(Clone)/Grid", $"tap {Gold}/IconReward", "wait 1", "show DialogRoot/_D_ShowRewards(Clone)/Main1",
+            "key escape", "wait 1", $"tap {Gold}/Btn", "wait 1", "tap DialogRoot/_D_Country(Clone)/__BtnClose", "wait 1", "show DialogRoot",
+            "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/TextName", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_D_SW_BlackHoleGold(Clone)\n  Btn\n  _btnHelpDesc\n  Slider\n  TextExp: \"MAX\"\n  WinTag\n  BtnGet\n", output);
+        Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x2000\"", output);
+        Assert.Contains("Text_name: \"资源宝箱\"\n            Text_num: \"x1\"", output);
+        Assert.Contains("Text_name: \"合金箱\"\n            Text_num: \"x2\"", output);
+        Assert.Contains("Text_title: \"黑洞秘宝优胜奖励\"", output);
+        Assert.Contains("\nDialogRoot\nTextName: \"Commander\"", output);
+    }
 }

@@ -680,3 +680,5 @@ INSERT INTO cfg_remain_tactic_shop VALUES (1, 1, '70001|1', '14017|10', 0, 0, 0,
 INSERT INTO cfg_remain_tactic_shop VALUES (2, 1, '20001|1', '14017|10', 0, 0, 0, 1, 10, 10000, 10000, 10000, 10000);
 INSERT INTO cfg_func_attr VALUES ('remain_shop_refresh_cost', '10,20');
 INSERT INTO cfg_func_attr VALUES ('remain_shop_process_limit', '100');
+-- galaxy and other scenes: the black hole treasure's winner reward (its reward icon previews it)
+INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');

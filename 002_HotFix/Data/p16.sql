@@ -483,7 +483,6 @@ INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');
 INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (18, 4, 1, 0, 0);
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 40, '', 0, 0, '');
 INSERT INTO cfg_func_attr VALUES ('captain_training_sync_max', '3');
 INSERT INTO cfg_func_attr VALUES ('captain_training_break_max', '3');
@@ -682,3 +681,21 @@ INSERT INTO cfg_func_attr VALUES ('remain_shop_refresh_cost', '10,20');
 INSERT INTO cfg_func_attr VALUES ('remain_shop_process_limit', '100');
 -- galaxy and other scenes: the black hole treasure's winner reward (its reward icon previews it)
 INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');
+-- fleets: combat systems' Lv.2 and the time crystal that raises them (item 70092)
+INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Damage +8%', 200, 1, 2, 'Damage +11%', '', '');
+INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Shield +8%', 200, 2, 2, 'Shield +11%', '', '');
+INSERT INTO cfg_item VALUES (70092, 999, 1, 1, 0, '', 0, 3, 0, 0, 0, 'item_70092', '', '', '时间水晶', 'Raises combat systems.');
+-- league: the star meeting's agenda (one department, its start node and the next, its support skill)
+INSERT INTO cfg_department VALUES (1, '舰队后勤', 'dpt_1', 2, 0, 101, '后勤议程', 0);
+INSERT INTO cfg_department_node VALUES (1, 1, 1, 0, 1, '42|10', '', 0, 'node_1', '舰船生命+1%');
+INSERT INTO cfg_department_node VALUES (2, 1, 1, 1, 1, '42|20', '', 0, 'node_2', '舰船攻击+1%');
+INSERT INTO cfg_support_skill VALUES (101, 1, '火力支援', '', 'skill_101', '');
+INSERT INTO cfg_item VALUES (70079, 999, 0, 70079, 0, '', 0, 3, 0, 0, 1, 'item_70079', '', '', '议程通行证', '用于开启议程节点');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+-- ships: equipment
+INSERT INTO cfg_manufactory VALUES (101, 1, 1, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
+INSERT INTO cfg_manufactory VALUES (201, 1, 2, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
+INSERT INTO cfg_equip VALUES (202, 2, 'Missile II', 'A better missile', 2, 0, 0, 20, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (202, 2, 2, 1, 1, 120, '17001|2', 200, '17001|1|1', '');
+INSERT INTO cfg_equip VALUES (203, 2, 'Missile III', 'A heavy missile', 3, 0, 0, 40, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (203, 3, 2, 1, 1, 180, '17001|4', 400, '17001|2|2', '');

@@ -704,3 +704,5 @@ INSERT INTO cfg_act_2109_key_pool VALUES (2, '', '2|100000,3|100000', 10, 2);
 INSERT INTO cfg_act_2109_key_pool VALUES (3, '', '2|200000,3|200000', 20, 3);
 INSERT INTO cfg_2109_end_reward VALUES (1, 1, 5, '20001|3');
 INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');
+-- galaxy and other scenes: the black hole treasure's winner reward (its reward icon previews it)
+INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');

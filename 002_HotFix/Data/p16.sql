@@ -706,3 +706,5 @@ INSERT INTO cfg_2109_end_reward VALUES (1, 1, 5, '20001|3');
 INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');
 -- galaxy and other scenes: the black hole treasure's winner reward (its reward icon previews it)
 INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');
+-- league: the second server's commander is level 45 (the country's level-30 buttons)
+INSERT INTO cfg_lv_role VALUES (45, 4500, 0, 0, '', '', 1, 24);

@@ -23,7 +23,6 @@ public enum BaseType
     Capital,
     CopyBase,
     Default,
-    Main,
     MainWorld,
     Mercenary,
     Minebase,
@@ -39,4 +38,5 @@ public enum BaseType
     statedef,
     Red,
     Normal = MainBase, //普通基地: the main base
+    Main = MainBase, // the main base: its buildings' places are below 1000 and its commander center is not the moons' 3010
 }

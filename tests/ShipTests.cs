@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 // Ships: the shipyard's list, building ships in the ship factory, the dock's training room, a ship's equipment; the rules
@@ -82,6 +83,34 @@ public class ShipTests
         Assert.Contains("TextExp: \"<Color=#ffcc00>50</Color>/300\"", output);
         Assert.Contains("Exp01\n    Button\n    Box\n      TextCount: \"x2\"", output);
         Assert.Contains("Text: \"战舰等级不能超过指挥官等级\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // At commander level 20 (a level-20 player's replies) the Frigate's exp book counts (upgradeShipLv: Lv.4, 100 of the 400 to
+    // Lv.5, one book left), and its reform opens: stage 2 wants 10 parts of the 5 held (red) and offers no reform; stage 1 wants
+    // 5, its reform (upgradeShip, a stage time already passed) turns the reform button into the done button.
+    [Fact]
+    public void ShipUpgradesAndReformsAtCommanderLevel20()
+    {
+        var replies = Directory.CreateTempSubdirectory("replies").FullName;
+        foreach (var file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "replies")))
+            File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+        File.WriteAllText(Path.Combine(replies, "getPlayerInfo.json"), File.ReadAllText(Path.Combine(replies, "getPlayerInfo.json")).Replace("\"ulevel\":1,", "\"ulevel\":20,"));
+        int port = StartTests.FreePort();
+        new System.Threading.Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        const string ship = "DialogRoot/_D_Airship(Clone)/_D_Airship02/", upgrade = "DialogRoot/_D_ShipUpgrade(Clone)/Main/Main";
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", .. Enter(8),
+            "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
+            $"tap {ship}Button1/03", "wait 1", $"tap {upgrade}/Exp01/Button", "wait 1", $"show {upgrade}", "key escape", "wait 1",
+            $"tap {ship}Button1/01", "wait 1", $"tap {ship}Equip2/Mid/02/Button", "wait 1", $"show {ship}Equip2/Inf2",
+            $"tap {ship}Equip2/Mid/01/Button", "wait 1", $"show {ship}Equip2/Inf2", $"tap {ship}Equip2/Inf2/BtnReform", "wait 1",
+            $"show {ship}Equip2/Inf2", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextLv: \"Lv.4\"\n  TextExp: \"<Color=#ffcc00>100</Color>/400\"", output);
+        Assert.Contains("TextCount: \"x1\"", output);
+        Assert.Contains("Inf2\n  Icon02\n    Icon\n      Image\n      ImageQua\n    Num: \"<color=#ff0000ff>5</color>/10\"", output);
+        Assert.Contains("Inf2\n  BtnReform: \"改造\"\n  Icon02\n    Icon\n      Image\n      ImageQua\n    Num: \"<color=#00ff33>5</color>/5\"", output);
+        Assert.Contains("Inf2\n  BtnReformDone\n", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

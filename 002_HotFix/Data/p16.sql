@@ -685,7 +685,7 @@ INSERT INTO cfg_remain_tactic_shop VALUES (1, 1, '70001|1', '14017|10', 0, 0, 0,
 INSERT INTO cfg_remain_tactic_shop VALUES (2, 1, '20001|1', '14017|10', 0, 0, 0, 1, 10, 10000, 10000, 10000, 10000);
 INSERT INTO cfg_func_attr VALUES ('remain_shop_refresh_cost', '10,20');
 INSERT INTO cfg_func_attr VALUES ('remain_shop_process_limit', '100');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 70032, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '5|10|20|40|80', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 -- ships: equipment
 INSERT INTO cfg_manufactory VALUES (101, 1, 1, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
 INSERT INTO cfg_manufactory VALUES (201, 1, 2, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
@@ -693,3 +693,8 @@ INSERT INTO cfg_equip VALUES (202, 2, 'Missile II', 'A better missile', 2, 0, 0,
 INSERT INTO cfg_manufactory VALUES (202, 2, 2, 1, 1, 120, '17001|2', 200, '17001|1|1', '');
 INSERT INTO cfg_equip VALUES (203, 2, 'Missile III', 'A heavy missile', 3, 0, 0, 40, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
 INSERT INTO cfg_manufactory VALUES (203, 3, 2, 1, 1, 180, '17001|4', 400, '17001|2|2', '');
+-- ships: the commander's level 20 (a level-20 player's replies in the ship upgrade test)
+INSERT INTO cfg_lv_role VALUES (20, 2000, 0, 0, '', '', 1, 24);
+-- ships: the Frigate's first two reform stages (an hour each)
+INSERT INTO cfg_ship_stage VALUES (10100201, 1, 10, 10, 20, 0, 0, 0, 0, 3600, 2);
+INSERT INTO cfg_ship_stage VALUES (10100201, 2, 20, 20, 40, 0, 0, 0, 0, 7200, 2);

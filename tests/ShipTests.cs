@@ -92,12 +92,7 @@ public class ShipTests
     [Fact]
     public void ShipUpgradesAndReformsAtCommanderLevel20()
     {
-        var replies = Directory.CreateTempSubdirectory("replies").FullName;
-        foreach (var file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "replies")))
-            File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
-        File.WriteAllText(Path.Combine(replies, "getPlayerInfo.json"), File.ReadAllText(Path.Combine(replies, "getPlayerInfo.json")).Replace("\"ulevel\":1,", "\"ulevel\":20,"));
-        int port = StartTests.FreePort();
-        new System.Threading.Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":20,");
         const string ship = "DialogRoot/_D_Airship(Clone)/_D_Airship02/", upgrade = "DialogRoot/_D_ShipUpgrade(Clone)/Main/Main";
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", .. Enter(8),
             "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",

@@ -151,4 +151,42 @@ public class BaseTests
         Assert.Equal(2, after.Split("SellItem(Clone)").Length); // one offer left
         Assert.Contains("Text_name: \"合金箱\"\n          Text\n            Text_cost: \"10\"", after);
     }
+
+    // The barracks' bought queue, from the robot factory's extend row: 100 krypton for one more queue and +50 capacity
+    // (promoteBarrByGold, "征兵队列+1": 1+1 queues, 150); the next (99999) is more than the 500 held: nothing is bought.
+    [Fact]
+    public void BarracksExtendBuysAQueueUntilKryptonIsShort()
+    {
+        const string factory = "DialogRoot/_D_RobotFactory(Clone)/Tab_2", extend = "DialogRoot/_D_BarracksExtend(Clone)";
+        const string row = $"tap {factory}/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)";
+        string[] buy = [$"tap {extend}/Main/ButtonBuy", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1"];
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(21), $"{row}[1]/Extend/Button",
+            "wait 1", $"show {extend}", .. buy, "show HintWithBg(Clone)", $"show {factory}", $"{row}[2]/Extend/Button", "wait 1", .. buy,
+            $"show {extend}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_02\n        Text_01: \"募兵队列：1<Color=#00ff00ff>+1</Color>\"\n        Text_02: \"兵营容量：100 <Color=#00ff00ff>+50</Color>\"\n" +
+            "    ButtonBuy\n      Text: \"100\"", output);
+        Assert.Contains("HintWithBg(Clone): \"征兵队列+1\"", output);
+        Assert.Contains("Text_RobotSum: \"本营容量上限：150\"\n      Text_Extend: \"扩建队列：1+1\"", output);
+        var last = output.Substring(output.LastIndexOf("_D_BarracksExtend(Clone)"));
+        Assert.Contains("Text_01: \"当前募兵队列：2\"", last);
+        Assert.Contains("Text: \"99999\"", last); // still open: the too dear buy sent nothing
+    }
+
+    // The workshop's bought queue, from its extend row: the first costs 500 krypton (promoteWorkShopTeamByGold,
+    // "生产队列+1"); the workshop then reads its queues again from the server.
+    [Fact]
+    public void WorkshopExtendBuysAQueue()
+    {
+        const string extend = "DialogRoot/_D_WorkShopExtend(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(28),
+            "tap DialogRoot/_D_Workshop(Clone)/Tab_2/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)[1]/Extend/Button", "wait 1",
+            $"show {extend}", $"tap {extend}/Main/Btn_Add", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
+            "show HintWithBg(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_01: \"当前生产队列：1\"\n      Text_02\n        Text_01: \"生产队列：1<Color=#00ff00ff>+1</Color>\"\n" +
+            "    Btn_Add\n      PriceText: \"500\"", output);
+        Assert.Contains("Text: \"是否花费500氪晶购买一个生产队列?\"", output);
+        Assert.Contains("HintWithBg(Clone): \"生产队列+1\"", output);
+    }
 }

@@ -708,3 +708,6 @@ INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');
 INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');
 -- league: the second server's commander is level 45 (the country's level-30 buttons)
 INSERT INTO cfg_lv_role VALUES (45, 4500, 0, 0, '', '', 1, 24);
+-- base facilities: the barracks' bought queues (the second too dear)
+INSERT INTO cfg_lv_gold_barr VALUES (0, 0, 1, 50, 100);
+INSERT INTO cfg_lv_gold_barr VALUES (0, 0, 2, 50, 99999);

@@ -174,19 +174,21 @@ public class BaseTests
     }
 
     // The workshop's bought queue, from its extend row: the first costs 500 krypton (promoteWorkShopTeamByGold,
-    // "生产队列+1"); the workshop then reads its queues again from the server.
+    // "生产队列+1"); the workshop then reads its queues again from the server; with 0 krypton left the next try sends nothing.
     [Fact]
     public void WorkshopExtendBuysAQueue()
     {
-        const string extend = "DialogRoot/_D_WorkShopExtend(Clone)";
-        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(28),
-            "tap DialogRoot/_D_Workshop(Clone)/Tab_2/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)[1]/Extend/Button", "wait 1",
-            $"show {extend}", $"tap {extend}/Main/Btn_Add", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
-            "show HintWithBg(Clone)", "quit"]);
+        const string extend = "DialogRoot/_D_WorkShopExtend(Clone)", yes = "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes";
+        const string row = "tap DialogRoot/_D_Workshop(Clone)/Tab_2/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)[1]/Extend/Button";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(28), row, "wait 1",
+            $"show {extend}", $"tap {extend}/Main/Btn_Add", "show Alert", yes, "wait 1", "show HintWithBg(Clone)", row, "wait 1",
+            $"tap {extend}/Main/Btn_Add", yes, "wait 1", $"show {extend}", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text_01: \"当前生产队列：1\"\n      Text_02\n        Text_01: \"生产队列：1<Color=#00ff00ff>+1</Color>\"\n" +
             "    Btn_Add\n      PriceText: \"500\"", output);
         Assert.Contains("Text: \"是否花费500氪晶购买一个生产队列?\"", output);
         Assert.Contains("HintWithBg(Clone): \"生产队列+1\"", output);
+        var last = output.Substring(output.LastIndexOf("_D_WorkShopExtend(Clone)"));
+        Assert.Contains("__BtnRecharge: \"0\"", last); // still open: the buy without krypton sent nothing
     }
 }

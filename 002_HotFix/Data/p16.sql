@@ -713,3 +713,6 @@ INSERT INTO cfg_lv_role VALUES (20, 2000, 0, 0, '', '', 1, 24);
 -- ships: the Frigate's first two reform stages (an hour each)
 INSERT INTO cfg_ship_stage VALUES (10100201, 1, 10, 10, 20, 0, 0, 0, 0, 3600, 2);
 INSERT INTO cfg_ship_stage VALUES (10100201, 2, 20, 20, 40, 0, 0, 0, 0, 7200, 2);
+-- base facilities: the barracks' bought queues (the second too dear)
+INSERT INTO cfg_lv_gold_barr VALUES (0, 0, 1, 50, 100);
+INSERT INTO cfg_lv_gold_barr VALUES (0, 0, 2, 50, 99999);

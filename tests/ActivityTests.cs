@@ -91,6 +91,52 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The season's key search (2109, its own tab): the free pool gives keys (takeAct2109FreePoolKey) and the tab moves on to the
+    // player's own pool, whose exchange the player's resources don't cover: the game's resource prompt.
+    [Fact]
+    public void SeasonKeySearchTakesTheFreeKeysAndChecksTheResources()
+    {
+        const string keys = "DialogRoot/_D_SW_Season(Clone)/Main4";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
+            "tap DialogRoot/_D_SW_Season(Clone)/Btn_Tap/Btn_Tab3", $"tap {keys}/Layout/Inf_01_01/Button", "wait 1",
+            "show HintWithBg(Clone)", $"show {keys}", $"tap {keys}/Layout/Inf_01_02/ButtonSubmitRes", "wait 1",
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "quit"]);
+        Assert.Contains("HintWithBg(Clone): \"获得密钥x2\"", output);
+        Assert.Matches(@"SliderExchange\s+Text: ""10/10""[\s\S]*TextMetal: ""x100K""[\s\S]*TextKeyCount: ""x6""", output);
+        Assert.Contains("指挥官，您的晶体不足！", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // The key search's weekly rewards: a tier whose fixed keys are reached is taken (get2109WeekReward) and shows as got; a
+    // tier not reached stays closed.
+    [Fact]
+    public void SeasonKeyRewardsTakeAReachedTier()
+    {
+        const string rewards = "DialogRoot/_D_SW_KeySubmitReward(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
+            "tap DialogRoot/_D_SW_Season(Clone)/Btn_Tap/Btn_Tab3", "tap DialogRoot/_D_SW_Season(Clone)/Main4/Layout/Inf_03/Image/ButtonKeyReward",
+            $"show {rewards}", $"tap {rewards}/Main/Scroll View/Viewport/Content/_Act2109RewardsItem(Clone)/BtnGet", "wait 1", $"show {rewards}", "quit"]);
+        var taken = output.LastIndexOf("_D_SW_KeySubmitReward(Clone)");
+        Assert.True(taken > 0, output);
+        Assert.Matches(@"TextPro: ""<Color=#00ff00>6</Color>/5""\s+BtnGet[\s\S]*TextPro: ""<Color=#00ff00>6</Color>/10""\s+UnGet", output.Substring(0, taken));
+        Assert.Matches(@"TextPro: ""<Color=#00ff00>6</Color>/5""\s+Got[\s\S]*TextPro: ""<Color=#00ff00>6</Color>/10""\s+UnGet", output.Substring(taken));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // A key pool's exchange cost is the row whose range holds the keys left; the pool's rows are read from its last one back.
+    [Fact]
+    public void Act2109_ExchangeCostFollowsTheKeysLeft()
+    {
+        var data = new DataActivity2109();
+        data.Init([], [], [new cfg_act_2109_key_pool { type = 2, pool_num = 5, need_items = "2|300" }, new cfg_act_2109_key_pool { type = 2, pool_num = 10, need_items = "2|100" }]);
+        Assert.Equal(100, data.GetExchangeCost(2, 10)[0].count);
+        Assert.Equal(300, data.GetExchangeCost(2, 11)[0].count);
+        Assert.Null(data.GetExchangeCost(2, 16));
+        Assert.Equal(15, data.GetPoolMaxCount(2));
+    }
+
     // Both ends of an activity's time are in it; it has ended only after its end.
     [Theory]
     [InlineData(99, false, false)]

@@ -160,4 +160,26 @@ public class CaptainTests
         Captains().GetTrainExpPercent(exp, ref text);
         Assert.Equal(shown, text.text);
     }
+    // The armoury (Building_013) lists the unlocked suit's piece (getAllCdrEquipInfo's show "1"); its produce button opens
+    // _D_CaptEquipReform: quality 2 wants 20 material where the player holds 5, and the game's tip says so; quality 1 wants 5,
+    // buildCommanderEquip makes it and the armoury shows it in the making.
+    [Fact]
+    public void ArmouryMakesAPieceAndTellsWhenMaterialIsShort()
+    {
+        const string Factory = "DialogRoot/_D_CaptEquipFactory(Clone)/Tab_01", Reform = "DialogRoot/_D_CaptEquipReform(Clone)/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_013/Building_013_0/Building_013_0_0",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1",
+            $"tap {Factory}/Main/Right_view/Scroll View/Viewport/Content/_CaptEquipItem(Clone)/Btn_produce",
+            $"tap {Reform}/Btn_tabs/Btn_tabs_0(Clone)[1]", $"tap {Reform}/NormalView/Btn_produce", "wait 1", "show Alert",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {Reform}/Btn_tabs/Btn_tabs_0(Clone)[0]", $"tap {Reform}/NormalView/Btn_produce",
+            "wait 1", $"show {Factory}", "quit"]);
+        int shown = output.IndexOf("\nTab_01\n  Busy");
+        Assert.True(shown > 0, output);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"<color=#CCCCCCFF>军备材料</color>数量不足\"", output);
+        var factory = output.Substring(shown);
+        Assert.Contains("Busy\n    Text_name: \"总督帽\"", factory);
+        Assert.Contains("Text_state: \"打造中\"", factory);
+    }
 }

@@ -708,3 +708,11 @@ INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');
 INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');
 -- league: the second server's commander is level 45 (the country's level-30 buttons)
 INSERT INTO cfg_lv_role VALUES (45, 4500, 0, 0, '', '', 1, 24);
+-- captain equipment
+INSERT INTO cfg_tech VALUES (32001, 32000, '紫色军备', '6|30', 0, 1, 3600, '', 1, '', 0, '', 0);
+INSERT INTO cfg_commander_equip VALUES (1111, 1, 1, 1, 1, '3|10', '10', '激光伤害', '总督帽', '33001|5', 'cequip_1111', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1211, 1, 1, 1, 2, '3|20', '20', '激光伤害', '总督帽', '33001|20', 'cequip_1111', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1311, 1, 1, 1, 3, '3|30', '30', '激光伤害', '总督帽', '33001|30', 'cequip_1111', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1411, 1, 1, 1, 4, '3|40', '40', '激光伤害', '总督帽', '33001|40', 'cequip_1111', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1511, 1, 1, 1, 5, '3|50', '50', '激光伤害', '总督帽', '33001|50', 'cequip_1111', 60, 0);
+INSERT INTO cfg_item VALUES (33001, 999, 0, 1, 0, '', 0, 1, 0, 0, 0, 'item_33001', '', '', '军备材料', '');

@@ -719,3 +719,11 @@ INSERT INTO cfg_ship_stage VALUES (10100201, 2, 20, 20, 40, 0, 0, 0, 0, 7200, 2)
 -- base facilities: the barracks' bought queues (the second too dear)
 INSERT INTO cfg_lv_gold_barr VALUES (0, 0, 1, 50, 100);
 INSERT INTO cfg_lv_gold_barr VALUES (0, 0, 2, 50, 99999);
+-- captain equipment
+INSERT INTO cfg_tech VALUES (32001, 32000, '紫色军备', '6|30', 0, 1, 3600, '', 1, '', 0, '', 0);
+INSERT INTO cfg_commander_equip VALUES (1111, 1, 1, 1, 1, '3|10', '10', '激光伤害', '总督帽', '33001|5', 'cequip_1111', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1211, 1, 1, 1, 2, '3|20', '20', '激光伤害', '总督帽', '33001|20', 'cequip_1111', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1311, 1, 1, 1, 3, '3|30', '30', '激光伤害', '总督帽', '33001|30', 'cequip_1111', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1411, 1, 1, 1, 4, '3|40', '40', '激光伤害', '总督帽', '33001|40', 'cequip_1111', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1511, 1, 1, 1, 5, '3|50', '50', '激光伤害', '总督帽', '33001|50', 'cequip_1111', 60, 0);
+INSERT INTO cfg_item VALUES (33001, 999, 0, 1, 0, '', 0, 1, 0, 0, 0, 'item_33001', '', '', '军备材料', '');

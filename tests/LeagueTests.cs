@@ -106,6 +106,29 @@ public class LeagueTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // Past chapter 3, the country's state mission button opens the league's missions: the store against the level's caps, the
+    // day's progress, each mission's progress and rewards. A finished one's reward is claimed (getStateMissionReward) and the
+    // progress grows by the reply's exp; an unfinished one's button reads 未完成 and claims nothing.
+    [Fact]
+    public void StateMissionsListAndAFinishedOneIsClaimed()
+    {
+        const string Missions = "DialogRoot/_D_StateMission(Clone)", Item = Missions + "/Tab_01/Scroll View/Viewport/Content/_StateMissionItem(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
+            $"tap {Country}/Main/StateMission/Busy/BtnStateMission", "wait 2", $"show {Missions}", $"tap {Item}/Busy/ButtonGet", "wait 1",
+            $"tap {Item}[1]/Busy/ButtonGet", "wait 1", $"show {Missions}", "quit"]);
+        var before = output.Substring(output.IndexOf("\n_D_StateMission(Clone)\n"));
+        Assert.Contains("Text: \"500/10K\"", before);
+        Assert.Matches("Title: \"采集资源3次   \\(<Color=#00ff00>3</Color>/3\\)\"\\s+ButtonGet\\s+Text: \"领取奖励\"", before);
+        Assert.Matches("TextCount: \"x500\"\\s+TextName: \"合金\"", before);
+        Assert.Contains("TextProcess: \"今日进度 <Color=#00ff00>20</Color>/100\"", before);
+        var after = ChatMailTests.Shown(output, "_D_StateMission(Clone)");
+        Assert.Contains("Text: \"已领取\"", after);
+        Assert.Matches("帮助盟友2次[^\\n]*\\s+ButtonGet\\s+Text: \"未完成\"", after);
+        Assert.Contains("TextProcess: \"今日进度 <Color=#00ff00>30</Color>/100\"", after);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // The star meeting (its building in the city) shows its agenda tab when the player has a department: the department's name
     // and round, the nodes opened of the round's nodes.
     [Fact]

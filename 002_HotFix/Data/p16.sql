@@ -479,7 +479,7 @@ INSERT INTO cfg_item VALUES (13008, 1, 5, 1, 0, '', 0, 3, 0, 0, 0, '', '', '', '
 INSERT INTO cfg_item VALUES (13007, 1, 5, 1, 0, '', 0, 4, 0, 0, 0, '', '', '', 'Golden crown', 'A golden head frame.');
 -- league
 INSERT INTO cfg_lv_state VALUES (2, 0, 2000, 0, 0, 30, '', 0, '');
-INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');
+INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 20000, 10000, 40, '', 0, '');
 INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (18, 4, 1, 0, 0);
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
@@ -697,3 +697,8 @@ INSERT INTO cfg_equip VALUES (202, 2, 'Missile II', 'A better missile', 2, 0, 0,
 INSERT INTO cfg_manufactory VALUES (202, 2, 2, 1, 1, 120, '17001|2', 200, '17001|1|1', '');
 INSERT INTO cfg_equip VALUES (203, 2, 'Missile III', 'A heavy missile', 3, 0, 0, 40, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
 INSERT INTO cfg_manufactory VALUES (203, 3, 2, 1, 1, 180, '17001|4', 400, '17001|2|2', '');
+-- state missions
+INSERT INTO cfg_state_mission VALUES (1, 1, 0, '采集资源3次', 0, '', 10, '1|500,2|300', '', 3, '', 1, '', 0);
+INSERT INTO cfg_state_mission VALUES (2, 1, 0, '帮助盟友2次', 0, '', 10, '1|400', '', 2, '', 1, '', 0);
+INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
+INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');

@@ -129,6 +129,31 @@ public class LeagueTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The glory's tactic tab lists the level's tactic; its study dialog shows the need (tactic points from the bag, energy,
+    // time). Starting it sends produceTactical: the reply's cost is taken (points 10 to 0) and the tab shows the study with its
+    // time left; the tactic's dialog then offers no second study while one runs, and shows the points short in red.
+    [Fact]
+    public void TacticStudyStartsFromTheGloryTab()
+    {
+        const string Tab = "DialogRoot/_D_StateGlory(Clone)/Main_02", Study = "DialogRoot/_D_Top_StudyTactic(Clone)",
+            Tactic = Tab + "/Scroll View/Viewport/Content/_StateTacticListItem(Clone)/icon01";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/ButtonTactic", "wait 1",
+            "tap DialogRoot/_D_StateGlory(Clone)/Btn_Tab/Btn_Tab2", "wait 1", $"tap {Tactic}", "wait 1", $"show {Study}",
+            $"tap {Study}/Main/Btn/ButtonStart", "wait 2", $"show {Tab}", $"tap {Tactic}", "wait 1", $"show {Study}", "quit"]);
+        var before = output.Substring(output.IndexOf("\n_D_Top_StudyTactic(Clone)\n"));
+        Assert.Contains("TextNeedTactic: \"所需战术值: <Color=#00FF33>10</Color>/10\"", before);
+        Assert.Contains("ButtonStart", before);
+        var tab = ChatMailTests.Shown(output, "Main_02");
+        Assert.Matches("TextTechName: \"集结号令 Lv.1\"\\s+Slider\\s+TextLeftTime: \"00:09:5\\d\"", tab);
+        Assert.Contains("TextTecticPoint: \"战术值:0\"", tab);
+        var after = ChatMailTests.Shown(output, "_D_Top_StudyTactic(Clone)");
+        Assert.Contains("TextNeedTactic: \"所需战术值: <Color=#ff3333>0</Color>/10\"", after);
+        Assert.Contains("TextWaitTips", after);
+        Assert.DoesNotContain("ButtonStart", after);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // The star meeting (its building in the city) shows its agenda tab when the player has a department: the department's name
     // and round, the nodes opened of the round's nodes.
     [Fact]

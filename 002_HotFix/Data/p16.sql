@@ -652,7 +652,7 @@ INSERT INTO cfg_nation_prospers_lv VALUES (1, 500);
 INSERT INTO cfg_nation_prospers_lv_mission VALUES (1, '占领星球', '', 1, 2, 9001);
 INSERT INTO cfg_nation_prospers_privilege VALUES ('联盟成员采集速度+5%', '5', 1, 1, 1);
 INSERT INTO cfg_nation_prospers_build VALUES (1, '3|100', '42|10', '42|20', 50, 100);
-INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '', '42|10', '', '', '', '', 'tactic_1', 0, 0);
+INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '64|10', '3|100', '', '', '', '', 'tactic_1', 0, 0);
 INSERT INTO cfg_item VALUES (50018, 0, 0, 50018, 0, '', 0, 3, 0, 0, 0, 'item_50018', '', '', '繁荣度', '');
 INSERT INTO cfg_nation_prospers_build VALUES (2, '3|200', '42|10', '42|20', 50, 100);
 INSERT INTO cfg_chief_rights VALUES (10, 0, 3, 0, 0, 0);
@@ -702,3 +702,5 @@ INSERT INTO cfg_state_mission VALUES (1, 1, 0, '采集资源3次', 0, '', 10, '1
 INSERT INTO cfg_state_mission VALUES (2, 1, 0, '帮助盟友2次', 0, '', 10, '1|400', '', 2, '', 1, '', 0);
 INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
+-- tactics study
+INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');

@@ -689,7 +689,6 @@ INSERT INTO cfg_remain_tactic_shop VALUES (1, 1, '70001|1', '14017|10', 0, 0, 0,
 INSERT INTO cfg_remain_tactic_shop VALUES (2, 1, '20001|1', '14017|10', 0, 0, 0, 1, 10, 10000, 10000, 10000, 10000);
 INSERT INTO cfg_func_attr VALUES ('remain_shop_refresh_cost', '10,20');
 INSERT INTO cfg_func_attr VALUES ('remain_shop_process_limit', '100');
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 -- ships: equipment
 INSERT INTO cfg_manufactory VALUES (101, 1, 1, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
 INSERT INTO cfg_manufactory VALUES (201, 1, 2, 1, 1, 60, '17001|1', 100, '17001|1|1', '');
@@ -704,3 +703,20 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 -- tactics study
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
+-- season: 2109's key search (the free pool, the player's own pool and the state's pool)
+INSERT INTO cfg_act VALUES (2109, 1, '恩尼格玛', '搜寻太空密钥', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2109_key_pool VALUES (1, '', '', 50, 1);
+INSERT INTO cfg_act_2109_key_pool VALUES (2, '', '2|100000,3|100000', 10, 2);
+INSERT INTO cfg_act_2109_key_pool VALUES (3, '', '2|200000,3|200000', 20, 3);
+INSERT INTO cfg_2109_end_reward VALUES (1, 1, 5, '20001|3');
+INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');
+-- galaxy and other scenes: the black hole treasure's winner reward (its reward icon previews it)
+INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');
+-- league: the second server's commander is level 45 (the country's level-30 buttons)
+INSERT INTO cfg_lv_role VALUES (45, 4500, 0, 0, '', '', 1, 24);
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 70032, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '5|10|20|40|80', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+-- ships: the commander's level 20 (a level-20 player's replies in the ship upgrade test)
+INSERT INTO cfg_lv_role VALUES (20, 2000, 0, 0, '', '', 1, 24);
+-- ships: the Frigate's first two reform stages (an hour each)
+INSERT INTO cfg_ship_stage VALUES (10100201, 1, 10, 10, 20, 0, 0, 0, 0, 3600, 2);
+INSERT INTO cfg_ship_stage VALUES (10100201, 2, 20, 20, 40, 0, 0, 0, 0, 7200, 2);

@@ -154,6 +154,23 @@ public class LeagueTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The commander's notice button in the country opens the league notice, titled with the league's name; an empty notice is
+    // refused with the game's alert, a typed one is sent (modifyLeagueDesc) and the game tells it is changed.
+    [Fact]
+    public void CommanderChangesTheLeagueNotice()
+    {
+        const string Notice = "DialogRoot/_D_ChangeNotice(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/Main/Notice/Notice/Button",
+            "wait 1", $"show {Notice}", $"type {Notice}/InputField ", $"tap {Notice}/Button/Btn_send", "wait 1", "show Alert",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"type {Notice}/InputField Welcome to Orion", $"tap {Notice}/Button/Btn_send",
+            "wait 0.3", "show HintWithBg(Clone)", "quit"]);
+        Assert.Contains("Title: \"Orion公告\"", ChatMailTests.Shown(output, "_D_ChangeNotice(Clone)"));
+        Assert.Contains("Text: \"公告不能为空\"", ChatMailTests.Shown(output, "Alert"));
+        Assert.Contains("HintWithBg(Clone): \"公告已成功修改\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // The star meeting (its building in the city) shows its agenda tab when the player has a department: the department's name
     // and round, the nodes opened of the round's nodes.
     [Fact]

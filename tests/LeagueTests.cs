@@ -106,6 +106,71 @@ public class LeagueTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // Past chapter 3, the country's state mission button opens the league's missions: the store against the level's caps, the
+    // day's progress, each mission's progress and rewards. A finished one's reward is claimed (getStateMissionReward) and the
+    // progress grows by the reply's exp; an unfinished one's button reads 未完成 and claims nothing.
+    [Fact]
+    public void StateMissionsListAndAFinishedOneIsClaimed()
+    {
+        const string Missions = "DialogRoot/_D_StateMission(Clone)", Item = Missions + "/Tab_01/Scroll View/Viewport/Content/_StateMissionItem(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
+            $"tap {Country}/Main/StateMission/Busy/BtnStateMission", "wait 2", $"show {Missions}", $"tap {Item}/Busy/ButtonGet", "wait 1",
+            $"tap {Item}[1]/Busy/ButtonGet", "wait 1", $"show {Missions}", "quit"]);
+        var before = output.Substring(output.IndexOf("\n_D_StateMission(Clone)\n"));
+        Assert.Contains("Text: \"500/10K\"", before);
+        Assert.Matches("Title: \"采集资源3次   \\(<Color=#00ff00>3</Color>/3\\)\"\\s+ButtonGet\\s+Text: \"领取奖励\"", before);
+        Assert.Matches("TextCount: \"x500\"\\s+TextName: \"合金\"", before);
+        Assert.Contains("TextProcess: \"今日进度 <Color=#00ff00>20</Color>/100\"", before);
+        var after = ChatMailTests.Shown(output, "_D_StateMission(Clone)");
+        Assert.Contains("Text: \"已领取\"", after);
+        Assert.Matches("帮助盟友2次[^\\n]*\\s+ButtonGet\\s+Text: \"未完成\"", after);
+        Assert.Contains("TextProcess: \"今日进度 <Color=#00ff00>30</Color>/100\"", after);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // The glory's tactic tab lists the level's tactic; its study dialog shows the need (tactic points from the bag, energy,
+    // time). Starting it sends produceTactical: the reply's cost is taken (points 10 to 0) and the tab shows the study with its
+    // time left; the tactic's dialog then offers no second study while one runs, and shows the points short in red.
+    [Fact]
+    public void TacticStudyStartsFromTheGloryTab()
+    {
+        const string Tab = "DialogRoot/_D_StateGlory(Clone)/Main_02", Study = "DialogRoot/_D_Top_StudyTactic(Clone)",
+            Tactic = Tab + "/Scroll View/Viewport/Content/_StateTacticListItem(Clone)/icon01";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/ButtonTactic", "wait 1",
+            "tap DialogRoot/_D_StateGlory(Clone)/Btn_Tab/Btn_Tab2", "wait 1", $"tap {Tactic}", "wait 1", $"show {Study}",
+            $"tap {Study}/Main/Btn/ButtonStart", "wait 2", $"show {Tab}", $"tap {Tactic}", "wait 1", $"show {Study}", "quit"]);
+        var before = output.Substring(output.IndexOf("\n_D_Top_StudyTactic(Clone)\n"));
+        Assert.Contains("TextNeedTactic: \"所需战术值: <Color=#00FF33>10</Color>/10\"", before);
+        Assert.Contains("ButtonStart", before);
+        var tab = ChatMailTests.Shown(output, "Main_02");
+        Assert.Matches("TextTechName: \"集结号令 Lv.1\"\\s+Slider\\s+TextLeftTime: \"00:09:5\\d\"", tab);
+        Assert.Contains("TextTecticPoint: \"战术值:0\"", tab);
+        var after = ChatMailTests.Shown(output, "_D_Top_StudyTactic(Clone)");
+        Assert.Contains("TextNeedTactic: \"所需战术值: <Color=#ff3333>0</Color>/10\"", after);
+        Assert.Contains("TextWaitTips", after);
+        Assert.DoesNotContain("ButtonStart", after);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // The commander's notice button in the country opens the league notice, titled with the league's name; an empty notice is
+    // refused with the game's alert, a typed one is sent (modifyLeagueDesc) and the game tells it is changed.
+    [Fact]
+    public void CommanderChangesTheLeagueNotice()
+    {
+        const string Notice = "DialogRoot/_D_ChangeNotice(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/Main/Notice/Notice/Button",
+            "wait 1", $"show {Notice}", $"type {Notice}/InputField ", $"tap {Notice}/Button/Btn_send", "wait 1", "show Alert",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"type {Notice}/InputField Welcome to Orion", $"tap {Notice}/Button/Btn_send",
+            "wait 0.3", "show HintWithBg(Clone)", "quit"]);
+        Assert.Contains("Title: \"Orion公告\"", ChatMailTests.Shown(output, "_D_ChangeNotice(Clone)"));
+        Assert.Contains("Text: \"公告不能为空\"", ChatMailTests.Shown(output, "Alert"));
+        Assert.Contains("HintWithBg(Clone): \"公告已成功修改\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // The star meeting (its building in the city) shows its agenda tab when the player has a department: the department's name
     // and round, the nodes opened of the round's nodes.
     [Fact]

@@ -479,7 +479,6 @@ INSERT INTO cfg_item VALUES (13008, 1, 5, 1, 0, '', 0, 3, 0, 0, 0, '', '', '', '
 INSERT INTO cfg_item VALUES (13007, 1, 5, 1, 0, '', 0, 4, 0, 0, 0, '', '', '', 'Golden crown', 'A golden head frame.');
 -- league
 INSERT INTO cfg_lv_state VALUES (2, 0, 2000, 0, 0, 30, '', 0, '');
-INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 0, 0, 40, '', 0, '');
 INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (18, 4, 1, 0, 0);
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');
@@ -538,7 +537,6 @@ INSERT INTO cfg_nation_prospers_lv VALUES (1, 500);
 INSERT INTO cfg_nation_prospers_lv_mission VALUES (1, '占领星球', '', 1, 2, 9001);
 INSERT INTO cfg_nation_prospers_privilege VALUES ('联盟成员采集速度+5%', '5', 1, 1, 1);
 INSERT INTO cfg_nation_prospers_build VALUES (1, '3|100', '42|10', '42|20', 50, 100);
-INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '', '42|10', '', '', '', '', 'tactic_1', 0, 0);
 INSERT INTO cfg_item VALUES (50018, 0, 0, 50018, 0, '', 0, 3, 0, 0, 0, 'item_50018', '', '', '繁荣度', '');
 INSERT INTO cfg_nation_prospers_build VALUES (2, '3|200', '42|10', '42|20', 50, 100);
 -- activities: 2115's draw (its ticket 72009 and its pool)
@@ -727,3 +725,12 @@ INSERT INTO cfg_commander_equip VALUES (1311, 1, 1, 1, 3, '3|30', '30', '激光�
 INSERT INTO cfg_commander_equip VALUES (1411, 1, 1, 1, 4, '3|40', '40', '激光伤害', '总督帽', '33001|40', 'cequip_1111', 60, 0);
 INSERT INTO cfg_commander_equip VALUES (1511, 1, 1, 1, 5, '3|50', '50', '激光伤害', '总督帽', '33001|50', 'cequip_1111', 60, 0);
 INSERT INTO cfg_item VALUES (33001, 999, 0, 1, 0, '', 0, 1, 0, 0, 0, 'item_33001', '', '', '军备材料', '');
+INSERT INTO cfg_lv_state VALUES (3, 0, 5000, 20000, 10000, 40, '', 0, '');
+INSERT INTO cfg_nation_tactical VALUES (1, '集结号令', 1, 1, 1, 600, '64|10', '3|100', '', '', '', '', 'tactic_1', 0, 0);
+-- state missions
+INSERT INTO cfg_state_mission VALUES (1, 1, 0, '采集资源3次', 0, '', 10, '1|500,2|300', '', 3, '', 1, '', 0);
+INSERT INTO cfg_state_mission VALUES (2, 1, 0, '帮助盟友2次', 0, '', 10, '1|400', '', 2, '', 1, '', 0);
+INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
+INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
+-- tactics study
+INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');

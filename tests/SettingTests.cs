@@ -8,7 +8,7 @@ public class SettingTests
     static readonly string[] OpenSetting = { "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", "wait 1" };
 
     // The setting's options switch (auto refill before battle) is kept in PlayerPrefs: after a restart of the player it shows
-    // as the player left it.
+    // as the player left it. The anti-addiction row (the server's prevent_addiction) shows its rules with the time played.
     [Fact]
     public void OptionsKeepTheirValueAcrossARestart()
     {
@@ -17,12 +17,14 @@ public class SettingTests
         string[] open = [.. StartTests.SignIn, .. OpenSetting, $"tap {Setting}/04", "wait 1"];
         var first = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Options}", $"tap {Options}/Button_Open", "wait 1",
             "show HintWithBg(Clone)", "tap DialogRoot/_D_Options(Clone)/CloseButton", "wait 1", "quit"]);
-        var second = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Options}", "quit"]);
+        var second = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Options}", "tap DialogRoot/_D_Options(Clone)/CloseButton",
+            $"tap {Setting}/14", "wait 1", "show DialogRoot/_D_AntiAddiction(Clone)/Main", "quit"]);
         Directory.Delete(data, true);
         Assert.DoesNotContain("Exception", first + second);
         Assert.Contains("03\n  Button_Open", first);
         Assert.Contains("战前自动补兵已关闭", first);
         Assert.Contains("03\n  Button_Close", second);
+        Assert.Contains("Main\n  Inf_03\n    TextTime3: \"当前累计在线 00:", second);
     }
 
     // The options' sound and music sliders, dragged, show their percentage; closing saves them (GameSetting.SetVoice), and the
@@ -89,6 +91,30 @@ public class SettingTests
         Assert.Contains("确定花费500氪晶购买身份芯片×1吗？", output);
         Assert.Contains("道具购买成功，人物信息已修改", ChatMailTests.Shown(output, "Alert"));
         Assert.Contains("TextName: \"Nova\"", ChatMailTests.Shown(output, "User"));
+    }
+
+    // The commander's name plate button lists the chat titles: the owned one is worn (selectChatTitle), the other shows as not
+    // owned, without a wear button. A name the server finds taken is refused with its alert: the dialog stays, no gold is taken.
+    [Fact]
+    public void NamePlateIsWornAndATakenNameIsRefused()
+    {
+        const string Plates = "DialogRoot/_D_Top_NamePlate(Clone)", Name = "DialogRoot/_D_Top_ChangePlayerName(Clone)/Main";
+        const string Modify = "DialogRoot/_D_Commander(Clone)/Button/Btn_changeName";
+        int port = StartTests.ServerWith("changeUserName.json", "[1,{\"uname\":\"Nova\",\"cost_items\":\"10|500\"}]", "[0,\"名字已被使用\"]");
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/ButtonPlayerInfo",
+            "wait 1", $"tap {Modify}", "wait 1", "tap DialogRoot/_D_Top_ModifyPlayerInfo(Clone)/Main/Main/BtnModifyPlate", "wait 1",
+            $"tap {Plates}/Content/Scroll View/Viewport/Content/PlateItem(Clone)/Btn_wear", "wait 1", $"show {Plates}/Content", $"tap {Plates}/CloseButton",
+            $"tap {Modify}", "wait 1", "tap DialogRoot/_D_Top_ModifyPlayerInfo(Clone)/Main/Main/BtnModifyName", "wait 1",
+            $"type {Name}/Main/Input/InputField Orion", $"tap {Name}/Button", "wait 1", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes",
+            "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        var plates = ChatMailTests.Shown(output, "Content");
+        Assert.Contains("Img_wearing\n          Text_name: \"Star captain\"", plates);
+        Assert.Contains("Text_name: \"Galaxy lord\"\n          Text_desc: \"Top of the galaxy rank\"\n          Obj_note", plates);
+        Assert.Contains("Text: \"名字已被使用\"", ChatMailTests.Shown(output, "Alert"));
+        var last = ChatMailTests.Shown(output, "DialogRoot");
+        Assert.Contains("_D_Top_ChangePlayerName(Clone)", last);
+        Assert.Contains("__BtnRecharge: \"500\"", last);
     }
 
     // The chat setting's head button lists the head frames (the default and two owned); wearing the default one moves the

@@ -734,3 +734,6 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 -- tactics study
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
+-- settings: the chat titles (the name plate's list: one owned, one not)
+INSERT INTO cfg_item_chat_title VALUES (1, 0, 'Won in the first season', 'Star captain', 'title_1', '', '');
+INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy lord', 'title_2', '', '');

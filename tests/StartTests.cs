@@ -232,4 +232,18 @@ public class StartTests
         Assert.DoesNotContain("\nException: ", output); // the game logs the socket errors it handles, but nothing throws
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
+    // The local platform's logout and sign-in again: the setting's logout button asks and returns to the login screen; there the
+    // account button asks to switch the account, and yes signs in with the account typed before, whose start enters the city.
+    [Fact]
+    public void SettingLogsOutAndTheAccountButtonSignsInAgain()
+    {
+        var output = Run(ServerPort, [.. SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Setting", "wait 1",
+            "tap DialogRoot/_D_Setting(Clone)/Scroll View/Viewport/Content/12", "wait 1", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes",
+            "wait 4", "tap pfb_Login(Clone)/Canvas/Layout/Btn_Account", "wait 1", "show AlertSelect(Clone)", "tap AlertSelect(Clone)/Btn_Ok", "wait 2",
+            "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "wait 8", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"是否返回登录界面?\"", output);
+        Assert.Contains("AlertSelect(Clone)\n  Title: \"null\"\n  Text: \"SwitchAccount?\"", output);
+        Assert.Contains("\nUser\n  TextName: \"Commander\"", output.Substring(output.IndexOf("SwitchAccount?")));
+    }
 }

@@ -150,8 +150,8 @@ public class _D_Setting : Dialog
         });
         _btnLogout.onClick.AddListener(() =>
         {
-            // Logout only acts while in game; in any other state the tap does nothing.
-            if(Game.Instance.CurrentGameState == GameState.InGame)
+            // Logout only acts while in game (the loading ends in InCity); in any other state the tap does nothing.
+            if(Game.Instance.CurrentGameState == GameState.InGame || Game.Instance.CurrentGameState == GameState.InCity)
             {
                 Game.Instance.ReLogin(true);
             }

@@ -18,7 +18,8 @@ public class MissionTests
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, .. OpenAndClaim, "show DialogRoot/_D_ChapterFinished(Clone)",
             "tap DialogRoot/_D_ChapterFinished(Clone)/Main/Bg/Button", "wait 2",
-            "show DialogRoot/_D_Stages(Clone)/Scroll View", "quit"]);
+            "show DialogRoot/_D_Stages(Clone)/Scroll View", "tap DialogRoot/_D_Stages(Clone)/Scroll View/Viewport/Content/_StageItem_Row(Clone)/StageItem(Clone)/Normal/Button",
+            "wait 1", "show DialogRoot/_D_StageDetail(Clone)/Monst_rebel", "quit"]);
         Assert.False(output.Contains("Exception"), output);
         // the bar shows the first main mission; the dialog opens on the branch tab (a branch reward waits)
         Has(output, "Text_desc: \"Build the base");
@@ -30,8 +31,10 @@ public class MissionTests
         // the claim: 50 gold (item 10), and the reply's chapter 3 ends chapter 1
         Has(output, "Title: \"Chapter 1完成\"");
         Has(output, "__BtnRecharge: \"550\""); // the player's 500 gold and the reward's 50
-        // the chapter's guide flow (22|3) opens the stages
+        // the chapter's guide flow (22|3) opens the stages; the open stage's tap shows its detail (its first-win reward)
         Has(output, "Text: \"1-1\"");
+        Has(output, "Text_Title: \"1-2 <Color=#FFCC00>(推荐战力:1200)</Color>\"");
+        Has(output, "Text: \"氪晶\"\n              TextCount: \"x30\"");
     }
 
     // The task bar's finished first mission opens the accomplished dialog with its reward; its button claims it

@@ -87,9 +87,10 @@ public class ShipTests
     }
 
     // At commander level 20 (a level-20 player's replies) the Frigate's exp book counts (upgradeShipLv: Lv.4, 100 of the 400 to
-    // Lv.5, one book left), and its reform opens: stage 2 wants 10 parts of the 5 held (red) and offers no reform; stage 1 wants
-    // 5, its reform (upgradeShip, a stage time already passed) turns the reform button into the done button, whose confirm
-    // (chickUpgradeShip) shows the stage's gains.
+    // Lv.5, one book left), and its reform opens: stage 2 wants 10 parts of the 5 held (red) and offers no reform; getting the
+    // parts offers the 3 universal parts of the ship's quality, which turn into its parts (useAllTypeShipChip: 8 held), and the
+    // reform shows again at stage 1, which wants 5; its reform (upgradeShip, a stage time already passed) turns the reform
+    // button into the done button, whose confirm (chickUpgradeShip) shows the stage's gains.
     [Fact]
     public void ShipUpgradesAndReformsAtCommanderLevel20()
     {
@@ -99,14 +100,18 @@ public class ShipTests
             "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
             $"tap {ship}Button1/03", "wait 1", $"tap {upgrade}/Exp01/Button", "wait 1", $"show {upgrade}", "key escape", "wait 1",
             $"tap {ship}Button1/01", "wait 1", $"tap {ship}Equip2/Mid/02/Button", "wait 1", $"show {ship}Equip2/Inf2",
-            $"tap {ship}Equip2/Mid/01/Button", "wait 1", $"show {ship}Equip2/Inf2", $"tap {ship}Equip2/Inf2/BtnReform", "wait 1",
+            $"tap {ship}Equip2/Inf2/Icon02/GetParts", "wait 1", "tap DialogRoot/_D_QuickGetProp(Clone)/Main/List_03/ScrollView/ViewPort/Content/00/Button",
+            "wait 1", "show DialogRoot/_D_UseCommonShipParts(Clone)/Main", "tap DialogRoot/_D_UseCommonShipParts(Clone)/Main/Button/Btn_use", "wait 1",
+            $"show {ship}Equip2/Inf2", $"tap {ship}Equip2/Inf2/BtnReform", "wait 1",
             $"show {ship}Equip2/Inf2", $"tap {ship}Equip2/Inf2/BtnReformDone", "wait 0.3", "show MessageRoot/HintAttrChange(Clone)",
             "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("TextLv: \"Lv.4\"\n  TextExp: \"<Color=#ffcc00>100</Color>/400\"", output);
         Assert.Contains("TextCount: \"x1\"", output);
         Assert.Contains("Inf2\n  Icon02\n    Icon\n      Image\n      ImageQua\n    Num: \"<color=#ff0000ff>5</color>/10\"", output);
-        Assert.Contains("Inf2\n  BtnReform: \"改造\"\n  Icon02\n    Icon\n      Image\n      ImageQua\n    Num: \"<color=#00ff33>5</color>/5\"", output);
+        Assert.Contains("Text_name: \"通用零件\"", output);
+        Assert.Contains("Text_count: \"x3\"", output);
+        Assert.Contains("Inf2\n  BtnReform: \"改造\"\n  Icon02\n    Icon\n      Image\n      ImageQua\n    Num: \"<color=#00ff33>8</color>/5\"", output);
         Assert.Contains("Inf2\n  BtnReformDone\n", output);
         Assert.Contains("Text: \"<Color=#00ff33ff>激光防御 +20</Color>", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);

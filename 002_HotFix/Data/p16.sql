@@ -708,7 +708,7 @@ INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');
 INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');
 -- league: the second server's commander is level 45 (the country's level-30 buttons)
 INSERT INTO cfg_lv_role VALUES (45, 4500, 0, 0, '', '', 1, 24);
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 70032, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '5|10|20|40|80', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 100201, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '5|10|20|40|80', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 -- ships: the commander's level 20 (a level-20 player's replies in the ship upgrade test)
 INSERT INTO cfg_lv_role VALUES (20, 2000, 0, 0, '', '', 1, 24);
 -- ships: the Frigate's first two reform stages (an hour each)
@@ -734,3 +734,6 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 -- tactics study
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
+-- ships: the Frigate's parts and the universal parts of quality 2 (the reform's parts, changed from the universal ones)
+INSERT INTO cfg_item VALUES (100201, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_70032', '', '', 'Frigate零件', '用于改造Frigate');
+INSERT INTO cfg_item VALUES (100300, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_70032', '', '', '通用零件', '可转换为同品质的战舰零件');

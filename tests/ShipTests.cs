@@ -140,17 +140,24 @@ public class ShipTests
     }
 
     // A spare piece in the bag's equipment tab opens its resolve (what it gives back, from its cfg_manufactory row); resolving it
-    // (yes, resolveEquip) shows the rewards, and the tab keeps only the other spare.
+    // (yes, resolveEquip) shows the rewards, and the tab keeps only the other spare. An officer of rank 9 resolves in batches:
+    // the batch's slot offers the spares left (_D_EquipChoose), the chosen one fills the slot and is resolved (resolveEquip).
     [Fact]
     public void SpareEquipmentIsResolvedFromTheBag()
     {
-        const string bag = "DialogRoot/_D_Bag(Clone)/", spares = bag + "Tap_T1/Scroll_root/Viewport/ContentsAll/Content_2";
-        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+        const string bag = "DialogRoot/_D_Bag(Clone)/", spares = bag + "Tap_T1/Scroll_root/Viewport/ContentsAll/Content_2",
+            batch = "DialogRoot/_D_Top_ItemBreak(Clone)/Main/Main_01", choose = "DialogRoot/_D_EquipChoose(Clone)/Main/Main/ScrollView/Viewport/Content/EquipChooseItem(Clone)";
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":1,\"uoffice_lv\":9,");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", $"tap {bag}Btn_Tap/Btn_02", "wait 1", $"show {spares}",
             $"tap {spares}/List_01(Clone)/Prop", "wait 1", "show DialogRoot/_D_ShipEquipResolve(Clone)/Main",
             "tap DialogRoot/_D_ShipEquipResolve(Clone)/Main/Button/Btn", "wait 1", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
             "show DialogRoot/_D_ShowRewards(Clone)/Main1", "tap DialogRoot/_D_ShowRewards(Clone)/Main1/Btn", "wait 1", $"tap {bag}Btn_Tap/Btn_01",
-            "wait 1", $"tap {bag}Btn_Tap/Btn_02", "wait 1", $"show {spares}", "show AlertError(Clone)", "quit"]);
+            "wait 1", $"tap {bag}Btn_Tap/Btn_02", "wait 1", $"show {spares}", $"tap {bag}CloseBtn/Btn_Resolve", "wait 1",
+            $"tap {batch}/01/Btn_change", "wait 1", "show DialogRoot/_D_EquipChoose(Clone)/Main/Main/ScrollView",
+            $"tap {choose}/Btn_add", "tap DialogRoot/_D_EquipChoose(Clone)/Main/Main/Btn_ok", "wait 1", $"show {batch}/01",
+            $"tap {batch}/Btn_resolve", "wait 1", $"show {batch}/01", "show DialogRoot/_D_ShowRewards(Clone)/Main1/Text_title",
+            "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         int resolve = output.IndexOf("Main\n  Text_name: \"Cannon\"");
         Assert.True(resolve > 0, output);
@@ -158,6 +165,10 @@ public class ShipTests
         Assert.Contains("Text_reward: \"分解可获得<color=#CCCCCCFF> 基础材料x1</color>\"", output);
         Assert.Contains("Text_title: \"拆解完成\"", output);
         Assert.Equal(1, output.Substring(output.LastIndexOf("Content_2")).Split("Prop").Length - 1);
+        Assert.Equal(1, output.Substring(output.LastIndexOf("\nScrollView\n")).Split("EquipChooseItem(Clone)").Length - 1);
+        Assert.Contains("01\n  Img_icon\n  Img_qua\n  Btn_change", output); // the chosen spare in the batch's first slot
+        Assert.Contains("01\n  Btn_change\n", output.Substring(output.LastIndexOf("\n01\n"))); // resolved: the slot is empty
+        Assert.Equal(2, output.Split("Text_title: \"拆解完成\"").Length - 1);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

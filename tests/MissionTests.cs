@@ -80,11 +80,12 @@ public class MissionTests
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", $"tap {Bar}/Head/Btn_OpenMissionDia", "wait 1",
             "tap DialogRoot/_D_Mission(Clone)/Btn_Tap/Btn_Tab4", "wait 2", $"show {Tab}", $"tap {Tab}/Inf/Button", "wait 1",
             "show MessageRoot/HintReward2(Clone)", $"tap {Tab}/Scroll View/Viewport/Content/_MilepostRow(Clone)/Node(Clone)", "wait 1",
-            $"show {Tab}/Inf", "quit"]);
+            $"show {Tab}/Inf", "key escape", "wait 1", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Money", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Has(output, "ImageLocked\n            Text: \"Fleet builder\"");
         Has(output, "TextName: \"First steps\"\n    TextTask1: \"·Reach level 2\"\n    TextTask2: \"·Win 3 stages\"\n    TextDo1: \"已完成\"\n    TextDo2: \"已完成\"");
         Has(ChatMailTests.Shown(output, "HintReward2(Clone)"), "Text: \"x100\"");
+        Has(ChatMailTests.Shown(output, "Money"), "TextGold: \"600\""); // the reward is added to the 500 the player had
         Has(ChatMailTests.Shown(output, "Inf"), "TextName: \"Fleet builder\"\n  TextTask1: \"·Build a dock\"\n  TextTask2: \"·Train 100 soldiers\"\n  TextDo1: \"未开启\"");
     }
 

@@ -1318,7 +1318,7 @@ public static class ItemHelper
         BroadcastItemEvent(items, increase);
     }
 
-    public static void AddItem(string items, bool increase = false, bool blockShowShip = false, bool blockShowCapt = false)
+    public static void AddItem(string items, bool increase = true, bool blockShowShip = false, bool blockShowCapt = false)
     {
         AddItem<P_Item2>(GlobalUtils.ParseItem4(items), increase, blockShowShip, blockShowCapt);
     }

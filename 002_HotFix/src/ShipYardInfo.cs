@@ -2440,7 +2440,7 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
 
     private void OnSpeedUpShipReform(int shipId, string costItems, long stageTs, Action callBack)
     {
-        Uinfo.Instance.AddItem(costItems);
+        Uinfo.Instance.AddItem(costItems, false);
         var info = FindShip(shipId);
         info.stage_ts = stageTs;
 

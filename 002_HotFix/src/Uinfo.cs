@@ -414,7 +414,7 @@ public class Uinfo
     /// <summary>
     /// increase marks a resource increment and is independent of the bag.
     /// </summary>
-    public void AddItem(string items, bool increase = false, bool blockShowShip = false)
+    public void AddItem(string items, bool increase = true, bool blockShowShip = false)
     {
         ItemHelper.AddItem(items, increase, blockShowShip);
     }

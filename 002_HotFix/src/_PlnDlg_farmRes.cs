@@ -51,7 +51,7 @@ public class _PlnDlg_farmRes
                         // On success the cost string is passed to AddItem, running on the server
                         // reply, not on the click.
                         if (!String.IsNullOrEmpty(resInfo.GetDetailInfo().cost))
-                            Uinfo.Instance.AddItem(resInfo.GetDetailInfo().cost);
+                            Uinfo.Instance.AddItem(resInfo.GetDetailInfo().cost, false);
                         Close();
                     });
             }

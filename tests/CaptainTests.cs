@@ -161,8 +161,9 @@ public class CaptainTests
         Assert.Equal(shown, text.text);
     }
     // The armoury (Building_013) lists the unlocked suit's piece (getAllCdrEquipInfo's show "1"); its produce button opens
-    // _D_CaptEquipReform: quality 2 wants 20 material where the player holds 5, and the game's tip says so; quality 1 wants 5,
-    // buildCommanderEquip makes it and the armoury shows it in the making.
+    // _D_CaptEquipReform: quality 2 wants 20 material where the player holds 5, and the game's tip says so and offers where to
+    // get it (_D_GetCaptEquipItem: the material's two ways); quality 1 wants 5, buildCommanderEquip makes it and the armoury
+    // shows it in the making.
     [Fact]
     public void ArmouryMakesAPieceAndTellsWhenMaterialIsShort()
     {
@@ -172,14 +173,42 @@ public class CaptainTests
             "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1",
             $"tap {Factory}/Main/Right_view/Scroll View/Viewport/Content/_CaptEquipItem(Clone)/Btn_produce",
             $"tap {Reform}/Btn_tabs/Btn_tabs_0(Clone)[1]", $"tap {Reform}/NormalView/Btn_produce", "wait 1", "show Alert",
-            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {Reform}/Btn_tabs/Btn_tabs_0(Clone)[0]", $"tap {Reform}/NormalView/Btn_produce",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", "show DialogRoot/_D_GetCaptEquipItem(Clone)",
+            "tap DialogRoot/_D_GetCaptEquipItem(Clone)/CloseButton", $"tap {Reform}/Btn_tabs/Btn_tabs_0(Clone)[0]", $"tap {Reform}/NormalView/Btn_produce",
             "wait 1", $"show {Factory}", "quit"]);
         int shown = output.IndexOf("\nTab_01\n  Busy");
         Assert.True(shown > 0, output);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text: \"<color=#CCCCCCFF>军备材料</color>数量不足\"", output);
+        Assert.Contains("Text_num: \"拥有数量：<color=#ff0000ff>5</color>/20\"", output);
+        Assert.Contains("Text_name: \"通过合成分解获取\"", output);
+        Assert.Contains("Text_name: \"使用资源宝箱\"", output);
         var factory = output.Substring(shown);
         Assert.Contains("Busy\n    Text_name: \"总督帽\"", factory);
         Assert.Contains("Text_state: \"打造中\"", factory);
+    }
+
+    // The armoury's bag tab lists the owned piece (getAllCdrEquipInfo); its detail's put-on button opens _D_CaptEquipPutOn with
+    // the two bars that the commander's level opens; the first bar's button sends putOnCdrEquip, the piece is tagged as worn
+    // in bar 1, and tapping it now opens _D_Top_SwitchCaptWear with the piece as the one worn.
+    [Fact]
+    public void ArmouryPutsAnOwnedPieceOn()
+    {
+        const string Factory = "DialogRoot/_D_CaptEquipFactory(Clone)", Bars = "DialogRoot/_D_CaptEquipPutOn(Clone)/Main/Main/Viewport/Content";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_013/Building_013_0/Building_013_0_0",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1",
+            $"tap {Factory}/Btn_Tap/Btn_Tab2", $"tap {Factory}/Tab_02/Scroll/Viewport/Content/_CaptEquipHoldItem(Clone)/Prop",
+            "tap DialogRoot/_D_CaptEquipDetail(Clone)/Main/Button/Btn_replace", "wait 1", $"show {Bars}",
+            $"tap {Bars}/_CaptEquipReplaceListItem2(Clone)/Btn_equip", "wait 1", $"show {Factory}/Tab_02",
+            $"tap {Factory}/Tab_02/Scroll/Viewport/Content/_CaptEquipHoldItem(Clone)/Prop", "wait 1",
+            "show DialogRoot/_D_Top_SwitchCaptWear(Clone)/Main_new/List/equipDetail", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_cdrName: \"装备栏1\"", output);
+        Assert.Contains("Text_cdrName: \"装备栏2\"", output);
+        int worn = output.IndexOf("\nTab_02\n");
+        Assert.True(worn > 0, output);
+        Assert.Contains("tag\n              Text: \"1\"\n            Text_lv: \"Lv.1\"\n            Text_name: \"总督靴\"", output.Substring(worn));
+        Assert.Contains("Text_state: \"当前装备\"", output.Substring(worn));
     }
 }

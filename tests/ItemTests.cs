@@ -72,6 +72,28 @@ public class ItemTests
         Assert.Contains("指挥官，您的氪晶不足!", output);
     }
 
+    // At commander level 20 the city's outline shows the commercial queue's button; it offers the 1- and 7-day queues at their gold
+    // prices; buying the 1-day one asks, sends addBuildingTeamTsByGold, the queue's time and the gold (500 - 150) show and the button
+    // turns into a working queue; the 7-day one costs more than is left: the game's tip.
+    [Fact]
+    public void CommercialQueueOffer_BuysOneDayWithGoldAndTipsWhenGoldIsShort()
+    {
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":20,");
+        const string prop = "DialogRoot/_D_BuyProp(Clone)", outline = "CityUIRoot(Clone)/pfb_CityOutline(Clone)",
+            yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", $"show {outline}", $"tap {outline}/BtnList/BtnBussinessTeam", "wait 2",
+            $"tap {prop}/_itemList0/Button", "wait 1", "show AlertRoot", yes, "wait 2", $"show {prop}", $"tap {prop}/_itemList1/Button", "wait 1",
+            yes, "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "key escape", "wait 1", "key escape", "wait 1", $"show {outline}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("BtnBussinessTeam\n      TextName: \"商用队列\"", output);
+        Assert.Contains("Text: \"确定花费150氪晶购买1天商用建造队×1吗？\"", output);
+        Assert.Contains("NameText: \"7天商用建造队\"\n    DescText: \"获得7天商用建造队列\"\n    Nub\n      PriceText: \"900\"", output);
+        Assert.Contains("_timeText: \"24:00:00\"", output);
+        Assert.Contains("__BtnRecharge: \"350\"", output);
+        Assert.Contains("指挥官，您的氪晶不足!", output);
+        Assert.Contains("BtnBussinessTeam\n      PFB_idle\n      TextState: \"空闲中\"", output);
+    }
+
     // The ship factory (of the main base) lists the entrust shop's tab beside the build (the stand-in's entrust); its build opens
     // the box's rewards (the built ship's card, the blueprints left); the card opens where the ship is got (_D_ShipWay: get_ways).
     [Fact]

@@ -734,3 +734,8 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 -- tactics study
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
+-- items and shops: the commercial building queue's cards (1 and 7 days) and their gold prices
+INSERT INTO cfg_item VALUES (15001, 999, 1, 6, 1, '', 0, 2, 0, 0, 1, 'item_15001', '', '', '1天商用建造队', '获得1天商用建造队列');
+INSERT INTO cfg_item VALUES (15002, 999, 1, 7, 1, '', 0, 3, 0, 0, 1, 'item_15002', '', '', '7天商用建造队', '获得7天商用建造队列');
+INSERT INTO cfg_item_price VALUES (15001, 150);
+INSERT INTO cfg_item_price VALUES (15002, 900);

@@ -621,9 +621,9 @@ public class _CityOutline : JDBehaviour
     //更新商用队列
     private void RefreshBussinessTeamBtn()
     {
-        // The commercial queue exists only in the base of type CITY. It checks the base type
+        // The commercial queue exists only in the main base (the City scene). It checks the base type
         // rather than _inBase, so it is also hidden in the other base scene.
-        if (_GameSceneManager.Instance.GetCurrentBaseType() != BaseType.CITY ||
+        if (_GameSceneManager.Instance.GetCurrentBaseType() != BaseType.MainBase ||
             !_outlinePanel.Inited)
         {
             _btnBuildingBusinessTeam.gameObject.SetActive(false);

@@ -744,3 +744,8 @@ INSERT INTO cfg_commander_equip VALUES (1321, 2, 1, 1, 3, '3|30', '30', '激光�
 INSERT INTO cfg_commander_equip VALUES (1421, 2, 1, 1, 4, '3|40', '40', '激光伤害', '总督靴', '33001|40', 'cequip_1121', 60, 0);
 INSERT INTO cfg_commander_equip VALUES (1521, 2, 1, 1, 5, '3|50', '50', '激光伤害', '总督靴', '33001|50', 'cequip_1121', 60, 0);
 INSERT INTO cfg_item_get VALUES (33001, '4|33001,2|70001', '');
+-- items and shops: the commercial building queue's cards (1 and 7 days) and their gold prices
+INSERT INTO cfg_item VALUES (15001, 999, 1, 6, 1, '', 0, 2, 0, 0, 1, 'item_15001', '', '', '1天商用建造队', '获得1天商用建造队列');
+INSERT INTO cfg_item VALUES (15002, 999, 1, 7, 1, '', 0, 3, 0, 0, 1, 'item_15002', '', '', '7天商用建造队', '获得7天商用建造队列');
+INSERT INTO cfg_item_price VALUES (15001, 150);
+INSERT INTO cfg_item_price VALUES (15002, 900);

@@ -749,3 +749,6 @@ INSERT INTO cfg_item VALUES (15001, 999, 1, 6, 1, '', 0, 2, 0, 0, 1, 'item_15001
 INSERT INTO cfg_item VALUES (15002, 999, 1, 7, 1, '', 0, 3, 0, 0, 1, 'item_15002', '', '', '7天商用建造队', '获得7天商用建造队列');
 INSERT INTO cfg_item_price VALUES (15001, 150);
 INSERT INTO cfg_item_price VALUES (15002, 900);
+-- settings: the chat titles (the name plate's list: one owned, one not)
+INSERT INTO cfg_item_chat_title VALUES (1, 0, 'Won in the first season', 'Star captain', 'title_1', '', '');
+INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy lord', 'title_2', '', '');

@@ -92,7 +92,8 @@ public class ActivityTests
     }
 
     // The season's key search (2109, its own tab): the free pool gives keys (takeAct2109FreePoolKey) and the tab moves on to the
-    // player's own pool, whose exchange the player's resources don't cover: the game's resource prompt.
+    // player's own pool, whose exchange the player's resources don't cover: the game's resource prompt. The tab's rank button
+    // lists the states by their submitted keys (getAct2109SubmitRank), named from the server's league list.
     [Fact]
     public void SeasonKeySearchTakesTheFreeKeysAndChecksTheResources()
     {
@@ -101,8 +102,10 @@ public class ActivityTests
             "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
             "tap DialogRoot/_D_SW_Season(Clone)/Btn_Tap/Btn_Tab3", $"tap {keys}/Layout/Inf_01_01/Button", "wait 1",
             "show HintWithBg(Clone)", $"show {keys}", $"tap {keys}/Layout/Inf_01_02/ButtonSubmitRes", "wait 1",
-            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "quit"]);
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "tap DialogRoot/_D_SW_Season(Clone)/CloseBtn/ButtonKeyRank", "wait 1",
+            "show DialogRoot/_D_SW_StateKeyRank(Clone)", "quit"]);
         Assert.Contains("HintWithBg(Clone): \"获得密钥x2\"", output);
+        Assert.Matches(@"TextRank: ""1""\s+TextState: ""Orion""\s+TextKeyNum: ""12""\s+TextScore: ""1200""\s+[\s\S]*TextRank: ""2""\s+TextState: ""Lyra""", output);
         Assert.Matches(@"SliderExchange\s+Text: ""10/10""[\s\S]*TextMetal: ""x100K""[\s\S]*TextKeyCount: ""x6""", output);
         Assert.Contains("指挥官，您的晶体不足！", output);
         Assert.DoesNotContain("Exception", output);
@@ -220,22 +223,28 @@ public class ActivityTests
 
     // 2110's boss hunt: the bosses found, the player's own first; refreshing one's level asks with the free refreshes left,
     // sends refreshAct2110BossLv and the reply's boss takes its place. With no prism core the core panel offers none to open.
+    // The shop exchanges the one-time offer (buyAct2110Shop: 30 energy less 20), which then shows as got; the dear one can't.
     [Fact]
     public void Act2110_RefreshesAFoundBossesLevel()
     {
         var page = $"{Calendar}/Main/_Activity_2110_01(Clone)";
+        const string shop = "DialogRoot/_D_Top_2110Exchange(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
             $"tap {Calendar}/Scroll View/Viewport/Menu/Line1/Viewport/Content/2110", $"show {page}",
             $"tap {page}/Main_01/Mid_02/Scroll View/Viewport/Content/_2110SearchBossItem(Clone)/ButtonRefresh", "show Alert",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {page}/Main_01/Mid_02",
-            $"tap {page}/Main_01/ButtonCore", $"show {page}/Main_Tips02", "quit"]);
+            $"tap {page}/Main_01/ButtonCore", $"show {page}/Main_Tips02",
+            $"tap {page}/Main_01/ButtonShop", $"tap {shop}/Main/Scroll View/Viewport/Content/_Act2110ExchangeItem(Clone)/BtnExchange", "wait 1",
+            $"show {shop}", "quit"]);
         var refreshed = output.LastIndexOf("Mid_02\n");
         Assert.True(refreshed > 0, output);
         Assert.Matches(@"TextName: ""Lv.5 Prism Dreadnought""\s+TextFinder: ""Commander""[\s\S]*?TextName: ""Lv.6 Prism Dreadnought""\s+TextFinder: ""Orion""", output.Substring(0, refreshed));
         Assert.Contains("Text: \"还剩5次免费刷新，是否刷新Boss等级？\"", output);
         Assert.Matches(@"TextName: ""Lv.6 Prism Dreadnought""\s+TextFinder: ""Commander""[\s\S]*?Text_solider: ""12K/12K""", output.Substring(refreshed));
         Assert.Contains("Text: \"还可开启0个棱镜核心\"", output.Substring(refreshed));
+        Assert.Matches(@"TextCount: ""拥有数量：10""[\s\S]*?""x2""[\s\S]*?""<color=#ff0000>10</color>/20""\s+BtnExchange\s+TextDesc: ""还可兑换0次""\s+ObjGot" +
+            @"[\s\S]*?""x1""[\s\S]*?""<color=#ff0000>10</color>/50""\s+TextDesc: """"\s+UnExchange", output.Substring(refreshed));
         Assert.DoesNotContain("Exception", output);
     }
 

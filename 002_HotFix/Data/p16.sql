@@ -734,3 +734,7 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 -- tactics study
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
+-- activities: 2110's shop (its currency 70039, one limited offer and one too dear)
+INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
+INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
+INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);

@@ -263,9 +263,9 @@ public class CSW_SecretKeySearch : CrossServerWarView
 
     private void UpdateBottomBtns()
     {
-        // The rank button is always hidden here while the reward button is always shown, and its
-        // red dot follows CheckUnGetReward.
-        _btnRank.gameObject.SetActive(false);
+        // Both buttons show while this tab does (OnHide hides them again); the reward button's red
+        // dot follows CheckUnGetReward.
+        _btnRank.gameObject.SetActive(true);
         _btnReward.gameObject.SetActive(true);
 
         _objRewardTips.SetActive(ActInfo_2109.Instance.CheckUnGetReward());

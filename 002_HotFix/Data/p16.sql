@@ -752,3 +752,7 @@ INSERT INTO cfg_item_price VALUES (15002, 900);
 -- settings: the chat titles (the name plate's list: one owned, one not)
 INSERT INTO cfg_item_chat_title VALUES (1, 0, 'Won in the first season', 'Star captain', 'title_1', '', '');
 INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy lord', 'title_2', '', '');
+-- activities: 2110's shop (its currency 70039, one limited offer and one too dear)
+INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
+INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
+INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);

@@ -264,4 +264,23 @@ public class StartTests
         Assert.Contains("HintWithBg(Clone): \"切换到测试服列表\"", switched);
         Assert.Contains("show failed: no active object " + Panel, switched); // the panel closed
     }
+    // A forced notice in the server list pops by itself on the login screen; ticked "don't show today", the next start shows
+    // no notice (PlayerPrefs), and the notice button still opens it.
+    [Fact]
+    public void ForcedNoticePopsUntilTickedForToday()
+    {
+        const string Notice = "DialogRoot/_D_Notice(Clone)/Main";
+        int port = ServerWith("get_server_list.json", "\"is_force\":0", "\"is_force\":1");
+        var data = Directory.CreateTempSubdirectory("player-data").FullName;
+        var first = RunIn(data, port, "wait 6", $"show {Notice}", $"tap {Notice}/Bottom_inf/Btn_CheckBox", $"show {Notice}/Bottom_inf", $"tap {Notice}/Button",
+            "wait 1", "quit");
+        var second = RunIn(data, port, "wait 6", "show DialogRoot", "tap pfb_Login(Clone)/Canvas/Layout/Btn_Notice", "wait 1", $"show {Notice}", "quit");
+        Directory.Delete(data, true);
+        Assert.DoesNotContain("Exception", first + second);
+        Assert.Contains("Content: \"Stand-in notice: the servers are open.\"", first);
+        Assert.Contains("Bottom_inf\n  Btn_CheckBox\n  Img_Tick", first);
+        Assert.Contains("\nDialogRoot\n", second);
+        Assert.DoesNotContain("_D_Notice", ChatMailTests.Shown(second, "DialogRoot"));
+        Assert.Contains("Content: \"Stand-in notice: the servers are open.\"", second);
+    }
 }

@@ -100,7 +100,7 @@ public class SettingTests
     {
         const string Plates = "DialogRoot/_D_Top_NamePlate(Clone)", Name = "DialogRoot/_D_Top_ChangePlayerName(Clone)/Main";
         const string Modify = "DialogRoot/_D_Commander(Clone)/Button/Btn_changeName";
-        int port = StartTests.ServerWith("changeUserName.json", "[1,{\"uname\":\"Nova\",\"cost_items\":\"10|500\"}]", "[0,\"名字已被使用\"]");
+        int port = StartTests.ServerWith("changeUserName.json", "[1,", "[0,\"名字已被使用\",");
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/ButtonPlayerInfo",
             "wait 1", $"tap {Modify}", "wait 1", "tap DialogRoot/_D_Top_ModifyPlayerInfo(Clone)/Main/Main/BtnModifyPlate", "wait 1",
             $"tap {Plates}/Content/Scroll View/Viewport/Content/PlateItem(Clone)/Btn_wear", "wait 1", $"show {Plates}/Content", $"tap {Plates}/CloseButton",

@@ -172,6 +172,26 @@ public class ShipTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // With the captain equipment factory at level 20 coating opens: the main base's bubble opens the base coating, which lists
+    // the owned coating (in use) and the free one to exchange; taking the used one off (yes: showCoating) offers its use again,
+    // and its use with the mall below level 20 shows the game's tip.
+    [Fact]
+    public void BaseCoatingIsTakenOffAndItsUseWantsTheMallAtLevel20()
+    {
+        const string coating = "DialogRoot/_D_BaseCoating(Clone)", owned = coating + "/Main/Scroll View/Viewport/Content/_CoatingItem(Clone)";
+        int port = StartTests.ServerWith("getBuildingInfo.json", "{\"building_pos\":13,\"building_type\":13,\"building_level\":1}",
+            "{\"building_pos\":13,\"building_type\":13,\"building_level\":20}");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap City/Scene/MainBuildings/Building_010/Building_010_0/Building_010_0_0",
+            "wait 1", $"show {coating}", $"tap {owned}/BtnCancel", "wait 1", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
+            $"show {owned}", $"tap {owned}/BtnUse", "wait 0.5", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("name: \"星辰基地\"\n            desc: \"闪耀的基地涂装\"\n            time: \"\"\n            BtnCancel\n            IsUsing", output);
+        Assert.Contains("name: \"钢铁堡垒\"\n            desc: \"坚固的基地涂装\"\n            time: \"\"\n            BtnExchange", output);
+        Assert.Contains("_CoatingItem(Clone)\n  Img\n    Icon\n  name: \"星辰基地\"\n  desc: \"闪耀的基地涂装\"\n  time: \"\"\n  BtnUse\n", output);
+        Assert.Contains("等级不足20级，无法使用\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
     // The build pools' rules: odd ids are the low pools (5 free builds a day, blueprint 30006), even ids the paid ones (1 a
     // day, blueprint 30007); a pool's next level is 10 up in the main base, 1 down on the moons.
     [Fact]

@@ -737,3 +737,6 @@ INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', 
 -- ships: the Frigate's parts and the universal parts of quality 2 (the reform's parts, changed from the universal ones)
 INSERT INTO cfg_item VALUES (100201, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_70032', '', '', 'Frigate零件', '用于改造Frigate');
 INSERT INTO cfg_item VALUES (100300, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_70032', '', '', '通用零件', '可转换为同品质的战舰零件');
+-- ships: coating (the free one to exchange, and one owned, in use)
+INSERT INTO cfg_coating VALUES (100, '钢铁堡垒', 'coating_100', 'base_100', 0, 1, 0, 0, '1|0', '坚固的基地涂装', '0', '金属产量+');
+INSERT INTO cfg_coating VALUES (102, '星辰基地', 'coating_102', 'base_102', 0, 1, 0, 0, '1|0', '闪耀的基地涂装', '0', '金属产量+');

@@ -740,3 +740,22 @@ INSERT INTO cfg_item VALUES (100300, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_700
 -- ships: coating (the free one to exchange, and one owned, in use)
 INSERT INTO cfg_coating VALUES (100, '钢铁堡垒', 'coating_100', 'base_100', 0, 1, 0, 0, '1|0', '坚固的基地涂装', '0', '金属产量+');
 INSERT INTO cfg_coating VALUES (102, '星辰基地', 'coating_102', 'base_102', 0, 1, 0, 0, '1|0', '闪耀的基地涂装', '0', '金属产量+');
+-- captain equipment: a piece of another slot that the player owns (to put on and reform), and where the material is got
+INSERT INTO cfg_commander_equip VALUES (1121, 2, 1, 1, 1, '3|10', '10', '激光伤害', '总督靴', '33001|5', 'cequip_1121', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1221, 2, 1, 1, 2, '3|20', '20', '激光伤害', '总督靴', '33001|20', 'cequip_1121', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1321, 2, 1, 1, 3, '3|30', '30', '激光伤害', '总督靴', '33001|30', 'cequip_1121', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1421, 2, 1, 1, 4, '3|40', '40', '激光伤害', '总督靴', '33001|40', 'cequip_1121', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1521, 2, 1, 1, 5, '3|50', '50', '激光伤害', '总督靴', '33001|50', 'cequip_1121', 60, 0);
+INSERT INTO cfg_item_get VALUES (33001, '4|33001,2|70001', '');
+-- items and shops: the commercial building queue's cards (1 and 7 days) and their gold prices
+INSERT INTO cfg_item VALUES (15001, 999, 1, 6, 1, '', 0, 2, 0, 0, 1, 'item_15001', '', '', '1天商用建造队', '获得1天商用建造队列');
+INSERT INTO cfg_item VALUES (15002, 999, 1, 7, 1, '', 0, 3, 0, 0, 1, 'item_15002', '', '', '7天商用建造队', '获得7天商用建造队列');
+INSERT INTO cfg_item_price VALUES (15001, 150);
+INSERT INTO cfg_item_price VALUES (15002, 900);
+-- settings: the chat titles (the name plate's list: one owned, one not)
+INSERT INTO cfg_item_chat_title VALUES (1, 0, 'Won in the first season', 'Star captain', 'title_1', '', '');
+INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy lord', 'title_2', '', '');
+-- activities: 2110's shop (its currency 70039, one limited offer and one too dear)
+INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
+INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
+INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);

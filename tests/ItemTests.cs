@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
 using Xunit;
 
 // Items and shops: the bag (its tabs, an item's tip and rewards, using a chosen count), the mall.
@@ -92,6 +95,32 @@ public class ItemTests
         Assert.Contains("__BtnRecharge: \"350\"", output);
         Assert.Contains("指挥官，您的氪晶不足!", output);
         Assert.Contains("BtnBussinessTeam\n      PFB_idle\n      TextState: \"空闲中\"", output);
+    }
+
+    // A level-90 commander in an active season (a copy of the replies with both) finds the mall's server-war tab: its goods paid with
+    // star fragments (getFragmentShopInfo); +10 stops at the good's limit and what 60 fragments pay (3), two are bought
+    // (buyItemByFragment) and 20 fragments are left; the good for level 95 offers no buy button and tells its level.
+    [Fact]
+    public void ServerWarShop_ListsTheGoodsBuysTwoWithFragmentsAndTellsTheLevel()
+    {
+        var replies = Directory.CreateTempSubdirectory("replies").FullName;
+        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies"))) File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+        foreach (var (file, from, to) in new[] { ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":90,"), ("getSeasonInfo.json", "\"season_mode\":0", "\"season_mode\":1") })
+            File.WriteAllText(Path.Combine(replies, file), File.ReadAllText(Path.Combine(replies, file)).Replace(from, to));
+        int port = StartTests.FreePort();
+        new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        const string shop = "DialogRoot/_D_Mall(Clone)/MallDetail/_Mall_ServerWar", good = shop + "/Scroll View/Viewport/Content/_ServerWarShopItem(Clone)",
+            buy = "DialogRoot/_D_BuyMallItem_Temp1(Clone)";
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_009/Building_009_0/Building_009_0_0", "wait 2",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            "tap DialogRoot/_D_Mall(Clone)/Btn_Menu5", "wait 1", $"tap {good}/Content", "wait 1", $"tap {buy}/_btnAdd10", $"show {buy}",
+            $"tap {buy}/_btnRemove", $"tap {buy}/_btnBuy", "wait 1", $"show {shop}", $"tap {good}[1]/Content", "wait 1", $"show {buy}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextBuyLv: \"95级可购买\"", output);
+        Assert.Contains("_txtPrice: \"60\"\n  _txtBuyCount: \"3\"", output);
+        Assert.Contains("Text_count: \"20\"\n    Button\n    Text: \"星际碎片\"", output);
+        Assert.Contains("_txtNotEnoughMoney: \"Lv.95指挥官可购买\"\n  _txtBuyCount: \"0\"\n  _btnAdd", output);
     }
 
     // The ship factory (of the main base) lists the entrust shop's tab beside the build (the stand-in's entrust); its build opens
@@ -210,5 +239,9 @@ public class ItemTests
         Singleton<PlayerInfo>.Instance.Info.ugold = 500;
         Assert.True(ItemHelper.IsCountEnough(10, 5 * Cfg.VipShop.GetData(101).max_gold));
         Assert.True(ItemHelper.IsCountEnough(10, 0));
+        // The server-war shop leaves out what is bought up and what shows above the commander's level.
+        Singleton<PlayerInfo>.Instance.Info.ulevel = 90;
+        var star = new List<P_StopItem> { new() { id = 1, display_lv = 1, max_count = 5, buy_count = 5 }, new() { id = 2, display_lv = 90 }, new() { id = 3, display_lv = 91 } };
+        Assert.Equal(new[] { 2 }, MallUtils.GetSellItemsInStarShop(star).ConvertAll(g => g.id));
     }
 }

@@ -739,3 +739,6 @@ INSERT INTO cfg_item VALUES (15001, 999, 1, 6, 1, '', 0, 2, 0, 0, 1, 'item_15001
 INSERT INTO cfg_item VALUES (15002, 999, 1, 7, 1, '', 0, 3, 0, 0, 1, 'item_15002', '', '', '7天商用建造队', '获得7天商用建造队列');
 INSERT INTO cfg_item_price VALUES (15001, 150);
 INSERT INTO cfg_item_price VALUES (15002, 900);
+-- items and shops: the server-war shop's star fragments (item 60001) and a level-90 commander (the shop opens at 90 in a season)
+INSERT INTO cfg_item VALUES (60001, 0, 0, 60001, 0, '', 0, 4, 0, 0, 0, 'item_60001', '', '', '星际碎片', '在星际商店购买道具');
+INSERT INTO cfg_lv_role VALUES (90, 9000, 0, 0, '', '', 1, 24);

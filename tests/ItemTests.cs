@@ -97,18 +97,46 @@ public class ItemTests
         Assert.Contains("BtnBussinessTeam\n      PFB_idle\n      TextState: \"空闲中\"", output);
     }
 
+    // As StartTests.ServerWith, with more than one reply changed.
+    static int ServerWith(params (string file, string from, string to)[] changes)
+    {
+        var replies = Directory.CreateTempSubdirectory("replies").FullName;
+        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies"))) File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+        foreach (var (file, from, to) in changes) File.WriteAllText(Path.Combine(replies, file), File.ReadAllText(Path.Combine(replies, file)).Replace(from, to));
+        int port = StartTests.FreePort();
+        new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        return port;
+    }
+
+    // The stages' loot shop (the first stage won, its loot not taken; 15 components held, a copy of the replies): it lists the
+    // stage's loot at its component price; exchanging asks, sends getRebelEquip, the taken loot leaves the list and 10 components
+    // leave the stages' count.
+    [Fact]
+    public void LootShop_ExchangesTheStagesLootForComponents()
+    {
+        int port = ServerWith(("getUserRebelStarInfo.json", "\"get_first\":1,", "\"get_first\":0,"),
+            ("getBagAllInfo.json", "{\"itemid\":60003,\"count\":100},", "{\"itemid\":60003,\"count\":100},{\"itemid\":34,\"count\":15},"));
+        const string shop = "DialogRoot/_D_Top_LootShop(Clone)", stages = "DialogRoot/_D_Stages(Clone)";
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Stages", "wait 2", $"show {stages}/Title", $"tap {stages}/ButtonShop", "wait 1",
+            $"show {shop}", $"tap {shop}/Main/Content/Scroll View/Viewport/Content/StageExchangeItem(Clone)/ExchangeBtn", "wait 1", "show AlertRoot",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 2", $"show {shop}", "key escape", "wait 1", $"show {stages}/Title", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextCount: \"x2\"", output);
+        Assert.Contains("TextName: \"合金箱\"\n                TextDesc: \"使用后获得1000合金\"\n              ExchangeBtn\n                TextPrice: \"10\"", output);
+        Assert.Contains("Text: \"是否消耗10机体组件进行搜寻\"", output);
+        Assert.Contains("Viewport\n          Content\n      Empty", output);
+        Assert.Contains("Button_Components\n    Text: \"15\"", output);
+        Assert.Contains("Button_Components\n    Text: \"5\"", output);
+    }
+
     // A level-90 commander in an active season (a copy of the replies with both) finds the mall's server-war tab: its goods paid with
     // star fragments (getFragmentShopInfo); +10 stops at the good's limit and what 60 fragments pay (3), two are bought
     // (buyItemByFragment) and 20 fragments are left; the good for level 95 offers no buy button and tells its level.
     [Fact]
     public void ServerWarShop_ListsTheGoodsBuysTwoWithFragmentsAndTellsTheLevel()
     {
-        var replies = Directory.CreateTempSubdirectory("replies").FullName;
-        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies"))) File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
-        foreach (var (file, from, to) in new[] { ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":90,"), ("getSeasonInfo.json", "\"season_mode\":0", "\"season_mode\":1") })
-            File.WriteAllText(Path.Combine(replies, file), File.ReadAllText(Path.Combine(replies, file)).Replace(from, to));
-        int port = StartTests.FreePort();
-        new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
+        int port = ServerWith(("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":90,"), ("getSeasonInfo.json", "\"season_mode\":0", "\"season_mode\":1"));
         const string shop = "DialogRoot/_D_Mall(Clone)/MallDetail/_Mall_ServerWar", good = shop + "/Scroll View/Viewport/Content/_ServerWarShopItem(Clone)",
             buy = "DialogRoot/_D_BuyMallItem_Temp1(Clone)";
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",

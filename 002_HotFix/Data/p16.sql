@@ -444,7 +444,7 @@ INSERT INTO cfg_mission VALUES (101, 'Build the base', 'Upgrade the command cent
 INSERT INTO cfg_mission VALUES (102, 'Beat the rebels', 'Win the first stage', '10|20', 1, '2|1|2,22|3', 101, 0, 2, '', '', 0, 0, 1, 0, 1, 1);
 INSERT INTO cfg_mission VALUES (201, 'Collect metal', '', '10|5', 0, '', 0, 0, 1, '', '', 0, 0, 0, 0, 3, 0);
 INSERT INTO cfg_mission VALUES (202, 'Clear stage 2', '', '10|10', 0, '22|3|2', 0, 0, 2, '', '', 0, 0, 2, 0, 3, 0);
-INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '10|20', 1, 1, '', 0, 1, '');
+INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '10|20', 1, 1, '20001|2|10', 0, 1, '');
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
 INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0, 2, '', '', '');
@@ -759,3 +759,6 @@ INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy 
 INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
 INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
 INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);
+-- items and shops: the loot shop (the first rebel stage's loot for 10 components, item 34; its sweep's reward)
+INSERT INTO cfg_rebel_schedule VALUES (1, '1|500', '');
+INSERT INTO cfg_item VALUES (34, 0, 0, 34, 0, '', 0, 3, 0, 0, 0, 'item_34', '', '', '机体组件', '在掠夺商店兑换战利品');

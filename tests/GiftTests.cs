@@ -80,6 +80,21 @@ public class GiftTests
         Assert.Contains("TextPrice: \"￥648\"", output);
     }
 
+    // VIP points that a reward brings (item 14, here a milepost's) make the game ask for the VIP shop again (getVipShopInfo); a
+    // level above the one held before (the stand-in's reply from its second time on) shows _D_VipLevelUp with both levels.
+    [Fact]
+    public void VipPointsFromARewardRaiseTheLevelAndItsDialogShows()
+    {
+        int port = StartTests.ServerWith("getMilestoneReward.json", "10|100", "14|100",
+            ("getVipShopInfo.2.json", "\"shop_level\":1,\"shop_exp\":150", "\"shop_level\":2,\"shop_exp\":250"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Bars/TaskBar/Root/Mask/Main/Image/Head/Btn_OpenMissionDia", "wait 1",
+            "tap DialogRoot/_D_Mission(Clone)/Btn_Tap/Btn_Tab4", "wait 2", "tap DialogRoot/_D_Mission(Clone)/Main/Milepost/Inf/Button", "wait 2",
+            "show DialogRoot/_D_VipLevelUp(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("VipFrom: \"VIP1\"\n    VipTo: \"VIP2\"", output);
+    }
+
     // A store price falls back to the region's when the store sent no product list; a pack with no pay_id is paid with gold,
     // its coupon price a fifth of its gold price; the VIP level is the first whose experience is above the player's.
     [Fact]

@@ -97,24 +97,13 @@ public class ItemTests
         Assert.Contains("BtnBussinessTeam\n      PFB_idle\n      TextState: \"空闲中\"", output);
     }
 
-    // As StartTests.ServerWith, with more than one reply changed.
-    static int ServerWith(params (string file, string from, string to)[] changes)
-    {
-        var replies = Directory.CreateTempSubdirectory("replies").FullName;
-        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies"))) File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
-        foreach (var (file, from, to) in changes) File.WriteAllText(Path.Combine(replies, file), File.ReadAllText(Path.Combine(replies, file)).Replace(from, to));
-        int port = StartTests.FreePort();
-        new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
-        return port;
-    }
-
     // The stages' loot shop (the first stage won, its loot not taken; 15 components held, a copy of the replies): it lists the
     // stage's loot at its component price; exchanging asks, sends getRebelEquip, the taken loot leaves the list and 10 components
     // leave the stages' count.
     [Fact]
     public void LootShop_ExchangesTheStagesLootForComponents()
     {
-        int port = ServerWith(("getUserRebelStarInfo.json", "\"get_first\":1,", "\"get_first\":0,"),
+        int port = StartTests.ServerWith("getUserRebelStarInfo.json", "\"get_first\":1,", "\"get_first\":0,",
             ("getBagAllInfo.json", "{\"itemid\":60003,\"count\":100},", "{\"itemid\":60003,\"count\":100},{\"itemid\":34,\"count\":15},"));
         const string shop = "DialogRoot/_D_Top_LootShop(Clone)", stages = "DialogRoot/_D_Stages(Clone)";
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
@@ -136,7 +125,7 @@ public class ItemTests
     [Fact]
     public void ServerWarShop_ListsTheGoodsBuysTwoWithFragmentsAndTellsTheLevel()
     {
-        int port = ServerWith(("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":90,"), ("getSeasonInfo.json", "\"season_mode\":0", "\"season_mode\":1"));
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":90,", ("getSeasonInfo.json", "\"season_mode\":0", "\"season_mode\":1"));
         const string shop = "DialogRoot/_D_Mall(Clone)/MallDetail/_Mall_ServerWar", good = shop + "/Scroll View/Viewport/Content/_ServerWarShopItem(Clone)",
             buy = "DialogRoot/_D_BuyMallItem_Temp1(Clone)";
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",

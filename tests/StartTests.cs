@@ -26,13 +26,16 @@ public class StartTests
         return port;
     }
 
-    // A stand-in on a free port answering from a copy of the replies with one reply file's text replaced (another player's state).
-    internal static int ServerWith(string reply, string from, string to)
+    // A stand-in on a free port answering from a copy of the replies with one reply file's text replaced (another player's state),
+    // or more; a <call>.<K>.json that doesn't stand yet is made from <call>.json (the call's reply from its K-th time on).
+    internal static int ServerWith(string reply, string from, string to, params (string file, string from, string to)[] more)
     {
         var replies = Directory.CreateTempSubdirectory("replies").FullName;
         foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies")))
             File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
-        File.WriteAllText(Path.Combine(replies, reply), File.ReadAllText(Path.Combine(replies, reply)).Replace(from, to));
+        foreach (var (file, f, t) in more.Prepend((reply, from, to)))
+            File.WriteAllText(Path.Combine(replies, file), File.ReadAllText(Path.Combine(replies,
+                File.Exists(Path.Combine(replies, file)) ? file : file.Remove(file.IndexOf('.')) + ".json")).Replace(f, t));
         int port = FreePort();
         new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
         return port;

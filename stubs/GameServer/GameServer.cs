@@ -11,10 +11,13 @@
 // GET /patches/<path> serves the file of the patches folder beside the replies folder (the hot
 // update's patch files), else 404. The server list's second server ("{port2}" in the replies) is the
 // same stand-in on a second, free port, where a file in replies/2/ stands for the one in replies/ (the
-// player's data on that server, e.g. a commander in a league).
+// player's data on that server, e.g. a commander in a league). A file <call>.<K>.json stands for the
+// call's reply from the K-th time a connection asks it on (the player's data after a change the game
+// waits to hear of, e.g. a VIP level reached).
 // Usage: GameServer [port, default GAME_SERVER_PORT or 7001] [replies folder]
 using System;
 using System.Buffers.Binary;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -54,10 +57,17 @@ public static class GameServer
         return File.Exists(file) ? file : Path.Combine(replies, call + ".json");
     }
 
-    static string Reply(string replies, string own, int port, int port2, string call, string empty)
+    static string Reply(string replies, string own, int port, int port2, string call, string empty, Dictionary<string, int> asked = null)
     {
         Console.WriteLine("call " + call);
         string file = ReplyFile(replies, own, call);
+        if (asked != null)
+        {
+            asked[call] = asked.GetValueOrDefault(call) + 1;
+            for (int k = 2; k <= asked[call]; k++)
+                if (File.Exists(ReplyFile(replies, own, call + "." + k)))
+                    file = ReplyFile(replies, own, call + "." + k);
+        }
         return File.Exists(file) ? File.ReadAllText(file).Replace("{port}", port.ToString()).Replace("{port2}", port2.ToString()) : empty;
     }
 
@@ -87,6 +97,7 @@ public static class GameServer
                     return;
                 }
                 Console.WriteLine("socket on " + client.Client.LocalEndPoint);
+                var asked = new Dictionary<string, int>();
                 while (true)
                 {
                     var frame = new byte[BinaryPrimitives.ReadInt32BigEndian(head)];
@@ -97,7 +108,7 @@ public static class GameServer
                     bool push = opcode != 1 && opcode != 10;
                     if (push && frame.Length >= 12 && File.Exists(ReplyFile(replies, own, call + "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8)))))
                         call += "-" + BinaryPrimitives.ReadInt32BigEndian(frame.AsSpan(8));
-                    string reply = Reply(replies, own, port, port2, call, push ? null : "[1,{}]");
+                    string reply = Reply(replies, own, port, port2, call, push ? null : "[1,{}]", asked);
                     if (reply?.Trim() == "close")
                     {
                         Console.WriteLine("socket closed on " + call);

@@ -221,6 +221,28 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // 2108 (the ruins): its page counts down and shows the flagship's three empty module slots; its missions list the done
+    // score mission with its claim first; claiming sends getAct2108TaskReward and the reply moves it, got, behind the running one.
+    [Fact]
+    public void Act2108_ClaimsADoneScoreMission()
+    {
+        var page = $"{Calendar}/Main/_Activity_2108_01(Clone)";
+        const string missions = "DialogRoot/_D_Top_2108Mission(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line2/Viewport/Content/2108", $"show {page}", $"tap {page}/ButtonMission", "wait 1",
+            $"show {missions}", $"tap {missions}/Main/Tab01/Mask/MissionPanel/ScrollView2/Viewport/Content/_Act2108MissionItem(Clone)/BtnGet",
+            "wait 1", $"show {missions}", "quit"]);
+        var claimed = output.LastIndexOf("_D_Top_2108Mission(Clone)\n");
+        Assert.True(claimed > 0, output);
+        Assert.Matches(@"TextCountDown: ""活动倒计时 [\d:]+""[\s\S]*Equip01\s+Star\s+Empty\s+Equip02", output);
+        Assert.Matches(@"TextName: ""击败海盗""\s+TextPro: ""<Color=#00ff00>1</Color>/1""\s+BtnGet[\s\S]*?TextName: ""击败精英海盗""[\s\S]*?UnGet",
+            output.Substring(0, claimed));
+        Assert.Matches(@"TextName: ""击败精英海盗""\s+TextPro: ""<Color=#00ff00>2</Color>/5""\s+UnGet[\s\S]*?TextName: ""击败海盗""[\s\S]*?Got",
+            output.Substring(claimed));
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // 2110's boss hunt: the bosses found, the player's own first; refreshing one's level asks with the free refreshes left,
     // sends refreshAct2110BossLv and the reply's boss takes its place. With no prism core the core panel offers none to open.
     // The shop exchanges the one-time offer (buyAct2110Shop: 30 energy less 20), which then shows as got; the dear one can't.

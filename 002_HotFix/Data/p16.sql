@@ -738,3 +738,13 @@ INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', 
 INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
 INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
 INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);
+-- activities: 2108's missions (a score mission done, one still running), its shown flagship, state boxes and module slots
+INSERT INTO cfg_act VALUES (2108, 2, '环形废墟', '讨伐海盗领主获得积分', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2108_task VALUES (1, '击败海盗', 1, 1, 1, '', 1, '20001|1');
+INSERT INTO cfg_act_2108_task VALUES (2, '击败精英海盗', 1, 2, 1, '', 5, '70001|1');
+INSERT INTO cfg_dungeon_monst VALUES (170850, 'Ruins flagship', 3, 'new_boss_013', 5, 1, 2, 1, 0, 1, '', '', '');
+INSERT INTO cfg_act_2108_box_reward VALUES (1, 1, 1, 0, 100, '20001|1', '', 0, 0, 0);
+INSERT INTO cfg_act_2108_box_reward VALUES (2, 1, 2, 100, 300, '70001|1', '', 0, 0, 0);
+INSERT INTO cfg_act_2108_equip VALUES (1, '引擎组件', '', 'act2108_equip_1', '航速提升', 1, 1, 0, '');
+INSERT INTO cfg_act_2108_equip VALUES (2, '护盾组件', '', 'act2108_equip_2', '护盾提升', 1, 1, 0, '');
+INSERT INTO cfg_act_2108_equip VALUES (3, '武器组件', '', 'act2108_equip_3', '火力提升', 1, 1, 0, '');

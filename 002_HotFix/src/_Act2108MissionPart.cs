@@ -49,12 +49,10 @@ class _Act2108NormalMissionTab : TabViewBase
     public override void OnCreate()
     {
         {
-            _winMission = new _Act2108MissionItem();
-            _winMission.gameObject = transform.Find("WinItem").gameObject;
+            _winMission = transform.Find("WinItem").gameObject.AddBehaviour<_Act2108MissionItem>();
             _winMission.OnCreate();
 
-            _loseMission = new _Act2108MissionItem();
-            _loseMission.gameObject = transform.Find("LoseItem").gameObject;
+            _loseMission = transform.Find("LoseItem").gameObject.AddBehaviour<_Act2108MissionItem>();
             _loseMission.OnCreate();
 
             // Win and loss items are filled here once and again in OnShow. This uses 1 for win and

@@ -707,7 +707,6 @@ INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');
 INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');
 -- league: the second server's commander is level 45 (the country's level-30 buttons)
 INSERT INTO cfg_lv_role VALUES (45, 4500, 0, 0, '', '', 1, 24);
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 100201, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '5|10|20|40|80', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 -- ships: the commander's level 20 (a level-20 player's replies in the ship upgrade test)
 INSERT INTO cfg_lv_role VALUES (20, 2000, 0, 0, '', '', 1, 24);
 -- ships: the Frigate's first two reform stages (an hour each)
@@ -733,12 +732,24 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 -- tactics study
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
+-- activities: 2110's shop (its currency 70039, one limited offer and one too dear)
+INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
+INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
+INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);
+-- activities: 2108's missions (a score mission done, one still running), its shown flagship, state boxes and module slots
+INSERT INTO cfg_act VALUES (2108, 2, '环形废墟', '讨伐海盗领主获得积分', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2108_task VALUES (1, '击败海盗', 1, 1, 1, '', 1, '20001|1');
+INSERT INTO cfg_act_2108_task VALUES (2, '击败精英海盗', 1, 2, 1, '', 5, '70001|1');
+INSERT INTO cfg_dungeon_monst VALUES (170850, 'Ruins flagship', 3, 'new_boss_013', 5, 1, 2, 1, 0, 1, '', '', '');
+INSERT INTO cfg_act_2108_box_reward VALUES (1, 1, 1, 0, 100, '20001|1', '', 0, 0, 0);
+INSERT INTO cfg_act_2108_box_reward VALUES (2, 1, 2, 100, 300, '70001|1', '', 0, 0, 0);
+INSERT INTO cfg_act_2108_equip VALUES (1, '引擎组件', '', 'act2108_equip_1', '航速提升', 1, 1, 0, '');
+INSERT INTO cfg_act_2108_equip VALUES (2, '护盾组件', '', 'act2108_equip_2', '护盾提升', 1, 1, 0, '');
+INSERT INTO cfg_act_2108_equip VALUES (3, '武器组件', '', 'act2108_equip_3', '火力提升', 1, 1, 0, '');
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 100201, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '5|10|20|40|80', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 -- ships: the Frigate's parts and the universal parts of quality 2 (the reform's parts, changed from the universal ones)
 INSERT INTO cfg_item VALUES (100201, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_70032', '', '', 'Frigate零件', '用于改造Frigate');
 INSERT INTO cfg_item VALUES (100300, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_70032', '', '', '通用零件', '可转换为同品质的战舰零件');
--- ships: coating (the free one to exchange, and one owned, in use)
-INSERT INTO cfg_coating VALUES (100, '钢铁堡垒', 'coating_100', 'base_100', 0, 1, 0, 0, '1|0', '坚固的基地涂装', '0', '金属产量+');
-INSERT INTO cfg_coating VALUES (102, '星辰基地', 'coating_102', 'base_102', 0, 1, 0, 0, '1|0', '闪耀的基地涂装', '0', '金属产量+');
 -- captain equipment: a piece of another slot that the player owns (to put on and reform), and where the material is got
 INSERT INTO cfg_commander_equip VALUES (1121, 2, 1, 1, 1, '3|10', '10', '激光伤害', '总督靴', '33001|5', 'cequip_1121', 60, 0);
 INSERT INTO cfg_commander_equip VALUES (1221, 2, 1, 1, 2, '3|20', '20', '激光伤害', '总督靴', '33001|20', 'cequip_1121', 60, 0);
@@ -754,10 +765,9 @@ INSERT INTO cfg_item_price VALUES (15002, 900);
 -- settings: the chat titles (the name plate's list: one owned, one not)
 INSERT INTO cfg_item_chat_title VALUES (1, 0, 'Won in the first season', 'Star captain', 'title_1', '', '');
 INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy lord', 'title_2', '', '');
--- activities: 2110's shop (its currency 70039, one limited offer and one too dear)
-INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
-INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
-INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);
+-- ships: coating (the free one to exchange, and one owned, in use)
+INSERT INTO cfg_coating VALUES (100, '钢铁堡垒', 'coating_100', 'base_100', 0, 1, 0, 0, '1|0', '坚固的基地涂装', '0', '金属产量+');
+INSERT INTO cfg_coating VALUES (102, '星辰基地', 'coating_102', 'base_102', 0, 1, 0, 0, '1|0', '闪耀的基地涂装', '0', '金属产量+');
 INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '10|20', 1, 1, '20001|2|10', 0, 1, '');
 -- items and shops: the server-war shop's star fragments (item 60001) and a level-90 commander (the shop opens at 90 in a season)
 INSERT INTO cfg_item VALUES (60001, 0, 0, 60001, 0, '', 0, 4, 0, 0, 0, 'item_60001', '', '', '星际碎片', '在星际商店购买道具');

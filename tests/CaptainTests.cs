@@ -190,9 +190,11 @@ public class CaptainTests
 
     // The armoury's bag tab lists the owned piece (getAllCdrEquipInfo); its detail's put-on button opens _D_CaptEquipPutOn with
     // the two bars that the commander's level opens; the first bar's button sends putOnCdrEquip, the piece is tagged as worn
-    // in bar 1, and tapping it now opens _D_Top_SwitchCaptWear with the piece as the one worn.
+    // in bar 1, and tapping it now opens _D_Top_SwitchCaptWear with the piece as the one worn. Its upgrade button opens
+    // _D_CaptEquipReform at the next quality (the material and the worn piece itself as its cost); produce asks to send the worn
+    // piece, and yes sends buildCommanderEquip: the piece leaves the bag.
     [Fact]
-    public void ArmouryPutsAnOwnedPieceOn()
+    public void ArmouryPutsAnOwnedPieceOnAndUpgradesIt()
     {
         const string Factory = "DialogRoot/_D_CaptEquipFactory(Clone)", Bars = "DialogRoot/_D_CaptEquipPutOn(Clone)/Main/Main/Viewport/Content";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
@@ -202,7 +204,10 @@ public class CaptainTests
             "tap DialogRoot/_D_CaptEquipDetail(Clone)/Main/Button/Btn_replace", "wait 1", $"show {Bars}",
             $"tap {Bars}/_CaptEquipReplaceListItem2(Clone)/Btn_equip", "wait 1", $"show {Factory}/Tab_02",
             $"tap {Factory}/Tab_02/Scroll/Viewport/Content/_CaptEquipHoldItem(Clone)/Prop", "wait 1",
-            "show DialogRoot/_D_Top_SwitchCaptWear(Clone)/Main_new/List/equipDetail", "quit"]);
+            "show DialogRoot/_D_Top_SwitchCaptWear(Clone)/Main_new/List/equipDetail",
+            "tap DialogRoot/_D_Top_SwitchCaptWear(Clone)/Main_new/List/equipDetail/Layout/Btn_lvUp", "wait 1",
+            "tap DialogRoot/_D_CaptEquipReform(Clone)/Main/NormalView/Btn_produce", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {Factory}/Tab_02", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text_cdrName: \"装备栏1\"", output);
         Assert.Contains("Text_cdrName: \"装备栏2\"", output);
@@ -210,5 +215,7 @@ public class CaptainTests
         Assert.True(worn > 0, output);
         Assert.Contains("tag\n              Text: \"1\"\n            Text_lv: \"Lv.1\"\n            Text_name: \"总督靴\"", output.Substring(worn));
         Assert.Contains("Text_state: \"当前装备\"", output.Substring(worn));
+        Assert.Contains("Text: \"确定将<color=#CCCCCCFF>总督靴</color>送往军备实验室进行升级么？\"", output);
+        Assert.DoesNotContain("Prop", output.Substring(output.LastIndexOf("\nTab_02\n")));
     }
 }

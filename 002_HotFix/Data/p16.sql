@@ -736,7 +736,7 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
 -- captain equipment: a piece of another slot that the player owns (to put on and reform), and where the material is got
 INSERT INTO cfg_commander_equip VALUES (1121, 2, 1, 1, 1, '3|10', '10', '激光伤害', '总督靴', '33001|5', 'cequip_1121', 60, 0);
-INSERT INTO cfg_commander_equip VALUES (1221, 2, 1, 1, 2, '3|20', '20', '激光伤害', '总督靴', '33001|20', 'cequip_1121', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1221, 2, 1, 1, 2, '3|20', '20', '激光伤害', '总督靴', '33001|5', 'cequip_1121', 60, 0);
 INSERT INTO cfg_commander_equip VALUES (1321, 2, 1, 1, 3, '3|30', '30', '激光伤害', '总督靴', '33001|30', 'cequip_1121', 60, 0);
 INSERT INTO cfg_commander_equip VALUES (1421, 2, 1, 1, 4, '3|40', '40', '激光伤害', '总督靴', '33001|40', 'cequip_1121', 60, 0);
 INSERT INTO cfg_commander_equip VALUES (1521, 2, 1, 1, 5, '3|50', '50', '激光伤害', '总督靴', '33001|50', 'cequip_1121', 60, 0);

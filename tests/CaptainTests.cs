@@ -218,4 +218,26 @@ public class CaptainTests
         Assert.Contains("Text: \"确定将<color=#CCCCCCFF>总督靴</color>送往军备实验室进行升级么？\"", output);
         Assert.DoesNotContain("Prop", output.Substring(output.LastIndexOf("\nTab_02\n")));
     }
+
+    // In the charge period (getFemaleCaptainInfo: open, period 1, one free charge, the period's three captains) the captains'
+    // home shows the female captains' button; it opens _D_FemaleCaptGet's charge panel, whose free charge sends chargeCaptain:
+    // the progress grows and the button asks for a paid charge.
+    [Fact]
+    public void FemaleCaptainsAreCharged()
+    {
+        const string Charge = "DialogRoot/_D_FemaleCaptGet(Clone)/Main_01/Canvas";
+        int port = StartTests.ServerWith("getFemaleCaptainInfo.json", "\"charge_captain_list\":{}",
+            "\"period\":1,\"open\":1,\"free_draw_count\":1,\"charge_captain_list\":{\"1\":1001,\"2\":1003,\"3\":1004}");
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap City/Scene/MainBuildings/Building_045/Building_045_0/Building_045_0_0",
+            "tap DialogRoot/_D_CaptainHome(Clone)/BtnToNvCaptain", "wait 1", $"show {Charge}", $"tap {Charge}/Btn_charge", "wait 1",
+            $"show {Charge}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        int first = output.IndexOf("\nCanvas\n"), last = output.LastIndexOf("\nCanvas\n");
+        Assert.True(first > 0 && last > first, output);
+        Assert.Contains("Text_progress: \"0/100\"", output[first..last]);
+        Assert.Contains("Text: \"免费充能\"", output[first..last]);
+        var after = output[last..];
+        Assert.Contains("Text_progress: \"10/100\"", after);
+        Assert.Contains("Text: \"充能\"", after);
+    }
 }

@@ -486,7 +486,7 @@ INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 90
 INSERT INTO cfg_func_attr VALUES ('captain_training_sync_max', '3');
 INSERT INTO cfg_func_attr VALUES ('captain_training_break_max', '3');
 INSERT INTO cfg_func_attr VALUES ('captain_training_cost', '100');
-INSERT INTO cfg_func_attr VALUES ('female_capt_btnlv', '30');
+INSERT INTO cfg_func_attr VALUES ('female_capt_btnlv', '1');
 INSERT INTO cfg_captain VALUES (1003, 3, 'Orion', 'A destroyer captain', 10, '10|20', '2001,1|5', 1, 50031, 'head3', 'head3', 'stand3', 0, '', 0, 0, '', 0);
 INSERT INTO cfg_captain VALUES (1004, 1, 'Lyra', 'A veteran captain', 10, '10|20', '2002,1|5', 10, 50041, 'head4', 'head4', 'stand4', 0, '', 0, 0, '', 0);
 INSERT INTO cfg_captain_sect VALUES (1, 'Sect 1', '', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '', 'sect1');

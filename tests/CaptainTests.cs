@@ -221,7 +221,8 @@ public class CaptainTests
 
     // In the charge period (getFemaleCaptainInfo: open, period 1, one free charge, the period's three captains) the captains'
     // home shows the female captains' button; it opens _D_FemaleCaptGet's charge panel, whose free charge sends chargeCaptain:
-    // the progress grows and the button asks for a paid charge.
+    // the progress grows and the button asks for a paid charge, which the player's 500 crystals don't cover: the game's jump
+    // to recharge. The preview lists the sects with the captains each may bring (Lyra; Orion from commander Lv.30).
     [Fact]
     public void FemaleCaptainsAreCharged()
     {
@@ -230,13 +231,20 @@ public class CaptainTests
             "\"period\":1,\"open\":1,\"free_draw_count\":1,\"charge_captain_list\":{\"1\":1001,\"2\":1003,\"3\":1004}");
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap City/Scene/MainBuildings/Building_045/Building_045_0/Building_045_0_0",
             "tap DialogRoot/_D_CaptainHome(Clone)/BtnToNvCaptain", "wait 1", $"show {Charge}", $"tap {Charge}/Btn_charge", "wait 1",
-            $"show {Charge}", "quit"]);
+            $"show {Charge}", $"tap {Charge}/Btn_charge", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)",
+            "key escape", "wait 1", "tap DialogRoot/_D_FemaleCaptGet(Clone)/Btn_preview", "wait 1",
+            "show DialogRoot/_D_FemaleCaptPreview(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
+        Assert.Contains("指挥官，您的氪晶不足!", ChatMailTests.Shown(output, "_D_JumpConfirm(Clone)"));
+        var preview = ChatMailTests.Shown(output, "_D_FemaleCaptPreview(Clone)");
+        Assert.Contains("Text_sectName: \"Sect 1\"", preview);
+        Assert.Contains("Text_name: \"Lyra\"", preview);
+        Assert.Contains("Text_unlockLv: \"30级解锁\"", preview);
         int first = output.IndexOf("\nCanvas\n"), last = output.LastIndexOf("\nCanvas\n");
         Assert.True(first > 0 && last > first, output);
         Assert.Contains("Text_progress: \"0/100\"", output[first..last]);
         Assert.Contains("Text: \"免费充能\"", output[first..last]);
-        var after = output[last..];
+        var after = output[last..output.IndexOf("\n_D_JumpConfirm(Clone)\n")];
         Assert.Contains("Text_progress: \"10/100\"", after);
         Assert.Contains("Text: \"充能\"", after);
     }

@@ -228,6 +228,7 @@ public class FleetTests
 
     // The fleet frame's empty combat system opens the choice of the player's unlocked combat systems (two, from
     // getAutonomousFleetIntellectInfo); select puts the first on the fleet, and it moves to the banner with the fleet's mark.
+    // Back in the frame, the fleet's combat system shows its name, and its tips button opens its detail (_D_Top_CombatItemDetail).
     [Fact]
     public void CombatSystemIsChosenForTheFleet()
     {
@@ -235,7 +236,8 @@ public class FleetTests
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1", $"tap {Fleet}/ButtonFleetChip", "wait 1",
             "tap DialogRoot/_D_FleetFrame(Clone)/Tab/CombatEmpty/Button", "wait 1", $"show {Choose}",
-            $"tap {Choose}/Scroll View/Viewport/Content/_FleetCombatItem(Clone)/ButtonSelect", "wait 1", $"show {Choose}", "quit"]);
+            $"tap {Choose}/Scroll View/Viewport/Content/_FleetCombatItem(Clone)/ButtonSelect", "wait 1", $"show {Choose}", "key escape", "wait 1",
+            "tap DialogRoot/_D_FleetFrame(Clone)/Tab/CombatSystem/ButtonTips", "wait 1", "show DialogRoot/_D_Top_CombatItemDetail(Clone)", "quit"]);
         int shown = output.IndexOf("Main\n  Scroll View");
         Assert.True(shown > 0, output);
         Assert.DoesNotContain("Exception", output);
@@ -244,6 +246,9 @@ public class FleetTests
         Assert.Contains("Name: \"Mk.I Aegis\"", views[0]);
         Assert.Contains("Banner\n    Icon\n      Icon\n      FleetBack\n        FleetText: \"1\"\n    Name: \"Mk.I Hornet\"", views[1]);
         Assert.Equal(1, views[1].Split("_FleetCombatItem(Clone)").Length - 1);
+        var detail = ChatMailTests.Shown(output, "_D_Top_CombatItemDetail(Clone)");
+        Assert.Contains("Name: \"Mk.I Hornet\"", detail);
+        Assert.Contains("NextLvDesc: \"下一级提升: Damage +8%\"", detail);
     }
 
     // At command center level 9 the fleet's power tip offers the rename: an empty name is refused with the game's tip, a

@@ -58,7 +58,8 @@ public class FleetTests
     }
 
     // The fleet frame (the fleet's chip button) shows the fleet's ships at their battle places and three chip slots; a free
-    // slot lists the player's two chips (getShipTeamChipInfo), one shows its detail, and equip puts it on the fleet.
+    // slot lists the player's two chips (getShipTeamChipInfo), one shows its detail, and equip puts it on the fleet. The
+    // screen button offers the chips' families (_D_Top_ScreenChip); choosing one leaves its chip alone in the list.
     [Fact]
     public void ChipGoesOnTheFleet()
     {
@@ -67,17 +68,23 @@ public class FleetTests
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1", $"tap {Fleet}/ButtonFleetChip", "wait 1",
             "show DialogRoot/_D_FleetFrame(Clone)/Tab/Cards", "tap DialogRoot/_D_FleetFrame(Clone)/Tab/ChipInf/01/Free/Icon", "wait 1",
             $"tap {Select}/Bag/Scroll View/Viewport/Content/_SelectFleetChipItem(Clone)/ImageIcon", "wait 1", $"show {Select}",
-            $"tap {Select}/Mid/Busy/ButtonEquip", "wait 1", $"show {Select}/Menu", "quit"]);
+            $"tap {Select}/Mid/Busy/ButtonEquip", "wait 1", $"show {Select}/Menu", $"tap {Select}/Bag/Sort/ButtonScreen", "wait 1",
+            "show DialogRoot/_D_Top_ScreenChip(Clone)", "tap DialogRoot/_D_Top_ScreenChip(Clone)/Main/Scroll View/Viewport/Content/_ScreenChipItem(Clone)[1]",
+            "wait 1", $"show {Select}/Bag", "quit"]);
         int frame = output.IndexOf("Cards\n  01");
         Assert.True(frame > 0, output);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("TextName: \"Lv.3 Frigate\"", output.Substring(frame));
         Assert.Contains("TextName: \"Lv.5 Cruiser\"", output.Substring(frame));
-        var list = output.Substring(output.IndexOf("_D_SelectFleetChip(Clone)\n  Menu"));
+        var list = output[output.IndexOf("_D_SelectFleetChip(Clone)\n  Menu")..output.LastIndexOf("Menu\n  Image")];
         Assert.Equal(2, list.Split("_SelectFleetChipItem(Clone)").Length - 1);
         Assert.Contains("Text_name: \"Beta-Core +2\"", list);
         Assert.Contains("Cannon +100", list);
         Assert.Contains("TextChipName: \"Beta-Core +2\"", output.Substring(output.LastIndexOf("Menu\n  Image")));
+        Assert.Contains("Text: \"Gamma\"", ChatMailTests.Shown(output, "_D_Top_ScreenChip(Clone)"));
+        var screened = ChatMailTests.Shown(output, "Bag");
+        Assert.Contains("ButtonScreen\n      Text: \"Alpha\"", screened);
+        Assert.Equal(1, screened.Split("_SelectFleetChipItem(Clone)").Length - 1);
     }
 
     const string Frame = "DialogRoot/_D_FleetFrame(Clone)", GradeUp = "DialogRoot/_D_ChipGradeUp(Clone)";

@@ -756,3 +756,6 @@ INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy 
 INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
 INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
 INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);
+-- ships: coating (the free one to exchange, and one owned, in use)
+INSERT INTO cfg_coating VALUES (100, '钢铁堡垒', 'coating_100', 'base_100', 0, 1, 0, 0, '1|0', '坚固的基地涂装', '0', '金属产量+');
+INSERT INTO cfg_coating VALUES (102, '星辰基地', 'coating_102', 'base_102', 0, 1, 0, 0, '1|0', '闪耀的基地涂装', '0', '金属产量+');

@@ -259,7 +259,6 @@ INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
 INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
 INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);
 INSERT INTO cfg_func_attr VALUES ('female_captain_free_charge_num', '0');
-INSERT INTO cfg_func_attr VALUES ('female_captain_charge_gold', '0');
 INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '0');
 INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
@@ -485,10 +484,8 @@ INSERT INTO cfg_battle_ship VALUES (10100301, 'Destroyer', 3, 'ship_3', 1, 3, 90
 INSERT INTO cfg_func_attr VALUES ('captain_training_sync_max', '3');
 INSERT INTO cfg_func_attr VALUES ('captain_training_break_max', '3');
 INSERT INTO cfg_func_attr VALUES ('captain_training_cost', '100');
-INSERT INTO cfg_func_attr VALUES ('female_capt_btnlv', '30');
 INSERT INTO cfg_captain VALUES (1003, 3, 'Orion', 'A destroyer captain', 10, '10|20', '2001,1|5', 1, 50031, 'head3', 'head3', 'stand3', 0, '', 0, 0, '', 0);
 INSERT INTO cfg_captain VALUES (1004, 1, 'Lyra', 'A veteran captain', 10, '10|20', '2002,1|5', 10, 50041, 'head4', 'head4', 'stand4', 0, '', 0, 0, '', 0);
-INSERT INTO cfg_captain_sect VALUES (1, 'Sect 1', '', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '', 'sect1');
 INSERT INTO cfg_captain_sect VALUES (2, 'Sect 2', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect2');
 INSERT INTO cfg_captain_sect VALUES (3, 'Sect 3', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect3');
 INSERT INTO cfg_captain_sect VALUES (4, 'Sect 4', '', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '1,1003,0', '', 'sect4');
@@ -752,7 +749,6 @@ INSERT INTO cfg_item VALUES (100201, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_700
 INSERT INTO cfg_item VALUES (100300, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_70032', '', '', '通用零件', '可转换为同品质的战舰零件');
 -- captain equipment: a piece of another slot that the player owns (to put on and reform), and where the material is got
 INSERT INTO cfg_commander_equip VALUES (1121, 2, 1, 1, 1, '3|10', '10', '激光伤害', '总督靴', '33001|5', 'cequip_1121', 60, 0);
-INSERT INTO cfg_commander_equip VALUES (1221, 2, 1, 1, 2, '3|20', '20', '激光伤害', '总督靴', '33001|20', 'cequip_1121', 60, 0);
 INSERT INTO cfg_commander_equip VALUES (1321, 2, 1, 1, 3, '3|30', '30', '激光伤害', '总督靴', '33001|30', 'cequip_1121', 60, 0);
 INSERT INTO cfg_commander_equip VALUES (1421, 2, 1, 1, 4, '3|40', '40', '激光伤害', '总督靴', '33001|40', 'cequip_1121', 60, 0);
 INSERT INTO cfg_commander_equip VALUES (1521, 2, 1, 1, 5, '3|50', '50', '激光伤害', '总督靴', '33001|50', 'cequip_1121', 60, 0);
@@ -775,3 +771,7 @@ INSERT INTO cfg_lv_role VALUES (90, 9000, 0, 0, '', '', 1, 24);
 -- items and shops: the loot shop (the first rebel stage's loot for 10 components, item 34; its sweep's reward)
 INSERT INTO cfg_rebel_schedule VALUES (1, '1|500', '');
 INSERT INTO cfg_item VALUES (34, 0, 0, 34, 0, '', 0, 3, 0, 0, 0, 'item_34', '', '', '机体组件', '在掠夺商店兑换战利品');
+INSERT INTO cfg_func_attr VALUES ('female_captain_charge_gold', '1000');
+INSERT INTO cfg_func_attr VALUES ('female_capt_btnlv', '1');
+INSERT INTO cfg_captain_sect VALUES (1, 'Sect 1', '1004|1,1003|30', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '', 'sect1');
+INSERT INTO cfg_commander_equip VALUES (1221, 2, 1, 1, 2, '3|20', '20', '激光伤害', '总督靴', '33001|5', 'cequip_1121', 60, 0);

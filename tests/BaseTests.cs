@@ -46,12 +46,15 @@ public class BaseTests
     public void RadarIsFittedAndUpgraded()
     {
         const string radar = "DialogRoot/_D_Radar(Clone)", reform = "DialogRoot/_D_RadarReform(Clone)/OutSize/Inf";
+        const string resolve = "tap DialogRoot/_D_RadarResolve(Clone)/Main/Main";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(11, 1),
             $"tap {radar}/Bag/Scroll View/Viewport/Content/_RadarItem4(Clone)/ListItem1/ImageIcon",
             $"tap {radar}/Mid/RadarInfo/ButtonEquip", "wait 1", "show Alert",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {radar}/Mid",
             $"tap {radar}/Mid/RadarInfo/ButtonReform", "wait 1", $"tap {reform}/WireObj/Btn_reform", "wait 2", $"show {reform}",
-            $"tap {reform}/WireObj/Btn_reform", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_04", "quit"]);
+            $"tap {reform}/WireObj/Btn_reform", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_04",
+            "tap DialogRoot/_D_JumpConfirm(Clone)/Inf_04/Button", "wait 1", $"{resolve}/Btn_place", $"{resolve}/Btn_resolve", "wait 1",
+            "show DialogRoot/_D_ShowRewards(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text: \"本雷达主技能仅巡洋舰可以发动，是否继续装备？\"", output);
         Assert.Contains("RadarInfo\n    ButtonUnload\n    ButtonReform", output);
@@ -59,6 +62,31 @@ public class BaseTests
         Assert.Contains("FlagImage", output);
         Assert.Contains("Text_name: \"侦察雷达 +1\"\n  WireObj\n    Img_icon\n    Text_count: \"x5\"\n    Text_cost: \"消耗天线*20\"", output);
         Assert.Contains("Text: \"指挥官，强化雷达需要天线\n您的天线不足，是否前往拆解\"", output);
+        Assert.Contains("Text_name: \"天线\"\n              Text_num: \"x5\"", output.Substring(output.LastIndexOf("_D_ShowRewards")));
+    }
+
+    // The radar shop from the radar station (getRadarShopInfo): its level, refreshes and two goods from cfg_radar_shop;
+    // 5 antennas for 50 krypton after the game's question (buyRadarShopItem); the radar paid with 100 of item 50001, of
+    // which the player has none, jumps to getting it.
+    [Fact]
+    public void RadarShopSellsAntennasForKrypton()
+    {
+        const string shop = "DialogRoot/_D_RadarShop(Clone)", goods = $"{shop}/Tab_01/Scroll View/Viewport/Content/_RadarShopItem(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(11, 1),
+            "tap DialogRoot/_D_Radar(Clone)/CloseBtn/ButtonBuy", "wait 1", $"show {shop}", $"tap {goods}/Button", "show AlertRoot",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", $"tap {goods}[1]/Button", "wait 1",
+            "tap DialogRoot/_D_BuyRadar(Clone)/Main/Main/Btn", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_04",
+            "key escape", "key escape", "key escape", "wait 1", "show DialogRoot/_D_Radar(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextCount: \"剩余刷新次数：3\"", output);
+        Assert.Contains("Text_intimacy: \"亲密度 Lv.1\"\n      Slider\n        Text_intimacyProcText: \"30/100\"", output);
+        Assert.Contains("Count: \"x5\"\n            Mask_Icon\n            Text_Name: \"天线\"\n            Button\n              ObjKr\n                Text_02: \"50\"", output);
+        Assert.Contains("Text_Name: \"侦察雷达\"\n            Button\n              ObjBd\n                Text_01: \"100\"", output);
+        Assert.Contains("Text: \"是否花费50氪晶购买\"", output);
+        Assert.Contains("Text: \"指挥官，您的波导不足!\n是否前往购买\"", output);
+        var station = output.Substring(output.LastIndexOf("_D_Radar(Clone)"));
+        Assert.Contains("TianXian\n      Text: \"20\"", station);
+        Assert.Contains("__BtnRecharge: \"450\"", station);
     }
 
     // A radar's suit rule ("2|types" on its main skill): no question for a ship of those types, else the game's tip; its
@@ -175,14 +203,20 @@ public class BaseTests
 
     // The workshop's bought queue, from its extend row: the first costs 500 krypton (promoteWorkShopTeamByGold,
     // "生产队列+1"); the workshop then reads its queues again from the server; with 0 krypton left the next try sends nothing.
+    // Its blueprint tab: both blueprints would cost 6000 of the 5000 crystal (red); one is broken down (resolveGraph) into
+    // 1000 alloy and one is left.
     [Fact]
-    public void WorkshopExtendBuysAQueue()
+    public void WorkshopExtendBuysAQueueAndBreaksDownABlueprint()
     {
+        const string graph = "DialogRoot/_D_WorkshopGraph(Clone)/Main";
         const string extend = "DialogRoot/_D_WorkShopExtend(Clone)", yes = "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes";
         const string row = "tap DialogRoot/_D_Workshop(Clone)/Tab_2/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)[1]/Extend/Button";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(28), row, "wait 1",
             $"show {extend}", $"tap {extend}/Main/Btn_Add", "show Alert", yes, "wait 1", "show HintWithBg(Clone)", row, "wait 1",
-            $"tap {extend}/Main/Btn_Add", yes, "wait 1", $"show {extend}", "quit"]);
+            $"tap {extend}/Main/Btn_Add", yes, "wait 1", $"show {extend}", $"tap {extend}/CloseButton", "tap DialogRoot/_D_Workshop(Clone)/Btn_Tab4",
+            "tap DialogRoot/_D_Workshop(Clone)/Tab_4/Scroll View/Viewport/Content/_WorkshopTab5Item(Clone)/Prop", "wait 1",
+            $"tap {graph}/UsePart/Btn_add", $"show {graph}", $"tap {graph}/UsePart/Btn_reduce", $"tap {graph}/Button/Btn", yes, "wait 1",
+            "show DialogRoot", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text_01: \"当前生产队列：1\"\n      Text_02\n        Text_01: \"生产队列：1<Color=#00ff00ff>+1</Color>\"\n" +
             "    Btn_Add\n      PriceText: \"500\"", output);
@@ -190,5 +224,10 @@ public class BaseTests
         Assert.Contains("HintWithBg(Clone): \"生产队列+1\"", output);
         var last = output.Substring(output.LastIndexOf("_D_WorkShopExtend(Clone)"));
         Assert.Contains("__BtnRecharge: \"0\"", last); // still open: the buy without krypton sent nothing
+        Assert.Contains("TextContent: \"<Color=#ffcc00><Color=#CCCCCCFF>合金</Color>x1000</Color>\"\n  Content2\n" +
+            "    Text: \"分解需要消耗：水晶 6000/<Color=#ff0000>5000</Color>\"", output);
+        last = output.Substring(output.LastIndexOf("DialogRoot"));
+        Assert.Contains("CountText: \"x1\"", last);
+        Assert.Contains("Text_name: \"合金\"\n                Text_num: \"x1000\"", last);
     }
 }

@@ -734,3 +734,10 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 -- tactics study
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
+-- base: the radar shop's goods (antennas for krypton, a radar for 100 of item 50001) and its first two levels
+INSERT INTO cfg_radar_shop VALUES (1, 1, '50002|5', 0, '10|50', 1, 10, 1);
+INSERT INTO cfg_radar_shop VALUES (2, 1, '300|62001', 0, '50001|100', 2, 10, 1);
+INSERT INTO cfg_lv_radar_shop VALUES (1, 100);
+INSERT INTO cfg_lv_radar_shop VALUES (2, 300);
+-- base: breaking down the blue blueprint in the workshop (3000 crystal each)
+INSERT INTO cfg_work_shop_resolve VALUES (2001, 2, '2|3000', '1|1000|1000', '1|1500|1500');

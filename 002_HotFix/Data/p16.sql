@@ -741,3 +741,5 @@ INSERT INTO cfg_lv_radar_shop VALUES (1, 100);
 INSERT INTO cfg_lv_radar_shop VALUES (2, 300);
 -- base: breaking down the blue blueprint in the workshop (3000 crystal each)
 INSERT INTO cfg_work_shop_resolve VALUES (2001, 2, '2|3000', '1|1000|1000', '1|1500|1500');
+-- research: tactic points from the finished tech (1000 alloy and 100 energy for 10 tactic points)
+INSERT INTO cfg_nation_tactical_product VALUES (2, '科技战术', 3600, '1|1000,3|100', '', '64|10', 'tactic_2', 2);

@@ -33,7 +33,7 @@ public enum BaseType
     Planet,
     Res1,
     Res3,
-    Union,
+    Union = MainBase, // the main base: its tech center stands at 6, the dead star's at 3006 (6 + base * 1000)
     Wormhole,
     statedef,
     Red,

@@ -708,7 +708,6 @@ INSERT INTO cfg_2109_end_reward VALUES (1, 1, 10, '20001|6');
 INSERT INTO cfg_func_attr VALUES ('hdmb_win_reward', '70001|1,20001|2');
 -- league: the second server's commander is level 45 (the country's level-30 buttons)
 INSERT INTO cfg_lv_role VALUES (45, 4500, 0, 0, '', '', 1, 24);
-INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 70032, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '5|10|20|40|80', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
 -- ships: the commander's level 20 (a level-20 player's replies in the ship upgrade test)
 INSERT INTO cfg_lv_role VALUES (20, 2000, 0, 0, '', '', 1, 24);
 -- ships: the Frigate's first two reform stages (an hour each)
@@ -743,3 +742,26 @@ INSERT INTO cfg_lv_radar_shop VALUES (2, 300);
 INSERT INTO cfg_work_shop_resolve VALUES (2001, 2, '2|3000', '1|1000|1000', '1|1500|1500');
 -- research: tactic points from the finished tech (1000 alloy and 100 energy for 10 tactic points)
 INSERT INTO cfg_nation_tactical_product VALUES (2, '科技战术', 3600, '1|1000,3|100', '', '64|10', 'tactic_2', 2);
+INSERT INTO cfg_battle_ship VALUES (10100201, 'Frigate', 2, 'ship_2', 2, 2, 901, 100201, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '5|10|20|40|80', 1, 0, 0, '1,1,99,99,99,99,99,99,99', 90, '', 0, 0, '');
+-- ships: the Frigate's parts and the universal parts of quality 2 (the reform's parts, changed from the universal ones)
+INSERT INTO cfg_item VALUES (100201, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_70032', '', '', 'Frigate零件', '用于改造Frigate');
+INSERT INTO cfg_item VALUES (100300, 999, 1, 32, 0, '', 0, 2, 0, 0, 0, 'item_70032', '', '', '通用零件', '可转换为同品质的战舰零件');
+-- captain equipment: a piece of another slot that the player owns (to put on and reform), and where the material is got
+INSERT INTO cfg_commander_equip VALUES (1121, 2, 1, 1, 1, '3|10', '10', '激光伤害', '总督靴', '33001|5', 'cequip_1121', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1221, 2, 1, 1, 2, '3|20', '20', '激光伤害', '总督靴', '33001|20', 'cequip_1121', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1321, 2, 1, 1, 3, '3|30', '30', '激光伤害', '总督靴', '33001|30', 'cequip_1121', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1421, 2, 1, 1, 4, '3|40', '40', '激光伤害', '总督靴', '33001|40', 'cequip_1121', 60, 0);
+INSERT INTO cfg_commander_equip VALUES (1521, 2, 1, 1, 5, '3|50', '50', '激光伤害', '总督靴', '33001|50', 'cequip_1121', 60, 0);
+INSERT INTO cfg_item_get VALUES (33001, '4|33001,2|70001', '');
+-- items and shops: the commercial building queue's cards (1 and 7 days) and their gold prices
+INSERT INTO cfg_item VALUES (15001, 999, 1, 6, 1, '', 0, 2, 0, 0, 1, 'item_15001', '', '', '1天商用建造队', '获得1天商用建造队列');
+INSERT INTO cfg_item VALUES (15002, 999, 1, 7, 1, '', 0, 3, 0, 0, 1, 'item_15002', '', '', '7天商用建造队', '获得7天商用建造队列');
+INSERT INTO cfg_item_price VALUES (15001, 150);
+INSERT INTO cfg_item_price VALUES (15002, 900);
+-- settings: the chat titles (the name plate's list: one owned, one not)
+INSERT INTO cfg_item_chat_title VALUES (1, 0, 'Won in the first season', 'Star captain', 'title_1', '', '');
+INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy lord', 'title_2', '', '');
+-- activities: 2110's shop (its currency 70039, one limited offer and one too dear)
+INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
+INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
+INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);

@@ -230,4 +230,21 @@ public class BaseTests
         Assert.Contains("CountText: \"x1\"", last);
         Assert.Contains("Text_name: \"合金\"\n                Text_num: \"x1000\"", last);
     }
+
+    // The buffs from the world's buff bar (getBuffInfo): the lasting one and a timed one (its card's name, 24h+ left); the
+    // timed one's card is not held: the game says gifts give it and goes to them.
+    [Fact]
+    public void BuffsListTheBuffsAndSendForTheMissingCard()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            "tap World/WorldWithoutCamera/pfb_WorldMainMenu/Buff/_buffAnchor1", "wait 1", "show DialogRoot/_D_Buff(Clone)",
+            "tap DialogRoot/_D_Buff(Clone)/ScrollView_Item/Viewport/Content/_BuffItem(Clone)[1]/_btn", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_txtName: \"资源溢出加成\"\n          _txtTime: \"已激活\"", output);
+        Assert.Contains("_txtName: \"采集加速卡\"\n          _txtTime: \"24h+\"\n          _txtBuff: \"采集速度提升50%\"", output);
+        Assert.Contains("Text: \"购买礼包可获得\"\n      Button\n        BtnYes\n          Text: \"前往购买\"", output);
+        Assert.Contains("_D_Gift(Clone)", output.Substring(output.LastIndexOf("DialogRoot")));
+    }
 }

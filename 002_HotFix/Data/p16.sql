@@ -765,3 +765,7 @@ INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy 
 INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
 INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
 INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);
+-- base: a timed buff (its card, 13012, gives it; the player holds none)
+INSERT INTO cfg_item VALUES (13017, 1, 0, 13017, 0, '', 0, 3, 0, 0, 0, 'item_13017', '', '', '采集加速', '采集速度提升50%');
+INSERT INTO cfg_item VALUES (13012, 999, 0, 13012, 1, '', 0, 3, 0, 0, 1, 'item_13012', '', '', '采集加速卡', '使用后采集速度提升50%');
+INSERT INTO cfg_item_buff VALUES (13017, 13012, '');

@@ -247,4 +247,28 @@ public class BaseTests
         Assert.Contains("Text: \"购买礼包可获得\"\n      Button\n        BtnYes\n          Text: \"前往购买\"", output);
         Assert.Contains("_D_Gift(Clone)", output.Substring(output.LastIndexOf("DialogRoot")));
     }
+
+    // The luck draw from the ship factory's entrust tab (getEntrustInfo): the destroyer and its captain's entrust; a draw for
+    // 100 krypton after the game's question (snatchTreasure) counts one more; five for 450 of the 400 left jump to recharging.
+    [Fact]
+    public void LuckDrawDrawsOnceUntilKryptonIsShort()
+    {
+        const string draw = "DialogRoot/_D_LuckDraw(Clone)/Main", yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_007/Building_007_0/Building_007_0_0", "wait 1",
+            "tap DialogRoot/_D_ShipFactory(Clone)/ContentPanel/Scroll View/Viewport/content/content_0(Clone)[1]", "wait 1",
+            "show DialogRoot/_D_ShipFactory(Clone)/ContentPanel/ShipDetail/LuckDrawTab(Clone)/Inf",
+            "tap DialogRoot/_D_ShipFactory(Clone)/ContentPanel/ShipDetail/LuckDrawTab(Clone)/Button", "wait 1", $"show {draw}",
+            $"tap {draw}/Buy1", "show AlertRoot", yes, "wait 5", $"show {draw}", $"tap {draw}/Buy5", yes, "wait 1",
+            "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextName: \"<Color=#00CCFFFF>Destroyer</Color>\"", output);
+        Assert.Contains("TextTimes: \"额外奖励：本期累计0次\"", output);
+        Assert.Contains("Buy1: \"100 买1次\"\n  Buy5: \"450 买5次\"", output);
+        Assert.Contains("Text: \"确定花费100氪晶夺宝1次？\"", output);
+        var last = output.Substring(output.LastIndexOf("DialogRoot"));
+        Assert.Contains("TextTimes: \"额外奖励：本期累计1次\"", last);
+        Assert.Contains("__BtnRecharge: \"400\"", last);
+        Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", last);
+    }
 }

@@ -769,3 +769,5 @@ INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);
 INSERT INTO cfg_item VALUES (13017, 1, 0, 13017, 0, '', 0, 3, 0, 0, 0, 'item_13017', '', '', '采集加速', '采集速度提升50%');
 INSERT INTO cfg_item VALUES (13012, 999, 0, 13012, 1, '', 0, 3, 0, 0, 1, 'item_13012', '', '', '采集加速卡', '使用后采集速度提升50%');
 INSERT INTO cfg_item_buff VALUES (13017, 13012, '');
+-- base: the entrust's ship (the destroyer) comes with its captain Orion and his skill
+INSERT INTO cfg_captain_ship VALUES (10301001, 1003, '', '2001');

@@ -771,3 +771,6 @@ INSERT INTO cfg_item VALUES (13012, 999, 0, 13012, 1, '', 0, 3, 0, 0, 1, 'item_1
 INSERT INTO cfg_item_buff VALUES (13017, 13012, '');
 -- base: the entrust's ship (the destroyer) comes with its captain Orion and his skill
 INSERT INTO cfg_captain_ship VALUES (10301001, 1003, '', '2001');
+-- ships: coating (the free one to exchange, and one owned, in use)
+INSERT INTO cfg_coating VALUES (100, '钢铁堡垒', 'coating_100', 'base_100', 0, 1, 0, 0, '1|0', '坚固的基地涂装', '0', '金属产量+');
+INSERT INTO cfg_coating VALUES (102, '星辰基地', 'coating_102', 'base_102', 0, 1, 0, 0, '1|0', '闪耀的基地涂装', '0', '金属产量+');

@@ -170,7 +170,7 @@ public class RadarInfo : Singleton<RadarInfo>
 		{
 			_resolve.Clear();
 			if (!string.IsNullOrEmpty(data.get_items))
-				Uinfo.Instance.AddItem(data.get_items, true);
+				Uinfo.Instance.AddItem(data.get_items);
 			EventCenter.Instance.RadarNumChange.Broadcast();
 			if (callback != null) callback(data);
 		});

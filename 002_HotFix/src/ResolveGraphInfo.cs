@@ -10,7 +10,7 @@ public class ResolveGraphInfo : Singleton<ResolveGraphInfo>
     {
         Rpc.SendWithTouchBlocking<P_ResolveGraphGetData>("resolveGraph", Json.ToJsonString(id, count), (data) =>
             {
-                Uinfo.Instance.AddItem(data.get_item, true);
+                Uinfo.Instance.AddItem(data.get_item);
                 Uinfo.Instance.AddItem(data.cost_item, false);
                 // The dialog only appears when something was gained.
                 if (!string.IsNullOrEmpty(data.get_item))

@@ -775,3 +775,18 @@ INSERT INTO cfg_func_attr VALUES ('female_captain_charge_gold', '1000');
 INSERT INTO cfg_func_attr VALUES ('female_capt_btnlv', '1');
 INSERT INTO cfg_captain_sect VALUES (1, 'Sect 1', '1004|1,1003|30', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '1,1001,0;2,1002,0', '', 'sect1');
 INSERT INTO cfg_commander_equip VALUES (1221, 2, 1, 1, 2, '3|20', '20', '激光伤害', '总督靴', '33001|5', 'cequip_1121', 60, 0);
+-- base: the radar shop's goods (antennas for krypton, a radar for 100 of item 50001) and its first two levels
+INSERT INTO cfg_radar_shop VALUES (1, 1, '50002|5', 0, '10|50', 1, 10, 1);
+INSERT INTO cfg_radar_shop VALUES (2, 1, '300|62001', 0, '50001|100', 2, 10, 1);
+INSERT INTO cfg_lv_radar_shop VALUES (1, 100);
+INSERT INTO cfg_lv_radar_shop VALUES (2, 300);
+-- base: breaking down the blue blueprint in the workshop (3000 crystal each)
+INSERT INTO cfg_work_shop_resolve VALUES (2001, 2, '2|3000', '1|1000|1000', '1|1500|1500');
+-- research: tactic points from the finished tech (1000 alloy and 100 energy for 10 tactic points)
+INSERT INTO cfg_nation_tactical_product VALUES (2, '科技战术', 3600, '1|1000,3|100', '', '64|10', 'tactic_2', 2);
+-- base: a timed buff (its card, 13012, gives it; the player holds none)
+INSERT INTO cfg_item VALUES (13017, 1, 0, 13017, 0, '', 0, 3, 0, 0, 0, 'item_13017', '', '', '采集加速', '采集速度提升50%');
+INSERT INTO cfg_item VALUES (13012, 999, 0, 13012, 1, '', 0, 3, 0, 0, 1, 'item_13012', '', '', '采集加速卡', '使用后采集速度提升50%');
+INSERT INTO cfg_item_buff VALUES (13017, 13012, '');
+-- base: the entrust's ship (the destroyer) comes with its captain Orion and his skill
+INSERT INTO cfg_captain_ship VALUES (10301001, 1003, '', '2001');

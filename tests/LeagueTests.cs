@@ -106,6 +106,39 @@ public class LeagueTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // A state war's detail button opens the wars at its target (getGroupInfoDetailByPos): both sides, their leagues, troops and
+    // time left. On the player's own attack the call-backup button asks the chat for help (sendPlayGroupInfoToChat). Joining
+    // another's war opens the fleet dialog: sending no fleet is refused with the game's hint; with the first fleet it is
+    // sent (addToGroup) and the dialog closes.
+    [Fact]
+    public void StateWarDetailCallsForHelpAndJoinsAWar()
+    {
+        const string Join = "DialogRoot/_D_JoinBattle(Clone)/Content", Fleet = "DialogRoot/_D_FleetAction_base(Clone)",
+            Detail = "DialogRoot/_D_StateWar(Clone)/Tab_01/ScrollView/Viewport/Content/WarBaseTypeItem(Clone)/stateWarItem/ListItemModel(Clone)/bg/Btn_detail";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
+            $"tap {Country}/Main/Button/BtnBattles/BtnBattle", "wait 1", $"tap {Detail}", "wait 1", $"show {Join}",
+            $"tap {Join}/warItem[1]/_btnCallBackup", "wait 1", "show DialogRoot/_D_Tips_CallBackup(Clone)",
+            "tap DialogRoot/_D_Tips_CallBackup(Clone)/_btnSendMail", "wait 1", "show DialogRoot",
+            $"tap {Detail}", "wait 1", $"tap {Join}/warItem/_btnEngage", "wait 1", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 0.3", "show HintWithBg(Clone)",
+            $"tap {Fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
+            $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot", "quit"]);
+        var wars = ChatMailTests.Shown(output, "Content");
+        Assert.Matches("_btnEngage: \"加入战役\"\\s+_playerBtn1: \"\\[攻\\]Vega\"\\s+_playerBtn2: \"\\[守\\]Rigel\"", wars);
+        Assert.Matches("_txtLeagueName1: \"Orion\"\\s+_txtLeagueName2: \"Draco\"\\s+_timeInfo: \"(60:00|59:5\\d)\"", wars);
+        Assert.Matches("_btnCallBackup\\s+_playerBtn1: \"\\[攻\\]Commander\"", wars);
+        Assert.Contains("_txt_Front: \"我对Rigel<color=#ffdd20ff>[120,131]</color>发起了进攻，请求火力支援！\"", output);
+        Assert.Contains("本次战斗还可发送3次", output);
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
+        Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>参与进攻</color>", output);
+        var after = ChatMailTests.Shown(output, "DialogRoot");
+        Assert.Contains("_D_StateWar(Clone)", after);
+        Assert.DoesNotContain("_D_FleetAction_base", after);
+        Assert.DoesNotContain("_D_Tips_CallBackup", output.Substring(output.IndexOf("\nDialogRoot\n")));
+        Assert.DoesNotContain("AlertError", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // Past chapter 3, the country's state mission button opens the league's missions: the store against the level's caps, the
     // day's progress, each mission's progress and rewards. A finished one's reward is claimed (getStateMissionReward) and the
     // progress grows by the reply's exp; an unfinished one's button reads 未完成 and claims nothing.

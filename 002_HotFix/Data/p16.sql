@@ -734,3 +734,5 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 -- tactics study
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
+-- league: state war join (the join's fleet dialog asks whether the main base's second fleet's tech is done)
+INSERT INTO cfg_tech VALUES (9001, 9000, '舰队扩充', '6|10', 0, 1, 3600, '', 1, '', 0, 'tech_9000', 0);

@@ -55,7 +55,7 @@ public class LeagueTests
         var country = ChatMailTests.Shown(output, "_D_Country(Clone)");
         Assert.Contains("Text_Title: \"Orion\"", country);
         Assert.Contains("TextCommander: \"司令：<Color=#ffcc00>Commander</Color>\"", country);
-        Assert.Contains("TextMemberCount: \"成员：<Color=#66e0ff>2/40</Color>\"", country);
+        Assert.Contains("TextMemberCount: \"成员：<Color=#66e0ff>3/40</Color>\"", country);
         var before = output.Substring(output.IndexOf("\n_D_StateHelp(Clone)\n"));
         Assert.Contains("itemName: \"<color=#00CCFFFF>Vega</color> Lv.1 晶体开采\"", before);
         Assert.Contains("itemName: \"<color=#00CCFFFF>Deneb</color> Lv.2 晶体开采\"", before);
@@ -135,6 +135,32 @@ public class LeagueTests
         Assert.Contains("_D_StateWar(Clone)", after);
         Assert.DoesNotContain("_D_FleetAction_base", after);
         Assert.DoesNotContain("_D_Tips_CallBackup", output.Substring(output.IndexOf("\nDialogRoot\n")));
+        Assert.DoesNotContain("AlertError", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // The country's office button lists the officials: the commander and the vice commander in their slots, the other posts free
+    // with an appoint button. A free vice commander's post offers the members below it (Deneb, a member); confirming the game's
+    // question sends appointChief and Deneb fills the post. The privileges tab lists each right with the ranks that hold it.
+    [Fact]
+    public void OfficeAppointsAMemberToAFreePost()
+    {
+        const string Office = "DialogRoot/_D_Top_Country_Official(Clone)", Pos = "DialogRoot/_D_AppointPos(Clone)/Main/ScrollView/Viewport/Content";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/Main/Button/BtnOffice", "wait 2",
+            $"show {Office}/Tab_01", $"tap {Office}/Tab_01/Scroll View/Viewport/Content/01/01 (2)/Free/Btn_add", "wait 1", $"show {Pos}",
+            $"tap {Pos}/_OfficialAppointItem2(Clone)/Btn", "wait 1", "show Alert", "tap Alert/is_craet/Main/Button/BtnYes", "wait 1",
+            $"show {Office}/Tab_01/Scroll View/Viewport/Content/01", $"tap {Office}/Menu/Btn_02", "wait 1", $"show {Office}/Tab_02/List/01", "quit"]);
+        var before = ChatMailTests.Shown(output, "Tab_01");
+        Assert.Matches("Inf_01\\s+Busy\\s+Img_head\\s+Text_name: \"Commander\"", before);
+        Assert.Matches("01 \\(1\\)\\s+Busy\\s+Img_head\\s+Text_name: \"Vega\"", before);
+        Assert.Matches("01 \\(2\\)\\s+Free\\s+Btn_add", before);
+        var members = ChatMailTests.Shown(output, "Content");
+        Assert.Matches("Text_uchief: \"成员\"\\s+Text_name: \"Deneb\"\\s+Text_lv: \"Lv.12\"", members);
+        Assert.DoesNotContain("Vega", members);
+        Assert.Contains("Text: \"是否确认任命\"", ChatMailTests.Shown(output, "Alert"));
+        Assert.Matches("01 \\(2\\)\\s+Busy\\s+Img_head\\s+Text_name: \"Deneb\"", ChatMailTests.Shown(output.Remove(output.LastIndexOf("\n01\n")), "01"));
+        Assert.Equal("01\n  Text: \"修改公告\"\n  Check1\n  Check2", ChatMailTests.Shown(output, "01").TrimEnd());
         Assert.DoesNotContain("AlertError", output);
         Assert.DoesNotContain("Exception", output);
     }

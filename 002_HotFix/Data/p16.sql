@@ -736,3 +736,16 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
 -- league: state war join (the join's fleet dialog asks whether the main base's second fleet's tech is done)
 INSERT INTO cfg_tech VALUES (9001, 9000, '舰队扩充', '6|10', 0, 1, 3600, '', 1, '', 0, 'tech_9000', 0);
+-- league: the officials' rights table (its privilege tab shows rows 1 to 11 with their notes)
+ALTER TABLE cfg_chief_rights ADD COLUMN note;
+UPDATE cfg_chief_rights SET note = '审批入盟申请' WHERE id = 8;
+UPDATE cfg_chief_rights SET note = '任命官职' WHERE id = 10;
+INSERT INTO cfg_chief_rights VALUES (1, 0, 1, 1, 0, 0, '修改公告');
+INSERT INTO cfg_chief_rights VALUES (2, 0, 1, 1, 1, 0, '上线通知');
+INSERT INTO cfg_chief_rights VALUES (3, 0, 20, 10, 5, 5, '行动力减免');
+INSERT INTO cfg_chief_rights VALUES (4, 0, 3, 2, 1, 1, '免费迁城次数');
+INSERT INTO cfg_chief_rights VALUES (5, 0, 2, 1, 1, 0, '免费重建次数');
+INSERT INTO cfg_chief_rights VALUES (6, 0, 2, 1, 0, 0, '免费集结传送次数');
+INSERT INTO cfg_chief_rights VALUES (7, 0, 1, 1, 0, 0, '设置审批');
+INSERT INTO cfg_chief_rights VALUES (9, 0, 1, 1, 0, 0, '移除成员');
+INSERT INTO cfg_chief_rights VALUES (11, 0, 1, 0, 0, 0, '跨区宣战');

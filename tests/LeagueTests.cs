@@ -167,7 +167,8 @@ public class LeagueTests
 
     // Past chapter 3, the country's state mission button opens the league's missions: the store against the level's caps, the
     // day's progress, each mission's progress and rewards. A finished one's reward is claimed (getStateMissionReward) and the
-    // progress grows by the reply's exp; an unfinished one's button reads 未完成 and claims nothing.
+    // progress grows by the reply's exp; an unfinished one's button reads 未完成 and claims nothing. The store's button draws its
+    // resources into the city's.
     [Fact]
     public void StateMissionsListAndAFinishedOneIsClaimed()
     {
@@ -175,7 +176,9 @@ public class LeagueTests
         var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
             $"tap {Country}/Main/StateMission/Busy/BtnStateMission", "wait 2", $"show {Missions}", $"tap {Item}/Busy/ButtonGet", "wait 1",
-            $"tap {Item}[1]/Busy/ButtonGet", "wait 1", $"show {Missions}", "quit"]);
+            $"tap {Item}[1]/Busy/ButtonGet", "wait 1", $"show {Missions}", $"tap {Missions}/Tab_01/Banner/Button", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 0.5", "show MessageRoot/HintReward2(Clone)/Grid", "key escape", "wait 1",
+            "key escape", "wait 1", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Nub", "quit"]);
         var before = output.Substring(output.IndexOf("\n_D_StateMission(Clone)\n"));
         Assert.Contains("Text: \"500/10K\"", before);
         Assert.Matches("Title: \"采集资源3次   \\(<Color=#00ff00>3</Color>/3\\)\"\\s+ButtonGet\\s+Text: \"领取奖励\"", before);
@@ -185,6 +188,10 @@ public class LeagueTests
         Assert.Contains("Text: \"已领取\"", after);
         Assert.Matches("帮助盟友2次[^\\n]*\\s+ButtonGet\\s+Text: \"未完成\"", after);
         Assert.Contains("TextProcess: \"今日进度 <Color=#00ff00>30</Color>/100\"", after);
+        // the store's resources are drawn (drawResourceFromStateStore) after the game's question: the hint and the city's bar show them
+        Assert.Contains("Text: \"是否领取国家仓库中的资源？\"", ChatMailTests.Shown(output, "Alert"));
+        Assert.Matches("Text: \"x1000\"\\s+RewardItem\\(Clone\\)\\s+Icon\\s+Text: \"x500\"", ChatMailTests.Shown(output, "Grid"));
+        Assert.Matches("TextMetal: \"6000\"\\s+02\\s+TextCrystal: \"5500\"", ChatMailTests.Shown(output, "Nub"));
         Assert.DoesNotContain("Exception", output);
     }
 

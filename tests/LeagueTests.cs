@@ -221,7 +221,8 @@ public class LeagueTests
     }
 
     // The commander's notice button in the country opens the league notice, titled with the league's name; an empty notice is
-    // refused with the game's alert, a typed one is sent (modifyLeagueDesc) and the game tells it is changed.
+    // refused with the game's alert, a typed one is sent (modifyLeagueDesc) and the game tells it is changed. The leave button
+    // asks again and leaving is sent (leaveLeague): the game tells the league is left.
     [Fact]
     public void CommanderChangesTheLeagueNotice()
     {
@@ -230,8 +231,10 @@ public class LeagueTests
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/Main/Notice/Notice/Button",
             "wait 1", $"show {Notice}", $"type {Notice}/InputField ", $"tap {Notice}/Button/Btn_send", "wait 1", "show Alert",
             "tap Alert/AlertOK(Clone)/Main/Button/Button", $"type {Notice}/InputField Welcome to Orion", $"tap {Notice}/Button/Btn_send",
-            "wait 0.3", "show HintWithBg(Clone)", "quit"]);
+            "wait 0.3", "show HintWithBg(Clone)", $"tap {Country}/BtnLeave", "wait 1",
+            "tap DialogRoot/_D_Top_LeaveLeague(Clone)/content/BtnLeave", "wait 0.3", "show HintWithBg(Clone)", "quit"]);
         Assert.Contains("Title: \"Orion公告\"", ChatMailTests.Shown(output, "_D_ChangeNotice(Clone)"));
+        Assert.Contains("HintWithBg(Clone): \"已离开联盟\"", output);
         Assert.Contains("Text: \"公告不能为空\"", ChatMailTests.Shown(output, "Alert"));
         Assert.Contains("HintWithBg(Clone): \"公告已成功修改\"", output);
         Assert.DoesNotContain("Exception", output);

@@ -26,13 +26,16 @@ public class StartTests
         return port;
     }
 
-    // A stand-in on a free port answering from a copy of the replies with one reply file's text replaced (another player's state).
-    internal static int ServerWith(string reply, string from, string to)
+    // A stand-in on a free port answering from a copy of the replies with one reply file's text replaced (another player's state),
+    // or more; a <call>.<K>.json that doesn't stand yet is made from <call>.json (the call's reply from its K-th time on).
+    internal static int ServerWith(string reply, string from, string to, params (string file, string from, string to)[] more)
     {
         var replies = Directory.CreateTempSubdirectory("replies").FullName;
         foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies")))
             File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
-        File.WriteAllText(Path.Combine(replies, reply), File.ReadAllText(Path.Combine(replies, reply)).Replace(from, to));
+        foreach (var (file, f, t) in more.Prepend((reply, from, to)))
+            File.WriteAllText(Path.Combine(replies, file), File.ReadAllText(Path.Combine(replies,
+                File.Exists(Path.Combine(replies, file)) ? file : file.Remove(file.IndexOf('.')) + ".json")).Replace(f, t));
         int port = FreePort();
         new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
         return port;
@@ -245,5 +248,42 @@ public class StartTests
         Assert.Contains("Text: \"是否返回登录界面?\"", output);
         Assert.Contains("AlertSelect(Clone)\n  Title: \"null\"\n  Text: \"SwitchAccount?\"", output);
         Assert.Contains("\nUser\n  TextName: \"Commander\"", output.Substring(output.IndexOf("SwitchAccount?")));
+    }
+    // The debug panel (five taps on the version): a wrong password is refused; the repair button resets the version and offers
+    // only to quit; the test list button with the password switches to the local platform (made anew) and its server list.
+    [Fact]
+    public void DebugPanelRefusesAWrongPasswordAndSwitchesToTheTestList()
+    {
+        const string Panel = "pfb_SwitchServerList(Clone)";
+        var output = Run(ServerPort, ["wait 6", .. Enumerable.Repeat("tap pfb_Login(Clone)/Canvas/TextVersion", 5), "wait 1",
+            $"type {Panel}/InputField wrong", $"tap {Panel}/ButtonTest", "wait 1", "show HintWithBg(Clone)",
+            $"type {Panel}/InputField DEBUG_PASSWORD_PLACEHOLDER", $"tap {Panel}/ButtonFix", "wait 1", "show Alert", $"tap {Panel}/ButtonTest", "wait 2",
+            "show HintWithBg(Clone)", $"show {Panel}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("HintWithBg(Clone): \"密码错误！\"", output);
+        Assert.Contains("Text: \"游戏资源异常,请重新启动游戏,尝试自动修复!\"\n      Button\n        Button\n          Text_Button: \"退出\"", output);
+        var switched = output.Substring(output.LastIndexOf("\nAlert\n"));
+        Assert.Contains("PlatformLocal Constructor.", switched);
+        Assert.Contains("HintWithBg(Clone): \"切换到测试服列表\"", switched);
+        Assert.Contains("show failed: no active object " + Panel, switched); // the panel closed
+    }
+    // A forced notice in the server list pops by itself on the login screen; ticked "don't show today", the next start shows
+    // no notice (PlayerPrefs), and the notice button still opens it.
+    [Fact]
+    public void ForcedNoticePopsUntilTickedForToday()
+    {
+        const string Notice = "DialogRoot/_D_Notice(Clone)/Main";
+        int port = ServerWith("get_server_list.json", "\"is_force\":0", "\"is_force\":1");
+        var data = Directory.CreateTempSubdirectory("player-data").FullName;
+        var first = RunIn(data, port, "wait 6", $"show {Notice}", $"tap {Notice}/Bottom_inf/Btn_CheckBox", $"show {Notice}/Bottom_inf", $"tap {Notice}/Button",
+            "wait 1", "quit");
+        var second = RunIn(data, port, "wait 6", "show DialogRoot", "tap pfb_Login(Clone)/Canvas/Layout/Btn_Notice", "wait 1", $"show {Notice}", "quit");
+        Directory.Delete(data, true);
+        Assert.DoesNotContain("Exception", first + second);
+        Assert.Contains("Content: \"Stand-in notice: the servers are open.\"", first);
+        Assert.Contains("Bottom_inf\n  Btn_CheckBox\n  Img_Tick", first);
+        Assert.Contains("\nDialogRoot\n", second);
+        Assert.DoesNotContain("_D_Notice", ChatMailTests.Shown(second, "DialogRoot"));
+        Assert.Contains("Content: \"Stand-in notice: the servers are open.\"", second);
     }
 }

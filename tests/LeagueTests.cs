@@ -55,7 +55,7 @@ public class LeagueTests
         var country = ChatMailTests.Shown(output, "_D_Country(Clone)");
         Assert.Contains("Text_Title: \"Orion\"", country);
         Assert.Contains("TextCommander: \"司令：<Color=#ffcc00>Commander</Color>\"", country);
-        Assert.Contains("TextMemberCount: \"成员：<Color=#66e0ff>2/40</Color>\"", country);
+        Assert.Contains("TextMemberCount: \"成员：<Color=#66e0ff>3/40</Color>\"", country);
         var before = output.Substring(output.IndexOf("\n_D_StateHelp(Clone)\n"));
         Assert.Contains("itemName: \"<color=#00CCFFFF>Vega</color> Lv.1 晶体开采\"", before);
         Assert.Contains("itemName: \"<color=#00CCFFFF>Deneb</color> Lv.2 晶体开采\"", before);
@@ -106,9 +106,69 @@ public class LeagueTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // A state war's detail button opens the wars at its target (getGroupInfoDetailByPos): both sides, their leagues, troops and
+    // time left. On the player's own attack the call-backup button asks the chat for help (sendPlayGroupInfoToChat). Joining
+    // another's war opens the fleet dialog: sending no fleet is refused with the game's hint; with the first fleet it is
+    // sent (addToGroup) and the dialog closes.
+    [Fact]
+    public void StateWarDetailCallsForHelpAndJoinsAWar()
+    {
+        const string Join = "DialogRoot/_D_JoinBattle(Clone)/Content", Fleet = "DialogRoot/_D_FleetAction_base(Clone)",
+            Detail = "DialogRoot/_D_StateWar(Clone)/Tab_01/ScrollView/Viewport/Content/WarBaseTypeItem(Clone)/stateWarItem/ListItemModel(Clone)/bg/Btn_detail";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
+            $"tap {Country}/Main/Button/BtnBattles/BtnBattle", "wait 1", $"tap {Detail}", "wait 1", $"show {Join}",
+            $"tap {Join}/warItem[1]/_btnCallBackup", "wait 1", "show DialogRoot/_D_Tips_CallBackup(Clone)",
+            "tap DialogRoot/_D_Tips_CallBackup(Clone)/_btnSendMail", "wait 1", "show DialogRoot",
+            $"tap {Detail}", "wait 1", $"tap {Join}/warItem/_btnEngage", "wait 1", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 0.3", "show HintWithBg(Clone)",
+            $"tap {Fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
+            $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot", "quit"]);
+        var wars = ChatMailTests.Shown(output, "Content");
+        Assert.Matches("_btnEngage: \"加入战役\"\\s+_playerBtn1: \"\\[攻\\]Vega\"\\s+_playerBtn2: \"\\[守\\]Rigel\"", wars);
+        Assert.Matches("_txtLeagueName1: \"Orion\"\\s+_txtLeagueName2: \"Draco\"\\s+_timeInfo: \"(60:00|59:5\\d)\"", wars);
+        Assert.Matches("_btnCallBackup\\s+_playerBtn1: \"\\[攻\\]Commander\"", wars);
+        Assert.Contains("_txt_Front: \"我对Rigel<color=#ffdd20ff>[120,131]</color>发起了进攻，请求火力支援！\"", output);
+        Assert.Contains("本次战斗还可发送3次", output);
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
+        Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>参与进攻</color>", output);
+        var after = ChatMailTests.Shown(output, "DialogRoot");
+        Assert.Contains("_D_StateWar(Clone)", after);
+        Assert.DoesNotContain("_D_FleetAction_base", after);
+        Assert.DoesNotContain("_D_Tips_CallBackup", output.Substring(output.IndexOf("\nDialogRoot\n")));
+        Assert.DoesNotContain("AlertError", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // The country's office button lists the officials: the commander and the vice commander in their slots, the other posts free
+    // with an appoint button. A free vice commander's post offers the members below it (Deneb, a member); confirming the game's
+    // question sends appointChief and Deneb fills the post. The privileges tab lists each right with the ranks that hold it.
+    [Fact]
+    public void OfficeAppointsAMemberToAFreePost()
+    {
+        const string Office = "DialogRoot/_D_Top_Country_Official(Clone)", Pos = "DialogRoot/_D_AppointPos(Clone)/Main/ScrollView/Viewport/Content";
+        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/Main/Button/BtnOffice", "wait 2",
+            $"show {Office}/Tab_01", $"tap {Office}/Tab_01/Scroll View/Viewport/Content/01/01 (2)/Free/Btn_add", "wait 1", $"show {Pos}",
+            $"tap {Pos}/_OfficialAppointItem2(Clone)/Btn", "wait 1", "show Alert", "tap Alert/is_craet/Main/Button/BtnYes", "wait 1",
+            $"show {Office}/Tab_01/Scroll View/Viewport/Content/01", $"tap {Office}/Menu/Btn_02", "wait 1", $"show {Office}/Tab_02/List/01", "quit"]);
+        var before = ChatMailTests.Shown(output, "Tab_01");
+        Assert.Matches("Inf_01\\s+Busy\\s+Img_head\\s+Text_name: \"Commander\"", before);
+        Assert.Matches("01 \\(1\\)\\s+Busy\\s+Img_head\\s+Text_name: \"Vega\"", before);
+        Assert.Matches("01 \\(2\\)\\s+Free\\s+Btn_add", before);
+        var members = ChatMailTests.Shown(output, "Content");
+        Assert.Matches("Text_uchief: \"成员\"\\s+Text_name: \"Deneb\"\\s+Text_lv: \"Lv.12\"", members);
+        Assert.DoesNotContain("Vega", members);
+        Assert.Contains("Text: \"是否确认任命\"", ChatMailTests.Shown(output, "Alert"));
+        Assert.Matches("01 \\(2\\)\\s+Busy\\s+Img_head\\s+Text_name: \"Deneb\"", ChatMailTests.Shown(output.Remove(output.LastIndexOf("\n01\n")), "01"));
+        Assert.Equal("01\n  Text: \"修改公告\"\n  Check1\n  Check2", ChatMailTests.Shown(output, "01").TrimEnd());
+        Assert.DoesNotContain("AlertError", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // Past chapter 3, the country's state mission button opens the league's missions: the store against the level's caps, the
     // day's progress, each mission's progress and rewards. A finished one's reward is claimed (getStateMissionReward) and the
-    // progress grows by the reply's exp; an unfinished one's button reads 未完成 and claims nothing.
+    // progress grows by the reply's exp; an unfinished one's button reads 未完成 and claims nothing. The store's button draws its
+    // resources into the city's.
     [Fact]
     public void StateMissionsListAndAFinishedOneIsClaimed()
     {
@@ -116,7 +176,9 @@ public class LeagueTests
         var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
             $"tap {Country}/Main/StateMission/Busy/BtnStateMission", "wait 2", $"show {Missions}", $"tap {Item}/Busy/ButtonGet", "wait 1",
-            $"tap {Item}[1]/Busy/ButtonGet", "wait 1", $"show {Missions}", "quit"]);
+            $"tap {Item}[1]/Busy/ButtonGet", "wait 1", $"show {Missions}", $"tap {Missions}/Tab_01/Banner/Button", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 0.5", "show MessageRoot/HintReward2(Clone)/Grid", "key escape", "wait 1",
+            "key escape", "wait 1", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/Nub", "quit"]);
         var before = output.Substring(output.IndexOf("\n_D_StateMission(Clone)\n"));
         Assert.Contains("Text: \"500/10K\"", before);
         Assert.Matches("Title: \"采集资源3次   \\(<Color=#00ff00>3</Color>/3\\)\"\\s+ButtonGet\\s+Text: \"领取奖励\"", before);
@@ -126,6 +188,10 @@ public class LeagueTests
         Assert.Contains("Text: \"已领取\"", after);
         Assert.Matches("帮助盟友2次[^\\n]*\\s+ButtonGet\\s+Text: \"未完成\"", after);
         Assert.Contains("TextProcess: \"今日进度 <Color=#00ff00>30</Color>/100\"", after);
+        // the store's resources are drawn (drawResourceFromStateStore) after the game's question: the hint and the city's bar show them
+        Assert.Contains("Text: \"是否领取国家仓库中的资源？\"", ChatMailTests.Shown(output, "Alert"));
+        Assert.Matches("Text: \"x1000\"\\s+RewardItem\\(Clone\\)\\s+Icon\\s+Text: \"x500\"", ChatMailTests.Shown(output, "Grid"));
+        Assert.Matches("TextMetal: \"6000\"\\s+02\\s+TextCrystal: \"5500\"", ChatMailTests.Shown(output, "Nub"));
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -155,7 +221,8 @@ public class LeagueTests
     }
 
     // The commander's notice button in the country opens the league notice, titled with the league's name; an empty notice is
-    // refused with the game's alert, a typed one is sent (modifyLeagueDesc) and the game tells it is changed.
+    // refused with the game's alert, a typed one is sent (modifyLeagueDesc) and the game tells it is changed. The leave button
+    // asks again and leaving is sent (leaveLeague): the game tells the league is left.
     [Fact]
     public void CommanderChangesTheLeagueNotice()
     {
@@ -164,8 +231,10 @@ public class LeagueTests
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/Main/Notice/Notice/Button",
             "wait 1", $"show {Notice}", $"type {Notice}/InputField ", $"tap {Notice}/Button/Btn_send", "wait 1", "show Alert",
             "tap Alert/AlertOK(Clone)/Main/Button/Button", $"type {Notice}/InputField Welcome to Orion", $"tap {Notice}/Button/Btn_send",
-            "wait 0.3", "show HintWithBg(Clone)", "quit"]);
+            "wait 0.3", "show HintWithBg(Clone)", $"tap {Country}/BtnLeave", "wait 1",
+            "tap DialogRoot/_D_Top_LeaveLeague(Clone)/content/BtnLeave", "wait 0.3", "show HintWithBg(Clone)", "quit"]);
         Assert.Contains("Title: \"Orion公告\"", ChatMailTests.Shown(output, "_D_ChangeNotice(Clone)"));
+        Assert.Contains("HintWithBg(Clone): \"已离开联盟\"", output);
         Assert.Contains("Text: \"公告不能为空\"", ChatMailTests.Shown(output, "Alert"));
         Assert.Contains("HintWithBg(Clone): \"公告已成功修改\"", output);
         Assert.DoesNotContain("Exception", output);

@@ -95,7 +95,7 @@ CREATE TABLE cfg_castle_output (pos_x, pos_y, w_lv, w_type, w_produce, w_produce
 CREATE TABLE cfg_castle_output_crystal (castle_lv, crystal_sum, crystal_recovery, crystal_recovery_base, defense_recovery, crystal_down, team_limit, repair_need_gold, need_tili, reward_face, collect_need_crystal, collect_need_face, repair_ts, user_lv_limit, extra_produce_pool, extra_produce_pool_no_season);
 CREATE TABLE cfg_castle_output_exp (castle_lv, user_lv, add_exp);
 CREATE TABLE cfg_castle_output_step_reward (castle_id, castle_lv, step, produce_num, produce_rare_num, produce_item, produce_rare_item, plating_qua_roll, plating_equip_type_roll, plating_num_roll);
-CREATE TABLE cfg_chief_rights (id, job0, job1, job2, job3, job5);
+CREATE TABLE cfg_chief_rights (id, job0, job1, job2, job3, job5, note);
 CREATE TABLE cfg_coating (id, name, icon, display, ts, forever, need_part_id, need_part_num, attribute, desc, desc_value, desc_list);
 CREATE TABLE cfg_commander_equip (id, slot, type, need_lv, qua, attribute, desc_value, desc_list, e_name, need_item, icon, make_time, map_step);
 CREATE TABLE cfg_department (id, name, icon, skill_unlock_node, need_match_count, skill_id, desc, type);
@@ -343,7 +343,7 @@ INSERT INTO cfg_func_attr VALUES ('free_repair_yard_field_count', '1');
 INSERT INTO cfg_func_attr VALUES ('gold_repair_yard_field', '10|100');
 INSERT INTO cfg_item VALUES (3, 0, 0, 3, 0, '', 0, 1, 0, 0, 0, 'item_3', '', '', '能源', '');
 INSERT INTO cfg_item VALUES (40, 0, 0, 40, 0, '', 0, 3, 0, 0, 0, 'item_40', '', '', '探索能量', '');
-INSERT INTO cfg_chief_rights VALUES (8, 0, 1, 1, 0, 0);
+INSERT INTO cfg_chief_rights VALUES (8, 0, 1, 1, 0, 0, '审批入盟申请');
 -- city: the main menu's buttons (area 4: chat, world, base, fleet, mail, bag, setting, rank, state, stages, VIP team, sect, star sea; the more button 35 is laid out, area 0) and the quick buttons (area 2: activity, gift, season)
 INSERT INTO cfg_icon_open VALUES (16, 4, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (17, 4, 1, 0, 0);
@@ -611,7 +611,7 @@ INSERT INTO cfg_world_compass VALUES (1, '海盗', '201', 'compass_1');
 INSERT INTO cfg_world_compass VALUES (2, '合金矿', '101', 'compass_2');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 201, 1, 5, '海盗');
 INSERT INTO cfg_world_compass_land_lv VALUES (2, 101, 1, 3, '合金矿');
-INSERT INTO cfg_chief_rights VALUES (10, 0, 3, 0, 0, 0);
+INSERT INTO cfg_chief_rights VALUES (10, 0, 3, 0, 0, 0, '任命官职');
 -- league: the star meeting's agenda (one department, its start node and the next, its support skill)
 INSERT INTO cfg_department VALUES (1, '舰队后勤', 'dpt_1', 2, 0, 101, '后勤议程', 0);
 INSERT INTO cfg_department_node VALUES (1, 1, 1, 0, 1, '42|10', '', 0, 'node_1', '舰船生命+1%');
@@ -793,9 +793,6 @@ INSERT INTO cfg_captain_ship VALUES (10301001, 1003, '', '2001');
 -- league: state war join (the join's fleet dialog asks whether the main base's second fleet's tech is done)
 INSERT INTO cfg_tech VALUES (9001, 9000, '舰队扩充', '6|10', 0, 1, 3600, '', 1, '', 0, 'tech_9000', 0);
 -- league: the officials' rights table (its privilege tab shows rows 1 to 11 with their notes)
-ALTER TABLE cfg_chief_rights ADD COLUMN note;
-UPDATE cfg_chief_rights SET note = '审批入盟申请' WHERE id = 8;
-UPDATE cfg_chief_rights SET note = '任命官职' WHERE id = 10;
 INSERT INTO cfg_chief_rights VALUES (1, 0, 1, 1, 0, 0, '修改公告');
 INSERT INTO cfg_chief_rights VALUES (2, 0, 1, 1, 1, 0, '上线通知');
 INSERT INTO cfg_chief_rights VALUES (3, 0, 20, 10, 5, 5, '行动力减免');

@@ -53,7 +53,8 @@ public class WorldTests
         Assert.Equal("[500,001]", WorldPosition.Inst.ShowPositionFormat());
     }
 
-    const string Compass = "DialogRoot/_D_Top_WorldCompass(Clone)/Main_01", Favourites = "DialogRoot/_D_World_Collection(Clone)", Mine = "DialogRoot/_D_Top_AtkMine(Clone)/MainRoot";
+    const string Compass = "DialogRoot/_D_Top_WorldCompass(Clone)/Main_01", Favourites = "DialogRoot/_D_World_Collection(Clone)", Mine = "DialogRoot/_D_Top_AtkMine(Clone)/MainRoot",
+        Harvest = "DialogRoot/_D_Top_Planet_Harvest(Clone)";
 
     // The compass lists its kinds from cfg_world_compass and getWorldCompassInfo; the pirates' level steps up to its max 5 and
     // no further; the search (mapCompassSearch) closes the compass and the map jumps to the pirate it found. The favourites
@@ -82,15 +83,19 @@ public class WorldTests
     // The player's own mine (cqr_uid the player's uid) shows its button on the map; its panel reads getResCollectInfo (reserve,
     // mining time) and the march time from the base; recall asks first, then gives the mine up (giveUpResCastle) and closes.
     // Another player's mine shows its in-harvest button; its panel offers the attack, which stays disabled with no mining ship.
+    // The castle the player holds (Vega Fort, cqr_uid the player's uid) shows its harvest button once getCastleInfo says its
+    // goods are made; its panel lists them and the harvest's cost, and the harvest asks for commander level 45.
     [Fact]
-    public void MinesPanelsShowTheirOwnerRecallAndAttack()
+    public void MinesAndTheCastlePanelsShowTheirOwnerRecallAttackAndHarvest()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_res_JINSHU/UIroot/ResButtons(Clone)/Button_Res", "wait 2", $"show {Mine}/_infoMod",
             $"tap {Mine}/_mod_Detail/ButtonList/_btnCallBack", "wait 1", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2",
             "show DialogRoot", "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_res_NENGLIANG/UIroot/ResButtons(Clone)/Button_ResInHarvest", "wait 2",
-            $"show {Mine}", $"tap {Mine}/_mod_Detail/ButtonList/_btnAttack", "wait 1", "show Alert", "show AlertError(Clone)", "quit"]);
+            $"show {Mine}", $"tap {Mine}/_mod_Detail/ButtonList/_btnAttack", "wait 1", "show Alert",
+            "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_npc_YING01/UIroot/Button_NpcHarvest0(Clone)", "wait 2", $"show {Harvest}/Main/Inf_01",
+            $"tap {Harvest}/Main/Inf_01/mod2/_btnH2", "wait 1", "show Alert", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_txt_playerName: \"所属: Commander\"", output);
         Assert.Contains("_text_res_left: \"储量：<Color=#00ff33ff>1200</Color>/5000\"", output);
@@ -101,7 +106,14 @@ public class WorldTests
         Assert.True(other > 0, output);
         Assert.Contains("_btnAttack\n        Text: \"前往占领\"", output.Substring(other));
         Assert.Contains("Text: \"解锁星际议会\"", output.Substring(other)); // no mining ship: the attack stays disabled
-        Assert.Contains("Alert\nshow failed: no active object AlertError(Clone)", output.Substring(other));
+        Assert.Contains("Alert\nInf_01", output.Substring(other)); // no alert: the attack is disabled
+        var castle = output.IndexOf("Inf_01\n  mod2\n    _btnH2"); // the castle's harvest is ready (getCastleInfo: crystal_status 1)
+        Assert.True(castle > 0, output);
+        Assert.Contains("_text_needItem: \"征收消耗:  能源x100\"", output.Substring(castle));
+        Assert.Contains("itemName: \"合金箱\"", output.Substring(castle));
+        Assert.Contains("itemName: \"蓝图\"", output.Substring(castle));
+        Assert.Contains("Text: \"指挥官先磨砺至45级,再来征收装备图纸吧\"", output.Substring(castle)); // a level-1 commander harvests nothing
+        Assert.Contains("show failed: no active object AlertError(Clone)", output.Substring(castle));
     }
 
     // A mine's reserve drops by its rate (max_count over max_time) from the server's last count (check_time), never below

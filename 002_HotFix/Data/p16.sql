@@ -734,3 +734,6 @@ INSERT INTO cfg_state_mission_daily_exp VALUES (1, 50, 1, 1, '1|1000', '');
 INSERT INTO cfg_state_mission_daily_exp VALUES (2, 100, 1, 1, '2|1000', '');
 -- tactics study
 INSERT INTO cfg_item VALUES (64, 0, 0, 64, 0, '', 0, 3, 0, 0, 0, 'item_64', '', '', '战术值', '研究联盟战术所需');
+-- world map: the player's conquered castle (Vega Fort): its harvest every 2 hours, gilding from map step 50
+INSERT INTO cfg_wild VALUES (1001, 1, '', '', 0, '', 7200, 0, '', 0, 0, '', '');
+INSERT INTO cfg_icon_open VALUES (49, 0, 0, 0, 50);

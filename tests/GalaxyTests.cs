@@ -26,6 +26,31 @@ public class GalaxyTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // With the first moon base's tunnel (building 1020) the tunnel offers its buttons: the dispatch opens on the main base
+    // (its area and name; no moon base stands to send ships to), and the details list the transfers under way
+    // (getSpaceTunnelInfo: a carrier from the main base to the first moon base); cancelling one asks first, then sends
+    // cancelSpaceTunnelTransfer and tells the fleet turns back.
+    [Fact]
+    public void TunnelWithAMoonsTunnelDispatchesAndListsItsTransfers()
+    {
+        const string Tunnel = "DialogRoot/_D_Tunnel(Clone)", Details = "DialogRoot/_D_TunnelDetails(Clone)";
+        int port = StartTests.ServerWith("getBuildingInfo.json", "[1,[", "[1,[{\"building_pos\":1020,\"building_type\":20,\"building_level\":1},");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
+            "tap City/Scene/MainBuildings/Building_020/Building_020_0/Building_020_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            $"tap {Tunnel}/Main/Button/ButtonOK", "wait 2", "show DialogRoot/_D_Dispatch(Clone)/Main/Midinf",
+            "tap DialogRoot/_D_Dispatch(Clone)/CloseButton", "wait 1", $"tap {Tunnel}/Main/Button/ButtonCheck", "wait 2",
+            $"show {Details}/Main", $"tap {Details}/Main/Scroll View/Viewport/Content/ShipDispatchItem(Clone)/Button", "wait 1",
+            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 0.3", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Midinf\n  TextName: \"Area 6\"\n  TextPos: \"主基地\"", output);
+        Assert.Contains("TextFrom: \"主基地\"", output);
+        Assert.Contains("TextTo: \"小行星\"", output);
+        Assert.Contains("Text: \"是否取消此次调度，返航时间为10秒\"", output);
+        Assert.Contains("HintWithBg(Clone): \"调度已取消，舰队开始返航\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
     // The tunnel (city building 20) tells what it does; with no moon base's tunnel (1020, 2020, 3020) it shows its hint
     // instead of the dispatch buttons. On the world map the black hole's monitor station shows its state (getBHMonitorInfo)
     // over the planet; tapping it selects the planet, whose panel (_D_MStationPanel) names it with its place and march time.

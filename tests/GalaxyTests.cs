@@ -26,6 +26,24 @@ public class GalaxyTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // At map step 50 the galaxy offers the universe (_D_UniverseMap): getViewMapPos opens the player's area 6 and shows area 7
+    // locked, each named by its cfg_npc_castle_name row; areas the reply leaves out stay unknown.
+    [Fact]
+    public void AtMapStep50TheGalaxyOpensTheUniverseWithItsAreas()
+    {
+        const string Universe = "DialogRoot/_D_UniverseMap(Clone)";
+        int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,50]");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Menu}/MiniMap/BG", "wait 4",
+            $"tap {Galaxy}/_btn_Universe", "wait 2", $"show {Universe}/_btnArea_5", $"show {Universe}/_btnArea_6", $"show {Universe}/_btnArea_7",
+            "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_btnArea_5\n  _nameNull: \"未知区域\"", output);
+        Assert.Contains("_btnArea_6\n  name: \"Area 6\"\n  Point\n", output);
+        Assert.Contains("_btnArea_7\n  name: \"Area 7\"\n  Lock\n", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
     // With the first moon base's tunnel (building 1020) the tunnel offers its buttons: the dispatch opens on the main base
     // (its area and name; no moon base stands to send ships to), and the details list the transfers under way
     // (getSpaceTunnelInfo: a carrier from the main base to the first moon base); cancelling one asks first, then sends

@@ -759,3 +759,27 @@ INSERT INTO cfg_item_chat_title VALUES (2, 0, 'Top of the galaxy rank', 'Galaxy 
 INSERT INTO cfg_item VALUES (70039, 999, 1, 39, 0, '', 0, 3, 0, 0, 1, 'item_70039', '', '', '逸散能量', '在棱镜商店兑换道具');
 INSERT INTO cfg_act_2110_shop VALUES (1, '20001|2', '70039|20', 1);
 INSERT INTO cfg_act_2110_shop VALUES (2, '70001|1', '70039|50', 0);
+-- galaxy and other scenes: the universe map's other areas (each area button shows its name)
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 1, 1, '', 'Area 1', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 2, 1, '', 'Area 2', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 3, 1, '', 'Area 3', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 4, 1, '', 'Area 4', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 5, 1, '', 'Area 5', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 7, 1, '', 'Area 7', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 8, 1, '', 'Area 8', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 9, 1, '', 'Area 9', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 10, 1, '', 'Area 10', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 11, 1, '', 'Area 11', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 12, 1, '', 'Area 12', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 13, 1, '', 'Area 13', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 14, 1, '', 'Area 14', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 15, 1, '', 'Area 15', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 16, 1, '', 'Area 16', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 17, 1, '', 'Area 17', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 18, 1, '', 'Area 18', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 19, 1, '', 'Area 19', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 20, 1, '', 'Area 20', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 21, 1, '', 'Area 21', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 22, 1, '', 'Area 22', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 23, 1, '', 'Area 23', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 24, 1, '', 'Area 24', '');

@@ -26,6 +26,49 @@ public class GalaxyTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // At map step 50 the galaxy offers the universe (_D_UniverseMap): getViewMapPos opens the player's area 6 and shows area 7
+    // locked, each named by its cfg_npc_castle_name row; areas the reply leaves out stay unknown.
+    [Fact]
+    public void AtMapStep50TheGalaxyOpensTheUniverseWithItsAreas()
+    {
+        const string Universe = "DialogRoot/_D_UniverseMap(Clone)";
+        int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,50]");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Menu}/MiniMap/BG", "wait 4",
+            $"tap {Galaxy}/_btn_Universe", "wait 2", $"show {Universe}/_btnArea_5", $"show {Universe}/_btnArea_6", $"show {Universe}/_btnArea_7",
+            "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_btnArea_5\n  _nameNull: \"未知区域\"", output);
+        Assert.Contains("_btnArea_6\n  name: \"Area 6\"\n  Point\n", output);
+        Assert.Contains("_btnArea_7\n  name: \"Area 7\"\n  Lock\n", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // With the first moon base's tunnel (building 1020) the tunnel offers its buttons: the dispatch opens on the main base
+    // (its area and name; no moon base stands to send ships to), and the details list the transfers under way
+    // (getSpaceTunnelInfo: a carrier from the main base to the first moon base); cancelling one asks first, then sends
+    // cancelSpaceTunnelTransfer and tells the fleet turns back.
+    [Fact]
+    public void TunnelWithAMoonsTunnelDispatchesAndListsItsTransfers()
+    {
+        const string Tunnel = "DialogRoot/_D_Tunnel(Clone)", Details = "DialogRoot/_D_TunnelDetails(Clone)";
+        int port = StartTests.ServerWith("getBuildingInfo.json", "[1,[", "[1,[{\"building_pos\":1020,\"building_type\":20,\"building_level\":1},");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
+            "tap City/Scene/MainBuildings/Building_020/Building_020_0/Building_020_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            $"tap {Tunnel}/Main/Button/ButtonOK", "wait 2", "show DialogRoot/_D_Dispatch(Clone)/Main/Midinf",
+            "tap DialogRoot/_D_Dispatch(Clone)/CloseButton", "wait 1", $"tap {Tunnel}/Main/Button/ButtonCheck", "wait 2",
+            $"show {Details}/Main", $"tap {Details}/Main/Scroll View/Viewport/Content/ShipDispatchItem(Clone)/Button", "wait 1",
+            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 0.3", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Midinf\n  TextName: \"Area 6\"\n  TextPos: \"主基地\"", output);
+        Assert.Contains("TextFrom: \"主基地\"", output);
+        Assert.Contains("TextTo: \"小行星\"", output);
+        Assert.Contains("Text: \"是否取消此次调度，返航时间为10秒\"", output);
+        Assert.Contains("HintWithBg(Clone): \"调度已取消，舰队开始返航\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
     // The tunnel (city building 20) tells what it does; with no moon base's tunnel (1020, 2020, 3020) it shows its hint
     // instead of the dispatch buttons. On the world map the black hole's monitor station shows its state (getBHMonitorInfo)
     // over the planet; tapping it selects the planet, whose panel (_D_MStationPanel) names it with its place and march time.

@@ -802,3 +802,30 @@ INSERT INTO cfg_chief_rights VALUES (6, 0, 2, 1, 0, 0, '免费集结传送次数
 INSERT INTO cfg_chief_rights VALUES (7, 0, 1, 1, 0, 0, '设置审批');
 INSERT INTO cfg_chief_rights VALUES (9, 0, 1, 1, 0, 0, '移除成员');
 INSERT INTO cfg_chief_rights VALUES (11, 0, 1, 0, 0, 0, '跨区宣战');
+-- world map: the player's conquered castle (Vega Fort): its harvest every 2 hours, gilding from map step 50
+INSERT INTO cfg_wild VALUES (1001, 1, '', '', 0, '', 7200, 0, '', 0, 0, '', '');
+INSERT INTO cfg_icon_open VALUES (49, 0, 0, 0, 50);
+-- galaxy and other scenes: the universe map's other areas (each area button shows its name)
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 1, 1, '', 'Area 1', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 2, 1, '', 'Area 2', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 3, 1, '', 'Area 3', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 4, 1, '', 'Area 4', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 5, 1, '', 'Area 5', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 7, 1, '', 'Area 7', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 8, 1, '', 'Area 8', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 9, 1, '', 'Area 9', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 10, 1, '', 'Area 10', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 11, 1, '', 'Area 11', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 12, 1, '', 'Area 12', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 13, 1, '', 'Area 13', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 14, 1, '', 'Area 14', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 15, 1, '', 'Area 15', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 16, 1, '', 'Area 16', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 17, 1, '', 'Area 17', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 18, 1, '', 'Area 18', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 19, 1, '', 'Area 19', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 20, 1, '', 'Area 20', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 21, 1, '', 'Area 21', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 22, 1, '', 'Area 22', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 23, 1, '', 'Area 23', '');
+INSERT INTO cfg_npc_castle_name VALUES (0, 0, 24, 1, '', 'Area 24', '');

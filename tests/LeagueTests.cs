@@ -222,19 +222,24 @@ public class LeagueTests
 
     // The commander's notice button in the country opens the league notice, titled with the league's name; an empty notice is
     // refused with the game's alert, a typed one is sent (modifyLeagueDesc) and the game tells it is changed. The leave button
-    // asks again and leaving is sent (leaveLeague): the game tells the league is left.
+    // asks again and leaving is sent (leaveLeague): the game tells the league is left, the country closes, and the state button
+    // then lists the leagues to join.
     [Fact]
     public void CommanderChangesTheLeagueNotice()
     {
         const string Notice = "DialogRoot/_D_ChangeNotice(Clone)";
-        var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
+        // The league's reply from its third ask on (after the leave) is the first server's: no league.
+        int port = StartTests.ServerWith("2/getLeagueInfo.3.json", "league_ts_info", "league_ts_info");
+        var output = StartTests.Run(port, [.. InALeague,
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/Main/Notice/Notice/Button",
             "wait 1", $"show {Notice}", $"type {Notice}/InputField ", $"tap {Notice}/Button/Btn_send", "wait 1", "show Alert",
             "tap Alert/AlertOK(Clone)/Main/Button/Button", $"type {Notice}/InputField Welcome to Orion", $"tap {Notice}/Button/Btn_send",
             "wait 0.3", "show HintWithBg(Clone)", $"tap {Country}/BtnLeave", "wait 1",
-            "tap DialogRoot/_D_Top_LeaveLeague(Clone)/content/BtnLeave", "wait 0.3", "show HintWithBg(Clone)", "quit"]);
+            "tap DialogRoot/_D_Top_LeaveLeague(Clone)/content/BtnLeave", "wait 0.3", "show HintWithBg(Clone)", "wait 2", "show DialogRoot",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", "show DialogRoot", "quit"]);
         Assert.Contains("Title: \"Orion公告\"", ChatMailTests.Shown(output, "_D_ChangeNotice(Clone)"));
         Assert.Contains("HintWithBg(Clone): \"已离开联盟\"", output);
+        Assert.Contains("\nDialogRoot\nDialogRoot\n  _D_JoinLeagueList(Clone)", output); // the country closed; the state button lists leagues to join
         Assert.Contains("Text: \"公告不能为空\"", ChatMailTests.Shown(output, "Alert"));
         Assert.Contains("HintWithBg(Clone): \"公告已成功修改\"", output);
         Assert.DoesNotContain("Exception", output);

@@ -27,15 +27,19 @@ public class StartTests
     }
 
     // A stand-in on a free port answering from a copy of the replies with one reply file's text replaced (another player's state),
-    // or more; a <call>.<K>.json that doesn't stand yet is made from <call>.json (the call's reply from its K-th time on).
+    // or more; a <call>.<K>.json that doesn't stand yet is made from the common <call>.json (the call's reply from its K-th time on).
     internal static int ServerWith(string reply, string from, string to, params (string file, string from, string to)[] more)
     {
         var replies = Directory.CreateTempSubdirectory("replies").FullName;
-        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "replies")))
-            File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+        var source = Path.Combine(AppContext.BaseDirectory, "replies");
+        foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(replies, Path.GetRelativePath(source, file))));
+            File.Copy(file, Path.Combine(replies, Path.GetRelativePath(source, file)));
+        }
         foreach (var (file, f, t) in more.Prepend((reply, from, to)))
-            File.WriteAllText(Path.Combine(replies, file), File.ReadAllText(Path.Combine(replies,
-                File.Exists(Path.Combine(replies, file)) ? file : file.Remove(file.IndexOf('.')) + ".json")).Replace(f, t));
+            File.WriteAllText(Path.Combine(replies, file), File.ReadAllText(File.Exists(Path.Combine(replies, file)) ? Path.Combine(replies, file)
+                : Path.Combine(replies, Path.GetFileName(file).Remove(Path.GetFileName(file).IndexOf('.')) + ".json")).Replace(f, t));
         int port = FreePort();
         new Thread(() => GameServer.Main(new[] { port.ToString(), replies })) { IsBackground = true }.Start();
         return port;

@@ -46,6 +46,32 @@ public class ShipTests
         Assert.Contains("show failed: no active object DialogRoot/_D_BoxReward(Clone)", output);
     }
 
+    // The dock's level exchange (from commander level 120): with no ship chosen the game asks for two; the first two ships
+    // chosen, the transfer costs 50 crystal (exchangeShipExpLv swaps their levels), the dialog closes, and reopened it has two
+    // transfers left, the next one dearer.
+    [Fact]
+    public void DockExchangesTwoShipsLevelsAtCommanderLevel120()
+    {
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":120,");
+        const string e = "DialogRoot/_D_ExchangeShipExp(Clone)/Main/", ships = e + "BottomPanel/Scroll View/Viewport/Content/_exchangeShipItem(Clone)";
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
+            "tap City/Scene/MainBuildings/Building_017/Building_017_0/Building_017_0_0", "wait 1",
+            "tap DialogRoot/_D_Dock(Clone)/CloseBtn/ButtonExchange", "tap " + e + "BottomPanel/Button/Btn", "show Alert/AlertOK(Clone)",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {ships}[0]/Button", $"tap {ships}[1]/Button", "show " + e + "TopPanel",
+            "tap " + e + "BottomPanel/Button/Btn", "show Alert/AlertYesNo(Clone)", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
+            "tap DialogRoot/_D_Dock(Clone)/CloseBtn/ButtonExchange", "show " + e + "BottomPanel", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"请选择两艘战舰进行交换\"", output);
+        Assert.Contains("_txtName: \"<Color=#00CCFFFF> Cruiser +1</Color>\"", output);
+        Assert.Contains("Text_exp: \"Lv.3\"", output);
+        Assert.Contains("Text: \"是否使用50氪晶进行等级转移？\"", output);
+        Assert.Contains("TextMoney: \"100\"", output);
+        Assert.Contains("TextCount: \"今日剩余次数：2\"", output);
+        Assert.Contains("_txtName: \"<Color=#00CCFFFF>Lv.5 Cruiser +1</Color>\"", output);
+        Assert.Contains("_txtName: \"<Color=#00CCFFFF>Lv.2 Frigate </Color>\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
     // The dock's training room (level 1: two rooms) starts empty; a ship chosen for it (changeDockTrainingShip) shows there.
     [Fact]
     public void DockTrainsAChosenShip()

@@ -829,3 +829,5 @@ INSERT INTO cfg_npc_castle_name VALUES (0, 0, 21, 1, '', 'Area 21', '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 22, 1, '', 'Area 22', '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 23, 1, '', 'Area 23', '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 24, 1, '', 'Area 24', '');
+-- ships: the commander's level 120 (the dock's level exchange opens from 120)
+INSERT INTO cfg_lv_role VALUES (120, 12000, 0, 0, '', '', 1, 24);

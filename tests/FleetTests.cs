@@ -94,6 +94,26 @@ public class FleetTests
     // The fleet frame's chip button opens the grade-up of the first chip (Alpha-Core +1); one click puts the other idle chips
     // in as material (their exp previewed: 150 of the 100 to +2), the quality-5 one among them asks first, and yes sends
     // upgradeShipTeamChip: the bar runs to the reply's exp (+2, 50 of 200).
+    // A chip chest in the bag (item 72000, its own server's bag) opens the chip box: its two chips; the second chosen and used
+    // (chooseChestItem) tells the chip got and the chest leaves the bag.
+    [Fact]
+    public void ChipChestFromTheBagGivesTheChosenChip()
+    {
+        int port = StartTests.ServerWith("getBagAllInfo.json", "{\"itemid\":70001,\"count\":5}", "{\"itemid\":72000,\"count\":1}");
+        const string Row = "DialogRoot/_D_Bag(Clone)/Tap_T1/Scroll_root/Viewport/ContentsAll/Content_0/List_01(Clone)",
+            Box = "DialogRoot/_D_Top_UseChipBox(Clone)/Main";
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", $"tap {Row}/Btn_use", "wait 1",
+            $"tap {Box}/Scroll View/Viewport/Content/_UseChipBoxItem(Clone)[1]/Prop/BtnSelect", $"show {Box}",
+            $"tap {Box}/ButtonUse", "wait 1", "show HintWithBg(Clone)", $"show {Row}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_name: \"Chip chest\"", output);
+        Assert.Contains("TextName: \"Alpha-Core\"\n            BtnSelect", output);
+        Assert.Contains("TextName: \"Beta-Core\"\n            BtnUnselect", output);
+        Assert.Contains("HintWithBg(Clone): \"已获得Beta-Core芯片\"", output);
+        Assert.DoesNotContain("Chip chest</Color>", output);
+    }
+
     [Fact]
     public void ChipIsGradedUpWithTheOtherChips()
     {

@@ -831,3 +831,6 @@ INSERT INTO cfg_npc_castle_name VALUES (0, 0, 23, 1, '', 'Area 23', '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 24, 1, '', 'Area 24', '');
 -- ships: the commander's level 120 (the dock's level exchange opens from 120)
 INSERT INTO cfg_lv_role VALUES (120, 12000, 0, 0, '', '', 1, 24);
+-- fleets: a box of two chips to choose from (item 72000, usage 5)
+INSERT INTO cfg_item VALUES (72000, 999, 1, 0, 5, '', 0, 4, 0, 0, 1, 'item_72000', '', '', 'Chip chest', 'Choose one chip.');
+INSERT INTO cfg_item_use VALUES (72000, '310|301,310|302');

@@ -134,24 +134,35 @@ public class SettingTests
     }
     // The save lock opens from the bag's lock button at level 60 (a level-60 player's replies): a password set with a different
     // repeat is refused, a matching one is set (setPassword) and the lock shows as set; changing it with an old password that
-    // the server does not take (an empty reply's check) is refused.
+    // the server does not take (an empty reply's check) is refused. With the lock set, resolving a gold-quality spare asks the
+    // password first: the server's refusal (unlock 0) is told and nothing is resolved, its acceptance (unlock 1) resolves it.
     [Fact]
     public void SaveLockSetsAPasswordAndRefusesAWrongOne()
     {
-        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":60,");
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":60,",
+            ("getAllShipEquipInfo.json", "\"e_id\":1,\"model\":1,", "\"e_id\":2,\"model\":4,"), ("unlock.2.json", "[1,0]", "[1,1]"));
         const string Lock = "DialogRoot/_D_Bag(Clone)/CloseBtn/Btn_Lock", Set = "DialogRoot/_D_SaveLockSetPassPort(Clone)/Main_01",
-            Change = "DialogRoot/_D_SaveLockChangePassPort(Clone)/Main_01";
+            Change = "DialogRoot/_D_SaveLockChangePassPort(Clone)/Main_01", Input = "DialogRoot/_D_SaveLockInputPassPort(Clone)/Main_01";
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1",
             $"tap {Lock}", "wait 1", "tap DialogRoot/_D_SaveLock(Clone)/Main_01/Btn_set", $"type {Set}/Main/Input_01/InputField 1234",
             $"type {Set}/Main/Input_02/InputField 1235", $"tap {Set}/Btn_ok", "wait 1", "show HintWithBg(Clone)", $"type {Set}/Main/Input_02/InputField 1234",
-            $"tap {Set}/Btn_ok", "wait 1", "show HintWithBg(Clone)", $"tap {Lock}", "wait 1", "show DialogRoot/_D_SaveLock(Clone)/Main_01",
+            $"tap {Set}/Btn_ok", "wait 1", "show HintWithBg(Clone)", "tap DialogRoot/_D_Bag(Clone)/Btn_Tap/Btn_02", "wait 1",
+            "tap DialogRoot/_D_Bag(Clone)/Tap_T1/Scroll_root/Viewport/ContentsAll/Content_2/List_01(Clone)/Prop", "wait 1",
+            "show DialogRoot/_D_ShipEquipResolve(Clone)/Main/Text_name", "tap DialogRoot/_D_ShipEquipResolve(Clone)/Main/Button/Btn", "wait 1",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"type {Input}/Main/Input_01/InputField 1111", $"tap {Input}/Btn_ok", "wait 1",
+            "show HintWithBg(Clone)", $"type {Input}/Main/Input_01/InputField 1234", $"tap {Input}/Btn_ok", "wait 1",
+            "show DialogRoot/_D_ShowRewards(Clone)/Main1/Text_title", "tap DialogRoot/_D_ShowRewards(Clone)/Main1/Btn", $"tap {Lock}", "wait 1", "show DialogRoot/_D_SaveLock(Clone)/Main_01",
             "tap DialogRoot/_D_SaveLock(Clone)/Main_01/Btn_change", $"type {Change}/Main/Input_01/InputField 9999", $"type {Change}/Main/Input_02/InputField 5678",
-            $"type {Change}/Main/Input_03/InputField 5678", $"tap {Change}/Btn_ok", "wait 1", "show HintWithBg(Clone)", "quit"]);
+            $"type {Change}/Main/Input_03/InputField 5678", $"tap {Change}/Btn_ok", "wait 1", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("密码不一致，请重新输入", output);
         Assert.Contains("财产安全锁设置成功", output);
         Assert.Contains("Main_01\n  Btn_change\n  Main\n    Text\n      Text_setted", output);
         Assert.Contains("HintWithBg(Clone): \"旧密码不正确，请重新输入\"", output);
+        Assert.Contains("Text_name: \"Missile IV\"", output);
+        var unlock = output.IndexOf("HintWithBg(Clone): \"密码输入错误\"");
+        Assert.True(unlock > 0 && output.IndexOf("Text_title: \"拆解完成\"") > unlock, output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
     // The commander's portrait button lists the six default heads and the player's captains; a chosen head is sent

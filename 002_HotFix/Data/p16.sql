@@ -831,3 +831,7 @@ INSERT INTO cfg_npc_castle_name VALUES (0, 0, 23, 1, '', 'Area 23', '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 24, 1, '', 'Area 24', '');
 -- ships: the commander's level 120 (the dock's level exchange opens from 120)
 INSERT INTO cfg_lv_role VALUES (120, 12000, 0, 0, '', '', 1, 24);
+-- settings: a gold-quality missile (the save lock asks its password before it is resolved)
+INSERT INTO cfg_equip VALUES (204, 2, 'Missile IV', 'A gold missile', 4, 0, 0, 80, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (204, 4, 2, 1, 1, 240, '17001|8', 800, '17001|4|4', '');
+INSERT INTO cfg_lv_role VALUES (60, 6000, 0, 0, '', '', 1, 24);

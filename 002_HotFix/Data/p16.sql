@@ -834,3 +834,7 @@ INSERT INTO cfg_lv_role VALUES (120, 12000, 0, 0, '', '', 1, 24);
 -- fleets: a box of two chips to choose from (item 72000, usage 5)
 INSERT INTO cfg_item VALUES (72000, 999, 1, 0, 5, '', 0, 4, 0, 0, 1, 'item_72000', '', '', 'Chip chest', 'Choose one chip.');
 INSERT INTO cfg_item_use VALUES (72000, '310|301,310|302');
+-- settings: a gold-quality missile (the save lock asks its password before it is resolved)
+INSERT INTO cfg_equip VALUES (204, 2, 'Missile IV', 'A gold missile', 4, 0, 0, 80, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (204, 4, 2, 1, 1, 240, '17001|8', 800, '17001|4|4', '');
+INSERT INTO cfg_lv_role VALUES (60, 6000, 0, 0, '', '', 1, 24);

@@ -190,13 +190,15 @@ public class CaptainTests
 
     // The armoury's bag tab lists the owned piece (getAllCdrEquipInfo); its detail's put-on button opens _D_CaptEquipPutOn with
     // the two bars that the commander's level opens; the first bar's button sends putOnCdrEquip, the piece is tagged as worn
-    // in bar 1, and tapping it now opens _D_Top_SwitchCaptWear with the piece as the one worn. Its upgrade button opens
+    // in bar 1, and tapping it now opens _D_Top_SwitchCaptWear with the piece as the one worn; its "卸下" sends takeOffCdrEquip
+    // (the piece is free, its button puts it on again: putOnCdrEquip). Its upgrade button opens
     // _D_CaptEquipReform at the next quality (the material and the worn piece itself as its cost); produce asks to send the worn
     // piece, and yes sends buildCommanderEquip: the piece leaves the bag.
     [Fact]
     public void ArmouryPutsAnOwnedPieceOnAndUpgradesIt()
     {
-        const string Factory = "DialogRoot/_D_CaptEquipFactory(Clone)", Bars = "DialogRoot/_D_CaptEquipPutOn(Clone)/Main/Main/Viewport/Content";
+        const string Factory = "DialogRoot/_D_CaptEquipFactory(Clone)", Bars = "DialogRoot/_D_CaptEquipPutOn(Clone)/Main/Main/Viewport/Content",
+            Worn = "DialogRoot/_D_Top_SwitchCaptWear(Clone)/Main_new/List/equipDetail";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap City/Scene/MainBuildings/Building_013/Building_013_0/Building_013_0_0",
             "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1",
@@ -204,8 +206,8 @@ public class CaptainTests
             "tap DialogRoot/_D_CaptEquipDetail(Clone)/Main/Button/Btn_replace", "wait 1", $"show {Bars}",
             $"tap {Bars}/_CaptEquipReplaceListItem2(Clone)/Btn_equip", "wait 1", $"show {Factory}/Tab_02",
             $"tap {Factory}/Tab_02/Scroll/Viewport/Content/_CaptEquipHoldItem(Clone)/Prop", "wait 1",
-            "show DialogRoot/_D_Top_SwitchCaptWear(Clone)/Main_new/List/equipDetail",
-            "tap DialogRoot/_D_Top_SwitchCaptWear(Clone)/Main_new/List/equipDetail/Layout/Btn_lvUp", "wait 1",
+            $"show {Worn}", $"tap {Worn}/Layout/Btn_replace", "wait 1", $"show {Worn}", $"tap {Worn}/Layout/Btn_replace", "wait 1",
+            $"tap {Worn}/Layout/Btn_lvUp", "wait 1",
             "tap DialogRoot/_D_CaptEquipReform(Clone)/Main/NormalView/Btn_produce", "wait 1", "show Alert",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {Factory}/Tab_02", "quit"]);
         Assert.DoesNotContain("Exception", output);
@@ -215,6 +217,13 @@ public class CaptainTests
         Assert.True(worn > 0, output);
         Assert.Contains("tag\n              Text: \"1\"\n            Text_lv: \"Lv.1\"\n            Text_name: \"总督靴\"", output.Substring(worn));
         Assert.Contains("Text_state: \"当前装备\"", output.Substring(worn));
+        Assert.Contains("Btn_replace\n      Text: \"卸下\"", output.Substring(worn));
+        int off = output.IndexOf("\nequipDetail\n", output.IndexOf("\nequipDetail\n") + 1);
+        Assert.True(off > 0, output);
+        string offView = output.Substring(off, output.IndexOf("\nAlert\n") - off);
+        Assert.Contains("Text_name: \"总督靴\"", offView);
+        Assert.DoesNotContain("卸下", offView);
+        Assert.DoesNotContain("当前装备", offView);
         Assert.Contains("Text: \"确定将<color=#CCCCCCFF>总督靴</color>送往军备实验室进行升级么？\"", output);
         Assert.DoesNotContain("Prop", output.Substring(output.LastIndexOf("\nTab_02\n")));
     }

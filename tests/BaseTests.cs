@@ -159,7 +159,7 @@ public class BaseTests
 
     // The star sea wonders: the remains shop (level 1, 50/100) and the directed draw's progress; the shop offers a free
     // box and one for 10 expansion parts; the free one is taken (buyRemainShopItem: its reward shows, 60/100, one offer
-    // left); the paid one without the parts is not bought.
+    // left); the paid one without the parts is not bought; closed, the draw (open 0) lists its relic to level up, not held.
     [Fact]
     public void StarSeaWondersRemainsShopGivesItsFreeOffer()
     {
@@ -167,7 +167,7 @@ public class BaseTests
         const string buy = $"tap {shop}/Scroll View/Viewport/Content/SellItem(Clone)/Button";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(51, 1), $"show {pool}",
             $"tap {pool}/_RemainShopItem/Button", "wait 1", $"show {shop}", buy, "wait 1", "show MessageRoot/HintReward2(Clone)/Grid",
-            buy, "wait 1", $"show {shop}", "quit"]);
+            buy, "wait 1", $"show {shop}", "tap DialogRoot/_D_RemainsShop(Clone)/__BtnClose", $"tap {pool}/_RemainProgressItem", "wait 1", "show DialogRoot/_D_RemainsDraw(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text: \"遗迹商店\"\n    Text_tip: \"当前探索等级 Lv.1\"", output);
         Assert.Contains("Text: \"定向探索\"\n    Slider\n      Text_pro: \"30.00%\"", output);
@@ -178,6 +178,25 @@ public class BaseTests
         Assert.Contains("Text_exp: \"60/100\"", after);
         Assert.Equal(2, after.Split("SellItem(Clone)").Length); // one offer left
         Assert.Contains("Text_name: \"合金箱\"\n          Text\n            Text_cost: \"10\"", after);
+        // the draw closed (open 0): its relics to level up, 30001 not held
+        Assert.Contains("Text_name: \"突击遗迹\"\n            Text_note: \"未获得\"", output.Substring(output.LastIndexOf("_D_RemainsDraw(Clone)")));
+    }
+
+    // The remains draw while open (open 1, one free draw): its pool lists the relic 30001 (display 101's type 1), the free
+    // draw sends extractRemain and shows the relic got, marked new.
+    [Fact]
+    public void RemainsDrawGivesItsFreeRelic()
+    {
+        const string draw = "DialogRoot/_D_RemainsDraw(Clone)";
+        int port = StartTests.ServerWith("getRemainShopInfo.json", "\"end_ts\":0,\"free_count\":0,", "\"end_ts\":1700086400,\"free_count\":1,\"open\":1,");
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", .. Enter(51, 1),
+            "tap DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainDrawItem", "wait 1", $"show {draw}",
+            $"tap {draw}/Tab_1/Btns/Btn_free/Btn_free", "wait 1", "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("AlertError", output);
+        Assert.Contains("Text: \"定向探索\"\n  Tab_1\n    Btns\n      Btn_free", output);
+        Assert.Contains("CardPreview(Clone)\n            Img_icon\n            Img_qua\n            Text_name: \"突击遗迹\"", output);
+        Assert.Contains("Rewards\n      RemainItem(Clone)\n        Img_icon\n        Img_qua\n        Tag\n        Text_name: \"突击遗迹\"", output);
     }
 
     // The barracks' bought queue, from the robot factory's extend row: 100 krypton for one more queue and +50 capacity

@@ -831,3 +831,9 @@ INSERT INTO cfg_npc_castle_name VALUES (0, 0, 23, 1, '', 'Area 23', '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 24, 1, '', 'Area 24', '');
 -- ships: the commander's level 120 (the dock's level exchange opens from 120)
 INSERT INTO cfg_lv_role VALUES (120, 12000, 0, 0, '', '', 1, 24);
+-- base: the remains draw's pool relic (display 101 lists type 1 = mtid 30001)
+INSERT INTO cfg_remain VALUES (1, 3, 50, 1, 1);
+INSERT INTO cfg_remain_tactic VALUES (30001, 1, 1, '突击遗迹', '1', '1|0', '攻击提升5%', '', 0, 0, 100, 'remain_1', '', '');
+INSERT INTO cfg_func_attr VALUES ('remain_extract_gold', '100');
+INSERT INTO cfg_func_attr VALUES ('remain_extract_gold_ten', '900');
+INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '', '', '遗迹', '');

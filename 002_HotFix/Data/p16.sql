@@ -838,3 +838,9 @@ INSERT INTO cfg_item_use VALUES (72000, '310|301,310|302');
 INSERT INTO cfg_equip VALUES (204, 2, 'Missile IV', 'A gold missile', 4, 0, 0, 80, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
 INSERT INTO cfg_manufactory VALUES (204, 4, 2, 1, 1, 240, '17001|8', 800, '17001|4|4', '');
 INSERT INTO cfg_lv_role VALUES (60, 6000, 0, 0, '', '', 1, 24);
+-- base: the remains draw's pool relic (display 101 lists type 1 = mtid 30001)
+INSERT INTO cfg_remain VALUES (1, 3, 50, 1, 1);
+INSERT INTO cfg_remain_tactic VALUES (30001, 1, 1, '突击遗迹', '1', '1|0', '攻击提升5%', '', 0, 0, 100, 'remain_1', '', '');
+INSERT INTO cfg_func_attr VALUES ('remain_extract_gold', '100');
+INSERT INTO cfg_func_attr VALUES ('remain_extract_gold_ten', '900');
+INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '', '', '遗迹', '');

@@ -33,10 +33,10 @@ public enum BaseType
     Planet,
     Res1,
     Res3,
-    Union = MainBase, // the main base: its tech center stands at 6, the dead star's at 3006 (6 + base * 1000)
     Wormhole,
     statedef,
     Red,
+    Union = MainBase, // the main base: its tech center stands at 6, the dead star's at 3006 (6 + base * 1000)
     Normal = MainBase, //普通基地: the main base
     Main = MainBase, // the main base: its buildings' places are below 1000 and its commander center is not the moons' 3010
 }

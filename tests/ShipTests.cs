@@ -77,8 +77,8 @@ public class ShipTests
     public void DockTrainsAChosenShip()
     {
         const string rooms = "DialogRoot/_D_Dock(Clone)/Tab_01/Scroll View/Viewport/Content/_ShipTrainItem(Clone)";
-        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", .. Enter(17), $"show {rooms}",
-            $"tap {rooms}/ButtonAdd", "wait 1",
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap City/Scene/MainBuildings/Building_017/Building_017_0/Building_017_0_0", "wait 1", $"show {rooms}", $"tap {rooms}/ButtonAdd", "wait 1",
             "tap DialogRoot/_D_Top_ChangeBattleFleet(Clone)/Main/Scroll View/Viewport/Content/Ships/Main/Busy/Scroll View/Viewport/Content/_FleetSelectItem(Clone)/Busy/Btn_01",
             "wait 1", $"show {rooms}", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);

@@ -257,4 +257,43 @@ public class CaptainTests
         Assert.Contains("Text_progress: \"10/100\"", after);
         Assert.Contains("Text: \"充能\"", after);
     }
+
+    // In the decode period (getFemaleCaptainInfo: period 2, the three captains to choose from) the hall offers Reed, owned;
+    // choosing him (the game's question, selectDecodeObject) opens period 3 with the decode's three captains, the ticket
+    // (none) and the price of a decode; the decode asks for its 100 crystals, and decodeCaptain's five rewards show in
+    // _D_FemaleCaptReward with Reed's medals (2 of the 20 to his next quality) and his odds; decoding again there costs 100 more.
+    [Fact]
+    public void FemaleCaptainsAreDecoded()
+    {
+        const string Hall = "DialogRoot/_D_FemaleCaptGet(Clone)/Main_02", Reward = "DialogRoot/_D_FemaleCaptReward(Clone)";
+        int port = StartTests.ServerWith("getFemaleCaptainInfo.json", "\"female_captain_list\":\"\",\"decode_captain_list\":[]",
+            "\"period\":2,\"open\":1,\"female_captain_list\":\"1001,1003,1004\",\"decode_captain_list\":[1001,1003,1004]");
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap City/Scene/MainBuildings/Building_045/Building_045_0/Building_045_0_0",
+            "tap DialogRoot/_D_CaptainHome(Clone)/BtnToNvCaptain", "wait 1", $"show {Hall}", $"tap {Hall}/Btn_decode", "wait 1",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {Hall}", $"tap {Hall}/Btn_draw", "wait 1", "show AlertRoot",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 3", $"show {Reward}", $"tap {Reward}/Tips/Btns/Btn_draw", "wait 1",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 3", $"show {Reward}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        int first = output.IndexOf("\nMain_02\n"), last = output.LastIndexOf("\nMain_02\n");
+        Assert.True(first > 0 && last > first, output);
+        Assert.Contains("Text_captName: \"Reed[已获得]\"", output[first..last]);
+        Assert.Contains("Btn_decode", output[first..last]);
+        var chosen = ChatMailTests.Shown(output, "Main_02");
+        Assert.Contains("Text_notice: \"<Color=#00ccffff>[航行日志]</Color>-解码过程有几率获得Reed舰长勋章\"", chosen);
+        Assert.Contains("Text: \"Orion\"", chosen);
+        Assert.Contains("Text_name: \"解码券\"\n      Text_num: \"x0\"", chosen);
+        Assert.Contains("Text_costNum: \"100\"", chosen);
+        Assert.Contains("解码舰长需要100氪晶，是否继续", output);
+        int got = output.IndexOf("\n_D_FemaleCaptReward(Clone)\n");
+        Assert.True(got > 0, output);
+        var reward = output[got..output.LastIndexOf("\n_D_FemaleCaptReward(Clone)\n")];
+        Assert.Contains("Text_count: \"x2\"\n        Text_name: \"Reed勋章\"", reward);
+        Assert.Contains("Text_name: \"合金箱\"", reward);
+        Assert.Contains("Text: \"<Color=#00ff33ff>2</Color>/20\"", reward);
+        Assert.Contains("几率为<Color=#00FF33FF>30%</Color>", reward);
+        Assert.Contains("Text_num: \"x400\"", reward);
+        var again = ChatMailTests.Shown(output, "_D_FemaleCaptReward(Clone)");
+        Assert.Contains("Text: \"<Color=#00ff33ff>4</Color>/20\"", again);
+        Assert.Contains("Text_num: \"x300\"", again);
+    }
 }

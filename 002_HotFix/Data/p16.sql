@@ -259,7 +259,7 @@ INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
 INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
 INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);
 INSERT INTO cfg_func_attr VALUES ('female_captain_free_charge_num', '0');
-INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '0');
+INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '100');
 INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
@@ -844,3 +844,6 @@ INSERT INTO cfg_remain_tactic VALUES (30001, 1, 1, '突击遗迹', '1', '1|0', '
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold', '100');
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold_ten', '900');
 INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '', '', '遗迹', '');
+-- captains: the female captains' decode ticket
+INSERT INTO cfg_item VALUES (60002, 0, 1, 62, 0, '', 0, 4, 0, 0, 0, 'item_60002', '', '', '解码券', '在智脑中心解码女舰长');
+INSERT INTO cfg_item VALUES (50011, 999, 1, 1, 0, '', 0, 3, 0, 0, 0, 'item_50011', '', '', 'Reed勋章', '招募或提升舰长Reed');

@@ -258,21 +258,28 @@ public class CaptainTests
         Assert.Contains("Text: \"充能\"", after);
     }
 
-    // In the decode period (getFemaleCaptainInfo: period 2, the three captains to choose from) the hall offers Reed, owned;
-    // choosing him (the game's question, selectDecodeObject) opens period 3 with the decode's three captains, the ticket
-    // (none) and the price of a decode; the decode asks for its 100 crystals, and decodeCaptain's five rewards show in
-    // _D_FemaleCaptReward with Reed's medals (2 of the 20 to his next quality) and his odds; decoding again there costs 100 more.
+    // A free charge that fills the bar (chargeCaptain: period 2, 100/100, two rewards to claim) claims the rewards
+    // (getChargeReward) and asks the hall again: the decode period (the second getFemaleCaptainInfo: the three captains to
+    // choose from) offers Reed, owned; choosing him (the game's question, selectDecodeObject) opens period 3 with the decode's
+    // three captains, the ticket (none) and the price of a decode; the decode asks for its 100 crystals, and decodeCaptain's
+    // five rewards show in _D_FemaleCaptReward with Reed's medals (2 of the 20 to his next quality) and his odds; decoding
+    // again there costs 100 more and brings 2 more medals.
     [Fact]
     public void FemaleCaptainsAreDecoded()
     {
         const string Hall = "DialogRoot/_D_FemaleCaptGet(Clone)/Main_02", Reward = "DialogRoot/_D_FemaleCaptReward(Clone)";
-        int port = StartTests.ServerWith("getFemaleCaptainInfo.json", "\"female_captain_list\":\"\",\"decode_captain_list\":[]",
-            "\"period\":2,\"open\":1,\"female_captain_list\":\"1001,1003,1004\",\"decode_captain_list\":[1001,1003,1004]");
+        int port = StartTests.ServerWith("getFemaleCaptainInfo.2.json", "\"female_captain_list\":\"\",\"decode_captain_list\":[]",
+            "\"period\":2,\"open\":1,\"female_captain_list\":\"1001,1003,1004\",\"decode_captain_list\":[1001,1003,1004]",
+            ("getFemaleCaptainInfo.json", "\"charge_captain_list\":{}", "\"period\":1,\"open\":1,\"free_draw_count\":1,\"charge_captain_list\":{\"1\":1001,\"2\":1003,\"3\":1004}"),
+            ("chargeCaptain.json", "\"period\":1,\"open\":1,\"free_draw_count\":0,\"progress\":10,\"can_get_rewards\":\"\"",
+                "\"period\":2,\"open\":1,\"free_draw_count\":0,\"progress\":100,\"can_get_rewards\":\"20001|1,70001|1\""));
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap City/Scene/MainBuildings/Building_045/Building_045_0/Building_045_0_0",
-            "tap DialogRoot/_D_CaptainHome(Clone)/BtnToNvCaptain", "wait 1", $"show {Hall}", $"tap {Hall}/Btn_decode", "wait 1",
+            "tap DialogRoot/_D_CaptainHome(Clone)/BtnToNvCaptain", "wait 1", "tap DialogRoot/_D_FemaleCaptGet(Clone)/Main_01/Canvas/Btn_charge", "wait 1",
+            "show MessageRoot/HintReward2(Clone)", "wait 5", $"show {Hall}", $"tap {Hall}/Btn_decode", "wait 1",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {Hall}", $"tap {Hall}/Btn_draw", "wait 1", "show AlertRoot",
-            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 3", $"show {Reward}", $"tap {Reward}/Tips/Btns/Btn_draw", "wait 1",
-            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 3", $"show {Reward}", "quit"]);
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 2", $"show {Reward}", $"tap {Reward}/Tips/Btns/Btn_draw", "wait 1",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 2", $"show {Reward}", "quit"]);
+        Assert.Contains("RewardItem(Clone)\n          Icon\n          Text: \"x1\"", ChatMailTests.Shown(output, "HintReward2(Clone)"));
         Assert.DoesNotContain("Exception", output);
         int first = output.IndexOf("\nMain_02\n"), last = output.LastIndexOf("\nMain_02\n");
         Assert.True(first > 0 && last > first, output);

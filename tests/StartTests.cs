@@ -290,4 +290,20 @@ public class StartTests
         Assert.DoesNotContain("_D_Notice", ChatMailTests.Shown(second, "DialogRoot"));
         Assert.Contains("Content: \"Stand-in notice: the servers are open.\"", second);
     }
+    // The platform is picked at compile time: without UNITY_ANDROID/UNITY_IOS the local one. It hands the log events the login
+    // sends (_D_SelectServer's setServer, the loading's _tdFinishLoading), the AF events and the bundle copy to an Android
+    // platform, whose Java calls the device stand-in records.
+    [Fact]
+    public void LocalPlatformHandsItsEventsToTheAndroidCalls()
+    {
+        var platform = PlatformSdk.GetInstance();
+        Assert.Equal(PlatformType.Local, PlatformSdk.PlatformType);
+        Assert.IsType<PlatformLocal>(platform);
+        int before = UnityEngine.AndroidJavaObject.Calls.Count;
+        platform.PlatformLogEvent("setServer", "10001|1");
+        platform.AFLogEvent("af_mall_opened", "");
+        platform.CopyAssetBundleZip("ab.zip");
+        Assert.Equal(new[] { "com.frame.FrameManager.doLogEvent", "com.frame.FrameManager.doAfSdkLog", "com.frame.FrameManager.copyAssetBundleZip" },
+            UnityEngine.AndroidJavaObject.Calls.Skip(before));
+    }
 }

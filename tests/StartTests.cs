@@ -253,18 +253,21 @@ public class StartTests
         Assert.Contains("AlertSelect(Clone)\n  Title: \"null\"\n  Text: \"SwitchAccount?\"", output);
         Assert.Contains("\nUser\n  TextName: \"Commander\"", output.Substring(output.IndexOf("SwitchAccount?")));
     }
-    // The debug panel (five taps on the version): a wrong password is refused; the repair button resets the version and offers
-    // only to quit; the test list button with the password switches to the local platform (made anew) and its server list.
+    // The debug panel (five taps on the version): a wrong password is refused, and so is the live list (a local build needs the
+    // second password); the repair button resets the version and offers only to quit; the test list button with the password
+    // switches to the local platform (made anew) and its server list.
     [Fact]
     public void DebugPanelRefusesAWrongPasswordAndSwitchesToTheTestList()
     {
         const string Panel = "pfb_SwitchServerList(Clone)";
         var output = Run(ServerPort, ["wait 6", .. Enumerable.Repeat("tap pfb_Login(Clone)/Canvas/TextVersion", 5), "wait 1",
             $"type {Panel}/InputField wrong", $"tap {Panel}/ButtonTest", "wait 1", "show HintWithBg(Clone)",
+            $"tap {Panel}/ButtonNomal", "wait 1", "show HintWithBg(Clone)",
             $"type {Panel}/InputField DEBUG_PASSWORD_PLACEHOLDER", $"tap {Panel}/ButtonFix", "wait 1", "show Alert", $"tap {Panel}/ButtonTest", "wait 2",
             "show HintWithBg(Clone)", $"show {Panel}", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("HintWithBg(Clone): \"密码错误！\"", output);
+        Assert.Contains("HintWithBg(Clone): \"内部测试包不允许切换到线上服!\"", output);
         Assert.Contains("Text: \"游戏资源异常,请重新启动游戏,尝试自动修复!\"\n      Button\n        Button\n          Text_Button: \"退出\"", output);
         var switched = output.Substring(output.LastIndexOf("\nAlert\n"));
         Assert.Contains("PlatformLocal Constructor.", switched);

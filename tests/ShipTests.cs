@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
@@ -218,6 +219,37 @@ public class ShipTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // Gilding (cfg_icon_open 49 from map step 50) offers itself on a fitted piece of quality 5 (Missile V): the random gilding
+    // (yes to the prompt; platingEquipRandom) plates it at once, a second roll (the reply's second answer) waits for a choice
+    // that the confirm keeps (confirmPlatingEquipRandomResult); the precise one plates it with the chosen material
+    // (platingEquipPrecision); with the crystals spent (25, 10 a roll, 5 the precise) the random gilding sends nothing.
+    [Fact]
+    public void QualityFiveEquipmentIsGildedRandomlyAndPrecisely()
+    {
+        const string g = "DialogRoot/_D_ShipEquipUpgrade(Clone)/ShipEquipUpgrade/Main3", yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
+        int port = StartTests.ServerWith("getMapStep2.json", "[1,0]", "[1,50]", ("getAllShipEquipInfo.json", "}]]",
+            "},{\"e_id\":2,\"model\":5,\"ue_id\":5,\"uship_id\":10100201,\"uship_slot\":2}]]"),
+            ("getBagAllInfo.json", "{\"itemid\":70039,\"count\":30}", "{\"itemid\":400000,\"count\":25},{\"itemid\":400101,\"count\":1}"));
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", .. Enter(8),
+            "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
+            "tap DialogRoot/_D_Airship(Clone)/_D_Airship02/Equip1/Equip01/03/Image", "wait 1",
+            "tap DialogRoot/_D_QuickShipEquip(Clone)/Mid1/IconInf/Btns/ButtonGilding", "wait 1", $"show {g}/01/Inf", $"tap {g}/01/Inf/ButtonRandom", yes,
+            "wait 1", $"show {g}/01/Inf", $"tap {g}/01/Inf/ButtonRandom", yes, "wait 1", "show DialogRoot/_D_Top_RandomGilding(Clone)/Main/Main",
+            "tap DialogRoot/_D_Top_RandomGilding(Clone)/Main/Main/Button/ButtonConfirm", "wait 1", $"show {g}/01/Inf", $"tap {g}/Menu/TabBtn2",
+            $"tap {g}/02/Inf/Button/02_Free", "wait 1",
+            "tap DialogRoot/_D_Top_SelectGildingMat(Clone)/Main/Main/Scroll View/Viewport/Content/_SelectGildingItem(Clone)/ButtonUp", "wait 1",
+            $"show {g}/02/Inf/Button", $"tap {g}/02/Inf/Button/ButtonAccurate", "wait 1", $"show {g}/02/Inf", $"tap {g}/Menu/TabBtn1",
+            $"tap {g}/01/Inf/ButtonRandom", "wait 1", "show AlertRoot", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("ButtonRandom\n    TextCost: \"<color=#00ff00>25</color>/10\"\n  Title\n    TextGildingName: \"未镀层\"", output);
+        Assert.Contains("TextGildingName: \"烈焰镀层\"\n  Text\n    TextSuitEffect: \"<color=#999999>[同镀层2件]激光防御 +50</color>\n\"\n  Lemma1\n    Text: \"激光防御 +20\"", output);
+        Assert.Contains("TextGildingName: \"烈焰镀层\"", output.Substring(output.IndexOf("\nMain\n  Button\n")));
+        Assert.Contains("TextCost: \"<color=#ff0000>5</color>/10\"\n  Title\n    TextGildingName: \"寒冰镀层\"", output);
+        Assert.Contains("02\n    ImageIcon\n    ImageQua\n    Text: \"<Color=#00ff00>1</Color>/1\"", output); // the chosen material
+        Assert.Contains("02_Free\n  Title\n    TextGildingName: \"烈焰镀层\"", output);
+        Assert.Contains("AlertRoot\nshow failed: no active object AlertError(Clone)", output);
+    }
+
     // The build pools' rules: odd ids are the low pools (5 free builds a day, blueprint 30006), even ids the paid ones (1 a
     // day, blueprint 30007); a pool's next level is 10 up in the main base, 1 down on the moons.
     [Fact]
@@ -232,5 +264,26 @@ public class ShipTests
         Assert.Equal(12, pools.NextLv(2));
         Assert.Equal(BaseType.Moon1, pools.GetBaseTypeById(100));
         Assert.Equal(99, pools.NextLv(100));
+    }
+
+    // Gilding's rules: the random gilding costs the roll row's first item; a suit's bonus counts from its first tier's pieces
+    // (none below it, the highest tier reached above); a plating's shown quality is 3 up (capped at 6), so from its quality 2
+    // breaking it down asks the save lock.
+    [Fact]
+    public void GildingRules()
+    {
+        var gilding = new DataGilding();
+        gilding.Init(new Dictionary<int, cfg_item_plating> { [400101] = new cfg_item_plating { id = 400101, suit_id = 1, qua = 2 } },
+            new Dictionary<int, cfg_item_plating_attr_entry>(),
+            [new cfg_item_plating_suit { id = 1, min_suit_num = 2 }, new cfg_item_plating_suit { id = 1, min_suit_num = 4 }],
+            [new cfg_item_plating_roll { id = 1, cost_item = "400000|10" }]);
+        Assert.Equal(400000, gilding.RandomGildingCost.id);
+        Assert.Equal(10, gilding.RandomGildingCost.count);
+        Assert.Null(gilding.GetSuitData(1, 1));
+        Assert.Equal(2, gilding.GetSuitData(1, 3).min_suit_num);
+        Assert.Equal(4, gilding.GetSuitData(1, 6).min_suit_num);
+        Assert.Equal(5, gilding.GetMatData(400101).quaInShow);
+        Assert.Equal(4, new cfg_item_plating { qua = 1 }.quaInShow);
+        Assert.Equal(6, new cfg_item_plating { qua = 5 }.quaInShow);
     }
 }

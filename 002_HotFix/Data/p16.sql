@@ -844,3 +844,15 @@ INSERT INTO cfg_remain_tactic VALUES (30001, 1, 1, '突击遗迹', '1', '1|0', '
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold', '100');
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold_ten', '900');
 INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '', '', '遗迹', '');
+-- ships: gilding: a quality-5 missile (Missile V), the random gilding's crystal (item 400000, 10 a roll) and two platings of one suit (the first also an item, for the precise gilding)
+INSERT INTO cfg_equip VALUES (205, 2, 'Missile V', 'A red missile', 5, 0, 0, 160, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (205, 5, 2, 1, 1, 300, '17001|16', 1600, '17001|8|8', '');
+INSERT INTO cfg_item VALUES (400000, 999, 1, 0, 0, '', 0, 4, 0, 0, 1, 'item_400000', '', '', '镀层水晶', '用于随机镀层');
+INSERT INTO cfg_item VALUES (400101, 999, 1, 0, 0, '', 0, 4, 0, 0, 1, 'item_400101', '', '', '烈焰镀层', '镀层材料');
+INSERT INTO cfg_item_plating_roll VALUES (1, '400101,400102', '400000|10');
+INSERT INTO cfg_item_plating VALUES (400101, '烈焰镀层', 1, '1,2', '1,2,3', '400000|5', '400000|5', 2);
+INSERT INTO cfg_item_plating VALUES (400102, '寒冰镀层', 1, '2,3', '1,2,3', '400000|5', '400000|5', 2);
+INSERT INTO cfg_item_plating_attr_entry VALUES (1, '激光', '1,2,3', 1, '6|20', '', '');
+INSERT INTO cfg_item_plating_attr_entry VALUES (2, '制空', '1,2,3', 1, '7|20', '', '');
+INSERT INTO cfg_item_plating_attr_entry VALUES (3, '载量', '1,2,3', 1, '8|30', '', '');
+INSERT INTO cfg_item_plating_suit VALUES (1, '星焰', 2, '6|50', '', '激光防御 +50');

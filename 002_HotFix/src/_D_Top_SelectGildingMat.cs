@@ -38,10 +38,9 @@ public class _D_Top_SelectGildingMat : Dialog
         _objFreePage = transform.Find<GameObject>("Main/Main/FreePage");
         _objNonSelect = transform.Find<GameObject>("Main/Main/Banner/UnEquip");
         
-        // The banner row is not built by the list view, so it is made by hand and bound to an
-        // existing object before OnCreate.
-        _selectGilding = new();
-        _selectGilding.gameObject = transform.Find("Main/Main/Banner/Equip").gameObject;
+        // The banner row is not built by the list view, so its behaviour is added to an existing
+        // object before OnCreate.
+        _selectGilding = transform.Find("Main/Main/Banner/Equip").gameObject.AddBehaviour<_SelectGildingItem>();
         _selectGilding.OnCreate();
     }
 

@@ -114,7 +114,7 @@ static class Player
     }
 
     static readonly (string, int[])[] CitySlots = {
-        ("Scene/MainBuildings", new[] { 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 20, 21, 26, 28, 30, 45, 50, 51 }),
+        ("Scene/MainBuildings", new[] { 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 20, 21, 26, 28, 30, 45, 46, 50, 51 }),
         ("Scene/MetalFields", new[] { 101, 102 }), ("Scene/CrystalFields", new[] { 201 }), ("Scene/EnergyFields", new[] { 301 }) };
 
     static Transform[] Roots() => Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.parent == null);

@@ -97,6 +97,29 @@ public class ItemTests
         Assert.Contains("BtnBussinessTeam\n      PFB_idle\n      TextState: \"空闲中\"", output);
     }
 
+    // The intelligence ship (building 46) opens from its menu; its limited-time shop task (type 4) opens the shop's page: a 合金箱 at
+    // 30% off (70 of 100 gold, 3 left) and a 资源宝箱 for 600; buying the first asks, sends buyEmergencyShopItem and 2 are left; the
+    // second costs more than the gold left (500 - 70): the game's tip.
+    [Fact]
+    public void IntelligenceShip_LimitedTimeShopBuysOneWithGoldAndTipsWhenGoldIsShort()
+    {
+        const string ship = "DialogRoot/_D_BaseIntelligenceShip(Clone)", shop = ship + "/Main_04/Mid/Content/Scroll View/Viewport/Content";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_046/Building_046_0/Building_046_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)", "wait 1", $"show {ship}/Main_04", $"tap {shop}/TimeSpaceStoresItem(Clone)",
+            "wait 1", "show AlertRoot", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 2", $"show {shop}",
+            $"tap {shop}/TimeSpaceStoresItem(Clone)[1]", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_Title: \"合金箱\"\n              Text: \"限购次数:3\"\n              Price2\n                TextKr\n                  Text: \"100\"\n                  now: \"70\"", output);
+        Assert.Contains("Text_Title: \"资源宝箱\"", output);
+        Assert.Contains("Text: \"星域行商(剩余时间:01:00:00)\"", output);
+        Assert.Contains("Text: \"确定花费70氪晶购买？\"", output);
+        Assert.Contains("Text: \"限购次数:2\"", output);
+        Assert.Contains("指挥官，您的氪晶不足!", output);
+        Assert.Contains("__BtnRecharge: \"430\"", output);
+    }
+
     // The stages' loot shop (the first stage won, its loot not taken; 15 components held, a copy of the replies): it lists the
     // stage's loot at its component price; exchanging asks, sends getRebelEquip, the taken loot leaves the list and 10 components
     // leave the stages' count.

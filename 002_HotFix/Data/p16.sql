@@ -844,3 +844,10 @@ INSERT INTO cfg_remain_tactic VALUES (30001, 1, 1, '突击遗迹', '1', '1|0', '
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold', '100');
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold_ten', '900');
 INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '', '', '遗迹', '');
+-- items and shops: the intelligence ship (building 46) and its limited-time shop (task type 4: gold: a 合金箱 at 30% off, a 资源宝箱 for more gold than the player holds)
+INSERT INTO cfg_lv_building VALUES (1, 46, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
+INSERT INTO cfg_lv_building VALUES (2, 46, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
+INSERT INTO cfg_lv_building_desc VALUES (46, 0, '基地情报舰', '基地情报舰', '');
+INSERT INTO cfg_emergency VALUES (4001, 1, 1, 4, '星域行商', 3600, 0, '', '', '');
+INSERT INTO cfg_emergency_space_time_shop VALUES (1, 1, '20001|1', 1, 0, '10|100', '10|70', 3);
+INSERT INTO cfg_emergency_space_time_shop VALUES (2, 1, '70001|1', 1, 0, '10|600', '10|600', 1);

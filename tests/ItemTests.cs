@@ -120,6 +120,31 @@ public class ItemTests
         Assert.Contains("__BtnRecharge: \"430\"", output);
     }
 
+    // The world shop (_D_WorldScene_BuyItems) from a legendary pirate's report mail (a copy of the replies: its reward costs 30
+    // exploration energy, the player holds none): the claim asks to top up; yes opens the shop: the target, the cost, the store
+    // (getSEItem: 0/100, 5 back in 10 minutes) and the energy supply for 100 gold; buying asks, sends buyResItemAndUse: 10/100, gold 400.
+    [Fact]
+    public void WorldShop_FromAPirateMailBuysEnergyWithGold()
+    {
+        int port = StartTests.ServerWith("getAllMails.json", "\"mtype\":201,", "\"mtype\":201,\"reward\":\"1|1000\",",
+            ("getMailDetail.json", "\"mtype\":201,", "\"mtype\":201,\"se_cost\":30,"), ("getMailDetail.json", "\"def_photo\":1,", "\"def_photo\":210,"));
+        const string report = "DialogRoot/_D_Top_Email(Clone)/MailTab3(Clone)", shop = "DialogRoot/_D_WorldScene_BuyItems(Clone)";
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Mail",
+            "wait 1", "tap DialogRoot/_D_Email(Clone)/List_Normal/Viewport/Content/_MailListItem(Clone)/Btn_open", "wait 1",
+            $"tap {report}/FightInf/Btns/Btn_get", "wait 1", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", $"show {shop}",
+            $"tap {shop}/_listRoot/_item0(Clone)[1]/_btnBuyUse", "wait 1", "show AlertRoot", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes",
+            "wait 2", $"show {shop}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("领取本次奖励需消耗探索能量30；\n当前储量不足，是否进行补充", output);
+        Assert.Contains("_txtBanner: \"目标：Pirates\n消耗：30\n储量：0/100\"", output);
+        Assert.Contains("_txtDescLong: \"10分钟后将会为指挥官恢复5单位的探索能量\"", output);
+        Assert.Contains("_txtName: \"探索能量补给\"", output);
+        Assert.Contains("_txtPrice: \"100\"", output);
+        Assert.Contains("Text: \"确定花费100氪晶购买探索能量补给吗？\"", output);
+        Assert.Contains("储量：10/100\"", output);
+        Assert.Contains("__BtnRecharge: \"400\"", output);
+    }
+
     // The stages' loot shop (the first stage won, its loot not taken; 15 components held, a copy of the replies): it lists the
     // stage's loot at its component price; exchanging asks, sends getRebelEquip, the taken loot leaves the list and 10 components
     // leave the stages' count.

@@ -851,3 +851,6 @@ INSERT INTO cfg_lv_building_desc VALUES (46, 0, '基地情报舰', '基地情报
 INSERT INTO cfg_emergency VALUES (4001, 1, 1, 4, '星域行商', 3600, 0, '', '', '');
 INSERT INTO cfg_emergency_space_time_shop VALUES (1, 1, '20001|1', 1, 0, '10|100', '10|70', 3);
 INSERT INTO cfg_emergency_space_time_shop VALUES (2, 1, '70001|1', 1, 0, '10|600', '10|600', 1);
+-- items and shops: the world shop's exploration-energy supply (item 13021 gives 10 energy, 100 gold when none is held)
+INSERT INTO cfg_item VALUES (13021, 999, 1, 0, 0, '', 10, 2, 0, 0, 1, 'item_13021', '', '', '探索能量补给', '使用后获得10探索能量');
+INSERT INTO cfg_item_price VALUES (13021, 100);

@@ -259,7 +259,6 @@ INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
 INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
 INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);
 INSERT INTO cfg_func_attr VALUES ('female_captain_free_charge_num', '0');
-INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '100');
 INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
 INSERT INTO cfg_mission_chapter VALUES (0, '', '', '', 1, '');
 INSERT INTO cfg_npc_castle_name VALUES (0, 0, 0, 1, '', 'Area', '');
@@ -844,6 +843,29 @@ INSERT INTO cfg_remain_tactic VALUES (30001, 1, 1, '突击遗迹', '1', '1|0', '
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold', '100');
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold_ten', '900');
 INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '', '', '遗迹', '');
+-- ships: gilding: a quality-5 missile (Missile V), the random gilding's crystal (item 400000, 10 a roll) and two platings of one suit (the first also an item, for the precise gilding)
+INSERT INTO cfg_equip VALUES (205, 2, 'Missile V', 'A red missile', 5, 0, 0, 160, 0, 0, 0, 0, 0, '', 'equip_201', 'equip_201_2');
+INSERT INTO cfg_manufactory VALUES (205, 5, 2, 1, 1, 300, '17001|16', 1600, '17001|8|8', '');
+INSERT INTO cfg_item VALUES (400000, 999, 1, 0, 0, '', 0, 4, 0, 0, 1, 'item_400000', '', '', '镀层水晶', '用于随机镀层');
+INSERT INTO cfg_item VALUES (400101, 999, 1, 0, 0, '', 0, 4, 0, 0, 1, 'item_400101', '', '', '烈焰镀层', '镀层材料');
+INSERT INTO cfg_item_plating_roll VALUES (1, '400101,400102', '400000|10');
+INSERT INTO cfg_item_plating VALUES (400101, '烈焰镀层', 1, '1,2', '1,2,3', '400000|5', '400000|5', 2);
+INSERT INTO cfg_item_plating VALUES (400102, '寒冰镀层', 1, '2,3', '1,2,3', '400000|5', '400000|5', 2);
+INSERT INTO cfg_item_plating_attr_entry VALUES (1, '激光', '1,2,3', 1, '6|20', '', '');
+INSERT INTO cfg_item_plating_attr_entry VALUES (2, '制空', '1,2,3', 1, '7|20', '', '');
+INSERT INTO cfg_item_plating_attr_entry VALUES (3, '载量', '1,2,3', 1, '8|30', '', '');
+INSERT INTO cfg_item_plating_suit VALUES (1, '星焰', 2, '6|50', '', '激光防御 +50');
+INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '100');
 -- captains: the female captains' decode ticket
 INSERT INTO cfg_item VALUES (60002, 0, 1, 62, 0, '', 0, 4, 0, 0, 0, 'item_60002', '', '', '解码券', '在智脑中心解码女舰长');
 INSERT INTO cfg_item VALUES (50011, 999, 1, 1, 0, '', 0, 3, 0, 0, 0, 'item_50011', '', '', 'Reed勋章', '招募或提升舰长Reed');
+-- items and shops: the intelligence ship (building 46) and its limited-time shop (task type 4: gold: a 合金箱 at 30% off, a 资源宝箱 for more gold than the player holds)
+INSERT INTO cfg_lv_building VALUES (1, 46, 0, 0, 0, 0, 0, 0, 0, '', 1, '');
+INSERT INTO cfg_lv_building VALUES (2, 46, 0, 1000, 1000, 500, 0, 600, 0, '', 1, '');
+INSERT INTO cfg_lv_building_desc VALUES (46, 0, '基地情报舰', '基地情报舰', '');
+INSERT INTO cfg_emergency VALUES (4001, 1, 1, 4, '星域行商', 3600, 0, '', '', '');
+INSERT INTO cfg_emergency_space_time_shop VALUES (1, 1, '20001|1', 1, 0, '10|100', '10|70', 3);
+INSERT INTO cfg_emergency_space_time_shop VALUES (2, 1, '70001|1', 1, 0, '10|600', '10|600', 1);
+-- items and shops: the world shop's exploration-energy supply (item 13021 gives 10 energy, 100 gold when none is held)
+INSERT INTO cfg_item VALUES (13021, 999, 1, 0, 0, '', 10, 2, 0, 0, 1, 'item_13021', '', '', '探索能量补给', '使用后获得10探索能量');
+INSERT INTO cfg_item_price VALUES (13021, 100);

@@ -91,59 +91,90 @@ public class FleetTests
     static readonly string[] ToGradeUp = ["tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1",
         $"tap {Fleet}/ButtonFleetChip", "wait 1", $"tap {Frame}/CloseBtn/ButtonChip", "wait 1"];
 
-    // The fleet frame's chip button opens the grade-up of the first chip (Alpha-Core +1); one click puts the other idle chips
-    // in as material (their exp previewed: 150 of the 100 to +2), the quality-5 one among them asks first, and yes sends
-    // upgradeShipTeamChip: the bar runs to the reply's exp (+2, 50 of 200).
     // A chip chest in the bag (item 72000, its own server's bag) opens the chip box: its two chips; the second chosen and used
-    // (chooseChestItem) tells the chip got and the chest leaves the bag.
+    // (chooseChestItem) tells the chip got and the chest leaves the bag. The Gamma chest (410008) opens the same box with a
+    // chip and an item: the item chosen and used (the call's second reply) tells the item got, and that chest leaves too.
     [Fact]
     public void ChipChestFromTheBagGivesTheChosenChip()
     {
-        int port = StartTests.ServerWith("getBagAllInfo.json", "{\"itemid\":70001,\"count\":5}", "{\"itemid\":72000,\"count\":1}");
+        int port = StartTests.ServerWith("getBagAllInfo.json", "{\"itemid\":70001,\"count\":5}", "{\"itemid\":72000,\"count\":1},{\"itemid\":410008,\"count\":1}",
+            ("chooseChestItem.2.json", "72000|1", "410008|1"), ("chooseChestItem.2.json", "\"get_items\":\"\"", "\"get_items\":\"70074|1\""));
         const string Row = "DialogRoot/_D_Bag(Clone)/Tap_T1/Scroll_root/Viewport/ContentsAll/Content_0/List_01(Clone)",
             Box = "DialogRoot/_D_Top_UseChipBox(Clone)/Main";
+        string[] use = [$"tap {Row}/Btn_use", "wait 1", $"tap {Box}/Scroll View/Viewport/Content/_UseChipBoxItem(Clone)[1]/Prop/BtnSelect",
+            $"show {Box}", $"tap {Box}/ButtonUse", "wait 1", "show HintWithBg(Clone)"];
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
-            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", $"tap {Row}/Btn_use", "wait 1",
-            $"tap {Box}/Scroll View/Viewport/Content/_UseChipBoxItem(Clone)[1]/Prop/BtnSelect", $"show {Box}",
-            $"tap {Box}/ButtonUse", "wait 1", "show HintWithBg(Clone)", $"show {Row}", "quit"]);
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", .. use, .. use, $"show {Row}", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text_name: \"Chip chest\"", output);
         Assert.Contains("TextName: \"Alpha-Core\"\n            BtnSelect", output);
         Assert.Contains("TextName: \"Beta-Core\"\n            BtnUnselect", output);
         Assert.Contains("HintWithBg(Clone): \"已获得Beta-Core芯片\"", output);
+        Assert.Contains("Text_name: \"Gamma chest\"", output);
+        Assert.Contains("TextName: \"Gamma-Core\"\n            BtnSelect", output);
+        Assert.Contains("TextName: \"Reform crystal\"\n            BtnUnselect", output);
+        Assert.Contains("HintWithBg(Clone): \"已获得Reform crystal\"", output);
         Assert.DoesNotContain("Chip chest</Color>", output);
+        Assert.DoesNotContain("Gamma chest</Color>", output);
     }
 
+    // The fleet frame's chip button opens the grade-up of the first chip (Alpha-Core +1); a free material slot opens the chip
+    // picker (the idle chips, Vega's Gamma-Core V with its captain): ok with nothing chosen says to choose one, Beta-Core chosen
+    // and ok puts it in the first slot; one click puts the other idle chips in as material (their exp previewed: 150 of the 100
+    // to +2), the quality-5 ones among them ask first, and yes sends upgradeShipTeamChip: the bar runs to the reply's exp (+2,
+    // 50 of 200).
     [Fact]
     public void ChipIsGradedUpWithTheOtherChips()
     {
+        const string Pick = "DialogRoot/_D_Top_SelectChip(Clone)/Main", Slots = GradeUp + "/Inf1/Item1/Scroll View/Viewport/Content";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. ToGradeUp,
-            $"tap {GradeUp}/Inf1/Item1/BtnOneClickSelect", "wait 1", $"show {GradeUp}/Inf1/EXP", $"tap {GradeUp}/Inf1/Btn_reform", "wait 1",
+            $"tap {Slots}/ListItemModel1/Free", "wait 1", $"tap {Pick}/Btn_ok", "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
+            $"tap {Pick}/Main/ScrollView/Viewport/Content/_SelectChipItem(Clone)[2]/Btn_add", $"show {Pick}/Main/ScrollView", $"tap {Pick}/Btn_ok",
+            "wait 1", $"show {Slots}", $"tap {GradeUp}/Inf1/Item1/BtnOneClickSelect", "wait 1", $"show {GradeUp}/Inf1/EXP", $"tap {GradeUp}/Inf1/Btn_reform", "wait 1",
             "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", $"show {GradeUp}/Inf1/EXP", "quit"]);
         int shown = output.IndexOf("EXP\n  Exp");
         Assert.True(shown > 0, output);
         Assert.DoesNotContain("Exception", output);
+        var picked = output.Substring(0, shown);
+        Assert.Contains("Text: \"请选择一个芯片\"", picked);
+        Assert.Equal(3, picked.Split("_SelectChipItem(Clone)").Length - 1);
+        Assert.Contains("Text_name: \"Gamma-Core V +1\"", picked);
+        Assert.Contains("Text_Captain: \"舰长：Vega\"", picked);
+        Assert.Contains("Text_name: \"Beta-Core +2\"\n        Text\n          Text: \"<Size=29>Cannon +100</Size>\n\n\"\n        Btn_remove", picked);
+        Assert.Contains("ListItemModel1\n    Busy\n      ImageIcon\n      ImageQua\n      TextLv: \"+2\"\n  ListItemModel2\n    Free", picked);
         var views = output.Substring(shown).Split("EXP\n");
         Assert.Contains("Text: \"150/100\"\n  ExpReview\n  TextLvStart: \"+1\"\n  TextLvEnd: \"+2\"", views[1]);
         Assert.Contains("Text: \"当前选择的素材存在高品质芯片，是否改进\"", views[1]);
         Assert.Contains("Text: \"50/200\"\n  ExpReview\n  TextLvStart: \"+2\"\n  TextLvEnd: \"+2\"", views[2]);
     }
 
-    // The grade-up's change button opens the chip refactor; its second tab lists the quality-5 chip that has a reform pair,
-    // shows it beside its pair with the cost (one reform crystal), and yes sends reformShipTeamChip: the chip comes back as
-    // its pair (Gamma-Core R, its main attribute the shield).
+    // The grade-up's change button opens the chip refactor; its first tab lists the chip with a captain (Vega's Gamma-Core V),
+    // shows the captains it may change to (Orion) and the cost (one of the two reform crystals), and yes sends
+    // teamChipConversion: the result shows Orion's Gamma-Core O. The second tab lists the quality-5 chip that has a reform
+    // pair, shows it beside its pair with the cost (the crystal left), and yes sends reformShipTeamChip: the chip comes back
+    // as its pair (Gamma-Core R, its main attribute the shield).
     [Fact]
     public void ChipIsReformedIntoItsPair()
     {
-        const string Refactor = "DialogRoot/_D_ChipRefactor(Clone)", Chip = Refactor + "/Bag1/Scroll View/Viewport/Content/_changeChipSelectItem(Clone)/Busy";
+        const string Refactor = "DialogRoot/_D_ChipRefactor(Clone)", Chip = Refactor + "/Bag1/Scroll View/Viewport/Content/_changeChipSelectItem(Clone)/Busy",
+            Rewards = "DialogRoot/_D_ShowRewards(Clone)/Main1";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. ToGradeUp,
-            $"tap {GradeUp}/CloseBtn/ButtonChange", "wait 1", $"tap {Refactor}/Btn_Tab/Btn_Tab2", "wait 1", $"tap {Chip}", "wait 1",
+            $"tap {GradeUp}/CloseBtn/ButtonChange", "wait 1", $"tap {Chip}", "wait 1", $"show {Refactor}/Inf/01", $"tap {Refactor}/Inf/01/02/Busy/ButtonChange",
+            "wait 1", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {Rewards}", $"tap {Rewards}/Btn", "wait 1",
+            $"tap {Refactor}/Btn_Tab/Btn_Tab2", "wait 1", $"tap {Chip}", "wait 1",
             $"show {Refactor}/Inf", $"tap {Refactor}/Inf/02/02_02/Busy/Button", "wait 1", "show Alert",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"tap {Chip}", "wait 1", $"show {Refactor}/Inf", "quit"]);
         int shown = output.IndexOf("Inf\n  02\n    01_02\n      Busy");
         Assert.True(shown > 0, output);
         Assert.DoesNotContain("Exception", output);
         Assert.DoesNotContain("AlertError", output);
+        var converted = output.Substring(0, shown);
+        Assert.Contains("TextName: \"Gamma-Core V +1\"\n        TextCaptain: \"舰长：Vega\"", converted);
+        Assert.Contains("TextDetail: \"转化成功后，对应舰长为<Color=#FFCC00>Orion</Color>中的随机一位，或无舰长限制\"", converted);
+        Assert.Contains("TextCost: \"<Color=#00ff33>2</Color>/1\"\n          TextCostName: \"Reform crystal\"", converted);
+        Assert.Contains("Text: \"是否消耗Reform crystalx1对选择芯片进行转化？转化成功后对应舰长将从<Color=#FFCC00>Vega</Color>变为<Color=#FFCC00>Orion</Color>中的随机一位，或无舰长限制\"", converted);
+        Assert.Contains("Text_name: \"Gamma-Core O\"", converted);
+        Assert.Contains("Text_title: \"转化结果\"", converted);
         var views = output.Substring(shown).Split("Inf\n  02\n");
         Assert.Contains("Text: \"Gamma-Core +1\"", views[1]);
         Assert.Contains("TextDesc1: \"Cannon +100\"\n        TextDesc2: \"Shield +200\"", views[1]);
@@ -215,26 +246,33 @@ public class FleetTests
         Assert.Contains("01\n  Captain\n    Icon\n      ImageHead\n      ImageQua\n      TextName: \"Lv.1 Vega\"", output.Substring(shown));
     }
 
-    // The fleet frame's combat button opens the upgrade of the player's combat systems (Hornet and Aegis at Lv.1, one time
-    // crystal held); the random upgrade sends upgradeAutonomousFleetIntellect: Hornet gets 120 exp and reaches Lv.2, and its
-    // detail shows the new grade; the crystal is spent, and the next upgrade says the game's shortage.
+    // The fleet frame's combat button opens the upgrade of the player's combat systems (Hornet and Aegis at Lv.1, two time
+    // crystals held); the random upgrade sends upgradeAutonomousFleetIntellect: Hornet gets 120 exp and reaches Lv.2, and its
+    // detail shows the new grade. Hornet's Lv.2 opens Phantom (Lv.0, waiting): the dialog offers only its unlock, which sends
+    // unlockAutonomousFleetIntellect and shows the unlocked system; its close button leaves it, both crystals are spent, and
+    // the next upgrade says the game's shortage.
     [Fact]
     public void CombatSystemIsUpgraded()
     {
-        const string Upgrade = "DialogRoot/_D_Top_UpgradeCombatSystem(Clone)";
+        const string Upgrade = "DialogRoot/_D_Top_UpgradeCombatSystem(Clone)", Active = "DialogRoot/_D_Top_ActiveCombatIItem(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1", $"tap {Fleet}/ButtonFleetChip", "wait 1",
             $"tap {Frame}/CloseBtn/ButtonCombat", "wait 1", $"show {Upgrade}/Main", $"tap {Upgrade}/Main/GradeUp/Button_random", "wait 3",
-            "show DialogRoot", $"tap {Upgrade}/Main/GradeUp/Button_random", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)", "quit"]);
+            "show DialogRoot", $"tap {Upgrade}/Main/GradeUp/Button_active", "wait 3", $"show {Active}", $"tap {Active}/Close", "wait 1",
+            $"tap {Upgrade}/Main/GradeUp/Button_random", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)", "quit"]);
         int shown = output.IndexOf("Main\n  Main\n    Scroll View");
         Assert.True(shown > 0, output);
         Assert.DoesNotContain("Exception", output);
         var views = output.Substring(shown).Split("\nDialogRoot\n");
         Assert.Contains("Name: \"Hornet\"\n            Type: \"Mk.I\"\n            Lv: \"Lv.1\"", views[0]);
-        Assert.Contains("Text: \"<color=#99FFFF>1</color>/1\"", views[0]);
+        Assert.DoesNotContain("Phantom", views[0]);
+        Assert.Contains("Text: \"<color=#99FFFF>2</color>/1\"", views[0]);
         Assert.Contains("Name: \"Hornet\"\n                Type: \"Mk.I\"\n                Lv: \"Lv.2\"", views[1]);
         Assert.Contains("Name: \"Mk.I Hornet\"\n      Exp: \"20/200\"\n      Lv: \"Lv.2\"", views[1]);
         Assert.Contains("NextLvDesc: \"下一级提升: Damage +11%\"", views[1]);
+        Assert.Contains("Name: \"Phantom\"\n                Type: \"Mk.I\"\n                Lv: \"Lv.0\"\n                Slider\n                UnActiveTag", views[1]);
+        Assert.Contains("GradeUp\n        Button_active\n        Cost\n          Mat\n            Text: \"<color=#99FFFF>1</color>/1\"", views[1]);
+        Assert.Contains("TextName: \"Phantom\"\n      TextType: \"Mk.I\"\n      TextAtt: \"Evasion +5%\"", views[1]);
         Assert.Contains("Text: \"时间水晶不足，可前往材料工厂进行生产\"", views[1]);
     }
 

@@ -844,3 +844,13 @@ INSERT INTO cfg_remain_tactic VALUES (30001, 1, 1, '突击遗迹', '1', '1|0', '
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold', '100');
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold_ten', '900');
 INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '', '', '遗迹', '');
+-- fleets: a third combat system (Phantom) that Hornet's Lv.2 opens, unlocked for one time crystal
+INSERT INTO cfg_autonomous_fleet_intellect VALUES ('Cloak drones', 'combat3', 3, 'Phantom', 'Mk.I', 1, 1, '1|2', 0);
+INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Evasion +5%', 100, 3, 1, 'Evasion +8%', '', '');
+-- fleets: Gamma-Core's captain versions (Vega's, Orion's); converting a quality-5 chip's captain costs a reform crystal
+INSERT INTO cfg_team_chip VALUES (503, 2, 0, '1', '', '', '', '', '', '', 5, 15, '1002', 0, 0, 3, 0, 'Gamma-Core V', 0);
+INSERT INTO cfg_team_chip VALUES (504, 2, 0, '1', '', '', '', '', '', '', 5, 15, '1003', 0, 0, 3, 0, 'Gamma-Core O', 0);
+INSERT INTO cfg_team_chip_material_cost VALUES (5, '70074|1');
+-- fleets: a box of a Gamma chip or a reform crystal (item 410008, usage 5)
+INSERT INTO cfg_item VALUES (410008, 999, 1, 0, 5, '', 0, 5, 0, 0, 1, 'item_410008', '', '', 'Gamma chest', 'Choose a Gamma chip or a reform crystal.');
+INSERT INTO cfg_item_use VALUES (410008, '310|501,70074|1');

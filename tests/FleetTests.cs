@@ -184,21 +184,26 @@ public class FleetTests
         Assert.Contains("TextDesc1: \"Shield +200\"\n        TextDesc2: \"Cannon +100\"", views[2]);
     }
 
-    // The grade-up's break button opens the chip break: break with nothing chosen shows the game's tip; one click chooses the
-    // idle chips of the qualities set to break (the quality-3 Beta-Core, its 10 chip crystals expected), and after the
-    // question breakDownTeamChip gives the crystals, the chips are fetched again and the slots are empty.
+    // The grade-up's break button opens the chip break; its setting turns quality A off (setTorneVexStatusKey), so one click
+    // chooses nothing and break shows the game's tip; A turned on again, one click chooses the idle chips of the qualities set
+    // to break (the quality-3 Beta-Core, its 10 chip crystals expected), and after the question breakDownTeamChip gives the
+    // crystals, the chips are fetched again and the slots are empty.
     [Fact]
     public void ChipsAreBrokenIntoCrystals()
     {
-        const string Break = "DialogRoot/_D_Top_ChipBreak(Clone)/Main/Main";
+        const string Break = "DialogRoot/_D_Top_ChipBreak(Clone)/Main/Main", Setting = "DialogRoot/_D_Top_ChipBreakSetting(Clone)",
+            Qua3 = Setting + "/Main/Scroll View/Viewport/Content/01";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. ToGradeUp,
-            $"tap {GradeUp}/CloseBtn/ButtonBreak", "wait 1", $"tap {Break}/BtnBreak", "wait 1", "show Alert",
-            "tap Alert/AlertOK(Clone)/Main/Button/Button", "wait 1", $"tap {Break}/BtnOneClickSet", "wait 1", $"show {Break}",
+            $"tap {GradeUp}/CloseBtn/ButtonBreak", "wait 1", "tap DialogRoot/_D_Top_ChipBreak(Clone)/Main/Tipsbtn", $"tap {Qua3}/Button_Open", "wait 1",
+            $"show {Qua3}", $"tap {Setting}/CloseButton", $"tap {Break}/BtnOneClickSet", $"tap {Break}/BtnBreak", "wait 1", "show Alert",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", "tap DialogRoot/_D_Top_ChipBreak(Clone)/Main/Tipsbtn", $"tap {Qua3}/Button_Close", "wait 1",
+            $"tap {Setting}/CloseButton", $"tap {Break}/BtnOneClickSet", "wait 1", $"show {Break}",
             $"tap {Break}/BtnBreak", "wait 1", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1",
             $"show {Break}", "quit"]);
         int shown = output.IndexOf("Alert\n  AlertOK(Clone)");
         Assert.True(shown > 0, output);
         Assert.DoesNotContain("Exception", output);
+        Assert.Contains("01\n  Button_Close\n  Text_Default", output.Substring(0, shown));
         var views = output.Substring(shown).Split("\nMain\n");
         Assert.Contains("Text: \"请选择需要拆解的芯片\"", views[0]);
         Assert.Contains("01\n    Busy\n      Img_icon\n      Img_qua\n      Text: \"+2\"", views[1]);

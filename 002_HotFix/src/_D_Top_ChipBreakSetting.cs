@@ -73,19 +73,15 @@ internal class _ChipBreakSettingItem : JDBehaviour
             // The flag is written as a string but read back with GetFlagInt. Only a value above
             // zero counts as enabled.
             var key = $"CanBreakChipQua_{_selectQua}";
-            Singleton<PlayerFlagsInfo>.Instance.AddOrUpdateKey(key, 0.ToString());
-
-            // The row is redrawn from the stored flag, not from the value just written, so the
+            // The row is redrawn from the stored flag once the server has accepted the write, so the
             // buttons show what was actually saved.
-            Refresh(_selectQua);
+            Singleton<PlayerFlagsInfo>.Instance.AddOrUpdateKey(key, 0.ToString(), () => Refresh(_selectQua));
         });
 
         _btnClose.onClick.AddListener(() =>
         {
             var key = $"CanBreakChipQua_{_selectQua}";
-            Singleton<PlayerFlagsInfo>.Instance.AddOrUpdateKey(key, 1.ToString());
-
-            Refresh(_selectQua);
+            Singleton<PlayerFlagsInfo>.Instance.AddOrUpdateKey(key, 1.ToString(), () => Refresh(_selectQua));
         });
     }
 

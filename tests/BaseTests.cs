@@ -183,20 +183,41 @@ public class BaseTests
     }
 
     // The remains draw while open (open 1, one free draw): its pool lists the relic 30001 (display 101's type 1), the free
-    // draw sends extractRemain and shows the relic got, marked new.
+    // draw sends extractRemain and shows the relic got, marked new; the box's paid draw again (100 krypton, confirmed) gets
+    // its part (the second extractRemain costs 10|100: x400); the ten draws (900) are refused for krypton. The shop's level
+    // tab then lists the relic at 1/10; its reform takes the part (100/100, Lv.1 > Lv.2) and doRemainTacticLvUp makes it
+    // Lv.2, nothing left to eat.
     [Fact]
-    public void RemainsDrawGivesItsFreeRelic()
+    public void RemainsDrawGivesItsRelicAndTheReformLevelsIt()
     {
-        const string draw = "DialogRoot/_D_RemainsDraw(Clone)";
-        int port = StartTests.ServerWith("getRemainShopInfo.json", "\"end_ts\":0,\"free_count\":0,", "\"end_ts\":1700086400,\"free_count\":1,\"open\":1,");
+        const string draw = "DialogRoot/_D_RemainsDraw(Clone)", box = "DialogRoot/_D_RemainBoxReward(Clone)", reform = "DialogRoot/_D_RemainsReform(Clone)";
+        int port = StartTests.ServerWith("getRemainShopInfo.json", "\"end_ts\":0,\"free_count\":0,", "\"end_ts\":1700086400,\"free_count\":1,\"open\":1,",
+            ("extractRemain.2.json", "\"cost_item\":\"\"", "\"cost_item\":\"10|100\""));
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", .. Enter(51, 1),
             "tap DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainDrawItem", "wait 1", $"show {draw}",
-            $"tap {draw}/Tab_1/Btns/Btn_free/Btn_free", "wait 1", "show DialogRoot", "quit"]);
+            $"tap {draw}/Tab_1/Btns/Btn_free/Btn_free", "wait 1", "show DialogRoot", $"tap {box}/Btns/ReOpen",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", $"show {box}", $"tap {box}/Btn_jumpAnim", $"tap {box}/__BtnClose", "wait 1",
+            $"tap {draw}/Tab_1/Btns/Btn_multi", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "tap DialogRoot/_D_JumpConfirm(Clone)/__BtnClose",
+            $"tap {draw}/__BtnClose", "tap DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainShopItem/Button",
+            "tap DialogRoot/_D_RemainsShop(Clone)/Btn_Tab/Btn_Tab2", "wait 1", "show DialogRoot/_D_RemainsShop(Clone)/Tab_2",
+            "tap DialogRoot/_D_RemainsShop(Clone)/Tab_2/Scroll View/Viewport/Content/LvUpItem(Clone)/bg_01", "wait 1", $"show {reform}",
+            $"tap {reform}/Main/Btn/Btn_lvUp", "wait 1", $"show {reform}", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.DoesNotContain("AlertError", output);
         Assert.Contains("Text: \"定向探索\"\n  Tab_1\n    Btns\n      Btn_free", output);
         Assert.Contains("CardPreview(Clone)\n            Img_icon\n            Img_qua\n            Text_name: \"突击遗迹\"", output);
         Assert.Contains("Rewards\n      RemainItem(Clone)\n        Img_icon\n        Img_qua\n        Tag\n        Text_name: \"突击遗迹\"", output);
+        Assert.Contains("Text_num: \"x400\"", output);
+        Assert.Contains("Rewards\n    RemainItem(Clone)\n      Img_icon\n      Img_qua\n      Text_name: \"突击遗迹\"", output); // a part, not new
+        Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", output);
+        Assert.Contains("Text_name: \"突击遗迹\"\n          bg_01\n            Slider\n              Text_lv: \"1/10\"", output);
+        Assert.Contains("Text_name: \"突击遗迹 Lv.1 > Lv.2\"", output);
+        Assert.Contains("SliderText: \"100/100\"", output);
+        var after = output.Substring(output.LastIndexOf("_D_RemainsReform(Clone)"));
+        Assert.Contains("Text_name: \"突击遗迹 Lv.2\"", after);
+        Assert.Contains("Text_desc1: \"当前效果:\n攻击提升6%\"", after);
+        Assert.Contains("Text_tip: \"暂无升级所需遗迹\"", after);
+        Assert.Contains("Text: \"前往探索\"", after);
     }
 
     // The barracks' bought queue, from the robot factory's extend row: 100 krypton for one more queue and +50 capacity
@@ -289,5 +310,34 @@ public class BaseTests
         Assert.Contains("TextTimes: \"额外奖励：本期累计1次\"", last);
         Assert.Contains("__BtnRecharge: \"400\"", last);
         Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", last);
+    }
+
+    // The matrix plan, while a season runs (a copy of the replies: the plan open, season_mode 1, a level-90 commander, 150
+    // particles): from the wandering planet's page it lists the prize levels 100 and 300 and the EX row; level 100's free
+    // prize is claimed (drawMatrixPlanPrize: x500; the next getMatrixPlanPrizeInfo marks it got), its pro prize is refused
+    // while the pro pool is locked; level 300 is not reached.
+    [Fact]
+    public void MatrixPlanClaimsAReachedPrizeWhileASeasonRuns()
+    {
+        const string list = "DialogRoot/_D_MatrixPlan(Clone)/Main/Scroll View01", row = list + "/Viewport/Content/MatrixPlanItem(Clone)";
+        int port = StartTests.ServerWith("getServerInfoOpen.json", "\"cdkey_open\":1,", "\"cdkey_open\":1,\"matrix_plan_open\":1,",
+            ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":90,"), ("getSeasonInfo.json", "\"season_mode\":0", "\"season_mode\":1"),
+            ("getSeasonInfo.json", "\"start_ts\":1700700000", "\"start_ts\":1699900000"), ("getMatrixPlanPrizeInfo.json", "\"mission_list\":[]", "\"mission_list\":[],\"exp\":150"),
+            ("getMatrixPlanPrizeInfo.2.json", "\"detail\":[]", "\"detail\":[{\"id\":1,\"type\":1}]"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton",
+            "wait 1", "show DialogRoot/_D_SW_Season(Clone)/Main1/Title", "tap DialogRoot/_D_SW_Season(Clone)/Main1/BtnMatrix", "wait 1",
+            "show DialogRoot/_D_MatrixPlan(Clone)", $"tap {row}/ButtonGet0", "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"show {list}",
+            $"tap {row}/ButtonGet1", "show HintWithBg(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"赛季进行中\"", output);
+        Assert.Contains("TextCount: \"裂变粒子总数 <Color=#ffff00ff>150</Color>\"", output);
+        Assert.Contains("Text: \"50\"\n              Lock\n              Bg0\n            ButtonGet0\n            Icon02\n              Lv: \"100\"", output);
+        Assert.Contains("UnReach: \"未达成\"\n            Icon02\n              Lv: \"300\"", output);
+        Assert.Contains("Lv: \"EX\"", output);
+        Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x500\"", output);
+        var after = output.Substring(output.LastIndexOf("Scroll View01"));
+        Assert.Contains("Text: \"500\"\n          GetTip\n          Bg0", after);
+        Assert.Contains("ButtonGet1\n        Icon02\n          Lv: \"100\"", after);
+        Assert.Contains("HintWithBg(Clone): \"解锁高级奖池后可领取更多超值奖励\"", after);
     }
 }

@@ -256,7 +256,7 @@ CREATE TABLE cfg_world_mission_detail (tid, mission_advise, mission_desc, missio
 CREATE TABLE cfg_wreckage_reform (wreckage_obj_id, wreckage_ids, main_lv, user_lv, cost_wreckage, desc, desc2);
 INSERT INTO cfg_nation_prospers_lv VALUES (0, 0);
 INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
-INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
+INSERT INTO cfg_matrix_plan_prize VALUES (1, 100, '2|500', '2|1000,10|50', 0);
 INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);
 INSERT INTO cfg_func_attr VALUES ('female_captain_free_charge_num', '0');
 INSERT INTO cfg_func_attr VALUES ('female_captain_decode_gold', '0');
@@ -844,3 +844,17 @@ INSERT INTO cfg_remain_tactic VALUES (30001, 1, 1, '突击遗迹', '1', '1|0', '
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold', '100');
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold_ten', '900');
 INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '', '', '遗迹', '');
+-- base: the remains reform (relic 30001's levels 2-10; a part of the same type counts twice)
+INSERT INTO cfg_remain_tactic VALUES (30001, 2, 1, '突击遗迹', '1', '1|0', '攻击提升6%', '', 0, 0, 200, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 3, 1, '突击遗迹', '1', '1|0', '攻击提升7%', '', 0, 0, 300, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 4, 1, '突击遗迹', '1', '1|0', '攻击提升8%', '', 0, 0, 400, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 5, 1, '突击遗迹', '1', '1|0', '攻击提升9%', '', 0, 0, 500, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 6, 1, '突击遗迹', '1', '1|0', '攻击提升10%', '', 0, 0, 600, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 7, 1, '突击遗迹', '1', '1|0', '攻击提升11%', '', 0, 0, 700, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 8, 1, '突击遗迹', '1', '1|0', '攻击提升12%', '', 0, 0, 800, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 9, 1, '突击遗迹', '1', '1|0', '攻击提升13%', '', 0, 0, 900, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 10, 1, '突击遗迹', '1', '1|0', '攻击提升14%', '', 0, 0, 0, 'remain_1', '', '');
+INSERT INTO cfg_func_attr VALUES ('same_remain_type_mutiple', '2');
+-- base: the matrix plan's second prize level (the first is row 1 above) and its EX reward
+INSERT INTO cfg_matrix_plan_prize VALUES (2, 300, '1|500', '1|1000,10|100', 1);
+INSERT INTO cfg_matrix_plan_ex VALUES (1, '70001|1', 100);

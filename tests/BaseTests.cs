@@ -340,4 +340,27 @@ public class BaseTests
         Assert.Contains("ButtonGet1\n        Icon02\n          Lv: \"100\"", after);
         Assert.Contains("HintWithBg(Clone): \"解锁高级奖池后可领取更多超值奖励\"", after);
     }
+
+    // Particle matrices, shown while the season button is (show_season 1), on a ship from level 80 (a copy of the replies:
+    // the idle missile ship at 80): the airship's fifth slot opens the matrices; the held one (attack and shield, named by
+    // its attack) is fitted (putParticleMatrixOnShip): the ship's panel shows it and the bag is empty.
+    [Fact]
+    public void ParticleMatrixIsFittedToALevel80Ship()
+    {
+        const string matrices = "DialogRoot/_D_ParticleM(Clone)";
+        int port = StartTests.ServerWith("getShipYardInfo.json", "\"ship_id\":10100201,\"ship_lv\":3,", "\"ship_id\":10100201,\"ship_lv\":80,");
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", .. Enter(8),
+            "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
+            "tap DialogRoot/_D_Airship(Clone)/_D_Airship02/Equip1/Equip05/01", "wait 1",
+            $"tap {matrices}/Bag/Scroll View/Viewport/Content/_ParticleMItemRow(Clone)/ListItem0/ImageIcon", "wait 1", $"show {matrices}/Main",
+            $"tap {matrices}/Main/02/Btns/Btn_equip", "wait 1", $"show {matrices}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("02\n    Text_name: \"攻击矩阵\"", output);
+        Assert.Contains("Btns\n      Btn_equip", output);
+        var after = output.Substring(output.LastIndexOf("_D_ParticleM(Clone)"));
+        Assert.Contains("TextLv: \"Lv.80\"\n            ImageType\n            Image_01\n              Text: \"1\"\n            ImageParticleM\n            ImageSelect", after);
+        Assert.Contains("Info\n      Icon\n        ImageIcon\n        ImageQua\n      TextName: \"攻击矩阵\"", after);
+        Assert.Contains("<Color=#00ffccff>[随机]</Color> <Color=#FF3333FF>攻击+50</Color>", after);
+        Assert.DoesNotContain("ImageQua\n              Text", after); // the bag holds none
+    }
 }

@@ -883,3 +883,8 @@ INSERT INTO cfg_emergency_space_time_shop VALUES (2, 1, '70001|1', 1, 0, '10|600
 -- items and shops: the world shop's exploration-energy supply (item 13021 gives 10 energy, 100 gold when none is held)
 INSERT INTO cfg_item VALUES (13021, 999, 1, 0, 0, '', 10, 2, 0, 0, 1, 'item_13021', '', '', '探索能量补给', '使用后获得10探索能量');
 INSERT INTO cfg_item_price VALUES (13021, 100);
+-- base: particle matrices (a blank attribute 0, a shield one, an attack one that names its matrix) and the matrix item
+INSERT INTO cfg_particle_matrix_stat VALUES (0, '', '', '', '', '', 'particle_0', 'particle_0', 'particle_0');
+INSERT INTO cfg_particle_matrix_stat VALUES (1, '护盾', '', '1|100', '', '护盾+100', 'particle_1', 'particle_1', 'particle_1');
+INSERT INTO cfg_particle_matrix_stat VALUES (2, '攻击', '攻击矩阵', '2|50', '', '攻击+50', 'particle_2', 'particle_2', 'particle_2');
+INSERT INTO cfg_item VALUES (70016, 0, 0, 0, 0, '', 0, 3, 0, 0, 0, 'item_70016', '', '', '粒子矩阵', '');

@@ -98,7 +98,19 @@ public class TabHelperBase<T> where T : class, ITab
     /// </summary>
     public void ForceClick(int spId)
     {
-        ForceClick(GetTabBySpId(spId));
+        T tab = GetTabBySpId(spId, true);
+        if (tab == null)
+        {
+            // No tab yet (a list adds its tabs as it fills): the id is selected, the tab added for it shows so.
+            int oldSpId = _currentSpId;
+            _currentSpId = spId;
+            if (OnTabSwitch != null)
+            {
+                OnTabSwitch(oldSpId, _currentSpId);
+            }
+            return;
+        }
+        ForceClick(tab);
     }
 
     private void ForceClick(T tab)

@@ -244,8 +244,8 @@ public class _D_ParticleM : Dialog
         }
 
         // e and f are 0 for a ship with a matrix and 1 without one.
-        var e = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(a.ship_id) != null ? 0 : 1;
-        var f = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(b.ship_id) != null ? 0 : 1;
+        var e = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(a.ship_id, true) != null ? 0 : 1;
+        var f = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(b.ship_id, true) != null ? 0 : 1;
         if (e != f)
         {
             // f - e returns a positive value when only a has a matrix, so a sorts after b. The
@@ -345,7 +345,7 @@ public class _D_ParticleM : Dialog
     void ChooseParticle(int oldPid, int newPid)
     {
         var sp = _shipTabs.GetCurrentSpId();
-        var sPm = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(sp);
+        var sPm = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(sp, true);
         // newPid is the spare matrix that was picked. sPm can be null when the current ship has no
         // matrix.
         var mPm = Singleton<ParticleMInfo>.Instance.GetParticleMById(newPid, false);
@@ -356,7 +356,7 @@ public class _D_ParticleM : Dialog
 
     void RefreshParticleM(int oldShipId, int newShipId)
     {
-        P_ParticleM particleM = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(newShipId);
+        P_ParticleM particleM = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(newShipId, true);
         _particleM.Refresh(particleM);
     }
 

@@ -198,4 +198,27 @@ public class ResearchTests
         Assert.Contains("Text_Have: \"1900\"", started);
         Assert.Matches("ConstructingView\\s+Slider\\s+TextLeftTime: \"00:59:5\\d\"", started);
     }
+
+    // The building queue's tap opens the tactic points by building when the state has its glory (the second server), every
+    // building and mine field of the main base is at its highest config level (2) and the center stands at its first limit
+    // mission's level (20 for 20130): the mine fields are counted by their positions (101, 201, 301 on).
+    [Fact]
+    public void MainBaseAtItsLimitProducesTacticPointsByBuilding()
+    {
+        const string dialog = "DialogRoot/_D_Top_GetTacticPoint(Clone)";
+        int port = StartTests.ServerWith("2/getBuildingInfo.json", "\"building_level\":1}", "\"building_level\":2}",
+            ("2/getBuildingInfo.json", "\"building_level\":0}", "\"building_level\":2}"),
+            ("2/getBuildingInfo.json", "\"building_type\":10,\"building_level\":2}", "\"building_type\":10,\"building_level\":20}"));
+        var output = StartTests.Run(port, ["tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer",
+            "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn,
+            "wait 8", "tap CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList/BtnBuildingTeam", "wait 1",
+            $"show {dialog}", $"tap {dialog}/Main/NormalView/ButtonStart", "wait 1", $"show {dialog}/Main", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"合金\"\n        Text_Need: \"2000\"\n        Text_Have: \"5000\"", output);
+        Assert.Contains("TextDesc: \"预计可获得20战术值\"\n    NormalView\n      TextOriginTime: \"原始升级时间: 02:00:00\"", output);
+        var started = output.Substring(output.LastIndexOf("Main\n"));
+        Assert.Contains("Text_Have: \"3000\"", started);
+        Assert.Contains("Text_Have: \"1800\"", started);
+        Assert.Matches("ConstructingView\\s+Slider\\s+TextLeftTime: \"01:58:5\\d\"", started);
+    }
 }

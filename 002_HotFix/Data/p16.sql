@@ -898,3 +898,5 @@ INSERT INTO cfg_particle_matrix_stat VALUES (0, '', '', '', '', '', 'particle_0'
 INSERT INTO cfg_particle_matrix_stat VALUES (1, '护盾', '', '1|100', '', '护盾+100', 'particle_1', 'particle_1', 'particle_1');
 INSERT INTO cfg_particle_matrix_stat VALUES (2, '攻击', '攻击矩阵', '2|50', '', '攻击+50', 'particle_2', 'particle_2', 'particle_2');
 INSERT INTO cfg_item VALUES (70016, 0, 0, 0, 0, '', 0, 3, 0, 0, 0, 'item_70016', '', '', '粒子矩阵', '');
+-- research: tactic points by building, the main base all at its limit (2000 alloy and 200 energy for 20 tactic points)
+INSERT INTO cfg_nation_tactical_product VALUES (1, '建筑战术', 7200, '1|2000,3|200', '', '64|20', 'tactic_1', 1);

@@ -5,12 +5,12 @@
 /// </summary>
 public static class BuildingType
 {
-    public const int MetalMine1 = 1; //金属矿场
+    public const int MetalMine1 = 101; //金属矿场 (the first field's pos)
     public const int MetalFactory = 6; //研究中心 (its research harvest)
-    public const int CrystalMine1 = 2; //晶体矿场
+    public const int CrystalMine1 = 201; //晶体矿场 (the first field's pos)
     public const int CrystalMine = 2;
     public const int SiliconFactory = 28; //材料工厂 (its produce)
-    public const int EnergyMine1 = 3; //能源矿场
+    public const int EnergyMine1 = 301; //能源矿场 (the first field's pos)
     public const int Building_Tech = 6; //研究中心
     public const int ShipFactory = 7; //战舰工厂
     public const int Shipyard = 8; //军港

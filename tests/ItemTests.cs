@@ -97,20 +97,32 @@ public class ItemTests
         Assert.Contains("BtnBussinessTeam\n      PFB_idle\n      TextState: \"空闲中\"", output);
     }
 
-    // The intelligence ship (building 46) opens from its menu; its limited-time shop task (type 4) opens the shop's page: a 合金箱 at
+    // The intelligence ship (building 46) opens from its menu at level 1 (rebel dungeon 1 cleared); its attack task (type 1) is revealed
+    // (parseEmergencyAttackTask: the raider's planet [150,150] and the way there); its exploration task (type 3) launches the frigate
+    // already assigned (exploreEmergencyMission: two hours to go); its limited-time shop task (type 4) opens the shop's page: a 合金箱 at
     // 30% off (70 of 100 gold, 3 left) and a 资源宝箱 for 600; buying the first asks, sends buyEmergencyShopItem and 2 are left; the
     // second costs more than the gold left (500 - 70): the game's tip.
     [Fact]
-    public void IntelligenceShip_LimitedTimeShopBuysOneWithGoldAndTipsWhenGoldIsShort()
+    public void IntelligenceShip_TasksRevealTheRaiderLaunchTheExplorationAndTheShopBuysOneWithGold()
     {
         const string ship = "DialogRoot/_D_BaseIntelligenceShip(Clone)", shop = ship + "/Main_04/Mid/Content/Scroll View/Viewport/Content";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap City/Scene/MainBuildings/Building_046/Building_046_0/Building_046_0_0", "wait 1",
             "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            $"show {ship}/Main_20220908/Main_01/lvText", $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)[1]",
+            $"tap {ship}/Main_01/Mid/Content/Button1", "wait 1", $"show {ship}/Main_01", $"tap {ship}/Main_01/Mid/Bg/CloseButton",
+            $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)[2]", $"tap {ship}/Main_03/Mid/Content/Button1", "wait 1",
+            $"show {ship}/Main_03", $"tap {ship}/Main_03/Mid/Bg/CloseButton",
             $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)", "wait 1", $"show {ship}/Main_04", $"tap {shop}/TimeSpaceStoresItem(Clone)",
             "wait 1", "show AlertRoot", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 2", $"show {shop}",
             $"tap {shop}/TimeSpaceStoresItem(Clone)[1]", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
+        Assert.Contains("lvText: \"情报等级:1\"", output);
+        Assert.Contains("nameText: \"叛军讨伐\"", output);
+        Assert.Contains("DescText: \"·叛军掠夺者已于Area 6<Color=#FFCC00>[150,150]</Color>出现，请于60分钟内攻击；", output);
+        Assert.Contains("\n      Button2\n", output);
+        Assert.Contains("_txtName: \"Lv.1 Frigate\"", output);
+        Assert.Contains("timeText: \"探索时间：02:00:00\"", output);
         Assert.Contains("Text_Title: \"合金箱\"\n              Text: \"限购次数:3\"\n              Price2\n                TextKr\n                  Text: \"100\"\n                  now: \"70\"", output);
         Assert.Contains("Text_Title: \"资源宝箱\"", output);
         Assert.Contains("Text: \"星域行商(剩余时间:01:00:00)\"", output);

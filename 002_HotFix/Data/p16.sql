@@ -869,3 +869,8 @@ INSERT INTO cfg_emergency_space_time_shop VALUES (2, 1, '70001|1', 1, 0, '10|600
 -- items and shops: the world shop's exploration-energy supply (item 13021 gives 10 energy, 100 gold when none is held)
 INSERT INTO cfg_item VALUES (13021, 999, 1, 0, 0, '', 10, 2, 0, 0, 1, 'item_13021', '', '', '探索能量补给', '使用后获得10探索能量');
 INSERT INTO cfg_item_price VALUES (13021, 100);
+-- items and shops: the intelligence ship's level (rebel dungeon 1 cleared), its attack task (type 1, a rebel raider's planet) and its exploration task (type 3, two hours)
+INSERT INTO cfg_emergency_lv VALUES (1, 1, 0, 0);
+INSERT INTO cfg_emergency VALUES (1001, 1, 1, 1, '叛军讨伐', 3600, 0, '', '', '');
+INSERT INTO cfg_rebel_pursuit_monst VALUES (1, 2, 203, 1, 0, '叛军掠夺者', 0, '');
+INSERT INTO cfg_emergency VALUES (3001, 1, 1, 3, '编队探索', 3600, 7200, '', '', '');

@@ -900,3 +900,8 @@ INSERT INTO cfg_particle_matrix_stat VALUES (2, '攻击', '攻击矩阵', '2|50'
 INSERT INTO cfg_item VALUES (70016, 0, 0, 0, 0, '', 0, 3, 0, 0, 0, 'item_70016', '', '', '粒子矩阵', '');
 -- research: tactic points by building, the main base all at its limit (2000 alloy and 200 energy for 20 tactic points)
 INSERT INTO cfg_nation_tactical_product VALUES (1, '建筑战术', 7200, '1|2000,3|200', '', '64|20', 'tactic_1', 1);
+-- items and shops: the intelligence ship's level (rebel dungeon 1 cleared), its attack task (type 1, a rebel raider's planet) and its exploration task (type 3, two hours)
+INSERT INTO cfg_emergency_lv VALUES (1, 1, 0, 0);
+INSERT INTO cfg_emergency VALUES (1001, 1, 1, 1, '叛军讨伐', 3600, 0, '', '', '');
+INSERT INTO cfg_rebel_pursuit_monst VALUES (1, 2, 203, 1, 0, '叛军掠夺者', 0, '');
+INSERT INTO cfg_emergency VALUES (3001, 1, 1, 3, '编队探索', 3600, 7200, '', '', '');

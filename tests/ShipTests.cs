@@ -250,6 +250,27 @@ public class ShipTests
         Assert.Contains("AlertRoot\nshow failed: no active object AlertError(Clone)", output);
     }
 
+    // A fleet's ships (_D_ShipTeamPropertyTip): in a league (the second server) at map step 50 the universe, with activity 2108
+    // running and no fleet chosen for it, asks for its fleets (_D_Act2108SelectCopyFleet); a slot lists the fleets to send, and a
+    // fleet's detail button shows its ships with their levels and soldier loads.
+    [Fact]
+    public void FleetDetailShowsItsShipsFromTheUniversesFleetChoice()
+    {
+        const string fleets = "DialogRoot/_D_SetPirateFleet(Clone)/Main_01/FleetPanel/Viewport/Content/_PriateFleetItem(Clone)/Scroll View/Viewport/Content";
+        int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,50]");
+        var output = StartTests.Run(port, ["wait 4", "tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
+            "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", "tap World/WorldWithoutCamera/pfb_WorldMainMenu/MiniMap/BG", "wait 4",
+            "tap Galaxy/Star_map/_btn_Universe", "wait 2", "tap DialogRoot/_D_Act2108SelectCopyFleet(Clone)/Main_01/Fleet/01/null/Button", "wait 1",
+            $"show {fleets}/01", $"tap {fleets}/01/Button", "wait 1", "show DialogRoot/_D_ShipTeamPropertyTip(Clone)/Main", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("01\n  ship\n    _txtName: \"Vanguard\"", output);
+        Assert.Contains("Main\n  TextName: \"Vanguard\"", output);
+        Assert.Contains("TextLv: \"Lv.5\"\n          TextName: \"<Color=#CCCCCCFF> Cruiser </Color>\"\n          TextSoldier: \"最大士兵载量：100\"", output);
+        Assert.Contains("TextLv: \"Lv.3\"\n          TextName: \"<Color=#00CCFFFF> Frigate </Color>\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
     // The build pools' rules: odd ids are the low pools (5 free builds a day, blueprint 30006), even ids the paid ones (1 a
     // day, blueprint 30007); a pool's next level is 10 up in the main base, 1 down on the moons.
     [Fact]

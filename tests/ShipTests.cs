@@ -168,13 +168,17 @@ public class ShipTests
 
     // A spare piece in the bag's equipment tab opens its resolve (what it gives back, from its cfg_manufactory row); resolving it
     // (yes, resolveEquip) shows the rewards, and the tab keeps only the other spare. An officer of rank 9 resolves in batches:
-    // the batch's slot offers the spares left (_D_EquipChoose), the chosen one fills the slot and is resolved (resolveEquip).
+    // the batch's slot offers the spares left (_D_EquipChoose), the chosen one fills the slot and is resolved (resolveEquip). Its
+    // gilding tab fuses platings: none chosen gets the game's alert; the one-click set fills a slot with the plating held, and the
+    // fusion (yes; resolvePlatingItem: no save lock set, so its quality-5 check passes) gives crystals back and empties the slot.
     [Fact]
     public void SpareEquipmentIsResolvedFromTheBag()
     {
         const string bag = "DialogRoot/_D_Bag(Clone)/", spares = bag + "Tap_T1/Scroll_root/Viewport/ContentsAll/Content_2",
-            batch = "DialogRoot/_D_Top_ItemBreak(Clone)/Main/Main_01", choose = "DialogRoot/_D_EquipChoose(Clone)/Main/Main/ScrollView/Viewport/Content/EquipChooseItem(Clone)";
-        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":1,\"uoffice_lv\":9,");
+            batch = "DialogRoot/_D_Top_ItemBreak(Clone)/Main/Main_01", choose = "DialogRoot/_D_EquipChoose(Clone)/Main/Main/ScrollView/Viewport/Content/EquipChooseItem(Clone)",
+            plating = "DialogRoot/_D_Top_ItemBreak(Clone)/Main";
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":1,\"uoffice_lv\":9,",
+            ("getBagAllInfo.json", "{\"itemid\":70039,\"count\":30}", "{\"itemid\":400101,\"count\":1}"));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", $"tap {bag}Btn_Tap/Btn_02", "wait 1", $"show {spares}",
             $"tap {spares}/List_01(Clone)/Prop", "wait 1", "show DialogRoot/_D_ShipEquipResolve(Clone)/Main",
@@ -184,7 +188,10 @@ public class ShipTests
             $"tap {batch}/01/Btn_change", "wait 1", "show DialogRoot/_D_EquipChoose(Clone)/Main/Main/ScrollView",
             $"tap {choose}/Btn_add", "tap DialogRoot/_D_EquipChoose(Clone)/Main/Main/Btn_ok", "wait 1", $"show {batch}/01",
             $"tap {batch}/Btn_resolve", "wait 1", $"show {batch}/01", "show DialogRoot/_D_ShowRewards(Clone)/Main1/Text_title",
-            "show AlertError(Clone)", "quit"]);
+            "tap DialogRoot/_D_ShowRewards(Clone)/Main1/Btn", "wait 1", $"tap {plating}/Bg/Menu/TabBtn2", $"tap {plating}/Main_02/BtnBreak", "wait 1",
+            "show Alert/AlertOK(Clone)/Main/Scroll View", $"tap {plating}/Main_02/BtnOneClickSet", "wait 1", $"show {plating}/Main_02",
+            $"tap {plating}/Main_02/BtnBreak", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 0.3", "show MessageRoot",
+            $"show {plating}/Main_02", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         int resolve = output.IndexOf("Main\n  Text_name: \"Cannon\"");
         Assert.True(resolve > 0, output);
@@ -196,6 +203,10 @@ public class ShipTests
         Assert.Contains("01\n  Img_icon\n  Img_qua\n  Btn_change", output); // the chosen spare in the batch's first slot
         Assert.Contains("01\n  Btn_change\n", output.Substring(output.LastIndexOf("\n01\n"))); // resolved: the slot is empty
         Assert.Equal(2, output.Split("Text_title: \"拆解完成\"").Length - 1);
+        Assert.Contains("Text: \"请选择需要融合的镀层材料\"", output);
+        Assert.Contains("Main_02\n  01\n    Busy\n      Img_icon", output); // the one-click set put the plating in the first slot
+        Assert.Contains("RewardItem(Clone)\n            Icon\n            Text: \"x5\"", output.Substring(output.LastIndexOf("MessageRoot"))); // the crystals back
+        Assert.Contains("Main_02\n  01\n    Btn_change\n    Free", output.Substring(output.LastIndexOf("MessageRoot"))); // fused: the slot is empty
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

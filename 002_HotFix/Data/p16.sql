@@ -869,3 +869,6 @@ INSERT INTO cfg_emergency_space_time_shop VALUES (2, 1, '70001|1', 1, 0, '10|600
 -- items and shops: the world shop's exploration-energy supply (item 13021 gives 10 energy, 100 gold when none is held)
 INSERT INTO cfg_item VALUES (13021, 999, 1, 0, 0, '', 10, 2, 0, 0, 1, 'item_13021', '', '', '探索能量补给', '使用后获得10探索能量');
 INSERT INTO cfg_item_price VALUES (13021, 100);
+-- ships: the repair station (activity 2112) without a repair tower: 2 queues, 100 soldiers a queue
+INSERT INTO cfg_act VALUES (2112, 30, '港口维修站', '修复受损的机械士兵', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2112_soldier_team VALUES (0, 10000, 3600, 100, 1, 1000, 2, 10);

@@ -168,13 +168,17 @@ public class ShipTests
 
     // A spare piece in the bag's equipment tab opens its resolve (what it gives back, from its cfg_manufactory row); resolving it
     // (yes, resolveEquip) shows the rewards, and the tab keeps only the other spare. An officer of rank 9 resolves in batches:
-    // the batch's slot offers the spares left (_D_EquipChoose), the chosen one fills the slot and is resolved (resolveEquip).
+    // the batch's slot offers the spares left (_D_EquipChoose), the chosen one fills the slot and is resolved (resolveEquip). Its
+    // gilding tab fuses platings: none chosen gets the game's alert; the one-click set fills a slot with the plating held, and the
+    // fusion (yes; resolvePlatingItem: no save lock set, so its quality-5 check passes) gives crystals back and empties the slot.
     [Fact]
     public void SpareEquipmentIsResolvedFromTheBag()
     {
         const string bag = "DialogRoot/_D_Bag(Clone)/", spares = bag + "Tap_T1/Scroll_root/Viewport/ContentsAll/Content_2",
-            batch = "DialogRoot/_D_Top_ItemBreak(Clone)/Main/Main_01", choose = "DialogRoot/_D_EquipChoose(Clone)/Main/Main/ScrollView/Viewport/Content/EquipChooseItem(Clone)";
-        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":1,\"uoffice_lv\":9,");
+            batch = "DialogRoot/_D_Top_ItemBreak(Clone)/Main/Main_01", choose = "DialogRoot/_D_EquipChoose(Clone)/Main/Main/ScrollView/Viewport/Content/EquipChooseItem(Clone)",
+            plating = "DialogRoot/_D_Top_ItemBreak(Clone)/Main";
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":1,\"uoffice_lv\":9,",
+            ("getBagAllInfo.json", "{\"itemid\":70039,\"count\":30}", "{\"itemid\":400101,\"count\":1}"));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", $"tap {bag}Btn_Tap/Btn_02", "wait 1", $"show {spares}",
             $"tap {spares}/List_01(Clone)/Prop", "wait 1", "show DialogRoot/_D_ShipEquipResolve(Clone)/Main",
@@ -184,7 +188,10 @@ public class ShipTests
             $"tap {batch}/01/Btn_change", "wait 1", "show DialogRoot/_D_EquipChoose(Clone)/Main/Main/ScrollView",
             $"tap {choose}/Btn_add", "tap DialogRoot/_D_EquipChoose(Clone)/Main/Main/Btn_ok", "wait 1", $"show {batch}/01",
             $"tap {batch}/Btn_resolve", "wait 1", $"show {batch}/01", "show DialogRoot/_D_ShowRewards(Clone)/Main1/Text_title",
-            "show AlertError(Clone)", "quit"]);
+            "tap DialogRoot/_D_ShowRewards(Clone)/Main1/Btn", "wait 1", $"tap {plating}/Bg/Menu/TabBtn2", $"tap {plating}/Main_02/BtnBreak", "wait 1",
+            "show Alert/AlertOK(Clone)/Main/Scroll View", $"tap {plating}/Main_02/BtnOneClickSet", "wait 1", $"show {plating}/Main_02",
+            $"tap {plating}/Main_02/BtnBreak", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 0.3", "show MessageRoot",
+            $"show {plating}/Main_02", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         int resolve = output.IndexOf("Main\n  Text_name: \"Cannon\"");
         Assert.True(resolve > 0, output);
@@ -196,6 +203,10 @@ public class ShipTests
         Assert.Contains("01\n  Img_icon\n  Img_qua\n  Btn_change", output); // the chosen spare in the batch's first slot
         Assert.Contains("01\n  Btn_change\n", output.Substring(output.LastIndexOf("\n01\n"))); // resolved: the slot is empty
         Assert.Equal(2, output.Split("Text_title: \"拆解完成\"").Length - 1);
+        Assert.Contains("Text: \"请选择需要融合的镀层材料\"", output);
+        Assert.Contains("Main_02\n  01\n    Busy\n      Img_icon", output); // the one-click set put the plating in the first slot
+        Assert.Contains("RewardItem(Clone)\n            Icon\n            Text: \"x5\"", output.Substring(output.LastIndexOf("MessageRoot"))); // the crystals back
+        Assert.Contains("Main_02\n  01\n    Btn_change\n    Free", output.Substring(output.LastIndexOf("MessageRoot"))); // fused: the slot is empty
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
@@ -248,6 +259,43 @@ public class ShipTests
         Assert.Contains("02\n    ImageIcon\n    ImageQua\n    Text: \"<Color=#00ff00>1</Color>/1\"", output); // the chosen material
         Assert.Contains("02_Free\n  Title\n    TextGildingName: \"烈焰镀层\"", output);
         Assert.Contains("AlertRoot\nshow failed: no active object AlertError(Clone)", output);
+    }
+
+    // In a league (the second server). The repair station (_D_RepairStation: the country's button while activity 2112 runs)
+    // shows the damaged soldiers, a finished queue and a free one; auto repair with a queue to collect gets the game's alert; the
+    // harvest (gainAct2112Soldier) empties the queue, and a repair (repairAct2112Soldier) fills one and takes its energy. A
+    // fleet's ships (_D_ShipTeamPropertyTip): at map step 50 the universe, with activity 2108 running and no fleet chosen for it,
+    // asks for its fleets (_D_Act2108SelectCopyFleet); a slot lists the fleets, and a fleet's detail button shows its ships.
+    [Fact]
+    public void InALeagueTheRepairStationRepairsAndAFleetShowsItsShips()
+    {
+        const string station = "DialogRoot/_D_RepairStation(Clone)/Main", queue = station + "/Scroll View/Viewport/Content/_RepairSoldierItem(Clone)",
+            fleets = "DialogRoot/_D_SetPirateFleet(Clone)/Main_01/FleetPanel/Viewport/Content/_PriateFleetItem(Clone)/Scroll View/Viewport/Content";
+        int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,50]", ("getActList.json", "{\"in_act\":[", "{\"in_act\":[{\"aid\":2112," +
+            "\"startts\":1699990000,\"endts\":1700600000,\"avalue\":{\"data\":\"{\\\"soldier_num\\\":300,\\\"auto_fix\\\":0,\\\"team_list\\\":[{\\\"id\\\":1," +
+            "\\\"soldier\\\":100,\\\"begin_ts\\\":1699990000,\\\"finish_ts\\\":1699993600,\\\"status\\\":2}]}\"}},"));
+        var output = StartTests.Run(port, ["wait 4", "tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
+            "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 1", "tap DialogRoot/_D_Country(Clone)/ButtonRepairStation",
+            "wait 1", $"show {station}", $"tap {station}/Text/Image/BtnStartAutoRepair", "wait 1", "show Alert/AlertOK(Clone)/Main/Scroll View",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {queue}/Busy/ButtonHarvest", "wait 1", $"tap {queue}/normal/Btn_02", "wait 1",
+            $"show {station}", "key escape", "wait 1", "key escape", "wait 1",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", "tap World/WorldWithoutCamera/pfb_WorldMainMenu/MiniMap/BG", "wait 4",
+            "tap Galaxy/Star_map/_btn_Universe", "wait 2", "tap DialogRoot/_D_Act2108SelectCopyFleet(Clone)/Main_01/Fleet/01/null/Button", "wait 1",
+            $"show {fleets}/01", $"tap {fleets}/01/Button", "wait 1", "show DialogRoot/_D_ShipTeamPropertyTip(Clone)/Main", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextInfo: \"受损士兵：300/1000\n<color=#00ff33>可收取：100</color>\"", output);
+        Assert.Contains("Busy\n            TextName: \"士兵 100\"\n            Slider\n            TextLeftTime: \"完成\"\n            ButtonHarvest", output);
+        Assert.Contains("Text: \"请先收取修复完成的机械士兵\"", output);
+        var after = output.Substring(output.LastIndexOf("\nMain\n  Text\n"));
+        Assert.Contains("TextInfo: \"受损士兵：200/1000\n<color=#00ff33>可收取：0</color>\"", after);
+        Assert.Contains("Busy\n            TextName: \"士兵 100\"\n            Slider\n            TextLeftTime: \"修复中", after);
+        Assert.Contains("TextNeedEnergy: \"消耗能源：<Color=#00ff00>1900</Color>/100\"", after); // 2000 energy before
+        Assert.Contains("01\n  ship\n    _txtName: \"Vanguard\"", output);
+        Assert.Contains("Main\n  TextName: \"Vanguard\"", output);
+        Assert.Contains("TextLv: \"Lv.5\"\n          TextName: \"<Color=#CCCCCCFF> Cruiser </Color>\"\n          TextSoldier: \"最大士兵载量：100\"", output);
+        Assert.Contains("TextLv: \"Lv.3\"\n          TextName: \"<Color=#00CCFFFF> Frigate </Color>\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
     // The build pools' rules: odd ids are the low pools (5 free builds a day, blueprint 30006), even ids the paid ones (1 a

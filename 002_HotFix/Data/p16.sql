@@ -905,3 +905,6 @@ INSERT INTO cfg_emergency_lv VALUES (1, 1, 0, 0);
 INSERT INTO cfg_emergency VALUES (1001, 1, 1, 1, '叛军讨伐', 3600, 0, '', '', '');
 INSERT INTO cfg_rebel_pursuit_monst VALUES (1, 2, 203, 1, 0, '叛军掠夺者', 0, '');
 INSERT INTO cfg_emergency VALUES (3001, 1, 1, 3, '编队探索', 3600, 7200, '', '', '');
+-- ships: the repair station (activity 2112) without a repair tower: 2 queues, 100 soldiers a queue
+INSERT INTO cfg_act VALUES (2112, 30, '港口维修站', '修复受损的机械士兵', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2112_soldier_team VALUES (0, 10000, 3600, 100, 1, 1000, 2, 10);

@@ -844,3 +844,7 @@ INSERT INTO cfg_remain_tactic VALUES (30001, 1, 1, '突击遗迹', '1', '1|0', '
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold', '100');
 INSERT INTO cfg_func_attr VALUES ('remain_extract_gold_ten', '900');
 INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '', '', '遗迹', '');
+-- settings: Traditional Chinese texts (Lang: a language's translations of the code's Simplified Chinese texts)
+CREATE TABLE cfg_lang_text (lang_code, source, text);
+INSERT INTO cfg_lang_text VALUES ('zh-TW', '确定要将语言更改为{0}吗？该功能会重启您的游戏。', '確定要將語言更改為{0}嗎？該功能會重啟您的遊戲。');
+INSERT INTO cfg_lang_text VALUES ('zh-TW', '空闲中', '空閒中');

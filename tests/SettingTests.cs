@@ -185,4 +185,29 @@ public class SettingTests
         Assert.Contains("TextName: \"Reed\"", list);
         Assert.Contains("更换指挥官形象成功", output);
     }
+
+    // Share: a full fleet (at command center level 9 its power tip opens the fleet's info) is shared to the world channel after
+    // the game's prompt (shareShipTeam); a chat line's fleet link (a pushed line of another player) opens the shared fleet
+    // (getShareShipTeamInfo) under its owner's name.
+    [Fact]
+    public void FleetIsSharedAndAChatLinkShowsASharedFleet()
+    {
+        const string Talk = "DialogRoot/_D_Talk(Clone)", Menu = "Loading/pfb_MainMenuBottom/Canvas/Menu", Info = "DialogRoot/_D_SetFleetInfo(Clone)";
+        int port = StartTests.ServerWith("getBuildingInfo.json", "\"building_type\":10,\"building_level\":1", "\"building_type\":10,\"building_level\":9",
+            ("getShipYardInfo.json", "\"team_ship\":5", "\"team_ship\":3"),
+            ("getShipYardInfo.json", "\"ship_id\":10100301,\"ship_lv\":1,\"team_id\":0,", "\"ship_id\":10100301,\"ship_lv\":1,\"team_id\":1,\"seq_battle\":3,"),
+            ("op17-1.json", "\"msg\":\"Anyone for the rebels?\"}", "\"msg\":\"Anyone for the rebels?\"}\n{\"uid\":20001,\"uname\":\"Orion\",\"ulevel\":12," +
+                "\"uphoto\":1,\"channel\":3,\"channel2\":1,\"ustate\":1,\"mtype\":39,\"msgid\":3,\"ts\":1700000070,\"msg\":\"<MixType=Link Url=7|Orion&12>[舰队信息]</MixType>\"}"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", $"tap {Menu}/Button_Root_Main/Button_Fleet", "wait 1",
+            "tap DialogRoot/_D_Fleet(Clone)/PowerTip/Button", "wait 1", $"tap {Info}/Inf/ShareButtonName", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnNo", "wait 1", "show HintWithBg(Clone)", "key escape", "key escape", "wait 1",
+            $"tap {Menu}/Bars/Chat/Image", "wait 1", $"tap {Talk}/MainWorld/Viewport/Content/ListItemModelOther(Clone)[2]/Chat/Img_bg/Text_msg", "wait 1",
+            "show DialogRoot/_D_ShareFleetShow(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("是否将该舰队信息分享到聊天频道？", ChatMailTests.Shown(output, "Alert"));
+        Assert.Contains("HintWithBg(Clone): \"分享成功\"", output);
+        var fleet = ChatMailTests.Shown(output, "_D_ShareFleetShow(Clone)");
+        Assert.Contains("Text: \"Orion的舰队\"", fleet);
+        Assert.Contains("TextName: \"Lv.5 Cruiser\"", fleet);
+    }
 }

@@ -848,3 +848,5 @@ INSERT INTO cfg_item VALUES (600, 0, 0, 600, 0, '', 0, 3, 0, 0, 0, 'item_600', '
 CREATE TABLE cfg_lang_text (lang_code, source, text);
 INSERT INTO cfg_lang_text VALUES ('zh-TW', '确定要将语言更改为{0}吗？该功能会重启您的游戏。', '確定要將語言更改為{0}嗎？該功能會重啟您的遊戲。');
 INSERT INTO cfg_lang_text VALUES ('zh-TW', '空闲中', '空閒中');
+-- settings: a share to chat needs the league chat's level (the fleet's share)
+INSERT INTO cfg_talk_limit VALUES (8, 1, 0);

@@ -42,24 +42,26 @@ public class SettingTests
         Assert.Contains("02\n    TextValue: \"55%\"", output);
     }
 
-    // The language list marks the current language; choosing another asks first, and yes keeps the choice ("lang") for the
-    // next start, whose list marks it and whose texts are that language's rows (cfg_lang_text): the city's idle queues and
-    // the language prompt show in Traditional Chinese (the list fills its rows in the code's order: zh-TW is the seventh).
+    // The language list marks the current language; choosing another asks first, and yes keeps the choice ("lang") and, in
+    // the city, logs out and enters again: the city's idle queues show in that language's rows (cfg_lang_text), Traditional
+    // Chinese (the list fills its rows in the code's order: zh-TW is the seventh). The next start's list marks it, and its
+    // language prompt is in Traditional Chinese too.
     [Fact]
     public void LanguageChoiceIsKeptForTheNextStart()
     {
         const string Langs = "DialogRoot/_D_Language(Clone)/Scroll View/Viewport/Content";
         var data = Directory.CreateTempSubdirectory("player-data").FullName;
-        string[] open = [.. OpenSetting, $"tap {Setting}/03", "wait 1"];
-        var first = StartTests.RunIn(data, StartTests.ServerPort, [.. StartTests.SignIn, .. open, $"show {Langs}/English",
-            $"tap {Langs}/Thai/ButtonDefault", "wait 1", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", "quit"]);
-        var second = StartTests.RunIn(data, StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", "show CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList",
-            .. open[1..], $"show {Langs}/Thai", $"tap {Langs}/Chinese/ButtonDefault", "wait 1", "show Alert", "quit"]);
+        string[] open = [.. StartTests.SignIn, .. OpenSetting, $"tap {Setting}/03", "wait 1"];
+        var first = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Langs}/English", $"tap {Langs}/Thai/ButtonDefault", "wait 1",
+            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 10", "show CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList", "quit"]);
+        var second = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Langs}/Thai", $"tap {Langs}/Chinese/ButtonDefault", "wait 1",
+            "show Alert", "quit"]);
         Directory.Delete(data, true);
         Assert.DoesNotContain("Exception", first + second);
         Assert.Contains("English\n  ButtonSelect\n  Text: \"English\"", first);
         Assert.Contains("确定要将语言更改为繁體中文吗？该功能会重启您的游戏。", first);
-        Assert.Contains("BtnBuildingTeam\n    PFB_idle\n    TextState: \"空閒中\"", second);
+        Assert.Equal(2, first.Split("_tdFinishLoading").Length - 1); // entered again
+        Assert.Contains("BtnBuildingTeam\n    PFB_idle\n    TextState: \"空閒中\"", first);
         Assert.Contains("Thai\n  ButtonSelect\n  Text: \"繁體中文\"", second);
         Assert.Contains("確定要將語言更改為简体中文嗎？該功能會重啟您的遊戲。", second);
     }

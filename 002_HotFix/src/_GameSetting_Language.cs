@@ -23,9 +23,9 @@ public class _GameSetting_Language
                 // The choice is saved under "lang" so that it survives the restart.
                 PlayerPrefs.SetString("lang", code);
                 // While the game is running, the caches are cleared and the player is logged out
-                // with auto re-entry. Outside GameRun only the code and the saved preference
+                // with auto re-entry. Outside the city only the code and the saved preference
                 // change.
-                if (Game.Instance.CurrentGameState == GameState.GameRun)
+                if (Game.Instance.CurrentGameState == GameState.InCity)
                 {
                     GameText.SetDictionaryValue();
                     Constans.ClearCache();

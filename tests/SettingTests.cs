@@ -42,22 +42,28 @@ public class SettingTests
         Assert.Contains("02\n    TextValue: \"55%\"", output);
     }
 
-    // The language list marks the current language; choosing another asks first, and yes keeps the choice ("lang") for the
-    // next start, whose list marks it.
+    // The language list marks the current language; choosing another asks first, and yes keeps the choice ("lang") and, in
+    // the city, logs out and enters again: the city's idle queues show in that language's rows (cfg_lang_text), Traditional
+    // Chinese (the list fills its rows in the code's order: zh-TW is the seventh). The next start's list marks it, and its
+    // language prompt is in Traditional Chinese too.
     [Fact]
     public void LanguageChoiceIsKeptForTheNextStart()
     {
         const string Langs = "DialogRoot/_D_Language(Clone)/Scroll View/Viewport/Content";
         var data = Directory.CreateTempSubdirectory("player-data").FullName;
         string[] open = [.. StartTests.SignIn, .. OpenSetting, $"tap {Setting}/03", "wait 1"];
-        var first = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Langs}/English", $"tap {Langs}/Chinese/ButtonDefault", "wait 1",
-            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", "quit"]);
-        var second = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Langs}/Chinese", "quit"]);
+        var first = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Langs}/English", $"tap {Langs}/Thai/ButtonDefault", "wait 1",
+            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 10", "show CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList", "quit"]);
+        var second = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Langs}/Thai", $"tap {Langs}/Chinese/ButtonDefault", "wait 1",
+            "show Alert", "quit"]);
         Directory.Delete(data, true);
         Assert.DoesNotContain("Exception", first + second);
         Assert.Contains("English\n  ButtonSelect\n  Text: \"English\"", first);
-        Assert.Contains("确定要将语言更改为简体中文吗？该功能会重启您的游戏。", first);
-        Assert.Contains("Chinese\n  ButtonSelect\n  Text: \"简体中文\"", second);
+        Assert.Contains("确定要将语言更改为繁體中文吗？该功能会重启您的游戏。", first);
+        Assert.Equal(2, first.Split("_tdFinishLoading").Length - 1); // entered again
+        Assert.Contains("BtnBuildingTeam\n    PFB_idle\n    TextState: \"空閒中\"", first);
+        Assert.Contains("Thai\n  ButtonSelect\n  Text: \"繁體中文\"", second);
+        Assert.Contains("確定要將語言更改為简体中文嗎？該功能會重啟您的遊戲。", second);
     }
 
     // The CD key dialog sends the typed key, and the gift of the reply shows as a reward.
@@ -180,5 +186,30 @@ public class SettingTests
         Assert.Equal(9, list.Split("_SelectCaptainItem(Clone)").Length - 1); // six heads, two captains and a blank to fill the row
         Assert.Contains("TextName: \"Reed\"", list);
         Assert.Contains("更换指挥官形象成功", output);
+    }
+
+    // Share: a full fleet (at command center level 9 its power tip opens the fleet's info) is shared to the world channel after
+    // the game's prompt (shareShipTeam); a chat line's fleet link (a pushed line of another player) opens the shared fleet
+    // (getShareShipTeamInfo) under its owner's name.
+    [Fact]
+    public void FleetIsSharedAndAChatLinkShowsASharedFleet()
+    {
+        const string Talk = "DialogRoot/_D_Talk(Clone)", Menu = "Loading/pfb_MainMenuBottom/Canvas/Menu", Info = "DialogRoot/_D_SetFleetInfo(Clone)";
+        int port = StartTests.ServerWith("getBuildingInfo.json", "\"building_type\":10,\"building_level\":1", "\"building_type\":10,\"building_level\":9",
+            ("getShipYardInfo.json", "\"team_ship\":5", "\"team_ship\":3"),
+            ("getShipYardInfo.json", "\"ship_id\":10100301,\"ship_lv\":1,\"team_id\":0,", "\"ship_id\":10100301,\"ship_lv\":1,\"team_id\":1,\"seq_battle\":3,"),
+            ("op17-1.json", "\"msg\":\"Anyone for the rebels?\"}", "\"msg\":\"Anyone for the rebels?\"}\n{\"uid\":20001,\"uname\":\"Orion\",\"ulevel\":12," +
+                "\"uphoto\":1,\"channel\":3,\"channel2\":1,\"ustate\":1,\"mtype\":39,\"msgid\":3,\"ts\":1700000070,\"msg\":\"<MixType=Link Url=7|Orion&12>[舰队信息]</MixType>\"}"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", $"tap {Menu}/Button_Root_Main/Button_Fleet", "wait 1",
+            "tap DialogRoot/_D_Fleet(Clone)/PowerTip/Button", "wait 1", $"tap {Info}/Inf/ShareButtonName", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnNo", "wait 1", "show HintWithBg(Clone)", "key escape", "key escape", "wait 1",
+            $"tap {Menu}/Bars/Chat/Image", "wait 1", $"tap {Talk}/MainWorld/Viewport/Content/ListItemModelOther(Clone)[2]/Chat/Img_bg/Text_msg", "wait 1",
+            "show DialogRoot/_D_ShareFleetShow(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("是否将该舰队信息分享到聊天频道？", ChatMailTests.Shown(output, "Alert"));
+        Assert.Contains("HintWithBg(Clone): \"分享成功\"", output);
+        var fleet = ChatMailTests.Shown(output, "_D_ShareFleetShow(Clone)");
+        Assert.Contains("Text: \"Orion的舰队\"", fleet);
+        Assert.Contains("TextName: \"Lv.5 Cruiser\"", fleet);
     }
 }

@@ -908,3 +908,9 @@ INSERT INTO cfg_emergency VALUES (3001, 1, 1, 3, '编队探索', 3600, 7200, '',
 -- ships: the repair station (activity 2112) without a repair tower: 2 queues, 100 soldiers a queue
 INSERT INTO cfg_act VALUES (2112, 30, '港口维修站', '修复受损的机械士兵', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act_2112_soldier_team VALUES (0, 10000, 3600, 100, 1, 1000, 2, 10);
+-- settings: Traditional Chinese texts (Lang: a language's translations of the code's Simplified Chinese texts)
+CREATE TABLE cfg_lang_text (lang_code, source, text);
+INSERT INTO cfg_lang_text VALUES ('zh-TW', '确定要将语言更改为{0}吗？该功能会重启您的游戏。', '確定要將語言更改為{0}嗎？該功能會重啟您的遊戲。');
+INSERT INTO cfg_lang_text VALUES ('zh-TW', '空闲中', '空閒中');
+-- settings: a share to chat needs the league chat's level (the fleet's share)
+INSERT INTO cfg_talk_limit VALUES (8, 1, 0);

@@ -270,6 +270,32 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // 2110's attack from a chat link (the test's copy of the replies: Vega's chat line carries her room 3's link, the player
+    // holds 10 of the stamina item 70089, getActDetail answers 2110 with the joined room): the link joins the room
+    // (joinAct2110BossRoom, 2 stamina), the world opens and the boss dialog shows the room's boss; its challenge sends a fleet
+    // (atkAct2110Boss, 2 more stamina: the bag's other tab shows 6 left).
+    [Fact]
+    public void Act2110_AChatLinkJoinsABossRoomWhoseDialogAttacks()
+    {
+        const string talk = "DialogRoot/_D_Talk(Clone)", boss = "DialogRoot/_D_Top_2110Boss(Clone)", fleet = "DialogRoot/_D_FleetAction_base(Clone)";
+        int port = StartTests.ServerWith("op17-1.json", "Anyone for the rebels?", "<MixType=Link Color=#00FF00FF Url=2110|20002&3&1700200000>Help me hunt the boss!</MixType>",
+            ("getBagAllInfo.json", "{\"itemid\":70039,\"count\":30}", "{\"itemid\":70039,\"count\":30},{\"itemid\":70089,\"count\":10}"),
+            ("getActDetail.json", "{\"aid\":2054,\"startts\":1699990000,\"endts\":1700600000,\"avalue\":{\"do_number\":10,\"get_reward\":1,\"tid\":1,\"finished\":1}}",
+                "{\"aid\":2110,\"startts\":1699990000,\"endts\":1700600000,\"avalue\":{\"data\":\"{\\\"room_list\\\":[{\\\"room_id\\\":3,\\\"create_uid\\\":20002," +
+                "\\\"create_user_name\\\":\\\"Vega\\\",\\\"hp\\\":9000,\\\"hp_max\\\":12000,\\\"status\\\":0,\\\"end_ts\\\":1700200000,\\\"castle_id\\\":1125135," +
+                "\\\"boss_id\\\":2,\\\"join_ticket\\\":7}],\\\"shop_info\\\":[],\\\"join_room_history\\\":[3]}\"}}"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Bars/Chat/Image", "wait 1",
+            $"tap {talk}/MainWorld/Viewport/Content/ListItemModelOther(Clone)[1]/Chat/Img_bg/Text_msg", "wait 6", $"show {boss}",
+            $"tap {boss}/Main/BtnChallenge", $"tap {fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
+            $"tap {fleet}/_btnAction", "wait 1", "show DialogRoot", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag",
+            "tap DialogRoot/_D_Bag(Clone)/Btn_Tap/Btn_03", "wait 1", "show DialogRoot/_D_Bag(Clone)/Tap_T1", "quit"]);
+        Assert.Matches(@"_txtTarget: ""Lv.6 Prism Dreadnought""\s+_txtPosition: ""坐标:\[125,135\]""[\s\S]*?TextLeftHp: ""BOSS剩余兵力:<Color=#ffff66>9000</Color>/12K""" +
+            @"[\s\S]*?Text: ""<color=#52d86b>8</color>/24""", output);
+        Assert.Contains("DialogRoot\nTap_T1", output);
+        Assert.Matches(@"CountText: ""×30""\s+List_01\(Clone\)\s+Prop\s+ImageIcon\s+ImageQua\s+CountText: ""×6""", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // 2117's dead star: the player's state's target planet and the corrupted fleets' attacks on bases, lowest level first;
     // a base's button goes to it on the world map.
     [Fact]

@@ -869,3 +869,5 @@ INSERT INTO cfg_emergency_space_time_shop VALUES (2, 1, '70001|1', 1, 0, '10|600
 -- items and shops: the world shop's exploration-energy supply (item 13021 gives 10 energy, 100 gold when none is held)
 INSERT INTO cfg_item VALUES (13021, 999, 1, 0, 0, '', 10, 2, 0, 0, 1, 'item_13021', '', '', '探索能量补给', '使用后获得10探索能量');
 INSERT INTO cfg_item_price VALUES (13021, 100);
+-- activities: 2110's stamina (item 70089: joining a boss room and each attack cost 2)
+INSERT INTO cfg_item VALUES (70089, 999, 1, 89, 0, '', 0, 3, 0, 0, 1, 'item_70089', '', '', '活动行动力', '用于挑战棱镜Boss');

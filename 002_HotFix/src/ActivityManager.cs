@@ -447,6 +447,7 @@ public class ActivityManager : Singleton<ActivityManager>
                     actInfo.InitInfo(data);
                     _eventCenter.UpdateActivityUI.Broadcast(aid);
                     _eventCenter.RemindActivity.Broadcast(aid, actInfo.IsAvaliable() || actInfo.DoDailyRemind());
+                    callback?.Invoke();
                 }
                 else
                 {

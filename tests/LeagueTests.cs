@@ -109,12 +109,14 @@ public class LeagueTests
     // A state war's detail button opens the wars at its target (getGroupInfoDetailByPos): both sides, their leagues, troops and
     // time left. On the player's own attack the call-backup button asks the chat for help (sendPlayGroupInfoToChat). Joining
     // another's war opens the fleet dialog: sending no fleet is refused with the game's hint; with the first fleet it is
-    // sent (addToGroup) and the dialog closes.
+    // sent (addToGroup) and the dialog closes. On the world map a league mate's base (Vega) under a summons shows the call
+    // button: its _D_CallAllies (getSummonsInfo) tells the places left and the time, and heeding it moves the main base there
+    // (acceptSummons).
     [Fact]
     public void StateWarDetailCallsForHelpAndJoinsAWar()
     {
         const string Join = "DialogRoot/_D_JoinBattle(Clone)/Content", Fleet = "DialogRoot/_D_FleetAction_base(Clone)",
-            Detail = "DialogRoot/_D_StateWar(Clone)/Tab_01/ScrollView/Viewport/Content/WarBaseTypeItem(Clone)/stateWarItem/ListItemModel(Clone)/bg/Btn_detail";
+            Detail = "DialogRoot/_D_StateWar(Clone)/Tab_01/ScrollView/Viewport/Content/WarBaseTypeItem(Clone)/stateWarItem/ListItemModel(Clone)/bg/Btn_detail", Call = "DialogRoot/_D_CallAllies(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. InALeague,
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
             $"tap {Country}/Main/Button/BtnBattles/BtnBattle", "wait 1", $"tap {Detail}", "wait 1", $"show {Join}",
@@ -122,7 +124,9 @@ public class LeagueTests
             "tap DialogRoot/_D_Tips_CallBackup(Clone)/_btnSendMail", "wait 1", "show DialogRoot",
             $"tap {Detail}", "wait 1", $"tap {Join}/warItem/_btnEngage", "wait 1", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 0.3", "show HintWithBg(Clone)",
             $"tap {Fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
-            $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot", "quit"]);
+            $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot", "key escape", "key escape", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_player_UNITY04/UIroot/Button_CallAllies(Clone)", "wait 1", $"show {Call}",
+            $"tap {Call}/_btnHeedCall", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", "show HintWithBg(Clone)", "quit"]);
         var wars = ChatMailTests.Shown(output, "Content");
         Assert.Matches("_btnEngage: \"加入战役\"\\s+_playerBtn1: \"\\[攻\\]Vega\"\\s+_playerBtn2: \"\\[守\\]Rigel\"", wars);
         Assert.Matches("_txtLeagueName1: \"Orion\"\\s+_txtLeagueName2: \"Draco\"\\s+_timeInfo: \"(60:00|59:5\\d)\"", wars);
@@ -135,6 +139,9 @@ public class LeagueTests
         Assert.Contains("_D_StateWar(Clone)", after);
         Assert.DoesNotContain("_D_FleetAction_base", after);
         Assert.DoesNotContain("_D_Tips_CallBackup", output.Substring(output.IndexOf("\nDialogRoot\n")));
+        Assert.Matches(@"_txtPlayerCount: ""本次召唤人数: <Color=#ffff66ff>3/5</Color>""\s+_txtTitle: ""响应召唤""\s+_txtLastTime: ""本次召唤持续时间: <Color=#00ff00ff>(60:00|59:5\d)</Color>""", output);
+        Assert.Contains("Text: \"响应召唤将迁移主基地至该星区的随机位置,是否确定？\"", output);
+        Assert.Contains("HintWithBg(Clone): \"指挥官，主基地已迁移至[123,134]\"", output);
         Assert.DoesNotContain("AlertError", output);
         Assert.DoesNotContain("Exception", output);
     }

@@ -256,7 +256,6 @@ CREATE TABLE cfg_world_mission_detail (tid, mission_advise, mission_desc, missio
 CREATE TABLE cfg_wreckage_reform (wreckage_obj_id, wreckage_ids, main_lv, user_lv, cost_wreckage, desc, desc2);
 INSERT INTO cfg_nation_prospers_lv VALUES (0, 0);
 INSERT INTO cfg_lv_ship VALUES (1, 1, 0);
-INSERT INTO cfg_matrix_plan_prize VALUES (1, 0, '', '', 0);
 INSERT INTO cfg_icon_open VALUES (37, 0, 0, 0, 0);
 INSERT INTO cfg_func_attr VALUES ('female_captain_free_charge_num', '0');
 INSERT INTO cfg_mission_chapter VALUES (2, '', '', '', 2, '');
@@ -871,3 +870,43 @@ INSERT INTO cfg_item VALUES (13021, 999, 1, 0, 0, '', 10, 2, 0, 0, 1, 'item_1302
 INSERT INTO cfg_item_price VALUES (13021, 100);
 -- activities: 2110's stamina (item 70089: joining a boss room and each attack cost 2)
 INSERT INTO cfg_item VALUES (70089, 999, 1, 89, 0, '', 0, 3, 0, 0, 1, 'item_70089', '', '', '活动行动力', '用于挑战棱镜Boss');
+-- fleets: a third combat system (Phantom) that Hornet's Lv.2 opens, unlocked for one time crystal
+INSERT INTO cfg_autonomous_fleet_intellect VALUES ('Cloak drones', 'combat3', 3, 'Phantom', 'Mk.I', 1, 1, '1|2', 0);
+INSERT INTO cfg_autonomous_fleet_intellect_lv VALUES ('Evasion +5%', 100, 3, 1, 'Evasion +8%', '', '');
+-- fleets: Gamma-Core's captain versions (Vega's, Orion's); converting a quality-5 chip's captain costs a reform crystal
+INSERT INTO cfg_team_chip VALUES (503, 2, 0, '1', '', '', '', '', '', '', 5, 15, '1002', 0, 0, 3, 0, 'Gamma-Core V', 0);
+INSERT INTO cfg_team_chip VALUES (504, 2, 0, '1', '', '', '', '', '', '', 5, 15, '1003', 0, 0, 3, 0, 'Gamma-Core O', 0);
+INSERT INTO cfg_team_chip_material_cost VALUES (5, '70074|1');
+-- fleets: a box of a Gamma chip or a reform crystal (item 410008, usage 5)
+INSERT INTO cfg_item VALUES (410008, 999, 1, 0, 5, '', 0, 5, 0, 0, 1, 'item_410008', '', '', 'Gamma chest', 'Choose a Gamma chip or a reform crystal.');
+INSERT INTO cfg_item_use VALUES (410008, '310|501,70074|1');
+INSERT INTO cfg_matrix_plan_prize VALUES (1, 100, '2|500', '2|1000,10|50', 0);
+-- base: the remains reform (relic 30001's levels 2-10; a part of the same type counts twice)
+INSERT INTO cfg_remain_tactic VALUES (30001, 2, 1, '突击遗迹', '1', '1|0', '攻击提升6%', '', 0, 0, 200, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 3, 1, '突击遗迹', '1', '1|0', '攻击提升7%', '', 0, 0, 300, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 4, 1, '突击遗迹', '1', '1|0', '攻击提升8%', '', 0, 0, 400, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 5, 1, '突击遗迹', '1', '1|0', '攻击提升9%', '', 0, 0, 500, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 6, 1, '突击遗迹', '1', '1|0', '攻击提升10%', '', 0, 0, 600, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 7, 1, '突击遗迹', '1', '1|0', '攻击提升11%', '', 0, 0, 700, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 8, 1, '突击遗迹', '1', '1|0', '攻击提升12%', '', 0, 0, 800, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 9, 1, '突击遗迹', '1', '1|0', '攻击提升13%', '', 0, 0, 900, 'remain_1', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30001, 10, 1, '突击遗迹', '1', '1|0', '攻击提升14%', '', 0, 0, 0, 'remain_1', '', '');
+INSERT INTO cfg_func_attr VALUES ('same_remain_type_mutiple', '2');
+-- base: the matrix plan's second prize level (the first is row 1 above) and its EX reward
+INSERT INTO cfg_matrix_plan_prize VALUES (2, 300, '1|500', '1|1000,10|100', 1);
+INSERT INTO cfg_matrix_plan_ex VALUES (1, '70001|1', 100);
+-- base: particle matrices (a blank attribute 0, a shield one, an attack one that names its matrix) and the matrix item
+INSERT INTO cfg_particle_matrix_stat VALUES (0, '', '', '', '', '', 'particle_0', 'particle_0', 'particle_0');
+INSERT INTO cfg_particle_matrix_stat VALUES (1, '护盾', '', '1|100', '', '护盾+100', 'particle_1', 'particle_1', 'particle_1');
+INSERT INTO cfg_particle_matrix_stat VALUES (2, '攻击', '攻击矩阵', '2|50', '', '攻击+50', 'particle_2', 'particle_2', 'particle_2');
+INSERT INTO cfg_item VALUES (70016, 0, 0, 0, 0, '', 0, 3, 0, 0, 0, 'item_70016', '', '', '粒子矩阵', '');
+-- research: tactic points by building, the main base all at its limit (2000 alloy and 200 energy for 20 tactic points)
+INSERT INTO cfg_nation_tactical_product VALUES (1, '建筑战术', 7200, '1|2000,3|200', '', '64|20', 'tactic_1', 1);
+-- items and shops: the intelligence ship's level (rebel dungeon 1 cleared), its attack task (type 1, a rebel raider's planet) and its exploration task (type 3, two hours)
+INSERT INTO cfg_emergency_lv VALUES (1, 1, 0, 0);
+INSERT INTO cfg_emergency VALUES (1001, 1, 1, 1, '叛军讨伐', 3600, 0, '', '', '');
+INSERT INTO cfg_rebel_pursuit_monst VALUES (1, 2, 203, 1, 0, '叛军掠夺者', 0, '');
+INSERT INTO cfg_emergency VALUES (3001, 1, 1, 3, '编队探索', 3600, 7200, '', '', '');
+-- ships: the repair station (activity 2112) without a repair tower: 2 queues, 100 soldiers a queue
+INSERT INTO cfg_act VALUES (2112, 30, '港口维修站', '修复受损的机械士兵', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act_2112_soldier_team VALUES (0, 10000, 3600, 100, 1, 1000, 2, 10);

@@ -914,3 +914,5 @@ INSERT INTO cfg_lang_text VALUES ('zh-TW', '确定要将语言更改为{0}吗？
 INSERT INTO cfg_lang_text VALUES ('zh-TW', '空闲中', '空閒中');
 -- settings: a share to chat needs the league chat's level (the fleet's share)
 INSERT INTO cfg_talk_limit VALUES (8, 1, 0);
+-- activities: 2110's stamina (item 70089: joining a boss room and each attack cost 2)
+INSERT INTO cfg_item VALUES (70089, 999, 1, 89, 0, '', 0, 3, 0, 0, 1, 'item_70089', '', '', '活动行动力', '用于挑战棱镜Boss');

@@ -98,20 +98,23 @@ public class ItemTests
     }
 
     // The intelligence ship (building 46) opens from its menu at level 1 (rebel dungeon 1 cleared); its attack task (type 1) is revealed
-    // (parseEmergencyAttackTask: the raider's planet [150,150] and the way there); its exploration task (type 3) launches the frigate
-    // already assigned (exploreEmergencyMission: two hours to go); its limited-time shop task (type 4) opens the shop's page: a 合金箱 at
+    // (parseEmergencyAttackTask: the raider's planet [150,150] and the way there); its exploration task (type 3) takes a cruiser in its
+    // second slot (_D_ExploreShipSelectShipPage, selectEmergencyMissionShip: 200%) and launches (exploreEmergencyMission: two hours to go); its limited-time shop task (type 4) opens the shop's page: a 合金箱 at
     // 30% off (70 of 100 gold, 3 left) and a 资源宝箱 for 600; buying the first asks, sends buyEmergencyShopItem and 2 are left; the
     // second costs more than the gold left (500 - 70): the game's tip.
     [Fact]
     public void IntelligenceShip_TasksRevealTheRaiderLaunchTheExplorationAndTheShopBuysOneWithGold()
     {
         const string ship = "DialogRoot/_D_BaseIntelligenceShip(Clone)", shop = ship + "/Main_04/Mid/Content/Scroll View/Viewport/Content";
+        const string select = "DialogRoot/_D_ExploreShipSelectShipPage(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap City/Scene/MainBuildings/Building_046/Building_046_0/Building_046_0_0", "wait 1",
             "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
             $"show {ship}/Main_20220908/Main_01/lvText", $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)[1]",
             $"tap {ship}/Main_01/Mid/Content/Button1", "wait 1", $"show {ship}/Main_01", $"tap {ship}/Main_01/Mid/Bg/CloseButton",
-            $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)[2]", $"tap {ship}/Main_03/Mid/Content/Button1", "wait 1",
+            $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)[2]", $"tap {ship}/Main_03/Mid/Content/Ship/02/03/Image", "wait 1",
+            $"show {select}", $"tap {select}/Main/Main/Scroll View/Viewport/Content/_EmergencyInf_ThreeShipLine(Clone)/02/Prop/BtnUnselect",
+            $"tap {select}/Main/Button/Btn_ok", "wait 1", $"show {ship}/Main_03", $"tap {ship}/Main_03/Mid/Content/Button1", "wait 1",
             $"show {ship}/Main_03", $"tap {ship}/Main_03/Mid/Bg/CloseButton",
             $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)", "wait 1", $"show {ship}/Main_04", $"tap {shop}/TimeSpaceStoresItem(Clone)",
             "wait 1", "show AlertRoot", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 2", $"show {shop}",
@@ -122,14 +125,42 @@ public class ItemTests
         Assert.Contains("DescText: \"·叛军掠夺者已于Area 6<Color=#FFCC00>[150,150]</Color>出现，请于60分钟内攻击；", output);
         Assert.Contains("\n      Button2\n", output);
         Assert.Contains("_txtName: \"Lv.1 Frigate\"", output);
+        Assert.Contains("Text_Title: \"选择战舰\"", output);
+        Assert.Contains("TextName: \"Cruiser\"\n                  TextLv: \"Lv.2\"\n                  BtnUnselect", output);
+        Assert.Contains("03\n            Ship\n              _txtName: \"Lv.2 Cruiser\"", output);
+        Assert.Contains("Text_probility: \"探索成功率:<Color=#00ff33>200%</Color>\"", output);
         Assert.Contains("timeText: \"探索时间：02:00:00\"", output);
         Assert.Contains("Text_Title: \"合金箱\"\n              Text: \"限购次数:3\"\n              Price2\n                TextKr\n                  Text: \"100\"\n                  now: \"70\"", output);
         Assert.Contains("Text_Title: \"资源宝箱\"", output);
-        Assert.Contains("Text: \"星域行商(剩余时间:01:00:00)\"", output);
+        Assert.Matches("Text: \"星域行商\\(剩余时间:(01:00:00|00:59:5\\d)\\)\"", output); // the clock runs between the time syncs
         Assert.Contains("Text: \"确定花费70氪晶购买？\"", output);
         Assert.Contains("Text: \"限购次数:2\"", output);
         Assert.Contains("指挥官，您的氪晶不足!", output);
         Assert.Contains("__BtnRecharge: \"430\"", output);
+    }
+
+    // Finished tasks (a copy of getEmergencyInfo: the attack and the exploration at status 2) are marked 可领奖; the attack task's
+    // Button3 sends getEmergencyAttackTaskReward, the exploration's (探索已结束) getEmergencyMissionReward: each reward shows, the
+    // task leaves the map.
+    [Fact]
+    public void IntelligenceShip_FinishedTasksGiveTheirRewards()
+    {
+        int port = StartTests.ServerWith("getEmergencyInfo.json", "\"id\":2,\"eid\":1001,\"status\":0", "\"id\":2,\"eid\":1001,\"status\":2",
+            ("getEmergencyInfo.json", "\\\"castle_ids\\\":\\\"\\\"", "\\\"castle_ids\\\":\\\"1150150\\\""),
+            ("getEmergencyInfo.json", "\"id\":3,\"eid\":3001,\"status\":0", "\"id\":3,\"eid\":3001,\"status\":2"));
+        const string ship = "DialogRoot/_D_BaseIntelligenceShip(Clone)", points = ship + "/Main_20220908/Main_01/Point";
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
+            "tap City/Scene/MainBuildings/Building_046/Building_046_0/Building_046_0_0", "wait 1",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
+            $"show {points}", $"tap {points}/Point(Clone)[1]", $"show {ship}/Main_01/Mid/Content", $"tap {ship}/Main_01/Mid/Content/Button3", "wait 1",
+            "show MessageRoot/HintReward2(Clone)/Grid", $"tap {points}/Point(Clone)[1]", $"show {ship}/Main_03/Mid/Content/TopText",
+            $"tap {ship}/Main_03/Mid/Content/Button3", "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"show {points}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Point(Clone)\n    Text: \"可领奖\"\n  Point(Clone)\n    Text: \"可领奖\"", output);
+        Assert.Contains("Text: \"X1\"\n  Button3\n", output);
+        Assert.Contains("timeText: \"探索已结束\"", output);
+        Assert.Equal(2, output.Split("RewardItem(Clone)\n        Icon\n        Text: \"x1\"").Length - 1);
+        Assert.DoesNotContain("可领奖", output.Substring(output.LastIndexOf("\nPoint\n")));
     }
 
     // The world shop (_D_WorldScene_BuyItems) from a legendary pirate's report mail (a copy of the replies: its reward costs 30

@@ -100,15 +100,17 @@ static class Player
         main.SetActive(true);
     }
 
-    /// <summary>A game scene: its root; the city also holds its main camera (tagged so) and a slot per building place, named with the place's last three digits
-    /// (the building managers read the place from the name), each a blank placeholder.</summary>
+    /// <summary>A game scene: its root; the city and the world map also hold their main camera (tagged so); the city a slot per building place, named with the place's
+    /// last three digits (the building managers read the place from the name), each a blank placeholder.</summary>
     static void BuildGameScene(string name)
     {
         var root = GameObject.CreatePlaceholder(name).transform;
-        if (name != "City") return;
-        var camera = root.Find("CameraRoot/MainCamera").gameObject; // the scene's main camera (Camera.main) that the buildings' menus sit by
+        if (name != "City" && name != "World") return;
+        // the scene's main camera (Camera.main): the city's, that the buildings' menus sit by; the world map's, that _World hands WorldConfig and a tap's ray starts from
+        var camera = root.Find(name == "City" ? "CameraRoot/MainCamera" : "CameraRoot/Camera_main").gameObject;
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
+        if (name != "City") return;
         foreach (var (group, places) in CitySlots)
             foreach (var place in places) GameObject.CreatePlaceholder($"Building_{place:D3}", root.Find(group));
     }
@@ -143,12 +145,14 @@ static class Player
 
     static GameObject Press(GameObject go)
     {
+        Input.PressMouse(go); // the engine's mouse: the left button down on the next frame
         ExecuteEvents.ExecuteHierarchy(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
         return go;
     }
 
     static void Release(GameObject go)
     {
+        Input.ReleaseMouse();
         var data = new PointerEventData(EventSystem.current);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);

@@ -27,7 +27,8 @@ public class GalaxyTests
     }
 
     // At map step 50 the galaxy offers the universe (_D_UniverseMap): getViewMapPos opens the player's area 6 and shows area 7
-    // locked, each named by its cfg_npc_castle_name row; areas the reply leaves out stay unknown.
+    // locked, each named by its cfg_npc_castle_name row; areas the reply leaves out stay unknown. Tapping an area enters it
+    // when the finger lifts (the dialog's Update reads the mouse): the universe closes and the galaxy shows that area.
     [Fact]
     public void AtMapStep50TheGalaxyOpensTheUniverseWithItsAreas()
     {
@@ -36,32 +37,40 @@ public class GalaxyTests
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Menu}/MiniMap/BG", "wait 4",
             $"tap {Galaxy}/_btn_Universe", "wait 2", $"show {Universe}/_btnArea_5", $"show {Universe}/_btnArea_6", $"show {Universe}/_btnArea_7",
-            "show AlertError(Clone)", "quit"]);
+            $"tap {Universe}/_btnArea_7", "wait 2", "show DialogRoot", $"show {Galaxy}/Text_Galaxy", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_btnArea_5\n  _nameNull: \"未知区域\"", output);
         Assert.Contains("_btnArea_6\n  name: \"Area 6\"\n  Point\n", output);
         Assert.Contains("_btnArea_7\n  name: \"Area 7\"\n  Lock\n", output);
+        Assert.Contains("\nDialogRoot\nText_Galaxy: \"Area 7\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
     // With the first moon base's tunnel (building 1020) the tunnel offers its buttons: the dispatch opens on the main base
-    // (its area and name; no moon base stands to send ships to), and the details list the transfers under way
+    // (its area and name) and offers the first moon base (getBaseMoonsInMap's moon_1); choosing it lists the main base's
+    // ships, and one chosen is sent (startBattleShipTransfer: "开始调度"). The details list the transfers under way
     // (getSpaceTunnelInfo: a carrier from the main base to the first moon base); cancelling one asks first, then sends
     // cancelSpaceTunnelTransfer and tells the fleet turns back.
     [Fact]
     public void TunnelWithAMoonsTunnelDispatchesAndListsItsTransfers()
     {
-        const string Tunnel = "DialogRoot/_D_Tunnel(Clone)", Details = "DialogRoot/_D_TunnelDetails(Clone)";
-        int port = StartTests.ServerWith("getBuildingInfo.json", "[1,[", "[1,[{\"building_pos\":1020,\"building_type\":20,\"building_level\":1},");
+        const string Tunnel = "DialogRoot/_D_Tunnel(Clone)", Details = "DialogRoot/_D_TunnelDetails(Clone)", Ships = "DialogRoot/_D_DispatchShip(Clone)";
+        int port = StartTests.ServerWith("getBuildingInfo.json", "[1,[", "[1,[{\"building_pos\":1020,\"building_type\":20,\"building_level\":1},",
+            ("getBaseMoonsInMap.json", "\"moon_1\":0", "\"moon_1\":1122132"));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap City/Scene/MainBuildings/Building_020/Building_020_0/Building_020_0_0", "wait 1",
             "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
-            $"tap {Tunnel}/Main/Button/ButtonOK", "wait 2", "show DialogRoot/_D_Dispatch(Clone)/Main/Midinf",
-            "tap DialogRoot/_D_Dispatch(Clone)/CloseButton", "wait 1", $"tap {Tunnel}/Main/Button/ButtonCheck", "wait 2",
+            $"tap {Tunnel}/Main/Button/ButtonOK", "wait 2", "show DialogRoot/_D_Dispatch(Clone)/Main",
+            "tap DialogRoot/_D_Dispatch(Clone)/Main/Main/02/Button", "wait 2",
+            $"tap {Ships}/Main_01/Scroll View/Viewport/Content/DispatchShipItem(Clone)[2]/ship", $"show {Ships}/Main_01/Inf",
+            $"tap {Ships}/Button/ButtonStart", "wait 0.3", "show HintWithBg(Clone)", "wait 1", $"tap {Tunnel}/Main/Button/ButtonCheck", "wait 2",
             $"show {Details}/Main", $"tap {Details}/Main/Scroll View/Viewport/Content/ShipDispatchItem(Clone)/Button", "wait 1",
             "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 0.3", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
-        Assert.Contains("Midinf\n  TextName: \"Area 6\"\n  TextPos: \"主基地\"", output);
+        Assert.Contains("Midinf\n    TextName: \"Area 6\"\n    TextPos: \"主基地\"", output);
+        Assert.Contains("02\n      TextName: \"Area 6\"\n      TextPos: \"小行星\"", output);
+        Assert.Contains("TextShips1: \"已选战舰：1/3\"", output);
+        Assert.Contains("HintWithBg(Clone): \"开始调度\"", output);
         Assert.Contains("TextFrom: \"主基地\"", output);
         Assert.Contains("TextTo: \"小行星\"", output);
         Assert.Contains("Text: \"是否取消此次调度，返航时间为10秒\"", output);

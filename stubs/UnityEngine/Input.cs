@@ -1,4 +1,5 @@
-// Stand-in of the engine: Input. Headless: no mouse or touches; a key the host presses (PressKey) is down for the next frame.
+// Stand-in of the engine: Input. Headless: no touches; the mouse's left button is the host's tap (PressMouse, ReleaseMouse); a key the host
+// presses (PressKey) is down for the next frame.
 using System;
 using System.Collections.Generic;
 
@@ -32,9 +33,22 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        static int s_mouseDown = -1, s_mouseUp = -1; // the frames the left button went down and up
+        public static bool GetMouseButton(int button) => button == 0 && Time.frameCount >= s_mouseDown && (s_mouseUp < s_mouseDown || Time.frameCount < s_mouseUp);
+        public static bool GetMouseButtonDown(int button) => button == 0 && Time.frameCount == s_mouseDown;
+        public static bool GetMouseButtonUp(int button) => button == 0 && Time.frameCount == s_mouseUp;
+
+        /// <summary>Host hook: the left button goes down on target: down during the next frame, held until ReleaseMouse, the pointer at
+        /// the target's screen point (the stand-in's cameras map points unchanged); the event system takes the press (EventSystem.Press).</summary>
+        public static void PressMouse(GameObject target)
+        {
+            var p = target.transform.position;
+            mousePosition = new Vector3(p.x, p.y, 0);
+            s_mouseDown = Time.frameCount + 1;
+            if (EventSystems.EventSystem.current != null) EventSystems.EventSystem.current.Press(target);
+        }
+        /// <summary>Host hook: the left button is up during the next frame.</summary>
+        public static void ReleaseMouse() => s_mouseUp = Time.frameCount + 1;
         public static bool anyKeyDown => s_keys.ContainsValue(Time.frameCount);
 
         /// <summary>Host hook: the key with this name (e.g. "escape", or a KeyCode name) is down during the next frame.</summary>

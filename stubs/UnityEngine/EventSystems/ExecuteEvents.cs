@@ -29,6 +29,15 @@ namespace UnityEngine.EventSystems
             return handlers.Count > 0;
         }
 
+        /// <summary>The object that would take the event: root, else its nearest parent that handles it; null when none does.</summary>
+        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            for (var t = root == null ? null : root.transform; t != null; t = t.parent)
+                foreach (var c in t.gameObject.GetComponents<Component>())
+                    if (c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)) return t.gameObject;
+            return null;
+        }
+
         /// <summary>Sends the event to root, else to the nearest parent that handles it; returns the object that handled it.</summary>
         public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
         {

@@ -102,6 +102,31 @@ public class GalaxyTests
         Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output);
     }
 
+    // Star travel opens from the strategic arms (city building 12): its stages (getArmedRebelInfo) stand last first, the battles
+    // named by their cfg_armed_battle rows, a later non-boss stage as a reward stage, the next one (the first) lit; with no
+    // fleet chosen yet, tapping the first stage asks for the fleet (_D_SetPirateFleet, the star travel's order).
+    [Fact]
+    public void StarTravelShowsItsStagesAndTheFirstAsksForAFleet()
+    {
+        const string Travel = "DialogRoot/_D_StarTravel(Clone)/Scroll View";
+        int port = StartTests.ServerWith("getArmedRebelInfo.json", "\"armed_rebel_detail\":[]",
+            "\"armed_rebel_detail\":[{\"pos\":1,\"id\":101,\"is_battle\":1},{\"pos\":2,\"id\":201},{\"pos\":3,\"id\":102,\"is_battle\":1}]");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
+            "tap City/Scene/MainBuildings/Building_012/Building_012_0/Building_012_0_0", "wait 1", "tap DialogRoot/_D_StrategicArm(Clone)/Btn01",
+            "wait 2", $"show {Travel}", $"tap {Travel}/Viewport/Content/_StarTravelRow(Clone)[2]/Node(Clone)/Btn", "wait 2",
+            "show DialogRoot/_D_SetPirateFleet(Clone)/Main_01", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        var stages = output.IndexOf("Content\n      _StarTravelRow(Clone)\n        Node(Clone)\n          Text: \"Rebel flagship\"");
+        Assert.True(stages > 0, output);
+        var reward = output.IndexOf("Text: \"奖励关卡\"", stages);
+        var first = output.IndexOf("Text: \"Rebel vanguard\"", reward);
+        Assert.True(reward > 0 && first > 0, output);
+        Assert.Equal(first, output.LastIndexOf("Text:", output.IndexOf("Pfb_btn_329_glow")));
+        Assert.Contains("Text_Title: \"星海遨游舰队设置\"", output);
+        Assert.Contains("TextTip: \"已配置0支舰队，请再配置1支舰队\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
     // The league on the stand-in's second server holds black hole treasure past its cap (6 of 5): the country shows its button, and
     // the treasure shows MAX with the winner's tag and the claim; claiming sends getHdmbReward and its items show; the reward's icon
     // previews the winner's reward (cfg_func_attr hdmb_win_reward); closing goes back to the country, and its close to the city.

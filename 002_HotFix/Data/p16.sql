@@ -869,3 +869,6 @@ INSERT INTO cfg_emergency_space_time_shop VALUES (2, 1, '70001|1', 1, 0, '10|600
 -- items and shops: the world shop's exploration-energy supply (item 13021 gives 10 energy, 100 gold when none is held)
 INSERT INTO cfg_item VALUES (13021, 999, 1, 0, 0, '', 10, 2, 0, 0, 1, 'item_13021', '', '', '探索能量补给', '使用后获得10探索能量');
 INSERT INTO cfg_item_price VALUES (13021, 100);
+-- galaxy and other scenes: star travel's battle stages (the first and the boss, by id)
+INSERT INTO cfg_armed_battle VALUES (101, 'Rebel vanguard', 1, '', '', '');
+INSERT INTO cfg_armed_battle VALUES (102, 'Rebel flagship', 1, '', '', '');

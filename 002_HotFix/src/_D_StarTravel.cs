@@ -101,7 +101,7 @@ public class _D_StarTravel : Dialog
         _listView = ListView.Create<_StarTravelRow>(transform.Find("Scroll View"));
         _contentTrans = transform.Find<RectTransform>("Scroll View/Viewport/Content");
         _view = transform.Find<RectTransform>("Scroll View/Viewport");
-        _scrollRect = transform.Find<ScrollRect>("Scroll View/");
+        _scrollRect = transform.Find<ScrollRect>("Scroll View");
         _objBuff = transform.Find("Tips2").gameObject;
         _buff1 = new _StarTravelBuffItem(transform.Find("Tips2/01"));
         _buff2 = new _StarTravelBuffItem(transform.Find("Tips2/02"));

@@ -916,3 +916,6 @@ INSERT INTO cfg_lang_text VALUES ('zh-TW', '空闲中', '空閒中');
 INSERT INTO cfg_talk_limit VALUES (8, 1, 0);
 -- activities: 2110's stamina (item 70089: joining a boss room and each attack cost 2)
 INSERT INTO cfg_item VALUES (70089, 999, 1, 89, 0, '', 0, 3, 0, 0, 1, 'item_70089', '', '', '活动行动力', '用于挑战棱镜Boss');
+-- galaxy and other scenes: star travel's battle stages (the first and the boss, by id)
+INSERT INTO cfg_armed_battle VALUES (101, 'Rebel vanguard', 1, '', '', '');
+INSERT INTO cfg_armed_battle VALUES (102, 'Rebel flagship', 1, '', '', '');

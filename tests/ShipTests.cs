@@ -263,7 +263,9 @@ public class ShipTests
 
     // In a league (the second server). The repair station (_D_RepairStation: the country's button while activity 2112 runs)
     // shows the damaged soldiers, a finished queue and a free one; auto repair with a queue to collect gets the game's alert; the
-    // harvest (gainAct2112Soldier) empties the queue, and a repair (repairAct2112Soldier) fills one and takes its energy. A
+    // harvest (gainAct2112Soldier) empties the queue, and a repair (repairAct2112Soldier) fills one and takes its energy; a second
+    // waits and is cancelled (cancel2112Soldier, the energy back), the first is sped up for crystals (finishAct2112SoldierByGold),
+    // harvested with the one-click button (oneClickGainAct2112Soldier), and auto repair goes on and off (autoFixAct2112Soldier). A
     // fleet's ships (_D_ShipTeamPropertyTip): at map step 50 the universe, with activity 2108 running and no fleet chosen for it,
     // asks for its fleets (_D_Act2108SelectCopyFleet); a slot lists the fleets, and a fleet's detail button shows its ships.
     [Fact]
@@ -279,7 +281,12 @@ public class ShipTests
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 1", "tap DialogRoot/_D_Country(Clone)/ButtonRepairStation",
             "wait 1", $"show {station}", $"tap {station}/Text/Image/BtnStartAutoRepair", "wait 1", "show Alert/AlertOK(Clone)/Main/Scroll View",
             "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {queue}/Busy/ButtonHarvest", "wait 1", $"tap {queue}/normal/Btn_02", "wait 1",
-            $"show {station}", "key escape", "wait 1", "key escape", "wait 1",
+            $"show {station}", $"tap {queue}[1]/normal/Btn_02", "wait 1", $"show {station}/Scroll View", $"tap {queue}[1]/Busy/ButtonCancel", "wait 1",
+            "show MessageRoot/HintReward2(Clone)/Grid", $"tap {queue}/Busy/BtnSpeedup", "wait 1", "show DialogRoot/_D_SelectSpeedUp(Clone)/Main/Banner",
+            "show DialogRoot/_D_SelectSpeedUp(Clone)/Main/List1/01/GoldButton", "tap DialogRoot/_D_SelectSpeedUp(Clone)/Main/List1/01/GoldButton",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", $"show {station}", $"tap {station}/Text/Image/BtnOneClickHarvest", "wait 1",
+            $"tap {station}/Text/Image/BtnStartAutoRepair", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {station}/Text",
+            $"tap {station}/Text/Image/BtnStopAutoRepair", "wait 1", $"show {station}/Text", "key escape", "wait 1", "key escape", "wait 1",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", "tap World/WorldWithoutCamera/pfb_WorldMainMenu/MiniMap/BG", "wait 4",
             "tap Galaxy/Star_map/_btn_Universe", "wait 2", "tap DialogRoot/_D_Act2108SelectCopyFleet(Clone)/Main_01/Fleet/01/null/Button", "wait 1",
             $"show {fleets}/01", $"tap {fleets}/01/Button", "wait 1", "show DialogRoot/_D_ShipTeamPropertyTip(Clone)/Main", "show AlertError(Clone)", "quit"]);
@@ -287,10 +294,20 @@ public class ShipTests
         Assert.Contains("TextInfo: \"受损士兵：300/1000\n<color=#00ff33>可收取：100</color>\"", output);
         Assert.Contains("Busy\n            TextName: \"士兵 100\"\n            Slider\n            TextLeftTime: \"完成\"\n            ButtonHarvest", output);
         Assert.Contains("Text: \"请先收取修复完成的机械士兵\"", output);
-        var after = output.Substring(output.LastIndexOf("\nMain\n  Text\n"));
+        var shows = output.Split("\nMain\n  Text\n");
+        var after = shows[2];
         Assert.Contains("TextInfo: \"受损士兵：200/1000\n<color=#00ff33>可收取：0</color>\"", after);
         Assert.Contains("Busy\n            TextName: \"士兵 100\"\n            Slider\n            TextLeftTime: \"修复中", after);
         Assert.Contains("TextNeedEnergy: \"消耗能源：<Color=#00ff00>1900</Color>/100\"", after); // 2000 energy before
+        Assert.Contains("TextLeftTime: \"等待前一队列完成\"\n          ButtonCancel", after); // a second repair waits for the first
+        Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x100\"", after); // its cancel gives the energy back
+        Assert.Contains("NameText: \"士兵 100\"\n  Slider\n    TimeText: \"01:00:00\"", after); // the speed-up
+        Assert.Contains("GoldButton\n  NumText: \"60\"", after);
+        Assert.Contains("<color=#00ff33>可收取：100</color>\"", shows[3]); // done for crystals
+        Assert.Contains("TextLeftTime: \"完成\"\n            ButtonHarvest", shows[3]);
+        Assert.Contains("TextNeedEnergy: \"消耗能源：<Color=#00ff00>1900</Color>/100\"", shows[3]);
+        Assert.Contains("可收取：0</color>\"\n    BtnStopAutoRepair\n    BtnOneClickHarvest\nText\n  Image\n    TextInfo: \"受损士兵：200/1000\n" +
+            "<color=#00ff33>可收取：0</color>\"\n    BtnStartAutoRepair", shows[3]); // harvested all, auto repair on, then off
         Assert.Contains("01\n  ship\n    _txtName: \"Vanguard\"", output);
         Assert.Contains("Main\n  TextName: \"Vanguard\"", output);
         Assert.Contains("TextLv: \"Lv.5\"\n          TextName: \"<Color=#CCCCCCFF> Cruiser </Color>\"\n          TextSoldier: \"最大士兵载量：100\"", output);

@@ -916,3 +916,5 @@ INSERT INTO cfg_lang_text VALUES ('zh-TW', '空闲中', '空閒中');
 INSERT INTO cfg_talk_limit VALUES (8, 1, 0);
 -- activities: 2110's stamina (item 70089: joining a boss room and each attack cost 2)
 INSERT INTO cfg_item VALUES (70089, 999, 1, 89, 0, '', 0, 3, 0, 0, 1, 'item_70089', '', '', '活动行动力', '用于挑战棱镜Boss');
+-- ships: the soldier item (301), the repair station's speed-up banner icon
+INSERT INTO cfg_item VALUES (301, 0, 0, 301, 0, '', 0, 1, 0, 0, 0, 'item_301', '', '', '士兵', '');

@@ -919,3 +919,5 @@ INSERT INTO cfg_item VALUES (70089, 999, 1, 89, 0, '', 0, 3, 0, 0, 1, 'item_7008
 -- galaxy and other scenes: star travel's battle stages (the first and the boss, by id)
 INSERT INTO cfg_armed_battle VALUES (101, 'Rebel vanguard', 1, '', '', '');
 INSERT INTO cfg_armed_battle VALUES (102, 'Rebel flagship', 1, '', '', '');
+-- ships: the soldier item (301), the repair station's speed-up banner icon
+INSERT INTO cfg_item VALUES (301, 0, 0, 301, 0, '', 0, 1, 0, 0, 0, 'item_301', '', '', '士兵', '');

@@ -169,7 +169,8 @@ public class ShipTests
     // A spare piece in the bag's equipment tab opens its resolve (what it gives back, from its cfg_manufactory row); resolving it
     // (yes, resolveEquip) shows the rewards, and the tab keeps only the other spare. An officer of rank 9 resolves in batches:
     // the batch's slot offers the spares left (_D_EquipChoose), the chosen one fills the slot and is resolved (resolveEquip). Its
-    // gilding tab fuses platings: none chosen gets the game's alert; the one-click set fills a slot with the plating held, and the
+    // gilding tab fuses platings: none chosen gets the game's alert; the one-click set fills a slot with the plating held, the slot's picker
+    // (_D_Top_SelectFusionGilding) marks it chosen, the break setting turns a type off (setTorneVexStatusKey), and the
     // fusion (yes; resolvePlatingItem: no save lock set, so its quality-5 check passes) gives crystals back and empties the slot.
     [Fact]
     public void SpareEquipmentIsResolvedFromTheBag()
@@ -190,6 +191,10 @@ public class ShipTests
             $"tap {batch}/Btn_resolve", "wait 1", $"show {batch}/01", "show DialogRoot/_D_ShowRewards(Clone)/Main1/Text_title",
             "tap DialogRoot/_D_ShowRewards(Clone)/Main1/Btn", "wait 1", $"tap {plating}/Bg/Menu/TabBtn2", $"tap {plating}/Main_02/BtnBreak", "wait 1",
             "show Alert/AlertOK(Clone)/Main/Scroll View", $"tap {plating}/Main_02/BtnOneClickSet", "wait 1", $"show {plating}/Main_02",
+            $"tap {plating}/Main_02/01/Btn_change", "wait 1", "show DialogRoot/_D_Top_SelectFusionGilding(Clone)/Main/Main",
+            "tap DialogRoot/_D_Top_SelectFusionGilding(Clone)/Main/Main/Btn_ok", "wait 0.3", $"tap {plating}/Main_02/Tipsbtn", "wait 1",
+            "show DialogRoot/_D_Top_GildingBreakSetting(Clone)/Main", "tap DialogRoot/_D_Top_GildingBreakSetting(Clone)/Main/Scroll View/Viewport/Content/01/Button_Open",
+            "wait 0.5", "show DialogRoot/_D_Top_GildingBreakSetting(Clone)/Main/Scroll View/Viewport/Content", "tap DialogRoot/_D_Top_GildingBreakSetting(Clone)/CloseButton", "wait 0.3",
             $"tap {plating}/Main_02/BtnBreak", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 0.3", "show MessageRoot",
             $"show {plating}/Main_02", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
@@ -205,6 +210,8 @@ public class ShipTests
         Assert.Equal(2, output.Split("Text_title: \"拆解完成\"").Length - 1);
         Assert.Contains("Text: \"请选择需要融合的镀层材料\"", output);
         Assert.Contains("Main_02\n  01\n    Busy\n      Img_icon", output); // the one-click set put the plating in the first slot
+        Assert.Contains("Text_name: \"烈焰镀层\"\n          DescObj\n            Text_content: \"激光防御 +20\n制空防御 +20\"\n          Btn_remove", output); // the picker marks the chosen one
+        Assert.Contains("Content\n  01\n    Button_Close\n    Text_Default: \"\"\n  02\n    Button_Open", output); // setTorneVexStatusKey: the first type is off
         Assert.Contains("RewardItem(Clone)\n            Icon\n            Text: \"x5\"", output.Substring(output.LastIndexOf("MessageRoot"))); // the crystals back
         Assert.Contains("Main_02\n  01\n    Btn_change\n    Free", output.Substring(output.LastIndexOf("MessageRoot"))); // fused: the slot is empty
         Assert.Contains("show failed: no active object AlertError(Clone)", output);

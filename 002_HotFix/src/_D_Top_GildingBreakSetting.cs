@@ -59,17 +59,13 @@ class _GildingBreakSettingItem : JDBehaviour
             // Pressing the shown Open button stores "0", which flips the row to the Close state;
             // the flag is read as enabled when above 0.
             string flagKey = "CanBreakGildingType_" + _selectType;
-            Singleton<PlayerFlagsInfo>.Instance.AddOrUpdateKey(flagKey, "0");
-
-            Refresh(_selectType);
+            Singleton<PlayerFlagsInfo>.Instance.AddOrUpdateKey(flagKey, "0", () => Refresh(_selectType));
         });
 
         _btnClose.onClick.AddListener(() =>
         {
             string flagKey = "CanBreakGildingType_" + _selectType;
-            Singleton<PlayerFlagsInfo>.Instance.AddOrUpdateKey(flagKey, "1");
-
-            Refresh(_selectType);
+            Singleton<PlayerFlagsInfo>.Instance.AddOrUpdateKey(flagKey, "1", () => Refresh(_selectType));
         });
     }
 

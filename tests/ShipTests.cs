@@ -270,7 +270,9 @@ public class ShipTests
 
     // In a league (the second server). The repair station (_D_RepairStation: the country's button while activity 2112 runs)
     // shows the damaged soldiers, a finished queue and a free one; auto repair with a queue to collect gets the game's alert; the
-    // harvest (gainAct2112Soldier) empties the queue, and a repair (repairAct2112Soldier) fills one and takes its energy. A
+    // harvest (gainAct2112Soldier) empties the queue, and a repair (repairAct2112Soldier) fills one and takes its energy. The
+    // country's battles list the state's planets (getStatePlanetInfo); a damaged one's repair opens its panel (getCastleInfo),
+    // whose button opens the ship choice (_D_Top_RepairShipSelect) for the planet's details (getLocalMapByPos). A
     // fleet's ships (_D_ShipTeamPropertyTip): at map step 50 the universe, with activity 2108 running and no fleet chosen for it,
     // asks for its fleets (_D_Act2108SelectCopyFleet); a slot lists the fleets, and a fleet's detail button shows its ships.
     [Fact]
@@ -280,13 +282,18 @@ public class ShipTests
             fleets = "DialogRoot/_D_SetPirateFleet(Clone)/Main_01/FleetPanel/Viewport/Content/_PriateFleetItem(Clone)/Scroll View/Viewport/Content";
         int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,50]", ("getActList.json", "{\"in_act\":[", "{\"in_act\":[{\"aid\":2112," +
             "\"startts\":1699990000,\"endts\":1700600000,\"avalue\":{\"data\":\"{\\\"soldier_num\\\":300,\\\"auto_fix\\\":0,\\\"team_list\\\":[{\\\"id\\\":1," +
-            "\\\"soldier\\\":100,\\\"begin_ts\\\":1699990000,\\\"finish_ts\\\":1699993600,\\\"status\\\":2}]}\"}},"));
+            "\\\"soldier\\\":100,\\\"begin_ts\\\":1699990000,\\\"finish_ts\\\":1699993600,\\\"status\\\":2}]}\"}},"),
+            ("2/getLocalMapByPos.json", "[1,[", "[1,[{\"planet_id\":1130140,\"pos_x\":130,\"pos_y\":140,\"land_type\":1001,\"land_lv\":1,\"planet_name\":\"Vega Fort\"},"));
         var output = StartTests.Run(port, ["wait 4", "tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
             "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 1", "tap DialogRoot/_D_Country(Clone)/ButtonRepairStation",
             "wait 1", $"show {station}", $"tap {station}/Text/Image/BtnStartAutoRepair", "wait 1", "show Alert/AlertOK(Clone)/Main/Scroll View",
             "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {queue}/Busy/ButtonHarvest", "wait 1", $"tap {queue}/normal/Btn_02", "wait 1",
-            $"show {station}", "key escape", "wait 1", "key escape", "wait 1",
+            $"show {station}", "key escape", "wait 1", "tap DialogRoot/_D_Country(Clone)/Main/Button/BtnBattles/BtnBattle", "wait 1",
+            "tap DialogRoot/_D_StateWar(Clone)/Menu/Btn_Tab2", "wait 1", "show DialogRoot/_D_StateWar(Clone)/Tab_02",
+            "tap DialogRoot/_D_StateWar(Clone)/Tab_02/ScrollView/Viewport/Content/_StatePlanetItem(Clone)/Btns/Btn_repair", "wait 1",
+            "show DialogRoot/_D_NpcPlanetGarrisonOrRepair(Clone)/Main_Other", "tap DialogRoot/_D_NpcPlanetGarrisonOrRepair(Clone)/Main_Other/Inf02/Button/BtnRepairAndGarrison",
+            "wait 1", "show DialogRoot/_D_Top_RepairShipSelect(Clone)/Main", "show AlertError(Clone)", "key escape", "wait 1", "key escape", "wait 1", "key escape", "wait 1", "key escape", "wait 1",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", "tap World/WorldWithoutCamera/pfb_WorldMainMenu/MiniMap/BG", "wait 4",
             "tap Galaxy/Star_map/_btn_Universe", "wait 2", "tap DialogRoot/_D_Act2108SelectCopyFleet(Clone)/Main_01/Fleet/01/null/Button", "wait 1",
             $"show {fleets}/01", $"tap {fleets}/01/Button", "wait 1", "show DialogRoot/_D_ShipTeamPropertyTip(Clone)/Main", "show AlertError(Clone)", "quit"]);
@@ -298,6 +305,12 @@ public class ShipTests
         Assert.Contains("TextInfo: \"受损士兵：200/1000\n<color=#00ff33>可收取：0</color>\"", after);
         Assert.Contains("Busy\n            TextName: \"士兵 100\"\n            Slider\n            TextLeftTime: \"修复中", after);
         Assert.Contains("TextNeedEnergy: \"消耗能源：<Color=#00ff00>1900</Color>/100\"", after); // 2000 energy before
+        Assert.Contains("Text_defense: \"天体防御 : <Color=#ff3333>150</Color>/200\"\n            Text_crystal: \"\"\n            Img_planet\n          Btns\n            Btn_repair", output);
+        Assert.Contains("DefValue: \"75.0 %(0.0 %/h)\"", output); // getCastleInfo
+        Assert.Contains("TextRepairNum: \"星球修复战舰:0/5\"", output);
+        Assert.Contains("Main\n  Name: \"Lv.1 Vega Fort\"\n  Text\n    TextRepairTime: \"修复时间 04:00:00\"", output); // the repair's ship choice
+        Assert.Contains("Lock\n            Text: \"解锁星际议会\"", output); // no special ship slot without the council
+        Assert.Equal(2, output.Split("show failed: no active object AlertError(Clone)").Length - 1);
         Assert.Contains("01\n  ship\n    _txtName: \"Vanguard\"", output);
         Assert.Contains("Main\n  TextName: \"Vanguard\"", output);
         Assert.Contains("TextLv: \"Lv.5\"\n          TextName: \"<Color=#CCCCCCFF> Cruiser </Color>\"\n          TextSoldier: \"最大士兵载量：100\"", output);

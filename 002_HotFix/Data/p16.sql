@@ -908,3 +908,6 @@ INSERT INTO cfg_emergency VALUES (3001, 1, 1, 3, '编队探索', 3600, 7200, '',
 -- ships: the repair station (activity 2112) without a repair tower: 2 queues, 100 soldiers a queue
 INSERT INTO cfg_act VALUES (2112, 30, '港口维修站', '修复受损的机械士兵', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act_2112_soldier_team VALUES (0, 10000, 3600, 100, 1, 1000, 2, 10);
+-- ships: a level-1 NPC planet's repair (the state planets' repair panel): 5 teams, 4 hours
+INSERT INTO cfg_castle_output_crystal VALUES (1, 1000, 10, 0, 0, 0, 5, 0, 0, 20, 0, 0, 14400, 0, '', '');
+INSERT INTO cfg_castle_output_exp VALUES (1, 1, 30);

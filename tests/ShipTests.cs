@@ -272,7 +272,8 @@ public class ShipTests
     // shows the damaged soldiers, a finished queue and a free one; auto repair with a queue to collect gets the game's alert; the
     // harvest (gainAct2112Soldier) empties the queue, and a repair (repairAct2112Soldier) fills one and takes its energy. The
     // country's battles list the state's planets (getStatePlanetInfo); a damaged one's repair opens its panel (getCastleInfo),
-    // whose button opens the ship choice (_D_Top_RepairShipSelect) for the planet's details (getLocalMapByPos). A
+    // whose button opens the ship choice (_D_Top_RepairShipSelect) for the planet's details (getLocalMapByPos); the chosen
+    // special ship goes to repair it (sendTeamToRepairCastleCrystal) and the choice closes. A
     // fleet's ships (_D_ShipTeamPropertyTip): at map step 50 the universe, with activity 2108 running and no fleet chosen for it,
     // asks for its fleets (_D_Act2108SelectCopyFleet); a slot lists the fleets, and a fleet's detail button shows its ships.
     [Fact]
@@ -283,7 +284,8 @@ public class ShipTests
         int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,50]", ("getActList.json", "{\"in_act\":[", "{\"in_act\":[{\"aid\":2112," +
             "\"startts\":1699990000,\"endts\":1700600000,\"avalue\":{\"data\":\"{\\\"soldier_num\\\":300,\\\"auto_fix\\\":0,\\\"team_list\\\":[{\\\"id\\\":1," +
             "\\\"soldier\\\":100,\\\"begin_ts\\\":1699990000,\\\"finish_ts\\\":1699993600,\\\"status\\\":2}]}\"}},"),
-            ("2/getLocalMapByPos.json", "[1,[", "[1,[{\"planet_id\":1130140,\"pos_x\":130,\"pos_y\":140,\"land_type\":1001,\"land_lv\":1,\"planet_name\":\"Vega Fort\"},"));
+            ("2/getLocalMapByPos.json", "[1,[", "[1,[{\"planet_id\":1130140,\"pos_x\":130,\"pos_y\":140,\"land_type\":1001,\"land_lv\":1,\"planet_name\":\"Vega Fort\"},"),
+            ("getAllShipsForMine.json", "\"all_gatherships\":[]", "\"all_gatherships\":[{\"ship_id\":10201001,\"index_pos\":1,\"status\":1}]"));
         var output = StartTests.Run(port, ["wait 4", "tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
             "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 1", "tap DialogRoot/_D_Country(Clone)/ButtonRepairStation",
@@ -293,7 +295,9 @@ public class ShipTests
             "tap DialogRoot/_D_StateWar(Clone)/Menu/Btn_Tab2", "wait 1", "show DialogRoot/_D_StateWar(Clone)/Tab_02",
             "tap DialogRoot/_D_StateWar(Clone)/Tab_02/ScrollView/Viewport/Content/_StatePlanetItem(Clone)/Btns/Btn_repair", "wait 1",
             "show DialogRoot/_D_NpcPlanetGarrisonOrRepair(Clone)/Main_Other", "tap DialogRoot/_D_NpcPlanetGarrisonOrRepair(Clone)/Main_Other/Inf02/Button/BtnRepairAndGarrison",
-            "wait 1", "show DialogRoot/_D_Top_RepairShipSelect(Clone)/Main", "show AlertError(Clone)", "key escape", "wait 1", "key escape", "wait 1", "key escape", "wait 1", "key escape", "wait 1",
+            "wait 1", "show DialogRoot/_D_Top_RepairShipSelect(Clone)/Main", "tap DialogRoot/_D_Top_RepairShipSelect(Clone)/Main/Scroll View/Viewport/Content/_ExploreShipSelectItem(Clone)/ButtonBusy",
+            "tap DialogRoot/_D_Top_RepairShipSelect(Clone)/Main/ButtonList/ButtonRepair", "wait 1", "show DialogRoot/_D_Top_RepairShipSelect(Clone)",
+            "show AlertError(Clone)", "key escape", "wait 1", "key escape", "wait 1", "key escape", "wait 1",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", "tap World/WorldWithoutCamera/pfb_WorldMainMenu/MiniMap/BG", "wait 4",
             "tap Galaxy/Star_map/_btn_Universe", "wait 2", "tap DialogRoot/_D_Act2108SelectCopyFleet(Clone)/Main_01/Fleet/01/null/Button", "wait 1",
             $"show {fleets}/01", $"tap {fleets}/01/Button", "wait 1", "show DialogRoot/_D_ShipTeamPropertyTip(Clone)/Main", "show AlertError(Clone)", "quit"]);
@@ -309,7 +313,9 @@ public class ShipTests
         Assert.Contains("DefValue: \"75.0 %(0.0 %/h)\"", output); // getCastleInfo
         Assert.Contains("TextRepairNum: \"星球修复战舰:0/5\"", output);
         Assert.Contains("Main\n  Name: \"Lv.1 Vega Fort\"\n  Text\n    TextRepairTime: \"修复时间 04:00:00\"", output); // the repair's ship choice
-        Assert.Contains("Lock\n            Text: \"解锁星际议会\"", output); // no special ship slot without the council
+        Assert.Contains("_ExploreShipSelectItem(Clone)\n          ButtonBusy\n            Text_Lv: \"Lv.2\"\n            TextName: \"Cruiser\"", output); // the special ship
+        Assert.Contains("Lock\n            Text: \"解锁星际议会\"", output);
+        Assert.Contains("show failed: no active object DialogRoot/_D_Top_RepairShipSelect(Clone)", output); // sent (sendTeamToRepairCastleCrystal)
         Assert.Equal(2, output.Split("show failed: no active object AlertError(Clone)").Length - 1);
         Assert.Contains("01\n  ship\n    _txtName: \"Vanguard\"", output);
         Assert.Contains("Main\n  TextName: \"Vanguard\"", output);

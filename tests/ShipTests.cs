@@ -169,7 +169,8 @@ public class ShipTests
     // A spare piece in the bag's equipment tab opens its resolve (what it gives back, from its cfg_manufactory row); resolving it
     // (yes, resolveEquip) shows the rewards, and the tab keeps only the other spare. An officer of rank 9 resolves in batches:
     // the batch's slot offers the spares left (_D_EquipChoose), the chosen one fills the slot and is resolved (resolveEquip). Its
-    // gilding tab fuses platings: none chosen gets the game's alert; the one-click set fills a slot with the plating held, and the
+    // gilding tab fuses platings: none chosen gets the game's alert; the one-click set fills a slot with the plating held, the slot's picker
+    // (_D_Top_SelectFusionGilding) marks it chosen, the break setting turns a type off (setTorneVexStatusKey), and the
     // fusion (yes; resolvePlatingItem: no save lock set, so its quality-5 check passes) gives crystals back and empties the slot.
     [Fact]
     public void SpareEquipmentIsResolvedFromTheBag()
@@ -190,6 +191,10 @@ public class ShipTests
             $"tap {batch}/Btn_resolve", "wait 1", $"show {batch}/01", "show DialogRoot/_D_ShowRewards(Clone)/Main1/Text_title",
             "tap DialogRoot/_D_ShowRewards(Clone)/Main1/Btn", "wait 1", $"tap {plating}/Bg/Menu/TabBtn2", $"tap {plating}/Main_02/BtnBreak", "wait 1",
             "show Alert/AlertOK(Clone)/Main/Scroll View", $"tap {plating}/Main_02/BtnOneClickSet", "wait 1", $"show {plating}/Main_02",
+            $"tap {plating}/Main_02/01/Btn_change", "wait 1", "show DialogRoot/_D_Top_SelectFusionGilding(Clone)/Main/Main",
+            "tap DialogRoot/_D_Top_SelectFusionGilding(Clone)/Main/Main/Btn_ok", "wait 0.3", $"tap {plating}/Main_02/Tipsbtn", "wait 1",
+            "show DialogRoot/_D_Top_GildingBreakSetting(Clone)/Main", "tap DialogRoot/_D_Top_GildingBreakSetting(Clone)/Main/Scroll View/Viewport/Content/01/Button_Open",
+            "wait 0.5", "show DialogRoot/_D_Top_GildingBreakSetting(Clone)/Main/Scroll View/Viewport/Content", "tap DialogRoot/_D_Top_GildingBreakSetting(Clone)/CloseButton", "wait 0.3",
             $"tap {plating}/Main_02/BtnBreak", "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 0.3", "show MessageRoot",
             $"show {plating}/Main_02", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
@@ -205,6 +210,8 @@ public class ShipTests
         Assert.Equal(2, output.Split("Text_title: \"拆解完成\"").Length - 1);
         Assert.Contains("Text: \"请选择需要融合的镀层材料\"", output);
         Assert.Contains("Main_02\n  01\n    Busy\n      Img_icon", output); // the one-click set put the plating in the first slot
+        Assert.Contains("Text_name: \"烈焰镀层\"\n          DescObj\n            Text_content: \"激光防御 +20\n制空防御 +20\"\n          Btn_remove", output); // the picker marks the chosen one
+        Assert.Contains("Content\n  01\n    Button_Close\n    Text_Default: \"\"\n  02\n    Button_Open", output); // setTorneVexStatusKey: the first type is off
         Assert.Contains("RewardItem(Clone)\n            Icon\n            Text: \"x5\"", output.Substring(output.LastIndexOf("MessageRoot"))); // the crystals back
         Assert.Contains("Main_02\n  01\n    Btn_change\n    Free", output.Substring(output.LastIndexOf("MessageRoot"))); // fused: the slot is empty
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
@@ -265,7 +272,10 @@ public class ShipTests
     // shows the damaged soldiers, a finished queue and a free one; auto repair with a queue to collect gets the game's alert; the
     // harvest (gainAct2112Soldier) empties the queue, and a repair (repairAct2112Soldier) fills one and takes its energy; a second
     // waits and is cancelled (cancel2112Soldier, the energy back), the first is sped up for crystals (finishAct2112SoldierByGold),
-    // harvested with the one-click button (oneClickGainAct2112Soldier), and auto repair goes on and off (autoFixAct2112Soldier). A
+    // harvested with the one-click button (oneClickGainAct2112Soldier), and auto repair goes on and off (autoFixAct2112Soldier). The
+    // country's battles list the state's planets (getStatePlanetInfo); a damaged one's repair opens its panel (getCastleInfo),
+    // whose button opens the ship choice (_D_Top_RepairShipSelect) for the planet's details (getLocalMapByPos); the chosen
+    // special ship goes to repair it (sendTeamToRepairCastleCrystal) and the choice closes. A
     // fleet's ships (_D_ShipTeamPropertyTip): at map step 50 the universe, with activity 2108 running and no fleet chosen for it,
     // asks for its fleets (_D_Act2108SelectCopyFleet); a slot lists the fleets, and a fleet's detail button shows its ships.
     [Fact]
@@ -275,7 +285,9 @@ public class ShipTests
             fleets = "DialogRoot/_D_SetPirateFleet(Clone)/Main_01/FleetPanel/Viewport/Content/_PriateFleetItem(Clone)/Scroll View/Viewport/Content";
         int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,50]", ("getActList.json", "{\"in_act\":[", "{\"in_act\":[{\"aid\":2112," +
             "\"startts\":1699990000,\"endts\":1700600000,\"avalue\":{\"data\":\"{\\\"soldier_num\\\":300,\\\"auto_fix\\\":0,\\\"team_list\\\":[{\\\"id\\\":1," +
-            "\\\"soldier\\\":100,\\\"begin_ts\\\":1699990000,\\\"finish_ts\\\":1699993600,\\\"status\\\":2}]}\"}},"));
+            "\\\"soldier\\\":100,\\\"begin_ts\\\":1699990000,\\\"finish_ts\\\":1699993600,\\\"status\\\":2}]}\"}},"),
+            ("2/getLocalMapByPos.json", "[1,[", "[1,[{\"planet_id\":1130140,\"pos_x\":130,\"pos_y\":140,\"land_type\":1001,\"land_lv\":1,\"planet_name\":\"Vega Fort\"},"),
+            ("getAllShipsForMine.json", "\"all_gatherships\":[]", "\"all_gatherships\":[{\"ship_id\":10201001,\"index_pos\":1,\"status\":1}]"));
         var output = StartTests.Run(port, ["wait 4", "tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
             "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 1", "tap DialogRoot/_D_Country(Clone)/ButtonRepairStation",
@@ -286,7 +298,14 @@ public class ShipTests
             "show DialogRoot/_D_SelectSpeedUp(Clone)/Main/List1/01/GoldButton", "tap DialogRoot/_D_SelectSpeedUp(Clone)/Main/List1/01/GoldButton",
             "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", $"show {station}", $"tap {station}/Text/Image/BtnOneClickHarvest", "wait 1",
             $"tap {station}/Text/Image/BtnStartAutoRepair", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {station}/Text",
-            $"tap {station}/Text/Image/BtnStopAutoRepair", "wait 1", $"show {station}/Text", "key escape", "wait 1", "key escape", "wait 1",
+            $"tap {station}/Text/Image/BtnStopAutoRepair", "wait 1", $"show {station}/Text",
+            "key escape", "wait 1", "tap DialogRoot/_D_Country(Clone)/Main/Button/BtnBattles/BtnBattle", "wait 1",
+            "tap DialogRoot/_D_StateWar(Clone)/Menu/Btn_Tab2", "wait 1", "show DialogRoot/_D_StateWar(Clone)/Tab_02",
+            "tap DialogRoot/_D_StateWar(Clone)/Tab_02/ScrollView/Viewport/Content/_StatePlanetItem(Clone)/Btns/Btn_repair", "wait 1",
+            "show DialogRoot/_D_NpcPlanetGarrisonOrRepair(Clone)/Main_Other", "tap DialogRoot/_D_NpcPlanetGarrisonOrRepair(Clone)/Main_Other/Inf02/Button/BtnRepairAndGarrison",
+            "wait 1", "show DialogRoot/_D_Top_RepairShipSelect(Clone)/Main", "tap DialogRoot/_D_Top_RepairShipSelect(Clone)/Main/Scroll View/Viewport/Content/_ExploreShipSelectItem(Clone)/ButtonBusy",
+            "tap DialogRoot/_D_Top_RepairShipSelect(Clone)/Main/ButtonList/ButtonRepair", "wait 1", "show DialogRoot/_D_Top_RepairShipSelect(Clone)",
+            "show AlertError(Clone)", "key escape", "wait 1", "key escape", "wait 1", "key escape", "wait 1",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", "tap World/WorldWithoutCamera/pfb_WorldMainMenu/MiniMap/BG", "wait 4",
             "tap Galaxy/Star_map/_btn_Universe", "wait 2", "tap DialogRoot/_D_Act2108SelectCopyFleet(Clone)/Main_01/Fleet/01/null/Button", "wait 1",
             $"show {fleets}/01", $"tap {fleets}/01/Button", "wait 1", "show DialogRoot/_D_ShipTeamPropertyTip(Clone)/Main", "show AlertError(Clone)", "quit"]);
@@ -308,6 +327,14 @@ public class ShipTests
         Assert.Contains("TextNeedEnergy: \"消耗能源：<Color=#00ff00>1900</Color>/100\"", shows[3]);
         Assert.Contains("可收取：0</color>\"\n    BtnStopAutoRepair\n    BtnOneClickHarvest\nText\n  Image\n    TextInfo: \"受损士兵：200/1000\n" +
             "<color=#00ff33>可收取：0</color>\"\n    BtnStartAutoRepair", shows[3]); // harvested all, auto repair on, then off
+        Assert.Contains("Text_defense: \"天体防御 : <Color=#ff3333>150</Color>/200\"\n            Text_crystal: \"\"\n            Img_planet\n          Btns\n            Btn_repair", output);
+        Assert.Contains("DefValue: \"75.0 %(0.0 %/h)\"", output); // getCastleInfo
+        Assert.Contains("TextRepairNum: \"星球修复战舰:0/5\"", output);
+        Assert.Contains("Main\n  Name: \"Lv.1 Vega Fort\"\n  Text\n    TextRepairTime: \"修复时间 04:00:00\"", output); // the repair's ship choice
+        Assert.Contains("_ExploreShipSelectItem(Clone)\n          ButtonBusy\n            Text_Lv: \"Lv.2\"\n            TextName: \"Cruiser\"", output); // the special ship
+        Assert.Contains("Lock\n            Text: \"解锁星际议会\"", output);
+        Assert.Contains("show failed: no active object DialogRoot/_D_Top_RepairShipSelect(Clone)", output); // sent (sendTeamToRepairCastleCrystal)
+        Assert.Equal(2, output.Split("show failed: no active object AlertError(Clone)").Length - 1);
         Assert.Contains("01\n  ship\n    _txtName: \"Vanguard\"", output);
         Assert.Contains("Main\n  TextName: \"Vanguard\"", output);
         Assert.Contains("TextLv: \"Lv.5\"\n          TextName: \"<Color=#CCCCCCFF> Cruiser </Color>\"\n          TextSoldier: \"最大士兵载量：100\"", output);

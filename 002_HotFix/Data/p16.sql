@@ -921,3 +921,6 @@ INSERT INTO cfg_armed_battle VALUES (101, 'Rebel vanguard', 1, '', '', '');
 INSERT INTO cfg_armed_battle VALUES (102, 'Rebel flagship', 1, '', '', '');
 -- ships: the soldier item (301), the repair station's speed-up banner icon
 INSERT INTO cfg_item VALUES (301, 0, 0, 301, 0, '', 0, 1, 0, 0, 0, 'item_301', '', '', '士兵', '');
+-- ships: a level-1 NPC planet's repair (the state planets' repair panel): 5 teams, 4 hours
+INSERT INTO cfg_castle_output_crystal VALUES (1, 1000, 10, 0, 0, 0, 5, 0, 0, 20, 0, 0, 14400, 0, '', '');
+INSERT INTO cfg_castle_output_exp VALUES (1, 1, 30);

@@ -104,17 +104,26 @@ public class GalaxyTests
 
     // Star travel opens from the strategic arms (city building 12): its stages (getArmedRebelInfo) stand last first, the battles
     // named by their cfg_armed_battle rows, a later non-boss stage as a reward stage, the next one (the first) lit; with no
-    // fleet chosen yet, tapping the first stage asks for the fleet (_D_SetPirateFleet, the star travel's order).
+    // fleet chosen yet, tapping the first stage asks for the fleet (_D_SetPirateFleet, the star travel's order). Choosing the fleet
+    // and saving it opens the stage's attack, whose battle plays; then the team, the shop and the store open from the stages.
     [Fact]
     public void StarTravelShowsItsStagesAndTheFirstAsksForAFleet()
     {
         const string Travel = "DialogRoot/_D_StarTravel(Clone)/Scroll View";
-        int port = StartTests.ServerWith("getArmedRebelInfo.json", "\"armed_rebel_detail\":[]",
-            "\"armed_rebel_detail\":[{\"pos\":1,\"id\":101,\"is_battle\":1},{\"pos\":2,\"id\":201},{\"pos\":3,\"id\":102,\"is_battle\":1}]");
+        const string Fleet = "DialogRoot/_D_SetPirateFleet(Clone)/Main_01", Dialog = "DialogRoot/_D_StarTravel(Clone)";
+        const string Stages = "\"armed_rebel_detail\":[{\"pos\":1,\"id\":101,\"is_battle\":1},{\"pos\":2,\"id\":201},{\"pos\":3,\"id\":102,\"is_battle\":1}]";
+        int port = StartTests.ServerWith("getArmedRebelInfo.json", "\"armed_rebel_detail\":[]", Stages,
+            ("saveArmedRebelShipOrder.json", "\"armed_rebel_detail\":[]", Stages));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap City/Scene/MainBuildings/Building_012/Building_012_0/Building_012_0_0", "wait 1", "tap DialogRoot/_D_StrategicArm(Clone)/Btn01",
             "wait 2", $"show {Travel}", $"tap {Travel}/Viewport/Content/_StarTravelRow(Clone)[2]/Node(Clone)/Btn", "wait 2",
-            "show DialogRoot/_D_SetPirateFleet(Clone)/Main_01", "show AlertError(Clone)", "quit"]);
+            $"show {Fleet}", $"tap {Fleet}/FleetPanel/Viewport/Content/_PriateFleetItem(Clone)/Scroll View/Viewport/Content/01/ship", "wait 1",
+            $"show {Fleet}", $"tap {Fleet}/Button", "wait 2", "show DialogRoot/_D_Top_AtkArmedRebel(Clone)/Main",
+            "tap DialogRoot/_D_Top_AtkArmedRebel(Clone)/Main/Button", "wait 3", "show Battle/Background/BossRoot",
+            "tap Battle/BattleUI/Root_Skip/Btns/Btn_nextRound", "wait 6", "key escape", "wait 2", $"show {Travel}", $"tap {Dialog}/BtnShips", "wait 1",
+            "show DialogRoot/_D_StarTravelTeam(Clone)/Main", "key escape", "wait 1", $"tap {Dialog}/BtnShop", "wait 1",
+            "show DialogRoot/_D_StarTravel_Shop(Clone)/Main_01", "key escape", "wait 1", $"tap {Dialog}/BtnStore", "wait 1",
+            "show DialogRoot/_D_StarTravel_Store(Clone)", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         var stages = output.IndexOf("Content\n      _StarTravelRow(Clone)\n        Node(Clone)\n          Text: \"Rebel flagship\"");
         Assert.True(stages > 0, output);
@@ -124,6 +133,21 @@ public class GalaxyTests
         Assert.Equal(first, output.LastIndexOf("Text:", output.IndexOf("Pfb_btn_329_glow")));
         Assert.Contains("Text_Title: \"星海遨游舰队设置\"", output);
         Assert.Contains("TextTip: \"已配置0支舰队，请再配置1支舰队\"", output);
+        // choosing the fleet shows its order and the save; saving (saveArmedRebelShipOrder) opens the first stage's attack
+        Assert.Contains("Select\n                    Text: \"1\"", output);
+        Assert.Contains("Text: \"请指派出征舰队\"\n  Button\n  Text_Title", output);
+        Assert.Contains("Text: \"关卡阵容\"", output);
+        Assert.Contains("Count: \"x100\"", output);
+        // the attack (atkArmedRebel) plays its battle; back on the stages the first is cleared and the chest stage is next
+        Assert.Contains("PFB_ship_ship_2(Clone)", output);
+        var after = output.LastIndexOf("Content\n      _StarTravelRow(Clone)\n        Node(Clone)\n          Text: \"Rebel flagship\"");
+        Assert.True(after > stages, output);
+        Assert.True(output.IndexOf("Text: \"Supply cache\"", after) < output.IndexOf("Text: \"已通关\"", after), output);
+        // the fleet's team, the shop's captain pair (getArmedShopInfo) and the store, empty (the attack's equip list is)
+        Assert.Contains("Text_power: \"Vanguard总战斗力：0\"", output);
+        Assert.Contains("Text_01: \"300\"", output);
+        Assert.Contains("Text_Name: \"Reed\"", output);
+        Assert.Contains("Free_page\n    Text: \"挑战副本关卡或前往商店购买获得\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

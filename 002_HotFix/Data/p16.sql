@@ -917,5 +917,9 @@ INSERT INTO cfg_talk_limit VALUES (8, 1, 0);
 -- activities: 2110's stamina (item 70089: joining a boss room and each attack cost 2)
 INSERT INTO cfg_item VALUES (70089, 999, 1, 89, 0, '', 0, 3, 0, 0, 1, 'item_70089', '', '', '活动行动力', '用于挑战棱镜Boss');
 -- galaxy and other scenes: star travel's battle stages (the first and the boss, by id)
-INSERT INTO cfg_armed_battle VALUES (101, 'Rebel vanguard', 1, '', '', '');
+INSERT INTO cfg_armed_battle VALUES (101, 'Rebel vanguard', 1, '9001|1,9002|2', '10|100|10000', '');
 INSERT INTO cfg_armed_battle VALUES (102, 'Rebel flagship', 1, '', '', '');
+-- galaxy and other scenes: star travel's chest stage, and its shop's captain pair (shop 1 sells equip 1, the captain Reed)
+INSERT INTO cfg_armed_random VALUES (201, 1, 0, '10|50', 'Supply cache', 1);
+INSERT INTO cfg_armed_equip VALUES (1, 1001, 1, 3, 0, 0);
+INSERT INTO cfg_armed_shop VALUES (1, 1, 1, '14110|300');

@@ -211,9 +211,7 @@ public class _StarTravelLine
                                     //加上战力值变化
                                     nextItem.Refresh(info);
                                 }
-                                // The callback is not null-checked, so callers must always pass
-                                // one.
-                                callback();
+                                callback?.Invoke();
                             });
         return seq;
     }

@@ -111,6 +111,7 @@ public class GalaxyTests
     {
         const string Travel = "DialogRoot/_D_StarTravel(Clone)/Scroll View";
         const string Fleet = "DialogRoot/_D_SetPirateFleet(Clone)/Main_01", Dialog = "DialogRoot/_D_StarTravel(Clone)";
+        const string Shop = "DialogRoot/_D_StarTravel_Shop(Clone)/Main_01";
         const string Stages = "\"armed_rebel_detail\":[{\"pos\":1,\"id\":101,\"is_battle\":1},{\"pos\":2,\"id\":201},{\"pos\":3,\"id\":102,\"is_battle\":1}]";
         int port = StartTests.ServerWith("getArmedRebelInfo.json", "\"armed_rebel_detail\":[]", Stages,
             ("saveArmedRebelShipOrder.json", "\"armed_rebel_detail\":[]", Stages));
@@ -122,7 +123,9 @@ public class GalaxyTests
             "tap DialogRoot/_D_Top_AtkArmedRebel(Clone)/Main/Button", "wait 3", "show Battle/Background/BossRoot",
             "tap Battle/BattleUI/Root_Skip/Btns/Btn_nextRound", "wait 6", "key escape", "wait 2", $"show {Travel}", $"tap {Dialog}/BtnShips", "wait 1",
             "show DialogRoot/_D_StarTravelTeam(Clone)/Main", "key escape", "wait 1", $"tap {Dialog}/BtnShop", "wait 1",
-            "show DialogRoot/_D_StarTravel_Shop(Clone)/Main_01", "key escape", "wait 1", $"tap {Dialog}/BtnStore", "wait 1",
+            $"show {Shop}", $"tap {Shop}/ItemList/Viewport/Content/_StarTravelShopItem(Clone)/Button",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", $"show {Shop}", $"tap {Shop}/ButtonRefresh",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {Shop}", "key escape", "wait 1", $"tap {Dialog}/BtnStore", "wait 1",
             "show DialogRoot/_D_StarTravel_Store(Clone)", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         var stages = output.IndexOf("Content\n      _StarTravelRow(Clone)\n        Node(Clone)\n          Text: \"Rebel flagship\"");
@@ -143,11 +146,21 @@ public class GalaxyTests
         var after = output.LastIndexOf("Content\n      _StarTravelRow(Clone)\n        Node(Clone)\n          Text: \"Rebel flagship\"");
         Assert.True(after > stages, output);
         Assert.True(output.IndexOf("Text: \"Supply cache\"", after) < output.IndexOf("Text: \"已通关\"", after), output);
-        // the fleet's team, the shop's captain pair (getArmedShopInfo) and the store, empty (the attack's equip list is)
+        // the fleet's team
         Assert.Contains("Text_power: \"Vanguard总战斗力：0\"", output);
-        Assert.Contains("Text_01: \"300\"", output);
-        Assert.Contains("Text_Name: \"Reed\"", output);
-        Assert.Contains("Free_page\n    Text: \"挑战副本关卡或前往商店购买获得\"", output);
+        // the shop's two offers (getArmedShopInfo: 500 coins, 3 refreshes); buying the first (buyArmedShopItem) costs 300 and leaves the
+        // other; the refresh (refreshArmedShop) costs 10 crystals, one refresh, and offers both again
+        var shop = output.IndexOf("TextCount: \"剩余数量:500\"\n  TextCount: \"剩余刷新次数:3\"");
+        Assert.True(shop > 0 && output.IndexOf("Text_01: \"300\"", shop) < output.IndexOf("Text_01: \"200\"", shop), output);
+        Assert.Contains("Text_Name: \"Nova\"", output);
+        var bought = output.IndexOf("TextCount: \"剩余数量:200\"\n  TextCount: \"剩余刷新次数:3\"");
+        Assert.True(bought > shop && output.IndexOf("Text_01:", bought) == output.IndexOf("Text_01: \"200\"", bought), output);
+        var refreshed = output.IndexOf("TextCount: \"剩余数量:200\"\n  TextCount: \"剩余刷新次数:2\"");
+        Assert.True(refreshed > bought && output.IndexOf("Text_01:", refreshed) == output.IndexOf("Text_01: \"300\"", refreshed), output);
+        Assert.Contains("__BtnRecharge: \"590\"", output);
+        // the store lists the attack's captain equipment with its two skills learned at its level
+        Assert.Contains("Text_Name: \"Nova\"\n              Text: \"剩余次数:3\"\n              SkillItem1", output);
+        Assert.Contains("SkillItem2", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

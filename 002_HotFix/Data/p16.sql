@@ -924,7 +924,10 @@ INSERT INTO cfg_item VALUES (301, 0, 0, 301, 0, '', 0, 1, 0, 0, 0, 'item_301', '
 INSERT INTO cfg_castle_output_crystal VALUES (1, 1000, 10, 0, 0, 0, 5, 0, 0, 20, 0, 0, 14400, 0, '', '');
 INSERT INTO cfg_castle_output_exp VALUES (1, 1, 30);
 INSERT INTO cfg_armed_battle VALUES (101, 'Rebel vanguard', 1, '9001|1,9002|2', '10|100|10000', '');
--- galaxy and other scenes: star travel's chest stage, and its shop's captain pair (shop 1 sells equip 1, the captain Reed)
+-- galaxy and other scenes: star travel's chest stage, and its shop's captain pair (shop 1 sells equip 1, the captain Nova: two skills learned at level 1, as the store shows)
 INSERT INTO cfg_armed_random VALUES (201, 1, 0, '10|50', 'Supply cache', 1);
-INSERT INTO cfg_armed_equip VALUES (1, 1001, 1, 3, 0, 0);
+INSERT INTO cfg_armed_equip VALUES (1, 1005, 1, 3, 0, 0);
+INSERT INTO cfg_captain VALUES (1005, 1, 'Nova', 'A star travel captain', 10, '10|20', '2001,1|5;2002,1|5', 0, 50051, 'head1', 'head1', 'stand1', 0, '', 0, 0, '', 1);
 INSERT INTO cfg_armed_shop VALUES (1, 1, 1, '14110|300');
+INSERT INTO cfg_armed_shop VALUES (2, 1, 1, '14110|200');
+INSERT INTO cfg_item VALUES (14110, 0, 0, 110, 0, '', 0, 3, 0, 0, 0, 'item_14110', '', '', '星海币', '');

@@ -447,7 +447,10 @@ public class ActivityManager : Singleton<ActivityManager>
                     actInfo.InitInfo(data);
                     _eventCenter.UpdateActivityUI.Broadcast(aid);
                     _eventCenter.RemindActivity.Broadcast(aid, actInfo.IsAvaliable() || actInfo.DoDailyRemind());
-                    callback?.Invoke();
+                    if (callback != null)
+                    {
+                        callback();
+                    }
                 }
                 else
                 {

@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class Lang
 {
-    public const string SourceLang = "zh";
+    private const string SourceLang = "zh";
 
     private static readonly object _lock = new object();
     private static string _langCode;

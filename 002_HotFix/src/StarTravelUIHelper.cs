@@ -211,7 +211,8 @@ public class _StarTravelLine
                                     //加上战力值变化
                                     nextItem.Refresh(info);
                                 }
-                                callback?.Invoke();
+                                if (callback != null)
+                                    callback();
                             });
         return seq;
     }

@@ -100,21 +100,23 @@ static class Player
         main.SetActive(true);
     }
 
-    /// <summary>A game scene: its root; the city and the world map also hold their main camera (tagged so); the city a slot per building place, named with the place's
+    /// <summary>A game scene: its root; the city, the dead star and the world map also hold their main camera (tagged so); the city and the dead star a slot per building place, named with the place's
     /// last three digits (the building managers read the place from the name), each a blank placeholder.</summary>
     static void BuildGameScene(string name)
     {
         var root = GameObject.CreatePlaceholder(name).transform;
-        if (name != "City" && name != "World") return;
-        // the scene's main camera (Camera.main): the city's, that the buildings' menus sit by; the world map's, that _World hands WorldConfig and a tap's ray starts from
-        var camera = root.Find(name == "City" ? "CameraRoot/MainCamera" : "CameraRoot/Camera_main").gameObject;
+        if (name != "City" && name != "World" && name != "DeadStar") return;
+        // the scene's main camera (Camera.main): the city's (and the dead star's), that the buildings' menus sit by; the world map's, that _World hands WorldConfig and a tap's ray starts from
+        var camera = root.Find(name != "World" ? "CameraRoot/MainCamera" : "CameraRoot/Camera_main").gameObject;
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
+        if (name == "DeadStar") foreach (var place in DeadStarSlots) GameObject.CreatePlaceholder($"Building_{place:D3}", root.Find("Scene/MainBuildings"));
         if (name != "City") return;
         foreach (var (group, places) in CitySlots)
             foreach (var place in places) GameObject.CreatePlaceholder($"Building_{place:D3}", root.Find(group));
     }
 
+    static readonly int[] DeadStarSlots = { 6, 8, 40 }; // the dead star's places (3006, ...): its building manager adds the base's thousands
     static readonly (string, int[])[] CitySlots = {
         ("Scene/MainBuildings", new[] { 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 20, 21, 26, 28, 30, 45, 46, 50, 51 }),
         ("Scene/MetalFields", new[] { 101, 102 }), ("Scene/CrystalFields", new[] { 201 }), ("Scene/EnergyFields", new[] { 301 }) };

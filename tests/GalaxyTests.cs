@@ -116,17 +116,24 @@ public class GalaxyTests
     // The tunnel (city building 20) tells what it does; with no moon base's tunnel (1020, 2020, 3020) it shows its hint
     // instead of the dispatch buttons. On the world map the black hole's monitor station shows its state (getBHMonitorInfo)
     // over the planet; tapping it selects the planet, whose panel (_D_MStationPanel) names it with its place and march time.
+    // Asked again (the copy's second answer: status 6, stability 80) the panel offers the garrison (_D_MStationGarrison): the
+    // stationed fleets (getBHMonitorDefendInfo), the player's own with its recall button; its command
+    // opens the fleet action on the station, which asks for a fleet when none is chosen and sends one (defendBHMonitor).
     [Fact]
     public void TunnelTellsItsUseAndTheMonitorStationOpensFromTheMap()
     {
-        const string Station = "World/WorldWithoutCamera/UnitAnchor/PFB_world_heidongjiancezhan/UIroot/MStationPlanetPrdc(Clone)";
-        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+        const string Station = "World/WorldWithoutCamera/UnitAnchor/PFB_world_heidongjiancezhan/UIroot/MStationPlanetPrdc(Clone)",
+            Garrison = "DialogRoot/_D_MStationGarrison(Clone)/Main", Fleet = "DialogRoot/_D_FleetAction_base(Clone)";
+        int port = StartTests.ServerWith("getBHMonitorInfo.2.json", "\"status\":4", "\"status\":6,\"stable\":80");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap City/Scene/MainBuildings/Building_020/Building_020_0/Building_020_0_0", "wait 1",
             "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 2",
             "show DialogRoot/_D_Tunnel(Clone)", "tap DialogRoot/_D_Tunnel(Clone)/CloseButton", "wait 1",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"show {Station}", $"tap {Station}", "wait 2",
-            "show DialogRoot/_D_MStationPanel(Clone)/Main", "tap DialogRoot/_D_MStationPanel(Clone)/__BtnClose", "wait 1",
-            "show DialogRoot", "show AlertError(Clone)", "quit"]);
+            "show DialogRoot/_D_MStationPanel(Clone)/Main", "tap DialogRoot/_D_MStationPanel(Clone)/Main/Btn_reinforce", "wait 2", $"show {Garrison}",
+            $"tap {Garrison}/Button/BtnCommand", "wait 2", $"tap {Fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
+            $"tap {Fleet}/_btnDefense", "show HintWithBg(Clone)", $"tap {Fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
+            $"tap {Fleet}/_btnDefense", "wait 1", "show Alert", "show DialogRoot", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_D_Tunnel(Clone)\n  Main\n    TexSub\n    InputField\n      Text: \"1.经由空间隧道", output);
         Assert.DoesNotContain("ButtonOK", output);
@@ -134,6 +141,12 @@ public class GalaxyTests
         Assert.Contains("Text_name: \"通用黑洞监测站\"", output);
         Assert.Contains("Text_pos: \"坐标: [123,128]\"", output);
         Assert.Contains("Text_time: \"航行时间: 00:40\"", output);
+        Assert.Contains("监测站稳定度：80%,监测站会受到5轮海盗进攻", output);
+        Assert.Contains("TextSoldier: \"当前总兵力：<Color=#00ccffff>800</Color>\"", output);
+        Assert.Matches("TextName: \"Vanguard\"\\s+TextRobot: \"500\"\\s+Text_userName: \"Commander\"\\s+BtnBack", output);
+        Assert.Matches("TextRobot: \"300\"\\s+Text_userName: \"Orion\"\\s+Button", output);
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
+        Assert.Contains("Text: \"舰队已出发\"", output);
         Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output);
     }
 

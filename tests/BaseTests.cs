@@ -41,19 +41,23 @@ public class BaseTests
 
     // The radar station: the player's ships and the radars in the bag (getUserRadarList); a radar whose main skill suits
     // cruisers only asks before it goes on the frigate (putRadarOnShip), then shows as fitted; reform upgrades it for 10
-    // antennas (upgradeRadar), and the next level's 20 are more than the 5 left: the jump to dismantling.
+    // antennas (upgradeRadar), and the next level's 20 are more than the 5 left: the jump to dismantling, where the choice
+    // (_D_RadarChoose) takes the placed radar out of its slot and puts it back, and the dismantle (resolveRadar) gives antennas.
     [Fact]
     public void RadarIsFittedAndUpgraded()
     {
         const string radar = "DialogRoot/_D_Radar(Clone)", reform = "DialogRoot/_D_RadarReform(Clone)/OutSize/Inf";
-        const string resolve = "tap DialogRoot/_D_RadarResolve(Clone)/Main/Main";
+        const string resolve = "tap DialogRoot/_D_RadarResolve(Clone)/Main/Main", choose = "tap DialogRoot/_D_RadarChoose(Clone)/Main/Main";
+        const string slot = "show DialogRoot/_D_RadarResolve(Clone)/Main/Main/01", row = $"{choose}/ScrollView/Viewport/Content/RadarChooseItem(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(11, 1),
             $"tap {radar}/Bag/Scroll View/Viewport/Content/_RadarItem4(Clone)/ListItem1/ImageIcon",
             $"tap {radar}/Mid/RadarInfo/ButtonEquip", "wait 1", "show Alert",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {radar}/Mid",
             $"tap {radar}/Mid/RadarInfo/ButtonReform", "wait 1", $"tap {reform}/WireObj/Btn_reform", "wait 2", $"show {reform}",
             $"tap {reform}/WireObj/Btn_reform", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_04",
-            "tap DialogRoot/_D_JumpConfirm(Clone)/Inf_04/Button", "wait 1", $"{resolve}/Btn_place", $"{resolve}/Btn_resolve", "wait 1",
+            "tap DialogRoot/_D_JumpConfirm(Clone)/Inf_04/Button", "wait 1", $"{resolve}/Btn_place", $"{resolve}/01/Btn_change", "wait 1",
+            "show DialogRoot/_D_RadarChoose(Clone)", $"{row}/Btn_remove", $"{choose}/Btn_ok", slot, $"{resolve}/01/Btn_change", "wait 1",
+            $"{row}/Btn_add", $"{choose}/Btn_ok", slot, $"{resolve}/Btn_resolve", "wait 1",
             "show DialogRoot/_D_ShowRewards(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text: \"本雷达主技能仅巡洋舰可以发动，是否继续装备？\"", output);
@@ -62,19 +66,28 @@ public class BaseTests
         Assert.Contains("FlagImage", output);
         Assert.Contains("Text_name: \"侦察雷达 +1\"\n  WireObj\n    Img_icon\n    Text_count: \"x5\"\n    Text_cost: \"消耗天线*20\"", output);
         Assert.Contains("Text: \"指挥官，强化雷达需要天线\n您的天线不足，是否前往拆解\"", output);
+        var choice = output.Substring(output.IndexOf("_D_RadarChoose(Clone)"));
+        Assert.Contains("Text_name: \"护盾雷达+1\"\n              DescObj\n                Text_content: \"\"\n                Text_main: \"<Color=#00ffccff>[护盾]</Color> 护盾+33\"\n              Btn_remove", choice);
+        Assert.Contains("01\n  Btn_change\n  Text: \"\"\n01\n  Img_icon\n  Img_qua\n  Btn_change\n  Text: \"+1\"", choice);
         Assert.Contains("Text_name: \"天线\"\n              Text_num: \"x5\"", output.Substring(output.LastIndexOf("_D_ShowRewards")));
     }
 
     // The radar shop from the radar station (getRadarShopInfo): its level, refreshes and two goods from cfg_radar_shop;
-    // 5 antennas for 50 krypton after the game's question (buyRadarShopItem); the radar paid with 100 of item 50001, of
-    // which the player has none, jumps to getting it.
+    // 5 antennas for 50 krypton after the game's question (buyRadarShopItem); the radar paid with 100 of item 50001 (the
+    // copy's bag holds 100): the second buyRadarShopItem carries the radar, shown in _D_GetRadarItem and put in the bag
+    // as new; a second radar, with none of item 50001 left, jumps to getting it.
     [Fact]
     public void RadarShopSellsAntennasForKrypton()
     {
         const string shop = "DialogRoot/_D_RadarShop(Clone)", goods = $"{shop}/Tab_01/Scroll View/Viewport/Content/_RadarShopItem(Clone)";
-        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(11, 1),
+        int port = StartTests.ServerWith("getBagAllInfo.json", "{\"itemid\":50002,\"count\":15}", "{\"itemid\":50002,\"count\":15},{\"itemid\":50001,\"count\":100}",
+            ("buyRadarShopItem.2.json", "\"get_item\":\"50002|5\",\"cost_item\":\"10|50\"",
+                "\"get_item\":\"\",\"cost_item\":\"50001|100\",\"radar\":{\"id\":3,\"radar_id\":62001,\"main_attr\":1,\"extra_attr\":\"{\\\"1001\\\":1}\",\"ship_id\":0,\"upgrade_lv\":0}"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", .. Enter(11, 1),
             "tap DialogRoot/_D_Radar(Clone)/CloseBtn/ButtonBuy", "wait 1", $"show {shop}", $"tap {goods}/Button", "show AlertRoot",
             "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", $"tap {goods}[1]/Button", "wait 1",
+            "tap DialogRoot/_D_BuyRadar(Clone)/Main/Main/Btn", "wait 1", "show DialogRoot/_D_GetRadarItem(Clone)/Main",
+            "tap DialogRoot/_D_GetRadarItem(Clone)/Close", $"tap {goods}[1]/Button", "wait 1",
             "tap DialogRoot/_D_BuyRadar(Clone)/Main/Main/Btn", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_04",
             "key escape", "key escape", "key escape", "wait 1", "show DialogRoot/_D_Radar(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
@@ -83,8 +96,10 @@ public class BaseTests
         Assert.Contains("Count: \"x5\"\n            Mask_Icon\n            Text_Name: \"天线\"\n            Button\n              ObjKr\n                Text_02: \"50\"", output);
         Assert.Contains("Text_Name: \"侦察雷达\"\n            Button\n              ObjBd\n                Text_01: \"100\"", output);
         Assert.Contains("Text: \"是否花费50氪晶购买\"", output);
-        Assert.Contains("Text: \"指挥官，您的波导不足!\n是否前往购买\"", output);
+        Assert.Contains("TextName: \"侦察雷达\"\n    TextAtt: \"<Color=#ffff66><Color=#00ffccff>[火力]</Color>\n火力+20</Color>\n<Color=#00ffccff>[主技能]</Color>\n命中+5%\"", output);
+        Assert.Contains("Text: \"指挥官，您的波导不足!\n是否前往购买\"", output.Substring(output.IndexOf("TextAtt")));
         var station = output.Substring(output.LastIndexOf("_D_Radar(Clone)"));
+        Assert.Contains("ListItem2\n              ImageIcon\n              ImageQua\n              Text: \"\"\n              Lock\n                Image\n              New", station);
         Assert.Contains("TianXian\n      Text: \"20\"", station);
         Assert.Contains("__BtnRecharge: \"450\"", station);
     }

@@ -931,3 +931,5 @@ INSERT INTO cfg_captain VALUES (1005, 1, 'Nova', 'A star travel captain', 10, '1
 INSERT INTO cfg_armed_shop VALUES (1, 1, 1, '14110|300');
 INSERT INTO cfg_armed_shop VALUES (2, 1, 1, '14110|200');
 INSERT INTO cfg_item VALUES (14110, 0, 0, 110, 0, '', 0, 3, 0, 0, 0, 'item_14110', '', '', '星海币', '');
+-- base: the radar shop's currency (item 50001, the waveguide the radar offer costs)
+INSERT INTO cfg_item VALUES (50001, 0, 0, 50001, 0, '', 0, 3, 0, 0, 0, 'item_50001', '', '', '波导', '购买雷达的货币');

@@ -112,6 +112,7 @@ public class GalaxyTests
         const string Travel = "DialogRoot/_D_StarTravel(Clone)/Scroll View";
         const string Fleet = "DialogRoot/_D_SetPirateFleet(Clone)/Main_01", Dialog = "DialogRoot/_D_StarTravel(Clone)";
         const string Shop = "DialogRoot/_D_StarTravel_Shop(Clone)/Main_01";
+        const string Store = "DialogRoot/_D_StarTravel_Store(Clone)", Select = "DialogRoot/_D_StarTravelSelectShip(Clone)", Team = "DialogRoot/_D_StarTravelTeam(Clone)/Main";
         const string Stages = "\"armed_rebel_detail\":[{\"pos\":1,\"id\":101,\"is_battle\":1},{\"pos\":2,\"id\":201},{\"pos\":3,\"id\":102,\"is_battle\":1}]";
         int port = StartTests.ServerWith("getArmedRebelInfo.json", "\"armed_rebel_detail\":[]", Stages,
             ("saveArmedRebelShipOrder.json", "\"armed_rebel_detail\":[]", Stages));
@@ -122,11 +123,15 @@ public class GalaxyTests
             $"show {Fleet}", $"tap {Fleet}/Button", "wait 2", "show DialogRoot/_D_Top_AtkArmedRebel(Clone)/Main",
             "tap DialogRoot/_D_Top_AtkArmedRebel(Clone)/Main/Button", "wait 3", "show Battle/Background/BossRoot",
             "tap Battle/BattleUI/Root_Skip/Btns/Btn_nextRound", "wait 6", "key escape", "wait 2", $"show {Travel}", $"tap {Dialog}/BtnShips", "wait 1",
-            "show DialogRoot/_D_StarTravelTeam(Clone)/Main", "key escape", "wait 1", $"tap {Dialog}/BtnShop", "wait 1",
+            $"show {Team}", "key escape", "wait 1", $"tap {Dialog}/BtnShop", "wait 1",
             $"show {Shop}", $"tap {Shop}/ItemList/Viewport/Content/_StarTravelShopItem(Clone)/Button",
             "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", $"show {Shop}", $"tap {Shop}/ButtonRefresh",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"show {Shop}", "key escape", "wait 1", $"tap {Dialog}/BtnStore", "wait 1",
-            "show DialogRoot/_D_StarTravel_Store(Clone)", "show AlertError(Clone)", "quit"]);
+            $"show {Store}", $"tap {Store}/Main_01/Scroll View/Viewport/Content/StorePairItem(Clone)/ButtonPutOn", $"show {Select}/Main/Main",
+            $"tap {Select}/Main/Main/Scroll View/Viewport/Content/ShipItem(Clone)/Prop", $"tap {Select}/Main/Button/Button", "wait 0.5",
+            "show DialogRoot", "key escape", $"tap {Dialog}/BtnShips", $"show {Team}/List", $"tap {Team}/List/Viewport/Content/ShipItem(Clone)/Busy/Btn_exchange",
+            $"show {Store}", "key escape", "key escape", $"tap {Dialog}/BtnStore",
+            $"tap {Store}/Main_01/Scroll View/Viewport/Content/StorePairItem(Clone)/ButtonTakeOff", "wait 0.5", $"show {Store}", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         var stages = output.IndexOf("Content\n      _StarTravelRow(Clone)\n        Node(Clone)\n          Text: \"Rebel flagship\"");
         Assert.True(stages > 0, output);
@@ -146,8 +151,8 @@ public class GalaxyTests
         var after = output.LastIndexOf("Content\n      _StarTravelRow(Clone)\n        Node(Clone)\n          Text: \"Rebel flagship\"");
         Assert.True(after > stages, output);
         Assert.True(output.IndexOf("Text: \"Supply cache\"", after) < output.IndexOf("Text: \"已通关\"", after), output);
-        // the fleet's team
-        Assert.Contains("Text_power: \"Vanguard总战斗力：0\"", output);
+        // the fleet's team: the attack's reply holds its two ships (120 + 90)
+        Assert.Contains("Text_power: \"Vanguard总战斗力：210\"", output);
         // the shop's two offers (getArmedShopInfo: 500 coins, 3 refreshes); buying the first (buyArmedShopItem) costs 300 and leaves the
         // other; the refresh (refreshArmedShop) costs 10 crystals, one refresh, and offers both again
         var shop = output.IndexOf("TextCount: \"剩余数量:500\"\n  TextCount: \"剩余刷新次数:3\"");
@@ -161,6 +166,16 @@ public class GalaxyTests
         // the store lists the attack's captain equipment with its two skills learned at its level
         Assert.Contains("Text_Name: \"Nova\"\n              Text: \"剩余次数:3\"\n              SkillItem1", output);
         Assert.Contains("SkillItem2", output);
+        // putting it on lists the fleet's ships of the captain's type (the cruiser, two empty rows); choosing it and confirming
+        // (putArmedEquipOnShip) closes the choice and the store shows it on the cruiser; the team shows the captain on the cruiser
+        var fitted = output.IndexOf("TextName: \"Cruiser\"\n            TextLv: \"Lv.5\"\n            BtnUnselect\n        ShipItem(Clone)\n          Empty\n        ShipItem(Clone)\n          Empty\nDialogRoot\n");
+        Assert.True(fitted > 0 && !ChatMailTests.Shown(output[fitted..], "DialogRoot").Contains("_D_StarTravelSelectShip"), output);
+        Assert.True(output.IndexOf("ButtonTakeOff\n                Text: \"Cruiser\"\n              Using", fitted) > 0, output);
+        Assert.Contains("Lv.5  Cruiser </Color>\"\n          Text_soldier: \"100\"\n          Hero\n", output);
+        // the store for the cruiser refuses: its captain is on it already
+        Assert.Contains("Free_page\n    Text: \"暂无可以委任的舰长\"", output);
+        // taking it off (takeOffArmedEquip) offers it again
+        Assert.EndsWith("ButtonPutOn", output[..output.LastIndexOf("\n    Radar")]);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

@@ -315,7 +315,10 @@ public class BaseTests
     // The matrix plan, while a season runs (a copy of the replies: the plan open, season_mode 1, a level-90 commander, 150
     // particles): from the wandering planet's page it lists the prize levels 100 and 300 and the EX row; level 100's free
     // prize is claimed (drawMatrixPlanPrize: x500; the next getMatrixPlanPrizeInfo marks it got), its pro prize is refused
-    // while the pro pool is locked; level 300 is not reached.
+    // while the pro pool is locked; level 300 is not reached. The held badge (16401) unlocks the pro pool (useItem; the
+    // third getMatrixPlanPrizeInfo has lv_prize 2); its buy button opens the two krypton gifts (cfg_matrix_plan_gift 70022,
+    // 70023): the first is bought (buyMatrixPlanPrizeGift: 100 particles, 100 krypton), the second (450) is refused with 400
+    // left; level 100's pro prize is then claimed (x1000, x50) and the row shows both got.
     [Fact]
     public void MatrixPlanClaimsAReachedPrizeWhileASeasonRuns()
     {
@@ -323,11 +326,19 @@ public class BaseTests
         int port = StartTests.ServerWith("getServerInfoOpen.json", "\"cdkey_open\":1,", "\"cdkey_open\":1,\"matrix_plan_open\":1,",
             ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":90,"), ("getSeasonInfo.json", "\"season_mode\":0", "\"season_mode\":1"),
             ("getSeasonInfo.json", "\"start_ts\":1700700000", "\"start_ts\":1699900000"), ("getMatrixPlanPrizeInfo.json", "\"mission_list\":[]", "\"mission_list\":[],\"exp\":150"),
-            ("getMatrixPlanPrizeInfo.2.json", "\"detail\":[]", "\"detail\":[{\"id\":1,\"type\":1}]"));
+            ("getMatrixPlanPrizeInfo.2.json", "\"detail\":[]", "\"detail\":[{\"id\":1,\"type\":1}]"),
+            ("getMatrixPlanPrizeInfo.3.json", "\"detail\":[]", "\"detail\":[{\"id\":1,\"type\":1}],\"lv_prize\":2"),
+            ("getMatrixPlanPrizeInfo.4.json", "\"detail\":[],\"mission_list\":[],\"exp\":150", "\"detail\":[{\"id\":1,\"type\":1},{\"id\":1,\"type\":2}],\"lv_prize\":2,\"mission_list\":[],\"exp\":250"),
+            ("getBagAllInfo.json", "{\"itemid\":20001,\"count\":3}", "{\"itemid\":20001,\"count\":3},{\"itemid\":16401,\"count\":1}"),
+            ("useItem.json", "\"70001|2\",\"get_items\":\"1|1000,2|1000\"", "\"16401|1\",\"get_items\":\"\""), ("drawMatrixPlanPrize.2.json", "2|500", "2|1000,10|50"));
+        const string plan = "DialogRoot/_D_MatrixPlan(Clone)/Main/Banner", buy = "DialogRoot/_D_MatrixPlanBuy(Clone)", yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton",
             "wait 1", "show DialogRoot/_D_SW_Season(Clone)/Main1/Title", "tap DialogRoot/_D_SW_Season(Clone)/Main1/BtnMatrix", "wait 1",
             "show DialogRoot/_D_MatrixPlan(Clone)", $"tap {row}/ButtonGet0", "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"show {list}",
-            $"tap {row}/ButtonGet1", "show HintWithBg(Clone)", "quit"]);
+            $"tap {row}/ButtonGet1", "show HintWithBg(Clone)", $"tap {plan}/LockGo/Button", "wait 1", $"tap {plan}/UnLockGo/Button", $"show {buy}",
+            $"tap {buy}/Main/Content/01/Btn", "show AlertRoot", yes, "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"tap {buy}/Main/Content/02/Btn", yes,
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", $"tap {buy}/__BtnClose", $"tap {row}/ButtonGet1", "wait 1", "show MessageRoot/HintReward2(Clone)/Grid",
+            "show DialogRoot/_D_MatrixPlan(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text: \"赛季进行中\"", output);
         Assert.Contains("TextCount: \"裂变粒子总数 <Color=#ffff00ff>150</Color>\"", output);
@@ -335,10 +346,22 @@ public class BaseTests
         Assert.Contains("UnReach: \"未达成\"\n            Icon02\n              Lv: \"300\"", output);
         Assert.Contains("Lv: \"EX\"", output);
         Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x500\"", output);
-        var after = output.Substring(output.LastIndexOf("Scroll View01"));
+        Assert.Contains("LockGo\n        Button: \"使用矩阵徽章解锁高级奖池\"", output);
+        var bought = output.Substring(output.IndexOf("_D_MatrixPlanBuy(Clone)"));
+        var after = output.Remove(output.Length - bought.Length).Substring(output.IndexOf("\nScroll View01"));
         Assert.Contains("Text: \"500\"\n          GetTip\n          Bg0", after);
         Assert.Contains("ButtonGet1\n        Icon02\n          Lv: \"100\"", after);
         Assert.Contains("HintWithBg(Clone): \"解锁高级奖池后可领取更多超值奖励\"", after);
+        Assert.Contains("NameText: \"粒子补给\"\n        DescText: \"立即获得100裂变粒子和1000水晶\"\n        Btn\n          Nub\n            PriceText: \"100\"", bought);
+        Assert.Contains("NameText: \"粒子宝库\"\n        DescText: \"立即获得500裂变粒子和5000水晶\"\n        Btn\n          Nub\n            PriceText: \"450\"", bought);
+        Assert.Contains("Text: \"确定花费100氪晶购买粒子补给×1吗？\"", bought);
+        Assert.Contains("Text: \"x1000\"\n      RewardItem(Clone)\n        Icon\n        Text: \"x100\"", bought);
+        Assert.Contains("Inf_01\n  Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", bought);
+        Assert.Contains("Text: \"x1000\"\n      RewardItem(Clone)\n        Icon\n        Text: \"x50\"", bought);
+        var last = output.Substring(output.LastIndexOf("_D_MatrixPlan(Clone)"));
+        Assert.Contains("TextCount: \"裂变粒子总数 <Color=#ffff00ff>250</Color>\"", last);
+        Assert.Contains("Text: \"50\"\n              GetTip\n              Bg0\n            UnReach: \"已领取\"\n            Icon02\n              Lv: \"100\"", last);
+        Assert.Contains("__BtnRecharge: \"450\"", last);
     }
 
     // Particle matrices, shown while the season button is (show_season 1), on a ship from level 80 (a copy of the replies:

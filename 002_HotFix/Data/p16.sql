@@ -931,3 +931,10 @@ INSERT INTO cfg_captain VALUES (1005, 1, 'Nova', 'A star travel captain', 10, '1
 INSERT INTO cfg_armed_shop VALUES (1, 1, 1, '14110|300');
 INSERT INTO cfg_armed_shop VALUES (2, 1, 1, '14110|200');
 INSERT INTO cfg_item VALUES (14110, 0, 0, 110, 0, '', 0, 3, 0, 0, 0, 'item_14110', '', '', '星海币', '');
+-- base facilities: the matrix plan's badge (16401: unlocks the pro pool), its particles (70011) and its two krypton gifts (70022, 70023)
+INSERT INTO cfg_item VALUES (16401, 999, 1, 401, 0, '', 0, 4, 0, 0, 1, 'item_16401', '', '', '矩阵徽章', '解锁矩阵计划的高级奖池');
+INSERT INTO cfg_item VALUES (70011, 0, 0, 11, 0, '', 0, 4, 0, 0, 0, 'item_70011', '', '', '裂变粒子', '');
+INSERT INTO cfg_item VALUES (70022, 0, 0, 22, 0, '', 0, 3, 0, 0, 0, 'item_70022', '', '', '粒子补给', '');
+INSERT INTO cfg_item VALUES (70023, 0, 0, 23, 0, '', 0, 4, 0, 0, 0, 'item_70023', '', '', '粒子宝库', '');
+INSERT INTO cfg_matrix_plan_gift VALUES (70022, '粒子补给', '立即获得100裂变粒子和1000水晶', '2|1000', 100, 100);
+INSERT INTO cfg_matrix_plan_gift VALUES (70023, '粒子宝库', '立即获得500裂变粒子和5000水晶', '2|5000', 500, 450);

@@ -99,8 +99,9 @@ public class ItemTests
 
     // The intelligence ship (building 46) opens from its menu at level 1 (rebel dungeon 1 cleared); its attack task (type 1) is revealed
     // (parseEmergencyAttackTask: the raider's planet [150,150] and the way there); its exploration task (type 3) takes a cruiser in its
-    // second slot (_D_ExploreShipSelectShipPage, selectEmergencyMissionShip: 200%) and launches (exploreEmergencyMission: two hours to go); its limited-time shop task (type 4) opens the shop's page: a 合金箱 at
-    // 30% off (70 of 100 gold, 3 left) and a 资源宝箱 for 600; buying the first asks, sends buyEmergencyShopItem and 2 are left; the
+    // second slot (_D_ExploreShipSelectShipPage, selectEmergencyMissionShip: 200%), takes it off again (chosen again in the page:
+    // unloadEmergencyMissionShip, the slot empty, 150%) and launches with the frigate (exploreEmergencyMission: two hours to go);
+    // its limited-time shop task (type 4) opens the shop's page: a 合金箱 at 30% off (70 of 100 gold, 3 left) and a 资源宝箱 for 600; buying the first asks, sends buyEmergencyShopItem and 2 are left; the
     // second costs more than the gold left (500 - 70): the game's tip.
     [Fact]
     public void IntelligenceShip_TasksRevealTheRaiderLaunchTheExplorationAndTheShopBuysOneWithGold()
@@ -114,6 +115,8 @@ public class ItemTests
             $"tap {ship}/Main_01/Mid/Content/Button1", "wait 1", $"show {ship}/Main_01", $"tap {ship}/Main_01/Mid/Bg/CloseButton",
             $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)[2]", $"tap {ship}/Main_03/Mid/Content/Ship/02/03/Image", "wait 1",
             $"show {select}", $"tap {select}/Main/Main/Scroll View/Viewport/Content/_EmergencyInf_ThreeShipLine(Clone)/02/Prop/BtnUnselect",
+            $"tap {select}/Main/Button/Btn_ok", "wait 1", $"show {ship}/Main_03", $"tap {ship}/Main_03/Mid/Content/Ship/02/03/Image", "wait 1",
+            $"show {select}/Main/Main", $"tap {select}/Main/Main/Scroll View/Viewport/Content/_EmergencyInf_ThreeShipLine(Clone)/02/Prop/BtnSelect",
             $"tap {select}/Main/Button/Btn_ok", "wait 1", $"show {ship}/Main_03", $"tap {ship}/Main_03/Mid/Content/Button1", "wait 1",
             $"show {ship}/Main_03", $"tap {ship}/Main_03/Mid/Bg/CloseButton",
             $"tap {ship}/Main_20220908/Main_01/Point/Point(Clone)", "wait 1", $"show {ship}/Main_04", $"tap {shop}/TimeSpaceStoresItem(Clone)",
@@ -129,6 +132,9 @@ public class ItemTests
         Assert.Contains("TextName: \"Cruiser\"\n                  TextLv: \"Lv.2\"\n                  BtnUnselect", output);
         Assert.Contains("03\n            Ship\n              _txtName: \"Lv.2 Cruiser\"", output);
         Assert.Contains("Text_probility: \"探索成功率:<Color=#00ff33>200%</Color>\"", output);
+        Assert.Contains("TextName: \"Cruiser\"\n              TextLv: \"Lv.2\"\n              BtnSelect", output); // the slot's own ship, chosen
+        Assert.Contains("03\n            Image\n          04\n            Image\n      TopText\n        lvText: \"情报等级:1\"\n        timeText: \"预计", output);
+        Assert.Contains("Text_probility: \"探索成功率:<Color=#00ff33>150%</Color>\"", output);
         Assert.Contains("timeText: \"探索时间：02:00:00\"", output);
         Assert.Contains("Text_Title: \"合金箱\"\n              Text: \"限购次数:3\"\n              Price2\n                TextKr\n                  Text: \"100\"\n                  now: \"70\"", output);
         Assert.Contains("Text_Title: \"资源宝箱\"", output);

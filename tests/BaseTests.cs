@@ -312,6 +312,31 @@ public class BaseTests
         Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", last);
     }
 
+    // The odyssey plan (a copy of the replies: 150 of its exp item 600101 in the bag): the quick buttons' odyssey button, marked,
+    // opens it with prize levels 100 and 300; level 100's free prize is claimed (getOdysseyPlanPrize: x500; the next
+    // getOdysseyPlanInfo marks it got), its pro prizes are refused while the pro pool is locked; level 300 is not reached.
+    [Fact]
+    public void OdysseyPlanClaimsAReachedPrize()
+    {
+        const string odyssey = "DialogRoot/_D_Odyssey(Clone)", row = odyssey + "/Main/Scroll View/Viewport/Content/OdysseyItem(Clone)";
+        int port = StartTests.ServerWith("getBagAllInfo.json", "\"item\":[", "\"item\":[{\"itemid\":600101,\"count\":150},",
+            ("getOdysseyPlanInfo.2.json", "\"detail\":[]", "\"detail\":[{\"id\":0,\"type\":1}]"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "show Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/OdysseyButton", "wait 1", $"show {odyssey}", $"tap {row}/ButtonGet0",
+            "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"show {odyssey}/Main/Scroll View", $"tap {row}/ButtonGet1", "show HintWithBg(Clone)",
+            "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("OdysseyButton\n    Nub", output);
+        Assert.Contains("TextCount: \"150\"\n      TextTime: \"有效期 6天\"", output);
+        Assert.Contains("Text: \"1000\"\n              Lock\n            ButtonGet0\n            Icon02\n              Lv: \"100\"", output);
+        Assert.Contains("UnReach: \"未达成\"\n            Icon02\n              Lv: \"300\"", output);
+        Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x500\"", output);
+        var after = output.Substring(output.LastIndexOf("Scroll View"));
+        Assert.Contains("Text: \"500\"\n          GetTip", after);
+        Assert.Contains("ButtonGet1\n        Icon02\n          Lv: \"100\"", after);
+        Assert.Contains("HintWithBg(Clone): \"解锁高级奖池后可领取更多超值奖励\"", after);
+    }
+
     // The matrix plan, while a season runs (a copy of the replies: the plan open, season_mode 1, a level-90 commander, 150
     // particles): from the wandering planet's page it lists the prize levels 100 and 300 and the EX row; level 100's free
     // prize is claimed (drawMatrixPlanPrize: x500; the next getMatrixPlanPrizeInfo marks it got), its pro prize is refused

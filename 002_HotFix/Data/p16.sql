@@ -931,3 +931,7 @@ INSERT INTO cfg_captain VALUES (1005, 1, 'Nova', 'A star travel captain', 10, '1
 INSERT INTO cfg_armed_shop VALUES (1, 1, 1, '14110|300');
 INSERT INTO cfg_armed_shop VALUES (2, 1, 1, '14110|200');
 INSERT INTO cfg_item VALUES (14110, 0, 0, 110, 0, '', 0, 3, 0, 0, 0, 'item_14110', '', '', '星海币', '');
+-- base: the odyssey plan's prize levels (0 and 1: a free prize and two pro ones) and its exp item
+INSERT INTO cfg_odyssey_plan_prize VALUES (0, 100, '2|500', '10|50,2|1000');
+INSERT INTO cfg_odyssey_plan_prize VALUES (1, 300, '1|500', '10|100,1|1000');
+INSERT INTO cfg_item VALUES (600101, 0, 0, 101, 0, '', 0, 3, 0, 0, 0, 'item_600101', '', '', '航行经验', '');

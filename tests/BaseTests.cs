@@ -122,6 +122,45 @@ public class BaseTests
         Assert.Contains("__TextBusyTeam: \"1\"", after);
     }
 
+    // The barracks' speed-up, for a holder of the VIP 5 gift (a copy of the replies: vip_buy_gift holds it, the soldier-limit
+    // buff runs, both queues busy for 5 hours, a 1-hour speed-up card held): the factory offers the speed-up instead of
+    // recruiting; both queues want 540 krypton beside the card, more than the 500 held (the jump to recharge); one queue takes
+    // the card and 240 krypton (oneClickSoldierProFinishNow) and puts its 50 soldiers in the barracks.
+    [Fact]
+    public void SoldierSpeedUpFinishesAQueueWithACardAndKrypton()
+    {
+        const string speedUp = "DialogRoot/_D_SoilderSpeedUp(Clone)", yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
+        const string team = "{\"id\":1,\"team_id\":1,\"left_time\":17990,\"total_time\":17990,\"used\":1,\"count\":50,\"building_pos\":21}";
+        string team2 = team.Replace("\"id\":1,\"team_id\":1", "\"id\":2,\"team_id\":2"), teams = $"\"produce_team\":[{team},{team2}]";
+        int port = StartTests.ServerWith("getGiftPackageInfo.json", "\"vip_buy_gift\":\"\"", "\"vip_buy_gift\":\"50500001\"",
+            ("getUserBuffList.json", "[1,[]]", "[1,[{\"type\":10,\"value\":20,\"end_ts\":1700086400}]]"),
+            ("getBagAllInfo.json", "{\"itemid\":20001,\"count\":3},", "{\"itemid\":20001,\"count\":3},{\"itemid\":13172,\"count\":1},"),
+            ("getSoldierFactoryInfo.json", "\"promote_lv\":0,\"barr_time_lv\":0,\"produce_team\":[]}],\"produce_team\":[]",
+                $"\"promote_lv\":1,\"barr_time_lv\":0,{teams}}}],\"promote_lv\":1,{teams}"),
+            ("oneClickSoldierProFinishNow.json", "\"gold\":60,\"items_info\":\"\",\"soldier_team\":[]",
+                $"\"gold\":240,\"items_info\":\"13172|1\",\"soldier_team\":[{team2}]"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", .. Enter(21), "show DialogRoot/_D_RobotFactory(Clone)/Tab_2/Menu",
+            "tap DialogRoot/_D_RobotFactory(Clone)/Tab_2/Menu/BtnSpeedUp", "wait 1", $"show {speedUp}", $"tap {speedUp}/Main/ButtonSpeedUp", yes,
+            "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "tap DialogRoot/_D_JumpConfirm(Clone)/__BtnClose",
+            $"tap {speedUp}/Main/Main/Mid/btnDes", $"show {speedUp}", $"tap {speedUp}/Main/ButtonSpeedUp", "show AlertRoot", yes, "wait 1",
+            "show HintWithBg(Clone)", "show DialogRoot/_D_RobotFactory(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Menu\n  BtnSpeedUp\n", output);
+        Assert.Contains("txtLv: \"2\"", output);
+        Assert.Contains("加速后兵力 <Color=#FFCC00FF>100</Color>/150", output);
+        Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", output);
+        var one = output.Substring(output.LastIndexOf("_D_SoilderSpeedUp(Clone)"));
+        Assert.Contains("txtLv: \"1\"", one);
+        Assert.Contains("加速后兵力 <Color=#FFCC00FF>50</Color>/150", one);
+        Assert.Contains("Text: \"x1\"", one);
+        Assert.Contains("Text: \"x240\"", one);
+        Assert.Contains("是否花费240氪晶进行加速?", one);
+        Assert.Contains("HintWithBg(Clone): \"50士兵已编入第一兵营\"", one);
+        Assert.Contains("Text_RobotNum: \"本营现有兵力：50\"", one);
+        Assert.Contains("__TextFreeTeam: \"1\"", one);
+        Assert.Contains("__BtnRecharge: \"260\"", one);
+    }
+
     // The workshop: its free team opens the choice of blueprints (a blue one, x2) with the cost of green material; produce
     // (produceMaterial) takes 1000 crystal, 2000 metal and a blueprint; after the second the choice has no blueprint left.
     [Fact]

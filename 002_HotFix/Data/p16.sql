@@ -596,7 +596,7 @@ INSERT INTO cfg_item VALUES (50002, 0, 0, 50002, 0, '', 0, 3, 0, 0, 0, 'item_500
 -- base: VIP levels 3-8 (the robot factory asks for the VIP 5 and 8 gifts)
 INSERT INTO cfg_lv_shop VALUES (3, 1000, 3, 600, 0, 1, 0, 0, 0, 0, '建造时间减少10分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (4, 2000, 4, 900, 0, 1, 0, 0, 0, 0, '建造时间减少15分钟', 0);
-INSERT INTO cfg_lv_shop VALUES (5, 5000, 5, 1200, 0, 1, 0, 0, 0, 0, '建造时间减少20分钟', 0);
+INSERT INTO cfg_lv_shop VALUES (5, 5000, 5, 1200, 0, 1, 0, 0, 0, 0, '建造时间减少20分钟', 505);
 INSERT INTO cfg_lv_shop VALUES (6, 10000, 6, 1500, 0, 1, 0, 0, 0, 0, '建造时间减少25分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (7, 20000, 7, 1800, 0, 1, 0, 0, 0, 0, '建造时间减少30分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (8, 50000, 8, 2400, 0, 1, 0, 0, 0, 0, '建造时间减少40分钟', 0);
@@ -931,3 +931,8 @@ INSERT INTO cfg_captain VALUES (1005, 1, 'Nova', 'A star travel captain', 10, '1
 INSERT INTO cfg_armed_shop VALUES (1, 1, 1, '14110|300');
 INSERT INTO cfg_armed_shop VALUES (2, 1, 1, '14110|200');
 INSERT INTO cfg_item VALUES (14110, 0, 0, 110, 0, '', 0, 3, 0, 0, 0, 'item_14110', '', '', '星海币', '');
+-- base: the VIP 5 gift (code 505: one-click recruiting and speed-up in the robot factory for its holders)
+INSERT INTO cfg_gift_package VALUES (50500001, 'VIP5礼包', '一键征兵', 0, 5, 5, 0, '10|500', 'VIP5礼包', '', 9, 1, '', '', 0, 505, 0, 0, 1, 0, 0);
+-- base: the soldiers' one-hour speed-up (type 302), its gold price prices the barracks' speed-up
+INSERT INTO cfg_item VALUES (13172, 999, 302, 13172, 1, '', 3600, 3, 0, 0, 1, 'item_13172', '', '', '1小时征兵加速', '减少1小时士兵招募时间');
+INSERT INTO cfg_item_price VALUES (13172, 60);

@@ -124,13 +124,13 @@ public class BaseTests
 
     // The barracks' speed-up, for a holder of the VIP 5 gift (a copy of the replies: vip_buy_gift holds it, the soldier-limit
     // buff runs, both queues busy for 5 hours, a 1-hour speed-up card held): the factory offers the speed-up instead of
-    // recruiting; both queues want 540 krypton beside the card, more than the 500 held (the jump to recharge); one queue takes
+    // recruiting; both queues want some 540 krypton beside the card, more than the 500 held (the jump to recharge); one queue takes
     // the card and 240 krypton (oneClickSoldierProFinishNow) and puts its 50 soldiers in the barracks.
     [Fact]
     public void SoldierSpeedUpFinishesAQueueWithACardAndKrypton()
     {
         const string speedUp = "DialogRoot/_D_SoilderSpeedUp(Clone)", yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
-        const string team = "{\"id\":1,\"team_id\":1,\"left_time\":17990,\"total_time\":17990,\"used\":1,\"count\":50,\"building_pos\":21}";
+        const string team = "{\"id\":1,\"team_id\":1,\"left_time\":17999,\"total_time\":17999,\"used\":1,\"count\":50,\"building_pos\":21}";
         string team2 = team.Replace("\"id\":1,\"team_id\":1", "\"id\":2,\"team_id\":2"), teams = $"\"produce_team\":[{team},{team2}]";
         int port = StartTests.ServerWith("getGiftPackageInfo.json", "\"vip_buy_gift\":\"\"", "\"vip_buy_gift\":\"50500001\"",
             ("getUserBuffList.json", "[1,[]]", "[1,[{\"type\":10,\"value\":20,\"end_ts\":1700086400}]]"),

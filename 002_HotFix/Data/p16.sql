@@ -596,7 +596,6 @@ INSERT INTO cfg_item VALUES (50002, 0, 0, 50002, 0, '', 0, 3, 0, 0, 0, 'item_500
 -- base: VIP levels 3-8 (the robot factory asks for the VIP 5 and 8 gifts)
 INSERT INTO cfg_lv_shop VALUES (3, 1000, 3, 600, 0, 1, 0, 0, 0, 0, '建造时间减少10分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (4, 2000, 4, 900, 0, 1, 0, 0, 0, 0, '建造时间减少15分钟', 0);
-INSERT INTO cfg_lv_shop VALUES (5, 5000, 5, 1200, 0, 1, 0, 0, 0, 0, '建造时间减少20分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (6, 10000, 6, 1500, 0, 1, 0, 0, 0, 0, '建造时间减少25分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (7, 20000, 7, 1800, 0, 1, 0, 0, 0, 0, '建造时间减少30分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (8, 50000, 8, 2400, 0, 1, 0, 0, 0, 0, '建造时间减少40分钟', 0);
@@ -942,3 +941,9 @@ INSERT INTO cfg_item VALUES (70022, 0, 0, 22, 0, '', 0, 3, 0, 0, 0, 'item_70022'
 INSERT INTO cfg_item VALUES (70023, 0, 0, 23, 0, '', 0, 4, 0, 0, 0, 'item_70023', '', '', '粒子宝库', '');
 INSERT INTO cfg_matrix_plan_gift VALUES (70022, '粒子补给', '立即获得100裂变粒子和1000水晶', '2|1000', 100, 100);
 INSERT INTO cfg_matrix_plan_gift VALUES (70023, '粒子宝库', '立即获得500裂变粒子和5000水晶', '2|5000', 500, 450);
+INSERT INTO cfg_lv_shop VALUES (5, 5000, 5, 1200, 0, 1, 0, 0, 0, 0, '建造时间减少20分钟', 505);
+-- base: the VIP 5 gift (code 505: one-click recruiting and speed-up in the robot factory for its holders)
+INSERT INTO cfg_gift_package VALUES (50500001, 'VIP5礼包', '一键征兵', 0, 5, 5, 0, '10|500', 'VIP5礼包', '', 9, 1, '', '', 0, 505, 0, 0, 1, 0, 0);
+-- base: the soldiers' one-hour speed-up (type 302), its gold price prices the barracks' speed-up
+INSERT INTO cfg_item VALUES (13172, 999, 302, 13172, 1, '', 3600, 3, 0, 0, 1, 'item_13172', '', '', '1小时征兵加速', '减少1小时士兵招募时间');
+INSERT INTO cfg_item_price VALUES (13172, 60);

@@ -182,7 +182,41 @@ public class BaseTests
         Assert.Contains("Text_name: \"突击遗迹\"\n            Text_note: \"未获得\"", output.Substring(output.LastIndexOf("_D_RemainsDraw(Clone)")));
     }
 
-    // The remains draw while open (open 1, one free draw): its pool lists the relic 30001 (display 101's type 1), the free
+    // The remains shop's next tier: the map step (1) asks getRemainShopInfo again, which now names tier 2; the shop then
+    // announces it (_D_RemainsUnlock: its new relic 30002), whose row previews the relic not held at Lv.1 and Lv.10
+    // (_D_RemainsPreview_02); closed, the level tab lists it locked until shop level 2, and the shop's next-unlock icon
+    // previews it too. From commander level 45 the quick buttons' strategy opens the remains overview (12 slots).
+    [Fact]
+    public void RemainsShopAnnouncesItsNextTierAndPreviewsTheRelicToCome()
+    {
+        const string shop = "DialogRoot/_D_RemainsShop(Clone)", unlock = "DialogRoot/_D_RemainsUnlock(Clone)", preview = "DialogRoot/_D_RemainsPreview_02(Clone)";
+        int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,1]", ("getRemainShopInfo.2.json", "\"type\":1,", "\"type\":2,"),
+            ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":45,"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/Strategy",
+            "wait 1", "show DialogRoot/_D_RemainsOverView(Clone)/Tab_1", "tap DialogRoot/_D_RemainsOverView(Clone)/__BtnClose", .. Enter(51, 1),
+            "show DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainShopItem",
+            "tap DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainShopItem/Button", "wait 1", $"show {unlock}",
+            $"tap {unlock}/Main/Scroll View/Viewport/Content/_RemainsNewItem(Clone)/Img_bg", "wait 1", $"show {preview}", $"tap {preview}/__BtnClose",
+            $"tap {unlock}/CloseButton", "wait 1", $"show {shop}/Tab_2", $"tap {shop}/Btn_Tab/Btn_Tab1", $"tap {shop}/Tab_1/Banner_01/Icon/Img_icon",
+            "wait 1", "show DialogRoot", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Equal(13, output.Split("Content_0(Clone)").Length); // 12 slots
+        Assert.Contains("Obj_none\n      Text_tip: \"暂无物品可使用\"", output);
+        Assert.Contains("Text: \"遗迹商店·二阶\"\n  Text_tip: \"当前探索等级 Lv.1\n<Color=#00ccffff>下一级解锁遗迹</Color><Color=#00FF33FF>护盾遗迹</Color>\"", output);
+        Assert.Contains("Text_tip: \"遗迹商店探索进阶至遗迹商店·二阶\n探索范围新增以下遗迹\"", output);
+        Assert.Contains("_RemainsNewItem(Clone)\n            Img_icon\n            Text_name: \"护盾遗迹\"", output);
+        const string shown = "Text_name: \"护盾遗迹\"\n      Text_tipSkill: \"遗迹技能\"\n    Img_bg\n      Img_icon\n    Desc\n      Text_01\n" +
+            "        Text: \"<color=#00ffffff>Lv.1 效果</color>\n护盾提升5%\"\n      Text_02\n        Text: \"<color=#ffcc00ff>Lv.10 最高强度效果预览</color>\n护盾提升14%\"";
+        Assert.Contains(shown, output);
+        Assert.Contains("_RemainsLockItem(Clone)\n          Img_icon\n          Img_qua\n          Text_name: \"护盾遗迹\"\n          Text_note: \"探索等级2\"", output);
+        var last = output.Substring(output.LastIndexOf("\nDialogRoot\n"));
+        Assert.Contains("Banner_01\n", last); // the shop's tab 1, under the preview from its next-unlock icon
+        Assert.Contains("_D_RemainsPreview_02(Clone)\n    Main\n      Title\n        Text_name: \"护盾遗迹\"", last);
+        Assert.DoesNotContain("_D_RemainsUnlock", last); // announced once
+    }
+
+    // The remains draw while open (open 1, one free draw): its pool lists the relic 30001 (display 101's type 1), whose card
+    // previews it at Lv.1 and Lv.10 (_D_RemainsPreview); the free
     // draw sends extractRemain and shows the relic got, marked new; the box's paid draw again (100 krypton, confirmed) gets
     // its part (the second extractRemain costs 10|100: x400); the ten draws (900) are refused for krypton. The shop's level
     // tab then lists the relic at 1/10; its reform takes the part (100/100, Lv.1 > Lv.2) and doRemainTacticLvUp makes it
@@ -195,7 +229,8 @@ public class BaseTests
             ("extractRemain.2.json", "\"cost_item\":\"\"", "\"cost_item\":\"10|100\""));
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", .. Enter(51, 1),
             "tap DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainDrawItem", "wait 1", $"show {draw}",
-            $"tap {draw}/Tab_1/Btns/Btn_free/Btn_free", "wait 1", "show DialogRoot", $"tap {box}/Btns/ReOpen",
+            $"tap {draw}/Tab_1/List/Viewport/Content/CardPreview(Clone)/Img_bg", "wait 1", "show DialogRoot/_D_RemainsPreview(Clone)",
+            "tap DialogRoot/_D_RemainsPreview(Clone)/__BtnClose", $"tap {draw}/Tab_1/Btns/Btn_free/Btn_free", "wait 1", "show DialogRoot", $"tap {box}/Btns/ReOpen",
             "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", $"show {box}", $"tap {box}/Btn_jumpAnim", $"tap {box}/__BtnClose", "wait 1",
             $"tap {draw}/Tab_1/Btns/Btn_multi", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "tap DialogRoot/_D_JumpConfirm(Clone)/__BtnClose",
             $"tap {draw}/__BtnClose", "tap DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainShopItem/Button",
@@ -206,6 +241,7 @@ public class BaseTests
         Assert.DoesNotContain("AlertError", output);
         Assert.Contains("Text: \"定向探索\"\n  Tab_1\n    Btns\n      Btn_free", output);
         Assert.Contains("CardPreview(Clone)\n            Img_icon\n            Img_qua\n            Text_name: \"突击遗迹\"", output);
+        Assert.Contains("Tip\n    Text_name: \"突击遗迹 Lv.1\"\n    Text_desc: \"攻击提升5%\"\n  TipMax\n    Text_name: \"突击遗迹 Lv.10\"\n    Text_desc: \"攻击提升14%\"", output);
         Assert.Contains("Rewards\n      RemainItem(Clone)\n        Img_icon\n        Img_qua\n        Tag\n        Text_name: \"突击遗迹\"", output);
         Assert.Contains("Text_num: \"x400\"", output);
         Assert.Contains("Rewards\n    RemainItem(Clone)\n      Img_icon\n      Img_qua\n      Text_name: \"突击遗迹\"", output); // a part, not new

@@ -55,7 +55,7 @@ public class _D_RemainsPreview_02 : Dialog
     /// </summary>
     public void OnShow(int mtid)
     {
-        var remain = Singleton<RemainsInfo>.Instance.GetRemainByMtid(mtid);
+        var remain = Singleton<RemainsInfo>.Instance.GetRemainByMtid(mtid, true);
         var lv     = 1;
         if (remain != null)
         {

@@ -185,20 +185,23 @@ public class BaseTests
     // The remains shop's next tier: the map step (1) asks getRemainShopInfo again, which now names tier 2; the shop then
     // announces it (_D_RemainsUnlock: its new relic 30002), whose row previews the relic not held at Lv.1 and Lv.10
     // (_D_RemainsPreview_02); closed, the level tab lists it locked until shop level 2, and the shop's next-unlock icon
-    // previews it too. From commander level 45 the quick buttons' strategy opens the remains overview (12 slots).
+    // previews it too; the draw (open, now display 102) announces its own next tier. From commander level 45 the quick
+    // buttons' strategy opens the remains overview (12 slots).
     [Fact]
     public void RemainsShopAnnouncesItsNextTierAndPreviewsTheRelicToCome()
     {
         const string shop = "DialogRoot/_D_RemainsShop(Clone)", unlock = "DialogRoot/_D_RemainsUnlock(Clone)", preview = "DialogRoot/_D_RemainsPreview_02(Clone)";
-        int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,1]", ("getRemainShopInfo.2.json", "\"type\":1,", "\"type\":2,"),
-            ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":45,"));
+        int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,1]", ("getRemainShopInfo.json", "\"end_ts\":0,\"free_count\":0,",
+            "\"end_ts\":1700086400,\"free_count\":1,\"open\":1,"), ("getRemainShopInfo.2.json", "\"type\":1,", "\"type\":2,"),
+            ("getRemainShopInfo.2.json", "\"display_id\":101", "\"display_id\":102"), ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":45,"));
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/Strategy",
             "wait 1", "show DialogRoot/_D_RemainsOverView(Clone)/Tab_1", "tap DialogRoot/_D_RemainsOverView(Clone)/__BtnClose", .. Enter(51, 1),
             "show DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainShopItem",
             "tap DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainShopItem/Button", "wait 1", $"show {unlock}",
             $"tap {unlock}/Main/Scroll View/Viewport/Content/_RemainsNewItem(Clone)/Img_bg", "wait 1", $"show {preview}", $"tap {preview}/__BtnClose",
             $"tap {unlock}/CloseButton", "wait 1", $"show {shop}/Tab_2", $"tap {shop}/Btn_Tab/Btn_Tab1", $"tap {shop}/Tab_1/Banner_01/Icon/Img_icon",
-            "wait 1", "show DialogRoot", "quit"]);
+            "wait 1", $"show {preview}/Main/Title", $"tap {preview}/__BtnClose", $"tap {shop}/__BtnClose",
+            "tap DialogRoot/_D_StarSeaWonders(Clone)/Tab_1/Viewport/Content/_RemainDrawItem", "wait 1", "show DialogRoot", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Equal(13, output.Split("Content_0(Clone)").Length); // 12 slots
         Assert.Contains("Obj_none\n      Text_tip: \"暂无物品可使用\"", output);
@@ -209,10 +212,10 @@ public class BaseTests
             "        Text: \"<color=#00ffffff>Lv.1 效果</color>\n护盾提升5%\"\n      Text_02\n        Text: \"<color=#ffcc00ff>Lv.10 最高强度效果预览</color>\n护盾提升14%\"";
         Assert.Contains(shown, output);
         Assert.Contains("_RemainsLockItem(Clone)\n          Img_icon\n          Img_qua\n          Text_name: \"护盾遗迹\"\n          Text_note: \"探索等级2\"", output);
+        Assert.Contains("Title\n  Text_name: \"护盾遗迹\"\n  Text_tipSkill: \"遗迹技能\"", output); // from the shop's next-unlock icon
         var last = output.Substring(output.LastIndexOf("\nDialogRoot\n"));
-        Assert.Contains("Banner_01\n", last); // the shop's tab 1, under the preview from its next-unlock icon
-        Assert.Contains("_D_RemainsPreview_02(Clone)\n    Main\n      Title\n        Text_name: \"护盾遗迹\"", last);
-        Assert.DoesNotContain("_D_RemainsUnlock", last); // announced once
+        Assert.Contains("Text_tip: \"定向探索探索进阶至定向探索·二阶\n探索范围新增以下遗迹\"", last);
+        Assert.DoesNotContain("遗迹商店探索进阶", last); // the shop's announced once
     }
 
     // The remains draw while open (open 1, one free draw): its pool lists the relic 30001 (display 101's type 1), whose card

@@ -931,8 +931,9 @@ INSERT INTO cfg_captain VALUES (1005, 1, 'Nova', 'A star travel captain', 10, '1
 INSERT INTO cfg_armed_shop VALUES (1, 1, 1, '14110|300');
 INSERT INTO cfg_armed_shop VALUES (2, 1, 1, '14110|200');
 INSERT INTO cfg_item VALUES (14110, 0, 0, 110, 0, '', 0, 3, 0, 0, 0, 'item_14110', '', '', '星海币', '');
--- base: the remains shop's second tier (map step 1): it brings relic 30002 (type 2), unlocked at shop level 2, and the skill tip its type (action 1) names
+-- base: the remains shop's and the draw's second tier (map step 1): they bring relic 30002 (type 2; in the shop from level 2), and the skill tip its type (action 1) names
 INSERT INTO cfg_remain_display VALUES (2, 1, 1, 1, 3, '1|1,2|2', '600|30002', '遗迹商店·二阶');
+INSERT INTO cfg_remain_display VALUES (102, 2, 0, 1, 3, '1,2', '600|30002', '定向探索·二阶');
 INSERT INTO cfg_remain VALUES (2, 3, 50, 2, 1);
 INSERT INTO cfg_remain_tactic VALUES (30002, 1, 2, '护盾遗迹', '1', '1|0', '护盾提升5%', '', 0, 0, 100, 'remain_2', '', '');
 INSERT INTO cfg_remain_tactic VALUES (30002, 10, 2, '护盾遗迹', '1', '1|0', '护盾提升14%', '', 0, 0, 0, 'remain_2', '', '');

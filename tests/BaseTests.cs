@@ -122,6 +122,45 @@ public class BaseTests
         Assert.Contains("__TextBusyTeam: \"1\"", after);
     }
 
+    // The barracks' speed-up, for a holder of the VIP 5 gift (a copy of the replies: vip_buy_gift holds it, the soldier-limit
+    // buff runs, both queues busy for 5 hours, a 1-hour speed-up card held): the factory offers the speed-up instead of
+    // recruiting; both queues want some 540 krypton beside the card, more than the 500 held (the jump to recharge); one queue takes
+    // the card and 240 krypton (oneClickSoldierProFinishNow) and puts its 50 soldiers in the barracks.
+    [Fact]
+    public void SoldierSpeedUpFinishesAQueueWithACardAndKrypton()
+    {
+        const string speedUp = "DialogRoot/_D_SoilderSpeedUp(Clone)", yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
+        const string team = "{\"id\":1,\"team_id\":1,\"left_time\":17999,\"total_time\":17999,\"used\":1,\"count\":50,\"building_pos\":21}";
+        string team2 = team.Replace("\"id\":1,\"team_id\":1", "\"id\":2,\"team_id\":2"), teams = $"\"produce_team\":[{team},{team2}]";
+        int port = StartTests.ServerWith("getGiftPackageInfo.json", "\"vip_buy_gift\":\"\"", "\"vip_buy_gift\":\"50500001\"",
+            ("getUserBuffList.json", "[1,[]]", "[1,[{\"type\":10,\"value\":20,\"end_ts\":1700086400}]]"),
+            ("getBagAllInfo.json", "{\"itemid\":20001,\"count\":3},", "{\"itemid\":20001,\"count\":3},{\"itemid\":13172,\"count\":1},"),
+            ("getSoldierFactoryInfo.json", "\"promote_lv\":0,\"barr_time_lv\":0,\"produce_team\":[]}],\"produce_team\":[]",
+                $"\"promote_lv\":1,\"barr_time_lv\":0,{teams}}}],\"promote_lv\":1,{teams}"),
+            ("oneClickSoldierProFinishNow.json", "\"gold\":60,\"items_info\":\"\",\"soldier_team\":[]",
+                $"\"gold\":240,\"items_info\":\"13172|1\",\"soldier_team\":[{team2}]"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", .. Enter(21), "show DialogRoot/_D_RobotFactory(Clone)/Tab_2/Menu",
+            "tap DialogRoot/_D_RobotFactory(Clone)/Tab_2/Menu/BtnSpeedUp", "wait 1", $"show {speedUp}", $"tap {speedUp}/Main/ButtonSpeedUp", yes,
+            "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "tap DialogRoot/_D_JumpConfirm(Clone)/__BtnClose",
+            $"tap {speedUp}/Main/Main/Mid/btnDes", $"show {speedUp}", $"tap {speedUp}/Main/ButtonSpeedUp", "show AlertRoot", yes, "wait 1",
+            "show HintWithBg(Clone)", "show DialogRoot/_D_RobotFactory(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Menu\n  BtnSpeedUp\n", output);
+        Assert.Contains("txtLv: \"2\"", output);
+        Assert.Contains("加速后兵力 <Color=#FFCC00FF>100</Color>/150", output);
+        Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", output);
+        var one = output.Substring(output.LastIndexOf("_D_SoilderSpeedUp(Clone)"));
+        Assert.Contains("txtLv: \"1\"", one);
+        Assert.Contains("加速后兵力 <Color=#FFCC00FF>50</Color>/150", one);
+        Assert.Contains("Text: \"x1\"", one);
+        Assert.Contains("Text: \"x240\"", one);
+        Assert.Contains("是否花费240氪晶进行加速?", one);
+        Assert.Contains("HintWithBg(Clone): \"50士兵已编入第一兵营\"", one);
+        Assert.Contains("Text_RobotNum: \"本营现有兵力：50\"", one);
+        Assert.Contains("__TextFreeTeam: \"1\"", one);
+        Assert.Contains("__BtnRecharge: \"260\"", one);
+    }
+
     // The workshop: its free team opens the choice of blueprints (a blue one, x2) with the cost of green material; produce
     // (produceMaterial) takes 1000 crystal, 2000 metal and a blueprint; after the second the choice has no blueprint left.
     [Fact]
@@ -351,10 +390,38 @@ public class BaseTests
         Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", last);
     }
 
+    // The odyssey plan (a copy of the replies: 150 of its exp item 600101 in the bag): the quick buttons' odyssey button, marked,
+    // opens it with prize levels 100 and 300; level 100's free prize is claimed (getOdysseyPlanPrize: x500; the next
+    // getOdysseyPlanInfo marks it got), its pro prizes are refused while the pro pool is locked; level 300 is not reached.
+    [Fact]
+    public void OdysseyPlanClaimsAReachedPrize()
+    {
+        const string odyssey = "DialogRoot/_D_Odyssey(Clone)", row = odyssey + "/Main/Scroll View/Viewport/Content/OdysseyItem(Clone)";
+        int port = StartTests.ServerWith("getBagAllInfo.json", "\"item\":[", "\"item\":[{\"itemid\":600101,\"count\":150},",
+            ("getOdysseyPlanInfo.2.json", "\"detail\":[]", "\"detail\":[{\"id\":0,\"type\":1}]"));
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "show Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList",
+            "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/OdysseyButton", "wait 1", $"show {odyssey}", $"tap {row}/ButtonGet0",
+            "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"show {odyssey}/Main/Scroll View", $"tap {row}/ButtonGet1", "show HintWithBg(Clone)",
+            "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("OdysseyButton\n    Nub", output);
+        Assert.Contains("TextCount: \"150\"\n      TextTime: \"有效期 6天\"", output);
+        Assert.Contains("Text: \"1000\"\n              Lock\n            ButtonGet0\n            Icon02\n              Lv: \"100\"", output);
+        Assert.Contains("UnReach: \"未达成\"\n            Icon02\n              Lv: \"300\"", output);
+        Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x500\"", output);
+        var after = output.Substring(output.LastIndexOf("Scroll View"));
+        Assert.Contains("Text: \"500\"\n          GetTip", after);
+        Assert.Contains("ButtonGet1\n        Icon02\n          Lv: \"100\"", after);
+        Assert.Contains("HintWithBg(Clone): \"解锁高级奖池后可领取更多超值奖励\"", after);
+    }
+
     // The matrix plan, while a season runs (a copy of the replies: the plan open, season_mode 1, a level-90 commander, 150
     // particles): from the wandering planet's page it lists the prize levels 100 and 300 and the EX row; level 100's free
     // prize is claimed (drawMatrixPlanPrize: x500; the next getMatrixPlanPrizeInfo marks it got), its pro prize is refused
-    // while the pro pool is locked; level 300 is not reached.
+    // while the pro pool is locked; level 300 is not reached. The held badge (16401) unlocks the pro pool (useItem; the
+    // third getMatrixPlanPrizeInfo has lv_prize 2); its buy button opens the two krypton gifts (cfg_matrix_plan_gift 70022,
+    // 70023): the first is bought (buyMatrixPlanPrizeGift: 100 particles, 100 krypton), the second (450) is refused with 400
+    // left; level 100's pro prize is then claimed (x1000, x50) and the row shows both got.
     [Fact]
     public void MatrixPlanClaimsAReachedPrizeWhileASeasonRuns()
     {
@@ -362,11 +429,19 @@ public class BaseTests
         int port = StartTests.ServerWith("getServerInfoOpen.json", "\"cdkey_open\":1,", "\"cdkey_open\":1,\"matrix_plan_open\":1,",
             ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":90,"), ("getSeasonInfo.json", "\"season_mode\":0", "\"season_mode\":1"),
             ("getSeasonInfo.json", "\"start_ts\":1700700000", "\"start_ts\":1699900000"), ("getMatrixPlanPrizeInfo.json", "\"mission_list\":[]", "\"mission_list\":[],\"exp\":150"),
-            ("getMatrixPlanPrizeInfo.2.json", "\"detail\":[]", "\"detail\":[{\"id\":1,\"type\":1}]"));
+            ("getMatrixPlanPrizeInfo.2.json", "\"detail\":[]", "\"detail\":[{\"id\":1,\"type\":1}]"),
+            ("getMatrixPlanPrizeInfo.3.json", "\"detail\":[]", "\"detail\":[{\"id\":1,\"type\":1}],\"lv_prize\":2"),
+            ("getMatrixPlanPrizeInfo.4.json", "\"detail\":[],\"mission_list\":[],\"exp\":150", "\"detail\":[{\"id\":1,\"type\":1},{\"id\":1,\"type\":2}],\"lv_prize\":2,\"mission_list\":[],\"exp\":250"),
+            ("getBagAllInfo.json", "{\"itemid\":20001,\"count\":3}", "{\"itemid\":20001,\"count\":3},{\"itemid\":16401,\"count\":1}"),
+            ("useItem.json", "\"70001|2\",\"get_items\":\"1|1000,2|1000\"", "\"16401|1\",\"get_items\":\"\""), ("drawMatrixPlanPrize.2.json", "2|500", "2|1000,10|50"));
+        const string plan = "DialogRoot/_D_MatrixPlan(Clone)/Main/Banner", buy = "DialogRoot/_D_MatrixPlanBuy(Clone)", yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton",
             "wait 1", "show DialogRoot/_D_SW_Season(Clone)/Main1/Title", "tap DialogRoot/_D_SW_Season(Clone)/Main1/BtnMatrix", "wait 1",
             "show DialogRoot/_D_MatrixPlan(Clone)", $"tap {row}/ButtonGet0", "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"show {list}",
-            $"tap {row}/ButtonGet1", "show HintWithBg(Clone)", "quit"]);
+            $"tap {row}/ButtonGet1", "show HintWithBg(Clone)", $"tap {plan}/LockGo/Button", "wait 1", $"tap {plan}/UnLockGo/Button", $"show {buy}",
+            $"tap {buy}/Main/Content/01/Btn", "show AlertRoot", yes, "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"tap {buy}/Main/Content/02/Btn", yes,
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", $"tap {buy}/__BtnClose", $"tap {row}/ButtonGet1", "wait 1", "show MessageRoot/HintReward2(Clone)/Grid",
+            "show DialogRoot/_D_MatrixPlan(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text: \"赛季进行中\"", output);
         Assert.Contains("TextCount: \"裂变粒子总数 <Color=#ffff00ff>150</Color>\"", output);
@@ -374,10 +449,22 @@ public class BaseTests
         Assert.Contains("UnReach: \"未达成\"\n            Icon02\n              Lv: \"300\"", output);
         Assert.Contains("Lv: \"EX\"", output);
         Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x500\"", output);
-        var after = output.Substring(output.LastIndexOf("Scroll View01"));
+        Assert.Contains("LockGo\n        Button: \"使用矩阵徽章解锁高级奖池\"", output);
+        var bought = output.Substring(output.IndexOf("_D_MatrixPlanBuy(Clone)"));
+        var after = output.Remove(output.Length - bought.Length).Substring(output.IndexOf("\nScroll View01"));
         Assert.Contains("Text: \"500\"\n          GetTip\n          Bg0", after);
         Assert.Contains("ButtonGet1\n        Icon02\n          Lv: \"100\"", after);
         Assert.Contains("HintWithBg(Clone): \"解锁高级奖池后可领取更多超值奖励\"", after);
+        Assert.Contains("NameText: \"粒子补给\"\n        DescText: \"立即获得100裂变粒子和1000水晶\"\n        Btn\n          Nub\n            PriceText: \"100\"", bought);
+        Assert.Contains("NameText: \"粒子宝库\"\n        DescText: \"立即获得500裂变粒子和5000水晶\"\n        Btn\n          Nub\n            PriceText: \"450\"", bought);
+        Assert.Contains("Text: \"确定花费100氪晶购买粒子补给×1吗？\"", bought);
+        Assert.Contains("Text: \"x1000\"\n      RewardItem(Clone)\n        Icon\n        Text: \"x100\"", bought);
+        Assert.Contains("Inf_01\n  Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", bought);
+        Assert.Contains("Text: \"x1000\"\n      RewardItem(Clone)\n        Icon\n        Text: \"x50\"", bought);
+        var last = output.Substring(output.LastIndexOf("_D_MatrixPlan(Clone)"));
+        Assert.Contains("TextCount: \"裂变粒子总数 <Color=#ffff00ff>250</Color>\"", last);
+        Assert.Contains("Text: \"50\"\n              GetTip\n              Bg0\n            UnReach: \"已领取\"\n            Icon02\n              Lv: \"100\"", last);
+        Assert.Contains("__BtnRecharge: \"450\"", last);
     }
 
     // Particle matrices, shown while the season button is (show_season 1), on a ship from level 80 (a copy of the replies:

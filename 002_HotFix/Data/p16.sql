@@ -949,3 +949,10 @@ INSERT INTO cfg_gift_package VALUES (50500001, 'VIP5礼包', '一键征兵', 0, 
 -- base: the soldiers' one-hour speed-up (type 302), its gold price prices the barracks' speed-up
 INSERT INTO cfg_item VALUES (13172, 999, 302, 13172, 1, '', 3600, 3, 0, 0, 1, 'item_13172', '', '', '1小时征兵加速', '减少1小时士兵招募时间');
 INSERT INTO cfg_item_price VALUES (13172, 60);
+-- base: the remains shop's and the draw's second tier (map step 1): they bring relic 30002 (type 2; in the shop from level 2), and the skill tip its type (action 1) names
+INSERT INTO cfg_remain_display VALUES (2, 1, 1, 1, 3, '1|1,2|2', '600|30002', '遗迹商店·二阶');
+INSERT INTO cfg_remain_display VALUES (102, 2, 0, 1, 3, '1,2', '600|30002', '定向探索·二阶');
+INSERT INTO cfg_remain VALUES (2, 3, 50, 2, 1);
+INSERT INTO cfg_remain_tactic VALUES (30002, 1, 2, '护盾遗迹', '1', '1|0', '护盾提升5%', '', 0, 0, 100, 'remain_2', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30002, 10, 2, '护盾遗迹', '1', '1|0', '护盾提升14%', '', 0, 0, 0, 'remain_2', '', '');
+INSERT INTO cfg_skill_tips VALUES (1, '遗迹技能', '战斗中自动生效');

@@ -596,7 +596,6 @@ INSERT INTO cfg_item VALUES (50002, 0, 0, 50002, 0, '', 0, 3, 0, 0, 0, 'item_500
 -- base: VIP levels 3-8 (the robot factory asks for the VIP 5 and 8 gifts)
 INSERT INTO cfg_lv_shop VALUES (3, 1000, 3, 600, 0, 1, 0, 0, 0, 0, '建造时间减少10分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (4, 2000, 4, 900, 0, 1, 0, 0, 0, 0, '建造时间减少15分钟', 0);
-INSERT INTO cfg_lv_shop VALUES (5, 5000, 5, 1200, 0, 1, 0, 0, 0, 0, '建造时间减少20分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (6, 10000, 6, 1500, 0, 1, 0, 0, 0, 0, '建造时间减少25分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (7, 20000, 7, 1800, 0, 1, 0, 0, 0, 0, '建造时间减少30分钟', 0);
 INSERT INTO cfg_lv_shop VALUES (8, 50000, 8, 2400, 0, 1, 0, 0, 0, 0, '建造时间减少40分钟', 0);
@@ -939,3 +938,29 @@ INSERT INTO cfg_lv_building VALUES (2, 40, 3, 2000, 1000, 500, 0, 1200, 0, '', 1
 INSERT INTO cfg_lv_building_desc VALUES (40, 3, '地形改造器', '改造本基地的地形，提升本基地的建造速度', '');
 INSERT INTO cfg_lv_building_func VALUES (1, 0, 0, 0, 0, 500, 0, 0, 0);
 INSERT INTO cfg_lv_building_func VALUES (2, 0, 0, 0, 0, 1000, 0, 0, 0);
+-- base: the radar shop's currency (item 50001, the waveguide the radar offer costs)
+INSERT INTO cfg_item VALUES (50001, 0, 0, 50001, 0, '', 0, 3, 0, 0, 0, 'item_50001', '', '', '波导', '购买雷达的货币');
+-- base: the odyssey plan's prize levels (0 and 1: a free prize and two pro ones) and its exp item
+INSERT INTO cfg_odyssey_plan_prize VALUES (0, 100, '2|500', '10|50,2|1000');
+INSERT INTO cfg_odyssey_plan_prize VALUES (1, 300, '1|500', '10|100,1|1000');
+INSERT INTO cfg_item VALUES (600101, 0, 0, 101, 0, '', 0, 3, 0, 0, 0, 'item_600101', '', '', '航行经验', '');
+-- base facilities: the matrix plan's badge (16401: unlocks the pro pool), its particles (70011) and its two krypton gifts (70022, 70023)
+INSERT INTO cfg_item VALUES (16401, 999, 1, 401, 0, '', 0, 4, 0, 0, 1, 'item_16401', '', '', '矩阵徽章', '解锁矩阵计划的高级奖池');
+INSERT INTO cfg_item VALUES (70011, 0, 0, 11, 0, '', 0, 4, 0, 0, 0, 'item_70011', '', '', '裂变粒子', '');
+INSERT INTO cfg_item VALUES (70022, 0, 0, 22, 0, '', 0, 3, 0, 0, 0, 'item_70022', '', '', '粒子补给', '');
+INSERT INTO cfg_item VALUES (70023, 0, 0, 23, 0, '', 0, 4, 0, 0, 0, 'item_70023', '', '', '粒子宝库', '');
+INSERT INTO cfg_matrix_plan_gift VALUES (70022, '粒子补给', '立即获得100裂变粒子和1000水晶', '2|1000', 100, 100);
+INSERT INTO cfg_matrix_plan_gift VALUES (70023, '粒子宝库', '立即获得500裂变粒子和5000水晶', '2|5000', 500, 450);
+INSERT INTO cfg_lv_shop VALUES (5, 5000, 5, 1200, 0, 1, 0, 0, 0, 0, '建造时间减少20分钟', 505);
+-- base: the VIP 5 gift (code 505: one-click recruiting and speed-up in the robot factory for its holders)
+INSERT INTO cfg_gift_package VALUES (50500001, 'VIP5礼包', '一键征兵', 0, 5, 5, 0, '10|500', 'VIP5礼包', '', 9, 1, '', '', 0, 505, 0, 0, 1, 0, 0);
+-- base: the soldiers' one-hour speed-up (type 302), its gold price prices the barracks' speed-up
+INSERT INTO cfg_item VALUES (13172, 999, 302, 13172, 1, '', 3600, 3, 0, 0, 1, 'item_13172', '', '', '1小时征兵加速', '减少1小时士兵招募时间');
+INSERT INTO cfg_item_price VALUES (13172, 60);
+-- base: the remains shop's and the draw's second tier (map step 1): they bring relic 30002 (type 2; in the shop from level 2), and the skill tip its type (action 1) names
+INSERT INTO cfg_remain_display VALUES (2, 1, 1, 1, 3, '1|1,2|2', '600|30002', '遗迹商店·二阶');
+INSERT INTO cfg_remain_display VALUES (102, 2, 0, 1, 3, '1,2', '600|30002', '定向探索·二阶');
+INSERT INTO cfg_remain VALUES (2, 3, 50, 2, 1);
+INSERT INTO cfg_remain_tactic VALUES (30002, 1, 2, '护盾遗迹', '1', '1|0', '护盾提升5%', '', 0, 0, 100, 'remain_2', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30002, 10, 2, '护盾遗迹', '1', '1|0', '护盾提升14%', '', 0, 0, 0, 'remain_2', '', '');
+INSERT INTO cfg_skill_tips VALUES (1, '遗迹技能', '战斗中自动生效');

@@ -78,29 +78,34 @@ public class GalaxyTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
-    // With the dead star reformed (getWreckageObjInfo: object 3 at stage 2) the city's wreckage shows the dead star, whose tap
-    // switches to the dead star's scene (its base, place 3: the research center 3006, the shipyard 3008, the terrain reformer
+    // With 20 wreckage pieces (getWreckageObjInfo: object 3, 30 pieces) the city's wreckage opens its reform (_D_Wreckage: the
+    // cfg_wreckage_reform row's text), which sends reformWreckageObj (object 3 at stage 2); the city then shows the dead star,
+    // whose tap switches to the dead star's scene (its base, place 3: the research center 3006, the shipyard 3008, the terrain reformer
     // 3040). The reformer's menu opens its detail (_D_MoonConstructer_Detail: its levels and their build speed) and its
     // upgrade, which sends doBuildingLvUp on the dead star's queue (team 300); the world button and the world's base button
     // lead back to the city, with no error on the way.
     [Fact]
-    public void TheReformedDeadStarOpensItsSceneWhoseReformerUpgradesAndTheCityComesBack()
+    public void TheWreckageReformedOpensTheDeadStarWhoseReformerUpgradesAndTheCityComesBack()
     {
         const string Reformer = "DeadStar/Scene/MainBuildings/Building_040/Building_040_0/Building_040_0_0",
             Entry = "CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/",
             Buttons = "Loading/pfb_MainMenuBottom/CanvasHigher/";
-        int port = StartTests.ServerWith("getWreckageObjInfo.json", "[1,[]]", "[1,[{\"obj_id\":3,\"stage\":2,\"wreckage_count\":30}]]",
+        int port = StartTests.ServerWith("getWreckageObjInfo.json", "[1,[]]", "[1,[{\"obj_id\":3,\"stage\":0,\"wreckage_count\":30}]]",
             ("getTechFactoryInfo.json", "\"factories\":[", "\"factories\":[{\"building_pos\":3006,\"promote_lv\":0,\"produce_team\":[]},"),
             ("getBuildingInfo.json", "[1,[", "[1,[{\"building_pos\":3006,\"building_type\":6,\"building_level\":1},{\"building_pos\":3008,\"building_type\":8,\"building_level\":1},{\"building_pos\":3040,\"building_type\":40,\"building_level\":1},"),
             ("getBuildingTeamInfo.json", "\"team_id\":1,", "\"team_id\":300,\"used\":0},{\"team_id\":1,"),
             ("doBuildingLvUp.json", "{\"team_id\":1,\"used\":1,\"do_free\":true,\"building_pos\":10,\"building_type\":10",
                 "{\"team_id\":1,\"used\":0},{\"team_id\":300,\"used\":1,\"do_free\":true,\"building_pos\":3040,\"building_type\":40"));
-        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap City/Scene/Wreckage/Wreckage_3", "wait 3", "show DeadStar/Scene",
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap City/Scene/Wreckage/Wreckage_0", "wait 1",
+            "show DialogRoot/_D_Wreckage(Clone)/UI_02", "tap DialogRoot/_D_Wreckage(Clone)/UI_02/Button", "wait 1", "show HintWithBg(Clone)",
+            "tap City/Scene/Wreckage/Wreckage_3", "wait 3", "show DeadStar/Scene",
             $"tap {Reformer}", "wait 1", $"tap {Entry}BtnEnter", "wait 2", "show DialogRoot/_D_MoonConstructer_Detail(Clone)", "key escape", "wait 1",
             $"tap {Reformer}", "wait 1", $"tap {Entry}BtnLvUp", "wait 2", "tap DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/NormalView/BtnLvUp", "wait 2",
             "show CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList/BtnBuildingTeam", $"tap {Buttons}ButtonWorld", "wait 6", $"tap {Buttons}ButtonBase", "wait 4",
             "show DeadStar/Scene", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
+        Assert.Contains("DescText: \"将战舰残骸改造为死星基地\"", output);
+        Assert.Contains("HintWithBg(Clone): \"残骸成功改造\"", output);
         Assert.Contains("MainBuildings\n    Building_006\n", output);
         Assert.Contains("Building_040\n      Building_040_0\n", output);
         Assert.Contains("Lv: \"1\"\n            value: \"本基地建造速度+5%\"", output);

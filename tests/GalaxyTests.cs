@@ -82,26 +82,29 @@ public class GalaxyTests
     // cfg_wreckage_reform row's text), which sends reformWreckageObj (object 3 at stage 2); the city then shows the dead star,
     // whose tap switches to the dead star's scene (its base, place 3: the research center 3006, the shipyard 3008, the terrain reformer
     // 3040). The reformer's menu opens its detail (_D_MoonConstructer_Detail: its levels and their build speed) and its
-    // upgrade, which sends doBuildingLvUp on the dead star's queue (team 300); the world button and the world's base button
-    // lead back to the city, with no error on the way.
+    // upgrade, which sends doBuildingLvUp on the dead star's queue (team 300). After the first mission (getUserMission's
+    // end_point_mission 1) the outline offers the bases (the city and the dead star), whose city button switches back to the
+    // city, with no error on the way.
     [Fact]
     public void TheWreckageReformedOpensTheDeadStarWhoseReformerUpgradesAndTheCityComesBack()
     {
         const string Reformer = "DeadStar/Scene/MainBuildings/Building_040/Building_040_0/Building_040_0_0",
             Entry = "CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/",
-            Buttons = "Loading/pfb_MainMenuBottom/CanvasHigher/";
+            Outline = "CityUIRoot(Clone)/pfb_CityOutline(Clone)";
         int port = StartTests.ServerWith("getWreckageObjInfo.json", "[1,[]]", "[1,[{\"obj_id\":3,\"stage\":0,\"wreckage_count\":30}]]",
             ("getTechFactoryInfo.json", "\"factories\":[", "\"factories\":[{\"building_pos\":3006,\"promote_lv\":0,\"produce_team\":[]},"),
             ("getBuildingInfo.json", "[1,[", "[1,[{\"building_pos\":3006,\"building_type\":6,\"building_level\":1},{\"building_pos\":3008,\"building_type\":8,\"building_level\":1},{\"building_pos\":3040,\"building_type\":40,\"building_level\":1},"),
             ("getBuildingTeamInfo.json", "\"team_id\":1,", "\"team_id\":300,\"used\":0},{\"team_id\":1,"),
             ("doBuildingLvUp.json", "{\"team_id\":1,\"used\":1,\"do_free\":true,\"building_pos\":10,\"building_type\":10",
-                "{\"team_id\":1,\"used\":0},{\"team_id\":300,\"used\":1,\"do_free\":true,\"building_pos\":3040,\"building_type\":40"));
+                "{\"team_id\":1,\"used\":0},{\"team_id\":300,\"used\":1,\"do_free\":true,\"building_pos\":3040,\"building_type\":40"),
+            ("getUserMission.json", "\"end_point_mission\":\"\"", "\"end_point_mission\":\"1\""));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap City/Scene/Wreckage/Wreckage_0", "wait 1",
             "show DialogRoot/_D_Wreckage(Clone)/UI_02", "tap DialogRoot/_D_Wreckage(Clone)/UI_02/Button", "wait 1", "show HintWithBg(Clone)",
             "tap City/Scene/Wreckage/Wreckage_3", "wait 3", "show DeadStar/Scene",
             $"tap {Reformer}", "wait 1", $"tap {Entry}BtnEnter", "wait 2", "show DialogRoot/_D_MoonConstructer_Detail(Clone)", "key escape", "wait 1",
             $"tap {Reformer}", "wait 1", $"tap {Entry}BtnLvUp", "wait 2", "tap DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/NormalView/BtnLvUp", "wait 2",
-            "show CityUIRoot(Clone)/pfb_CityOutline(Clone)/BtnList/BtnBuildingTeam", $"tap {Buttons}ButtonWorld", "wait 6", $"tap {Buttons}ButtonBase", "wait 4",
+            $"show {Outline}/BtnList/BtnBuildingTeam", $"tap {Outline}/BtnList/BtnOutLine", "wait 1", $"show {Outline}/Panel/Main/BaseBtn",
+            $"tap {Outline}/Panel/Main/BaseBtn/Layout/Button_01", "wait 2",
             "show DeadStar/Scene", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("DescText: \"将战舰残骸改造为死星基地\"", output);
@@ -112,6 +115,7 @@ public class GalaxyTests
         Assert.Contains("Lv: \"2\"\n            value: \"本基地建造速度+10%\"", output);
         Assert.Contains("__TextLvTitle: \"Lv.1 地形改造器\"", output);
         Assert.Contains("TextName: \"地形改造器\"", output);
+        Assert.Contains("Layout\n    Button_01\n      Text: \"\"\n      corner\n    Button_02\n", output);
         Assert.Contains("show failed: no active object DeadStar/Scene", output);
         Assert.Contains("TextName: \"Commander\"", output);
         Assert.Contains("TextMetal: \"4000\"", output);

@@ -930,7 +930,7 @@ INSERT INTO cfg_captain VALUES (1005, 1, 'Nova', 'A star travel captain', 10, '1
 INSERT INTO cfg_armed_shop VALUES (1, 1, 1, '14110|300');
 INSERT INTO cfg_armed_shop VALUES (2, 1, 1, '14110|200');
 INSERT INTO cfg_item VALUES (14110, 0, 0, 110, 0, '', 0, 3, 0, 0, 0, 'item_14110', '', '', '星海币', '');
--- galaxy and other scenes: the dead star base (place 3): its research center, shipyard and terrain reformer (levels 1 and 2, the base's build speed); its reform from 20 wreckage pieces
+-- galaxy and other scenes: the dead star base (place 3): its research center, shipyard and terrain reformer (levels 1 and 2, the base's build speed); its reform from 20 wreckage pieces; the first mission (1, entering the city: the outline's bases after it)
 INSERT INTO cfg_lv_building VALUES (1, 6, 3, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 8, 3, 0, 0, 0, 0, 0, 0, '', 1, '');
 INSERT INTO cfg_lv_building VALUES (1, 40, 3, 0, 0, 0, 0, 0, 0, '', 1, '');
@@ -939,6 +939,7 @@ INSERT INTO cfg_lv_building_desc VALUES (40, 3, '地形改造器', '改造本基
 INSERT INTO cfg_lv_building_func VALUES (1, 0, 0, 0, 0, 500, 0, 0, 0);
 INSERT INTO cfg_lv_building_func VALUES (2, 0, 0, 0, 0, 1000, 0, 0, 0);
 INSERT INTO cfg_wreckage_reform VALUES (3, '14016', 1, 1, 20, '将战舰残骸改造为死星基地', '收集20个战舰残骸后可改造为死星基地');
+INSERT INTO cfg_mission VALUES (1, 'Enter the city', '', '10|5', 0, '', 0, 0, 0, '', '', 0, 0, 0, 0, 0, 0);
 -- base: the radar shop's currency (item 50001, the waveguide the radar offer costs)
 INSERT INTO cfg_item VALUES (50001, 0, 0, 50001, 0, '', 0, 3, 0, 0, 0, 'item_50001', '', '', '波导', '购买雷达的货币');
 -- base: the odyssey plan's prize levels (0 and 1: a free prize and two pro ones) and its exp item

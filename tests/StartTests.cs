@@ -65,7 +65,10 @@ public class StartTests
         foreach (var c in commands) p.StandardInput.WriteLine(c);
         p.StandardInput.Close();
         var output = p.StandardOutput.ReadToEndAsync();
-        Assert.True(p.WaitForExit(180000), "the player did not end");
+        InProcessTurnAttribute.Turn.Release(); // the player runs in its own process: the other tests take their turns meanwhile
+        var ended = p.WaitForExit(180000);
+        InProcessTurnAttribute.Turn.Wait();
+        Assert.True(ended, "the player did not end");
         return output.Result + err.Result;
     }
 

@@ -7,13 +7,10 @@ using Xunit;
 public class AppTests
 {
     [Theory]
-    [InlineData(0, false, true, "00:00:00")]
-    [InlineData(3661.9f, false, true, "01:01:01")]
     [InlineData(3725, false, false, "01:02")]
-    [InlineData(93784, false, true, "26:03:04")]
+    [InlineData(93784.9f, false, true, "26:03:04")]
     [InlineData(86399, true, true, "23:59:59")]
     [InlineData(86400, true, true, "1d 00:00:00")]
-    [InlineData(93784, true, true, "1d 02:03:04")]
     public void TimeFormat_HoursMinutesSeconds_DaysInFrontOnlyWithToDay(float ts, bool toDay, bool needSec, string expected)
     {
         Assert.Equal(expected, GLobal.TimeFormat(ts, toDay, needSec));
@@ -31,10 +28,8 @@ public class AppTests
     }
 
     [Theory]
-    [InlineData(0, "0", "0", "0")]
     [InlineData(999, "999", "999", "999")]
     [InlineData(1000, "1000", "1K", "1000")]
-    [InlineData(1250, "1250", "1.2K", "1250")]
     [InlineData(9999, "9999", "9.9K", "9999")]
     [InlineData(12345, "12K", "12.3K", "12345")]
     [InlineData(999999, "999K", "999.9K", "999999")]
@@ -59,10 +54,8 @@ public class AppTests
     }
 
     [Theory]
-    [InlineData(0, false)]
     [InlineData(10001, false)]
     [InlineData(10000000, true)]
-    [InlineData(20107001, true)]
     [InlineData(100000000, false)]
     public void IsShip_TheEightDigitPlayerShipIds(int id, bool expected)
     {

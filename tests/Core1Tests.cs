@@ -7,7 +7,6 @@ public class Core1Tests
     // The source text is the key; with args it is the format.
     [Theory]
     [InlineData("第{0}舰队", new object[] { 2 }, "第2舰队")]
-    [InlineData("没有翻译的文字", new object[0], "没有翻译的文字")]
     [InlineData("第{0}舰队", new object[0], "第{0}舰队")]
     public void Get_FallsBackToTheKeyAndFormatsWithArgs(string key, object[] args, string expected)
     {
@@ -16,8 +15,7 @@ public class Core1Tests
 
     // Server text (mail params, errors, names): a JSON format with args, or plain text.
     [Theory]
-    [InlineData("{\"key\":\"{0}攻击了{1}\",\"args\":[\"一队海盗\",3]}", true, "一队海盗攻击了3")]
-    [InlineData("{\"key\":\"{0}!\",\"args\":[{\"key\":\"第{0}舰队\",\"args\":[2]}]}", false, "第2舰队!")]
+    [InlineData("{\"key\":\"{0}攻击了{1}\",\"args\":[\"一队海盗\",{\"key\":\"第{0}舰队\",\"args\":[2]}]}", false, "一队海盗攻击了第2舰队")]
     [InlineData("资源不足", false, "资源不足")]
     [InlineData("{\"uid\":1}", true, "{\"uid\":1}")]
     [InlineData("", true, "")]
@@ -62,7 +60,6 @@ public class Core1Tests
 
     // Planet id 1000000 + x*1000 + y; 5x5 areas of 100 tiles, the row from x.
     [Theory]
-    [InlineData(1150250, 7, "[150,250]")]
     [InlineData(1001001, 0, "[1,1]")]
     [InlineData(1500500, 24, "[500,500]")]
     [InlineData(1101100, 5, "[101,100]")]

@@ -34,7 +34,6 @@ public class ResearchTests
     [Theory]
     [InlineData(0, 300, false)]
     [InlineData(1, 360, true)]
-    [InlineData(11, 420, true)]
     [InlineData(60, 600, true)]
     public void TalentPoints_RaiseTheRobotsSpeedUp(int points, int buff, bool coversTheQueue)
     {

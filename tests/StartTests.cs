@@ -90,21 +90,34 @@ public class StartTests
 
     // The login job: the tester types a local account, taps start, confirms the sign-in and taps start again; the game logs in,
     // loads its tables and the loading scene, and enters the city (its main menu up). Escape asks to go back to the login
-    // screen, and yes returns there.
+    // screen, and yes returns there. With it the city's clean start (once CityTests' own run of the same sign-in and logout):
+    // the player's buildings stand (getBuildingInfo's places), the main menu's buttons show, and the start button on the login
+    // screen reaches the city again (the scenes' loaded bundles reused).
     internal static readonly string[] SignIn = { "wait 6", "type LocalAccount(Clone)/InputAccount tester", "type LocalAccount(Clone)/InputPasswords pw",
         "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "wait 1", "tap AlertSelect(Clone)/Btn_Ok", "wait 2",
         "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame" };
 
     [Fact]
-    public void LoginEntersTheCityAndLogsOut()
+    public void LoginEntersTheCityLogsOutAndInAgain()
     {
-        var output = Run(ServerPort, [.. SignIn, "wait 8", "show CityUIRoot(Clone)", "key escape", "wait 1", "show Alert",
-            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 4", "show pfb_Login(Clone)", "quit"]);
+        var output = Run(ServerPort, [.. SignIn, "wait 10", "show CityUIRoot(Clone)", "show City/Scene/MainBuildings",
+            "show Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main", "show Loading/pfb_MainMenuBottom/CanvasHigher", "key escape", "wait 1",
+            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 5", "show pfb_Login(Clone)",
+            "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "wait 10", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User",
+            "show AlertError(Clone)", "quit"]);
         var city = output.IndexOf("CityUIRoot(Clone)\n  pfb_CityMainMenu(Clone)");
         Assert.True(city > 0, output);
-        Assert.DoesNotContain("Exception", output.Substring(0, city));
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("MainBuildings\n  Building_006\n", output);
+        Assert.Contains("  Building_010\n", output);
+        Assert.Contains("  Building_051\n", output);
+        foreach (var button in new[] { "Button_Fleet", "Button_Mail", "Button_State", "Button_Stages", "Button_Bag", "ButtonWorld" })
+            Assert.Contains(button, output);
         Assert.Contains("是否返回登录界面?", output);
-        Assert.Contains("pfb_Login(Clone)\n  Canvas", output.Substring(output.IndexOf("是否返回登录界面?")));
+        var login = output.IndexOf("pfb_Login(Clone)\n  Canvas", output.IndexOf("是否返回登录界面?"));
+        Assert.True(login > 0, output);
+        Assert.Contains("\nUser\n  TextName: \"Commander\"", output.Substring(login));
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
     // A login reply with an error code: the login screen shows the server's error text in the game's alert.

@@ -3,31 +3,12 @@ using System.IO;
 using System.Threading;
 using Xunit;
 
-// The city: its clean start, the re-login and the restart after an error alert, its buildings' rules.
+// The city: the restart after an error alert, its buildings' rules (its clean start and the re-login are checked with the login:
+// StartTests.LoginEntersTheCityLogsOutAndInAgain).
 public class CityTests
 {
     // the sign-in, with time for the login screen on a loaded machine
     internal static readonly string[] SignIn = ["wait 4", .. StartTests.SignIn];
-    static readonly string[] Relogin = { "key escape", "wait 1", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 5",
-        "tap pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "wait 10" };
-
-    // The city starts clean: the player's buildings stand (getBuildingInfo's places), the main menu's buttons show; logging
-    // out and in again in one run reaches the city again (the scenes' loaded bundles reused).
-    [Fact]
-    public void CityStartsCleanAndReloginReachesItAgain()
-    {
-        var output = StartTests.Run(StartTests.ServerPort, [.. SignIn, "wait 10", "show City/Scene/MainBuildings",
-            "show Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main", "show Loading/pfb_MainMenuBottom/CanvasHigher",
-            .. Relogin, "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "show AlertError(Clone)", "quit"]);
-        Assert.DoesNotContain("Exception", output);
-        Assert.Contains("MainBuildings\n  Building_006\n", output);
-        Assert.Contains("  Building_010\n", output);
-        Assert.Contains("  Building_051\n", output);
-        foreach (var button in new[] { "Button_Fleet", "Button_Mail", "Button_State", "Button_Stages", "Button_Bag", "ButtonWorld" })
-            Assert.Contains(button, output);
-        Assert.Contains("User\n  TextName: \"Commander\"", output);
-        Assert.Contains("show failed: no active object AlertError(Clone)", output);
-    }
 
     // Tapping the command center opens its menu; its upgrade (_D_Top_Building) sends doBuildingLvUp: the reply's cost comes
     // off the top bar and the building queue shows it. Reopened, its speed-up asks the league's help, then opens

@@ -6,24 +6,6 @@ using Xunit;
 // Captains: the captains' home from its building, recruit, training, the prison, groups, the rules of a captain's level and skills.
 public class CaptainTests
 {
-    // Tapping the captains' home in the city, whose bubble tells that a captain can rank up, opens _D_CaptainHome with the
-    // player's two captains (the stand-in's getCaptainInfo), the free training count, and the free recruit button (a free
-    // captain at Lv.1 is not owned yet); the close button leaves it.
-    [Fact]
-    public void CaptainHomeListsTheCaptainsFromItsBuilding()
-    {
-        var output = StartTests.Run(StartTests.ServerPort, [.. ToHome, $"show {Home}", $"tap {Home}/__BtnClose", "wait 1", "show DialogRoot", "quit"]);
-        int shown = output.IndexOf("_D_CaptainHome(Clone)\n  Scroll View");
-        Assert.True(shown > 0, output);
-        Assert.DoesNotContain("Exception", output);
-        var home = output.Substring(shown);
-        Assert.Contains("Text_name: \"Reed\"\n          Text_lv: \"Lv.2\"", home);
-        Assert.Contains("Text_name: \"Vega\"\n          Text_lv: \"Lv.1\"", home);
-        Assert.Contains("Text_leftTrainTime: \"同步训练免费次数：0/3\"", home);
-        Assert.Contains("BtnFreeCaptain", home);
-        Assert.DoesNotContain("_D_CaptainHome", output.Substring(output.LastIndexOf("DialogRoot")));
-    }
-
     const string Home = "DialogRoot/_D_CaptainHome(Clone)";
     static readonly string[] ToHome = [.. StartTests.SignIn, "wait 8", "tap City/Scene/MainBuildings/Building_045/Building_045_0/Building_045_0_0", "wait 1"];
 
@@ -89,20 +71,30 @@ public class CaptainTests
         Assert.Contains("Text_name: \"Lyra\"", views[2]);
     }
 
-    // The home's group banner lists the player's groups (getCaptainGroupInfo: Vanguard with Reed and Vega, Far stars whose
-    // captains are not owned); a group's detail offers its full-member bonus, and activating it sends upgradeGroup: the
-    // bonus is active (Cannon damage +1%) and the next grade is offered.
+    // Tapping the captains' home in the city, whose bubble tells that a captain can rank up, opens _D_CaptainHome with the
+    // player's two captains (the stand-in's getCaptainInfo), the free training count, and the free recruit button (a free
+    // captain at Lv.1 is not owned yet); the close button leaves it. Opened again, its group banner lists the player's groups
+    // (getCaptainGroupInfo: Vanguard with Reed and Vega, Far stars whose captains are not owned); a group's detail offers its
+    // full-member bonus, and activating it sends upgradeGroup: the bonus is active (Cannon damage +1%) and the next grade is
+    // offered. (The home's list and the group were two runs of the same way in; one run shows both.)
     [Fact]
-    public void CaptainGroupActivatesItsBonus()
+    public void CaptainHomeListsTheCaptainsAndAGroupActivatesItsBonus()
     {
         const string Groups = "DialogRoot/_D_CaptainGroup(Clone)", Detail = "DialogRoot/_D_CaptainGroupDetail(Clone)";
-        var output = StartTests.Run(StartTests.ServerPort, [.. ToHome, $"tap {Home}/Banner/Button", "wait 1", $"show {Groups}",
+        var output = StartTests.Run(StartTests.ServerPort, [.. ToHome, $"show {Home}", $"tap {Home}/__BtnClose", "wait 1", "show DialogRoot",
+            .. ToHome[^2..], $"tap {Home}/Banner/Button", "wait 1", $"show {Groups}",
             $"tap {Groups}/Scroll View/Viewport/Content/CaptainGroupItem(Clone)/Button", "wait 1", $"show {Detail}",
             $"tap {Detail}/Main/ScrollRect/Viewport/Content/CaptainGroupDetailItem(Clone)/Button", "wait 1", $"show {Detail}",
             "show HintWithBg(Clone)", "quit"]);
-        int shown = output.IndexOf("_D_CaptainGroup(Clone)\n  Scroll View");
-        Assert.True(shown > 0, output);
+        int home = output.IndexOf("_D_CaptainHome(Clone)\n  Scroll View"), shown = output.IndexOf("_D_CaptainGroup(Clone)\n  Scroll View");
+        Assert.True(home > 0 && shown > home, output);
         Assert.DoesNotContain("Exception", output);
+        var homeView = output[home..shown];
+        Assert.Contains("Text_name: \"Reed\"\n          Text_lv: \"Lv.2\"", homeView);
+        Assert.Contains("Text_name: \"Vega\"\n          Text_lv: \"Lv.1\"", homeView);
+        Assert.Contains("Text_leftTrainTime: \"同步训练免费次数：0/3\"", homeView);
+        Assert.Contains("BtnFreeCaptain", homeView);
+        Assert.DoesNotContain("_D_CaptainHome", ChatMailTests.Shown(output, "DialogRoot"));
         var views = output.Substring(shown).Split("_D_CaptainGroupDetail(Clone)\n");
         Assert.Contains("TextTittle: \"Vanguard\"", views[0]);
         Assert.Contains("Text_name: \"Reed\"", views[0]);

@@ -45,21 +45,30 @@ public class ResearchTests
     }
 
     // The commander (the city menu's player button): its loadout pages, as many as the level's equip_num unlocks
-    // (6 a page), then the next page locked with the level that opens it; the close button leaves it.
+    // (6 a page), then the next page locked with the level that opens it; the close button leaves it. Opened again the same
+    // way, its portrait button lists the six default heads and the player's captains; a chosen head is sent (changeUserPhoto)
+    // and the change is told. (The pages and the portrait were two runs of the same way in, the portrait's in SettingTests.)
     [Fact]
-    public void CommanderShowsItsPagesFromTheCityMenu()
+    public void CommanderShowsItsPagesAndChangesThePortrait()
     {
-        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
-            "tap CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/ButtonPlayerInfo", "wait 1", "show DialogRoot",
-            "tap DialogRoot/_D_Commander(Clone)/__BtnClose", "wait 1", "show DialogRoot", "quit"]);
-        int shown = output.IndexOf("DialogRoot\n  _D_Commander(Clone)");
-        Assert.True(shown > 0, output);
+        const string Heads = "DialogRoot/_D_Top_ChangePlayerHead(Clone)/Main", Player = "tap CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/ButtonPlayerInfo";
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", Player, "wait 1", "show DialogRoot",
+            "tap DialogRoot/_D_Commander(Clone)/__BtnClose", "wait 1", "show DialogRoot", Player, "wait 1",
+            "tap DialogRoot/_D_Commander(Clone)/Button/BtnAssign", "wait 1", $"show {Heads}",
+            $"tap {Heads}/Main/Scroll View/Viewport/Content/_SelectCaptainItem(Clone)/Prop/BtnUnselect", $"tap {Heads}/Button/Button", "wait 1",
+            "show HintWithBg(Clone)", "quit"]);
+        int shown = output.IndexOf("DialogRoot\n  _D_Commander(Clone)"), closed = output.IndexOf("\nDialogRoot\n", shown + 1);
+        Assert.True(shown > 0 && closed > shown, output);
         Assert.DoesNotContain("Exception", output);
-        var dialog = output.Substring(shown);
+        var dialog = output[shown..closed];
         Assert.Contains("TextName: \"Commander\"", dialog);
         Assert.Equal(3, dialog.Split("Btn_style(Clone)").Length - 1);
         Assert.Contains("Text: \"Lv.2\n开启\"", dialog);
-        Assert.DoesNotContain("_D_Commander", output.Substring(output.LastIndexOf("DialogRoot")));
+        Assert.DoesNotContain("_D_Commander", ChatMailTests.Shown(output, "DialogRoot"));
+        var list = ChatMailTests.Shown(output, "Main");
+        Assert.Equal(9, list.Split("_SelectCaptainItem(Clone)").Length - 1); // six heads, two captains and a blank to fill the row
+        Assert.Contains("TextName: \"Reed\"", list);
+        Assert.Contains("更换指挥官形象成功", output);
     }
 
     const string Center = "DialogRoot/_D_TechCenter(Clone)";

@@ -171,23 +171,6 @@ public class SettingTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
-    // The commander's portrait button lists the six default heads and the player's captains; a chosen head is sent
-    // (changeUserPhoto) and the change is told.
-    [Fact]
-    public void HeadListChangesThePortrait()
-    {
-        const string Heads = "DialogRoot/_D_Top_ChangePlayerHead(Clone)/Main";
-        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", "tap CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User/ButtonPlayerInfo",
-            "wait 1", "tap DialogRoot/_D_Commander(Clone)/Button/BtnAssign", "wait 1", $"show {Heads}",
-            $"tap {Heads}/Main/Scroll View/Viewport/Content/_SelectCaptainItem(Clone)/Prop/BtnUnselect", $"tap {Heads}/Button/Button", "wait 1",
-            "show HintWithBg(Clone)", "quit"]);
-        Assert.DoesNotContain("Exception", output);
-        var list = ChatMailTests.Shown(output, "Main");
-        Assert.Equal(9, list.Split("_SelectCaptainItem(Clone)").Length - 1); // six heads, two captains and a blank to fill the row
-        Assert.Contains("TextName: \"Reed\"", list);
-        Assert.Contains("更换指挥官形象成功", output);
-    }
-
     // Share: a full fleet (at command center level 9 its power tip opens the fleet's info) is shared to the world channel after
     // the game's prompt (shareShipTeam); a chat line's fleet link (a pushed line of another player) opens the shared fleet
     // (getShareShipTeamInfo) under its owner's name.

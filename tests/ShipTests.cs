@@ -14,19 +14,29 @@ public class ShipTests
     static string[] Enter(int pos) => [$"tap City/Scene/MainBuildings/Building_0{pos:00}/Building_0{pos:00}_0/Building_0{pos:00}_0_0", "wait 1",
         "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnEnter", "wait 1"];
 
-    // The factory's basic pool builds as many ships as the blueprints allow (3, x3): drawShip's new ship is shown, the pool's
-    // cost turns red (no blueprint left), and the shipyard lists the new ship beside the stand-in's five.
+    // The ship factory (of the main base) lists the entrust shop's tab beside the build (the stand-in's entrust). Its basic
+    // pool builds as many ships as the blueprints allow (3, x3): drawShip's new ship is shown, then the box's rewards (the built
+    // ship's card, the blueprints left), whose card opens where the ship is got (_D_ShipWay: get_ways); the pool's cost turns
+    // red (no blueprint left), and the shipyard lists the new ship beside the stand-in's five. (The box's rewards were
+    // ItemTests' own run of the same build.)
     [Fact]
     public void FactoryBuildsShipsAndTheShipyardListsThem()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", $"tap {Factory}", "wait 1",
-            $"tap {Pools}Main_01/Btn", "wait 1", $"show {Build}Btn_more", $"tap {Build}Btn_more", "wait 2",
-            "show DialogRoot/_D_ShipDisplay(Clone)/UI/Text_title", "key escape", "key escape", "key escape", "key escape", "wait 1",
+            "show DialogRoot/_D_ShipFactory(Clone)/ContentPanel/Scroll View", $"tap {Pools}Main_01/Btn", "wait 1", $"show {Build}Btn_more",
+            $"tap {Build}Btn_more", "wait 2", "show DialogRoot/_D_ShipDisplay(Clone)/UI/Text_title", "key escape", "wait 2",
+            "show DialogRoot/_D_BoxReward(Clone)", "tap DialogRoot/_D_BoxReward(Clone)/Rewards/ship(Clone)/Img_icon", "wait 4",
+            "show DialogRoot/_D_ShipWay(Clone)/Main", "key escape", "wait 1", "key escape", "wait 1", "key escape", "wait 1",
             $"show {Pools}Main_01/Img_icon", "key escape", "wait 1", .. Enter(8),
             "show DialogRoot/_D_Shipyard(Clone)/Tab_Idle", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"委托\"\n        Remind\n      content_0(Clone)\n        Text: \"委托商店\"", output);
         Assert.Contains("Btn_more\n  Btn_text: \"造舰3次\"\n  Cost\n    Img_icon\n    Text_num: \"x3\"", output);
         Assert.Contains("Text_title: \"恭喜获得\"", output);
+        Assert.Contains("Text_num: \"<color=#00FF33FF>0</color>/100\"", output); // the blueprints left
+        Assert.Contains("ship(Clone)\n      Img_bg\n      Text_name: \"Destroyer\"", output);
+        Assert.Contains("TextWay: \"获取途径：基地造舰\"", output);
+        Assert.Contains("TextPoint: \"战舰评分 150\"", output);
         Assert.Contains("Text_cost: \"<color=#FF3333FF>x1</color>\"", output);
         Assert.Contains("TextNum: \"当前上阵战舰数量：2/5\"", output);
         Assert.Equal(6, output.Split("_ShipyardItemIdle(Clone)").Length - 1);

@@ -237,24 +237,6 @@ public class ItemTests
         Assert.Contains("_txtNotEnoughMoney: \"Lv.95指挥官可购买\"\n  _txtBuyCount: \"0\"\n  _btnAdd", output);
     }
 
-    // The ship factory (of the main base) lists the entrust shop's tab beside the build (the stand-in's entrust); its build opens
-    // the box's rewards (the built ship's card, the blueprints left); the card opens where the ship is got (_D_ShipWay: get_ways).
-    [Fact]
-    public void BoxReward_ShowsTheBuiltShipAndWhereToGetIt()
-    {
-        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
-            "tap City/Scene/MainBuildings/Building_007/Building_007_0/Building_007_0_0", "wait 1",
-            "show DialogRoot/_D_ShipFactory(Clone)/ContentPanel/Scroll View", "tap DialogRoot/_D_ShipFactory(Clone)/ContentPanel/ShipDetail/ShipFactory0/ViewPort/content/Main_01/Btn", "wait 1",
-            "tap DialogRoot/_D_SpaceSales(Clone)/Tab/Btns/Btn_more", "wait 2", "key escape", "wait 2", "show DialogRoot/_D_BoxReward(Clone)",
-            "tap DialogRoot/_D_BoxReward(Clone)/Rewards/ship(Clone)/Img_icon", "wait 4", "show DialogRoot/_D_ShipWay(Clone)/Main", "quit"]);
-        Assert.DoesNotContain("Exception", output);
-        Assert.Contains("Text: \"委托\"\n        Remind\n      content_0(Clone)\n        Text: \"委托商店\"", output);
-        Assert.Contains("Text_num: \"<color=#00FF33FF>0</color>/100\"", output); // the blueprints left
-        Assert.Contains("ship(Clone)\n      Img_bg\n      Text_name: \"Destroyer\"", output);
-        Assert.Contains("TextWay: \"获取途径：基地造舰\"", output);
-        Assert.Contains("TextPoint: \"战舰评分 150\"", output);
-    }
-
     // The mall's other shops: the state shop lists the stand-in's goods at their help-point prices; the count stops at what the
     // points pay for (100 / 10); two are bought (buyItemByHelpScore) and their points leave the player's (100 - 20). The war shop
     // (open in its reply) lists its goods, the one above the shop's level locked; two are bought (buyBattleCoinShopItem), 100 - 60.

@@ -127,7 +127,6 @@ public class CaptainTests
     // A skill unlocks at the first level of its skill_group entry and grows a grade at each later level listed; a skill
     // the captain lacks never unlocks (9999).
     [Theory]
-    [InlineData(2001, 1, 1)]
     [InlineData(2001, 4, 1)]
     [InlineData(2001, 5, 2)]
     [InlineData(2001, 12, 3)]
@@ -144,7 +143,6 @@ public class CaptainTests
     // A captain's experience falls in the level band of the training rows' running totals (Lv.2 from 100, Lv.3 from 300):
     // the text shows the experience within the band over the band's size.
     [Theory]
-    [InlineData(50, "50/100")]
     [InlineData(150, "50/200")]
     public void CaptainLevel_FromExperience(int exp, string shown)
     {

@@ -186,6 +186,27 @@ public class ResearchTests
         Assert.False(yard.CheckHasTechCloneUnlock(10100201));
     }
 
+    // Tactic points from the tech (the second server: the commander's state has its glory): with every tech the center
+    // unlocks finished, the center offers them (_D_Top_GetTacticPoint) with its two costs against the player's stock;
+    // starting (productNationTacticalByTech) takes 1000 alloy and 100 energy and shows the hour counting down.
+    [Fact]
+    public void FinishedTechCenterProducesTacticPoints()
+    {
+        const string dialog = "DialogRoot/_D_Top_GetTacticPoint(Clone)";
+        var output = StartTests.Run(StartTests.ServerPort, ["tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer",
+            "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn,
+            "wait 8", "tap City/Scene/MainBuildings/Building_006/Building_006_0/Building_006_0_0",
+            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 1",
+            $"show {dialog}", $"tap {dialog}/Main/NormalView/ButtonStart", "wait 1", $"show {dialog}/Main", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"合金\"\n        Text_Need: \"1000\"\n        Text_Have: \"5000\"", output);
+        Assert.Contains("TextDesc: \"预计可获得10战术值\"\n    NormalView\n      TextOriginTime: \"原始升级时间: 01:00:00\"", output);
+        var started = output.Substring(output.LastIndexOf("Main\n"));
+        Assert.Contains("Text_Have: \"4000\"", started);
+        Assert.Contains("Text_Have: \"1900\"", started);
+        Assert.Matches("ConstructingView\\s+Slider\\s+TextLeftTime: \"00:59:5\\d\"", started);
+    }
+
     // The building queue's tap opens the tactic points by building when the state has its glory (the second server), every
     // building and mine field of the main base is at its highest config level (2) and the center stands at its first limit
     // mission's level (20 for 20130): the mine fields are counted by their positions (101, 201, 301 on).

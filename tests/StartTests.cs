@@ -135,33 +135,19 @@ public class StartTests
     }
 
     // The login screen's notice shows the stand-in's notice text; the server list shows its two servers, and the one chosen
-    // is the one the login goes to (its index in the login, as the platform's setServer event reports it). There (the second
-    // server: the commander's state has its glory) the tech center, every tech it unlocks finished, offers tactic points from
-    // the tech (_D_Top_GetTacticPoint) with its two costs against the player's stock; starting (productNationTacticalByTech)
-    // takes 1000 alloy and 100 energy and shows the hour counting down. (The tech center's tactic points were ResearchTests'
-    // own run of the same server choice and sign-in.)
+    // is the one the login goes to (its index in the login, as the platform's setServer event reports it).
     [Fact]
-    public void ServerListChoosesTheServerWhoseTechCenterProducesTacticPoints()
+    public void ServerListChoosesTheServerTheLoginGoesTo()
     {
-        const string dialog = "DialogRoot/_D_Top_GetTacticPoint(Clone)";
         var output = Run(ServerPort, ["tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1", "show DialogRoot",
             "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer",
             "tap pfb_Login(Clone)/Canvas/Layout/Btn_Notice", "wait 1", "show DialogRoot", "tap DialogRoot/_D_Notice(Clone)/Main/Button",
-            .. SignIn, "wait 8", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User",
-            "tap City/Scene/MainBuildings/Building_006/Building_006_0/Building_006_0_0",
-            "tap CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_01/BtnEnter", "wait 1",
-            $"show {dialog}", $"tap {dialog}/Main/NormalView/ButtonStart", "wait 1", $"show {dialog}/Main", "quit"]);
+            .. SignIn, "wait 8", "show CityUIRoot(Clone)/pfb_CityMainMenu(Clone)/Top/User", "quit"]);
         Assert.Contains("Content: \"Stand-in notice: the servers are open.\"", output);
         Assert.Contains("TextServerName: \"Stand-in 2\"\n              Text: \"\"\n            ServerListItem(Clone)", output);
         Assert.Contains("setServer, extra: 10001|2", output);
         Assert.Contains("\nUser\n  TextName: ", output); // in the city
         Assert.DoesNotContain("Exception", output);
-        Assert.Contains("Text: \"合金\"\n        Text_Need: \"1000\"\n        Text_Have: \"5000\"", output);
-        Assert.Contains("TextDesc: \"预计可获得10战术值\"\n    NormalView\n      TextOriginTime: \"原始升级时间: 01:00:00\"", output);
-        var started = output.Substring(output.LastIndexOf("Main\n"));
-        Assert.Contains("Text_Have: \"4000\"", started);
-        Assert.Contains("Text_Have: \"1900\"", started);
-        Assert.Matches("ConstructingView\\s+Slider\\s+TextLeftTime: \"00:59:5\\d\"", started);
     }
 
     // The debug panel (five taps on the version, its password) runs the update check: the stand-in's patch list names the

@@ -4,7 +4,7 @@ using Xunit;
 // The battle: the main menu's stages button opens the stages (getUserRebelInfo, getUserRebelStarInfo, cfg_rebel_dungeon);
 // the next stage's detail attacks (atkDungeon), whose report the battle scene plays: its ships enter, the next-round button
 // resolves the round's shots and their damage, the result follows (_D_BattleContrast: prizes, the two sides compared), and
-// escape leaves it back to the stages.
+// escape leaves it back to the stages, where the won stage opens again with its sweep rewards (cfg_rebel_schedule) and cost.
 public class BattleTests
 {
     static void Has(string output, string text) => Assert.True(output.Contains(text), text + "\n---\n" + output);
@@ -17,7 +17,8 @@ public class BattleTests
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Stages", "wait 2", "show DialogRoot/_D_Stages(Clone)/Scroll View",
             "tap DialogRoot/_D_Stages(Clone)/Title/Button_Components", "wait 1", $"show {detail}", $"tap {detail}/BottomButton/ButtonAttack", "wait 3",
             "show Battle/Background/BossRoot", "tap Battle/BattleUI/Root_Skip/Btns/Btn_nextRound", "wait 6",
-            $"tap {result}/Main/Detail/Button/02", "wait 1", $"show {result}", "key escape", "wait 2", "show DialogRoot", "show AlertError(Clone)", "quit"]);
+            $"tap {result}/Main/Detail/Button/02", "wait 1", $"show {result}", "key escape", "wait 2", "show DialogRoot", "show AlertError(Clone)",
+            "tap DialogRoot/_D_Stages(Clone)/Scroll View/Viewport/Content/_StageItem_Row(Clone)/StageItem(Clone)/Normal/Button", "wait 1", $"show {detail}", "quit"]);
         Assert.False(output.Contains("Exception"), output);
         Has(output, "Text: \"1-2\"");
         Has(output, "Text_Title: \"1-2 <Color=#FFCC00>(推荐战力:1200)</Color>\"");
@@ -35,6 +36,13 @@ public class BattleTests
         Has(last, "_D_Stages(Clone)");
         Assert.DoesNotContain("_D_StageDetail", last);
         Has(output, "show failed: no active object AlertError(Clone)");
+        // the won stage again: its title without the recommended power, its sweep rewards (counts in hundredths), the sweep's cost
+        var won = output.Substring(output.LastIndexOf("\nMonst_rebel\n", StringComparison.Ordinal));
+        Has(won, "Text_Title: \"1-2\"");
+        Has(won, "Text: \"奖励\"");
+        Has(won, "Text: \"合金\"\n              TextCount: \"x7\"");
+        Has(won, "Text: \"氪晶\"\n              TextCount: \"x1\"");
+        Has(won, "Text_Desc_Tili: \"消耗行动力：<Color=#FFCC00>80</Color>/10\"");
     }
 
     // A battle report in the mail (getMailDetail) shows both sides' losses and, round by round, each side's hp left; its

@@ -6,9 +6,11 @@ public class LeagueTests
 {
     // Out of a league, the state button opens the join list with the stand-in's two leagues (their level, commander, members
     // of the level's population, language); creating one with a name that is not three letters shows the game's alert, and
-    // joining one sends the join, whose reply without the league's detail leaves the application waiting for approval.
+    // joining one sends the join, whose reply without the league's detail leaves the application waiting for approval. Creating
+    // one with a three-letter name asks for its cost and sends the create: the krypton leaves the bag and the new league's country
+    // opens (the stand-in's getLeagueInfo from its second ask on).
     [Fact]
-    public void StateButtonListsTheLeaguesToJoinAndCreateChecksTheName()
+    public void StateButtonListsTheLeaguesToJoinAndCreatesOne()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 1", "show DialogRoot/_D_JoinLeagueList(Clone)",
@@ -16,7 +18,9 @@ public class LeagueTests
             "type DialogRoot/_D_Top_CreateLeague(Clone)/content/Input/InputField abcd", "tap DialogRoot/_D_Top_CreateLeague(Clone)/content/BtnCreate",
             "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", "key escape", "wait 1",
             "tap DialogRoot/_D_JoinLeagueList(Clone)/Tab/List/Viewport/Content/_JoinLeagueItem(Clone)/BtnJoinIn", "wait 1",
-            "show DialogRoot/_D_JoinLeagueList(Clone)/Tab", "quit"]);
+            "show DialogRoot/_D_JoinLeagueList(Clone)/Tab", "tap DialogRoot/_D_JoinLeagueList(Clone)/Button/BtnCreate", "wait 1",
+            "type DialogRoot/_D_Top_CreateLeague(Clone)/content/Input/InputField abc", "tap DialogRoot/_D_Top_CreateLeague(Clone)/content/BtnCreate",
+            "wait 1", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", "show DialogRoot", "quit"]);
         Assert.Contains("TextName: \"Lv.3 Orion\"", output);
         Assert.Matches("TextCount: \"12/40\"\\s+TextLang: \"English\"\\s+BtnJoinIn", output);
         Assert.Contains("TextName: \"Lv.2 Lyra\"", output);
@@ -24,6 +28,13 @@ public class LeagueTests
         Assert.Contains("Text: \"请输入3个英文字符组成联盟名称\"", output);
         // joined without the league's detail in the reply: the application waits for approval
         Assert.Matches("TextName: \"Lv.3 Orion\"(\\s+\\w+: \"[^\"]*\")+\\s+BtnUnderApproval", output.Substring(output.IndexOf("请输入3个英文字符组成联盟名称")));
+        // created: the name upper-cased in the cost prompt, the country of the new league, 400 of the player's 500 krypton spent
+        Assert.Contains("Text: \"确定花费400氪晶创建联盟ABC吗？\"", ChatMailTests.Shown(output, "Alert"));
+        var country = ChatMailTests.Shown(output, "DialogRoot");
+        Assert.DoesNotContain("_D_JoinLeagueList", country);
+        Assert.Contains("Text_Title: \"ABC\"", country);
+        Assert.Contains("TextMemberCount: \"成员：<Color=#66e0ff>1/20</Color>\"", country);
+        Assert.Contains("__BtnRecharge: \"100\"", country);
         Assert.DoesNotContain("Exception", output);
     }
 

@@ -445,6 +445,8 @@ INSERT INTO cfg_rebel_dungeon VALUES (1, 'Rebel scouts', '1,1', '9001|1', '', '1
 INSERT INTO cfg_rebel_dungeon VALUES (2, 'Rebel raiders', '2,2', '9001|1,9002|2', '', '10|30', 1, 1, '', 0, 1, '');
 INSERT INTO cfg_dungeon_monst VALUES (9001, 'Rebel frigate', 1, 1, 1, 1, 2, 1, 0, 1, '', '', '');
 INSERT INTO cfg_dungeon_monst VALUES (9002, 'Rebel cruiser', 2, 1, 2, 2, 3, 1, 0, 2, '', '', '');
+-- missions: the second stage's sweep reward (its detail's rewards once it is won)
+INSERT INTO cfg_rebel_schedule VALUES (2, '1|700,10|100', '');
 INSERT INTO cfg_item VALUES (30009, 999, 1, 1, 0, '', 0, 4, 0, 0, 1, 'item_30009', '', '', '特殊蓝图', '');
 INSERT INTO cfg_captain VALUES (2, 1, 'Adjutant', 'The adjutant', 0, '10|20', '2001,1|5', 0, 31003, 'head_2', 'head_2', 'stand_2', 0, '', 0, 0, '', 0);
 INSERT INTO cfg_ship_dock VALUES (1, 0, 2, 1);
@@ -476,6 +478,8 @@ INSERT INTO cfg_item VALUES (13008, 1, 5, 1, 0, '', 0, 3, 0, 0, 0, '', '', '', '
 INSERT INTO cfg_item VALUES (13007, 1, 5, 1, 0, '', 0, 4, 0, 0, 0, '', '', '', 'Golden crown', 'A golden head frame.');
 -- league
 INSERT INTO cfg_lv_state VALUES (2, 0, 2000, 0, 0, 30, '', 0, '');
+-- league: a new league's level (a created league starts at 1)
+INSERT INTO cfg_lv_state VALUES (1, 0, 1000, 0, 0, 20, '', 0, '');
 INSERT INTO cfg_icon_open VALUES (9, 2, 1, 0, 0);
 INSERT INTO cfg_icon_open VALUES (18, 4, 1, 0, 0);
 INSERT INTO cfg_battle_ship VALUES (10100101, 'Cruiser', 1, 'ship_1', 1, 1, 901, 0, 1, 1, '', 0, 0, '1,2,3,4,5,6,7,8,1', '100|100|100|100|100|100|500', '', 1, 0, 0, '99,99,99,99,99,99,99,99,99', 120, '', 0, 0, '');

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 // Activities: the calendar from _QuickButtons' activity button, its pages and an activity's claim.
@@ -358,5 +359,47 @@ public class ActivityTests
         Assert.Equal(1, data.GetNewPoolId(before, [new() { id = 2, pos = 2 }, new() { id = 1, pos = 1 }]));
         Assert.Equal(1, data.GetNewPoolId(before, []));
         Assert.Throws<System.Exception>(() => data.GetNewPoolId(before, [new() { id = 3, pos = 1 }]));
+    }
+
+    // Issue 34's pages from the calendar, opened from the world map (where 2010, running, tags the castle's production as
+    // doubled, Act.PlanetGen): the notices 2040, 2041, 2057, 2053 and 2010 show their description; 2050 ranks on the rank
+    // prefab; 2068's banquet (getBlackHoleBanquetInfo) tells its draws and prizes; 2071's shop lists the offers up to its
+    // step 1 and buying one (buyAct2071AdvancedShopItem) spends 10 of the 30 badges; 2051's ship opens its card.
+    [Fact]
+    public void Issue34_ThePagesOpenFromTheCalendarAndDoTheirWork()
+    {
+        string menu = $"{Calendar}/Scroll View/Viewport/Menu", main = $"{Calendar}/Main", shop = "DialogRoot/_D_RebelBattle_Shop3(Clone)";
+        int port = StartTests.ServerWith("getBagAllInfo.json", "{\"itemid\":20001,\"count\":3}", "{\"itemid\":20001,\"count\":3},{\"itemid\":50019,\"count\":30}");
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            "show World/WorldWithoutCamera/UnitAnchor/PFB_world_npc_YING01/UIroot", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton",
+            "wait 1", .. new[] { "Line2/Viewport/Content/2040", "Line2/Viewport/Content/2041", "Line2/Viewport/Content/2057", "Line1/Viewport/Content/2053",
+            "Line2/Viewport/Content/2010", "Line1/Viewport/Content/2050" }.SelectMany(a => new[] { $"tap {menu}/{a}", $"show {main}" }),
+            $"tap {menu}/Line1/Viewport/Content/2068", $"tap {main}/_Activity_2068_01(Clone)/ButtonBanquet", "wait 1", "show DialogRoot/_D_BlackHoleBattle_Banquet(Clone)",
+            "tap DialogRoot/_D_BlackHoleBattle_Banquet(Clone)/CloseBtn", $"tap {menu}/Line1/Viewport/Content/2071", $"tap {main}/_Activity_2071_01(Clone)/ButtonShop",
+            "wait 1", $"show {shop}", $"tap {shop}/Content/ListModel(Clone)/_btnBuy", "tap DialogRoot/_D_RebelShop_Buy(Clone)/_btnBuy", "wait 1", $"show {shop}/_itemName",
+            $"tap {shop}/CloseButton", $"tap {menu}/Line1/Viewport/Content/2051", $"show {main}", $"tap {main}/_Activity_2051_01(Clone)/Ship/Icon", "wait 2",
+            "show DialogRoot/_D_2051ShipShow(Clone)/AirShip/CardPart", "quit"]);
+        Assert.Matches(@"NpcPlanetPrdc\(Clone\)[\s\S]*?_TagBuff\s+_TextBuff: ""翻倍活动""", output);
+        foreach (var desc in new[] { "活动期间占领的矿区受到保护", "活动期间新的星域开放", "活动期间科技研究更快", "新版本已上线，感谢指挥官的支持", "活动期间占领的星球产出翻倍" })
+            Assert.Contains($"Text_desc: \"{desc}\"", output);
+        Assert.Matches(@"Text_name: ""Orion""\s+Text_count: ""900""[\s\S]*Text_name: ""Commander""\s+Text_count: ""300""", output);
+        Assert.Contains("当前剩余抽卡次数：2", output);
+        Assert.Contains("_prizeItem(Clone): \"<Color=#00ffccff>Orion</Color> 获得 <Color=#00CCFFFF>合金箱 x1</Color>\"", output);
+        Assert.Matches(@"_itemName: ""暴动徽章 x30""[\s\S]*_name: ""合金箱""[\s\S]*_name: ""资源宝箱x2""", output);
+        Assert.DoesNotContain("基础材料", output); // the step 2 offer
+        Assert.Contains("_itemName: \"暴动徽章 x20\"", output);
+        Assert.Contains("TextShipName: \"Destroyer\"", output);
+        Assert.Contains("TextName: \"<color=#00CCFFFF>Destroyer</color>\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // 2040's mines are the planets of its avalue; the mine panel's protection rests on it.
+    [Fact]
+    public void Act2040_ProtectsTheMinesOfItsList()
+    {
+        var act = new ActInfo_2040();
+        act.InitInfo(new P_ActivityInfo { aid = 2040, avalue = new Dictionary<string, object> { ["planet_ids"] = "[1001001,1120130]" } });
+        Assert.True(act.CheckMineInAction(1120130));
+        Assert.False(act.CheckMineInAction(1120131));
     }
 }

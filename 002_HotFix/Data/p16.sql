@@ -966,3 +966,17 @@ INSERT INTO cfg_remain VALUES (2, 3, 50, 2, 1);
 INSERT INTO cfg_remain_tactic VALUES (30002, 1, 2, '护盾遗迹', '1', '1|0', '护盾提升5%', '', 0, 0, 100, 'remain_2', '', '');
 INSERT INTO cfg_remain_tactic VALUES (30002, 10, 2, '护盾遗迹', '1', '1|0', '护盾提升14%', '', 0, 0, 0, 'remain_2', '', '');
 INSERT INTO cfg_skill_tips VALUES (1, '遗迹技能', '战斗中自动生效');
+-- activities (issue 34): the pages the calendar builds by name: static notices (2040, 2041, 2057, 2053 and the doubles 2010), the second ranking 2050, the black hole battle's banquet (2068), the rebels' shop (2071) and the custom ship (2051)
+INSERT INTO cfg_act VALUES (2040, 5, '矿区保护', '活动期间占领的矿区受到保护', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_act VALUES (2041, 5, '星域开放', '活动期间新的星域开放', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_act VALUES (2057, 5, '科技周', '活动期间科技研究更快', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_act VALUES (2053, 5, '版本公告', '新版本已上线，感谢指挥官的支持', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2010, 5, '星球产出翻倍', '活动期间占领的星球产出翻倍', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_act VALUES (2050, 9, '积分赛排行', '活动期间积分越多排名越高', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2068, 8, '黑洞争夺战', '争夺黑洞要塞，胜利联盟共享晚宴', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2071, 7, '叛军来袭', '击败叛军获得徽章，在暴动商店兑换奖励', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2051, 6, '时空漩涡', '活动期间定制造舰', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_item VALUES (50019, 0, 0, 50019, 0, '', 0, 3, 0, 0, 0, 'item_50019', '', '', '暴动徽章', '在暴动商店兑换奖励');
+INSERT INTO cfg_act_2071_shop VALUES (1, '20001|1', '50019|10', 1);
+INSERT INTO cfg_act_2071_shop VALUES (2, '70001|2', '50019|20', 1);
+INSERT INTO cfg_act_2071_shop VALUES (3, '17001|1', '50019|50', 2);

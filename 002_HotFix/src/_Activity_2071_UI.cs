@@ -1,0 +1,89 @@
+using System;
+using UnityEngine.UI;
+
+/// <summary>
+/// Panel for activity 2071, the rebels: its time and description, and its shop (_D_RebelBattle_Shop3, the riot shop
+/// open up to the activity's step).
+/// </summary>
+public class _Activity_2071_UI : ActivityUI
+{
+    private Text _tittleText;
+    private Text _timeText;
+    private Text _descText;
+    private Button _btnShop;
+
+    private const int _aid = 2071;
+    private ActInfo_2071 _actInfo;
+
+    public override bool CanBeDestroy {
+        get {
+            return true;
+        }
+    }
+
+    public override void OnCreate() {
+        base.OnCreate();
+        InitData();
+        InitListener();
+    }
+
+    private void InitListener() {
+        _btnShop.onClick.SetListener(() =>
+        {
+            AudioManager.Instace.PlaySound(AudioType.UI, 9);
+            DialogManager.Show<_D_RebelBattle_Shop3>().OnShow();
+        });
+        EventRemover.AddTimePassSecondEvent(UpdateTime);
+        EventRemover.AddEvent<int>(EventCenter.Instance.UpdateActivityUI, UpdateUI);
+    }
+
+    private void InitData() {
+        _actInfo = ActInfo_2071.Instance;
+
+        _tittleText = transform.Find<JDText>("TittleText");
+        _timeText = transform.Find<JDText>("LeftTime");
+        _descText = transform.Find<JDText>("TextDesc");
+        _btnShop = transform.Find<Button>("ButtonShop");
+    }
+
+    public override void OnShow()
+    {
+        UpdateUI(_aid);
+        UpdateTime(TimeManager.ServerTimestamp);
+    }
+
+    private void UpdateUI(int aid) {
+        if (aid != _aid) {
+            return;
+        }
+        _actInfo = ActInfo_2071.Instance;
+        _tittleText.text = _actInfo._name;
+        _descText.text = _actInfo._desc;
+    }
+
+    private void UpdateTime(long stamp) {
+        if (gameObject == null || (!gameObject.activeInHierarchy))
+        {
+            return;
+        }
+        if (_actInfo == null)
+        {
+            return;
+        }
+
+        if (stamp - _actInfo._data.startts < 0)
+        {
+            _timeText.text = GlobalUtils.GetActivityStartTimeDesc(_actInfo._data.startts);
+            return;
+        }
+        if (_actInfo.LeftTime >= 0)
+        {
+            TimeSpan tt = new TimeSpan(0, 0, (int)_actInfo.LeftTime);
+            _timeText.text = string.Format(Lang.Get("活动倒计时 {0}天{1}小时{2}分{3}秒"), tt.Days, tt.Hours, tt.Minutes, tt.Seconds);
+        }
+        else
+        {
+            _timeText.text = Lang.Get("活动已经结束");
+        }
+    }
+}

@@ -364,11 +364,15 @@ public class ActivityTests
     // Issue 34's pages from the calendar, opened from the world map (where 2010, running, tags the castle's production as
     // doubled, Act.PlanetGen): the notices 2040, 2041, 2057, 2053 and 2010 show their description; 2050 ranks on the rank
     // prefab; 2068's banquet (getBlackHoleBanquetInfo) tells its draws and prizes; 2071's shop lists the offers up to its
-    // step 1 and buying one (buyAct2071AdvancedShopItem) spends 10 of the 30 badges; 2051's ship opens its card.
+    // step 1 and buying one (buyAct2071AdvancedShopItem) spends 10 of the 30 badges; 2051's ship opens its card. 2046's box
+    // short of experience tells so; its done mission's reward (getAct2046MissionReward) fills it and it opens (openAct2046Box)
+    // to the next level. 2047's good dearer than the points tells so; buying one (buyAct2047Item) takes the points of the
+    // reply, and the good bought up tells so.
     [Fact]
     public void Issue34_ThePagesOpenFromTheCalendarAndDoTheirWork()
     {
-        string menu = $"{Calendar}/Scroll View/Viewport/Menu", main = $"{Calendar}/Main", shop = "DialogRoot/_D_RebelBattle_Shop3(Clone)";
+        string menu = $"{Calendar}/Scroll View/Viewport/Menu", main = $"{Calendar}/Main", shop = "DialogRoot/_D_RebelBattle_Shop3(Clone)",
+            act2046 = $"{main}/_Activity_2046_01(Clone)", box = $"{act2046}/Box", goods = $"{main}/_Activity_2047_01(Clone)/Goods/Viewport/Content/_Act2047GoodsItem(Clone)";
         int port = StartTests.ServerWith("getBagAllInfo.json", "{\"itemid\":20001,\"count\":3}", "{\"itemid\":20001,\"count\":3},{\"itemid\":50019,\"count\":30}");
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             "show World/WorldWithoutCamera/UnitAnchor/PFB_world_npc_YING01/UIroot", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton",
@@ -378,7 +382,10 @@ public class ActivityTests
             "tap DialogRoot/_D_BlackHoleBattle_Banquet(Clone)/CloseBtn", $"tap {menu}/Line1/Viewport/Content/2071", $"tap {main}/_Activity_2071_01(Clone)/ButtonShop",
             "wait 1", $"show {shop}", $"tap {shop}/Content/ListModel(Clone)/_btnBuy", "tap DialogRoot/_D_RebelShop_Buy(Clone)/_btnBuy", "wait 1", $"show {shop}/_itemName",
             $"tap {shop}/CloseButton", $"tap {menu}/Line1/Viewport/Content/2051", $"show {main}", $"tap {main}/_Activity_2051_01(Clone)/Ship/Icon", "wait 2",
-            "show DialogRoot/_D_2051ShipShow(Clone)/AirShip/CardPart", "quit"]);
+            "show DialogRoot/_D_2051ShipShow(Clone)/AirShip/CardPart", "key escape", $"tap {menu}/Line1/Viewport/Content/2046", $"tap {box}/ButtonOpen",
+            "show HintWithBg(Clone)", $"tap {act2046}/Missions/Viewport/Content/_Act2046MissionItem(Clone)/BtnGet", "wait 1", $"show {act2046}",
+            $"tap {box}/ButtonOpen", "wait 1", $"show {box}", $"tap {menu}/Line2/Viewport/Content/2047", $"tap {goods}[1]/BtnBuy", "show HintWithBg(Clone)",
+            $"tap {goods}/BtnBuy", "wait 1", $"show {main}/_Activity_2047_01(Clone)", $"tap {goods}/BtnBuy", "show HintWithBg(Clone)", "quit"]);
         Assert.Matches(@"NpcPlanetPrdc\(Clone\)[\s\S]*?_TagBuff\s+_TextBuff: ""翻倍活动""", output);
         foreach (var desc in new[] { "活动期间占领的矿区受到保护", "活动期间新的星域开放", "活动期间科技研究更快", "新版本已上线，感谢指挥官的支持", "活动期间占领的星球产出翻倍" })
             Assert.Contains($"Text_desc: \"{desc}\"", output);
@@ -390,6 +397,12 @@ public class ActivityTests
         Assert.Contains("_itemName: \"暴动徽章 x20\"", output);
         Assert.Contains("TextShipName: \"Destroyer\"", output);
         Assert.Contains("TextName: \"<color=#00CCFFFF>Destroyer</color>\"", output);
+        Assert.Contains("HintWithBg(Clone): \"宝箱经验数量不足40/100\"", output);
+        Assert.Matches(@"TextExp: ""100/100""[\s\S]*TextName: ""建造任意建筑3次""\s+TextPro: ""3/3""\s+Got\s[\s\S]*TextName: ""击败海盗5次""\s+TextPro: ""1/5""\s+BtnGo", output);
+        Assert.Matches(@"TextName: ""Lv.2新春百宝箱""\s+TextExp: ""0/200""", output);
+        Assert.Contains("HintWithBg(Clone): \"积分数量不足50/80\"", output);
+        Assert.Matches(@"TextPoint: ""积分 20""[\s\S]*TextName: ""合金箱x2""\s+TextCost: ""30""\s+TextLimit: ""0/1""", output);
+        Assert.Contains("HintWithBg(Clone): \"购买次数已达上限\"", output);
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -401,5 +414,31 @@ public class ActivityTests
         act.InitInfo(new P_ActivityInfo { aid = 2040, avalue = new Dictionary<string, object> { ["planet_ids"] = "[1001001,1120130]" } });
         Assert.True(act.CheckMineInAction(1120130));
         Assert.False(act.CheckMineInAction(1120131));
+    }
+
+    // 2046's box needs the experience of its level's row in the activity's step; the levels above 4 take level 4's row.
+    [Theory]
+    [InlineData(0, 1, 0)]
+    [InlineData(1, 1, 100)]
+    [InlineData(6, 1, 400)]
+    [InlineData(1, 3, 150)]
+    public void Act2046_TheBoxNeedsItsLevelsExperience(int level, int step, int needExp)
+    {
+        var box = new DataActivity2046Box();
+        box.Init(new Dictionary<int, cfg_act_2046_box> { [1] = new() { id = 1, level = 1, need_exp = 100, min_step = 1, max_step = 2 },
+            [2] = new() { id = 2, level = 4, need_exp = 400, min_step = 1, max_step = 2 }, [3] = new() { id = 3, level = 1, need_exp = 150, min_step = 3, max_step = 9 } });
+        Assert.Equal(needExp, box.GetNeedExp(level, step));
+    }
+
+    // 2047's good is bought while it isn't bought up and the points cover its cost.
+    [Theory]
+    [InlineData(0, 50, true)]
+    [InlineData(1, 50, false)]
+    [InlineData(0, 29, false)]
+    public void Act2047_BuyingNeedsTheCountLeftAndThePoints(int bought, int points, bool canBuy)
+    {
+        var act = new ActInfo_2047();
+        act.State.point = points;
+        Assert.Equal(canBuy, act.CanBuy(new Act2047BuyInfo { cost = 30, already_buy = bought, buy_count = 1 }));
     }
 }

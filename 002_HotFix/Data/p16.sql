@@ -980,3 +980,11 @@ INSERT INTO cfg_item VALUES (50019, 0, 0, 50019, 0, '', 0, 3, 0, 0, 0, 'item_500
 INSERT INTO cfg_act_2071_shop VALUES (1, '20001|1', '50019|10', 1);
 INSERT INTO cfg_act_2071_shop VALUES (2, '70001|2', '50019|20', 1);
 INSERT INTO cfg_act_2071_shop VALUES (3, '17001|1', '50019|50', 2);
+-- activities (issue 34): 2046's missions and treasure box (its experience is item 41), 2047's points shop
+INSERT INTO cfg_act VALUES (2046, 4, '新春百宝箱', '完成任务积累宝箱经验，开启百宝箱', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_act VALUES (2047, 5, '积分商店', '使用活动积分兑换道具', 0, '', 0, '', 1, '', 0);
+INSERT INTO cfg_item VALUES (41, 0, 0, 41, 0, '', 0, 3, 0, 0, 0, 'item_41', '', '', '宝箱经验', '开启新春百宝箱所需的经验');
+INSERT INTO cfg_act_2046 VALUES (1, '建造任意建筑3次', '20001|1', 60, '');
+INSERT INTO cfg_act_2046 VALUES (2, '击败海盗5次', '70001|1', 80, '');
+INSERT INTO cfg_act_2046_box VALUES (1, 1, 100, '20001|5', 1, 99);
+INSERT INTO cfg_act_2046_box VALUES (2, 2, 200, '70001|3', 1, 99);

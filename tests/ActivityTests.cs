@@ -373,8 +373,7 @@ public class ActivityTests
     {
         string menu = $"{Calendar}/Scroll View/Viewport/Menu", main = $"{Calendar}/Main", shop = "DialogRoot/_D_RebelBattle_Shop3(Clone)",
             act2046 = $"{main}/_Activity_2046_01(Clone)", box = $"{act2046}/Box", goods = $"{main}/_Activity_2047_01(Clone)/Goods/Viewport/Content/_Act2047GoodsItem(Clone)";
-        int port = StartTests.ServerWith("getBagAllInfo.json", "{\"itemid\":20001,\"count\":3}", "{\"itemid\":20001,\"count\":3},{\"itemid\":50019,\"count\":30}");
-        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             "show World/WorldWithoutCamera/UnitAnchor/PFB_world_npc_YING01/UIroot", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton",
             "wait 1", .. new[] { "Line2/Viewport/Content/2040", "Line2/Viewport/Content/2041", "Line2/Viewport/Content/2057", "Line1/Viewport/Content/2053",
             "Line2/Viewport/Content/2010", "Line1/Viewport/Content/2050" }.SelectMany(a => new[] { $"tap {menu}/{a}", $"show {main}" }),

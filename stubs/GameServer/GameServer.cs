@@ -22,7 +22,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 
 public static class GameServer
 {
@@ -37,7 +37,7 @@ public static class GameServer
         var second = new TcpListener(IPAddress.Loopback, 0);
         second.Start();
         int port2 = ((IPEndPoint)second.LocalEndpoint).Port;
-        Task.Run(() => Accept(second, port, port2, replies, Path.Combine(replies, "2")));
+        new Thread(() => Accept(second, port, port2, replies, Path.Combine(replies, "2"))) { IsBackground = true }.Start();
         Accept(listener, port, port2, replies, replies);
     }
 
@@ -46,7 +46,7 @@ public static class GameServer
         while (true)
         {
             TcpClient client = listener.AcceptTcpClient();
-            Task.Run(() => Serve(client, port, port2, replies, own));
+            new Thread(() => Serve(client, port, port2, replies, own)) { IsBackground = true }.Start(); // a connection its own thread: it lasts a whole session
         }
     }
 

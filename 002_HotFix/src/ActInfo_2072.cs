@@ -46,6 +46,7 @@ public class ActInfo_2072 : ActivityInfo
         {
             BossInfo.mission_list.Find(m => m.tid == tid).get_reward = 1;
             Uinfo.Instance.AddItemAndShow(getItems);
+            EventCenter.Instance.Act2072MissionUpdate.Broadcast();
         });
     }
 

@@ -62,6 +62,7 @@ public class ActInfo_2081 : ActivityInfo
             Uinfo.Instance.AddItem(cost.id, -cost.count);
             Info.support_arms.Add(data);
             callback();
+            EventCenter.Instance.Act2081SupportArmListUpdate.Broadcast();
         });
     }
 
@@ -74,6 +75,7 @@ public class ActInfo_2081 : ActivityInfo
             Uinfo.Instance.AddItem(cost.id, -cost.count);
             arm.lv = data.lv;
             callback();
+            EventCenter.Instance.Act2081SupportArmListUpdate.Broadcast();
         });
     }
 
@@ -97,6 +99,7 @@ public class ActInfo_2081 : ActivityInfo
         {
             Info.mission_info.Find(m => m.tid == tid).get_reward = 1;
             Uinfo.Instance.AddItemAndShow(getItems);
+            EventCenter.Instance.Act2081MissionListUpdate.Broadcast();
         });
     }
 
@@ -107,6 +110,7 @@ public class ActInfo_2081 : ActivityInfo
             Uinfo.Instance.AddAndReduceItem(data.get_item, data.cost_item);
             Info.exchange_info.Find(e => e.exchange_id == exchangeId).exchange_num++;
             callback(data.get_item);
+            EventCenter.Instance.Act2081ExchangeListUpdate.Broadcast();
         });
     }
 

@@ -11,7 +11,8 @@ public class Activity2Tests
 
     // The world boss and the Gemini activity: 2072's daily missions claim a finished one (getAct2072MissionReward) and the
     // list shows it got; 2081's missions likewise (getAct2081TaskReward), its exchange spends 20 of the 30 dissipated energy
-    // (exchangeAct2081Reward: one exchange left), its support arms offer the locked one for unlocking. The static pages
+    // (exchangeAct2081Reward: one exchange left), its support arms offer the locked one for unlocking, and its shop's action
+    // points bought for 20 krypton (buyAct2081ShopItem) show on the page. The static pages
     // (2092, 2105) show their description; 2007, not started, shows its notice.
     [Fact]
     public void Act2072And2081_ClaimsAndTheExchangeChangeTheirDialogs()
@@ -25,11 +26,14 @@ public class Activity2Tests
             $"tap {missions}/Scroll View/Viewport/Content/_Act2081MissionItem(Clone)/BtnGet", "wait 1", $"show {missions}", $"tap {missions}/CloseBtn",
             $"tap {page}/ButtonExchange", $"tap {exchange}/Scroll View/Viewport/Content/_Act2081ExchangeItem(Clone)/BtnExchange", "wait 1",
             $"show {exchange}", $"tap {exchange}/CloseBtn", $"tap {page}/ButtonSupportArm", "show DialogRoot/_D_Top_Upgrade2081SupportArm(Clone)/Main",
-            "tap DialogRoot/_D_Top_Upgrade2081SupportArm(Clone)/Main/BtnOk",
+            "tap DialogRoot/_D_Top_Upgrade2081SupportArm(Clone)/Main/BtnOk", $"tap {page}/TextTili/ButtonAdd",
+            "tap DialogRoot/_D_Top_Act2081GetTili(Clone)/Main_01/Scroll View/Viewport/Content/_Act2081TiliListItem(Clone)/ButtonGold",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", "tap DialogRoot/_D_Top_Act2081GetTili(Clone)/__BtnClose", $"show {page}",
             $"tap {Line1}2092", $"show {Calendar}/Main", $"tap {Line2}2105", $"show {Calendar}/Main", $"tap {Line2}2007", $"show {Calendar}/Main", "quit"]);
         Assert.Matches(@"TextBoss: ""世界Boss正在侵蚀2级星球""\s+Slider\s+Text: ""30/100""", output);
         Assert.Matches(@"TextName: ""采集资源<Color=#00ff33>1</Color>次""\s+BtnGo\s+_Act2072MissionItem\(Clone\)\s+TextName: ""击败海盗<Color=#00ff33>5</Color>次""\s+Got", output);
         Assert.Contains("TextTili: \"行动力：10\"", output);
+        Assert.Contains("TextTili: \"行动力：12\"", output);
         Assert.Matches(@"TextName: ""讨伐双子Boss""\s+TextPro: ""<Color=#00ff00>3</Color>/3""\s+Got", output);
         Assert.Matches(@"TextCount: ""拥有数量：10""[\s\S]*TextDesc: ""还可兑换1次""\s+UnExchange", output);
         Assert.Matches(@"Text_name: ""Lv.1 护卫舰""[\s\S]*BtnUpgrade[\s\S]*Text_name: ""Lv.1 补给舰""[\s\S]*BtnUnlock\s+TextBattleCrystal: ""200""", output);

@@ -124,6 +124,7 @@ public class ActInfo_2081 : ActivityInfo
             Uinfo.Instance.AddAndReduceItem(string.Empty, data.cost_item);
             Info.act_tili = data.act_tili;
             callback();
+            EventCenter.Instance.Act2081ActActionPointUpdate.Broadcast();
         });
     }
 
@@ -142,6 +143,7 @@ public class ActInfo_2081 : ActivityInfo
         {
             Info.act_tili -= Cfg.Activity2081.ATK_BOSS_COST_TILI;
             callback();
+            EventCenter.Instance.Act2081ActActionPointUpdate.Broadcast();
         });
     }
 }

@@ -47,8 +47,8 @@ public class _Activity_2081_UI : ActivityUI
         _btnGetTili.onClick.SetListener(() => { DialogManager.Show<_D_Top_Act2081GetTili>().OnShow(); });
         EventRemover.AddTimePassSecondEvent(UpdateTime);
         EventRemover.AddEvent<int>(EventCenter.Instance.UpdateActivityUI, UpdateUI);
-        // Buying action points changes them without a new activity list.
-        EventRemover.AddBufferedEvent(EventCenter.Instance.UpdatePlayerItem, () => UpdateUI(_aid));
+        // Buying or spending action points changes them without a new activity list.
+        EventRemover.AddEvent(EventCenter.Instance.Act2081ActActionPointUpdate, () => UpdateUI(_aid));
     }
 
     public override void OnShow()
@@ -59,7 +59,7 @@ public class _Activity_2081_UI : ActivityUI
 
     private void UpdateUI(int aid)
     {
-        if (aid != _aid || !gameObject.activeInHierarchy)
+        if (aid != _aid)
         {
             return;
         }

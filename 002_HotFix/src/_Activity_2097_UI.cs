@@ -73,7 +73,7 @@ public class _Activity_2097_UI : ActivityUI
 
     private void UpdateUI(int aid)
     {
-        if (aid != _aid || !gameObject.activeInHierarchy)
+        if (aid != _aid)
         {
             return;
         }

@@ -10,7 +10,7 @@ public class Activity2Tests
     static readonly string[] OpenCalendar = [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1"];
 
     // The world boss and the Gemini activity: 2072's daily missions claim a finished one (getAct2072MissionReward) and the
-    // list shows it got; 2081's missions likewise (getAct2081TaskReward), its exchange spends 20 of the 30 dissipated energy
+    // list shows it got, its challenge targets list the other missions; 2081's missions likewise (getAct2081TaskReward), its exchange spends 20 of the 30 dissipated energy
     // (exchangeAct2081Reward: one exchange left), its support arms offer the locked one for unlocking, and its shop's action
     // points bought for 20 krypton (buyAct2081ShopItem) show on the page. The static pages
     // (2092, 2105) show their description; 2007, not started, shows its notice.
@@ -22,6 +22,8 @@ public class Activity2Tests
         var output = StartTests.Run(StartTests.ServerPort, [.. OpenCalendar,
             $"tap {Line1}2072", $"show {Calendar}/Main", $"tap {Calendar}/Main/_Activity_2072_01(Clone)/ButtonDailyMission",
             $"tap {daily}/Scroll View/Viewport/Content/_Act2072MissionItem(Clone)/BtnGet", "wait 1", $"show {daily}", $"tap {daily}/CloseBtn",
+            $"tap {Calendar}/Main/_Activity_2072_01(Clone)/ButtonChallengeTarget", "show DialogRoot/_D_Top_2072ChallengeTarget(Clone)/Main",
+            "tap DialogRoot/_D_Top_2072ChallengeTarget(Clone)/Main/CloseBtn",
             $"tap {Line1}2081", $"show {page}", $"tap {page}/ButtonMission",
             $"tap {missions}/Scroll View/Viewport/Content/_Act2081MissionItem(Clone)/BtnGet", "wait 1", $"show {missions}", $"tap {missions}/CloseBtn",
             $"tap {page}/ButtonExchange", $"tap {exchange}/Scroll View/Viewport/Content/_Act2081ExchangeItem(Clone)/BtnExchange", "wait 1",
@@ -32,6 +34,7 @@ public class Activity2Tests
             $"tap {Line1}2092", $"show {Calendar}/Main", $"tap {Line2}2105", $"show {Calendar}/Main", $"tap {Line2}2007", $"show {Calendar}/Main", "quit"]);
         Assert.Matches(@"TextBoss: ""世界Boss正在侵蚀2级星球""\s+Slider\s+Text: ""30/100""", output);
         Assert.Matches(@"TextName: ""采集资源<Color=#00ff33>1</Color>次""\s+BtnGo\s+_Act2072MissionItem\(Clone\)\s+TextName: ""击败海盗<Color=#00ff33>5</Color>次""\s+Got", output);
+        Assert.Matches(@"TextName: ""击败世界Boss护卫<Color=#00ff33>1</Color>次""\s+TextPro: """"\s+BtnGet[\s\S]*TextName: ""夺回被腐蚀的星球<Color=#00ff33>0</Color>次""\s+TextPro: """"\s+UnGet", output);
         Assert.Contains("TextTili: \"行动力：10\"", output);
         Assert.Contains("TextTili: \"行动力：12\"", output);
         Assert.Matches(@"TextName: ""讨伐双子Boss""\s+TextPro: ""<Color=#00ff00>3</Color>/3""\s+Got", output);

@@ -1000,3 +1000,5 @@ INSERT INTO cfg_act_2089 VALUES (2, 12, 1, '巨型星卵', 1, '', 0, '20001|6', 
 INSERT INTO cfg_item VALUES (70038, 999, 1, 38, 0, '', 0, 3, 0, 0, 1, 'item_70038', '', '', '行动力', '讨伐双子Boss消耗');
 INSERT INTO cfg_item VALUES (70040, 999, 1, 40, 0, '', 0, 4, 0, 0, 1, 'item_70040', '', '', '战斗晶体', '解锁和升级辅助武装');
 INSERT INTO cfg_item VALUES (70061, 999, 1, 61, 0, '', 0, 4, 0, 0, 1, 'item_70061', '', '', '精华', '溢出道具转换获得');
+INSERT INTO cfg_world_boss_challenge_mission VALUES (3, 1, '击败世界Boss护卫{0}次', 1, 30, 1, 3, '', 0, '20001|3', '');
+INSERT INTO cfg_world_boss_challenge_mission VALUES (4, 1, '夺回被腐蚀的星球{0}次', 1, 40, 2, 4, '', 0, '20001|4', '');

@@ -49,12 +49,13 @@ public class Activity2Tests
     // The chip shop, the planet contention's ranking, the star formations and the overflow conversion: 2085's chip bought for
     // 100 krypton after the game's question (buyAct2085ShopItem), the 900 one refused for the 400 left; 2087's page ranks the
     // states and its ranking (getAct2087RankList) lists the players, its reward icon at level 0 tells how to earn one; 2089's
-    // kill gauge and spawn rewards; 2097 offers the overflowing parts (getShipPartOverShipItem) and converts them
-    // (convertAct2097Items): 50 essence.
+    // kill gauge and spawn rewards; 2097 offers the overflowing parts (getShipPartOverShipItem), has no captain medals to
+    // convert (the game's alert), and converts the parts (convertAct2097Items): 50 essence.
     [Fact]
     public void Act2085To2097_BuyRankReviewAndConvert()
     {
         const string yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", rank = "DialogRoot/_D_Act2087Rank(Clone)";
+        const string overflow = "DialogRoot/_D_ItemOverflow(Clone)/Main";
         const string chips = "DialogRoot/_D_Top_Act2085GetChip(Clone)/Main_01/Scroll View/Viewport/Content/_Act2085ChipListItem(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. OpenCalendar,
             $"tap {Line1}2085", $"tap {Calendar}/Main/_Activity_2085_01(Clone)/ButtonGetChip", $"tap {chips}/ButtonGold", "show AlertRoot", yes, "wait 1",
@@ -65,8 +66,9 @@ public class Activity2Tests
             $"tap {Line1}2089", $"tap {Calendar}/Main/_Activity_2089_01(Clone)/ButtonKillNum", "show DialogRoot/_D_Top_2089KillNum(Clone)/T_Main/Mid",
             "tap DialogRoot/_D_Top_2089KillNum(Clone)/T_Main/BtnOk", $"tap {Calendar}/Main/_Activity_2089_01(Clone)/ButtonRewardReview",
             "show DialogRoot/_D_Top_2089RewardReview(Clone)/Main", "tap DialogRoot/_D_Top_2089RewardReview(Clone)/Main/ButtonOk",
-            $"tap {Line2}2097", $"tap {Calendar}/Main/_Activity_2097_01(Clone)/ButtonConvert", "wait 1", "show DialogRoot/_D_ItemOverflow(Clone)/Main/Content",
-            "tap DialogRoot/_D_ItemOverflow(Clone)/Main/ButtonOk", "wait 1", $"show {Calendar}/Main", "show DialogRoot/_D_ItemOverflow(Clone)", "quit"]);
+            $"tap {Line2}2097", $"tap {Calendar}/Main/_Activity_2097_01(Clone)/ButtonConvert", "wait 1", $"show {overflow}/Content",
+            $"tap {overflow}/Content/Btn/ButtonCaptainPart", $"tap {overflow}/ButtonOk", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
+            $"tap {overflow}/Content/Btn/ButtonShipPart", $"tap {overflow}/ButtonOk", "wait 1", $"show {Calendar}/Main", "show DialogRoot/_D_ItemOverflow(Clone)", "quit"]);
         var converted = output.LastIndexOf("_Activity_2097_01(Clone)");
         Assert.True(converted > 0, output);
         Assert.Contains("Text: \"确定花费100氪晶购买资源宝箱×1吗？\"", output);
@@ -77,6 +79,7 @@ public class Activity2Tests
         Assert.Contains("TextKillNum: \"星球战中已消耗敌方兵力：20M\"", output);
         Assert.Matches(@"TextTitle: ""成功讨伐一次本国阵型范围内的星卵""[\s\S]*TextTitle: ""成功讨伐一次本国阵型范围内的巨型星卵""", output);
         Assert.Matches(@"TextName: ""精华""\s+TextCount: ""70""[\s\S]*count: ""5""[\s\S]*count: ""2""", output);
+        Assert.Contains("Text: \"没有溢出道具可用来兑换\"", output);
         Assert.Contains("TextEssence: \"拥有数量：50\"", output.Substring(converted));
         Assert.Contains("show failed: no active object DialogRoot/_D_ItemOverflow(Clone)", output.Substring(converted));
         Assert.DoesNotContain("Exception", output);

@@ -49,8 +49,8 @@ public class _Activity_2097_UI : ActivityUI
     }
 
     /// <summary>
-    /// The overflowing ship parts come from the part shop; each converts into what its trans names, so the goal is
-    /// their sum in essence. Nothing names a source of overflowing captain medals, so their tab shows none.
+    /// The overflowing ship parts come from the part shop; the goal counts what their trans gives for them, in
+    /// essence. Nothing names a source of overflowing captain medals, so their tab shows none.
     /// </summary>
     private void ShowOverflow()
     {

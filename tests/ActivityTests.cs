@@ -381,7 +381,7 @@ public class ActivityTests
             "tap DialogRoot/_D_BlackHoleBattle_Banquet(Clone)/CloseBtn", $"tap {menu}/Line1/Viewport/Content/2071", $"tap {main}/_Activity_2071_01(Clone)/ButtonShop",
             "wait 1", $"show {shop}", $"tap {shop}/Content/ListModel(Clone)/_btnBuy", "tap DialogRoot/_D_RebelShop_Buy(Clone)/_btnBuy", "wait 1", $"show {shop}/_itemName",
             $"tap {shop}/CloseButton", $"tap {menu}/Line1/Viewport/Content/2051", $"show {main}", $"tap {main}/_Activity_2051_01(Clone)/Ship/Icon", "wait 2",
-            "show DialogRoot/_D_2051ShipShow(Clone)/AirShip/CardPart", "key escape", $"tap {menu}/Line1/Viewport/Content/2046", $"tap {box}/ButtonOpen",
+            "show DialogRoot/_D_2051ShipShow(Clone)/AirShip/CardPart", "key escape", $"tap {menu}/Line2/Viewport/Content/2046", $"tap {box}/ButtonOpen",
             "show HintWithBg(Clone)", $"tap {act2046}/Missions/Viewport/Content/_Act2046MissionItem(Clone)/BtnGet", "wait 1", $"show {act2046}",
             $"tap {box}/ButtonOpen", "wait 1", $"show {box}", $"tap {menu}/Line2/Viewport/Content/2047", $"tap {goods}[1]/BtnBuy", "show HintWithBg(Clone)",
             $"tap {goods}/BtnBuy", "wait 1", $"show {main}/_Activity_2047_01(Clone)", $"tap {goods}/BtnBuy", "show HintWithBg(Clone)", "quit"]);

@@ -11,15 +11,18 @@ public class Activity2Tests
 
     // The world boss and the Gemini activity: 2072's daily missions claim a finished one (getAct2072MissionReward) and the
     // list shows it got, its challenge targets list the other missions; 2081's missions likewise (getAct2081TaskReward), its exchange spends 20 of the 30 dissipated energy
-    // (exchangeAct2081Reward: one exchange left), its support arms offer the locked one for unlocking, and its shop's action
-    // points bought for 20 krypton (buyAct2081ShopItem) show on the page. The static pages
+    // (exchangeAct2081Reward: one exchange left), its support arms (the test's player holds 250 battle crystals) upgrade the
+    // first to its top level for 50 (upgradeAct2081SupportArm) and unlock the other for 200 (unlockAct2081SupportArm), whose
+    // upgrade, with none left, tells so, and its shop's action points bought for 20 krypton (buyAct2081ShopItem) show on the page. The static pages
     // (2092, 2105) show their description; 2007, not started, shows its notice.
     [Fact]
     public void Act2072And2081_ClaimsAndTheExchangeChangeTheirDialogs()
     {
         const string daily = "DialogRoot/_D_Top_2072DailyMission(Clone)/Main", missions = "DialogRoot/_D_Top_2081Mission(Clone)/Main";
         const string exchange = "DialogRoot/_D_Top_2081Exchange(Clone)/Main", page = Calendar + "/Main/_Activity_2081_01(Clone)";
-        var output = StartTests.Run(StartTests.ServerPort, [.. OpenCalendar,
+        const string arms = "DialogRoot/_D_Top_Upgrade2081SupportArm(Clone)/Main", arm = arms + "/Main/Scroll_root/Viewport/Content/_Act2081SupportArmItem(Clone)";
+        int port = StartTests.ServerWith("getBagAllInfo.json", "{\"itemid\":50019,\"count\":30}", "{\"itemid\":50019,\"count\":30},{\"itemid\":70040,\"count\":250}");
+        var output = StartTests.Run(port, [.. OpenCalendar,
             $"tap {Line1}2072", $"show {Calendar}/Main", $"tap {Calendar}/Main/_Activity_2072_01(Clone)/ButtonDailyMission",
             $"tap {daily}/Scroll View/Viewport/Content/_Act2072MissionItem(Clone)/BtnGet", "wait 1", $"show {daily}", $"tap {daily}/CloseBtn",
             $"tap {Calendar}/Main/_Activity_2072_01(Clone)/ButtonChallengeTarget", "show DialogRoot/_D_Top_2072ChallengeTarget(Clone)/Main",
@@ -27,8 +30,9 @@ public class Activity2Tests
             $"tap {Line1}2081", $"show {page}", $"tap {page}/ButtonMission",
             $"tap {missions}/Scroll View/Viewport/Content/_Act2081MissionItem(Clone)/BtnGet", "wait 1", $"show {missions}", $"tap {missions}/CloseBtn",
             $"tap {page}/ButtonExchange", $"tap {exchange}/Scroll View/Viewport/Content/_Act2081ExchangeItem(Clone)/BtnExchange", "wait 1",
-            $"show {exchange}", $"tap {exchange}/CloseBtn", $"tap {page}/ButtonSupportArm", "show DialogRoot/_D_Top_Upgrade2081SupportArm(Clone)/Main",
-            "tap DialogRoot/_D_Top_Upgrade2081SupportArm(Clone)/Main/BtnOk", $"tap {page}/TextTili/ButtonAdd",
+            $"show {exchange}", $"tap {exchange}/CloseBtn", $"tap {page}/ButtonSupportArm", $"show {arms}", $"tap {arm}/BtnUpgrade", "wait 1", "show HintWithBg(Clone)",
+            $"tap {arm}[1]/BtnUnlock", "wait 1", "show HintWithBg(Clone)", $"show {arms}", $"tap {arm}[1]/BtnUpgrade", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
+            $"tap {arms}/BtnOk", $"tap {page}/TextTili/ButtonAdd",
             "tap DialogRoot/_D_Top_Act2081GetTili(Clone)/Main_01/Scroll View/Viewport/Content/_Act2081TiliListItem(Clone)/ButtonGold",
             "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", "tap DialogRoot/_D_Top_Act2081GetTili(Clone)/__BtnClose", $"show {page}",
             $"tap {Line1}2092", $"show {Calendar}/Main", $"tap {Line2}2105", $"show {Calendar}/Main", $"tap {Line2}2007", $"show {Calendar}/Main", "quit"]);
@@ -39,7 +43,11 @@ public class Activity2Tests
         Assert.Contains("TextTili: \"行动力：12\"", output);
         Assert.Matches(@"TextName: ""讨伐双子Boss""\s+TextPro: ""<Color=#00ff00>3</Color>/3""\s+Got", output);
         Assert.Matches(@"TextCount: ""拥有数量：10""[\s\S]*TextDesc: ""还可兑换1次""\s+UnExchange", output);
-        Assert.Matches(@"Text_name: ""Lv.1 护卫舰""[\s\S]*BtnUpgrade[\s\S]*Text_name: ""Lv.1 补给舰""[\s\S]*BtnUnlock\s+TextBattleCrystal: ""200""", output);
+        Assert.Matches(@"Text_name: ""Lv.1 护卫舰""[\s\S]*BtnUpgrade[\s\S]*Text_name: ""Lv.1 补给舰""[\s\S]*BtnUnlock\s+TextBattleCrystal: ""200""\s+Icon\s+TextBattleCrystal: ""250""", output);
+        Assert.Contains("HintWithBg(Clone): \"辅助武装护卫舰升级至2级\"", output);
+        Assert.Contains("HintWithBg(Clone): \"补给舰已解锁\"", output);
+        Assert.Matches(@"Text_name: ""Lv.2 护卫舰""[\s\S]*MaxLv\s+_Act2081SupportArmItem\(Clone\)\s+Text_name: ""Lv.1 补给舰""[\s\S]*BtnUpgrade\s+TextBattleCrystal: ""50""\s+Icon\s+TextBattleCrystal: ""0""", output);
+        Assert.Contains("Text: \"战斗晶体数量不足50\"", output);
         Assert.Contains("Text_desc: \"定制专属雷达\"", output);
         Assert.Contains("Text_desc: \"派遣舰队占领限时开放的星云\"", output);
         Assert.Matches(@"_Activity_Notice\s+TittleText: ""双倍招募""\s+LeftTime: ""2023年11月16日2点0分开启""", output);

@@ -1014,6 +1014,7 @@ INSERT INTO cfg_act_2081_support VALUES (2, 2, '补给舰', '防御提升{0}', '
 INSERT INTO cfg_act_2081_support_arms VALUES (1, 1, '', '', '', '', '集火', '0', '70040|50', '10');
 INSERT INTO cfg_act_2081_support_arms VALUES (1, 2, '', '', '', '', '集火', '0', '70040|80', '20');
 INSERT INTO cfg_act_2081_support_arms VALUES (2, 1, '', '', '', '', '护盾', '0', '70040|50', '10');
+INSERT INTO cfg_act_2081_support_arms VALUES (2, 2, '', '', '', '', '护盾', '0', '70040|80', '20');
 INSERT INTO cfg_act_2081_shop VALUES (1, '70038|2', 20);
 INSERT INTO cfg_act_2081_shop VALUES (2, '70038|5', 45);
 INSERT INTO cfg_act_2085_shop VALUES (1, '70001|1', 100);

@@ -107,9 +107,17 @@ static class Player
         var root = GameObject.CreatePlaceholder(name).transform;
         if (name != "City" && name != "World" && name != "DeadStar") return;
         // the scene's main camera (Camera.main): the city's (and the dead star's), that the buildings' menus sit by; the world map's, that _World hands WorldConfig and a tap's ray starts from
-        var camera = root.Find(name != "World" ? "CameraRoot/MainCamera" : "CameraRoot/Camera_main").gameObject;
+        var camera = root.Find(name != "World" ? "CameraRoot/MainCamera" : "CameraRoot/CameraAnchor/Camera_main").gameObject;
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
+        if (name == "World")
+        {
+            // the world's rig: the map lies 100 back on z (WorldTouchHandler reads a ray's hit at z + 100), the camera 150 over the anchor
+            // that _World moves to the map's place, looking down on the map's plane (y 0)
+            root.position = new Vector3(0, 0, -100);
+            camera.transform.localPosition = new Vector3(0, 150, 0);
+            camera.transform.localRotation = Quaternion.Euler(90, 0, 0);
+        }
         if (name == "DeadStar") foreach (var place in DeadStarSlots) GameObject.CreatePlaceholder($"Building_{place:D3}", root.Find("Scene/MainBuildings"));
         if (name != "City") return;
         foreach (var (group, places) in CitySlots)

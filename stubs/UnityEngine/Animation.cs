@@ -191,7 +191,7 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        // screen point = world point: the stand-in's cameras map points unchanged (see Camera)
+        // screen point = world point: the stand-in's canvases stand at their screen points (see Camera.rendersCanvas)
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null) =>
             rect.rect.Contains((Vector2)rect.InverseTransformPoint(screenPoint));
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)

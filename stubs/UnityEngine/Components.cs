@@ -23,11 +23,36 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
-        public Vector3 WorldToScreenPoint(Vector3 p) => p;
-        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
-        public Vector3 WorldToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-        public Vector3 ViewportToWorldPoint(Vector3 p) => new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(transform.position, Vector3.forward);
+        /// <summary>A canvas names this camera (Canvas.worldCamera). The engine places such a canvas in front of its camera; the stand-in
+        /// leaves its objects at their screen points (as on an overlay canvas), so this camera maps points unchanged, as the engine's
+        /// camera and canvas together map the canvas's own points.</summary>
+        internal bool rendersCanvas;
+
+        // The engine's projection: the camera looks along its transform's forward; a viewport point is (0..1, 0..1, the depth along
+        // forward), the screen point its x and y scaled by the screen's size.
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            if (rendersCanvas) return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
+            var v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            float h = orthographic ? orthographicSize : v.z * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            return new Vector3((v.x / (h * aspect) + 1) / 2, (v.y / h + 1) / 2, v.z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 p)
+        {
+            if (rendersCanvas) return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
+            float h = orthographic ? orthographicSize : p.z * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            return transform.position + transform.rotation * new Vector3((p.x * 2 - 1) * h * aspect, (p.y * 2 - 1) * h, p.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
+        public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(ScreenToViewportPoint(p));
+        public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
+        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
+        /// <summary>From the near clip plane through the screen point: away from the camera (perspective), along forward (orthographic).</summary>
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            var origin = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
+            return new Ray(origin, orthographic || rendersCanvas ? transform.forward : origin - transform.position);
+        }
     }
 
     public struct Ray
@@ -45,7 +70,8 @@ namespace UnityEngine
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
         public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
+        Camera _worldCamera;
+        public Camera worldCamera { get => _worldCamera; set { _worldCamera = value; if (value != null) value.rendersCanvas = true; } }
         public float planeDistance { get; set; } = 100f;
         public float scaleFactor { get; set; } = 1f;
         public bool pixelPerfect { get; set; }

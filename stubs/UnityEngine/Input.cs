@@ -39,10 +39,11 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && Time.frameCount == s_mouseUp;
 
         /// <summary>Host hook: the left button goes down on target: down during the next frame, held until ReleaseMouse, the pointer at
-        /// the target's screen point (the stand-in's cameras map points unchanged); the event system takes the press (EventSystem.Press).</summary>
+        /// the target's screen point (UI: its position, where the stand-in's canvases stand; a scene object: where Camera.main shows
+        /// it); the event system takes the press (EventSystem.Press).</summary>
         public static void PressMouse(GameObject target)
         {
-            var p = target.transform.position;
+            var p = target.GetComponentInParent<Canvas>() == null && Camera.main != null ? Camera.main.WorldToScreenPoint(target.transform.position) : target.transform.position;
             mousePosition = new Vector3(p.x, p.y, 0);
             s_mouseDown = Time.frameCount + 1;
             if (EventSystems.EventSystem.current != null) EventSystems.EventSystem.current.Press(target);

@@ -966,3 +966,14 @@ INSERT INTO cfg_remain VALUES (2, 3, 50, 2, 1);
 INSERT INTO cfg_remain_tactic VALUES (30002, 1, 2, '护盾遗迹', '1', '1|0', '护盾提升5%', '', 0, 0, 100, 'remain_2', '', '');
 INSERT INTO cfg_remain_tactic VALUES (30002, 10, 2, '护盾遗迹', '1', '1|0', '护盾提升14%', '', 0, 0, 0, 'remain_2', '', '');
 INSERT INTO cfg_skill_tips VALUES (1, '遗迹技能', '战斗中自动生效');
+-- world: the dead star's transfer tech (3021001), which a base move reads (not researched: fleets out block the move)
+INSERT INTO cfg_tech VALUES (3021001, 3021000, '死星传送', '6|1', 0, 1, 600, '', 1, '死星与主基地之间传送物资', 1, 'tech_3021000', '');
+-- world: the base move's items (11000 moves the main base, 11001 and 11002 choose the base) and their krypton prices
+INSERT INTO cfg_item VALUES (11000, 999, 1, 11000, 0, '', 1, 2, 0, 0, 1, 'item_11000', '', '', '迁移器', '将基地迁移到指定坐标');
+INSERT INTO cfg_item VALUES (11001, 999, 1, 11001, 0, '', 1, 3, 0, 0, 1, 'item_11001', '', '', '高级迁移器', '将任一基地迁移到指定坐标');
+INSERT INTO cfg_item VALUES (11002, 999, 1, 11002, 0, '', 1, 4, 0, 0, 1, 'item_11002', '', '', '星区迁移器', '将任一基地迁移到其他星区');
+INSERT INTO cfg_item_price VALUES (11000, 100);
+INSERT INTO cfg_item_price VALUES (11001, 300);
+INSERT INTO cfg_item_price VALUES (11002, 1000);
+-- world: the scouting tech (10001; researched in getTechResearchInfo, it shows another base's scout button)
+INSERT INTO cfg_tech VALUES (10001, 10000, '侦察', '6|1', 0, 1, 600, '', 1, '可以侦察其他玩家的基地', 1, 'tech_10000', '');

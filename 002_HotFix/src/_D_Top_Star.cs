@@ -306,6 +306,7 @@ public class _D_Top_Star : Dialog
         _PlnDlg_StarGate.OnClose();
         _PD_2108_Pirate.OnClose();
         _PD_Copy_Base.OnClose();
+        _PD_urgentTask_monster.OnClose();
     }
 
     public void OnShow(P_WorldUnitInfo planetInfo)

@@ -79,6 +79,34 @@ public class WorldTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // More kinds tapped on the map: the rebel (getPursuedRebelInfo: activated by the player) opens _D_AtkWorldRebel, whose challenge
+    // opens the fleet action and sends atkPursuedRebel; the NPC fort (isHomePlanet) opens _D_Top_Star's NPC page, whose attack asks
+    // for a league first; the monitor station opens _D_MStationPanel, the krypton ship _D_KrShipPanel, and a free crystal mine
+    // _D_Top_AtkMine with no owner.
+    [Fact]
+    public void TappedRebelNpcStationShipAndMineOpenTheirPanels()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            $"tap {Units}/PFB_world_pirates_014", "wait 2", "show DialogRoot/_D_AtkWorldRebel(Clone)/Main/Inf", "tap DialogRoot/_D_AtkWorldRebel(Clone)/Main/BtnChallenge",
+            "wait 2", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
+            $"tap {Units}/PFB_world_npc_YING01", "wait 2", $"show {Star}/_PD_npc_enemy/_infoMod/_textNpcName", $"tap {Star}/_PD_npc_enemy/_btnAttack", "wait 1",
+            "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_heidongjiancezhan", "wait 2", "show DialogRoot/_D_MStationPanel(Clone)/Main/View1", "key escape", "wait 1",
+            $"tap {Units}/PFB_ship_yunshujian", "wait 2", "show DialogRoot/_D_KrShipPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_res_SHUIJING[2]", "wait 2", "show DialogRoot/_D_Top_AtkMine(Clone)/MainRoot/_infoMod", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_txtTarget: \"金属走私者\"\n  _txtPosition: \"坐标:[118,131]\"", output);
+        Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>讨伐 Lv.1 金属走私者</color>", output);
+        Assert.Contains("DialogRoot\n_textNpcName", output); // the attack sent: the fleet action closed
+        Assert.Contains("_textNpcName: \"Lv.1 Vega Fort\"", output);
+        Assert.Contains("Text: \"请先加入联盟，再发起宣战\"", output);
+        Assert.Contains("Text_pos: \"坐标: [123,128]\"", output);
+        Assert.Contains("Text_launchName: \"发起人：", output);
+        Assert.Contains("_txt_playerName: \"所属: 暂无\"", output);
+        Assert.Contains("_txtPos: \"坐标: [121,133]\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
     // A planet id is 1000000 + x*1000 + y: both directions agree, the area is the 100x100 block (row from x), and a
     // position outside 1..500 is out of range, one the world clamps to the edge.
     [Fact]

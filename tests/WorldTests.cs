@@ -82,7 +82,7 @@ public class WorldTests
     // More kinds tapped on the map: the rebel (getPursuedRebelInfo: activated by the player) opens _D_AtkWorldRebel, whose challenge
     // opens the fleet action and sends atkPursuedRebel; the NPC fort (isHomePlanet) opens _D_Top_Star's NPC page, whose attack asks
     // for a league first; the monitor station opens _D_MStationPanel, the krypton ship _D_KrShipPanel, and a free crystal mine
-    // _D_Top_AtkMine with no owner.
+    // _D_Top_AtkMine with no owner; the throne's guard (land type 202) opens the fleet action straight away and sends doAtkCastle.
     [Fact]
     public void TappedRebelNpcStationShipAndMineOpenTheirPanels()
     {
@@ -93,7 +93,9 @@ public class WorldTests
             "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", "key escape", "wait 1",
             $"tap {Units}/PFB_world_heidongjiancezhan", "wait 2", "show DialogRoot/_D_MStationPanel(Clone)/Main/View1", "key escape", "wait 1",
             $"tap {Units}/PFB_ship_yunshujian", "wait 2", "show DialogRoot/_D_KrShipPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
-            $"tap {Units}/PFB_world_res_SHUIJING[2]", "wait 2", "show DialogRoot/_D_Top_AtkMine(Clone)/MainRoot/_infoMod", "show AlertError(Clone)", "quit"]);
+            $"tap {Units}/PFB_world_res_SHUIJING[2]", "wait 2", "show DialogRoot/_D_Top_AtkMine(Clone)/MainRoot/_infoMod", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_pirates_elite_01", "wait 2", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
+            "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_txtTarget: \"金属走私者\"\n  _txtPosition: \"坐标:[118,131]\"", output);
         Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>讨伐 Lv.1 金属走私者</color>", output);
@@ -104,6 +106,9 @@ public class WorldTests
         Assert.Contains("Text_launchName: \"发起人：", output);
         Assert.Contains("_txt_playerName: \"所属: 暂无\"", output);
         Assert.Contains("_txtPos: \"坐标: [121,133]\"", output);
+        var guard = output.IndexOf("_text_BattleType: \"讨伐 Lv.1 王座守卫\""); // the throne's guard (cfg_thronehall)
+        Assert.True(guard > 0, output);
+        Assert.DoesNotContain("_D_FleetAction_base", output.Substring(guard)); // attacked: the fleet action closed
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

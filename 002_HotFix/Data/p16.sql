@@ -977,3 +977,6 @@ INSERT INTO cfg_item_price VALUES (11001, 300);
 INSERT INTO cfg_item_price VALUES (11002, 1000);
 -- world: the scouting tech (10001; researched in getTechResearchInfo, it shows another base's scout button)
 INSERT INTO cfg_tech VALUES (10001, 10000, '侦察', '6|1', 0, 1, 600, '', 1, '可以侦察其他玩家的基地', 1, 'tech_10000', '');
+-- world: the throne hall's guards (levels 1 and 2; a guard on the map is named by its level)
+INSERT INTO cfg_thronehall VALUES (1, '', '王座大厅', '', '王座守卫', '守护王座的精英舰队', 1, 1, 20201, 5, 1);
+INSERT INTO cfg_thronehall VALUES (2, '', '王座大厅', '', '王座近卫', '守护王座的精英舰队', 1, 2, 20202, 5, 2);

@@ -1029,3 +1029,17 @@ INSERT INTO cfg_item VALUES (70040, 999, 1, 40, 0, '', 0, 4, 0, 0, 1, 'item_7004
 INSERT INTO cfg_item VALUES (70061, 999, 1, 61, 0, '', 0, 4, 0, 0, 1, 'item_70061', '', '', '精华', '溢出道具转换获得');
 INSERT INTO cfg_world_boss_challenge_mission VALUES (3, 1, '击败世界Boss护卫{0}次', 1, 30, 1, 3, '', 0, '20001|3', '');
 INSERT INTO cfg_world_boss_challenge_mission VALUES (4, 1, '夺回被腐蚀的星球{0}次', 1, 40, 2, 4, '', 0, '20001|4', '');
+-- world: the dead star's transfer tech (3021001), which a base move reads (not researched: fleets out block the move)
+INSERT INTO cfg_tech VALUES (3021001, 3021000, '死星传送', '6|1', 0, 1, 600, '', 1, '死星与主基地之间传送物资', 1, 'tech_3021000', '');
+-- world: the base move's items (11000 moves the main base, 11001 and 11002 choose the base) and their krypton prices
+INSERT INTO cfg_item VALUES (11000, 999, 1, 11000, 0, '', 1, 2, 0, 0, 1, 'item_11000', '', '', '迁移器', '将基地迁移到指定坐标');
+INSERT INTO cfg_item VALUES (11001, 999, 1, 11001, 0, '', 1, 3, 0, 0, 1, 'item_11001', '', '', '高级迁移器', '将任一基地迁移到指定坐标');
+INSERT INTO cfg_item VALUES (11002, 999, 1, 11002, 0, '', 1, 4, 0, 0, 1, 'item_11002', '', '', '星区迁移器', '将任一基地迁移到其他星区');
+INSERT INTO cfg_item_price VALUES (11000, 100);
+INSERT INTO cfg_item_price VALUES (11001, 300);
+INSERT INTO cfg_item_price VALUES (11002, 1000);
+-- world: the scouting tech (10001; researched in getTechResearchInfo, it shows another base's scout button)
+INSERT INTO cfg_tech VALUES (10001, 10000, '侦察', '6|1', 0, 1, 600, '', 1, '可以侦察其他玩家的基地', 1, 'tech_10000', '');
+-- world: the throne hall's guards (levels 1 and 2; a guard on the map is named by its level)
+INSERT INTO cfg_thronehall VALUES (1, '', '王座大厅', '', '王座守卫', '守护王座的精英舰队', 1, 1, 20201, 5, 1);
+INSERT INTO cfg_thronehall VALUES (2, '', '王座大厅', '', '王座近卫', '守护王座的精英舰队', 1, 2, 20202, 5, 2);

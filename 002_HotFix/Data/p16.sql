@@ -977,3 +977,6 @@ INSERT INTO cfg_item_price VALUES (11001, 300);
 INSERT INTO cfg_item_price VALUES (11002, 1000);
 -- world: the scouting tech (10001; researched in getTechResearchInfo, it shows another base's scout button)
 INSERT INTO cfg_tech VALUES (10001, 10000, '侦察', '6|1', 0, 1, 600, '', 1, '可以侦察其他玩家的基地', 1, 'tech_10000', '');
+-- world: the castle's shop (Vega Fort at 30,40 of its area, level 1): two goods for contribution coins (item 65)
+INSERT INTO cfg_castle_output VALUES (30, 40, 1, 1, '', 0, 0, 0, '', '', '', '20001|1|100,30006|5|200', 0, 0);
+INSERT INTO cfg_item VALUES (65, 0, 0, 65, 0, '', 0, 3, 0, 0, 0, 'item_65', '', '', '贡献币', '星球商店兑换所用的贡献币');

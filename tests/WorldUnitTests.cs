@@ -26,4 +26,68 @@ public class WorldUnitTests
         Assert.Contains("HintReward2(Clone)", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
+
+    const string Fleet = "DialogRoot/_D_FleetAction_base(Clone)", FirstFleet = Fleet + "/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
+        Gemini = "DialogRoot/_D_Top_2081GeminiBoss(Clone)/Main", Arms = "DialogRoot/_D_Top_Select2081SupportArm(Clone)/Main",
+        Tili = "DialogRoot/_D_Top_Act2081GetTili(Clone)/Main_01/Scroll View/Viewport/Content/_Act2081TiliListItem(Clone)", Yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
+
+    // 2081's Gemini boss on the map (land type 276) opens its panel from getAct2081BossInfo (boss 601001: name, troops left) with the
+    // activity's action points; the support arm picked (selectAct2081SupportArm) shows chosen when the panel opens again; the action
+    // point shop buys for krypton (buyAct2081ShopItem: 500 less 100), the dear one asks to recharge; the challenge with no fleet
+    // chosen asks for one, with the first fleet it sends atkAct2081Boss and closes.
+    [Fact]
+    public void GeminiBossPicksAnArmBuysActionPointsAndAttacks()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_Boss", "wait 2", $"show {Gemini}",
+            $"tap {Gemini}/BtnSelectSupportArm", $"tap {Arms}/Main/Scroll View2/Viewport/Content/02/Prop", $"tap {Arms}/Button/Viewport/Content/ButtonOk", "wait 1",
+            $"tap {Gemini}/BtnSelectSupportArm", $"show {Arms}/Main/Scroll View2/Viewport/Content", $"tap {Arms}/Button/Viewport/Content/ButtonCancel",
+            $"tap {Gemini}/BtnAddAAP", $"tap {Tili}/ButtonGold", "show AlertRoot", Yes, "wait 1", $"tap {Tili}[1]/ButtonGold", Yes, "wait 1",
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "key escape", "key escape", "wait 1", "show DialogRoot", $"tap {Gemini}/BtnChallenge", "wait 1",
+            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot",
+            "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_txtTarget: \"Gemini Colossus\"\n    _txtPosition: \"坐标:[124,126]\"", output);
+        Assert.Contains("TextLeftHp: \"BOSS剩余兵力:<Color=#ffff66>2500</Color>/10K\"", output);
+        Assert.Contains("Text: \"<color=#52d86b>10</color>/24\"", output);
+        Assert.Contains("01\n    Prop\n      BtnUnselect\n      BtnShowSkill\n    Empty\n  02\n    Prop\n      BtnSelect", output); // arm 2 chosen
+        Assert.Contains("Text: \"确定花费100氪晶购买双子星行动力×2吗？\"", output);
+        Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", output);
+        Assert.Contains("__BtnRecharge: \"400\"", output);
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
+        Assert.EndsWith("DialogRoot\nshow failed: no active object AlertError(Clone)", output.TrimEnd()); // the attack closed the panel
+    }
+
+    // The other activities' units on the map: another player's 2108 base (land type 10005) opens the star dialog's copy base page; 2108's
+    // boss (820) shows its cost in gravity sensors, and with none its challenge says so and offers them; 2110's boss (821) at the player's
+    // room shows the room's boss, its call for help sends shareAct2110BossToChat, and with no stamina its challenge offers it; the urgent
+    // task's raider (812) opens the star dialog's raider page, whose attack (the first fleet chosen: put back, it asks for one) sends atkUrgentMonst.
+    [Fact]
+    public void ActivityBossesAndTheUrgentRaiderOpenTheirDialogs()
+    {
+        const string boss2108 = "DialogRoot/_D_Top_2108Boss(Clone)/Main", boss2110 = "DialogRoot/_D_Top_2110Boss(Clone)/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_yuanzhengshaozhan_blue", "wait 2",
+            "show DialogRoot/_D_Top_Star(Clone)", "key escape", "wait 1", $"tap {Units}/PFB_world_RunawayCore", "wait 2", $"show {boss2108}",
+            $"tap {boss2108}/BtnChallenge", "wait 1", "show HintWithBg(Clone)", "show DialogRoot/_D_Top_2108GetTili(Clone)", "key escape", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_BalderDestructionPrism", "wait 2", $"show {boss2110}", $"tap {boss2110}/BtnSeekHelp", "wait 1", "show HintWithBg(Clone)",
+            $"tap {boss2110}/BtnChallenge", "wait 1", "show DialogRoot", "key escape", "key escape", "wait 1", $"tap {Units}/PFB_world_pirates_012", "wait 2",
+            "show DialogRoot/_D_Top_Star(Clone)/_PD_monst_urgentTask", "tap DialogRoot/_D_Top_Star(Clone)/_PD_monst_urgentTask/_btnAtk", "wait 1",
+            $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot",
+            "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_PD_CopyBase", output);
+        Assert.Contains("_textPlayerName: \"Lv.1 Vega\"", output);
+        Assert.Contains("_txtTarget: \"救赎者核心机仆\"\n    _txtPosition: \"坐标:[125,131]\"", output);
+        Assert.Contains("TextCost: \"本次挑战消耗1个重力传感器\"", output);
+        Assert.Contains("HintWithBg(Clone): \"拥有重力传感器数量不足1\"", output);
+        Assert.Contains("_D_Top_2108GetTili(Clone)\n  Main\n    ScrollView", output);
+        Assert.Contains("_txtTarget: \"Lv.5 Prism Dreadnought\"\n    _txtPosition: \"坐标:[115,127]\"", output);
+        Assert.Contains("TextLeftHp: \"BOSS剩余兵力:<Color=#ffff66>8000</Color>/10K\"", output);
+        Assert.Contains("HintWithBg(Clone): \"求援信息已发送\"", output);
+        Assert.Contains("_D_Top_Act2110GetTili(Clone)", output);
+        Assert.Contains("_text_Def: \"基地情报舰内紧急探查到的战斗狂热者\"", output);
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
+        Assert.EndsWith("DialogRoot\nshow failed: no active object AlertError(Clone)", output.TrimEnd()); // the attack closed the dialog
+    }
 }

@@ -980,3 +980,11 @@ INSERT INTO cfg_tech VALUES (10001, 10000, '侦察', '6|1', 0, 1, 600, '', 1, '�
 -- world: the castle's shop (Vega Fort at 30,40 of its area, level 1): two goods for contribution coins (item 65)
 INSERT INTO cfg_castle_output VALUES (30, 40, 1, 1, '', 0, 0, 0, '', '', '', '20001|1|100,30006|5|200', 0, 0);
 INSERT INTO cfg_item VALUES (65, 0, 0, 65, 0, '', 0, 3, 0, 0, 0, 'item_65', '', '', '贡献币', '星球商店兑换所用的贡献币');
+-- world: 2081's Gemini boss (world monster 601001, two skills) and its action-point shop (the second too dear)
+INSERT INTO cfg_act VALUES (2081, 3, '双子星', '讨伐世界中的双子星巨兽', 0, '', 0, '', 0, '', 0);
+INSERT INTO cfg_monst VALUES (601001, 'Gemini Colossus', 1, 'new_boss_012', 5, 10, 0, 0, 0, '', '2001|1;2002|1');
+INSERT INTO cfg_item VALUES (70038, 0, 0, 70038, 0, '', 0, 3, 0, 0, 0, 'item_70038', '', '', '双子星行动力', '挑战双子星巨兽所需的行动力');
+INSERT INTO cfg_act_2081_shop VALUES (1, '70038|2', 100);
+INSERT INTO cfg_act_2081_shop VALUES (2, '70038|12', 5000);
+-- world: 2108's gravity sensor, which its boss's challenge costs
+INSERT INTO cfg_item VALUES (70086, 0, 0, 70086, 0, '', 0, 3, 0, 0, 0, 'item_70086', '', '', '重力传感器', '挑战暗星泰坦所需的传感器');

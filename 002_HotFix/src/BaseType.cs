@@ -18,7 +18,6 @@ public enum BaseType
     BaseType_Null,
     BaseType_Planet,
     BattleShip,
-    CASTLE,
     CITY,
     Capital,
     CopyBase,
@@ -39,4 +38,5 @@ public enum BaseType
     Union = MainBase, // the main base: its tech center stands at 6, the dead star's at 3006 (6 + base * 1000)
     Normal = MainBase, //普通基地: the main base
     Main = MainBase, // the main base: its buildings' places are below 1000 and its commander center is not the moons' 3010
+    CASTLE = MainBase, // the main base: the Gemini boss's march time starts from the player's castle_id
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -89,5 +90,28 @@ public class WorldUnitTests
         Assert.Contains("_text_Def: \"基地情报舰内紧急探查到的战斗狂热者\"", output);
         Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
         Assert.EndsWith("DialogRoot\nshow failed: no active object AlertError(Clone)", output.TrimEnd()); // the attack closed the dialog
+    }
+
+    // The player's own 2108 base (the test's copy of the replies: the base held by the player, three fleets chosen for the activity,
+    // getAct2108BattleTeamShip placing the base with a ship in each and its shield) opens _D_Outpost with the three fleets; its
+    // auto-resupply sends openAct2108AutoGiveSoldier and offers to stop it; the shield tab shows the shield.
+    [Fact]
+    public void OwnActivityBaseOpensTheOutpost()
+    {
+        const string outpost = "DialogRoot/_D_Outpost(Clone)";
+        var ships = string.Join(",", new[] { 1, 2, 3 }.Select(team => $"{{\"ship_id\":10201001,\"ship_lv\":2,\"type\":2,\"qua\":2,\"team_id\":{team},\"pos\":{team}01,\"hp\":80,\"hp_max\":80}}"));
+        int port = StartTests.ServerWith("getLocalMapByPos.json", "\"planet_name\":\"Vega\",\"cqr_uid\":20002}", "\"planet_name\":\"Commander\",\"cqr_uid\":10001}",
+            ("getActList.json", "choose_team\\\":\\\"\\\"", "choose_team\\\":\\\"1,2,3\\\""),
+            ("getAct2108BattleTeamShip.json", "\"ship_list\":[],\"shield\":0,\"shield_max\":0", $"\"ship_list\":[{ships}],\"shield\":300,\"shield_max\":1000"),
+            ("getAct2108BattleTeamShip.json", "\"castle_id\":0", "\"castle_id\":1116134"));
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            $"tap {Units}/PFB_world_yuanzhengshaozhan_blue", "wait 2", $"show {outpost}/Tab_1/Fleet1/Fleet/_txtIndexTitle", $"show {outpost}/AutoRepair",
+            $"tap {outpost}/AutoRepair/Btn_enable", "wait 1", $"show {outpost}/AutoRepair", $"tap {outpost}/Btn_Tap/Btn_Tab2", "wait 1", $"show {outpost}/Tab_2/Mid",
+            "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_txtIndexTitle: \"Vanguard\"", output);
+        Assert.Contains("AutoRepair\n  Btn_enable\nAutoRepair\n  Btn_disenable", output);
+        Assert.Contains("Text_shieldValue: \"300\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 }

@@ -94,7 +94,8 @@ public class WorldUnitTests
 
     // The player's own 2108 base (the test's copy of the replies: the base held by the player, three fleets chosen for the activity,
     // getAct2108BattleTeamShip placing the base with a ship in each and its shield) opens _D_Outpost with the three fleets; its
-    // auto-resupply sends openAct2108AutoGiveSoldier and offers to stop it; the shield tab shows the shield.
+    // auto-resupply sends openAct2108AutoGiveSoldier and offers to stop it; the shield tab shows the shield. With the base, the
+    // circular ruins' send offers the base's fleets against the ruins, and with none chosen asks for one.
     [Fact]
     public void OwnActivityBaseOpensTheOutpost()
     {
@@ -107,11 +108,37 @@ public class WorldUnitTests
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             $"tap {Units}/PFB_world_yuanzhengshaozhan_blue", "wait 2", $"show {outpost}/Tab_1/Fleet1/Fleet/_txtIndexTitle", $"show {outpost}/AutoRepair",
             $"tap {outpost}/AutoRepair/Btn_enable", "wait 1", $"show {outpost}/AutoRepair", $"tap {outpost}/Btn_Tap/Btn_Tab2", "wait 1", $"show {outpost}/Tab_2/Mid",
-            "show AlertError(Clone)", "quit"]);
+            "key escape", "wait 1", $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1", $"tap {Ruins}/Btn_sendTeam", "wait 2", $"show {Fleet}/_text_BattleType",
+            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_txtIndexTitle: \"Vanguard\"", output);
         Assert.Contains("AutoRepair\n  Btn_enable\nAutoRepair\n  Btn_disenable", output);
         Assert.Contains("Text_shieldValue: \"300\"", output);
+        Assert.Contains("_text_BattleType: \"Lv.1 环形废墟\"", output); // the ruins' fleets march from the base
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    const string Ruins = Units + "/PlanetFrame(Clone)/UIroot/ClickCircleRuins(Clone)/Content";
+
+    // The circular ruins (land type 1902, 19 cells) show 2108's ring battle on the map (getRuinsCenterRingFightTeamInfo: the soldiers of
+    // both sides, the last clash); a tap on them opens the selector's ruins panel at their place (ShowCircleRuins), whose detail opens
+    // the star dialog's page of the ruins, and whose send, with no base in the ruins' area, says it is too far.
+    [Fact]
+    public void CircularRuinsOfferTheirDetailAndRefuseAFleetFromAfar()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"show {Units}/PFB_world_player_npchx_FEIQI/UIroot/CircleRuinsSituationRoot(Clone)",
+            $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1", $"show {Units}/PlanetFrame(Clone)/UIroot", $"tap {Ruins}/Btn_detail", "wait 2",
+            "show DialogRoot/_D_Top_Star(Clone)/_PD_StarGate/_infoMod", "key escape", "wait 1", $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1",
+            $"tap {Ruins}/Btn_sendTeam", "wait 1", "show HintWithBg(Clone)", "show DialogRoot", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Slider1\n        Text: \"3000[攻]\"\n      Slider2\n        Text: \"[守]1000\"", output);
+        Assert.Contains("Atk: \"80 1[Commander]\"\n        Def: \"[Raider]1 40\"", output);
+        Assert.Contains("Text_Pos: \"<color=#99FFFFFF>坐标:</color>[113,124]\"\n    Content\n      Btn_detail\n      Btn_sendTeam", output);
+        Assert.Contains("_textPos: \"坐标: [113,124]\"", output);
+        Assert.Contains("_textNpcName: \"Lv.1 环形废墟\"", output);
+        Assert.Contains("HintWithBg(Clone): \"距离过远，无法出征\"", output);
+        Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output); // no fleet dialog
     }
 }

@@ -20,7 +20,6 @@ public enum BaseType
     BattleShip,
     CITY,
     Capital,
-    CopyBase,
     Default,
     MainWorld,
     Mercenary,
@@ -39,4 +38,5 @@ public enum BaseType
     Normal = MainBase, //普通基地: the main base
     Main = MainBase, // the main base: its buildings' places are below 1000 and its commander center is not the moons' 3010
     CASTLE = MainBase, // the main base: the Gemini boss's march time starts from the player's castle_id
+    CopyBase = BlackHoleGrabBase, // the activity base: 2108's fleets are at base 4 (ShipYardInfo.FindCurrentBaseTypeByTeamId), 3 of them
 }

@@ -141,4 +141,25 @@ public class WorldUnitTests
         Assert.Contains("HintWithBg(Clone): \"距离过远，无法出征\"", output);
         Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output); // no fleet dialog
     }
+
+    const string Stellar = Units + "/PlanetFrame(Clone)/UIroot/ClickStellarPlanet(Clone)";
+
+    // The stellar contest's units: the focus planet (land type 1302) and the stellar point (1801) open the selector's stellar panel at
+    // their place (ShowClickStellar), whose detail, out of a league, tells to join one; the stellar building (2001) opens
+    // _D_StellarBPanel with its cfg_supremacy_building row.
+    [Fact]
+    public void StellarUnitsOpenTheStellarPanelAndAskForALeague()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_Mechanical_Ball2_Purple", "wait 1", $"show {Stellar}",
+            $"tap {Stellar}/Content/Btn_detail", "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {Units}/PFB_world_player_StarPoint_purple1",
+            "wait 1", $"show {Stellar}", $"tap {Units}/PFB_stellar_b_1", "wait 2", "show DialogRoot/_D_StellarBPanel(Clone)/Panel/_infoMod", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_Pos: \"<color=#99FFFFFF>坐标:</color>[112,135]\"\n  Content\n    Btn_detail\n    Btn_sendTeam", output);
+        Assert.Contains("Text: \"加入联盟后才能参与黑洞争夺战\"", output);
+        Assert.Contains("Text_Pos: \"<color=#99FFFFFF>坐标:</color>[127,123]\"", output);
+        Assert.Contains("Text_name: \"引力炮台\"", output);
+        Assert.Contains("Text_desc: \"建筑效果: <Color=#00ccff>驻守舰队攻击提升一成</Color>\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
 }

@@ -988,3 +988,8 @@ INSERT INTO cfg_act_2081_shop VALUES (1, '70038|2', 100);
 INSERT INTO cfg_act_2081_shop VALUES (2, '70038|12', 5000);
 -- world: 2108's gravity sensor, which its boss's challenge costs
 INSERT INTO cfg_item VALUES (70086, 0, 0, 70086, 0, '', 0, 3, 0, 0, 0, 'item_70086', '', '', '重力传感器', '挑战暗星泰坦所需的传感器');
+-- world: the stellar buildings (the land type is the building), two to put
+INSERT INTO cfg_supremacy_building VALUES (2001, '引力炮台', 'stellar_b_1', 1, 3600, 1, '驻守舰队攻击提升一成', 0, 100, '', '', '');
+INSERT INTO cfg_supremacy_building VALUES (2002, '护盾发生器', 'stellar_b_2', 2, 3600, 1, '驻守舰队防御提升一成', 0, 200, '', '', '');
+-- world: the focus planet of the stellar contest at 112,135 (12,35 of area 6)
+INSERT INTO cfg_npc_castle_name VALUES (12, 35, 6, 1, 'Nexus Core', 'Area 6', '');

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -160,6 +162,24 @@ public class WorldUnitTests
         Assert.Contains("Text_Pos: \"<color=#99FFFFFF>坐标:</color>[127,123]\"", output);
         Assert.Contains("Text_name: \"引力炮台\"", output);
         Assert.Contains("Text_desc: \"建筑效果: <Color=#00ccff>驻守舰队攻击提升一成</Color>\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // In a league (the test's copy of the replies: getLeagueInfo as on the second server), the stellar point's detail opens
+    // _D_StellarPanel and the focus planet's _D_StellarStarPanel (its name from cfg_npc_castle_name), each with its place.
+    [Fact]
+    public void StellarPanelsOpenInALeague()
+    {
+        var replies = Path.Combine(AppContext.BaseDirectory, "replies");
+        int port = StartTests.ServerWith("getLeagueInfo.json", File.ReadAllText(Path.Combine(replies, "getLeagueInfo.json")), File.ReadAllText(Path.Combine(replies, "2", "getLeagueInfo.json")));
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_player_StarPoint_purple1", "wait 1",
+            $"tap {Stellar}/Content/Btn_detail", "wait 2", "show DialogRoot/_D_StellarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_Mechanical_Ball2_Purple", "wait 1", $"tap {Stellar}/Content/Btn_detail", "wait 2",
+            "show DialogRoot/_D_StellarStarPanel(Clone)/New_01/_infoMod", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_infoMod\n  Text_name: \"Lv.1 \"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [127,123]\"", output);
+        Assert.Contains("_infoMod\n  Text_name: \"焦点星(Nexus Core)\"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [112,135]\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 }

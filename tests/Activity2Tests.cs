@@ -13,7 +13,7 @@ public class Activity2Tests
     // list shows it got, its challenge targets list the other missions; 2081's missions likewise (getAct2081TaskReward), its exchange spends 20 of the 30 dissipated energy
     // (exchangeAct2081Reward: one exchange left), its support arms (the test's player holds 250 battle crystals) upgrade the
     // first to its top level for 50 (upgradeAct2081SupportArm) and unlock the other for 200 (unlockAct2081SupportArm), whose
-    // upgrade, with none left, tells so, and its shop's action points bought for 20 krypton (buyAct2081ShopItem) show on the page. The static pages
+    // upgrade, with none left, tells so, and its shop's action points bought for 100 krypton (buyAct2081ShopItem) show on the page. The static pages
     // (2092, 2105) show their description; 2007, not started, shows its notice.
     [Fact]
     public void Act2072And2081_ClaimsAndTheExchangeChangeTheirDialogs()

@@ -1015,8 +1015,6 @@ INSERT INTO cfg_act_2081_support_arms VALUES (1, 1, '', '', '', '', '集火', '0
 INSERT INTO cfg_act_2081_support_arms VALUES (1, 2, '', '', '', '', '集火', '0', '70040|80', '20');
 INSERT INTO cfg_act_2081_support_arms VALUES (2, 1, '', '', '', '', '护盾', '0', '70040|50', '10');
 INSERT INTO cfg_act_2081_support_arms VALUES (2, 2, '', '', '', '', '护盾', '0', '70040|80', '20');
-INSERT INTO cfg_act_2081_shop VALUES (1, '70038|2', 20);
-INSERT INTO cfg_act_2081_shop VALUES (2, '70038|5', 45);
 INSERT INTO cfg_act_2085_shop VALUES (1, '70001|1', 100);
 INSERT INTO cfg_act_2085_shop VALUES (2, '70001|5', 900);
 INSERT INTO cfg_supremacy_rank_reward VALUES (1, 1, 1, 1, '20001|5');
@@ -1024,7 +1022,6 @@ INSERT INTO cfg_supremacy_rank_reward VALUES (2, 1, 2, 10, '20001|2');
 INSERT INTO cfg_supremacy_reward VALUES (101, 1, '20001|1', '', 0, 5000, 2, 1, 0, 0);
 INSERT INTO cfg_act_2089 VALUES (1, 2, 1, '星卵', 1, '', 0, '20001|3', '20001|1', '');
 INSERT INTO cfg_act_2089 VALUES (2, 12, 1, '巨型星卵', 1, '', 0, '20001|6', '20001|2,70001|1', '');
-INSERT INTO cfg_item VALUES (70038, 999, 1, 38, 0, '', 0, 3, 0, 0, 1, 'item_70038', '', '', '行动力', '讨伐双子Boss消耗');
 INSERT INTO cfg_item VALUES (70040, 999, 1, 40, 0, '', 0, 4, 0, 0, 1, 'item_70040', '', '', '战斗晶体', '解锁和升级辅助武装');
 INSERT INTO cfg_item VALUES (70061, 999, 1, 61, 0, '', 0, 4, 0, 0, 1, 'item_70061', '', '', '精华', '溢出道具转换获得');
 INSERT INTO cfg_world_boss_challenge_mission VALUES (3, 1, '击败世界Boss护卫{0}次', 1, 30, 1, 3, '', 0, '20001|3', '');
@@ -1043,3 +1040,18 @@ INSERT INTO cfg_tech VALUES (10001, 10000, '侦察', '6|1', 0, 1, 600, '', 1, '�
 -- world: the throne hall's guards (levels 1 and 2; a guard on the map is named by its level)
 INSERT INTO cfg_thronehall VALUES (1, '', '王座大厅', '', '王座守卫', '守护王座的精英舰队', 1, 1, 20201, 5, 1);
 INSERT INTO cfg_thronehall VALUES (2, '', '王座大厅', '', '王座近卫', '守护王座的精英舰队', 1, 2, 20202, 5, 2);
+-- world: the castle's shop (Vega Fort at 30,40 of its area, level 1): two goods for contribution coins (item 65)
+INSERT INTO cfg_castle_output VALUES (30, 40, 1, 1, '', 0, 0, 0, '', '', '', '20001|1|100,30006|5|200', 0, 0);
+INSERT INTO cfg_item VALUES (65, 0, 0, 65, 0, '', 0, 3, 0, 0, 0, 'item_65', '', '', '贡献币', '星球商店兑换所用的贡献币');
+-- world: 2081's Gemini boss (world monster 601001, two skills) and its action-point shop (the second too dear; the activity's row is above)
+INSERT INTO cfg_monst VALUES (601001, 'Gemini Colossus', 1, 'new_boss_012', 5, 10, 0, 0, 0, '', '2001|1;2002|1');
+INSERT INTO cfg_item VALUES (70038, 0, 0, 70038, 0, '', 0, 3, 0, 0, 0, 'item_70038', '', '', '双子星行动力', '挑战双子星巨兽所需的行动力');
+INSERT INTO cfg_act_2081_shop VALUES (1, '70038|2', 100);
+INSERT INTO cfg_act_2081_shop VALUES (2, '70038|12', 5000);
+-- world: 2108's gravity sensor, which its boss's challenge costs
+INSERT INTO cfg_item VALUES (70086, 0, 0, 70086, 0, '', 0, 3, 0, 0, 0, 'item_70086', '', '', '重力传感器', '挑战暗星泰坦所需的传感器');
+-- world: the stellar buildings (the land type is the building), two to put
+INSERT INTO cfg_supremacy_building VALUES (2001, '引力炮台', 'stellar_b_1', 1, 3600, 1, '驻守舰队攻击提升一成', 0, 100, '', '', '');
+INSERT INTO cfg_supremacy_building VALUES (2002, '护盾发生器', 'stellar_b_2', 2, 3600, 1, '驻守舰队防御提升一成', 0, 200, '', '', '');
+-- world: the focus planet of the stellar contest at 112,135 (12,35 of area 6)
+INSERT INTO cfg_npc_castle_name VALUES (12, 35, 6, 1, 'Nexus Core', 'Area 6', '');

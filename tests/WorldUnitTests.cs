@@ -1,0 +1,186 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The world map's units that open a shop, an activity's dialog, the ruins' or the stellar selector when tapped.
+public class WorldUnitTests
+{
+    const string Units = "World/WorldWithoutCamera/UnitAnchor", Harvest = "DialogRoot/_D_Top_Planet_Harvest(Clone)/Main",
+        Shop = Harvest + "/Inf_02/Scroll View/Viewport/Content";
+
+    // The castle the player holds (Vega Fort) opens its harvest panel from its button on the map; the second tab is the castle's
+    // shop: its goods (cfg_castle_output's gain_shop_reward at the castle's place and level) priced in contribution coins, of which
+    // the bag holds 500; a good asks first, then the exchange (exchangeGainShopReward) takes the coins and shows the reward.
+    [Fact]
+    public void CastleShopExchangesContributionForItsGoods()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_npc_YING01/UIroot/Button_NpcHarvest0(Clone)", "wait 2",
+            $"tap {Harvest}/TabBtn2", "wait 1", $"show {Shop}", $"tap {Shop}/ItemList/ListItemModel(Clone)/Content", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", $"show {Shop}/TitleCurrent", "show MessageRoot", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("TextContribution: \"500\"", output);
+        Assert.Contains("Text_Title: \"合金箱\"\n        Price\n          TextKr\n            Text: \"100\"", output);
+        Assert.Contains("Text_Title: \"蓝图\"\n        Price\n          TextKr\n            Text: \"200\"", output);
+        Assert.Contains("Text: \"是否消耗100贡献币购买合金箱?\"", output);
+        Assert.Contains("TitleCurrent\n  TextContribution: \"400\"", output);
+        Assert.Contains("HintReward2(Clone)", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    const string Fleet = "DialogRoot/_D_FleetAction_base(Clone)", FirstFleet = Fleet + "/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
+        Gemini = "DialogRoot/_D_Top_2081GeminiBoss(Clone)/Main", Arms = "DialogRoot/_D_Top_Select2081SupportArm(Clone)/Main",
+        Tili = "DialogRoot/_D_Top_Act2081GetTili(Clone)/Main_01/Scroll View/Viewport/Content/_Act2081TiliListItem(Clone)", Yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
+
+    // 2081's Gemini boss on the map (land type 276) opens its panel from getAct2081BossInfo (boss 601001: name, troops left) with the
+    // activity's action points; the support arm picked (selectAct2081SupportArm; the test's player has unlocked the second) shows chosen
+    // when the panel opens again; the action point shop buys for krypton (buyAct2081ShopItem: 500 less 100), the dear one asks to
+    // recharge; the challenge with no fleet chosen asks for one, with the first fleet it sends atkAct2081Boss and closes.
+    [Fact]
+    public void GeminiBossPicksAnArmBuysActionPointsAndAttacks()
+    {
+        int port = StartTests.ServerWith("getActList.json", @"\""choose\"":1}]", @"\""choose\"":1},{\""sid\"":12,\""id\"":2,\""lv\"":1,\""choose\"":0}]");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_Boss", "wait 2", $"show {Gemini}",
+            $"tap {Gemini}/BtnSelectSupportArm", $"tap {Arms}/Main/Scroll View2/Viewport/Content/02/Prop", $"tap {Arms}/Button/Viewport/Content/ButtonOk", "wait 1",
+            $"tap {Gemini}/BtnSelectSupportArm", $"show {Arms}/Main/Scroll View2/Viewport/Content", $"tap {Arms}/Button/Viewport/Content/ButtonCancel",
+            $"tap {Gemini}/BtnAddAAP", $"tap {Tili}/ButtonGold", "show AlertRoot", Yes, "wait 1", $"tap {Tili}[1]/ButtonGold", Yes, "wait 1",
+            "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "key escape", "key escape", "wait 1", "show DialogRoot", $"tap {Gemini}/BtnChallenge", "wait 1",
+            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot",
+            "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_txtTarget: \"Gemini Colossus\"\n    _txtPosition: \"坐标:[124,126]\"", output);
+        Assert.Contains("TextLeftHp: \"BOSS剩余兵力:<Color=#ffff66>2500</Color>/10K\"", output);
+        Assert.Contains("Text: \"<color=#52d86b>10</color>/24\"", output);
+        Assert.Contains("01\n    Prop\n      BtnUnselect\n      BtnShowSkill\n    Empty\n  02\n    Prop\n      BtnSelect", output); // arm 2 chosen
+        Assert.Contains("Text: \"确定花费100氪晶购买双子星行动力×2吗？\"", output);
+        Assert.Contains("Text: \"指挥官，您的氪晶不足!\n是否前往充值\"", output);
+        Assert.Contains("__BtnRecharge: \"400\"", output);
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
+        Assert.EndsWith("DialogRoot\nshow failed: no active object AlertError(Clone)", output.TrimEnd()); // the attack closed the panel
+    }
+
+    // The other activities' units on the map: another player's 2108 base (land type 10005) opens the star dialog's copy base page; 2108's
+    // boss (820) shows its cost in gravity sensors, and with none its challenge says so and offers them; 2110's boss (821) at the player's
+    // room shows the room's boss, its call for help sends shareAct2110BossToChat, and with no stamina its challenge offers it; the urgent
+    // task's raider (812) opens the star dialog's raider page, whose attack (the first fleet chosen: put back, it asks for one) sends atkUrgentMonst.
+    [Fact]
+    public void ActivityBossesAndTheUrgentRaiderOpenTheirDialogs()
+    {
+        const string boss2108 = "DialogRoot/_D_Top_2108Boss(Clone)/Main", boss2110 = "DialogRoot/_D_Top_2110Boss(Clone)/Main";
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_yuanzhengshaozhan_blue", "wait 2",
+            "show DialogRoot/_D_Top_Star(Clone)", "key escape", "wait 1", $"tap {Units}/PFB_world_RunawayCore", "wait 2", $"show {boss2108}",
+            $"tap {boss2108}/BtnChallenge", "wait 1", "show HintWithBg(Clone)", "show DialogRoot/_D_Top_2108GetTili(Clone)", "key escape", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_BalderDestructionPrism", "wait 2", $"show {boss2110}", $"tap {boss2110}/BtnSeekHelp", "wait 1", "show HintWithBg(Clone)",
+            $"tap {boss2110}/BtnChallenge", "wait 1", "show DialogRoot", "key escape", "key escape", "wait 1", $"tap {Units}/PFB_world_pirates_012", "wait 2",
+            "show DialogRoot/_D_Top_Star(Clone)/_PD_monst_urgentTask", "tap DialogRoot/_D_Top_Star(Clone)/_PD_monst_urgentTask/_btnAtk", "wait 1",
+            $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot",
+            "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_PD_CopyBase", output);
+        Assert.Contains("_textPlayerName: \"Lv.1 Vega\"", output);
+        Assert.Contains("_txtTarget: \"救赎者核心机仆\"\n    _txtPosition: \"坐标:[125,131]\"", output);
+        Assert.Contains("TextCost: \"本次挑战消耗1个重力传感器\"", output);
+        Assert.Contains("HintWithBg(Clone): \"拥有重力传感器数量不足1\"", output);
+        Assert.Contains("_D_Top_2108GetTili(Clone)\n  Main\n    ScrollView", output);
+        Assert.Contains("_txtTarget: \"Lv.5 Prism Dreadnought\"\n    _txtPosition: \"坐标:[115,127]\"", output);
+        Assert.Contains("TextLeftHp: \"BOSS剩余兵力:<Color=#ffff66>8000</Color>/10K\"", output);
+        Assert.Contains("HintWithBg(Clone): \"求援信息已发送\"", output);
+        Assert.Contains("_D_Top_Act2110GetTili(Clone)", output);
+        Assert.Contains("_text_Def: \"基地情报舰内紧急探查到的战斗狂热者\"", output);
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
+        Assert.EndsWith("DialogRoot\nshow failed: no active object AlertError(Clone)", output.TrimEnd()); // the attack closed the dialog
+    }
+
+    // The player's own 2108 base (the test's copy of the replies: the base held by the player, three fleets chosen for the activity,
+    // getAct2108BattleTeamShip placing the base with a ship in each and its shield) opens _D_Outpost with the three fleets; its
+    // auto-resupply sends openAct2108AutoGiveSoldier and offers to stop it; the shield tab shows the shield. With the base, the
+    // circular ruins' send offers the base's fleets against the ruins, and with none chosen asks for one.
+    [Fact]
+    public void OwnActivityBaseOpensTheOutpost()
+    {
+        const string outpost = "DialogRoot/_D_Outpost(Clone)";
+        var ships = string.Join(",", new[] { 1, 2, 3 }.Select(team => $"{{\"ship_id\":10201001,\"ship_lv\":2,\"type\":2,\"qua\":2,\"team_id\":{team},\"pos\":{team}01,\"hp\":80,\"hp_max\":80}}"));
+        int port = StartTests.ServerWith("getLocalMapByPos.json", "\"planet_name\":\"Vega\",\"cqr_uid\":20002}", "\"planet_name\":\"Commander\",\"cqr_uid\":10001}",
+            ("getActList.json", "choose_team\\\":\\\"\\\"", "choose_team\\\":\\\"1,2,3\\\""),
+            ("getAct2108BattleTeamShip.json", "\"ship_list\":[],\"shield\":0,\"shield_max\":0", $"\"ship_list\":[{ships}],\"shield\":300,\"shield_max\":1000"),
+            ("getAct2108BattleTeamShip.json", "\"castle_id\":0", "\"castle_id\":1116134"));
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            $"tap {Units}/PFB_world_yuanzhengshaozhan_blue", "wait 2", $"show {outpost}/Tab_1/Fleet1/Fleet/_txtIndexTitle", $"show {outpost}/AutoRepair",
+            $"tap {outpost}/AutoRepair/Btn_enable", "wait 1", $"show {outpost}/AutoRepair", $"tap {outpost}/Btn_Tap/Btn_Tab2", "wait 1", $"show {outpost}/Tab_2/Mid",
+            "key escape", "wait 1", $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1", $"tap {Ruins}/Btn_sendTeam", "wait 2", $"show {Fleet}/_text_BattleType",
+            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_txtIndexTitle: \"Vanguard\"", output);
+        Assert.Contains("AutoRepair\n  Btn_enable\nAutoRepair\n  Btn_disenable", output);
+        Assert.Contains("Text_shieldValue: \"300\"", output);
+        Assert.Contains("_text_BattleType: \"Lv.1 环形废墟\"", output); // the ruins' fleets march from the base
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    const string Ruins = Units + "/PlanetFrame(Clone)/UIroot/ClickCircleRuins(Clone)/Content";
+
+    // The circular ruins (land type 1902, 19 cells) show 2108's ring battle on the map (getRuinsCenterRingFightTeamInfo: the soldiers of
+    // both sides, the last clash); a tap on them opens the selector's ruins panel at their place (ShowCircleRuins), whose detail opens
+    // the star dialog's page of the ruins, and whose send, with no base in the ruins' area, says it is too far.
+    [Fact]
+    public void CircularRuinsOfferTheirDetailAndRefuseAFleetFromAfar()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"show {Units}/PFB_world_player_npchx_FEIQI/UIroot/CircleRuinsSituationRoot(Clone)",
+            $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1", $"show {Units}/PlanetFrame(Clone)/UIroot", $"tap {Ruins}/Btn_detail", "wait 2",
+            "show DialogRoot/_D_Top_Star(Clone)/_PD_StarGate/_infoMod", "key escape", "wait 1", $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1",
+            $"tap {Ruins}/Btn_sendTeam", "wait 1", "show HintWithBg(Clone)", "show DialogRoot", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Slider1\n        Text: \"3000[攻]\"\n      Slider2\n        Text: \"[守]1000\"", output);
+        Assert.Contains("Atk: \"80 1[Commander]\"\n        Def: \"[Raider]1 40\"", output);
+        Assert.Contains("Text_Pos: \"<color=#99FFFFFF>坐标:</color>[113,124]\"\n    Content\n      Btn_detail\n      Btn_sendTeam", output);
+        Assert.Contains("_textPos: \"坐标: [113,124]\"", output);
+        Assert.Contains("_textNpcName: \"Lv.1 环形废墟\"", output);
+        Assert.Contains("HintWithBg(Clone): \"距离过远，无法出征\"", output);
+        Assert.Contains("DialogRoot\nshow failed: no active object AlertError(Clone)", output); // no fleet dialog
+    }
+
+    const string Stellar = Units + "/PlanetFrame(Clone)/UIroot/ClickStellarPlanet(Clone)";
+
+    // The stellar contest's units: the focus planet (land type 1302) and the stellar point (1801) open the selector's stellar panel at
+    // their place (ShowClickStellar), whose detail, out of a league, tells to join one; the stellar building (2001) opens
+    // _D_StellarBPanel with its cfg_supremacy_building row.
+    [Fact]
+    public void StellarUnitsOpenTheStellarPanelAndAskForALeague()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_Mechanical_Ball2_Purple", "wait 1", $"show {Stellar}",
+            $"tap {Stellar}/Content/Btn_detail", "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {Units}/PFB_world_player_StarPoint_purple1",
+            "wait 1", $"show {Stellar}", $"tap {Units}/PFB_stellar_b_1", "wait 2", "show DialogRoot/_D_StellarBPanel(Clone)/Panel/_infoMod", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text_Pos: \"<color=#99FFFFFF>坐标:</color>[112,135]\"\n  Content\n    Btn_detail\n    Btn_sendTeam", output);
+        Assert.Contains("Text: \"加入联盟后才能参与黑洞争夺战\"", output);
+        Assert.Contains("Text_Pos: \"<color=#99FFFFFF>坐标:</color>[127,123]\"", output);
+        Assert.Contains("Text_name: \"引力炮台\"", output);
+        Assert.Contains("Text_desc: \"建筑效果: <Color=#00ccff>驻守舰队攻击提升一成</Color>\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    // In a league (the test's copy of the replies: getLeagueInfo as on the second server), the stellar point's detail opens
+    // _D_StellarPanel and the focus planet's _D_StellarStarPanel (its name from cfg_npc_castle_name), each with its place.
+    [Fact]
+    public void StellarPanelsOpenInALeague()
+    {
+        var replies = Path.Combine(AppContext.BaseDirectory, "replies");
+        int port = StartTests.ServerWith("getLeagueInfo.json", File.ReadAllText(Path.Combine(replies, "getLeagueInfo.json")), File.ReadAllText(Path.Combine(replies, "2", "getLeagueInfo.json")));
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_player_StarPoint_purple1", "wait 1",
+            $"tap {Stellar}/Content/Btn_detail", "wait 2", "show DialogRoot/_D_StellarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_Mechanical_Ball2_Purple", "wait 1", $"tap {Stellar}/Content/Btn_detail", "wait 2",
+            "show DialogRoot/_D_StellarStarPanel(Clone)/New_01/_infoMod", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_infoMod\n  Text_name: \"Lv.1 \"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [127,123]\"", output);
+        Assert.Contains("_infoMod\n  Text_name: \"焦点星(Nexus Core)\"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [112,135]\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+}

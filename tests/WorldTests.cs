@@ -35,7 +35,8 @@ public class WorldTests
     }
 
     const string Units = "World/WorldWithoutCamera/UnitAnchor", Ground = "World/WorldWithoutCamera/GridTsm", Empty = Units + "/PlanetFrame(Clone)/UIroot/EmptyArea(Clone)",
-        BuyProp = "DialogRoot/_D_BuyProp(Clone)", Star = "DialogRoot/_D_Top_Star(Clone)", Fleet = "DialogRoot/_D_FleetAction_base(Clone)";
+        BuyProp = "DialogRoot/_D_BuyProp(Clone)", Star = "DialogRoot/_D_Top_Star(Clone)", Fleet = "DialogRoot/_D_FleetAction_base(Clone)",
+        FirstFleet = Fleet + "/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction";
 
     // Planets tapped on the map (the finger where the world's camera shows them; its ray hits their cell): the ground below the map's
     // place is the empty cell [120,129], whose move lists the move items (the one past the player's 500 krypton asks to recharge)
@@ -82,18 +83,26 @@ public class WorldTests
     // More kinds tapped on the map: the rebel (getPursuedRebelInfo: activated by the player) opens _D_AtkWorldRebel, whose challenge
     // opens the fleet action and sends atkPursuedRebel; the NPC fort (isHomePlanet) opens _D_Top_Star's NPC page, whose attack asks
     // for a league first; the monitor station opens _D_MStationPanel, the krypton ship _D_KrShipPanel, and a free crystal mine
-    // _D_Top_AtkMine with no owner; the throne's guard (land type 202) opens the fleet action straight away and sends doAtkCastle.
+    // _D_Top_AtkMine with no owner, whose gather takes the free exploration ship (the test's copy of getAllShipsForMine: a slot held)
+    // and sends doAtkCastleRes; at commander level 30 (the test's copy of getPlayerInfo) another's base opens _D_CreateAttackPlayer,
+    // whose attack opens the fleet action: with its fleet let go it asks for one, with it it sends createAtkUserGroup; the throne's
+    // guard (land type 202) opens the fleet action straight away and sends doAtkCastle.
     [Fact]
     public void TappedRebelNpcStationShipAndMineOpenTheirPanels()
     {
-        var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+        int port = StartTests.ServerWith("getAllShipsForMine.json", "\"all_gatherships\":[]", "\"all_gatherships\":[{\"ship_id\":10201001,\"index_pos\":1,\"status\":1}]",
+            ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":30,"));
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             $"tap {Units}/PFB_world_pirates_014", "wait 2", "show DialogRoot/_D_AtkWorldRebel(Clone)/Main/Inf", "tap DialogRoot/_D_AtkWorldRebel(Clone)/Main/BtnChallenge",
             "wait 2", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             $"tap {Units}/PFB_world_npc_YING01", "wait 2", $"show {Star}/_PD_npc_enemy/_infoMod/_textNpcName", $"tap {Star}/_PD_npc_enemy/_btnAttack", "wait 1",
             "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", "key escape", "wait 1",
             $"tap {Units}/PFB_world_heidongjiancezhan", "wait 2", "show DialogRoot/_D_MStationPanel(Clone)/Main/View1", "key escape", "wait 1",
             $"tap {Units}/PFB_ship_yunshujian", "wait 2", "show DialogRoot/_D_KrShipPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
-            $"tap {Units}/PFB_world_res_SHUIJING[2]", "wait 2", "show DialogRoot/_D_Top_AtkMine(Clone)/MainRoot/_infoMod", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_res_SHUIJING[2]", "wait 2", "show DialogRoot/_D_Top_AtkMine(Clone)/MainRoot", $"tap {Mine}/_mod_Detail/ButtonList/_btnHarvest",
+            "wait 2", "show DialogRoot", $"tap {Units}/PFB_world_player_UNITY01[1]", "wait 2", $"tap {Star}/_PD_enemy/_btnAtk", "wait 2",
+            "show DialogRoot/_D_CreateAttackPlayer(Clone)", "tap DialogRoot/_D_CreateAttackPlayer(Clone)/newAttackButton", "wait 2", $"show {Fleet}/_text_BattleType",
+            $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             $"tap {Units}/PFB_world_pirates_elite_01", "wait 2", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
@@ -106,8 +115,18 @@ public class WorldTests
         Assert.Contains("Text_launchName: \"发起人：", output);
         Assert.Contains("_txt_playerName: \"所属: 暂无\"", output);
         Assert.Contains("_txtPos: \"坐标: [121,133]\"", output);
+        var gather = output.IndexOf("ButtonBusy\n              Text_Lv: \"Lv.2\"\n              TextName: \"Cruiser\""); // the free exploration ship (getAllShipsForMine)
+        Assert.True(gather > 0, output);
+        var war = output.IndexOf("_txtTarget: \"Lv.3 Neighbour\"");
+        Assert.True(war > gather, output);
+        Assert.DoesNotContain("_D_Top_AtkMine", output.Substring(gather, war - gather)); // doAtkCastleRes sent: the panel closed
+        Assert.Contains("_txtTarget: \"Lv.3 Neighbour\"\n  _txtPosition: \"坐标:[122,132]\"\n  _txtTime: \"全部基地可参战\"", output);
+        Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>单人攻击</color> <color=#FFFF66FF>00:32</color>\"", output);
+        var none = output.IndexOf("HintWithBg(Clone): \"请选择出征舰队\""); // the one fleet chosen for the base war is let go
+        Assert.True(none > war, output);
         var guard = output.IndexOf("_text_BattleType: \"讨伐 Lv.1 王座守卫\""); // the throne's guard (cfg_thronehall)
         Assert.True(guard > 0, output);
+        Assert.DoesNotContain("_D_FleetAction_base", output.Substring(none, guard - none)); // createAtkUserGroup sent: the fleet action closed
         Assert.DoesNotContain("_D_FleetAction_base", output.Substring(guard)); // attacked: the fleet action closed
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }

@@ -1055,3 +1055,5 @@ INSERT INTO cfg_supremacy_building VALUES (2001, '引力炮台', 'stellar_b_1', 
 INSERT INTO cfg_supremacy_building VALUES (2002, '护盾发生器', 'stellar_b_2', 2, 3600, 1, '驻守舰队防御提升一成', 0, 200, '', '', '');
 -- world: the focus planet of the stellar contest at 112,135 (12,35 of area 6)
 INSERT INTO cfg_npc_castle_name VALUES (12, 35, 6, 1, 'Nexus Core', 'Area 6', '');
+-- world: a commander at level 30 (the level that opens a base war on another player's base)
+INSERT INTO cfg_lv_role VALUES (30, 3000, 0, 0, '', '', 1, 24);

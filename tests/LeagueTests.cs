@@ -102,7 +102,7 @@ public class LeagueTests
         var war = ChatMailTests.Shown(output, "Tab_01");
         Assert.Matches("Text_name: \"Lv.30 Vega\"\\s+Text_soldier: \"5000\"", war);
         Assert.Contains("Text_name: \"Rigel\"", war);
-        Assert.Contains("Text_time: \"倒计时 01:00:00\"", war);
+        Assert.Matches("Text_time: \"倒计时 (01:00:00|00:59:[0-5]\\d)\"", war); // the hour counts down as the run goes
         Assert.Contains("Text_name: \"Commander\"", war);
         var gift = ChatMailTests.Shown(output, "Main");
         Assert.Matches("Text_name: \"资源宝箱\"\\s+Text_reward: \"<color=#\\w+>帮助积分x5</color>", gift);

@@ -183,4 +183,28 @@ public class WorldUnitTests
         Assert.Contains("_infoMod\n  Text_name: \"焦点星(Nexus Core)\"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [112,135]\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
+
+    // Another player's base, with two relics held that act on it (the test's copy of getRemainSysInfo), shows the special attack, which
+    // opens _D_UseRemain listing both; the spy relic, out of a league, asks to join one; the star destroyer sends doRemainEffect, whose
+    // reply (an hour's cooldown) closes the dialog, and opened again the relic shows its cooldown.
+    [Fact]
+    public void SpecialAttackUsesARelicOnAnotherPlayersBase()
+    {
+        const string enemy = "DialogRoot/_D_Top_Star(Clone)/_PD_enemy", relics = "DialogRoot/_D_UseRemain(Clone)/Tab_1/List/Viewport/Content",
+            tapBase = $"tap {Units}/PFB_world_player_UNITY01[1]";
+        int port = StartTests.ServerWith("getRemainSysInfo.json", "\"remain_tactic_info\":[]", "\"remain_tactic_info\":[{\"mtid\":30003,\"lv\":1},{\"mtid\":30020,\"lv\":1}]");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            tapBase, "wait 2", $"show {enemy}", $"tap {enemy}/_btn_ActiveSpecialAttack", "wait 1", $"show {relics}", $"tap {relics}/RemainsUseItemInWorld(Clone)/Btn_use",
+            "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {relics}/RemainsUseItemInWorld(Clone)[1]/Btn_use", "wait 2",
+            "show HintWithBg(Clone)", "show DialogRoot", tapBase, "wait 2", $"tap {enemy}/_btn_ActiveSpecialAttack", "wait 1", $"show {relics}", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("  _btn_ActiveSpecialAttack\n", output);
+        Assert.Contains("Text_name: \"Lv.1 间谍遗迹\"", output);
+        Assert.Contains("Text_name: \"Lv.1 歼星遗迹\"\n    Text_desc: \"对目标基地发动一次歼星打击\"\n    Btn_use\n      Text_use: \"使用\"", output);
+        Assert.Contains("Text: \"当前功能需先加入联盟方可使用\"", output);
+        Assert.Contains("HintWithBg(Clone): \"遗迹使用成功\"", output);
+        Assert.Contains("\nDialogRoot\nContent\n", output); // the use closed the dialog
+        Assert.Matches("歼星遗迹\"\n.*\n    Tag_2\n    Img_bg\n      Text_time: \"(01:00:00|00:59:5\\d)\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
 }

@@ -1057,3 +1057,9 @@ INSERT INTO cfg_supremacy_building VALUES (2002, '护盾发生器', 'stellar_b_2
 INSERT INTO cfg_npc_castle_name VALUES (12, 35, 6, 1, 'Nexus Core', 'Area 6', '');
 -- world: a commander at level 30 (the level that opens a base war on another player's base)
 INSERT INTO cfg_lv_role VALUES (30, 3000, 0, 0, '', '', 1, 24);
+-- world: two relics chosen at a stage's end (action condition 10) that act on another player's base (action's target range 4, 3):
+-- the spy relic, for league members only, and the star destroyer
+INSERT INTO cfg_remain VALUES (3, 4, 50, 3, 1);
+INSERT INTO cfg_remain VALUES (20, 5, 50, 20, 1);
+INSERT INTO cfg_remain_tactic VALUES (30003, 1, 3, '间谍遗迹', '10', '19|4', '目标基地的刺探者减少两成', '', 3600, 0, 100, 'remain_3', '', '');
+INSERT INTO cfg_remain_tactic VALUES (30020, 1, 20, '歼星遗迹', '10', '20|3', '对目标基地发动一次歼星打击', '', 3600, 0, 100, 'remain_20', '', '');

@@ -98,7 +98,8 @@ public class WorldUnitTests
     // The player's own 2108 base (the test's copy of the replies: the base held by the player, three fleets chosen for the activity,
     // getAct2108BattleTeamShip placing the base with a ship in each and its shield) opens _D_Outpost with the three fleets; its
     // auto-resupply sends openAct2108AutoGiveSoldier and offers to stop it; the shield tab shows the shield. With the base, the
-    // circular ruins' send offers the base's fleets against the ruins, and with none chosen asks for one.
+    // circular ruins' send offers the base's fleets against the ruins, with none chosen asks for one, and with the first sends them
+    // to the ruins' centre ring (moveShipToRuinCenterRing): the fleet screen closes.
     [Fact]
     public void OwnActivityBaseOpensTheOutpost()
     {
@@ -112,14 +113,15 @@ public class WorldUnitTests
             $"tap {Units}/PFB_world_yuanzhengshaozhan_blue", "wait 2", $"show {outpost}/Tab_1/Fleet1/Fleet/_txtIndexTitle", $"show {outpost}/AutoRepair",
             $"tap {outpost}/AutoRepair/Btn_enable", "wait 1", $"show {outpost}/AutoRepair", $"tap {outpost}/Btn_Tap/Btn_Tab2", "wait 1", $"show {outpost}/Tab_2/Mid",
             "key escape", "wait 1", $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1", $"tap {Ruins}/Btn_sendTeam", "wait 2", $"show {Fleet}/_text_BattleType",
-            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
+            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
+            "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_txtIndexTitle: \"Vanguard\"", output);
         Assert.Contains("AutoRepair\n  Btn_enable\nAutoRepair\n  Btn_disenable", output);
         Assert.Contains("Text_shieldValue: \"300\"", output);
         Assert.Contains("_text_BattleType: \"Lv.1 环形废墟\"", output); // the ruins' fleets march from the base
         Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"", output);
-        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+        Assert.EndsWith("DialogRoot\nshow failed: no active object AlertError(Clone)", output.TrimEnd()); // the fleets went out
     }
 
     const string Ruins = Units + "/PlanetFrame(Clone)/UIroot/ClickCircleRuins(Clone)/Content";
@@ -181,6 +183,39 @@ public class WorldUnitTests
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_infoMod\n  Text_name: \"Lv.1 \"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [127,123]\"", output);
         Assert.Contains("_infoMod\n  Text_name: \"焦点星(Nexus Core)\"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [112,135]\"", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
+
+    const string Lv25 = "DialogRoot/_D_Lv25NpcPlanet(Clone)", BlackHole = "DialogRoot/_D_BlackHole_Planet(Clone)",
+        Search = "DialogRoot/_D_CoordSearch(Clone)", Jump = "World/WorldWithoutCamera/pfb_WorldMainMenu/_btnJump";
+
+    // A level-45 commander in a league at map step 50 (the test's copy of the replies: getPlayerInfo as on the second server,
+    // getMapStep 50). The armed space station (land type 1501) opens _D_Lv25NpcPlanet, whose declaration opens the fleet screen:
+    // with no fleet chosen it asks for one, with the first it sends createSpaceStation and closes. The search takes the map to
+    // area 12's centre, where the black hole (1201) opens _D_BlackHole_Planet, whose declaration asks first, then sends
+    // createAtkGroup and tells that the battle is declared.
+    [Fact]
+    public void Lv25NpcPlanetAndBlackHoleDeclareWar()
+    {
+        var replies = Path.Combine(AppContext.BaseDirectory, "replies");
+        int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,50]",
+            ("getPlayerInfo.json", File.ReadAllText(Path.Combine(replies, "getPlayerInfo.json")), File.ReadAllText(Path.Combine(replies, "2", "getPlayerInfo.json"))));
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            $"tap {Units}/PFB_world_boss_01", "wait 2", $"show {Lv25}", $"tap {Lv25}/_btnAtk", "wait 2", $"show {Fleet}/_text_BattleType",
+            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
+            $"tap {Jump}", "wait 1", $"type {Search}/_inputX 250", $"type {Search}/_inputY 250", "wait 1", $"tap {Search}/_btnJump", "wait 3",
+            $"tap {Units}/PFB_world_npc_HUANGCHENG", "wait 2", $"show {BlackHole}", $"tap {BlackHole}/_btnAttack", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", "show Alert", "show DialogRoot", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_textNpcName: \"Lv.25 空间站\"\n  _txtState: \"所属: 海盗\"\n  _txtPos: \"坐标: [120,126]\"", output);
+        Assert.Contains("_txtAtk: \"宣战\"", output);
+        Assert.Contains("_text_BattleType: \"进攻空间站\"", output);
+        Assert.Contains("HintWithBg(Clone): \"请选择出征舰队\"\n  _back\nDialogRoot\n", output); // the station's attack went out
+        Assert.Contains("_txtPos: \"坐标: [250,250]\"", output);
+        Assert.Contains("_txtTitle: \"Lv.1 Castle\"", output);
+        Assert.Contains("_txtAttack: \"宣战\"", output);
+        Assert.Contains("Text: \"是否在此处发起战役？", output);
+        Assert.Contains("Text: \"您已对目标发起了战役，准备时间结束后开战。指挥官可点击战役标识加入战役。\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 }

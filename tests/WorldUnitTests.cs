@@ -218,4 +218,19 @@ public class WorldUnitTests
         Assert.Contains("Text: \"您已对目标发起了战役，准备时间结束后开战。指挥官可点击战役标识加入战役。\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
+
+    // The black hole's declaration waits for a commander of level 45: a level-1 commander in a league (the test's copy of the
+    // replies: getPlayerInfo with a league, getMapStep 50) is told so, and no battle is asked for.
+    [Fact]
+    public void BlackHoleRefusesACommanderUnderLevel45()
+    {
+        int port = StartTests.ServerWith("getMapStep.json", "[1,0]", "[1,50]", ("getPlayerInfo.json", "\"castle_id\":1120130}", "\"castle_id\":1120130,\"league_id\":101}"));
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            $"tap {Jump}", "wait 1", $"type {Search}/_inputX 250", $"type {Search}/_inputY 250", "wait 1", $"tap {Search}/_btnJump", "wait 3",
+            $"tap {Units}/PFB_world_npc_HUANGCHENG", "wait 2", $"tap {BlackHole}/_btnAttack", "wait 1", "show Alert", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("Text: \"指挥官先磨砺至45级，再发动战役吧\"", output);
+        Assert.DoesNotContain("是否在此处发起战役", output);
+        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+    }
 }

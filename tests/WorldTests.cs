@@ -187,7 +187,7 @@ public class WorldTests
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
-            "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_res_JINSHU/UIroot/ResButtons(Clone)/Button_Res", "wait 2", $"show {Mine}/_infoMod",
+            "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_res_JINSHU/UIroot/ResButtons(Clone)/Button_Res", "wait 3", $"show {Mine}/_infoMod",
             $"tap {Mine}/_mod_Detail/ButtonList/_btnCallBack", "wait 1", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2",
             "show DialogRoot", "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_res_NENGLIANG/UIroot/ResButtons(Clone)/Button_ResInHarvest", "wait 2",
             $"show {Mine}", $"tap {Mine}/_mod_Detail/ButtonList/_btnAttack", "wait 1", "show Alert",

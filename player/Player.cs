@@ -1,6 +1,6 @@
 // The start (the host's part): makes what the start scene holds, runs the engine stand-in's frame loop at about 60 frames a second,
 // and reads typed commands between frames:
-//   tap PATH | type PATH TEXT (an input field; a slider: its value) | key NAME | show [PATH] | wait SECONDS | quit
+//   tap PATH | drag PATH DX DY | type PATH TEXT (an input field; a slider: its value) | key NAME | show [PATH] | wait SECONDS | quit
 // Usage: dotnet Player.dll [DATA_DIR]   (DATA_DIR, else $PLAYER_DATA, else <output>/PersistentData: Application.persistentDataPath)
 using System;
 using System.Collections.Concurrent;
@@ -45,8 +45,9 @@ static class Player
             var parts = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) continue;
             var path = command.Trim().Substring(parts[0].Length).Trim(); // tap and show: the rest of the line (a name may hold a space)
-            // a player taps or types into what the screen shows: the game gets up to 10 s of frames to show it
-            var target = parts[0] == "tap" ? path : parts[0] == "type" && parts.Length > 1 ? parts[1] : null;
+            var drag = System.Text.RegularExpressions.Regex.Match(path, @"^(.+) (\S+) (\S+)$"); // drag: the path, then dx and dy
+            // a player taps, drags or types into what the screen shows: the game gets up to 10 s of frames to show it
+            var target = parts[0] == "tap" ? path : parts[0] == "drag" ? drag.Groups[1].Value : parts[0] == "type" && parts.Length > 1 ? parts[1] : null;
             for (var frames = 0; target != null && !Shown(target) && frames < 10 / FrameSeconds && !EngineLoop.QuitRequested; frames++)
                 Frame(ref next, clock);
             try
@@ -54,6 +55,11 @@ static class Player
                 switch (parts[0])
                 {
                     case "tap": var pressed = Press(Find(path)); Frame(ref next, clock); Release(pressed); break; // a finger stays down for a frame
+                    case "drag": // the finger pressed where the object is shown, moved by dx,dy screen pixels over 5 frames, lifted
+                        var held = Press(Find(target));
+                        var step = new Vector3(float.Parse(drag.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture), float.Parse(drag.Groups[3].Value, System.Globalization.CultureInfo.InvariantCulture)) / 5;
+                        for (int i = 0; i < 5; i++) { Frame(ref next, clock); Input.mousePosition += step; }
+                        Frame(ref next, clock); Input.ReleaseMouse(); ExecuteEvents.ExecuteHierarchy(held, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler); break;
                     case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
                     case "key": Input.PressKey(parts[1]); break;
                     case "show": Show(path.Length > 0 ? Find(path).transform : null); break;

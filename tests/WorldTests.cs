@@ -42,7 +42,9 @@ public class WorldTests
     // place is the empty cell [120,129], whose move lists the move items (the one past the player's 500 krypton asks to recharge)
     // and sends moveCastle; one's own base (_PD_me: at map step 50 and in a league its summon) sends singsSummons; another's base
     // refuses the attack under commander level 30 and scouts (spyEnemy); a pirate's attack opens the fleet action, which sends
-    // doAtkCastle. At [1,1] the ground lies off the map ([1,0]): the tap selects nothing.
+    // doAtkCastle. At [1,1] the ground lies off the map ([1,0]): the tap selects nothing. The map opens nothing for the old base tapped
+    // while the move plays (its flash, on moveCastle's push 2034 of the new place; tapped after, it opens _PD_me) nor for a swipe
+    // across the pirate, which moves the map instead.
     [Fact]
     public void TappedPlanetsOpenTheirDialogsWhoseActionsSendTheirCalls()
     {
@@ -51,21 +53,22 @@ public class WorldTests
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             $"tap {Ground}", "wait 1", $"show {Empty}", $"tap {Empty}/Button", "wait 2", $"show {BuyProp}/_itemList0", $"tap {BuyProp}/_itemList2/Button", "wait 1",
             "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01/Text", "tap DialogRoot/_D_JumpConfirm(Clone)/__BtnClose", "wait 1", $"tap {BuyProp}/_itemList0/Button", "wait 1",
-            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 2", "show HintWithBg(Clone)", "show DialogRoot",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", $"tap {Units}/pfb_PlanetFlash", "wait 2", "show HintWithBg(Clone)", "show DialogRoot",
             $"tap {Units}/PFB_world_player_REPUBLIC01", "wait 2", $"show {Star}/_PD_me", $"tap {Star}/_PD_me/_btnCallAllies", "wait 2",
             "tap DialogRoot/_D_CallAllies(Clone)/_btnCallAllies", "wait 2", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
             $"tap {Units}/PFB_world_player_REPUBLIC01[1]", "wait 2", $"show {Star}/_PD_enemy/_infoMod", $"tap {Star}/_PD_enemy/_btnAtk", "wait 1", "show Alert",
             "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {Star}/_PD_enemy/_btnReconnaissance", "wait 2", "show DialogRoot/_D_Reconnaissance(Clone)/_txtTitle",
             "tap DialogRoot/_D_Reconnaissance(Clone)/_btnDo", "wait 2", "show DialogRoot", "key escape", "wait 1",
             $"tap {Units}/PFB_world_pirates_01", "wait 2", $"tap {Star}/_PD_monst_pirate/_btnAtk", "wait 2", $"show {Fleet}/_text_BattleType",
-            $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
-            $"tap {Menu}/_btnJump", "wait 1", $"type {Search}/_inputX 1", $"type {Search}/_inputY 1", "wait 1", $"tap {Search}/_btnJump", "wait 3",
+            $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot", $"show {Menu}/_txtPosition", $"drag {Units}/PFB_world_pirates_01 200 0", "wait 2",
+            $"show {Menu}/_txtPosition", "show DialogRoot", $"tap {Menu}/_btnJump", "wait 1", $"type {Search}/_inputX 1", $"type {Search}/_inputY 1", "wait 1", $"tap {Search}/_btnJump", "wait 3",
             $"tap {Ground}", "wait 1", $"show {Menu}/_txtPosition", $"show {Units}/PlanetFrame(Clone)", "show DialogRoot", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text_Pos: \"<color=#99FFFFFF>坐标:</color>[120,129]\"", output);
         Assert.Contains("NameText: \"迁移器\"", output);
         Assert.Contains("您的氪晶不足", output);
         Assert.Contains("基地已迁移至[120,129]", output); // moveCastle's target; its cost_gold 100 is paid:
+        Assert.Contains("DialogRoot\n_PD_me", output); // the leaving base tapped while it flashes: nothing opened
         Assert.Contains("__BtnRecharge: \"400\"", output);
         Assert.Contains("_textPlayerName: \"Lv.1 Commander\"", output);
         Assert.Contains("_textCallCount: \"每日召唤次数: <Color=#00ff33ff>0/3</Color>\"", output);
@@ -74,6 +77,7 @@ public class WorldTests
         Assert.Contains("Text: \"指挥官不足30级，无法发起基地战\"", output);
         Assert.Contains("_txtTitle: \"侦察目标 <Color=#ff9900ff>[海盗] Lv.3 Neighbour</Color>\"", output);
         Assert.Contains("_text_BattleType: \"讨伐 Lv.1 海盗\"", output);
+        Assert.Matches("_txtPosition: \"坐标 \\[120,129\\]\"\n_txtPosition: \"坐标 \\[(?!120,129)[^\\]]+\\]\"\nDialogRoot\n_txtPosition", output); // swiped: no dialog
         var off = output.IndexOf("_txtPosition: \"坐标 [001,001]\"");
         Assert.True(off > 0, output);
         Assert.DoesNotContain("EmptyArea", output.Substring(off)); // [1,0] is off the map

@@ -7,6 +7,8 @@
 // opcode N is answered only from replies/opN.json, or from opN-K.json where its body starts with the
 // int K and that file stands; each line of such a reply is sent as one message (a push), and "{msg}"
 // in it becomes the text of a chat message (opcode 17, K 2: [int channel][int channel2][ushort-string msg]).
+// A call's reply is followed by the lines of replies/<call>.opN.json, each a push of opcode N (the server's news of the change
+// the call made, e.g. the base's new place after moveCastle).
 // A reply file holding "close" closes the socket instead (the lost connection).
 // GET /patches/<path> serves the file of the patches folder beside the replies folder (the hot
 // update's patch files), else 404. The server list's second server ("{port2}" in the replies) is the
@@ -71,6 +73,18 @@ public static class GameServer
         return File.Exists(file) ? File.ReadAllText(file).Replace("{port}", port.ToString()).Replace("{port2}", port2.ToString()) : empty;
     }
 
+    // One message: [int length of the rest][int index][int opcode][body].
+    static void Send(Stream stream, int index, int opcode, string line)
+    {
+        byte[] body = Encoding.UTF8.GetBytes(line);
+        var message = new byte[12 + body.Length];
+        BinaryPrimitives.WriteInt32BigEndian(message, 8 + body.Length);
+        BinaryPrimitives.WriteInt32BigEndian(message.AsSpan(4), index);
+        BinaryPrimitives.WriteInt32BigEndian(message.AsSpan(8), opcode);
+        body.CopyTo(message, 12);
+        stream.Write(message);
+    }
+
     static void Serve(TcpClient client, int port, int port2, string replies, string own)
     {
         using (client)
@@ -117,14 +131,10 @@ public static class GameServer
                     if (push && reply != null && opcode == 17 && frame.Length >= 22)
                         reply = reply.Replace("{msg}", System.Text.Json.JsonEncodedText.Encode(Encoding.UTF8.GetString(frame, 22, BinaryPrimitives.ReadUInt16BigEndian(frame.AsSpan(20)))).ToString());
                     foreach (string line in reply == null ? [] : push ? reply.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) : [reply])
-                    {
-                        byte[] body = Encoding.UTF8.GetBytes(line);
-                        var message = new byte[12 + body.Length];
-                        BinaryPrimitives.WriteInt32BigEndian(message, 8 + body.Length);
-                        frame.AsSpan(0, 8).CopyTo(message.AsSpan(4));
-                        body.CopyTo(message, 12);
-                        stream.Write(message);
-                    }
+                        Send(stream, BinaryPrimitives.ReadInt32BigEndian(frame), opcode, line);
+                    foreach (string file in push ? [] : Directory.GetFiles(replies, call + ".op*.json")) // the pushes that follow the call's reply
+                        foreach (string line in File.ReadAllLines(ReplyFile(replies, own, Path.GetFileNameWithoutExtension(file))))
+                            Send(stream, BinaryPrimitives.ReadInt32BigEndian(frame), int.Parse(Path.GetFileNameWithoutExtension(file).Substring(call.Length + 3)), line);
                     stream.ReadExactly(head);
                 }
             }

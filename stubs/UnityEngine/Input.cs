@@ -1,5 +1,5 @@
-// Stand-in of the engine: Input. Headless: no touches; the mouse's left button is the host's tap (PressMouse, ReleaseMouse); a key the host
-// presses (PressKey) is down for the next frame.
+// Stand-in of the engine: Input. Headless: no touches; the mouse's left button is the host's tap (PressMouse, ReleaseMouse), its pointer
+// (mousePosition) follows the host's finger while it is down (a drag); a key the host presses (PressKey) is down for the next frame.
 using System;
 using System.Collections.Generic;
 

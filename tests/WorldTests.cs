@@ -86,9 +86,10 @@ public class WorldTests
 
     // More kinds tapped on the map: the rebel (getPursuedRebelInfo: activated by the player) opens _D_AtkWorldRebel, whose challenge
     // opens the fleet action and sends atkPursuedRebel; the NPC fort (isHomePlanet) opens _D_Top_Star's NPC page, whose attack asks
-    // for a league first; the monitor station opens _D_MStationPanel, the krypton ship _D_KrShipPanel, and a free crystal mine
-    // _D_Top_AtkMine with no owner, whose gather takes the free exploration ship (the test's copy of getAllShipsForMine: a slot held)
-    // and sends doAtkCastleRes; at commander level 30 (the test's copy of getPlayerInfo) another's base opens _D_CreateAttackPlayer,
+    // for a league first (the page closes under the alert); the monitor station opens _D_MStationPanel, the krypton ship
+    // _D_KrShipPanel (each closed with escape), and a free crystal mine _D_Top_AtkMine with no owner, whose gather takes the free
+    // exploration ship (the test's copy of getAllShipsForMine: a slot held) and sends doAtkCastleRes; at commander level 30 (the
+    // test's copy of getPlayerInfo) another's base opens _D_CreateAttackPlayer,
     // whose attack opens the fleet action: with its fleet let go it asks for one, with it it sends createAtkUserGroup; the throne's
     // guard (land type 202) opens the fleet action straight away and sends doAtkCastle.
     [Fact]
@@ -100,7 +101,7 @@ public class WorldTests
             $"tap {Units}/PFB_world_pirates_014", "wait 2", "show DialogRoot/_D_AtkWorldRebel(Clone)/Main/Inf", "tap DialogRoot/_D_AtkWorldRebel(Clone)/Main/BtnChallenge",
             "wait 2", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             $"tap {Units}/PFB_world_npc_YING01", "wait 2", $"show {Star}/_PD_npc_enemy/_infoMod/_textNpcName", $"tap {Star}/_PD_npc_enemy/_btnAttack", "wait 1",
-            "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", "key escape", "wait 1",
+            "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
             $"tap {Units}/PFB_world_heidongjiancezhan", "wait 2", "show DialogRoot/_D_MStationPanel(Clone)/Main/View1", "key escape", "wait 1",
             $"tap {Units}/PFB_ship_yunshujian", "wait 2", "show DialogRoot/_D_KrShipPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
             $"tap {Units}/PFB_world_res_SHUIJING[2]", "wait 2", "show DialogRoot/_D_Top_AtkMine(Clone)/MainRoot", $"tap {Mine}/_mod_Detail/ButtonList/_btnHarvest",
@@ -124,6 +125,7 @@ public class WorldTests
         var war = output.IndexOf("_txtTarget: \"Lv.3 Neighbour\"");
         Assert.True(war > gather, output);
         Assert.DoesNotContain("_D_Top_AtkMine", output.Substring(gather, war - gather)); // doAtkCastleRes sent: the panel closed
+        Assert.DoesNotContain("_D_MStationPanel", output.Substring(gather)); // closed with escape
         Assert.Contains("_txtTarget: \"Lv.3 Neighbour\"\n  _txtPosition: \"坐标:[122,132]\"\n  _txtTime: \"全部基地可参战\"", output);
         Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>单人攻击</color> <color=#FFFF66FF>00:32</color>\"", output);
         var none = output.IndexOf("HintWithBg(Clone): \"请选择出征舰队\""); // the one fleet chosen for the base war is let go

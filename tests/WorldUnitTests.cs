@@ -167,20 +167,52 @@ public class WorldUnitTests
     }
 
     // In a league (the test's copy of the replies: getLeagueInfo as on the second server), the stellar point's detail opens
-    // _D_StellarPanel and the focus planet's _D_StellarStarPanel (its name from cfg_npc_castle_name), each with its place.
+    // _D_StellarPanel and the focus planet's _D_StellarStarPanel (its name from cfg_npc_castle_name), each with its place. In 2087's
+    // battle step (the copy: step 2 round the focus planet and the league's point Aegis Post, getSupremacyBattle's situations,
+    // getSupremacyBattleTeam's two defenders Lancer and Bulwark) the protected focus planet refuses a fleet; the point's shield
+    // generator (getCastleSupremacyAllBuilding) takes soldiers (addSoliderToAssistantArmy: 1000 of the 1500, then the 500 left are
+    // too few); its fleet list sends the main base's fleet to defend it (doSupremacyBattle, the dialogs close); an empty cell beside
+    // it places a building (castleSupremacyBuild), whose detail (_D_StellarBDetail) tells its condition, unmet by the beacon.
     [Fact]
     public void StellarPanelsOpenInALeague()
     {
+        const string donate = "DialogRoot/_D_Top_StellarDonateSoldier(Clone)", fleets = "DialogRoot/_D_Top_StellarFleet(Clone)/Main",
+            action = "DialogRoot/_D_FleetAction_PlanetContend(Clone)", put = "DialogRoot/_D_StellarPutBuilding(Clone)/Main",
+            card = put + "/Scroll View/Viewport/Content/Content_0(Clone)", search = "DialogRoot/_D_CoordSearch(Clone)";
         var replies = Path.Combine(AppContext.BaseDirectory, "replies");
-        int port = StartTests.ServerWith("getLeagueInfo.json", File.ReadAllText(Path.Combine(replies, "getLeagueInfo.json")), File.ReadAllText(Path.Combine(replies, "2", "getLeagueInfo.json")));
+        int port = StartTests.ServerWith("getLeagueInfo.json", File.ReadAllText(Path.Combine(replies, "getLeagueInfo.json")), File.ReadAllText(Path.Combine(replies, "2", "getLeagueInfo.json")),
+            ("getActList.json", @"\""step\"":1,\""map_step\"":1,\""focus_pos\"":0,\""point_pos\"":[]", @"\""step\"":2,\""map_step\"":1,\""focus_pos\"":1112135,\""point_pos\"":[1127123]"),
+            ("getLocalMapByPos.json", "\"land_type\":1801,\"land_lv\":1}", "\"land_type\":1801,\"land_lv\":1,\"league_id\":101,\"planet_name\":\"Aegis Post\"}"),
+            ("getLocalMapByPos.json", "\"land_type\":1302,\"land_lv\":1}", "\"land_type\":1302,\"land_lv\":1,\"protect_ts\":3600}"),
+            ("getShipYardInfo.json", "\"Vanguard\"}", "\"Vanguard\"},{\"pos\":100,\"team_id\":2,\"team_name\":\"Lancer\"},{\"pos\":100,\"team_id\":3,\"team_name\":\"Bulwark\"}"),
+            ("getAllSoldiers.json", "[]", "[{\"building_pos\":21,\"soldier_count\":1500}]"), ("getAllSoldiers.2.json", "1500", "500"));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
-            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_player_StarPoint_purple1", "wait 1",
+            "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1",
             $"tap {Stellar}/Content/Btn_detail", "wait 2", "show DialogRoot/_D_StellarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
             $"tap {Units}/PFB_world_Mechanical_Ball2_Purple", "wait 1", $"tap {Stellar}/Content/Btn_detail", "wait 2",
-            "show DialogRoot/_D_StellarStarPanel(Clone)/New_01/_infoMod", "show AlertError(Clone)", "quit"]);
+            "show DialogRoot/_D_StellarStarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 1",
+            "show HintWithBg(Clone)", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_donate", "wait 2",
+            $"tap {donate}/Main/Button", "wait 2", $"show {donate}/Main/Main", $"tap {donate}/Main/Button", "wait 2", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01/Text",
+            "key escape", "key escape", "wait 1", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 2",
+            $"show {fleets}", $"tap {fleets}/Button/BtnCommand", "wait 2", $"show {action}/_text_BattleType", $"tap {FirstFleet.Replace(Fleet, action)}",
+            $"tap {action}/_btnAction", "wait 2", "show DialogRoot", "tap World/WorldWithoutCamera/pfb_WorldMainMenu/_btnJump", "wait 1",
+            $"type {search}/_inputX 125", $"type {search}/_inputY 125", "wait 1", $"tap {search}/_btnJump", "wait 3", "tap World/WorldWithoutCamera/GridTsm", "wait 1",
+            $"tap {Units}/PlanetFrame(Clone)/UIroot/EmptyArea(Clone)/Btn_putB", "wait 2", $"tap {card}[2]/Img_icon", "wait 1", "show DialogRoot/_D_StellarBDetail(Clone)/Main",
+            "key escape", "wait 1", $"tap {card}[2]/Obj_unchoosed/Btn_choose", $"tap {card}/Obj_unchoosed/Btn_choose", "wait 1", $"show {put}/Scroll View",
+            $"tap {put}/Btn", "wait 2", "show DialogRoot", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
-        Assert.Contains("_infoMod\n  Text_name: \"Lv.1 \"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [127,123]\"", output);
+        Assert.Contains("_infoMod\n  Text_name: \"Lv.1 Aegis Post\"\n  Text_belong: \"所属: Orion\"\n  Text_pos: \"坐标: [127,123]\"", output);
         Assert.Contains("_infoMod\n  Text_name: \"焦点星(Nexus Core)\"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [112,135]\"", output);
-        Assert.Contains("show failed: no active object AlertError(Clone)", output);
+        Assert.Contains("HintWithBg(Clone): \"Nexus Core处于保护中，不可操作\"", output);
+        Assert.Contains("Text: \"消耗：士兵*1000\"\n  GetScore\n    Text: \"每次填充可获得500个人积分\"\n  TextDonateDetail: \"累计填充兵力: 1000\n模块剩余兵力: 2000\"", output);
+        Assert.Contains("Text: \"指挥官，您战舰的士兵不足！\n商店可以购买士兵\"", output);
+        Assert.Contains("TextLvAndName: \"Lv.1 Aegis Post\"\n      TextCoord: \"坐标: [127,123]\"\n      TextSoldier: \"当前总兵力：<Color=#00ccffff>5000</Color>\"", output);
+        Assert.Contains("TextName: \"Lancer\"\n            TextRobot: \"<color=#ec5e01>600</color>/1000\"", output);
+        Assert.Contains("TextName: \"Bulwark\"\n            TextRobot: \"<color=#00FF33>1000</color>/1000\"", output);
+        Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>防守Aegis Post [127,123]</color>\"\nDialogRoot\n", output); // the fleet sent, the dialogs closed
+        Assert.Contains("Text_name: \"跃迁信标\"\n  Img_icon\n  Text_desc: \"驻守舰队航速提升一成\"\n  Text_condition: \"据点已放置引力炮台\"", output);
+        Assert.Contains("Text_name: \"引力炮台\"\n        Img_icon\n        Obj_choosed", output);
+        Assert.Contains("Text_name: \"跃迁信标\"\n        Img_icon\n        Obj_unchoosed", output); // its condition unmet: not chosen
+        Assert.EndsWith("DialogRoot\nshow failed: no active object AlertError(Clone)", output.TrimEnd()); // the building placed, the dialog closed
     }
 }

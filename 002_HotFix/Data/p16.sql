@@ -1057,3 +1057,8 @@ INSERT INTO cfg_supremacy_building VALUES (2002, '护盾发生器', 'stellar_b_2
 INSERT INTO cfg_npc_castle_name VALUES (12, 35, 6, 1, 'Nexus Core', 'Area 6', '');
 -- world: a commander at level 30 (the level that opens a base war on another player's base)
 INSERT INTO cfg_lv_role VALUES (30, 3000, 0, 0, '', '', 1, 24);
+-- world: the stellar contest's soldier donation (soldiers a donation costs; the personal score it gives, in ten-thousandths of that)
+INSERT INTO cfg_func_attr VALUES ('2087_supremacy_add_solider_num', '1000');
+INSERT INTO cfg_func_attr VALUES ('2087_supremacy_add_solider_factor', '5000');
+-- world: a stellar building placed only where the league's point already holds a gravity cannon (2001)
+INSERT INTO cfg_supremacy_building VALUES (2003, '跃迁信标', 'stellar_b_3', 3, 3600, 1, '驻守舰队航速提升一成', 0, 300, '1|1|2001', '据点已放置引力炮台', '己方据点旁');

@@ -169,7 +169,9 @@ public class WorldUnitTests
     // In a league (the test's copy of the replies: getLeagueInfo as on the second server), the stellar point's detail opens
     // _D_StellarPanel and the focus planet's _D_StellarStarPanel (its name from cfg_npc_castle_name), each with its place. In 2087's
     // battle step (the copy: step 2 round the focus planet and the league's point Aegis Post, getSupremacyBattle's situations,
-    // getSupremacyBattleTeam's two defenders Lancer and Bulwark) the protected focus planet refuses a fleet; the point's shield
+    // getSupremacyBattleTeam's two defenders Lancer and Bulwark) the protected focus planet refuses a fleet; the attack on another
+    // league's point (Rift Post) with the main base's fleet warns that the protected base loses its protection, then sends
+    // doSupremacyBattle (the base's protection refreshed: getCastleProtectTs, none left); the point's shield
     // generator (getCastleSupremacyAllBuilding) takes soldiers (addSoliderToAssistantArmy: 1000 of the 1500, then the 500 left are
     // too few); its fleet list sends the main base's fleet to defend it (doSupremacyBattle, the dialogs close); an empty cell beside
     // it places a building (castleSupremacyBuild), whose detail (_D_StellarBDetail) tells its condition, unmet by the beacon.
@@ -184,14 +186,20 @@ public class WorldUnitTests
             ("getActList.json", @"\""step\"":1,\""map_step\"":1,\""focus_pos\"":0,\""point_pos\"":[]", @"\""step\"":2,\""map_step\"":1,\""focus_pos\"":1112135,\""point_pos\"":[1127123]"),
             ("getLocalMapByPos.json", "\"land_type\":1801,\"land_lv\":1}", "\"land_type\":1801,\"land_lv\":1,\"league_id\":101,\"planet_name\":\"Aegis Post\"}"),
             ("getLocalMapByPos.json", "\"land_type\":1302,\"land_lv\":1}", "\"land_type\":1302,\"land_lv\":1,\"protect_ts\":3600}"),
+            ("getLocalMapByPos.json", "\"land_type\":2001,\"land_lv\":1}", "\"land_type\":2001,\"land_lv\":1},{\"planet_id\":1130127,\"pos_x\":130,\"pos_y\":127,\"land_type\":1801,\"land_lv\":1,\"league_id\":102,\"planet_name\":\"Rift Post\"}"),
+            ("getPlayerInfo.json", "\"castle_id\":1120130}", "\"castle_id\":1120130,\"protect_ts\":1700028800}"),
             ("getShipYardInfo.json", "\"Vanguard\"}", "\"Vanguard\"},{\"pos\":100,\"team_id\":2,\"team_name\":\"Lancer\"},{\"pos\":100,\"team_id\":3,\"team_name\":\"Bulwark\"}"),
-            ("getAllSoldiers.json", "[]", "[{\"building_pos\":21,\"soldier_count\":1500}]"), ("getAllSoldiers.2.json", "1500", "500"));
+            ("getAllSoldiers.json", "[]", "[{\"building_pos\":21,\"soldier_count\":1500}]"), ("getAllSoldiers.3.json", "1500", "500"));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1",
             $"tap {Stellar}/Content/Btn_detail", "wait 2", "show DialogRoot/_D_StellarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
             $"tap {Units}/PFB_world_Mechanical_Ball2_Purple", "wait 1", $"tap {Stellar}/Content/Btn_detail", "wait 2",
             "show DialogRoot/_D_StellarStarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 1",
-            "show HintWithBg(Clone)", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_donate", "wait 2",
+            "show HintWithBg(Clone)", $"tap {Units}/PFB_world_player_StarPoint_red1", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 2",
+            $"show {action}/_text_BattleType", $"tap {action}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/_baseTabs/Scroll View/Viewport/Content/_FleetGroupBtn(Clone)[1]",
+            "wait 1", $"tap {FirstFleet.Replace(Fleet, action)}", $"tap {action}/_btnAction", "wait 1", "show Alert/AlertYesNo(Clone)/Main/Scroll View",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", "show DialogRoot",
+            $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_donate", "wait 2",
             $"tap {donate}/Main/Button", "wait 2", $"show {donate}/Main/Main", $"tap {donate}/Main/Button", "wait 2", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01/Text",
             "key escape", "key escape", "wait 1", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 2",
             $"show {fleets}", $"tap {fleets}/Button/BtnCommand", "wait 2", $"show {action}/_text_BattleType", $"tap {FirstFleet.Replace(Fleet, action)}",
@@ -204,6 +212,8 @@ public class WorldUnitTests
         Assert.Contains("_infoMod\n  Text_name: \"Lv.1 Aegis Post\"\n  Text_belong: \"所属: Orion\"\n  Text_pos: \"坐标: [127,123]\"", output);
         Assert.Contains("_infoMod\n  Text_name: \"焦点星(Nexus Core)\"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [112,135]\"", output);
         Assert.Contains("HintWithBg(Clone): \"Nexus Core处于保护中，不可操作\"", output);
+        Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>进攻Rift Post [130,127]</color>\"", output);
+        Assert.Contains("Text: \"参与黑洞争夺战会使您的主基地失去保护。\n确定继续吗？\"\nDialogRoot\n", output); // yes: the fleet sent, the dialog closed
         Assert.Contains("Text: \"消耗：士兵*1000\"\n  GetScore\n    Text: \"每次填充可获得500个人积分\"\n  TextDonateDetail: \"累计填充兵力: 1000\n模块剩余兵力: 2000\"", output);
         Assert.Contains("Text: \"指挥官，您战舰的士兵不足！\n商店可以购买士兵\"", output);
         Assert.Contains("TextLvAndName: \"Lv.1 Aegis Post\"\n      TextCoord: \"坐标: [127,123]\"\n      TextSoldier: \"当前总兵力：<Color=#00ccffff>5000</Color>\"", output);

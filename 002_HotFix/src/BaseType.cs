@@ -17,7 +17,6 @@ public enum BaseType
     BaseType03,
     BaseType_Null,
     BaseType_Planet,
-    BattleShip,
     CITY,
     Capital,
     Default,
@@ -38,5 +37,6 @@ public enum BaseType
     Normal = MainBase, //普通基地: the main base
     Main = MainBase, // the main base: its buildings' places are below 1000 and its commander center is not the moons' 3010
     CASTLE = MainBase, // the main base: the Gemini boss's march time starts from the player's castle_id
+    BattleShip = MainBase, // the main base: a fleet's march warns of its protection from the player's own protect_ts (WorldFleetInfo.CheckFleet_Alert)
     CopyBase = BlackHoleGrabBase, // the activity base: 2108's fleets are at base 4 (ShipYardInfo.FindCurrentBaseTypeByTeamId), 3 of them
 }

@@ -1063,3 +1063,8 @@ INSERT INTO cfg_remain VALUES (3, 4, 50, 3, 1);
 INSERT INTO cfg_remain VALUES (20, 5, 50, 20, 1);
 INSERT INTO cfg_remain_tactic VALUES (30003, 1, 3, '间谍遗迹', '10', '19|4', '目标基地的刺探者减少两成', '', 3600, 0, 100, 'remain_3', '', '');
 INSERT INTO cfg_remain_tactic VALUES (30020, 1, 20, '歼星遗迹', '10', '20|3', '对目标基地发动一次歼星打击', '', 3600, 0, 100, 'remain_20', '', '');
+-- world: the stellar contest's soldier donation (soldiers a donation costs; the personal score it gives, in ten-thousandths of that)
+INSERT INTO cfg_func_attr VALUES ('2087_supremacy_add_solider_num', '1000');
+INSERT INTO cfg_func_attr VALUES ('2087_supremacy_add_solider_factor', '5000');
+-- world: a stellar building placed only where the league's point already holds a gravity cannon (2001)
+INSERT INTO cfg_supremacy_building VALUES (2003, '跃迁信标', 'stellar_b_3', 3, 3600, 1, '驻守舰队航速提升一成', 0, 300, '1|1|2001', '据点已放置引力炮台', '己方据点旁');

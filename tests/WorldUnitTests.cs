@@ -280,7 +280,7 @@ public class WorldUnitTests
         Assert.Contains("_txtPos: \"坐标: [250,250]\"", output);
         Assert.Contains("_txtTitle: \"Lv.1 Castle\"", output);
         Assert.Contains("_txtAttack: \"宣战\"", output);
-        Assert.Contains("Text: \"是否在此处发起战役？", output);
+        Assert.Contains("Text: \"是否在此处发起战役？\n战役准备时间1小时。\"", output);
         Assert.Contains("Text: \"您已对目标发起了战役，准备时间结束后开战。指挥官可点击战役标识加入战役。\"", output);
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }

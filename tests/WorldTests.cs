@@ -86,23 +86,28 @@ public class WorldTests
 
     // More kinds tapped on the map: the rebel (getPursuedRebelInfo: activated by the player) opens _D_AtkWorldRebel, whose challenge
     // opens the fleet action and sends atkPursuedRebel; the NPC fort (isHomePlanet) opens _D_Top_Star's NPC page, whose attack asks
-    // for a league first (the page closes under the alert); the monitor station opens _D_MStationPanel, the krypton ship
-    // _D_KrShipPanel (each closed with escape), and a free crystal mine _D_Top_AtkMine with no owner, whose gather takes the free
-    // exploration ship (the test's copy of getAllShipsForMine: a slot held) and sends doAtkCastleRes; at commander level 30 (the
-    // test's copy of getPlayerInfo) another's base opens _D_CreateAttackPlayer,
+    // for a league first (the page closes under the alert); the monitor station (the test's copy of getBHMonitorInfo: open, its
+    // drops) opens _D_MStationPanel, whose war opens the fleet action and sends atkBHMonitor; the fission escapee (land type 299)
+    // opens _D_MStationWild with its drops (getWildDropInfo), whose attack asks for a fleet when none is chosen and with one sends
+    // doAtkCastle; the krypton ship opens _D_KrShipPanel (closed with escape), and a free crystal mine _D_Top_AtkMine with no
+    // owner, whose gather takes the free exploration ship (the test's copy of getAllShipsForMine: a slot held) and sends
+    // doAtkCastleRes; at commander level 30 (the test's copy of getPlayerInfo) another's base opens _D_CreateAttackPlayer,
     // whose attack opens the fleet action: with its fleet let go it asks for one, with it it sends createAtkUserGroup; the throne's
     // guard (land type 202) opens the fleet action straight away and sends doAtkCastle.
     [Fact]
     public void TappedRebelNpcStationShipAndMineOpenTheirPanels()
     {
         int port = StartTests.ServerWith("getAllShipsForMine.json", "\"all_gatherships\":[]", "\"all_gatherships\":[{\"ship_id\":10201001,\"index_pos\":1,\"status\":1}]",
-            ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":30,"));
+            ("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":30,"), ("getBHMonitorInfo.json", "\"status\":4", "\"status\":2,\"drop\":\"20001|2,3|1000\""));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             $"tap {Units}/PFB_world_pirates_014", "wait 2", "show DialogRoot/_D_AtkWorldRebel(Clone)/Main/Inf", "tap DialogRoot/_D_AtkWorldRebel(Clone)/Main/BtnChallenge",
             "wait 2", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             $"tap {Units}/PFB_world_npc_YING01", "wait 2", $"show {Star}/_PD_npc_enemy/_infoMod/_textNpcName", $"tap {Star}/_PD_npc_enemy/_btnAttack", "wait 1",
             "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
-            $"tap {Units}/PFB_world_heidongjiancezhan", "wait 2", "show DialogRoot/_D_MStationPanel(Clone)/Main/View1", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_heidongjiancezhan", "wait 2", "show DialogRoot/_D_MStationPanel(Clone)/Main/View1", "tap DialogRoot/_D_MStationPanel(Clone)/Main/Btn_reinforce",
+            "wait 2", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 2", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
+            $"tap {Units}/PFB_world_liebiantaoyizheblue", "wait 2", $"show {Wild}/View1", $"tap {Wild}/Btn_atk", "wait 2", $"show {Fleet}/_text_BattleType", $"tap {FirstFleet}",
+            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             $"tap {Units}/PFB_ship_yunshujian", "wait 2", "show DialogRoot/_D_KrShipPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
             $"tap {Units}/PFB_world_res_SHUIJING[2]", "wait 2", "show DialogRoot/_D_Top_AtkMine(Clone)/MainRoot", $"tap {Mine}/_mod_Detail/ButtonList/_btnHarvest",
             "wait 2", "show DialogRoot", $"tap {Units}/PFB_world_player_UNITY01[1]", "wait 2", $"tap {Star}/_PD_enemy/_btnAtk", "wait 2",
@@ -117,6 +122,11 @@ public class WorldTests
         Assert.Contains("_textNpcName: \"Lv.1 Vega Fort\"", output);
         Assert.Contains("Text: \"请先加入联盟，再发起宣战\"", output);
         Assert.Contains("Text_pos: \"坐标: [123,128]\"", output);
+        Assert.Contains("_text_BattleType: \"讨伐 Lv.1 通用黑洞监测站\"", output);
+        Assert.Contains("Text: \"舰队已出发\"", output); // atkBHMonitor sent
+        Assert.Contains("Text_name: \"通用裂变逃逸者\"\n  Text_pos: \"坐标: [125,129]\"\n  Text_time: \"航行时间: 00:48\"", output);
+        Assert.Contains("_text_BattleType: \"讨伐 Lv.1 通用裂变逃逸者\"\nHintWithBg(Clone): \"请选择出征舰队\"", output);
+        Assert.Contains("请选择出征舰队\"\n  _back\nDialogRoot\n_infoMod", output); // doAtkCastle sent: the fleet action and _D_MStationWild closed
         Assert.Contains("Text_launchName: \"发起人：", output);
         Assert.Contains("_txt_playerName: \"所属: 暂无\"", output);
         Assert.Contains("_txtPos: \"坐标: [121,133]\"", output);
@@ -125,10 +135,10 @@ public class WorldTests
         var war = output.IndexOf("_txtTarget: \"Lv.3 Neighbour\"");
         Assert.True(war > gather, output);
         Assert.DoesNotContain("_D_Top_AtkMine", output.Substring(gather, war - gather)); // doAtkCastleRes sent: the panel closed
-        Assert.DoesNotContain("_D_MStationPanel", output.Substring(gather)); // closed with escape
+        Assert.DoesNotContain("_D_MStationPanel", output.Substring(gather)); // its war sent: the panel closed
         Assert.Contains("_txtTarget: \"Lv.3 Neighbour\"\n  _txtPosition: \"坐标:[122,132]\"\n  _txtTime: \"全部基地可参战\"", output);
         Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>单人攻击</color> <color=#FFFF66FF>00:32</color>\"", output);
-        var none = output.IndexOf("HintWithBg(Clone): \"请选择出征舰队\""); // the one fleet chosen for the base war is let go
+        var none = output.IndexOf("HintWithBg(Clone): \"请选择出征舰队\"", war); // the one fleet chosen for the base war is let go
         Assert.True(none > war, output);
         var guard = output.IndexOf("_text_BattleType: \"讨伐 Lv.1 王座守卫\""); // the throne's guard (cfg_thronehall)
         Assert.True(guard > 0, output);
@@ -157,7 +167,7 @@ public class WorldTests
     }
 
     const string Compass = "DialogRoot/_D_Top_WorldCompass(Clone)/Main_01", Favourites = "DialogRoot/_D_World_Collection(Clone)", Mine = "DialogRoot/_D_Top_AtkMine(Clone)/MainRoot",
-        Harvest = "DialogRoot/_D_Top_Planet_Harvest(Clone)";
+        Harvest = "DialogRoot/_D_Top_Planet_Harvest(Clone)", Wild = "DialogRoot/_D_MStationWild(Clone)/Main";
 
     // The compass lists its kinds from cfg_world_compass and getWorldCompassInfo; the pirates' level steps up to its max 5 and
     // no further; the search (mapCompassSearch) closes the compass and the map jumps to the pirate it found. The favourites

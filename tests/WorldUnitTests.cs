@@ -175,14 +175,18 @@ public class WorldUnitTests
     // league's point (Rift Post) with the main base's fleet warns that the protected base loses its protection, then sends
     // doSupremacyBattle (the base's protection refreshed: getCastleProtectTs, none left); the point's shield
     // generator (getCastleSupremacyAllBuilding) takes soldiers (addSoliderToAssistantArmy: 1000 of the 1500, then the 500 left are
-    // too few); its fleet list sends the main base's fleet to defend it (doSupremacyBattle, the dialogs close); an empty cell beside
+    // too few); in its fleet list the full Bulwark's supply is not interactable (nothing sent: Lancer still 600), Lancer's supply
+    // sends doSupremacyBattle (command 3), whose push 2614 (the copy's doSupremacyBattle.op2614) shows Lancer full, and Bulwark's
+    // recall (command 4) is refused in the reply (doSupremacyBattle.2: team 3); after the attack on Rift Post the fleet list
+    // sends the main base's fleet to defend the point (doSupremacyBattle, the dialogs close); an empty cell beside
     // it places a building (castleSupremacyBuild), whose detail (_D_StellarBDetail) tells its condition, unmet by the beacon.
     [Fact]
     public void StellarPanelsOpenInALeague()
     {
         const string donate = "DialogRoot/_D_Top_StellarDonateSoldier(Clone)", fleets = "DialogRoot/_D_Top_StellarFleet(Clone)/Main",
             action = "DialogRoot/_D_FleetAction_PlanetContend(Clone)", put = "DialogRoot/_D_StellarPutBuilding(Clone)/Main",
-            card = put + "/Scroll View/Viewport/Content/Content_0(Clone)", search = "DialogRoot/_D_CoordSearch(Clone)";
+            card = put + "/Scroll View/Viewport/Content/Content_0(Clone)", search = "DialogRoot/_D_CoordSearch(Clone)",
+            row = fleets + "/Main/ScrollView/Viewport/Content/_StellarFleetItem(Clone)";
         var replies = Path.Combine(AppContext.BaseDirectory, "replies");
         int port = StartTests.ServerWith("getLeagueInfo.json", File.ReadAllText(Path.Combine(replies, "getLeagueInfo.json")), File.ReadAllText(Path.Combine(replies, "2", "getLeagueInfo.json")),
             ("getActList.json", @"\""step\"":1,\""map_step\"":1,\""focus_pos\"":0,\""point_pos\"":[]", @"\""step\"":2,\""map_step\"":1,\""focus_pos\"":1112135,\""point_pos\"":[1127123]"),
@@ -191,20 +195,24 @@ public class WorldUnitTests
             ("getLocalMapByPos.json", "\"land_type\":2001,\"land_lv\":1}", "\"land_type\":2001,\"land_lv\":1},{\"planet_id\":1130127,\"pos_x\":130,\"pos_y\":127,\"land_type\":1801,\"land_lv\":1,\"league_id\":102,\"planet_name\":\"Rift Post\"}"),
             ("getPlayerInfo.json", "\"castle_id\":1120130}", "\"castle_id\":1120130,\"protect_ts\":1700028800}"),
             ("getShipYardInfo.json", "\"Vanguard\"}", "\"Vanguard\"},{\"pos\":100,\"team_id\":2,\"team_name\":\"Lancer\"},{\"pos\":100,\"team_id\":3,\"team_name\":\"Bulwark\"}"),
-            ("getAllSoldiers.json", "[]", "[{\"building_pos\":21,\"soldier_count\":1500}]"), ("getAllSoldiers.3.json", "1500", "500"));
+            ("getAllSoldiers.json", "[]", "[{\"building_pos\":21,\"soldier_count\":1500}]"), ("getAllSoldiers.2.json", "1500", "500"),
+            ("doSupremacyBattle.op2614.json", "[1,\"\"]", "{\"id\":2,\"uid\":10001,\"team_id\":2,\"soldier\":1000,\"hp_max\":1000,\"b_status\":2,\"ori\":1120130,\"castle_id\":1127123}"),
+            ("doSupremacyBattle.2.json", "\"\"", "\"3\""), ("doSupremacyBattle.3.json", "\"\"", "\"\""));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1",
             $"tap {Stellar}/Content/Btn_detail", "wait 2", "show DialogRoot/_D_StellarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
             $"tap {Units}/PFB_world_Mechanical_Ball2_Purple", "wait 1", $"tap {Stellar}/Content/Btn_detail", "wait 2",
             "show DialogRoot/_D_StellarStarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 1",
-            "show HintWithBg(Clone)", $"tap {Units}/PFB_world_player_StarPoint_red1", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 2",
-            $"show {action}/_text_BattleType", $"tap {action}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/_baseTabs/Scroll View/Viewport/Content/_FleetGroupBtn(Clone)[1]",
-            "wait 1", $"tap {FirstFleet.Replace(Fleet, action)}", $"tap {action}/_btnAction", "wait 1", "show Alert/AlertYesNo(Clone)/Main/Scroll View",
-            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", "show DialogRoot",
-            $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_donate", "wait 2",
+            "show HintWithBg(Clone)", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_donate", "wait 2",
             $"tap {donate}/Main/Button", "wait 2", $"show {donate}/Main/Main", $"tap {donate}/Main/Button", "wait 2", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01/Text",
             "key escape", "key escape", "wait 1", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 2",
-            $"show {fleets}", $"tap {fleets}/Button/BtnCommand", "wait 2", $"show {action}/_text_BattleType", $"tap {FirstFleet.Replace(Fleet, action)}",
+            $"tap {row}[1]/BtnApply", "wait 2", $"show {fleets}", $"tap {row}/BtnApply", "wait 2", $"show {fleets}/Main/ScrollView",
+            $"tap {row}[1]/BtnBack", "wait 2", "show HintWithBg(Clone)", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_player_StarPoint_red1", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 2",
+            $"show {action}/_text_BattleType", $"tap {action}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/_baseTabs/Scroll View/Viewport/Content/_FleetGroupBtn(Clone)[1]",
+            "wait 1", $"tap {FirstFleet.Replace(Fleet, action)}", $"tap {action}/_btnAction", "wait 1", "show Alert/AlertYesNo(Clone)/Main/Scroll View",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", "show DialogRoot", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1",
+            $"tap {Stellar}/Content/Btn_sendTeam", "wait 2", $"tap {fleets}/Button/BtnCommand", "wait 2", $"show {action}/_text_BattleType", $"tap {FirstFleet.Replace(Fleet, action)}",
             $"tap {action}/_btnAction", "wait 2", "show DialogRoot", "tap World/WorldWithoutCamera/pfb_WorldMainMenu/_btnJump", "wait 1",
             $"type {search}/_inputX 125", $"type {search}/_inputY 125", "wait 1", $"tap {search}/_btnJump", "wait 3", "tap World/WorldWithoutCamera/GridTsm", "wait 1",
             $"tap {Units}/PlanetFrame(Clone)/UIroot/EmptyArea(Clone)/Btn_putB", "wait 2", $"tap {card}[2]/Img_icon", "wait 1", "show DialogRoot/_D_StellarBDetail(Clone)/Main",
@@ -221,6 +229,8 @@ public class WorldUnitTests
         Assert.Contains("TextLvAndName: \"Lv.1 Aegis Post\"\n      TextCoord: \"坐标: [127,123]\"\n      TextSoldier: \"当前总兵力：<Color=#00ccffff>5000</Color>\"", output);
         Assert.Contains("TextName: \"Lancer\"\n            TextRobot: \"<color=#ec5e01>600</color>/1000\"", output);
         Assert.Contains("TextName: \"Bulwark\"\n            TextRobot: \"<color=#00FF33>1000</color>/1000\"", output);
+        Assert.Contains("ScrollView\n  Viewport\n    Content\n      _StellarFleetItem(Clone)\n        TextName: \"Lancer\"\n        TextRobot: \"<color=#00FF33>1000</color>/1000\"", output);
+        Assert.Contains("HintWithBg(Clone): \"舰队Bulwark调遣失败\"", output);
         Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>防守Aegis Post [127,123]</color>\"\nDialogRoot\n", output); // the fleet sent, the dialogs closed
         Assert.Contains("Text_name: \"跃迁信标\"\n  Img_icon\n  Text_desc: \"驻守舰队航速提升一成\"\n  Text_condition: \"据点已放置引力炮台\"", output);
         Assert.Contains("Text_name: \"引力炮台\"\n        Img_icon\n        Obj_choosed", output);

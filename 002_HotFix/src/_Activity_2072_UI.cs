@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -93,8 +92,7 @@ public class _Activity_2072_UI : ActivityUI
         }
         if (_actInfo.LeftTime >= 0)
         {
-            TimeSpan tt = new TimeSpan(0, 0, (int)_actInfo.LeftTime);
-            _timeText.text = string.Format(Lang.Get("活动倒计时 {0}天{1}小时{2}分{3}秒"), tt.Days, tt.Hours, tt.Minutes, tt.Seconds);
+            _timeText.text = TimeDateShow.ActivityLeftTime(_actInfo.LeftTime, true);
         }
         else
         {

@@ -56,4 +56,27 @@ public abstract class ActivityUI : JDBehaviour
     {
         return true;
     }
+
+    /// <summary>
+    /// 活动倒计时：开启前显示开启时间，进行中显示剩余时间，结束后显示已结束；页面未显示或活动信息未到时不变
+    /// </summary>
+    protected void ShowCountdown(UnityEngine.UI.Text timeText, ActivityInfo actInfo, long stamp)
+    {
+        if (gameObject == null || !gameObject.activeInHierarchy || actInfo == null)
+        {
+            return;
+        }
+        if (stamp - actInfo._data.startts < 0)
+        {
+            timeText.text = GlobalUtils.GetActivityStartTimeDesc(actInfo._data.startts);
+        }
+        else if (actInfo.LeftTime >= 0)
+        {
+            timeText.text = TimeDateShow.ActivityLeftTime(actInfo.LeftTime, true);
+        }
+        else
+        {
+            timeText.text = Lang.Get("活动已经结束");
+        }
+    }
 }

@@ -66,28 +66,8 @@ public class _Activity_2051_UI : ActivityUI
         _shipIcon.sprite = Cfg.Ship.GetShipIcon(_actInfo.GetSetId());
     }
 
-    private void UpdateTime(long stamp) {
-        if (gameObject == null || (!gameObject.activeInHierarchy))
-        {
-            return;
-        }
-        if (_actInfo == null)
-        {
-            return;
-        }
-
-        if (stamp - _actInfo._data.startts < 0)
-        {
-            _timeText.text = GlobalUtils.GetActivityStartTimeDesc(_actInfo._data.startts);
-            return;
-        }
-        if (_actInfo.LeftTime >= 0)
-        {
-            _timeText.text = TimeDateShow.ActivityLeftTime(_actInfo.LeftTime, true);
-        }
-        else
-        {
-            _timeText.text = Lang.Get("活动已经结束");
-        }
+    private void UpdateTime(long stamp)
+    {
+        ShowCountdown(_timeText, _actInfo, stamp);
     }
 }

@@ -73,27 +73,6 @@ public class _Activity_2081_UI : ActivityUI
 
     private void UpdateTime(long stamp)
     {
-        if (gameObject == null || (!gameObject.activeInHierarchy))
-        {
-            return;
-        }
-        if (_actInfo == null)
-        {
-            return;
-        }
-
-        if (stamp - _actInfo._data.startts < 0)
-        {
-            _timeText.text = GlobalUtils.GetActivityStartTimeDesc(_actInfo._data.startts);
-            return;
-        }
-        if (_actInfo.LeftTime >= 0)
-        {
-            _timeText.text = TimeDateShow.ActivityLeftTime(_actInfo.LeftTime, true);
-        }
-        else
-        {
-            _timeText.text = Lang.Get("活动已经结束");
-        }
+        ShowCountdown(_timeText, _actInfo, stamp);
     }
 }

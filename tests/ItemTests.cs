@@ -70,7 +70,7 @@ public class ItemTests
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("NameText: \"24小时护盾\"\n    DescText: \"基地获得24小时保护\"\n    Nub\n      PriceText: \"600\"", output);
         Assert.Contains("Text: \"确定花费200氪晶购买8小时护盾×1吗？\"", output);
-        Assert.Contains("_timeText: \"08:00:00\"", output);
+        Assert.Matches("_timeText: \"(08:00:00|07:59:[0-5]\\d)\"", output); // the shield's time runs as the run goes
         Assert.Contains("__BtnRecharge: \"300\"", output);
         Assert.Contains("指挥官，您的氪晶不足!", output);
     }
@@ -91,7 +91,7 @@ public class ItemTests
         Assert.Contains("BtnBussinessTeam\n      TextName: \"商用队列\"", output);
         Assert.Contains("Text: \"确定花费150氪晶购买1天商用建造队×1吗？\"", output);
         Assert.Contains("NameText: \"7天商用建造队\"\n    DescText: \"获得7天商用建造队列\"\n    Nub\n      PriceText: \"900\"", output);
-        Assert.Contains("_timeText: \"24:00:00\"", output);
+        Assert.Matches("_timeText: \"(24:00:00|23:59:[0-5]\\d)\"", output); // the queue's time runs as the run goes
         Assert.Contains("__BtnRecharge: \"350\"", output);
         Assert.Contains("指挥官，您的氪晶不足!", output);
         Assert.Contains("BtnBussinessTeam\n      PFB_idle\n      TextState: \"空闲中\"", output);

@@ -68,13 +68,13 @@ namespace EditorOnly
         }
         
         /// <summary>
-        /// Only public fields are returned, because GetFields() is called without flags. So the
-        /// SerializeField check in IsValid never sees private fields from this path.
+        /// Public and non-public fields are enumerated, so the SerializeField check in IsValid
+        /// also applies to private fields from this path.
         /// </summary>
         public static List<FieldInfo> GetAllValidFields(object obj, bool ignoreUnityObject = true, bool ignoreAccessLimit = true)
         {
             List<FieldInfo> list = new List<FieldInfo>();
-            var fields = obj.GetType().GetFields();
+            var fields = obj.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
             for (int i = 0; i < fields.Length; i++)
             {
                 if (IsValid(fields[i], ignoreUnityObject, ignoreAccessLimit))

@@ -249,7 +249,11 @@ public partial class PlatformAndroid : IPlatform
         else
         {
             DateTime now_dt = System.DateTime.UtcNow;
-            DateTime old_dt = DateTime.Parse(startTime);
+            DateTime old_dt;
+            if (!DateTime.TryParse(startTime, out old_dt))
+            {
+                return false;
+            }
 
             double timestamp = (now_dt - old_dt).TotalSeconds;
 
@@ -266,7 +270,7 @@ public partial class PlatformAndroid : IPlatform
 
     public void DoSdkExit()
     {
-        // Stored with ToString() in the current culture, and read back by DateTime.Parse in
+        // Stored with ToString() in the current culture, and read back by DateTime.TryParse in
         // IsNeedSdkExit.
         PlayerPrefs.SetString(PlayerPrefsKeys.LastExitTimeKeyStr, System.DateTime.UtcNow.ToString());
         _jc.CallStatic("onExitSdk");

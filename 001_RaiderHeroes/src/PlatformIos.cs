@@ -213,7 +213,7 @@ public class PlatformIos : IPlatform
     /// <summary>
     /// True only if a prior DoSdkExit stored a time and fewer than Display_SdkExit_MaxSecond
     /// seconds have passed. For example, a time stored 10 s ago with a limit of 30 gives true.
-    /// DateTime.Parse throws FormatException on text it cannot read.
+    /// Text that cannot be read as a time gives false.
     /// </summary>
     public bool IsNeedSdkExit()
     {
@@ -226,7 +226,11 @@ public class PlatformIos : IPlatform
         else
         {
             DateTime now_dt = System.DateTime.UtcNow;
-            DateTime old_dt = DateTime.Parse(startTime);
+            DateTime old_dt;
+            if (!DateTime.TryParse(startTime, out old_dt))
+            {
+                return false;
+            }
 
             double timestamp = (now_dt - old_dt).TotalSeconds;
 

@@ -19,9 +19,8 @@ namespace RaiderHeroes.App.Scripts
 
         private void InitRectMask()
         {
-            // Searches only when no mask was assigned and this object carries no RectMask2D
-            // itself.
-            if ((this._rectMask == null) && (base.GetComponent<RectMask2D>() == null))
+            // Searches only when no mask was assigned.
+            if (this._rectMask == null)
             {
                 this._rectMask = this.SeekMask2D().rectTransform;
             }
@@ -48,6 +47,7 @@ namespace RaiderHeroes.App.Scripts
 
         private void OnEnable()
         {
+            this.InitRectMask();
             this.SetClipDirty();
         }
 

@@ -12,7 +12,6 @@ namespace RaiderHeroes.App.Scripts
 
         private void Start()
         {
-            this.OnEnable();
         }
 
         private void OnEnable()

@@ -89,7 +89,7 @@ public class _CameraMove : MonoBehaviour
 
         // Only a single touch not over UI drives the camera; a second finger or touching UI counts
         // as release.
-        if (!_eventSystem.IsPointerOverGameObject() && Input.touchCount == 1)
+        if (Input.touchCount == 1 && !_eventSystem.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
         {
             // The first qualifying frame only raises TouchDown; movement starts on the next frame,
             // so the first frame's delta is never applied.

@@ -13,7 +13,8 @@ public class _ModelClickable : MonoBehaviour
     void OnMouseDown()
     {
         // A touch that lands on the UI is not a click on the model.
-        _hitUi = UnityEngine.EventSystems.EventSystem.current != null && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject();
+        _hitUi = UnityEngine.EventSystems.EventSystem.current != null && (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject()
+            || (Input.touchCount > 0 && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId)));
     }
 
     void OnMouseUpAsButton()

@@ -56,7 +56,8 @@ public class _CameraMoveGalaxy : IUpdate
         // During a drag the drag continues until GLobal.IsTouchOnUI says otherwise.
         if (!_touching)
         {
-            if (_eventSystem != null && _eventSystem.IsPointerOverGameObject())
+            if (_eventSystem != null && (_eventSystem.IsPointerOverGameObject()
+                || (Input.touchCount > 0 && _eventSystem.IsPointerOverGameObject(Input.GetTouch(0).fingerId))))
             {
                 return;
             }

@@ -208,7 +208,8 @@ public class _Stage_ConstellationBg : JDBehaviour, IUpdate
 
         if (Input.GetMouseButton(0) || Input.touchCount > 0)
         {
-            if (EventSystem.current.IsPointerOverGameObject())
+            if (EventSystem.current.IsPointerOverGameObject()
+                || (Input.touchCount > 0 && EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId)))
             {
                 interval = 0;
                 return;

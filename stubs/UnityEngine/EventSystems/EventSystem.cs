@@ -24,6 +24,7 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
         public bool IsPointerOverGameObject() => _pointerOver != null && _pointerOver.activeInHierarchy;
+        public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();

@@ -21,6 +21,7 @@ public class _ChangePlayerImg : MonoBehaviour
     }
     void Start()
     {
+        InitListener();
     }
     /// <summary>
     /// headIconIndex must be a valid index into _headIcons, or InitSelect throws.

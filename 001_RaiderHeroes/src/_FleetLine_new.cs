@@ -97,7 +97,8 @@ public class _FleetLine_new
             inline.transform.localPosition = outline.transform.localPosition - new Vector3(0, 0, -dis);
         }
 
-        var deltaPos = _Arrow0[_Arrow0.Length - 1].transform.localPosition - new Vector3(0, 0, -dis - deltaLen);
+        var lastPos = _Arrow0[_Arrow0.Length - 1].transform.localPosition;
+        var deltaPos = lastPos - new Vector3(0, 0, -dis + Mathf.Repeat(lastPos.z + dis, dis));
         _Arrow0[_Arrow0.Length - 1].transform.localPosition -= deltaPos;
         for (int i = 0; i < _Arrow0.Length-1; ++i)
         {

@@ -48,6 +48,8 @@ static class Player
             var drag = System.Text.RegularExpressions.Regex.Match(path, @"^(.+) (\S+) (\S+)$"); // drag: the path, then dx and dy
             // a player taps, drags or types into what the screen shows: the game gets up to 10 s of frames to show it
             var target = parts[0] == "tap" ? path : parts[0] == "drag" ? drag.Groups[1].Value : parts[0] == "type" && parts.Length > 1 ? parts[1] : null;
+            var seconds = double.TryParse(path, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var given) ? given : -1;
+            if (parts[0] == "wait" && seconds < 0) target = path; // wait PATH: until that object shows (a short-lived hint)
             for (var frames = 0; target != null && !Shown(target) && frames < 10 / FrameSeconds && !EngineLoop.QuitRequested; frames++)
                 Frame(ref next, clock);
             try
@@ -63,7 +65,7 @@ static class Player
                     case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
                     case "key": Input.PressKey(parts[1]); break;
                     case "show": Show(path.Length > 0 ? Find(path).transform : null); break;
-                    case "wait": framesLeft = (long)(double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) / FrameSeconds); break;
+                    case "wait": if (seconds < 0) continue; framesLeft = (long)(seconds / FrameSeconds); break; // wait PATH: the next command in the frame it showed
                     case "quit": Application.Quit(); break;
                     default: Console.WriteLine($"unknown command: {parts[0]}"); break;
                 }

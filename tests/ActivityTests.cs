@@ -101,8 +101,8 @@ public class ActivityTests
         const string keys = "DialogRoot/_D_SW_Season(Clone)/Main4";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton", "wait 1",
-            "tap DialogRoot/_D_SW_Season(Clone)/Btn_Tap/Btn_Tab3", $"tap {keys}/Layout/Inf_01_01/Button", "wait 1",
-            "show HintWithBg(Clone)", $"show {keys}", $"tap {keys}/Layout/Inf_01_02/ButtonSubmitRes", "wait 1",
+            "tap DialogRoot/_D_SW_Season(Clone)/Btn_Tap/Btn_Tab3", $"tap {keys}/Layout/Inf_01_01/Button",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"show {keys}", $"tap {keys}/Layout/Inf_01_02/ButtonSubmitRes", "wait 1",
             "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "tap DialogRoot/_D_SW_Season(Clone)/CloseBtn/ButtonKeyRank", "wait 1",
             "show DialogRoot/_D_SW_StateKeyRank(Clone)", "quit"]);
         Assert.Contains("HintWithBg(Clone): \"获得密钥x2\"", output);
@@ -191,7 +191,7 @@ public class ActivityTests
         var page = $"{Calendar}/Main/_Activity_2113_01(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/ActivityButton", "wait 1",
-            $"tap {Calendar}/Scroll View/Viewport/Menu/Line2/Viewport/Content/2113", $"tap {page}/ButtonBuy", "show HintWithBg(Clone)",
+            $"tap {Calendar}/Scroll View/Viewport/Menu/Line2/Viewport/Content/2113", $"tap {page}/ButtonBuy", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
             $"tap {page}/01/CommodityList/01/ButtonSelect", $"tap {page}/02/CommodityList/02/ButtonSelect",
             $"tap {page}/03/CommodityList/01/ButtonSelect", $"tap {page}/03/CommodityList/03/ButtonSelect", $"show {page}/ButtonBuy",
             $"tap {page}/ButtonBuy", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", "show AlertSelect(Clone)", "quit"]);
@@ -382,9 +382,9 @@ public class ActivityTests
             "wait 1", $"show {shop}", $"tap {shop}/Content/ListModel(Clone)/_btnBuy", "tap DialogRoot/_D_RebelShop_Buy(Clone)/_btnBuy", "wait 1", $"show {shop}/_itemName",
             $"tap {shop}/CloseButton", $"tap {menu}/Line1/Viewport/Content/2051", $"show {main}", $"tap {main}/_Activity_2051_01(Clone)/Ship/Icon", "wait 2",
             "show DialogRoot/_D_2051ShipShow(Clone)/AirShip/CardPart", "key escape", $"tap {menu}/Line2/Viewport/Content/2046", $"tap {box}/ButtonOpen",
-            "show HintWithBg(Clone)", $"tap {act2046}/Missions/Viewport/Content/_Act2046MissionItem(Clone)/BtnGet", "wait 1", $"show {act2046}",
-            $"tap {box}/ButtonOpen", "wait 1", $"show {box}", $"tap {menu}/Line2/Viewport/Content/2047", $"tap {goods}[1]/BtnBuy", "show HintWithBg(Clone)",
-            $"tap {goods}/BtnBuy", "wait 1", $"show {main}/_Activity_2047_01(Clone)", $"tap {goods}/BtnBuy", "show HintWithBg(Clone)", "quit"]);
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {act2046}/Missions/Viewport/Content/_Act2046MissionItem(Clone)/BtnGet", "wait 1", $"show {act2046}",
+            $"tap {box}/ButtonOpen", "wait 1", $"show {box}", $"tap {menu}/Line2/Viewport/Content/2047", $"tap {goods}[1]/BtnBuy", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
+            $"tap {goods}/BtnBuy", "wait 1", $"show {main}/_Activity_2047_01(Clone)", $"tap {goods}/BtnBuy", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "quit"]);
         Assert.Matches(@"NpcPlanetPrdc\(Clone\)[\s\S]*?_TagBuff\s+_TextBuff: ""翻倍活动""", output);
         foreach (var desc in new[] { "活动期间占领的矿区受到保护", "活动期间新的星域开放", "活动期间科技研究更快", "新版本已上线，感谢指挥官的支持", "活动期间占领的星球产出翻倍" })
             Assert.Contains($"Text_desc: \"{desc}\"", output);

@@ -157,8 +157,8 @@ public class BaseTests
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", .. Enter(21), "show DialogRoot/_D_RobotFactory(Clone)/Tab_2/Menu",
             "tap DialogRoot/_D_RobotFactory(Clone)/Tab_2/Menu/BtnSpeedUp", "wait 1", $"show {speedUp}", $"tap {speedUp}/Main/ButtonSpeedUp", yes,
             "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "tap DialogRoot/_D_JumpConfirm(Clone)/__BtnClose",
-            $"tap {speedUp}/Main/Main/Mid/btnDes", $"show {speedUp}", $"tap {speedUp}/Main/ButtonSpeedUp", "show AlertRoot", yes, "wait 1",
-            "show HintWithBg(Clone)", "show DialogRoot/_D_RobotFactory(Clone)", "quit"]);
+            $"tap {speedUp}/Main/Main/Mid/btnDes", $"show {speedUp}", $"tap {speedUp}/Main/ButtonSpeedUp", "show AlertRoot", yes,
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "show DialogRoot/_D_RobotFactory(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Menu\n  BtnSpeedUp\n", output);
         Assert.Contains("txtLv: \"2\"", output);
@@ -202,7 +202,7 @@ public class BaseTests
     {
         const string add = "tap DialogRoot/_D_RobotFactory(Clone)/CloseBtn/ButtonAddTime", buff = "DialogRoot/_D_BarracksBuff(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(21), add, "wait 1", $"show {buff}",
-            $"tap {buff}/Main/ButtonBuy", "show HintWithBg(Clone)", add, "wait 1", $"tap {buff}/Main/ButtonBuy", "wait 1",
+            $"tap {buff}/Main/ButtonBuy", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", add, "wait 1", $"tap {buff}/Main/ButtonBuy", "wait 1",
             "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text_01: \"当前每次募兵时间\n 5分钟\"", output);
@@ -320,10 +320,10 @@ public class BaseTests
     {
         const string factory = "DialogRoot/_D_RobotFactory(Clone)/Tab_2", extend = "DialogRoot/_D_BarracksExtend(Clone)";
         const string row = $"tap {factory}/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)";
-        string[] buy = [$"tap {extend}/Main/ButtonBuy", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1"];
+        string[] buy = [$"tap {extend}/Main/ButtonBuy", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes"];
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(21), $"{row}[1]/Extend/Button",
-            "wait 1", $"show {extend}", .. buy, "show HintWithBg(Clone)", $"show {factory}", $"{row}[2]/Extend/Button", "wait 1", .. buy,
-            $"show {extend}", "quit"]);
+            "wait 1", $"show {extend}", .. buy, "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "wait 1", $"show {factory}", $"{row}[2]/Extend/Button", "wait 1", .. buy,
+            "wait 1", $"show {extend}", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text_02\n        Text_01: \"募兵队列：1<Color=#00ff00ff>+1</Color>\"\n        Text_02: \"兵营容量：100 <Color=#00ff00ff>+50</Color>\"\n" +
             "    ButtonBuy\n      Text: \"100\"", output);
@@ -345,7 +345,7 @@ public class BaseTests
         const string extend = "DialogRoot/_D_WorkShopExtend(Clone)", yes = "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes";
         const string row = "tap DialogRoot/_D_Workshop(Clone)/Tab_2/Scroll View/Viewport/Content/_soldierProduceListItem(Clone)[1]/Extend/Button";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", .. Enter(28), row, "wait 1",
-            $"show {extend}", $"tap {extend}/Main/Btn_Add", "show Alert", yes, "wait 1", "show HintWithBg(Clone)", row, "wait 1",
+            $"show {extend}", $"tap {extend}/Main/Btn_Add", "show Alert", yes, "wait HintWithBg(Clone)", "show HintWithBg(Clone)", row, "wait 1",
             $"tap {extend}/Main/Btn_Add", yes, "wait 1", $"show {extend}", $"tap {extend}/CloseButton", "tap DialogRoot/_D_Workshop(Clone)/Btn_Tab4",
             "tap DialogRoot/_D_Workshop(Clone)/Tab_4/Scroll View/Viewport/Content/_WorkshopTab5Item(Clone)/Prop", "wait 1",
             $"tap {graph}/UsePart/Btn_add", $"show {graph}", $"tap {graph}/UsePart/Btn_reduce", $"tap {graph}/Button/Btn", yes, "wait 1",
@@ -416,7 +416,7 @@ public class BaseTests
             ("getOdysseyPlanInfo.2.json", "\"detail\":[]", "\"detail\":[{\"id\":0,\"type\":1}]"));
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "show Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList",
             "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/OdysseyButton", "wait 1", $"show {odyssey}", $"tap {row}/ButtonGet0",
-            "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"show {odyssey}/Main/Scroll View", $"tap {row}/ButtonGet1", "show HintWithBg(Clone)",
+            "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"show {odyssey}/Main/Scroll View", $"tap {row}/ButtonGet1", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
             "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("OdysseyButton\n    Nub", output);
@@ -453,7 +453,7 @@ public class BaseTests
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/BtnFolder/List_01/BtnList/SeasonButton",
             "wait 1", "show DialogRoot/_D_SW_Season(Clone)/Main1/Title", "tap DialogRoot/_D_SW_Season(Clone)/Main1/BtnMatrix", "wait 1",
             "show DialogRoot/_D_MatrixPlan(Clone)", $"tap {row}/ButtonGet0", "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"show {list}",
-            $"tap {row}/ButtonGet1", "show HintWithBg(Clone)", $"tap {plan}/LockGo/Button", "wait 1", $"tap {plan}/UnLockGo/Button", $"show {buy}",
+            $"tap {row}/ButtonGet1", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {plan}/LockGo/Button", "wait 1", $"tap {plan}/UnLockGo/Button", $"show {buy}",
             $"tap {buy}/Main/Content/01/Btn", "show AlertRoot", yes, "wait 1", "show MessageRoot/HintReward2(Clone)/Grid", $"tap {buy}/Main/Content/02/Btn", yes,
             "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", $"tap {buy}/__BtnClose", $"tap {row}/ButtonGet1", "wait 1", "show MessageRoot/HintReward2(Clone)/Grid",
             "show DialogRoot/_D_MatrixPlan(Clone)", "quit"]);

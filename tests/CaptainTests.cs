@@ -84,7 +84,7 @@ public class CaptainTests
         var output = StartTests.Run(StartTests.ServerPort, [.. ToHome, $"show {Home}", $"tap {Home}/__BtnClose", "wait 1", "show DialogRoot",
             .. ToHome[^2..], $"tap {Home}/Banner/Button", "wait 1", $"show {Groups}",
             $"tap {Groups}/Scroll View/Viewport/Content/CaptainGroupItem(Clone)/Button", "wait 1", $"show {Detail}",
-            $"tap {Detail}/Main/ScrollRect/Viewport/Content/CaptainGroupDetailItem(Clone)/Button", "wait 1", $"show {Detail}",
+            $"tap {Detail}/Main/ScrollRect/Viewport/Content/CaptainGroupDetailItem(Clone)/Button", "wait HintWithBg(Clone)", $"show {Detail}",
             "show HintWithBg(Clone)", "quit"]);
         int home = output.IndexOf("_D_CaptainHome(Clone)\n  Scroll View"), shown = output.IndexOf("_D_CaptainGroup(Clone)\n  Scroll View");
         Assert.True(home > 0 && shown > home, output);

@@ -22,7 +22,7 @@ public class ChatMailTests
     public void ChatShowsPushedLinesAndSendsAMessage()
     {
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", $"show {Menu}/Bars/Chat", $"tap {Menu}/Bars/Chat/Image",
-            "wait 1", $"tap {Talk}/InputPanel/Input/Send/Btn_send", "wait 1", "show HintWithBg(Clone)",
+            "wait 1", $"tap {Talk}/InputPanel/Input/Send/Btn_send", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
             $"type {Talk}/InputPanel/Input/Send/InputField hello all", $"tap {Talk}/InputPanel/Input/Send/Btn_send", "wait 1",
             $"show {Talk}/MainWorld", $"tap {Talk}/Channel/Sys", "wait 1", $"show {Talk}/MainSys", "quit"]);
         Assert.DoesNotContain("Exception", output);
@@ -47,7 +47,7 @@ public class ChatMailTests
             "tap DialogRoot/_D_CheckPlayerInfo(Clone)/GameObject/Layout/_btnBlockMsg", "wait 1",
             "show DialogRoot/_D_CheckPlayerInfo(Clone)/GameObject/Layout", "tap DialogRoot/_D_CheckPlayerInfo(Clone)/CloseButton",
             $"tap {Talk}/Title/Btn_blocklist", "wait 1", "tap DialogRoot/_D_ChatSetting(Clone)/Main/Btn_black", "wait 1", $"show {List}",
-            $"tap {List}/Main/ScrollView/Viewport/Content/_BlackInfoItem(Clone)/Btn_remove", "wait 1", $"show {List}", "show HintWithBg(Clone)", "quit"]);
+            $"tap {List}/Main/ScrollView/Viewport/Content/_BlackInfoItem(Clone)/Btn_remove", "wait HintWithBg(Clone)", $"show {List}", "show HintWithBg(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_btnBlockMsg\n    Text: \"取消拉黑\"", Shown(output, "Layout"));
         var before = Shown(output.Substring(0, output.LastIndexOf("\n_D_Blacklist(Clone)\n")), "_D_Blacklist(Clone)");
@@ -96,8 +96,8 @@ public class ChatMailTests
             $"tap {Talk}/MainWorld/Viewport/Content/ListItemModelOther(Clone)/Img_Head", "wait 1",
             "tap DialogRoot/_D_CheckPlayerInfo(Clone)/GameObject/Layout/_btnSendMsg", "wait 1", $"show {Write}", $"tap {Write}/Button/Btn_send",
             "wait 1", "show AlertRoot", $"tap {Yes}", "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
-            $"type {Write}/InputField Good fight today!", $"tap {Write}/Button/Btn_send", "wait 1", $"tap {Yes}", "wait 1",
-            "show HintWithBg(Clone)", "show DialogRoot/_D_CheckPlayerInfo(Clone)", "quit"]);
+            $"type {Write}/InputField Good fight today!", $"tap {Write}/Button/Btn_send", "wait 1", $"tap {Yes}",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "show DialogRoot/_D_CheckPlayerInfo(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text_receive: \"<Color=ffffff>-</Color> Orion\"", output);
         Assert.Contains("本次发送需要消耗氪晶×2，确定发送么？", Shown(output, "AlertRoot"));

@@ -102,7 +102,7 @@ public class FleetTests
         const string Row = "DialogRoot/_D_Bag(Clone)/Tap_T1/Scroll_root/Viewport/ContentsAll/Content_0/List_01(Clone)",
             Box = "DialogRoot/_D_Top_UseChipBox(Clone)/Main";
         string[] use = [$"tap {Row}/Btn_use", "wait 1", $"tap {Box}/Scroll View/Viewport/Content/_UseChipBoxItem(Clone)[1]/Prop/BtnSelect",
-            $"show {Box}", $"tap {Box}/ButtonUse", "wait 1", "show HintWithBg(Clone)"];
+            $"show {Box}", $"tap {Box}/ButtonUse", "wait HintWithBg(Clone)", "show HintWithBg(Clone)"];
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1", .. use, .. use, $"show {Row}", "quit"]);
         Assert.DoesNotContain("Exception", output);
@@ -221,7 +221,7 @@ public class FleetTests
         const string Arm = "DialogRoot/_D_StrategicArm(Clone)", Up = Arm + "/Main/Scroll View/Viewport/Content/StrategicArmItem(Clone)/Main/Btn_UpLevel";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap City/Scene/MainBuildings/Building_012/Building_012_0/Building_012_0_0", "wait 1", $"show {Arm}",
-            $"tap {Up}", "wait 1", $"show {Arm}", $"tap {Up}", "wait 1", "show HintWithBg(Clone)", "quit"]);
+            $"tap {Up}", "wait 1", $"show {Arm}", $"tap {Up}", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "quit"]);
         int shown = output.IndexOf("_D_StrategicArm(Clone)\n  Title_Main");
         Assert.True(shown > 0, output);
         Assert.DoesNotContain("Exception", output);

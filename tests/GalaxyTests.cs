@@ -63,9 +63,9 @@ public class GalaxyTests
             $"tap {Tunnel}/Main/Button/ButtonOK", "wait 2", "show DialogRoot/_D_Dispatch(Clone)/Main",
             "tap DialogRoot/_D_Dispatch(Clone)/Main/Main/02/Button", "wait 2",
             $"tap {Ships}/Main_01/Scroll View/Viewport/Content/DispatchShipItem(Clone)[2]/ship", $"show {Ships}/Main_01/Inf",
-            $"tap {Ships}/Button/ButtonStart", "wait 0.3", "show HintWithBg(Clone)", "wait 1", $"tap {Tunnel}/Main/Button/ButtonCheck", "wait 2",
+            $"tap {Ships}/Button/ButtonStart", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "wait 1", $"tap {Tunnel}/Main/Button/ButtonCheck", "wait 2",
             $"show {Details}/Main", $"tap {Details}/Main/Scroll View/Viewport/Content/ShipDispatchItem(Clone)/Button", "wait 1",
-            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 0.3", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
+            "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Midinf\n    TextName: \"Area 6\"\n    TextPos: \"主基地\"", output);
         Assert.Contains("02\n      TextName: \"Area 6\"\n      TextPos: \"小行星\"", output);
@@ -99,7 +99,7 @@ public class GalaxyTests
                 "{\"team_id\":1,\"used\":0},{\"team_id\":300,\"used\":1,\"do_free\":true,\"building_pos\":3040,\"building_type\":40"),
             ("getUserMission.json", "\"end_point_mission\":\"\"", "\"end_point_mission\":\"1\""));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap City/Scene/Wreckage/Wreckage_0", "wait 1",
-            "show DialogRoot/_D_Wreckage(Clone)/UI_02", "tap DialogRoot/_D_Wreckage(Clone)/UI_02/Button", "wait 1", "show HintWithBg(Clone)",
+            "show DialogRoot/_D_Wreckage(Clone)/UI_02", "tap DialogRoot/_D_Wreckage(Clone)/UI_02/Button", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
             "tap City/Scene/Wreckage/Wreckage_3", "wait 3", "show DeadStar/Scene",
             $"tap {Reformer}", "wait 1", $"tap {Entry}BtnEnter", "wait 2", "show DialogRoot/_D_MoonConstructer_Detail(Clone)", "key escape", "wait 1",
             $"tap {Reformer}", "wait 1", $"tap {Entry}BtnLvUp", "wait 2", "tap DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/NormalView/BtnLvUp", "wait 2",
@@ -141,7 +141,7 @@ public class GalaxyTests
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"show {Station}", $"tap {Station}", "wait 2",
             "show DialogRoot/_D_MStationPanel(Clone)/Main", "tap DialogRoot/_D_MStationPanel(Clone)/Main/Btn_reinforce", "wait 2", $"show {Garrison}",
             $"tap {Garrison}/Button/BtnCommand", "wait 2", $"tap {Fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
-            $"tap {Fleet}/_btnDefense", "show HintWithBg(Clone)", $"tap {Fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
+            $"tap {Fleet}/_btnDefense", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {Fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
             $"tap {Fleet}/_btnDefense", "wait 1", "show Alert", "show DialogRoot", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_D_Tunnel(Clone)\n  Main\n    TexSub\n    InputField\n      Text: \"1.经由空间隧道", output);

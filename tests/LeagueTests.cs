@@ -133,11 +133,11 @@ public class LeagueTests
             $"tap {Country}/Main/Button/BtnBattles/BtnBattle", "wait 1", $"tap {Detail}", "wait 1", $"show {Join}",
             $"tap {Join}/warItem[1]/_btnCallBackup", "wait 1", "show DialogRoot/_D_Tips_CallBackup(Clone)",
             "tap DialogRoot/_D_Tips_CallBackup(Clone)/_btnSendMail", "wait 1", "show DialogRoot",
-            $"tap {Detail}", "wait 1", $"tap {Join}/warItem/_btnEngage", "wait 1", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 0.3", "show HintWithBg(Clone)",
+            $"tap {Detail}", "wait 1", $"tap {Join}/warItem/_btnEngage", "wait 1", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
             $"tap {Fleet}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/Content/FleetRoot(Clone)/pfb_Action_Fleet(Clone)/_btnInAction",
             $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot", "key escape", "key escape", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             "tap World/WorldWithoutCamera/UnitAnchor/PFB_world_player_UNITY04/UIroot/Button_CallAllies(Clone)", "wait 1", $"show {Call}",
-            $"tap {Call}/_btnHeedCall", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", "show HintWithBg(Clone)", "quit"]);
+            $"tap {Call}/_btnHeedCall", "show Alert", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "quit"]);
         var wars = ChatMailTests.Shown(output, "Content");
         Assert.Matches("_btnEngage: \"加入战役\"\\s+_playerBtn1: \"\\[攻\\]Vega\"\\s+_playerBtn2: \"\\[守\\]Rigel\"", wars);
         Assert.Matches("_txtLeagueName1: \"Orion\"\\s+_txtLeagueName2: \"Draco\"\\s+_timeInfo: \"(60:00|59:5\\d)\"", wars);
@@ -252,8 +252,8 @@ public class LeagueTests
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", $"tap {Country}/Main/Notice/Notice/Button",
             "wait 1", $"show {Notice}", $"type {Notice}/InputField ", $"tap {Notice}/Button/Btn_send", "wait 1", "show Alert",
             "tap Alert/AlertOK(Clone)/Main/Button/Button", $"type {Notice}/InputField Welcome to Orion", $"tap {Notice}/Button/Btn_send",
-            "wait 0.3", "show HintWithBg(Clone)", $"tap {Country}/BtnLeave", "wait 1",
-            "tap DialogRoot/_D_Top_LeaveLeague(Clone)/content/BtnLeave", "wait 0.3", "show HintWithBg(Clone)", "wait 2", "show DialogRoot",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {Country}/BtnLeave", "wait 1",
+            "tap DialogRoot/_D_Top_LeaveLeague(Clone)/content/BtnLeave", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "wait 2", "show DialogRoot",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2", "show DialogRoot", "quit"]);
         Assert.Contains("Title: \"Orion公告\"", ChatMailTests.Shown(output, "_D_ChangeNotice(Clone)"));
         Assert.Contains("HintWithBg(Clone): \"已离开联盟\"", output);

@@ -55,8 +55,8 @@ public class ResearchTests
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8", Player, "wait 1", "show DialogRoot",
             "tap DialogRoot/_D_Commander(Clone)/__BtnClose", "wait 1", "show DialogRoot", Player, "wait 1",
             "tap DialogRoot/_D_Commander(Clone)/Button/BtnAssign", "wait 1", $"show {Heads}",
-            $"tap {Heads}/Main/Scroll View/Viewport/Content/_SelectCaptainItem(Clone)/Prop/BtnUnselect", $"tap {Heads}/Button/Button", "wait 1",
-            "show HintWithBg(Clone)", "quit"]);
+            $"tap {Heads}/Main/Scroll View/Viewport/Content/_SelectCaptainItem(Clone)/Prop/BtnUnselect", $"tap {Heads}/Button/Button",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "quit"]);
         int shown = output.IndexOf("DialogRoot\n  _D_Commander(Clone)"), closed = output.IndexOf("\nDialogRoot\n", shown + 1);
         Assert.True(shown > 0 && closed > shown, output);
         Assert.DoesNotContain("Exception", output);

@@ -15,8 +15,8 @@ public class SettingTests
         const string Options = "DialogRoot/_D_Options(Clone)/Main/03";
         var data = Directory.CreateTempSubdirectory("player-data").FullName;
         string[] open = [.. StartTests.SignIn, .. OpenSetting, $"tap {Setting}/04", "wait 1"];
-        var first = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Options}", $"tap {Options}/Button_Open", "wait 1",
-            "show HintWithBg(Clone)", "tap DialogRoot/_D_Options(Clone)/CloseButton", "wait 1", "quit"]);
+        var first = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Options}", $"tap {Options}/Button_Open",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "tap DialogRoot/_D_Options(Clone)/CloseButton", "wait 1", "quit"]);
         var second = StartTests.RunIn(data, StartTests.ServerPort, [.. open, $"show {Options}", "tap DialogRoot/_D_Options(Clone)/CloseButton",
             $"tap {Setting}/14", "wait 1", "show DialogRoot/_D_AntiAddiction(Clone)/Main", "quit"]);
         Directory.Delete(data, true);
@@ -151,15 +151,15 @@ public class SettingTests
             Change = "DialogRoot/_D_SaveLockChangePassPort(Clone)/Main_01", Input = "DialogRoot/_D_SaveLockInputPassPort(Clone)/Main_01";
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Bag", "wait 1",
             $"tap {Lock}", "wait 1", "tap DialogRoot/_D_SaveLock(Clone)/Main_01/Btn_set", $"type {Set}/Main/Input_01/InputField 1234",
-            $"type {Set}/Main/Input_02/InputField 1235", $"tap {Set}/Btn_ok", "wait 1", "show HintWithBg(Clone)", $"type {Set}/Main/Input_02/InputField 1234",
-            $"tap {Set}/Btn_ok", "wait 1", "show HintWithBg(Clone)", "tap DialogRoot/_D_Bag(Clone)/Btn_Tap/Btn_02", "wait 1",
+            $"type {Set}/Main/Input_02/InputField 1235", $"tap {Set}/Btn_ok", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"type {Set}/Main/Input_02/InputField 1234",
+            $"tap {Set}/Btn_ok", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "tap DialogRoot/_D_Bag(Clone)/Btn_Tap/Btn_02", "wait 1",
             "tap DialogRoot/_D_Bag(Clone)/Tap_T1/Scroll_root/Viewport/ContentsAll/Content_2/List_01(Clone)/Prop", "wait 1",
             "show DialogRoot/_D_ShipEquipResolve(Clone)/Main/Text_name", "tap DialogRoot/_D_ShipEquipResolve(Clone)/Main/Button/Btn", "wait 1",
-            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"type {Input}/Main/Input_01/InputField 1111", $"tap {Input}/Btn_ok", "wait 1",
-            "show HintWithBg(Clone)", $"type {Input}/Main/Input_01/InputField 1234", $"tap {Input}/Btn_ok", "wait 1",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1", $"type {Input}/Main/Input_01/InputField 1111", $"tap {Input}/Btn_ok",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"type {Input}/Main/Input_01/InputField 1234", $"tap {Input}/Btn_ok", "wait 1",
             "show DialogRoot/_D_ShowRewards(Clone)/Main1/Text_title", "tap DialogRoot/_D_ShowRewards(Clone)/Main1/Btn", $"tap {Lock}", "wait 1", "show DialogRoot/_D_SaveLock(Clone)/Main_01",
             "tap DialogRoot/_D_SaveLock(Clone)/Main_01/Btn_change", $"type {Change}/Main/Input_01/InputField 9999", $"type {Change}/Main/Input_02/InputField 5678",
-            $"type {Change}/Main/Input_03/InputField 5678", $"tap {Change}/Btn_ok", "wait 1", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
+            $"type {Change}/Main/Input_03/InputField 5678", $"tap {Change}/Btn_ok", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("密码不一致，请重新输入", output);
         Assert.Contains("财产安全锁设置成功", output);
@@ -185,7 +185,7 @@ public class SettingTests
                 "\"uphoto\":1,\"channel\":3,\"channel2\":1,\"ustate\":1,\"mtype\":39,\"msgid\":3,\"ts\":1700000070,\"msg\":\"<MixType=Link Url=7|Orion&12>[舰队信息]</MixType>\"}"));
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", $"tap {Menu}/Button_Root_Main/Button_Fleet", "wait 1",
             "tap DialogRoot/_D_Fleet(Clone)/PowerTip/Button", "wait 1", $"tap {Info}/Inf/ShareButtonName", "wait 1", "show Alert",
-            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnNo", "wait 1", "show HintWithBg(Clone)", "key escape", "key escape", "wait 1",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnNo", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "key escape", "key escape", "wait 1",
             $"tap {Menu}/Bars/Chat/Image", "wait 1", $"tap {Talk}/MainWorld/Viewport/Content/ListItemModelOther(Clone)[2]/Chat/Img_bg/Text_msg", "wait 1",
             "show DialogRoot/_D_ShareFleetShow(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);

@@ -109,7 +109,7 @@ public class ShipTests
         const string ship = "DialogRoot/_D_Airship(Clone)/_D_Airship02/";
         var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10", .. Enter(8),
             "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
-            $"tap {ship}Button1/02Lock", "wait 1", "show HintWithBg(Clone)",
+            $"tap {ship}Button1/02Lock", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
             $"tap {ship}Equip1/Inf", "wait 1", "show DialogRoot/_D_ShipPropertyTip(Clone)/Main", "key escape",
             $"tap {ship}Button1/03", "wait 1", "show DialogRoot/_D_ShipUpgrade(Clone)/Main/Main",
             "tap DialogRoot/_D_ShipUpgrade(Clone)/Main/Main/Exp01/Button", "wait 1", "show Alert", "show AlertError(Clone)", "quit"]);
@@ -238,7 +238,7 @@ public class ShipTests
             "{\"building_pos\":13,\"building_type\":13,\"building_level\":20}");
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap City/Scene/MainBuildings/Building_010/Building_010_0/Building_010_0_0",
             "wait 1", $"show {coating}", $"tap {owned}/BtnCancel", "wait 1", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
-            $"show {owned}", $"tap {owned}/BtnUse", "wait 0.5", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
+            $"show {owned}", $"tap {owned}/BtnUse", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("name: \"星辰基地\"\n            desc: \"闪耀的基地涂装\"\n            time: \"\"\n            BtnCancel\n            IsUsing", output);
         Assert.Contains("name: \"钢铁堡垒\"\n            desc: \"坚固的基地涂装\"\n            time: \"\"\n            BtnExchange", output);

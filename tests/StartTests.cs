@@ -277,10 +277,10 @@ public class StartTests
     {
         const string Panel = "pfb_SwitchServerList(Clone)";
         var output = Run(ServerPort, ["wait 6", .. Enumerable.Repeat("tap pfb_Login(Clone)/Canvas/TextVersion", 5), "wait 1",
-            $"type {Panel}/InputField wrong", $"tap {Panel}/ButtonTest", "wait 1", "show HintWithBg(Clone)",
-            $"tap {Panel}/ButtonNomal", "wait 1", "show HintWithBg(Clone)",
-            $"type {Panel}/InputField DEBUG_PASSWORD_PLACEHOLDER", $"tap {Panel}/ButtonFix", "wait 1", "show Alert", $"tap {Panel}/ButtonTest", "wait 2",
-            "show HintWithBg(Clone)", $"show {Panel}", "quit"]);
+            $"type {Panel}/InputField wrong", $"tap {Panel}/ButtonTest", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
+            $"tap {Panel}/ButtonNomal", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
+            $"type {Panel}/InputField DEBUG_PASSWORD_PLACEHOLDER", $"tap {Panel}/ButtonFix", "wait 1", "show Alert", $"tap {Panel}/ButtonTest",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"show {Panel}", "wait 2", "show HintWithBg(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("HintWithBg(Clone): \"密码错误！\"", output);
         Assert.Contains("HintWithBg(Clone): \"内部测试包不允许切换到线上服!\"", output);
@@ -289,6 +289,7 @@ public class StartTests
         Assert.Contains("PlatformLocal Constructor.", switched);
         Assert.Contains("HintWithBg(Clone): \"切换到测试服列表\"", switched);
         Assert.Contains("show failed: no active object " + Panel, switched); // the panel closed
+        Assert.Contains("show failed: no active object HintWithBg(Clone)", switched); // the hint slid in and went back to its pool
     }
     // A forced notice in the server list pops by itself on the login screen; ticked "don't show today", the next start shows
     // no notice (PlayerPrefs), and the notice button still opens it.

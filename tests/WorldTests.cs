@@ -53,7 +53,7 @@ public class WorldTests
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             $"tap {Ground}", "wait 1", $"show {Empty}", $"tap {Empty}/Button", "wait 2", $"show {BuyProp}/_itemList0", $"tap {BuyProp}/_itemList2/Button", "wait 1",
             "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", "wait 1", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01/Text", "tap DialogRoot/_D_JumpConfirm(Clone)/__BtnClose", "wait 1", $"tap {BuyProp}/_itemList0/Button", "wait 1",
-            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", $"tap {Units}/pfb_PlanetFlash", "wait 2", "show HintWithBg(Clone)", "show DialogRoot",
+            "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes", $"tap {Units}/pfb_PlanetFlash", .. Enumerable.Repeat("show HintWithBg(Clone)", 40), "show DialogRoot",
             $"tap {Units}/PFB_world_player_REPUBLIC01", "wait 2", $"show {Star}/_PD_me", $"tap {Star}/_PD_me/_btnCallAllies", "wait 2",
             "tap DialogRoot/_D_CallAllies(Clone)/_btnCallAllies", "wait 2", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
             $"tap {Units}/PFB_world_player_REPUBLIC01[1]", "wait 2", $"show {Star}/_PD_enemy/_infoMod", $"tap {Star}/_PD_enemy/_btnAtk", "wait 1", "show Alert",
@@ -107,12 +107,12 @@ public class WorldTests
             $"tap {Units}/PFB_world_heidongjiancezhan", "wait 2", "show DialogRoot/_D_MStationPanel(Clone)/Main/View1", "tap DialogRoot/_D_MStationPanel(Clone)/Main/Btn_reinforce",
             "wait 2", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 2", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button",
             $"tap {Units}/PFB_world_liebiantaoyizheblue", "wait 2", $"show {Wild}/View1", $"tap {Wild}/Btn_atk", "wait 2", $"show {Fleet}/_text_BattleType", $"tap {FirstFleet}",
-            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
+            $"tap {Fleet}/_btnAction", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             $"tap {Units}/PFB_ship_yunshujian", "wait 2", "show DialogRoot/_D_KrShipPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
             $"tap {Units}/PFB_world_res_SHUIJING[2]", "wait 2", "show DialogRoot/_D_Top_AtkMine(Clone)/MainRoot", $"tap {Mine}/_mod_Detail/ButtonList/_btnHarvest",
             "wait 2", "show DialogRoot", $"tap {Units}/PFB_world_player_UNITY01[1]", "wait 2", $"tap {Star}/_PD_enemy/_btnAtk", "wait 2",
             "show DialogRoot/_D_CreateAttackPlayer(Clone)", "tap DialogRoot/_D_CreateAttackPlayer(Clone)/newAttackButton", "wait 2", $"show {Fleet}/_text_BattleType",
-            $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
+            $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             $"tap {Units}/PFB_world_pirates_elite_01", "wait 2", $"show {Fleet}/_text_BattleType", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);

@@ -48,7 +48,7 @@ public class WorldUnitTests
             $"tap {Gemini}/BtnSelectSupportArm", $"show {Arms}/Main/Scroll View2/Viewport/Content", $"tap {Arms}/Button/Viewport/Content/ButtonCancel",
             $"tap {Gemini}/BtnAddAAP", $"tap {Tili}/ButtonGold", "show AlertRoot", Yes, "wait 1", $"tap {Tili}[1]/ButtonGold", Yes, "wait 1",
             "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01", "key escape", "key escape", "wait 1", "show DialogRoot", $"tap {Gemini}/BtnChallenge", "wait 1",
-            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot",
+            $"tap {Fleet}/_btnAction", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot",
             "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_txtTarget: \"Gemini Colossus\"\n    _txtPosition: \"坐标:[124,126]\"", output);
@@ -73,11 +73,11 @@ public class WorldUnitTests
         var output = StartTests.Run(StartTests.ServerPort, [.. CityTests.SignIn, "wait 10",
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_yuanzhengshaozhan_blue", "wait 2",
             "show DialogRoot/_D_Top_Star(Clone)", "key escape", "wait 1", $"tap {Units}/PFB_world_RunawayCore", "wait 2", $"show {boss2108}",
-            $"tap {boss2108}/BtnChallenge", "wait 1", "show HintWithBg(Clone)", "show DialogRoot/_D_Top_2108GetTili(Clone)", "key escape", "key escape", "wait 1",
-            $"tap {Units}/PFB_world_BalderDestructionPrism", "wait 2", $"show {boss2110}", $"tap {boss2110}/BtnSeekHelp", "wait 1", "show HintWithBg(Clone)",
+            $"tap {boss2108}/BtnChallenge", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "show DialogRoot/_D_Top_2108GetTili(Clone)", "key escape", "key escape", "wait 1",
+            $"tap {Units}/PFB_world_BalderDestructionPrism", "wait 2", $"show {boss2110}", $"tap {boss2110}/BtnSeekHelp", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
             $"tap {boss2110}/BtnChallenge", "wait 1", "show DialogRoot", "key escape", "key escape", "wait 1", $"tap {Units}/PFB_world_pirates_012", "wait 2",
             "show DialogRoot/_D_Top_Star(Clone)/_PD_monst_urgentTask", "tap DialogRoot/_D_Top_Star(Clone)/_PD_monst_urgentTask/_btnAtk", "wait 1",
-            $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot",
+            $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 1", "show DialogRoot",
             "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_PD_CopyBase", output);
@@ -113,7 +113,7 @@ public class WorldUnitTests
             $"tap {Units}/PFB_world_yuanzhengshaozhan_blue", "wait 2", $"show {outpost}/Tab_1/Fleet1/Fleet/_txtIndexTitle", $"show {outpost}/AutoRepair",
             $"tap {outpost}/AutoRepair/Btn_enable", "wait 1", $"show {outpost}/AutoRepair", $"tap {outpost}/Btn_Tap/Btn_Tab2", "wait 1", $"show {outpost}/Tab_2/Mid",
             "key escape", "wait 1", $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1", $"tap {Ruins}/Btn_sendTeam", "wait 2", $"show {Fleet}/_text_BattleType",
-            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
+            $"tap {Fleet}/_btnAction", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("_txtIndexTitle: \"Vanguard\"", output);
@@ -136,7 +136,7 @@ public class WorldUnitTests
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"show {Units}/PFB_world_player_npchx_FEIQI/UIroot/CircleRuinsSituationRoot(Clone)",
             $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1", $"show {Units}/PlanetFrame(Clone)/UIroot", $"tap {Ruins}/Btn_detail", "wait 2",
             "show DialogRoot/_D_Top_Star(Clone)/_PD_StarGate/_infoMod", "key escape", "wait 1", $"tap {Units}/PFB_world_player_npchx_FEIQI", "wait 1",
-            $"tap {Ruins}/Btn_sendTeam", "wait 1", "show HintWithBg(Clone)", "show DialogRoot", "show AlertError(Clone)", "quit"]);
+            $"tap {Ruins}/Btn_sendTeam", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "show DialogRoot", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Slider1\n        Text: \"3000[攻]\"\n      Slider2\n        Text: \"[守]1000\"", output);
         Assert.Contains("Atk: \"80 1[Commander]\"\n        Def: \"[Raider]1 40\"", output);
@@ -202,12 +202,12 @@ public class WorldUnitTests
             "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1",
             $"tap {Stellar}/Content/Btn_detail", "wait 2", "show DialogRoot/_D_StellarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1",
             $"tap {Units}/PFB_world_Mechanical_Ball2_Purple", "wait 1", $"tap {Stellar}/Content/Btn_detail", "wait 2",
-            "show DialogRoot/_D_StellarStarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 1",
-            "show HintWithBg(Clone)", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_donate", "wait 2",
+            "show DialogRoot/_D_StellarStarPanel(Clone)/New_01/_infoMod", "key escape", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_donate", "wait 2",
             $"tap {donate}/Main/Button", "wait 2", $"show {donate}/Main/Main", $"tap {donate}/Main/Button", "wait 2", "show DialogRoot/_D_JumpConfirm(Clone)/Inf_01/Text",
             "key escape", "key escape", "wait 1", $"tap {Units}/PFB_world_player_StarPoint_blue1", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 2",
             $"tap {row}[1]/BtnApply", "wait 2", $"show {fleets}", $"tap {row}/BtnApply", "wait 2", $"show {fleets}/Main/ScrollView",
-            $"tap {row}[1]/BtnBack", "wait 2", "show HintWithBg(Clone)", "key escape", "wait 1",
+            $"tap {row}[1]/BtnBack", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "key escape", "wait 1",
             $"tap {Units}/PFB_world_player_StarPoint_red1", "wait 1", $"tap {Stellar}/Content/Btn_sendTeam", "wait 2",
             $"show {action}/_text_BattleType", $"tap {action}/_fleetModAnchor/pfb_Action_FleetGroup(Clone)/_baseTabs/Scroll View/Viewport/Content/_FleetGroupBtn(Clone)[1]",
             "wait 1", $"tap {FirstFleet.Replace(Fleet, action)}", $"tap {action}/_btnAction", "wait 1", "show Alert/AlertYesNo(Clone)/Main/Scroll View",
@@ -249,8 +249,8 @@ public class WorldUnitTests
         int port = StartTests.ServerWith("getRemainSysInfo.json", "\"remain_tactic_info\":[]", "\"remain_tactic_info\":[{\"mtid\":30003,\"lv\":1},{\"mtid\":30020,\"lv\":1}]");
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             tapBase, "wait 2", $"show {enemy}", $"tap {enemy}/_btn_ActiveSpecialAttack", "wait 1", $"show {relics}", $"tap {relics}/RemainsUseItemInWorld(Clone)/Btn_use",
-            "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {relics}/RemainsUseItemInWorld(Clone)[1]/Btn_use", "wait 2",
-            "show HintWithBg(Clone)", "show DialogRoot", tapBase, "wait 2", $"tap {enemy}/_btn_ActiveSpecialAttack", "wait 1", $"show {relics}", "show AlertError(Clone)", "quit"]);
+            "wait 1", "show Alert", "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {relics}/RemainsUseItemInWorld(Clone)[1]/Btn_use",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "show DialogRoot", tapBase, "wait 2", $"tap {enemy}/_btn_ActiveSpecialAttack", "wait 1", $"show {relics}", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("  _btn_ActiveSpecialAttack\n", output);
         Assert.Contains("Text_name: \"Lv.1 间谍遗迹\"", output);
@@ -278,7 +278,7 @@ public class WorldUnitTests
             ("getPlayerInfo.json", File.ReadAllText(Path.Combine(replies, "getPlayerInfo.json")), File.ReadAllText(Path.Combine(replies, "2", "getPlayerInfo.json"))));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             $"tap {Units}/PFB_world_boss_01", "wait 2", $"show {Lv25}", $"tap {Lv25}/_btnAtk", "wait 2", $"show {Fleet}/_text_BattleType",
-            $"tap {Fleet}/_btnAction", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
+            $"tap {Fleet}/_btnAction", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", $"tap {FirstFleet}", $"tap {Fleet}/_btnAction", "wait 2", "show DialogRoot",
             $"tap {Jump}", "wait 1", $"type {Search}/_inputX 250", $"type {Search}/_inputY 250", "wait 1", $"tap {Search}/_btnJump", "wait 3",
             $"tap {Units}/PFB_world_npc_HUANGCHENG", "wait 2", $"show {BlackHole}", $"tap {BlackHole}/_btnAttack", "wait 1", "show Alert",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 2", "show Alert", "show DialogRoot", "show AlertError(Clone)", "quit"]);

@@ -60,12 +60,12 @@ public partial class _Hint : MonoBehaviour
                 // fading out.
                 SetOutsideOfScreen();
 
-                // Runs only once _toShow becomes true; nothing in this class sets it, so the slide
-                // in waits for outside code.
+                // Runs only once _toShow becomes true; it is set right after the coroutines start.
                 StartCoroutine(PerformInNextFrame(delegate ()
                     {
                         SetInsideOfScreen();
                     }));
+                _toShow = true;
             });
         }
     }
@@ -167,9 +167,10 @@ public partial class _Hint : MonoBehaviour
         OnSetText();
 
         // Slides up by Distance from where it is now; X is forced to 0.
-        _transform.DOLocalMove(new Vector3(0, lo.y + Distance, lo.z), Time).SetEase(Ease.OutSine);
+        _toShow = false;
+        _transform.DOLocalMove(new Vector3(0, lo.y + Distance, lo.z), Time).SetEase(Ease.OutSine).OnComplete(() => _toShow = true);
 
-        // The destroy callback waits for _toShow again, after Reset at show time cleared it.
+        // The destroy callback waits for _toShow again, which is set when the slide finishes.
         StartCoroutine(PerformInNextFrame(delegate ()
         {
             Reset();

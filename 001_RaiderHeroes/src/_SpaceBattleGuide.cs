@@ -265,9 +265,11 @@ public class _SpaceBattleGuide : MonoBehaviour
 
         AstrUILayer.ForceBlur(true);
 
-        // Restart plays the close sequence from the start, so OnShow fades to black and runs the
-        // close path.
-        _inCloseSq.Restart();
+        _3D_Mod.gameObject.SetActive(true);
+        _battleScreen.SetActive(true);
+
+        // Rewind puts the close sequence back at its start, paused, so OnClose can play it again.
+        _inCloseSq.Rewind();
     }
 
     private void SetFleet(int _index)

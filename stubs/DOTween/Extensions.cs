@@ -45,6 +45,7 @@ namespace DG.Tweening
         public static void Complete(this Tween t) => t?.DoComplete(false);
         public static void Complete(this Tween t, bool withCallbacks) => t?.DoComplete(withCallbacks);
         public static void Restart(this Tween t) { if (t != null && t.active) t.DoRestart(); }
+        public static void Rewind(this Tween t) { if (t != null && t.active) { t.DoRestart(); t.playing = false; } }
         public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }
         public static T Play<T>(this T t) where T : Tween { if (t != null && t.active && !t.complete) t.playing = true; return t; }
         public static bool IsActive(this Tween t) => t != null && t.active;

@@ -65,13 +65,20 @@ public class _SubTitle : MonoBehaviour
             {
                 _index = 0;
                 _haswaitting = 0;
+                start_ts = 0;
+                cur_ts = 0;
 
                 BeginFromFirstChar();
             }
         }
-        else if (cur_ts >= _lines[_index].Length * _interval)
+        else
         {
-            ++_index;
+            cur_ts += Time.deltaTime;
+            if (cur_ts >= _lines[_index].Length * _interval)
+            {
+                ++_index;
+                cur_ts = 0;
+            }
         }
     }
 
@@ -107,16 +114,17 @@ public class _SubTitle : MonoBehaviour
     {
         var text = GetComponent<Text>();
         text.text = "";
-        // Runs twice, so each visible character is appended twice.
-        for (int i = 0; i < 2; ++i)
+        // Runs once, so each visible character is appended once.
+        for (int i = 0; i < 1; ++i)
         {
+            _charArr = new char[_lines[_index].Length];
             Array.Clear(_charArr, 0, _charArr.Length);
-            // Copies every second character only.
-            for (int j = 0; j < _charArr.Length; j += 2)
+            // Copies every character.
+            for (int j = 0; j < _charArr.Length; ++j)
             {
                 _charArr[j] = _lines[_index][j];
             }
-            for (var j = 0; j < _charArr.Length; j += 2)
+            for (var j = 0; j < _charArr.Length; ++j)
             {
                 if (_dubbing[_index] == 1)
                 {

@@ -55,6 +55,9 @@ public partial class _TextCountNumber : MonoBehaviour
                     // The remaining distance is measured against lastNumCount, which is the count
                     // reached at the end of the previous roll step.
                     int value = valueDef - lastNumCount;
+                    if (value <= 0) {
+                        value = (int)((float)totalLeft * tRatio);
+                    }
                     while (true) {
                         if (value <= 0) {
                             break;

@@ -25,6 +25,7 @@ public class _TextCountTime : MonoBehaviour
     /// </summary>
     public void Set(long targetTs, string timeDesc = "{0}", string endDesc = null, Action endCallBack = null)
     {
+        enabled = true;
         _enableUpdate = true;
         _targetTs = targetTs;
         _timeDesc = timeDesc;

@@ -51,8 +51,8 @@ public class _WorldTouchPanel : MonoBehaviour
                 }
             }
             else {
-                // A finger that is held still without moving falls through to OnTouchUp.
-                if (Input.GetMouseButton(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved)) {
+                // A finger that is lifted or cancelled falls through to OnTouchUp.
+                if (Input.GetMouseButton(0) || (Input.touchCount > 0 && (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(0).phase == TouchPhase.Stationary))) {
                     OnTouchMove();
                 }
                 else {

@@ -278,7 +278,7 @@ public partial class __Game__ : MonoBehaviour
         UnityEngine.TouchScreenKeyboard.hideInput = true;
         Input.multiTouchEnabled = false;
         
-        GarbageCollector.GCMode = GarbageCollector.Mode.Disabled;
+        GarbageCollector.GCMode = GarbageCollector.Mode.Enabled;
 
         // 设置游戏目标帧数。
         Application.targetFrameRate = 60;

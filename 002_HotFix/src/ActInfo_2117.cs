@@ -181,9 +181,9 @@ public class P_Act2117Data
         {
             ts = my.next_attack_ts;
         }
-        else
+        else if (info_list != null)
         {
-            // If the own faction is missing and info_list is null this throws.
+            // Skipped when info_list is null, leaving ts at 0.
             for (int i = 0; i < info_list.Count; i++)
             {
                 if (info_list[i].finish == 0)

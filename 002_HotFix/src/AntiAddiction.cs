@@ -35,6 +35,7 @@ public class AntiAddiction : Singleton<AntiAddiction>
             if (enable)
             {
                 ReadPlayerPrefs();
+                TimeManager.Instance.TimePassSecond -= OnUpdateSecond;
                 TimeManager.Instance.TimePassSecond += OnUpdateSecond;
             }
         });

@@ -84,7 +84,7 @@ public class BaseRebuildInfo : Singleton<BaseRebuildInfo> {
         // The list is cleared before the null check, so a null payload leaves no rewards and a
         // zero rebuild count.
         RewardList.Clear();
-        Info = data;
+        Info = data ?? new P_BaseRebuildItem();
         if (data != null && !string.IsNullOrEmpty(data.reward)) {
             // The reward string is comma-separated; each piece is parsed by RewardItem.
             string[] items = data.reward.Split(',');

@@ -20,14 +20,17 @@ public abstract class BuildingDialog : DialogWithTabs
     /// </summary>
     void AddObserver()
     {
-        EventCenter.Instance.ConstructingFinish
-            .AddListener((P_BuildingTeamInfo info) =>
-            {
-                if (info.building_pos == GetBuildingPos())
-                {
-                    OnLvUpdate(info.building_level);
-                }
-            });
+        // Through AddEvent, so the listener stays while the cached dialog is closed and reopened
+        // and is removed when the dialog is destroyed.
+        AddEvent(EventCenter.Instance.ConstructingFinish, OnConstructingFinish);
+    }
+
+    private void OnConstructingFinish(P_BuildingTeamInfo info)
+    {
+        if (info.building_pos == GetBuildingPos())
+        {
+            OnLvUpdate(info.building_level);
+        }
     }
 
     void OnLvUpdate(int lv)

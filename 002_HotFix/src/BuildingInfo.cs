@@ -462,8 +462,8 @@ public class BuildingInfo : Singleton<BuildingInfo>
         var keyList = Cfg.Building.Data.Keys.ToList<int>();
 
         int basePlace = (int)baseType;
-        // For any base other than Main, the commander center position is fixed at 3010.
-        int commanderCenterPos = baseType == BaseType.Main ? (int)BuildingType.MainBaseCommanderCenter : 3010;
+        // For any base other than Main, the commander center sits at pos 10 within that base, for example 3010 for base 3.
+        int commanderCenterPos = baseType == BaseType.Main ? (int)BuildingType.MainBaseCommanderCenter : basePlace * 1000 + 10;
         // This throws if the commander center has no record.
         int commanderCenterLv = GetBuildingInfo(commanderCenterPos).building_level;
         // When GetBuildingLvLimitMission returns 0, the commander center is under its current

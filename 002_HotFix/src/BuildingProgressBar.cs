@@ -303,7 +303,7 @@ public class BuildingProgressBar
     {
         if (!_isInShowScene) return;
         // 气泡tip正在显示时无建筑进度条，tip自动隐藏，等待进度条结束时resume
-        if (_buildingUi.IsTipShow())
+        if (info != null && _buildingUi.IsTipShow())
         {
             int type = Cfg.Building.GetBuildingTypeByPos(info.building_pos);
             if (type == 8
@@ -323,9 +323,9 @@ public class BuildingProgressBar
         // 除数据传进来的类型,时间为0，显示进度条收取按钮
         if (info == null || info.used != ProduceState.Busy)
         {
-            // Finish only when the stored team is idle too, so an idle update for another timer
-            // does not close a bar that is still busy.
-            if (_currentTeamInfo == null || _currentTeamInfo.used != ProduceState.Busy)
+            // Finish when the stored team is idle too or the update is for the timer on screen, so
+            // an idle update for another timer does not close a bar that is still busy.
+            if (_currentTeamInfo == null || _currentTeamInfo.used != ProduceState.Busy || newType == _type)
             {
                 // 这里是时间在0，主界面前后台切换时需要的，避免地图卡死
                 SetProgressFinish(_buildingUi);
@@ -686,9 +686,9 @@ public class BuildingProgressBar
         {
             var teamInfo = Uinfo.Instance.Produce.GetProduceTeam(_buildingPos);
             var techItem = teamInfo.GetOtherSpeedUpTeam();
-            // Research with no item team falls back to the talent free speed-up and does not reach
-            // the callback below.
-            if (techItem == null)
+            // Research with no item team, or with the talent free button shown, uses the talent free
+            // speed-up and does not reach the callback below.
+            if (techItem == null || _oriFree)
             {
                 var firstInfo = teamInfo.GetFirstTeamInfo();
                 if (Uinfo.Instance.Talent.CanTechTalentSpeedUp(firstInfo))

@@ -268,6 +268,6 @@ public class CSW_SecretKeySearch : CrossServerWarView
         _btnRank.gameObject.SetActive(true);
         _btnReward.gameObject.SetActive(true);
 
-        _objRewardTips.SetActive(ActInfo_2109.Instance.CheckUnGetReward());
+        _objRewardTips.SetActive(ActInfo_2109.Instance != null && ActInfo_2109.Instance.CheckUnGetReward());
     }
 }

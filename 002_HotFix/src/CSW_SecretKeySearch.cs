@@ -81,10 +81,9 @@ public class CSW_SecretKeySearch : CrossServerWarView
 
     private void InitEvents()
     {
-        // These listeners are added straight to EventCenter, not through EventRemover, so Destroy
-        // does not remove them.
-        EventCenter.Instance.Update2109KeyNum.AddListener(OnShow);
-        EventCenter.Instance.Get2109WeekRewards.AddListener(UpdateBottomBtns);
+        // Added through EventRemover, so Destroy removes them.
+        EventRemover.AddEvent(EventCenter.Instance.Update2109KeyNum, OnShow);
+        EventRemover.AddEvent(EventCenter.Instance.Get2109WeekRewards, UpdateBottomBtns);
     }
 
     private void InitButtons()

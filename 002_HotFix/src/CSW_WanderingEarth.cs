@@ -93,9 +93,9 @@ public class CSW_WanderingEarth : CrossServerWarView
     {
         EventRemover.AddEvent(EventCenter.Instance.SeasonInfoUpdated, OnShow);
         EventRemover.AddEvent(EventCenter.Instance.UpdateStateIno, OnShow);
-        // Added directly, not through EventRemover, so it stays after Destroy; it flips only the
+        // Added through EventRemover, so it is removed on Destroy; it flips only the
         // lock icons, from LeftTime, while the page is active.
-        EventCenter.Instance.UpdateMatrixPlan.AddListener(() =>
+        EventRemover.AddEvent(EventCenter.Instance.UpdateMatrixPlan, () =>
         {
             if (gameObject.activeSelf)
             {

@@ -57,9 +57,8 @@ public class CaptEquipInfo : Singleton<CaptEquipInfo>
     public override void Begin()
     {
         base.Begin();
-        // Built only once, so a later Begin keeps current wear. Refresh never clears it, which
-        // means a refresh only overwrites slots that have a worn equip and leaves the rest as they
-        // were.
+        // Built only once, so a later Begin keeps current wear. Refresh clears every slot before
+        // it rebuilds wear from the server list.
         if (_commanderWear == null)
         {
             _commanderWear = new int[MaxCdrWearStyleCount][];
@@ -114,10 +113,14 @@ public class CaptEquipInfo : Singleton<CaptEquipInfo>
         }
         Rpc.SendWithTouchBlocking<P_GetAllCdrEquipInfo>("getAllCdrEquipInfo", null, (P_GetAllCdrEquipInfo data) =>
         {
-            // The new list replaces the old one, but ClassifyEquip adds to the existing
-            // dictionaries. AddEquipToDic throws on a repeated id, so a second refresh fails
-            // unless the maps were emptied first.
+            // The new list replaces the old one, and the maps and wear are emptied before
+            // ClassifyEquip adds to them again, since AddEquipToDic throws on a repeated id.
             _captEquips = data.list;
+            _dicCaptEquipsById.Clear();
+            foreach (var list in _dicCaptEquipsByType.Values)
+            { list.Clear(); }
+            for (int i = 0; i < _commanderWear.Length; i++)
+            { Array.Clear(_commanderWear[i], 0, _commanderWear[i].Length); }
             ClassifyEquip();
             // Wear is rebuilt inside ClassifyEquip through PutOnEquip, so buffs must be summed
             // after it.

@@ -17,7 +17,8 @@ public class CaptainTests
     {
         const string Recruit = "DialogRoot/_D_CaptainRecruit(Clone)";
         var output = StartTests.Run(StartTests.ServerPort, [.. ToHome, $"tap {Home}/BtnFreeCaptain", "wait 1", $"show {Recruit}",
-            $"tap {Recruit}/Inf/IntroPanel/BtnRecruit", "wait 2", "show DialogRoot/_D_CaptainGet(Clone)", "quit"]);
+            $"tap {Recruit}/Inf/IntroPanel/BtnRecruit", "wait 2", "show DialogRoot/_D_CaptainGet(Clone)", "key escape", "wait 1",
+            $"show {Recruit}", "quit"]);
         int shown = output.IndexOf("_D_CaptainRecruit(Clone)\n  Hero");
         Assert.True(shown > 0, output);
         Assert.Contains("TextName: \"Orion\"", output.Substring(shown));
@@ -25,6 +26,9 @@ public class CaptainTests
         var got = output.Substring(output.IndexOf("_D_CaptainGet(Clone)\n  Main"));
         Assert.Contains("Text_name: \"Orion\"", got);
         Assert.Contains("Text_cidDesc: \"A destroyer captain\"", got);
+        // Closing who came runs the recruit's callback once: Orion leaves the list and the next free captain shows.
+        Assert.Contains("_D_CaptainRecruit(Clone)\n  Hero", got);
+        Assert.Contains("TextName: \"Lyra\"", got.Substring(got.IndexOf("_D_CaptainRecruit(Clone)\n  Hero")));
     }
 
     // A captain's card (Reed, Lv.2, 50 of the 200 to Lv.3) trains for 100 gold after the game's question: captainTraining

@@ -171,7 +171,7 @@ public class CaptainInfo : Singleton<CaptainInfo>
                 Uinfo.Instance.AddItem(cost.get_item, true);
             }
 
-            AddCaptain(cid, cost.captain_info, callback, false);
+            AddCaptain(cid, cost.captain_info, null, false);
             callback?.Invoke();
         });
     }

@@ -58,9 +58,8 @@ public class ChatOtherItem : ChatPersonalItem
             _diff = 10;
             _noteText.color = _colors[0];
         }
-        // This overrides the true set just above: a message that already has a translation opens
-        // showing the translated view.
-        _rawText = !data.translated;
+        // A message always opens showing the raw text, even when a translation is already stored.
+        _rawText = true;
         SetNoteText();
         Refresh(data);
         if (_enableTrans && msg.mtype == 0)

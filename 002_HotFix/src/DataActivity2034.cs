@@ -52,11 +52,12 @@ public class DataActivity2034
         {
             throw new System.Exception("cfg_act_2034 mission_finish can't be null tid=" + tid);
         }
-        // Only the part after the last '|' is parsed. Example: "a|{0},1001" parses "{0},1001",
-        // which fails and throws.
+        // Only the part after the last '|' is used, and its last comma-separated value is parsed.
+        // Example: "a|{0},1001" parses "1001".
         var splitAll = missionfinish.Split('|');
+        var splitNums = splitAll[splitAll.Length - 1].Split(',');
         int ret = 0;
-        if (!int.TryParse(splitAll[splitAll.Length - 1], out ret))
+        if (!int.TryParse(splitNums[splitNums.Length - 1].Trim(), out ret))
         {
             throw new System.Exception("cfg_act_2034 mission_finish splited should be int tid=" + tid);
         }

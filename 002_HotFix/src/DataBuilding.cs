@@ -515,7 +515,7 @@ public class DataBuilding
         var buildingLv = Singleton<BuildingInfo>.Instance.GetBuildingLv(buildingPos);
         int next;
         //获取最大玩家等级
-        if (buildingLv >= MaxLvData[buildingPos])
+        if (buildingLv >= MaxLvData[IsResField(buildingPos) ? buildingPos / 100 : buildingPos])
         {
             next = GetData(buildingPos, buildingLv).need_user_lv;
         }

@@ -1154,12 +1154,13 @@ public class DataCaptain
         if (!string.IsNullOrEmpty(cData.skill_qua) && cData.skill_qua.Contains(','))
         {
             string[] arr = cData.skill_qua.Split(',')[1].Split('|');
-            // arr holds unlock levels. It returns the first band [arr[i], arr[i+1]] containing
-            // clv, as grade i+1. A level at a boundary matches the lower band, and a level below
-            // arr[0] also falls through to arr.Length.
+            // arr holds unlock levels. It returns the first band [arr[i], arr[i+1]) containing
+            // clv, as grade i+1. A level at a boundary matches the higher band, and a level below
+            // arr[0] returns 0.
+            if (clv < int.Parse(arr[0])) return 0;
             for (int i = 0; i < arr.Length - 1; i++)
             {
-                if (clv <= int.Parse(arr[i + 1]) && clv >= int.Parse(arr[i]))
+                if (clv < int.Parse(arr[i + 1]) && clv >= int.Parse(arr[i]))
                 {
                     return i + 1;
                 }

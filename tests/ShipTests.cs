@@ -247,6 +247,18 @@ public class ShipTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // Coatings that list the same attribute each keep their own bonus (a percent one in ten-thousandths).
+    [Fact]
+    public void CoatBuffIsTheCoatingsOwnWhenCoatingsShareAnAttribute()
+    {
+        var coating = new DataCoating();
+        coating.Init([new cfg_coating { id = 100, attribute = "510|500" }, new cfg_coating { id = 102, attribute = "510|800,8|30" }]);
+        Assert.Equal(0.05f, coating.GetCoatBuff(100, 510), 4);
+        Assert.Equal(0.08f, coating.GetCoatBuff(102, 510), 4);
+        Assert.Equal(30f, coating.GetCoatBuff(102, 8), 4);
+        Assert.Equal(0f, coating.GetCoatBuff(100, 8), 4);
+    }
+
     // Gilding (cfg_icon_open 49 from map step 50) offers itself on a fitted piece of quality 5 (Missile V): the random gilding
     // (yes to the prompt; platingEquipRandom) plates it at once, a second roll (the reply's second answer) waits for a choice
     // that the confirm keeps (confirmPlatingEquipRandomResult); the precise one plates it with the chosen material

@@ -35,12 +35,20 @@ public class DataCoating
                     {
                         string[] attributeId_and_value = strArr[j].Split('|');
                         int _id = int.Parse(attributeId_and_value[0]);
-                        // Keyed by attribute id alone, so only the first coating listing an
-                        // attribute keeps it; later coatings get 0 from GetCoatBuff for that
-                        // attribute.
+                        // Keyed by attribute id; each further coating listing the attribute
+                        // appends its own {coatId, value} pair to the array.
                         if (!_buff.ContainsKey(_id))
                         {
                             _buff.Add(_id, new int[] {_data[i].id, int.Parse(attributeId_and_value[1])});
+                        }
+                        else
+                        {
+                            int[] old = _buff[_id];
+                            int[] arr = new int[old.Length + 2];
+                            old.CopyTo(arr, 0);
+                            arr[old.Length] = _data[i].id;
+                            arr[old.Length + 1] = int.Parse(attributeId_and_value[1]);
+                            _buff[_id] = arr;
                         }
                     }
                 }
@@ -69,9 +77,15 @@ public class DataCoating
     {
         foreach (KeyValuePair<int, int[]> kv in _buff)
         {
-            if (kv.Key == buffId && kv.Value[0] == currentCoatId)
+            if (kv.Key == buffId)
             {
-                return kv.Value[1] / ((CommanderConst.IsValuePercent(kv.Key)) ? 10000f : 1);
+                for (int k = 0; k + 1 < kv.Value.Length; k += 2)
+                {
+                    if (kv.Value[k] == currentCoatId)
+                    {
+                        return kv.Value[k + 1] / ((CommanderConst.IsValuePercent(kv.Key)) ? 10000f : 1);
+                    }
+                }
             }
         }
         return 0;

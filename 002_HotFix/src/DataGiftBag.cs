@@ -214,8 +214,10 @@ public class DataGift
         // follows dictionary enumeration.
         foreach (cfg_gift_package data in Data.Values)
         {
-            // Unlike InitItemListById, an empty contents string or "0" is not skipped here; it
-            // reaches int.Parse.
+            // Like InitItemListById, an empty contents string is skipped; "0" is not skipped here
+            // and reaches int.Parse.
+            if (string.IsNullOrEmpty(data.contents))
+                continue;
             string[] items = data.contents.Split(',');
             for (int i = 0; i < items.Length; i++)
             {

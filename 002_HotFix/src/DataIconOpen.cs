@@ -58,9 +58,9 @@ public class DataIconOpen
         {
             if (item.open_step > curStep) continue;
 
-            // Exact level match only, so a jump of several levels at once skips icons for the
-            // levels in between; CheckAllUnlockIcons uses >= instead.
-            if (curLv == item.user_lv)
+            // Any required level at or below the current one unlocks, as in CheckAllUnlockIcons,
+            // so a jump of several levels at once also covers the levels in between.
+            if (curLv >= item.user_lv)
             {
                 if (!UnLockList.Contains(item.id))
                 {

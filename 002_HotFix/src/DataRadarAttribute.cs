@@ -32,14 +32,12 @@ public class DataRadarAttribute
 
             // Condition entries are separated by ',' and each has the form "type|value". Only type
             // 100 (ship quality) is stored, and entries with fewer than two parts are skipped.
+            kv.Value._dicCondition = new Dictionary<int, int>(2);
             foreach (string s in kv.Value.condition.Split(','))
             {
                 string[] vars = s.Split('|');
                 if (vars.Length >= 2)
                 {
-                    // The dictionary is recreated for every valid entry, so only the last entry of
-                    // the string survives in _dicCondition.
-                    kv.Value._dicCondition = new Dictionary<int, int>(2);
                     int type;
                     if (!int.TryParse(vars[0], out type))
                     {
@@ -52,7 +50,7 @@ public class DataRadarAttribute
                         {
                             throw new Exception("cfg_radar_attribute condition var 1 wrong format attrId =" + kv.Value.id);
                         }
-                        kv.Value._dicCondition.Add(ShipQuaType, value);
+                        kv.Value._dicCondition[ShipQuaType] = value;
                     }
                 }
             }

@@ -402,10 +402,10 @@ public class DataRemains
     // 计算消耗特定技能的经验值
     public int GetChooseItemAddExp(P_Item item, int aimMtid)
     {
-        // Here item.count is passed as the aim mtid and aimMtid as the part mtid.
+        // Here aimMtid is passed as the aim mtid and item.count as the part mtid.
         if (item.id == (int) BeanID.Remain)
         {
-            return Cfg.Remains.GetPartsAddExp(item.count,aimMtid);
+            return Cfg.Remains.GetPartsAddExp(aimMtid, item.count);
         }
 
         if (DataItem.IsRemainExpItem(item.id))

@@ -79,9 +79,9 @@ public class DataShipYard
     {
         int lv = Singleton<BuildingInfo>.Instance.GetBuildingLv(buildingPos);
         cfg_lv_yard data = GetData2(lv);
-        // The loop stops before max - lv, so the max level itself is never checked. Returns 0 when
+        // The loop runs up to max - lv, so the max level itself is checked. Returns 0 when
         // there is no later gain.
-        for (int i = 1; i < Cfg.Building.GetMaxBuildingLv(8, buildingPos / 1000) - lv; i++)
+        for (int i = 1; i <= Cfg.Building.GetMaxBuildingLv(8, buildingPos / 1000) - lv; i++)
         {
             cfg_lv_yard data2 = GetData2(lv + i);
             if (data2.ship_num - data.ship_num > 0)

@@ -141,9 +141,8 @@ public class DataState
         _maxStateLvOutSeason = 0;
         _dataInSeason = new Dictionary<int, Dictionary<int, cfg_state_build>>();
         _dataOutSeason = new Dictionary<int, Dictionary<int, cfg_state_build>>();
-        // Starts at 1, so the first level row gets no bucket. Build rows at that level would throw
-        // when the table is filled below. A level repeated within one season throws on Add.
-        for (int i = 1; i < _lvData.Count; i++)
+        // Every level row gets a bucket. A level repeated within one season throws on Add.
+        for (int i = 0; i < _lvData.Count; i++)
         {
             var lv = _lvData[i];
             if (lv.season == (int)LVState.Lobby)
@@ -160,8 +159,7 @@ public class DataState
         _gloryData = gloryData;
         MaxGloryLv = _gloryData[_gloryData.Count - 1].lv;
 
-        // The max level is the bucket count, not the highest lv value. Ten lobby rows after the
-        // first give 10.
+        // The max level is the bucket count, not the highest lv value. Ten lobby rows give 10.
         _maxStateLvOutSeason = _dataOutSeason.Count;
         _maxStateLvInSeason = _dataInSeason.Count;
 

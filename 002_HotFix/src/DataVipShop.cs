@@ -112,13 +112,13 @@ public class DataVipShop
     public string GetDiscountStringWithInc(int id, int count)
     {
         var data = GetData(id);
-        // This arithmetic is integer division, so the ratio rounds toward zero. For example, (100
-        // - 70) / 100 is 0, and the method returns null whenever the count is 0 or more.
-        if ((data.max_gold - data.reduce_buy_gold) / data.max_gold - count <= 0)
+        // The number of rising-price purchases, as in _D_BuyMallItem: (100 - 70) / 10 is 3, so a
+        // count of 3 or more has no discount left.
+        if ((data.max_gold - data.reduce_buy_gold) / data.gold_inc - count <= 0)
             return null;
 
-        // This division is also integer, truncating toward zero, before it is converted to float.
-        float curPrice = 1 - (data.reduce_buy_gold + data.gold_inc * (count + 1)) / data.max_gold;
+        // This division is also computed in floating point.
+        float curPrice = 1 - (float)(data.reduce_buy_gold + data.gold_inc * (count + 1)) / data.max_gold;
         return "-" + Mathf.FloorToInt(curPrice * 100).ToString() + "%";
     }
 

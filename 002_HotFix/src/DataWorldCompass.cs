@@ -14,10 +14,10 @@ public class DataWorldCompass {
 		foreach (var kv in _data)
 		{
 			var list = GetLandTypeList(kv.Key);
-            // An entry with no land_type returns from Init outright, so later entries are never
+            // An entry with no land_type is skipped, and later entries are still
             // mapped.
             if (list == null)
-			    return;
+			    continue;
 
 		    if (_dict.ContainsKey(kv.Key))
             {

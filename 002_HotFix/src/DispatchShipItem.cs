@@ -122,12 +122,13 @@ public class DispatchShipItem : ListItem
         _btnBuzy.gameObject.SetActive(true);
         
 
-        // A null ship shows the empty slot and skips all listener setup, so old listeners from a
-        // previous use stay attached.
+        // A null ship shows the empty slot and skips all listener setup; the busy button's old
+        // listener is cleared so it cannot read the missing ship.
         if (_info == null)
         {
             _objNull.SetActive(true);
             _objShip.SetActive(false);
+            _btnBuzy.onClick.RemoveAllListeners();
             return;
         }
 

@@ -19,9 +19,13 @@ namespace Entitas
             Array.Sort(indices);
             var _uniqueCode = GetUniqueCode(indices);
             IMatcher<TEntity> matcher;
-            if (_allOfMatchers.TryGetValue(_uniqueCode, out matcher))
+            while (_allOfMatchers.TryGetValue(_uniqueCode, out matcher))
             {
-                return matcher;
+                if (HasIndices(matcher, indices))
+                {
+                    return matcher;
+                }
+                _uniqueCode++;
             }
 
             matcher = new AllOfMatcher<TEntity>(indices);
@@ -35,9 +39,13 @@ namespace Entitas
             Array.Sort(indices);
             var _uniqueCode = GetUniqueCode(indices);
             IMatcher<TEntity> matcher;
-            if (_anyOfMatchers.TryGetValue(_uniqueCode, out matcher))
+            while (_anyOfMatchers.TryGetValue(_uniqueCode, out matcher))
             {
-                return matcher;
+                if (HasIndices(matcher, indices))
+                {
+                    return matcher;
+                }
+                _uniqueCode++;
             }
 
             matcher = new AnyOfMatcher<TEntity>(indices);
@@ -60,6 +68,24 @@ namespace Entitas
 
             uniqueCode += count * count * count;
             return uniqueCode;
+        }
+
+        private static bool HasIndices(IMatcher<TEntity> matcher, int[] sortedIndices)
+        {
+            var allOf = matcher as AllOfMatcher<TEntity>;
+            var existing = allOf != null ? allOf.indices : ((AnyOfMatcher<TEntity>)matcher).indices;
+            if (existing == null || existing.Length != sortedIndices.Length)
+            {
+                return false;
+            }
+            for (var i = 0; i < existing.Length; i++)
+            {
+                if (existing[i] != sortedIndices[i])
+                {
+                    return false;
+                }
+            }
+            return true;
         }
     }
 

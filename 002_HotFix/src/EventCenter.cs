@@ -865,12 +865,13 @@ public class EventCenter
     }
 
     /// <summary>
-    /// Meant to be called repeatedly by an outside loop. It drives UpdatePlayerItem and nothing
-    /// else.
+    /// Meant to be called repeatedly by an outside loop. It drives UpdatePlayerItem and
+    /// UpdatePlayerItemCD and nothing else.
     /// </summary>
     public void CoroutineUpdate()
     {
       UpdatePlayerItem.Update();
+      UpdatePlayerItemCD.Update();
     }
 
     /// <summary>

@@ -446,8 +446,8 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
     //装货
     public void Install(int id, Action callback = null)
     {
-        // Blocks install, start and remove once the reward time has passed; relies on RankInfo
-        // being set.
+        // Blocks install, start and remove once the reward time has passed; with no RankInfo
+        // set, the action proceeds.
         if (CheckActivityState())
             return;
 
@@ -576,7 +576,7 @@ public class FissionSpaceStationInfo : Singleton<FissionSpaceStationInfo>
 
     bool CheckActivityState()
     {
-        var unused = (TimeManager.ServerTimestamp - RankInfo.rewardTs) > 0;
+        var unused = RankInfo != null && (TimeManager.ServerTimestamp - RankInfo.rewardTs) > 0;
         if (unused)
         {
             MessageManager.Show(Lang.Get("粒子排行进入结算阶段，无法操作"));

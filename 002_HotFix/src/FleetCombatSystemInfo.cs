@@ -321,9 +321,17 @@ public class FleetCombatSystemInfo : Singleton<FleetCombatSystemInfo>
     public bool IsAllCombatSystemActive()
     {
         var allConfig = Cfg.CombatSystem.GetDataList();
-        // Counts entries, not distinct unlocked fids, so duplicate or level-0 entries can make
-        // this true early.
-        return CombatList.Count >= allConfig.Count;
+        // Checks each configured fid through the index, so duplicate or level-0 entries do not
+        // count as unlocked.
+        for (int i = 0; i < allConfig.Count; i++)
+        {
+            if (!IsCombatSystemActive(allConfig[i].id))
+            {
+                return false;
+            }
+        }
+
+        return true;
     }
 
     /// <summary>

@@ -41,8 +41,13 @@ public class FlyParticleState : MoveState
         // sit visibly at the start point.
         _aniGo.SetActive(false);
         
-        // The target card is not null-checked.
+        // With no target card the step ends at once; OnLeave cleans up the particle.
         var itemTarget = room.FindItem(_target, _place);
+        if (itemTarget == null)
+        {
+            _status = UpdateStatus.End;
+            return;
+        }
         var target2 = itemTarget.GetTextPos();
         Init(_aniGo.transform, target2, 0.6f).Pause(0.3f);
     }
@@ -50,7 +55,7 @@ public class FlyParticleState : MoveState
     public override void Update()
     {
         // _started makes activation happen only once, even if something hides the object later.
-        if (!_started && _aniGo.activeSelf == false && _status == UpdateStatus.Playing)
+        if (_status == UpdateStatus.Playing && !_started && _aniGo.activeSelf == false)
         {
             _started = true;
             _aniGo.SetActive(true);

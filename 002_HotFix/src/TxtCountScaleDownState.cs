@@ -19,6 +19,11 @@ public class TxtCountScaleDownState : ScaleState
     {
         base.OnEnter();
         _itemTarget = _D_FissionStation.Instance.Tab1.FindItem(_targetId, _place);
+        if (_itemTarget == null)
+        {
+            _status = UpdateStatus.End;
+            return;
+        }
         Init(_itemTarget.TxtParticleCount.transform, Vector3.one, 0.25f);
     }
 

@@ -23,8 +23,13 @@ public class TxtCountScaleUpState : ScaleState
     public override void OnEnter()
     {
         base.OnEnter();
-        // FindItem is not null-checked here, so the target card must exist when this step starts.
+        // With no target card the step ends at once.
         _itemTarget = _D_FissionStation.Instance.Tab1.FindItem(_targetId, _place);
+        if (_itemTarget == null)
+        {
+            _status = UpdateStatus.End;
+            return;
+        }
         _itemTarget.SetDeviceType(_actType);
         _itemTarget.ShowFlyUp();
         Init(_itemTarget.TxtParticleCount.transform, Vector3.one * 1.8f, 0.75f);

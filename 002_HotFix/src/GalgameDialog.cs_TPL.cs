@@ -84,8 +84,8 @@ public class _D_PreviewChipsPage : Dialog
         else
         {
             var temps = GlobalUtils.ParseItem(Cfg.SeaStarCollection.GetPoolInfoByrid(tomorrowRid).sect_pool);
-            // Starts at index 1, so the first pool entry is left out of tomorrow's list.
-            for (int i = 1; i < temps.Length; i++)
+            // Lists every pool entry in tomorrow's list.
+            for (int i = 0; i < temps.Length; i++)
             {
                 text += Cfg.CaptSect.GetSectNameBySectId(temps[i].Id);
                 if(i < temps.Length - 1)

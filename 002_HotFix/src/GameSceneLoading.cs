@@ -88,8 +88,8 @@ public class GameSceneLoading : GameScene
 		GameObject gameObject = JDResources.LoadInstance<GameObject>("pfb_NewAccountOversea");
 		try
 		{
-			// Any exception while building the new account UI is swallowed, so the user info load
-			// is never started in that case.
+			// Any exception while building the new account UI is shown as an alert, and the user
+			// info load still starts in that case.
 			new _NewAccountOversea(gameObject.transform).OnNewAccountCreateFinish += delegate
 			{
 				this.SetLoadingUIVisible(true);
@@ -98,8 +98,13 @@ public class GameSceneLoading : GameScene
 				UnityEngine.Object.Destroy(gameObject);
 			};
 		}
-		catch (Exception)
+		catch (Exception ex)
 		{
+			ExceptionExtension_Script.ShowAlert(ex, null, false, true);
+			this.SetLoadingUIVisible(true);
+			_LoginBg.Instance.SetVisible(true);
+			this.DoLoadingUinfo();
+			UnityEngine.Object.Destroy(gameObject);
 		}
 	}
 

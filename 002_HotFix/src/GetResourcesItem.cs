@@ -320,6 +320,7 @@ public class GetResourcesItem
             int level = Uinfo.Instance.Player.Info.ulevel;          //等级
 
             _buyLimit.gameObject.SetActive(false);
+            _buyButton.SetActive(true);
 
             // Owning the item overrides the level gates below.
             if (item != null && item.count != 0)

@@ -126,10 +126,10 @@ public class GiftManager : Singleton<GiftManager> {
         }
         // Sort order: any Pay2 gift goes first. Gifts with Order 999 or less are then ranked by
         // is_top descending, then Order descending, then gift_id ascending. If either gift has
-        // Order above 999, only Order is compared, descending. Two Pay2 gifts both claim -1, so
+        // Order above 999, only Order is compared, descending. Two Pay2 gifts compare as equal, so
         // their relative order is not defined.
         _giftList.Sort((a, b) => {
-            if (a.Type == GiftType.Pay2) return -1;
+            if (a.Type == GiftType.Pay2) return b.Type == GiftType.Pay2 ? 0 : -1;
             if (b.Type == GiftType.Pay2) return 1;
             if (a.Order <= 999 && b.Order <= 999) {
                 if (a.is_top == b.is_top) {
@@ -140,7 +140,7 @@ public class GiftManager : Singleton<GiftManager> {
                     return a.is_top < b.is_top ? 1 : -1;
                 }
             }
-            return a.Order < b.Order ? 1 : -1;
+            return b.Order.CompareTo(a.Order);
         });
         _specialGiftList.Sort((a, b) => a.gift_id.CompareTo(b.gift_id));
 
@@ -532,6 +532,9 @@ public class GiftManager : Singleton<GiftManager> {
             return 0;
         }
         List<P_Gift> l = GetGiftListByTab(pgift.PageType);
+        if (l == null) {
+            return 0;
+        }
         for (int i = 0; i < l.Count; i++) {
             if (l[i].gift_id == gid) {
                 return i;
@@ -546,6 +549,9 @@ public class GiftManager : Singleton<GiftManager> {
             return -1;
         }
         List<P_Gift> l = GetGiftListByTab(pgift.PageType);
+        if (l == null) {
+            return -1;
+        }
         for (int i = 0; i < l.Count; i++) {
             if (l[i].Type == type) {
                 return i;

@@ -60,7 +60,7 @@ public class GiftType10 : JDBehaviour
     {
         // Both subscriptions are made in Awake, so they fire even before OnShow has set _config.
         TimeManager.Instance.TimePassSecond += TimePass;
-        // This listener is never removed in OnDestroy, unlike TimePassSecond below.
+        // This listener is removed in OnDestroy, like TimePassSecond above.
         EventCenter.Instance.UpdatePlayerItem.AddListener(SetItemList);
 
         buyBtn.onClick.SetListener(() =>
@@ -100,6 +100,7 @@ public class GiftType10 : JDBehaviour
     {
         base.OnDestroy();
         TimeManager.Instance.TimePassSecond -= TimePass;
+        EventCenter.Instance.UpdatePlayerItem.RemoveListener(SetItemList);
     }
 
     public void OnShow(P_Gift config)

@@ -91,6 +91,7 @@ public class GiftType33 : JDBehaviour
     {
         base.OnDestroy();
         TimeManager.Instance.TimePassSecond -= TimePass;
+        EventCenter.Instance.UpdatePlayerItem.RemoveListener(SetItemList);
     }
 
     public void OnShow(P_Gift config)
@@ -173,11 +174,11 @@ public class GiftType33 : JDBehaviour
     }
 
     /// <summary>
-    /// Reads ItemList[i] for all four slots, so a gift with fewer than four items throws here.
+    /// Reads ItemList[i] only for the slots that have an item; the hidden slots are skipped.
     /// </summary>
     void ResetBtn()
     {
-        for (int i = 0; i < _itemGoList.Length; ++i)
+        for (int i = 0; i < _itemGoList.Length && i < _config.ItemList.Count; ++i)
         {
             var btn = _itemGoList[i].transform.Find<Button>("Button", true);
             var item = _config.ItemList[i];

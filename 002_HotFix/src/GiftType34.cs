@@ -24,6 +24,9 @@ public class GiftType34 : JDBehaviour
     /// </summary>
     private Text freeText;
 
+    //免费文本的原始内容
+    private string _freeLabel;
+
     //更多
     private Transform moreTran;
 
@@ -75,6 +78,7 @@ public class GiftType34 : JDBehaviour
         tipText = transform.Find("Tips_Desc/Text/Text");
         timeText = transform.Find<Text>("TextTime");
         freeText = transform.Find<Text>("BuyButton/FreeText");
+        _freeLabel = freeText.text;
         photo = transform.Find<Transform>("Photo");
         helpBtn = transform.Find<Button>("HelpButton");
         viplvText = transform.Find<JDText>("VipLv/Text");
@@ -293,12 +297,13 @@ public class GiftType34 : JDBehaviour
         else
         {
             // A gold price of zero or less shows the free text and a different button sprite, and
-            // the text is left as it is.
+            // the text is set back to its original label.
             if (_config.PriceGold <= 0)
             {
                 freeText.gameObject.SetActive(true);
                 voucherText.gameObject.SetActive(false);
                 priceText.gameObject.SetActive(false);
+                freeText.text = _freeLabel;
                 freeText.transform.parent.GetComponent<Image>().sprite = JDResources.Load<Sprite>("Button/btn_332");
             }
             else if (ticketCount >= Cfg.Gift.GetTicket(_config.gift_id))

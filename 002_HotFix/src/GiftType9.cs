@@ -243,6 +243,7 @@ public class GiftType9 : JDBehaviour
                 freeText.gameObject.SetActive(true);
                 voucherText.gameObject.SetActive(false);
                 priceText.gameObject.SetActive(false);
+                freeText.text = Lang.Get("免费");
                 freeText.transform.parent.GetComponent<Image>().sprite = JDResources.Load<Sprite>("Button/btn_332");
             }
             else if (ticketCount >= Cfg.Gift.GetTicket(_config.gift_id))

@@ -233,8 +233,9 @@ public class GiftTypeNormal : JDBehaviour
             freeText.gameObject.SetActive(true);
             voucherText.gameObject.SetActive(false);
             priceText.gameObject.SetActive(false);
-            // A zero or negative gold price leaves freeText with whatever text it had before and
-            // switches to a different button sprite.
+            // A zero or negative gold price shows the free label and switches to a different
+            // button sprite.
+            freeText.text = Lang.Get("免费");
             freeText.transform.parent.GetComponent<Image>().sprite = JDResources.Load<Sprite>("Button/btn_332");
         }
         else if (ticketCount >= Cfg.Gift.GetTicket(_config.gift_id)) //当购物券足够的时候显示购物券价格

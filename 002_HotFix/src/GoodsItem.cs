@@ -122,6 +122,7 @@ public class GoodsItem : ListItem
         _itemTitle.text = Lang.Get(data.name);
         _itemIcon.sprite = Cfg.Item.GetItemIcon(data.itemid);
         _itemIconQua.color = _ColorConfig.GetQuaColorHSV(Cfg.Item.GetItemQua(data.itemid));
+        _textCount.gameObject.SetActive(true);
         SetType(this._info.type);
         _openDetails.SetListener(() =>
         {
@@ -226,6 +227,7 @@ public class GoodsItem : ListItem
 
             _imgCry.SetActive(false);
             _imgKr.SetActive(true);
+            _r2ImageKr.sprite = _kr;
             // A renewal row shows the required VIP level in place of the original price.
             _r1TextMoney.text = string.Format(Lang.Get("VIP{0}级"), Cfg.VipShop.GetIntimacy(this._info.id));
             _r2TextKr.text = data_1.reduce_buy_gold.ToString();

@@ -76,6 +76,7 @@ public class HintBattleBuff
         }
     }
     int _index = 0;
+    Tween _timer;
     public void ShowBuff(Transform shipTrans, string str, int colorType)
     {
         _index = -1;
@@ -90,8 +91,14 @@ public class HintBattleBuff
         _textBuff.fontSize = 22;
 
         float ts = 0;
-        // Dummy tween used as a 1.5 second timer; its kill callback sets IsDone.
-        DOTween.To(() => { return ts; }, (x) => { ts = x; }, 2, 1.5f)
+        // Dummy tween used as a 1.5 second timer; its kill callback sets IsDone. A reused buff's
+        // old timer is killed first, so it cannot end the new one.
+        if (_timer != null)
+        {
+            _timer.Kill();
+        }
+        IsDone = false;
+        _timer = DOTween.To(() => { return ts; }, (x) => { ts = x; }, 2, 1.5f)
             .OnKill(() =>
             {
                 IsDone = true;

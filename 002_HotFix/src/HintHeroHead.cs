@@ -58,6 +58,10 @@ public class HintHeroHead {
         gameObject.SetActive(true);
         UpdatePos();
         // An empty 2.1s sequence is only a timer; its kill ends the head.
+        if (_seq != null) {
+            _seq.Kill();
+        }
+        IsDone = false;
         _seq = DOTween.Sequence().AppendInterval(2.1f);
         _seq.OnKill(() => { IsDone = true; });
     }

@@ -189,7 +189,8 @@ public class WorldTests
         Assert.Contains("DialogRoot\n_txtPosition: \"坐标 [121,127]\"", output);
         Assert.Contains("__TextName: \"Lv.3 Neighbour\"\n        __TextPos: \"坐标: [122,132]\"", output);
         Assert.Contains("__TextName: \"Lv.1 海盗\"\n        __TextPos: \"坐标: [121,127]\"\n        __TextTime: \"航行时间：32秒\"", output);
-        Assert.Contains("__BtnCallResBack\n_txtPosition: \"坐标 [122,132]\"", output);
+        Assert.Contains("__IconPlanet\n_txtPosition: \"坐标 [122,132]\"", output);
+        Assert.DoesNotContain("__BtnCallResBack", output); // the give-up button is only for the player's own mine
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 

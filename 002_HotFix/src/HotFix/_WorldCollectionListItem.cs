@@ -38,6 +38,11 @@ namespace HotFix
             _main = main;
             _iconPlanet.sprite = WorldUtils.GetPlanetIcon(_collection);
             _iconPlanet.gameObject.SetActive(true);
+            _resInfo = null;
+            if (_btnCallResBack != null)
+            {
+                _btnCallResBack.gameObject.SetActive(false);
+            }
             if (isCollection)
             {
                 RefreshCollectionUI();

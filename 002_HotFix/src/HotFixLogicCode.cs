@@ -26,9 +26,8 @@ public class VipShopInfo : Singleton<VipShopInfo>
         TimeManager.Instance.TimePassSecond += ts =>
         {
             // The lambda parameter ts hides the field ts. This compares the tick timestamp with
-            // the server time, not the stored refresh_ts, so it fires on any positive tick earlier
-            // than server time.
-            if (ts - TimeManager.ServerTimestamp < 0 && ts > 0)
+            // the stored refresh_ts and fires once the refresh time has been reached.
+            if (this.ts > 0 && ts >= this.ts)
                 Refresh();
         };
     }
@@ -752,6 +751,7 @@ public class WorldRankInfo : Singleton<WorldRankInfo>
                 LeagueRankList = new P_BaseRankList();
             else
                 LeagueRankList.Clear();
+            LoadedLeaguePage = 0;
             _getAllLeaguePage = true;
             if (callback != null)
                 callback(false);

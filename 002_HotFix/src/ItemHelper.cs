@@ -63,7 +63,7 @@ public static class ItemHelper
             return 0;
         }
     }
-    private class ItemBag : ItemBase
+    private class ItemBag : ItemBase, ICountDown
     {
         public override bool Match(int itemid, int count)
         {
@@ -1192,9 +1192,8 @@ public static class ItemHelper
     {
         var ts = 0L;
         var item = FindItem(itemId, count);
-        // Returns 0 for any handler that does not implement ICountDown. No registered handler
-        // declares ICountDown here; ItemBag has matching method names but does not implement the
-        // interface, so this branch is not taken for bag items.
+        // Returns 0 for any handler that does not implement ICountDown. ItemBag and the handlers
+        // derived from it implement ICountDown, so this branch is taken for bag items.
         if (item is ICountDown)
         {
             return (item as ICountDown).GetCountDownTs(itemId, count);

@@ -45,6 +45,7 @@ public class JDBehaviourManager
         if (bridge == null)
         {
             bridge = gameObject.AddComponent<JDBehaviourBridge>();
+            bridge.AddDestroyListener(Instance.OnDestroy);
         }
         bridge.AddDestroyListener(onDestroy);
     }

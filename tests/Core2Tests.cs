@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -76,5 +77,25 @@ public class Core2Tests
         Assert.Equal((1, 1, 2), (yes, no, clicks));
         EngineLoop.Frame();
         Assert.True(a == null);
+    }
+
+    // A coroutine's step that stops another object's coroutines (a dialog closed from a delay) leaves the running list whole:
+    // the stopped ones take no further step and the pass goes on to the end.
+    [Fact]
+    public void JDCoroutine_AStepStoppingOtherCoroutinesEndsThemWithoutBreakingThePass()
+    {
+        JDCoroutine.Destroy();
+        var a = new GameObject("A");
+        var b = new GameObject("B");
+        int steps = 0;
+        IEnumerator Count() { while (true) { steps++; yield return null; } }
+        IEnumerator StopB() { JDCoroutine.Instance.StopCoroutines(b); yield break; }
+        JDCoroutine.Instance.StartCoroutine(b, Count());
+        JDCoroutine.Instance.StartCoroutine(a, StopB());
+        JDCoroutine.Instance.StartCoroutine(b, Count());
+        JDCoroutine.Instance.CoroutineUpdate();
+        JDCoroutine.Instance.CoroutineUpdate();
+        Assert.Equal(1, steps);
+        JDCoroutine.Destroy();
     }
 }

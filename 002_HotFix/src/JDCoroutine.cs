@@ -36,6 +36,7 @@ public class JDCoroutine
 
     private readonly List<JDCoroutinePair> updatePairs = new List<JDCoroutinePair>(16);//list支持索引，可遍历协程数组
     private readonly List<int> removeIndexes = new List<int>(8);//需要移除的索引数组
+    private bool updating;//遍历期间只标记，不直接移除
 
     private readonly ObjectPool<JDCoroutinePair> coroutinePairPool = new ObjectPool<JDCoroutinePair>(PairCreate,
         null, OnPairPush);
@@ -112,7 +113,8 @@ public class JDCoroutine
         {
             if (updatePairs[i].Target == go)
             {
-                RemoveCoroutinePair(i);
+                if (updating) updatePairs[i].Enumerator = null;
+                else RemoveCoroutinePair(i);
             }
         }
     }
@@ -164,14 +166,16 @@ public class JDCoroutine
         // 在updatePairs中遍历协程数组是为了保证每个gameObject的顺序
         // 但是多个协程存在嵌套（协程A中返回协程B）时由于协程自身无法访问协程数组，无法移除当前正在执行的协程
         // 所以只能遍历时维护removeIndexes，并最终批量清理选中的协程
+        updating = true;
         for (int i = 0, n = updatePairs.Count; i < n; i++)
         {
             var item = updatePairs[i].Enumerator;
-            if (!MoveNext(item))
+            if (item == null || !MoveNext(item))
             {
                 removeIndexes.Add(i);
             }
         }
+        updating = false;
 
         if (removeIndexes.Count > 0)
         {

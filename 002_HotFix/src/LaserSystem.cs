@@ -356,17 +356,20 @@ public class LaserSystem : WeaponSystem
                         _BattleEffectSystem.PlayHitSound(targetAudio);
                         laser1.StateTime = 2.5f;
 
-                        Vector3 fireWeaponPos = info.Weapon.position;
-                        Vector3 tagPos = info.FireTarget.position;
-                        float tickness = Vector3.Distance(fireWeaponPos, tagPos);
+                        if (info.FireTarget && info.Weapon)
+                        {
+                            Vector3 fireWeaponPos = info.Weapon.position;
+                            Vector3 tagPos = info.FireTarget.position;
+                            float tickness = Vector3.Distance(fireWeaponPos, tagPos);
 
-                        laser1.Particle.gameObject.SetActive(true);
+                            laser1.Particle.gameObject.SetActive(true);
 
-                        ParticleSystem.MainModule pMainModle = laser1.Particle.main;
-                        // The lifetime is set to distance divided by speed so particles travel the
-                        // beam's length. For example, 50 units at speed 25 gives a lifetime of 2
-                        // seconds.
-                        pMainModle.startLifetimeMultiplier = tickness / pMainModle.startSpeedMultiplier;
+                            ParticleSystem.MainModule pMainModle = laser1.Particle.main;
+                            // The lifetime is set to distance divided by speed so particles travel the
+                            // beam's length. For example, 50 units at speed 25 gives a lifetime of 2
+                            // seconds.
+                            pMainModle.startLifetimeMultiplier = tickness / pMainModle.startSpeedMultiplier;
+                        }
 
                         break;
                     }

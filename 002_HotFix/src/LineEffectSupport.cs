@@ -17,13 +17,13 @@ public class LineEffectSupport {
     private List<LineEffect> _waitToRemove = new List<LineEffect>();
 
     public LineEffectSupport(Transform poolLayer) {
-        // No Get callback, so a reused object stays inactive until something else activates it.
-        _lineDic[1] = new ObjectPool<GameObject>(() => { return JDResources.LoadInstance<GameObject>(_lineEff1); }, null,
+        // The Get callback activates a reused object that was deactivated when pushed.
+        _lineDic[1] = new ObjectPool<GameObject>(() => { return JDResources.LoadInstance<GameObject>(_lineEff1); }, (info) => { info.gameObject.SetActive(true); },
             (info) => {
                 info.gameObject.transform.SetParent(poolLayer, false);
                 info.gameObject.SetActive(false);
             });
-        _lineDic[2] = new ObjectPool<GameObject>(() => { return JDResources.LoadInstance<GameObject>(_lineEff2); }, null,
+        _lineDic[2] = new ObjectPool<GameObject>(() => { return JDResources.LoadInstance<GameObject>(_lineEff2); }, (info) => { info.gameObject.SetActive(true); },
             (info) => {
                 info.gameObject.transform.SetParent(poolLayer, false);
                 info.gameObject.SetActive(false);

@@ -273,11 +273,12 @@ public class LoopListView : IUpdate
             // 当前的位移
             float currentDistance = ListContent.localPosition.y;
             float nextDistacne = distance + currentDistance;
-            // Hitting either end stops the fling at once and reports the stop; the velocity keeps
-            // decaying but cannot push past the bound.
+            // Hitting either end stops the fling at once and reports the stop; the velocity is
+            // zeroed so the stop is reported only once.
             if (nextDistacne < 0)
             {
                 ListContent.localPosition = Vector3.zero;
+                _velocity = 0.0f;
 
                 if (OnScrollStop != null)
                 {
@@ -294,6 +295,7 @@ public class LoopListView : IUpdate
                 {
                     ListContent.localPosition = Vector3.zero;
                 }
+                _velocity = 0.0f;
 
                 if (OnScrollStop != null)
                 {
@@ -431,8 +433,8 @@ public class LoopListView : IUpdate
         }
 
         Vector3 toPost = ListContent.position + _dialogCamera.ViewportToWorldPoint(vpPoint) - t.position;
-       // Stops the tween early once it pushes past either end of the scroll range; Kill(true)
-       // completes it, so OnComplete still runs.
+       // Stops the tween early once it pushes past either end of the scroll range; the kill
+       // leaves the content where it stopped, and the OnKill handler still runs.
        _tweener = ListContent.DOMoveY(toPost.y, scrollTime).OnUpdate(() =>
         {
             float currentValue = ListView.ScrollRect.verticalNormalizedPosition;
@@ -446,7 +448,7 @@ public class LoopListView : IUpdate
                 ListView.ScrollRect.verticalNormalizedPosition = 0;
                 KillMoveTweener();
             }
-        }).OnComplete(() =>
+        }).OnKill(() =>
        {
            if(OnScrollStop != null)
            {
@@ -464,7 +466,7 @@ public class LoopListView : IUpdate
     {
         if(_tweener != null)
         {
-            _tweener.Kill(true);
+            _tweener.Kill(false);
         }
     }
 

@@ -240,7 +240,7 @@ public class LuckDrawInfo : Singleton<LuckDrawInfo>
     {
         foreach (var item in EntrustList)
         {
-            if(type == item.EType)
+            if(null != item.Data && type == item.EType)
             {
                 return item;
             }

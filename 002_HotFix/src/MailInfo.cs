@@ -90,6 +90,7 @@ public class MailInfo : Singleton<MailInfo>
                 // MetaInfo is replaced with an empty object rather than left null, since other
                 // methods here read it without checking.
                 if (MetaInfo == null) MetaInfo = new P_MailMeta();
+                if (bothLoaded > 0 && null != Info) MetaInfo.allmailtotal = Info.Count;
                 if (++bothLoaded >= 2) if (null != callback) callback();
             }
         );
@@ -100,7 +101,7 @@ public class MailInfo : Singleton<MailInfo>
                 GetLockMailCount();
                 // If getAllMails replies before getUserMailInfo, MetaInfo may still be null at
                 // this point.
-                MetaInfo.allmailtotal = data.Count;
+                if (null != MetaInfo) MetaInfo.allmailtotal = data.Count;
                 if (++bothLoaded >= 2) if (null != callback) callback();
             }
         );
@@ -496,6 +497,8 @@ public class MailInfo : Singleton<MailInfo>
         {
             var mail = Info[i];
             if (!mail.CanGetPrize())
+                continue;
+            if (Cfg.Mail.SysOrNormal(mail.mtype) != mailClass)
                 continue;
             if (mail.NeedCost() && !calculateCostMail)
                 continue;

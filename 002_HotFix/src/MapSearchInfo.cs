@@ -31,10 +31,15 @@ public class MapSearchInfo : Singleton<MapSearchInfo>
     int CollectResIndex = 0;
 
     /// <summary>
-    /// Player planet at the time of the last pirate or resource fetch; -1 until a fetch completes,
+    /// Player planet at the time of the last pirate fetch; -1 until a fetch completes,
     /// so the first comparison against the current planet never matches.
     /// </summary>
     int PlayerPlanetId = -1;
+
+    /// <summary>
+    /// Player planet at the time of the last resource fetch; -1 until a fetch completes.
+    /// </summary>
+    int ResPlanetId = -1;
 
     readonly int REFRESH_LIST_NUM = 5;
     List<P_WorldUnitInfo_sim> RefreshList = new List<P_WorldUnitInfo_sim>();
@@ -153,8 +158,8 @@ public class MapSearchInfo : Singleton<MapSearchInfo>
 
         RefreshList.AddRange(AllWildResList.GetRange(CollectResIndex, NumToAdd));
 
-        // The modulo needs AllWildResList to be non-empty; with no entries this divides by zero.
-        CollectResIndex = (NumToAdd + CollectResIndex) % AllWildResList.Count;
+        // The modulo needs AllWildResList to be non-empty; with no entries the index stays at 0.
+        CollectResIndex = AllWildResList.Count == 0 ? 0 : (NumToAdd + CollectResIndex) % AllWildResList.Count;
 
         callback?.Invoke(RefreshList);
     }
@@ -331,7 +336,7 @@ public class MapSearchInfo : Singleton<MapSearchInfo>
         {
             GetResourceInfo(() => 
             {
-                PlayerPlanetId = WorldPosition.GetPlayerPlanetId();
+                ResPlanetId = WorldPosition.GetPlayerPlanetId();
                 if (AllWildResList.Count == 0)
                 {
                     callback?.Invoke(null);
@@ -349,7 +354,7 @@ public class MapSearchInfo : Singleton<MapSearchInfo>
             int currentPos = WorldPosition.GetPlayerPlanetId();
             // Resource positions are reused only while the player stays on the same planet, as
             // with the pirate cache.
-            if (PlayerPlanetId == currentPos)
+            if (ResPlanetId == currentPos)
             {
                 if (AllWildResList.Count == 0)
                 {
@@ -366,7 +371,7 @@ public class MapSearchInfo : Singleton<MapSearchInfo>
             {
                 GetResourceInfo(() => 
                 {
-                    PlayerPlanetId = currentPos;
+                    ResPlanetId = currentPos;
                     if (AllWildResList.Count == 0)
                     {
                         callback?.Invoke(null);

@@ -50,7 +50,7 @@ public class MoveRingTrailState : MoveState
 
     public override void Update()
     {
-        if (!_started && _aniGo.activeSelf == false && _status == UpdateStatus.Playing)
+        if (!_started && _aniGo != null && _aniGo.activeSelf == false && _status == UpdateStatus.Playing)
         {
             _started = true;
             _aniGo.SetActive(true);

@@ -17,6 +17,8 @@ public class NPCUnitPanel : UnitPanel
 
     private _2108CircleRuinsWarSituation _circleRuinsSituation;
 
+    private Transform _circleRuinsRoot;
+
     private readonly Button[] _btnList = new Button[3];
 
     /// <summary>
@@ -87,6 +89,10 @@ public class NPCUnitPanel : UnitPanel
         {
             _contendSituation.Hide();
         }
+        if (_circleRuinsRoot != null)
+        {
+            _circleRuinsRoot.gameObject.SetActive(false);
+        }
         if (npcPlanetType == PlanetType.NPC_Huang)
         {
             // At step 1 of the _BHB_STATUS flow, the production UI of this planet type is hidden.
@@ -116,8 +122,10 @@ public class NPCUnitPanel : UnitPanel
             _myNpcPlanetPrdc.HideAll();
             if (_circleRuinsSituation == null)
             {
-                _circleRuinsSituation = new _2108CircleRuinsWarSituation(GetPlanetUIObj("CircleRuinsSituationRoot").transform);
+                _circleRuinsRoot = GetPlanetUIObj("CircleRuinsSituationRoot").transform;
+                _circleRuinsSituation = new _2108CircleRuinsWarSituation(_circleRuinsRoot);
             }
+            _circleRuinsRoot.gameObject.SetActive(true);
             _circleRuinsSituation.Refresh(_planetInfo);
         }
         else

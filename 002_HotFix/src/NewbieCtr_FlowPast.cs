@@ -81,7 +81,8 @@ public class G_WaitOpenBuilding : GuideFlow
         // If the expected dialog is already open, no click is made and Update finishes the step.
         if (_tabIndex < 0)
         {
-            if (DialogManager.IsDialogShown<_D_Top_Building>())
+            _D_Top_Building vTop = DialogManager.GetInstanceOfDialog<_D_Top_Building>();
+            if (DialogManager.IsDialogShown<_D_Top_Building>() && vTop != null && vTop.BuildingPos == _buildingPos)
             {
                 return;
             }

@@ -130,7 +130,7 @@ public class OdysseyInfo : Singleton<OdysseyInfo>
     public static void InitActInfo(P_ActivityInfo actInfo, System.Action callback = null)
     {
         ActInfo_2001 info = (ActInfo_2001) ActivityManager.CreateActivityInfoIns(actInfo.aid);
-        info.InitInfo(actInfo);
+        info?.InitInfo(actInfo);
         if (info == null || actInfo.avalue == null)
         {
             FirstChargeInfo = null;

@@ -119,6 +119,9 @@ public class OutlineWorkShopItem : _CityOutlineItem
         if (_produceTeam == null || _pItem == null)
             return;
 
+        var produceTeam = _produceTeam;
+        var pItem = _pItem;
+
         // The gold cost is worked out when the click happens, from the remaining time. Until the
         // alert's yes callback runs, the cost shown stays at the value from the click.
         int gold = DataItem.GetGoldConsumeBuyTime(_produceTeam.GetLeftTime(_pItem.id), _produceTeam.Type, false);
@@ -144,9 +147,9 @@ public class OutlineWorkShopItem : _CityOutlineItem
                 {
                     Uinfo.Instance.Prompt.SetPrompt(3, alert.setPrompt);
                     alert.Close();
-                    // This uses _pItem as it is when the callback fires. The per-second Update may
-                    // have replaced or cleared it while the alert was open.
-                    _produceTeam.Speedup(_pItem.id, Update);
+                    // This uses the slot captured at the click. The per-second Update may have
+                    // replaced or cleared _pItem while the alert was open.
+                    produceTeam.Speedup(pItem.id, Update);
                 }
                 else
                 {

@@ -18,8 +18,8 @@ public class P_ShipEquip {
     {
         get
         {
-            // Cached after the first read, so changing e_id or model later (Clone included) leaves
-            // the old id in place.
+            // Cached after the first read; Clone clears it, but changing e_id or model directly
+            // leaves the old id in place.
             if (this._id == -1)
                 this._id = Cfg.Equip.GetEquipEid(this.e_id, this.model);
             return this._id;
@@ -70,6 +70,7 @@ public class P_ShipEquip {
     {
         this.e_id = info.e_id;
         this.model = info.model;
+        this._id = -1;
         this.ue_id = info.ue_id;
         this.uship_id = info.uship_id;
         this.uship_slot = info.uship_slot;

@@ -129,8 +129,8 @@ public class P_BaseRankList
     /// </summary>
     public bool Add(int page, P_BaseRankList nextList)
     {
-        // total_count is summed across pages: two pages reporting 50 each give 100.
-        total_count += nextList.total_count;
+        // total_count holds the server's overall total as reported by the latest page.
+        total_count = nextList.total_count;
         my_rank = nextList.my_rank;
 
         // A response with no rank_list is treated as a league page, so its league_rank_list must

@@ -188,7 +188,7 @@ public class P_FleetAction_common
     public int parallel_universe;
 
     /// <summary>
-    /// Cache for GetShipList, filled on first call; SetShips does not clear it.
+    /// Cache for GetShipList, filled on first call; SetShips clears it.
     /// </summary>
     private List<int> _shipIdList;
     
@@ -417,6 +417,7 @@ public class P_FleetAction_common
     public void SetShips(string shipIds)
     {
         this.ship_ids = shipIds;
+        _shipIdList = null;
     }
 
 

@@ -225,6 +225,8 @@ public class ParticleMInfo : Singleton<ParticleMInfo>
                 _shipParticleM.Remove(shipId);
                 oriP.ship_id = 0;
             }
+            if (p.ship_id != 0)
+                _shipParticleM.Remove(p.ship_id);
             p.ship_id = shipId;
             _shipParticleM.Add(shipId, p);
             RefreshParticleMBuff();
@@ -418,12 +420,12 @@ public class ParticleMInfo : Singleton<ParticleMInfo>
     /// </summary>
     public void CheckExceed()
     {
-        // Any module whose ts is at or before server time throws, including permanent ones with ts
-        // 0.
+        // Any non-permanent module whose ts is at or before server time throws; permanent ones
+        // with ts 0 are skipped.
         for (int i=_particleMList.Count-1;i>=0;i--)
         {
             P_ParticleM p = _particleMList[i];
-            if (p.ts <= TimeManager.ServerTimestamp)
+            if (!p.IsPermanent() && p.ts <= TimeManager.ServerTimestamp)
                 throw new Exception("particle M exceed id =" + p.id);
         }       
     }
@@ -583,8 +585,8 @@ public class ParticleMInfo : Singleton<ParticleMInfo>
 
     string GetMainAttrDesc(P_ParticleM p)
     {
-        // This always reads config entry 0, whatever p holds.
-        var mainAttr = Cfg.ParticleMAttr.GetData(0);
+        // This reads the config entry of the module's main attribute.
+        var mainAttr = Cfg.ParticleMAttr.GetData(p.MainAttrId);
         return Lang.Get("<Color=#00ffccff>[{0}]</Color> <Color=#ffff66ff>{1}</Color>", mainAttr.name, mainAttr.desc);
     }
 

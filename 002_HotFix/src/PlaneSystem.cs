@@ -161,8 +161,8 @@ public class PlaneSystem : WeaponSystem {
 
     if (!hover) {
       trans.LookAt(flayTarget);
-      // Uses fixedDeltaTime while FlyTime advances by deltaTime.
-      trans.Translate(delta * Time.fixedDeltaTime);
+      // Uses deltaTime, as FlyTime does.
+      trans.Translate(delta * Time.deltaTime);
     }
     bullet.FlyTime += Time.deltaTime;
     // Arrival means within about 2.24 units of the approach point (squared distance under 5).

@@ -136,7 +136,7 @@ public class PlayerInfo : Singleton<PlayerInfo>
             // The old Info has to be compared before it is replaced, otherwise level-up and exp
             // events are lost. The first load has no previous state and fires nothing.
             if (Info != null)
-                CompareLv(playerInfo.uexp, Info.uexp, playerInfo.ulevel, Info.ulevel);
+                CompareLv(Info.uexp, playerInfo.uexp, Info.ulevel, playerInfo.ulevel);
             Info = playerInfo;
             // old_power is reset to the freshly loaded power so no stale difference survives a
             // refresh.

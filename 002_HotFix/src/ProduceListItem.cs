@@ -366,8 +366,7 @@ public abstract class ProduceListItem : ListItem
                 });
             }
         });
-        // These global listeners are never removed here, so they keep firing for this row for as
-        // long as EventCenter holds it.
+        // These global listeners are removed in OnDestroy when the row is destroyed.
         EventCenter.Instance.ConstructingFinish.AddListener(OnConstructingFinish);
         EventCenter.Instance.ServerBuffStateChange.AddListener(this.DoRefresh);
     }
@@ -375,6 +374,13 @@ public abstract class ProduceListItem : ListItem
     private void OnConstructingFinish(P_BuildingTeamInfo info)
     {
         Refresh(_produce, _info);
+    }
+
+    public override void OnDestroy()
+    {
+        EventCenter.Instance.ConstructingFinish.RemoveListener(OnConstructingFinish);
+        EventCenter.Instance.ServerBuffStateChange.RemoveListener(this.DoRefresh);
+        base.OnDestroy();
     }
 
     public void RefreshTime(int leftTime)

@@ -332,7 +332,7 @@ public class ProduceTab : TabViewBase
     protected virtual void OnHarvest(P_ProduceItem data)
     {
         ProduceListItem produceListItem = FindItem(data);
-        if (data.building_pos == 28)
+        if (_buildingPos == 28)
         {
             _listViewMat.RemoveItem(produceListItem, true);
         }
@@ -341,7 +341,7 @@ public class ProduceTab : TabViewBase
             _listViewSolider.RemoveItem(produceListItem, true);
         }
         RefreshTeamNum();
-        DoShow(data.building_pos);
+        DoShow(_buildingPos);
     }
 
     /// <summary>
@@ -405,7 +405,7 @@ public class ProduceTab : TabViewBase
         }
         _buttonIncreaseTeam.onClick.AddListener(() =>
         {
-            if (_produce.AddedProduceListNum >= _produce.MaxIncreasedTeamNum)
+            if (_produce.AddedProduceListNum >= (_buildingPos == 28 ? _produce.MaxWorkShopIncreasedTeamNum : _produce.MaxIncreasedTeamNum))
             {
                 MessageManager.Show(Lang.Get("当前没有空闲队列"));
                 return;
@@ -445,7 +445,7 @@ public class ProduceTab : TabViewBase
     protected virtual ProduceListItem FindItem(P_ProduceItem data)
     {
         List<ListItem> _itemList;
-        if (data.building_pos == 28)
+        if ((data.building_pos == 0 ? _buildingPos : data.building_pos) == 28)
         {
             _itemList = _listViewMat._listItems;
         }

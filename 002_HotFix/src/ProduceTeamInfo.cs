@@ -663,7 +663,7 @@ public abstract class ProduceTeamInfo
 
     protected void OnOneClickFinishNow(P_ProduceOneClickFinish data, int buildingPos, Action callback)
     {
-        Uinfo.Instance.AddItem((int)_maxIncreasedTeamNum, -data.gold);
+        Uinfo.Instance.Player.AddGold(-data.gold);
         Uinfo.Instance.Soldier.GetInfo(buildingPos).AddSoldier(data.soldier_count);
         var items = GlobalUtils.ParseItem(data.items_info);
         foreach (P_Item line in items)

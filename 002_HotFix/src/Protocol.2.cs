@@ -151,6 +151,8 @@ public class StarMeetingInfo : Singleton<StarMeetingInfo> {
     private const int ShieldOpenLv = 1; // 星域防御中心
 
     public void InitListener() {
+        if (_initListener) return;
+        _initListener = true;
         EventCenter.Instance.AddPushListener(2506, delegate {
             GetAllShipForSd();
         });
@@ -176,8 +178,8 @@ public class StarMeetingInfo : Singleton<StarMeetingInfo> {
     }
 
     /// <summary>
-    /// Listeners are registered after the first load. Calling Refresh again registers them again,
-    /// so pushes would be handled more than once.
+    /// Listeners are registered after the first load. Calling Refresh again does not register them
+    /// again, so each push is handled once.
     /// </summary>
     private void InitFinishCallBack() {
         _ac?.Invoke();

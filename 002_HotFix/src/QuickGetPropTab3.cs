@@ -169,7 +169,10 @@ public class QuickGetPropTab3
         }
 
         if (baseInfo == null || info == null)
+        {
+            _universalPartsLine.SetActive(false);
             return;
+        }
 
         // Only ships above quality 1 have a universal part; its item id is 100298 plus the
         // quality, so quality 3 maps to item 100301.

@@ -98,6 +98,10 @@ public class RadarShopInfo : Singleton<RadarShopInfo>
                 Uinfo.Instance.AddItem(data.cost_item, false, false);
                 DialogManager.Show<_D_GetRadarItem>().OnShow(data.radar);
             }
+            if (callback != null)
+            {
+                callback();
+            }
             EventCenter.Instance.BuyRadar.Broadcast();
         });
     }

@@ -141,7 +141,7 @@ public class RemainShopInfo : Singleton<RemainShopInfo>
             // Only the cost is applied here; CheckUpgrade and CheckDrawOpen are not run after a
             // manual refresh.
             Info = data;
-            Uinfo.Instance.AddItem(data.cost_item);
+            Uinfo.Instance.AddAndReduceItem(data.get_item, data.cost_item);
             EventCenter.Instance.RemainsShopChange.Broadcast();
             if (callback != null)
                 callback();

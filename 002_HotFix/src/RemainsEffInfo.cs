@@ -73,7 +73,7 @@ public class RemainsEffInfo : Singleton<RemainsEffInfo>
 
     /// <summary>
     /// Iterates backwards so RemoveAt does not skip elements. An end_ts of -1 marks a permanent
-    /// buff and is never removed. Attribute totals are not recomputed here.
+    /// buff and is never removed. Attribute totals are recomputed when a buff is removed.
     /// </summary>
     private void CheckBuffActive()
     {
@@ -90,6 +90,8 @@ public class RemainsEffInfo : Singleton<RemainsEffInfo>
         if (change)
         {
             EventCenter.Instance.RemainsBuffChange.Broadcast();
+            RefreshAtrrInBuff();
+            EventCenter.Instance.RemainsAttrInBuffChange.Broadcast();
         }
     }
 

@@ -39,7 +39,7 @@ public class RepairFleetItem : ListItem
 
     void InitEvent()
     {
-        // Subscribed once when the row is created and never removed here; RefreshCountDown skips
+        // Subscribed once when the row is created and removed in OnDestroy; RefreshCountDown skips
         // rows that are inactive or garrisoned.
         TimeManager.Instance.TimePassSecond += RefreshCountDown;
         _btnGetReward.onClick.AddListener(() => { Singleton<ExploreShipsInfo>.Instance.GetCastleRepairReward(_info); });
@@ -69,6 +69,12 @@ public class RepairFleetItem : ListItem
     }
 
 
+
+    public override void OnDestroy()
+    {
+        TimeManager.Instance.TimePassSecond -= RefreshCountDown;
+        base.OnDestroy();
+    }
 
     public void Refresh(P_RepairTeamInfo info)
     {

@@ -16,9 +16,9 @@ public struct S_StateMissionProcess : IExposedObj
 
     public bool Check()
     {
-        // While the state mission dialog is open and this button is visible, no highlight is
+        // Unless the state mission dialog is open and this button is visible, no highlight is
         // requested.
-        if (DialogManager.IsDialogShown<_D_StateMission>() && _btn.gameObject.activeInHierarchy)
+        if (!(DialogManager.IsDialogShown<_D_StateMission>() && _btn.gameObject.activeInHierarchy))
         {
             return false;
         }

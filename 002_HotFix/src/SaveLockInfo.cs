@@ -47,7 +47,12 @@ public class SaveLockInfo : Singleton<SaveLockInfo>
 
     void ResetPassport()
     {
-        // When the forced unlock time passes, the password is treated as removed locally.
+        // When the forced unlock time passes, the password is treated as removed locally,
+        // unless the forced unlock was revoked meanwhile.
+        if (Info.compulsory_unlock_ts <= 0)
+        {
+            return;
+        }
         Info.password_setted = false;
         EventCenter.Instance.SaveLockResetSuccess.Broadcast();
     }

@@ -172,8 +172,8 @@ public class SettingTests
     }
 
     // Share: a full fleet (at command center level 9 its power tip opens the fleet's info) is shared to the world channel after
-    // the game's prompt (shareShipTeam); a chat line's fleet link (a pushed line of another player) opens the shared fleet
-    // (getShareShipTeamInfo) under its owner's name.
+    // the game's prompt (shareShipTeam), whose alliance channel is refused out of a league; a chat line's fleet link (a pushed
+    // line of another player) opens the shared fleet (getShareShipTeamInfo) under its owner's name.
     [Fact]
     public void FleetIsSharedAndAChatLinkShowsASharedFleet()
     {
@@ -185,11 +185,13 @@ public class SettingTests
                 "\"uphoto\":1,\"channel\":3,\"channel2\":1,\"ustate\":1,\"mtype\":39,\"msgid\":3,\"ts\":1700000070,\"msg\":\"<MixType=Link Url=7|Orion&12>[舰队信息]</MixType>\"}"));
         var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8", $"tap {Menu}/Button_Root_Main/Button_Fleet", "wait 1",
             "tap DialogRoot/_D_Fleet(Clone)/PowerTip/Button", "wait 1", $"tap {Info}/Inf/ShareButtonName", "wait 1", "show Alert",
+            "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait HintWithBg(Clone)", "show HintWithBg(Clone)",
             "tap Alert/AlertYesNo(Clone)/Main/Button/BtnNo", "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "key escape", "key escape", "wait 1",
             $"tap {Menu}/Bars/Chat/Image", "wait 1", $"tap {Talk}/MainWorld/Viewport/Content/ListItemModelOther(Clone)[2]/Chat/Img_bg/Text_msg", "wait 1",
             "show DialogRoot/_D_ShareFleetShow(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("是否将该舰队信息分享到聊天频道？", ChatMailTests.Shown(output, "Alert"));
+        Assert.Contains("HintWithBg(Clone): \"使用联盟频道前请先加入联盟\"", output); // no league (0): the alliance channel is refused
         Assert.Contains("HintWithBg(Clone): \"分享成功\"", output);
         var fleet = ChatMailTests.Shown(output, "_D_ShareFleetShow(Clone)");
         Assert.Contains("Text: \"Orion的舰队\"", fleet);

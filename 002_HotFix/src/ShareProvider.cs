@@ -77,7 +77,7 @@ public class InfoForShare
         dialog.SetYesCallback(() =>
         {
             // 1未加入联盟不开启联盟频道
-            if (Singleton<PlayerInfo>.Instance.Info.league_id ==1)
+            if (Singleton<PlayerInfo>.Instance.Info.league_id <= 1)
             {
                 MessageManager.Show(Lang.Get("使用联盟频道前请先加入联盟"));
                 return;

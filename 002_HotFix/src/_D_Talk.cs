@@ -471,7 +471,7 @@ public class _D_Talk : Dialog
         // _channelType is set before the alliance check. A refused State click still leaves it as
         // State without switching the visible list.
         _channelType = type;
-        if (type == ChatUiChannelType.State && Singleton<PlayerInfo>.Instance.Info.league_id == 1)
+        if (type == ChatUiChannelType.State && Singleton<PlayerInfo>.Instance.Info.league_id <= 1)
         {
             MessageManager.Show(Lang.Get("使用联盟频道前请先加入联盟"));
             return;

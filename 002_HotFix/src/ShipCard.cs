@@ -78,7 +78,7 @@ public class ShipCard : ListItem
     /// </summary>
     public void ToPartsTween()
     {
-        if (RealGetIsShip())
+        if (_item.realGet == null || RealGetIsShip())
             return;
 
         P_Item3 realGet = _item.realGet;

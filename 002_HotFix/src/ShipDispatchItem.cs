@@ -37,14 +37,7 @@ public class ShipDispatchItem : ListItem
 
         // Ticks once per second for every row; text and bar update only after the transfer has
         // started.
-        TimeManager.Instance.TimePassSecond += ts =>
-        {
-            if (TimeManager.ServerTimestamp - _info.start_ts >= 0)
-            {
-                _txtTime.text = GLobal.TimeFormat(_info.end_ts - TimeManager.ServerTimestamp);
-                RefreshPro();
-            }
-        };
+        TimeManager.Instance.TimePassSecond += OnTimePassSecond;
         
         _btnCancel.onClick.AddListener(() =>
         {
@@ -143,6 +136,21 @@ public class ShipDispatchItem : ListItem
         });
     }
     
+    private void OnTimePassSecond<T>(T ts)
+    {
+        if (IsDestroyed())
+        {
+            TimeManager.Instance.TimePassSecond -= OnTimePassSecond;
+            return;
+        }
+
+        if (TimeManager.ServerTimestamp - _info.start_ts >= 0)
+        {
+            _txtTime.text = GLobal.TimeFormat(_info.end_ts - TimeManager.ServerTimestamp);
+            RefreshPro();
+        }
+    }
+
     void RefreshPro()
     {
         // Once the end time has passed, the bar is left at its last value.

@@ -40,8 +40,7 @@ public class ShipEffectHelper : ShipUnitSlice
 		{
 			if (normalMats == null)
 			{
-				// Sized from the first call's mesh count; later calls reuse the same array and
-				// SetCopySelf writes into it too.
+				// Sized from the first call's mesh count; later calls reuse the same array.
 				normalMats = new Material[meshs.Length];
 			} 
 			normalMats[i] = meshs[i].sharedMaterial;
@@ -104,7 +103,7 @@ public class ShipEffectHelper : ShipUnitSlice
 
 	public void SetUnStealthy(Transform tr, P_ShipFightingInfo shipInfo)
 	{
-		if (shipInfo.ship_id == 300151 || shipInfo.ship_id == 170300)
+		if (shipInfo.ship_id == 170300)
 		{
 			if (stealthyEffect != null)
 			{
@@ -168,11 +167,6 @@ public class ShipEffectHelper : ShipUnitSlice
 		}
 		for (int i = 0; i < meshs.Length; i++)
 		{
-			if (normalMats == null)
-			{
-				normalMats = new Material[meshs.Length];
-			} 
-			normalMats[i] = meshs[i].sharedMaterial;
 			meshs[i].sharedMaterial = CopySelfMat[0];
 		}
 	}

@@ -15,6 +15,8 @@ public class ShipEquipProduceInfo:Singleton<ShipEquipProduceInfo>
                 // the uid.
                 UnityEngine.PlayerPrefs.SetInt(User.Uid.ToString() + "weaponFactoryEid", eid);
                 EventCenter.Instance.GetNewShipEquip.Broadcast();
+                if (callback != null)
+                    callback();
             });
     }
 }

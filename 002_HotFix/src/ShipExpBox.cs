@@ -162,14 +162,14 @@ public class ShipExpBox : IUpdate
     public void Update()
     {
 
-        // With no fleet actions, or none for this ship's team, the ship counts as idle and may be
-        // fed.
-        if (_fleetActions == null || _fleetActions.Count == 0)
+        // With no fleet actions, or none for this ship's team, a ship in a team counts as idle and
+        // may be fed.
+        if ((_fleetActions == null || _fleetActions.Count == 0) && Uinfo.Instance.ShipYard.GetShipTeamId(_shipId) != 0)
         {
             LongPressed(); return;
         }
 
-        if (!_fleetActions.ContainsKey(Uinfo.Instance.ShipYard.GetShipTeamId(_shipId)))
+        if (Uinfo.Instance.ShipYard.GetShipTeamId(_shipId) != 0 && !_fleetActions.ContainsKey(Uinfo.Instance.ShipYard.GetShipTeamId(_shipId)))
         {
             LongPressed(); return;
         }

@@ -127,9 +127,9 @@ public class P_ShipInfo {
     /// <param name="starLv"></param>
     public void CaculatePowerGrowth(int quality, int starLv)
     {
-        // The base comes from the quality argument but the star step comes from this.qua; for
+        // Both the base and the star step come from the quality argument; for
         // example base 1.2 plus step 0.1 times 3 stars gives 1.5.
-        this.qua_param = Cfg.Ship.ShipQuaData[quality].ship_qua_mod + Cfg.Ship.ShipQuaData[this.qua].ship_qua_step_mod * starLv;
+        this.qua_param = Cfg.Ship.ShipQuaData[quality].ship_qua_mod + Cfg.Ship.ShipQuaData[quality].ship_qua_step_mod * starLv;
         // stat_mod is split on '|': 0 cannon, 1 laser, 2 missile, 3 plane, 4 shield, 5 anti-air, 6
         // hp. The growth getters divide by 10000, so 5000 at param 1.5 gives 0.75.
         this.stat_mod_arr = Cfg.Ship.PlayerData[this.ship_id].stat_mod.Split('|');

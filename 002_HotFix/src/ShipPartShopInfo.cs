@@ -40,7 +40,7 @@ public class ShipPartShopInfo : Singleton<ShipPartShopInfo>
             //刷新时间到了没开商店，再请求一次服务器刷新信息
             if (_shipPartInfo.next_refresh_ts <= TimeManager.ServerTimestamp && !_reGetInfo) //开商店了没
             {
-                RefreshShipPartShopInfo(null);
+                RefreshShipPartShopInfo(ac);
                 _reGetInfo = true;
             }
             else

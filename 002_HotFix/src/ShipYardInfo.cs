@@ -887,11 +887,10 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
                     _isTechCloneTipsDirty = false;
                     _customCheckTechCloneDelayTime = _defaultCheckTechCloneDelayTime;
                 });
+                // Set only when a callback is scheduled, so nothing more is scheduled until it
+                // clears the flag.
+                _isTechCloneTipsDirty = true;
             }
-            // Set even when tips are closed, so nothing is scheduled until a callback clears it.
-            // While _showTechClone is false no callback runs, and OpenTechCloneTip does not reset
-            // it.
-            _isTechCloneTipsDirty = true;
         });
 
         EventCenter.Instance.StartShipReform.AddListener((id) => ClearRedPointCache());
@@ -1223,15 +1222,15 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
     {
         Rpc.SendWithTouchBlocking<P_ShipInfo>("chickUpgradeShip", Json.ToJsonString(shipId), (msg) =>
         {
-            // This applies msg's qua to the cached object, so oldInfo.qua below may already equal
-            // msg.qua.
-            CheckSingleShipAttrChange(msg);
-
             var oldInfo = FindShip(shipId);
+            int quaBeforeConfirm = oldInfo.qua;
+
+            // This applies msg's qua to the cached object, so the old quality is read beforehand.
+            CheckSingleShipAttrChange(msg);
 
             Refresh(() =>
             {
-                int oldQua = oldInfo.qua;
+                int oldQua = quaBeforeConfirm;
                 int newQua = msg.qua;
                 if (oldQua != newQua)
                 {

@@ -54,4 +54,14 @@ public class Core3Tests
         Assert.Equal(1, pushes);
         Assert.Equal(1, loads);
     }
+
+    // SingletonMark.cs: a guide's mark that removes itself is gone from the register.
+    [Fact]
+    public void RemoveSelf_TakesTheMarkOutOfTheRegister()
+    {
+        var mark = M_MoveToBuilding.Mark(10);
+        Assert.Same(mark, SingletonMark<M_MoveToBuilding>.TryGetMark());
+        mark.RemoveSelf();
+        Assert.False(SingletonMark<M_MoveToBuilding>.Exist());
+    }
 }

@@ -18,8 +18,8 @@ public class SingletonMark
         var type = mark.GetType();
         // The mark is removed only if it is still the stored one, so an old mark cannot remove its
         // replacement.
-        var t = TryGetMark<T>();
-        if (t != null && t == mark)
+        SingletonMark t;
+        if (_markDict.TryGetValue(type, out t) && t == mark)
             _markDict.Remove(type);
     }
     

@@ -69,7 +69,7 @@ public class StageExchangeShipsItem : ListItem
 
 				var id1 = ids[0];
 				var id2 = ids[1];
-				var obtainId = data.get_items[0].Id;
+				var obtainId = (items != null && items.Count > 0) ? items[0].Id : 0;
 				var shipId = 0;
 				// The first reward matches id1 either by ship id or by that ship's item id. Any
 				// other reward is taken as id2.
@@ -84,7 +84,7 @@ public class StageExchangeShipsItem : ListItem
 
 				// && binds tighter than ||. A single ship reward counts as a new ship; other lists
 				// show a repeat with the first item's count.
-				if (items.Count == 1 && Cfg.Ship.IsPlayerShip(items[0].itemid) || items == null || items.Count == 0)
+				if (items == null || items.Count == 0 || items.Count == 1 && Cfg.Ship.IsPlayerShip(items[0].itemid))
 				{
 					// 获得新机体
 					DialogManager.Show<_D_ShipDisplay>().OnShow(shipId, false, delegate(){

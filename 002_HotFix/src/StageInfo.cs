@@ -164,8 +164,8 @@ public class StageInfo : Singleton<StageInfo> {
             }
         }
 
-        // The server may omit stages. A missing trailing stage gets SetDefault, while a mismatched
-        // entry is relabelled to the expected mid through SetDefaultWin and is still consumed, so
+        // The server may omit stages. A missing trailing stage gets SetDefault, while a missing
+        // middle stage gets a new SetDefaultWin state and the entry is kept for its own mid, so
         // data must come back in ascending mid order.
         Rpc.Send<List<P_Rebel_state>>("getUserRebelStarInfo", Json.ToJsonString(mids), delegate(List<P_Rebel_state> data) {
             List<P_Rebel_state> list = new List<P_Rebel_state>(stage_infos.Count);
@@ -180,8 +180,8 @@ public class StageInfo : Singleton<StageInfo> {
                 else {
                     state = data[index];
                     if (state.mid != mid) {
+                        state = new P_Rebel_state();
                         state.SetDefaultWin(mid);
-                        index++;
                     }
                     else {
                         index++;
@@ -240,8 +240,8 @@ public class StageInfo : Singleton<StageInfo> {
                     else {
                         state = data[index];
                         if (state.mid != mid) {
+                            state = new P_Rebel_state();
                             state.SetDefaultWin(mid);
-                            index++;
                         }
                         else {
                             index++;
@@ -424,6 +424,7 @@ public class StageInfo : Singleton<StageInfo> {
     }
 
     public P_SpecialExchange GetSpecialExchangeInfo(int id) {
+        if (ExchangeInfoList == null) return null;
         for (int i = 0, c = ExchangeInfoList.Count; i < c; i++) {
             if (ExchangeInfoList[i].id == id) return ExchangeInfoList[i];
         }

@@ -49,7 +49,11 @@ public class StarTravelInfo : Singleton<StarTravelInfo>
 
             // Takes up to three distinct team ids, in the order the ships appear. This order
             // serves as the fleet order until an order is saved.
-            if (ArmedInfo.armed_rebel_ship_detail.Count > 0)
+            if (!string.IsNullOrEmpty(ArmedInfo.armed_rebel_info.ship_order))
+            {
+                FleetIds.AddRange(ArmedInfo.armed_rebel_info.ship_order.Split(',').Select(int.Parse));
+            }
+            else if (ArmedInfo.armed_rebel_ship_detail.Count > 0)
             {
                 for (int i = 0;i < ArmedInfo.armed_rebel_ship_detail.Count; i++)
                 {

@@ -40,7 +40,7 @@ public class StateGiftInfo : Singleton<StateGiftInfo>
         // Leaving the league empties the gift list locally without a server call.
         EventCenter.Instance.LeagueChange.AddListener(() =>
         {
-            if (!Singleton<LeagueInfo>.Instance.IsInLeague())
+            if (Info != null && !Singleton<LeagueInfo>.Instance.IsInLeague())
             {
                 Info.gifts.Clear();
                 EventCenter.Instance.StateGiftList.Broadcast();

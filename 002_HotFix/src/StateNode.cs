@@ -10,10 +10,11 @@ public class StateNode
     }
 
     /// <summary>
-    /// This overload never sets Name, so Name stays null.
+    /// This overload sets both Name and StateCore.
     /// </summary>
     public StateNode(string name, IStateCore core)
     {
+        Name = name;
         StateCore = core;
     }
 

@@ -64,4 +64,16 @@ public class Core3Tests
         mark.RemoveSelf();
         Assert.False(SingletonMark<M_MoveToBuilding>.Exist());
     }
+
+    // StateWarInfo.cs: a war's detail with the planet's NPC row (no teams) and a player's team sorts, the NPC row first.
+    [Fact]
+    public void WarDetail_SortsTheNpcRowWithNoTeamsFirst()
+    {
+        var war = Singleton<StateWarInfo>.Instance;
+        var show = war.DataToInfo(new P_WarDetail { battle_info = new P_War(), def_npc = new P_WarExSoldier { npc = 100 },
+            detail = new List<P_WarItem> { new P_WarItem { uid = 7, uname = "Vega", soldier = 50, htid = 3, team_id = 1 } } });
+        typeof(StateWarInfo).GetMethod("SortUserOrder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(war, new object[] { show });
+        Assert.Equal(new[] { 0, 7 }, show.userList.ConvertAll(u => u.uid));
+    }
 }

@@ -88,10 +88,11 @@ public class StateWarInfo : Singleton<StateWarInfo>
         for (int i = 0; i < userList.Count; i++)
             userList.Sort((P_WarForShowItem a, P_WarForShowItem b) =>
             {
-                // Ordering is by the smallest htid among a user's teams; GetJoinTime throws for
-                // any entry with no teams, which includes the NPC rows added with empty team
-                // lists.
-                return a.GetJoinTime() - b.GetJoinTime();
+                // Ordering is by the smallest htid among a user's teams; entries with no teams,
+                // which includes the NPC rows added with empty team lists, sort first.
+                int joinA = a.teams.Count == 0 ? int.MinValue : a.GetJoinTime();
+                int joinB = b.teams.Count == 0 ? int.MinValue : b.GetJoinTime();
+                return joinA.CompareTo(joinB);
             });
     }
 

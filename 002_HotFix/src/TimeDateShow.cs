@@ -38,13 +38,13 @@ public static class TimeDateShow {
             if (prefix) {
                 if (showSec) {
                     return string.Format(Lang.Get("活动时间 {0}月{1}日{2}时{6}分-{3}月{4}日{5}时{7}分"), start.Month, start.Day, start.Hour, end.Month, end.Day, end.Hour,
-                        start.Second, end.Second);
+                        start.Minute, end.Minute);
                 }
                 return string.Format(Lang.Get("活动时间 {0}月{1}日{2}时-{3}月{4}日{5}时"), start.Month, start.Day, start.Hour, end.Month, end.Day, end.Hour);
             } else {
                 if (showSec) {
-                    return string.Format(Lang.Get("{0}月{1}日{2}时{6}分-{3}月{4}日{5}时{7}分"), start.Month, start.Day, start.Hour, end.Month, end.Day, end.Hour, start.Second,
-                        end.Second);
+                    return string.Format(Lang.Get("{0}月{1}日{2}时{6}分-{3}月{4}日{5}时{7}分"), start.Month, start.Day, start.Hour, end.Month, end.Day, end.Hour, start.Minute,
+                        end.Minute);
                 }
                 return string.Format(Lang.Get("{0}月{1}日{2}时-{3}月{4}日{5}时"), start.Month, start.Day, start.Hour, end.Month, end.Day, end.Hour);
             }

@@ -143,9 +143,14 @@ public class UpdateSequence : IUpdateTweener
 
         // Moves the index past the end. The completion callback runs only when isComplete is true.
         _curIndex = _list.Count;
+        _status = UpdateStatus.End;
         if (isComplete)
         {
             OnLeave();
+        }
+        else
+        {
+            _onComplete = null;
         }
         return this;
     }
@@ -189,7 +194,7 @@ public class UpdateSequence : IUpdateTweener
     /// <returns></returns>
     public IUpdateTweener Pause(float time)
     {
-        // Every child that has not ended gets the same pause time, not only the running one.
+        // Only the first child that has not ended gets the pause time.
         for (int i = _curIndex, imax = _list.Count; i < imax; i++)
         {
             var curtTween = _list[i];
@@ -199,6 +204,7 @@ public class UpdateSequence : IUpdateTweener
                 continue;
             }
             curtTween.Pause(time);
+            break;
         }
         return this;
     }
@@ -400,7 +406,7 @@ public class BaseTweener : IUpdateTweener
     public virtual IUpdateTweener Resume()
     {
         _foreverPause = false;
-        _passTime = 0;
+        _pauseTime = 0;
         return this;
     }
     public virtual IUpdateTweener SetComplete(Action callback)
@@ -469,11 +475,11 @@ public class BaseTweener : IUpdateTweener
         {
             _passTime += UnityEngine.Time.deltaTime;
         }
-        // Reaching the total time only sets End. The completion callback runs only from Kill(true)
-        // or Complete.
+        // Reaching the total time sets End and runs the completion callback.
         if (_passTime >= _totalTime)
         {
             _status = UpdateStatus.End;
+            OnLeave();
         }
         else
         {
@@ -560,13 +566,15 @@ public class VectorTweener : BaseTweener
 public class LocalMoveTweener : VectorTweener
 {
     private Transform transform;
+    private bool _startRead;
 
     public IUpdateTweener Init(Transform t, Vector3 endValue, float time)
     {
         transform = t;
-        // The start value is read when Init runs, not when the tween first plays inside a
-        // sequence.
+        // The start value is read when Init runs and read again on the first Update, so inside a
+        // sequence it starts from where the object is when the tween plays.
         _startVector = transform.localPosition;
+        _startRead = false;
         _endVector = endValue;
         _totalTime = time;
         _passTime = 0;
@@ -581,6 +589,11 @@ public class LocalMoveTweener : VectorTweener
         // Checked before the base update, so the frame in which the tween reaches its end still
         // writes the final value.
         bool preEnd = IsEnd();
+        if (transform != null && !preEnd && !_startRead)
+        {
+            _startVector = transform.localPosition;
+            _startRead = true;
+        }
         base.Update();
         if (transform != null && !preEnd)
         {
@@ -765,8 +778,8 @@ public class CallbackTweener : ValueTweener
 {
     public IUpdateTweener Init(Action callback, float delayTime = 0f)
     {
-        // A zero delay still needs one Update to end. The callback then runs through the owner's
-        // Kill(true) or Complete, or the sequence's OnLeave.
+        // A zero delay still needs one Update to end. The callback then runs when it ends, or
+        // through Kill(true) or Complete.
         Init(0, 0, delayTime);
         SetComplete(callback);
         return this;

@@ -807,11 +807,11 @@ public class WorldFleetInfo : Singleton<WorldFleetInfo>
                 if (IsPlayerFleetAction(fleetInfo))
                 {
                     FleetActionType actionType = fleetInfo.GetActionType();
-                    // The action count is not decremented for Res actions, while AddFleetInfo does
-                    // increment for them (unless copy or assist). RefreshInfo zeroes both counters
-                    // before rebuilding, so their values are only exact right after a full
-                    // refresh.
-                    if (actionType != FleetActionType.Res)
+                    // The action count is decremented under the same condition AddFleetInfo uses
+                    // to increment it (not copy or assist). RefreshInfo zeroes both counters
+                    // before rebuilding.
+                    if (!Singleton<PlanetContendBattle>.Instance.IsFleetCopyFleet(fleetInfo.id)
+                        && !Singleton<PlanetContendBattle>.Instance.IsFleetAssistFleet(fleetInfo.GetUid()))
                     {
                         --PLAYER_ACTION_COUNT;
                     }

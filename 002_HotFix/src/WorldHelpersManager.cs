@@ -50,7 +50,7 @@ public class WorldHelpersManager
     public void SceneUpdate()
     {
         // The count is cached, so helpers added during the loop wait until the next call.
-        for (int i = 0, len = this._scene_list.Count; i < len; i++)
+        for (int i = 0, len = this._scene_list.Count; i < len && i < this._scene_list.Count; i++)
         {
             this._scene_list[i].SceneUpdate();
         }
@@ -58,7 +58,7 @@ public class WorldHelpersManager
 
     public void AlwaysUpdate()
     {
-        for (int i = 0, len = this._always_list.Count; i < len; i++)
+        for (int i = 0, len = this._always_list.Count; i < len && i < this._always_list.Count; i++)
         {
             this._always_list[i].AlwaysUpdate();
         }

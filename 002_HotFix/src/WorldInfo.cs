@@ -457,8 +457,8 @@ public class WorldInfo
     public JDEvent<int> GalaxyNPCUpdateEvent = new JDEvent<int>("");
 
     /// <summary>
-    /// Stops at the first unit whose data changed, so at most one GalaxyNPCUpdateEvent fires per
-    /// call and later changed units in the same batch are neither applied nor broadcast.
+    /// Applies every known unit whose data changed, and one GalaxyNPCUpdateEvent fires for each
+    /// such unit in the batch.
     /// </summary>
     public void UpdateGalaxyUnits(List<P_WorldUnitInfo> units)
     {
@@ -473,7 +473,7 @@ public class WorldInfo
                 && galaxyUnit.CheckInfoUpdate(unit))
             {
                 GalaxyNPCUpdateEvent.Broadcast(galaxyUnit.planet_id);
-                return;
+                continue;
             }
         }
     }

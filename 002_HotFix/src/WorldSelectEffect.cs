@@ -117,6 +117,7 @@ public class WorldSelectEffect : HelperBase
     {
         _clickStellarPlanet.OnClick(stellarPoint);
         HideEmptyClick();
+        HideCircleRuinsClick();
     }
     #endregion
 
@@ -125,6 +126,7 @@ public class WorldSelectEffect : HelperBase
     {
         _clickCircleRuins.OnClick(planetInfo);
         HideEmptyClick();
+        HideStellarClick();
     }
     #endregion
 

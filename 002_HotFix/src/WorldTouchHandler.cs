@@ -31,7 +31,7 @@ public class WorldTouchHandler : HelperBase
         myMove = worldMove;
 
         myPanel.Init(OnTouchDown, OnTouchMove, OnTouchUp);
-        _hitPlane = new Plane(Vector3.up, GridTsm.position.y);
+        _hitPlane = new Plane(Vector3.up, GridTsm.position);
     }
 
     private bool IfTouchUI()

@@ -867,7 +867,7 @@ public class WorldMission
         {
             // A finished mission with an unclaimed reward opens the reward dialog instead of
             // running its action.
-            if (GetMissionInfo().IsFinished() && !GetMissionInfo().HasGetReward())
+            if (GetMissionInfo() != null && GetMissionInfo().IsFinished() && !GetMissionInfo().HasGetReward())
             {
                 DialogManager.Show<_D_MissionAccomplished>().OnShow(GetMissionInfo());
             }
@@ -878,7 +878,7 @@ public class WorldMission
         }
         else
         {
-            if (GetMissionInfo().IsFinished() && !GetMissionInfo().HasGetReward())
+            if (GetMissionInfo() != null && GetMissionInfo().IsFinished() && !GetMissionInfo().HasGetReward())
             {
                 // For the other missions, the wanted-pirate dialog comes first and opens the
                 // reward dialog from its callback.

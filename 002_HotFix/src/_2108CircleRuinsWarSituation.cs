@@ -48,7 +48,7 @@ public class _2108CircleRuinsWarSituation
 
 
         // Each update reuses the last planet info passed to Refresh.
-        EventCenter.Instance.Update2108CircleRuins.AddListener(() => { Refresh(_planetInfo); DoVsAnime(); });
+        EventCenter.Instance.Update2108CircleRuins.AddListener(() => { if (transform == null) return; Refresh(_planetInfo); DoVsAnime(); });
 
         _btnDetail.onClick.AddListener(() =>
         {

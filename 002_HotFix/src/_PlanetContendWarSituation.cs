@@ -47,6 +47,7 @@ public class _PlanetContendWarSituation
 		// _planetInfo is only assigned in Refresh, so an event arriving before the first Refresh
 		// dereferences null.
 		EventCenter.Instance.PlanetContendWarSituationUpdate.AddListener((int planetId) => {
+			if (transform == null) return;
 			if(_planetInfo.planet_id == planetId) {
 				Refresh(_planetInfo);
 				// The VS pulse plays only on war-situation updates; a new battle report redraws
@@ -56,6 +57,7 @@ public class _PlanetContendWarSituation
 		});
 		EventCenter.Instance.PlanetContendBattleReport.AddListener((P_Contend_BattleReport data) =>
 		{
+			if (transform == null) return;
 			if(_planetInfo.planet_id == data.castle_id)
 			{
 				Refresh(_planetInfo);

@@ -57,8 +57,11 @@ class _Act2108NormalMissionTab : TabViewBase
 
             // Win and loss items are filled here once and again in OnShow. This uses 1 for win and
             // 0 for loss, matching FinalResult.
-            _winMission.RefreshResult(1, Cfg.Activity2108.WinRewards);
-            _loseMission.RefreshResult(0, Cfg.Activity2108.LoseRewards);
+            if (ActInfo_2108.Instance != null)
+            {
+                _winMission.RefreshResult(1, Cfg.Activity2108.WinRewards);
+                _loseMission.RefreshResult(0, Cfg.Activity2108.LoseRewards);
+            }
 
             _btnPersonalReward = transform.Find<Button>("Inf/Icon");
             _textPersonalRewardLv = transform.Find<JDText>("Inf/TextLv");
@@ -448,8 +451,8 @@ public class _Act2108MissionItem : ListItem
         {
             if (rewards.Length <= i)
             {
-                // Refresh tolerates slots that are null. RefreshResult does not, and its loop
-                // would throw if the prefab has fewer than six slots.
+                // Refresh tolerates slots that are null. RefreshResult does the same when the
+                // prefab has fewer than six slots.
                 if (Reward[i] != null)
                 {
                     Reward[i].SetActive(false);
@@ -490,7 +493,8 @@ public class _Act2108MissionItem : ListItem
         {
             if (rewards.Length <= i)
             {
-                Reward[i].SetActive(false);
+                if (Reward[i] != null)
+                    Reward[i].SetActive(false);
                 continue;
             }
             Reward[i].SetActive(true);

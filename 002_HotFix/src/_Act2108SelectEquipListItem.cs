@@ -101,8 +101,8 @@ internal class _Act2108SelectEquipListItem : ListItem
 
             if (_btnCheck != null)
             {
-                // A listener is added on each Refresh and never removed, so a reused cell collects
-                // one more per refresh.
+                // The previous listener is removed on each Refresh, so a reused cell keeps only one.
+                _btnCheck.onClick.RemoveAllListeners();
                 _btnCheck.onClick.AddListener(() =>
                 { 
                     DialogManager.Show<_D_Tips_2108ModuleDetail>().OnShow(_info, _btnCheck.transform.position); 

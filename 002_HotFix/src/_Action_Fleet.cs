@@ -529,8 +529,9 @@ public class _Action_Fleet
         }
         RefreshShipHpStatus();
         TouchEnd();
-        // Reset runs last so the card ends in its ready layout with no tweens and the lock hidden.
+        // Reset runs after the setup so the card ends in its ready layout with no tweens and the lock hidden.
         Reset();
+        _teamId = teamId;
     }
 
     private void RefreshShipHpStatus() {

@@ -118,8 +118,8 @@ public class _ActivityRank_UI : ActivityUI
     /// </summary>
     private void InitListener()
     {
-        EventCenter.Instance.UpdateActivityUI.AddListener(UpdateUi);
-        TimeManager.Instance.TimePassSecond += UpdateTime;
+        EventRemover.AddEvent<int>(EventCenter.Instance.UpdateActivityUI, UpdateUi);
+        EventRemover.AddTimePassSecondEvent(UpdateTime);
 
         _ui.Get<Button>("Btn_reward").onClick.AddListener(CheckRankReward);
     }

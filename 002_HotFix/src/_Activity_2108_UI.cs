@@ -152,7 +152,7 @@ public class _Activity_2108_UI : ActivityUI
 
     void InitEvents()
     {
-        TimeManager.Instance.TimePassSecond += ActCountDown;
+        EventRemover.AddTimePassSecondEvent(ActCountDown);
         EventCenter.Instance.Update2108Module.AddListener(RefreshEquipModel);
         EventCenter.Instance.Update2108Mission.AddListener(UpdateMissionRemind);
         EventCenter.Instance.UpdatePlayerItem.AddListener(() => {

@@ -64,7 +64,7 @@ public class _Activity_2111_UI : ActivityUI
     {
         // Any battle-info push redraws the whole screen, even while it is hidden.
         EventCenter.Instance.Update2111BattleInfo.AddListener(() => { OnShow(); });
-        TimeManager.Instance.TimePassSecond += TimeCountDown;
+        EventRemover.AddTimePassSecondEvent(TimeCountDown);
     }
 
     private void TimeCountDown(long ts)

@@ -45,8 +45,8 @@ public class _Activity_2113_UI : ActivityUI
 
     void InitEvent()
     {
-        TimeManager.Instance.TimePassSecond += UpdateTime;
-        EventCenter.Instance.UpdateActivityUI.AddListener((int aid) =>
+        EventRemover.AddTimePassSecondEvent(UpdateTime);
+        EventRemover.AddEvent<int>(EventCenter.Instance.UpdateActivityUI, (int aid) =>
         {
             if (aid == _aid && gameObject.activeSelf)
             {

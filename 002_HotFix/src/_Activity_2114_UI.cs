@@ -36,7 +36,7 @@ public class _Activity_2114_UI : ActivityUI
 		_starMap = transform.Find<GameObject>("starMap").AddBehaviour<_Act2114StarMap>();
         _textTips = transform.Find<JDText>("TextTips");
 
-		TimeManager.Instance.TimePassSecond += OnCountDown;
+		EventRemover.AddTimePassSecondEvent(OnCountDown);
 		_btnDraw.onClick.AddListener(OnDraw);
 		_btnDrawAll.onClick.AddListener(OnDrawAll);
 		_btnAddDrawCount.onClick.AddListener(OnGift);

@@ -33,7 +33,7 @@ public class _Activity_2115_UI : ActivityUI
 
         _listViewRewards = ListView.Create<_Act2115DrawItem>(transform.Find("IconMid/Scroll View"));
 
-        TimeManager.Instance.TimePassSecond += OnCountDown;
+        EventRemover.AddTimePassSecondEvent(OnCountDown);
         _btnAddDrawCount.onClick.AddListener(OnGift);
         _btnShop.onClick.AddListener(OnShop);
         _btnGift.onClick.AddListener(OnShowReward);

@@ -398,12 +398,11 @@ public class _Activity_2108_UI : ActivityUI
     /// <param name="callback">动画结束回调</param>
     void DoPanelTween(GameObject objOut, GameObject objIn, Action callback = null)
     {
-        // A single sequence is kept and reused. A running one is killed before new moves are
+        // A running sequence is killed, and a new one is created before the moves are
         // appended.
-        if (_tween == null)
-            _tween = DOTween.Sequence();
-        if (_tween.IsPlaying())
+        if (_tween != null && _tween.IsActive())
             _tween.Kill();
+        _tween = DOTween.Sequence();
 
         // The block panel stops input while the panels slide. It is turned off only when the
         // incoming move completes.

@@ -21,7 +21,7 @@ public class _Activity_2110_UI : ActivityUI
         EventCenter.Instance.Update2110ActInfo.AddListener(UpdateUI);
         // Reminder events are for every activity, so this one rebuilds only when 2110 is the aid
         // currently shown in the open calendar.
-        EventCenter.Instance.RemindActivity.AddListener((aid, remind) =>
+        EventRemover.AddEvent<int, bool>(EventCenter.Instance.RemindActivity, (aid, remind) =>
         {
             var calendar = DialogManager.GetInstanceOfDialog<_D_ActCalendar>();
             if (aid == 2110 && calendar.IsShowing && calendar.CurAid == aid)

@@ -32,10 +32,10 @@ public class _Activity_2117_UI : ActivityUI
         _textDesc = transform.Find<JDText>("Main_01/Mid/TextDesc0/TextDesc2", true);
         _textDesc.AddHyperlinkCallback(_HyperLinkCallback.CoordCallback);
 
-        TimeManager.Instance.TimePassSecond += TimeCountDown;
+        EventRemover.AddTimePassSecondEvent(TimeCountDown);
         _btnHelp.onClick.AddListener(() => DialogManager.Show<_D_Tips_HelpDesc>().OnShow(HelpType.Act2117, _btnHelp.transform.position));
         // Any activity remind event rebuilds this screen, whatever the activity id.
-        EventCenter.Instance.RemindActivity.AddListener((int aid, bool remind) => OnShow());
+        EventCenter.Instance.RemindActivity.AddListener(OnRemindActivity);
 
         // The model starts in the corrupted form; TimeCountDown swaps it once all factions have
         // finished.
@@ -155,6 +155,17 @@ public class _Activity_2117_UI : ActivityUI
         {
             _textPreDesc.text = Cfg.Act.GetData(2117).pre_act;
         }
+    }
+
+    private void OnRemindActivity(int aid, bool remind)
+    {
+        // Once this screen has been destroyed the listener unregisters itself instead of rebuilding.
+        if (transform == null)
+        {
+            EventCenter.Instance.RemindActivity.RemoveListener(OnRemindActivity);
+            return;
+        }
+        OnShow();
     }
 
     private StringBuilder _sb = new StringBuilder();

@@ -265,6 +265,7 @@ public class _BattleAnimationSystem
     /// </summary>
     public void ResetShipPosition()
     {
+        ResetTransforms(_shipRoot, _shipRootInit);
         ResetTransforms(AtkShipNodes, _atkShipsInit);
         ResetTransforms(DefShipNodes, _defShipsInit);
         for (int i = 0; i < AtkShipNodes.Length; i++)

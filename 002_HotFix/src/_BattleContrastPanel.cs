@@ -841,7 +841,7 @@ public class _BattleContrastPanel
         // Once the list passes WarnItemLimit rows, adding above first trims from the bottom. It
         // removes round rows back to the nearest title and that title, which is one confrontation
         // block, and lowers _maxShowIndex for each round row.
-        if (_listview._listItems.Count > WarnItemLimit)
+        if (_listview._listItems.Count > WarnItemLimit && _listConFrontationStartIndex.Count > 0)
         {
             for (var i = dataList.Count - 1; i >= 0; i--)
             {
@@ -872,7 +872,7 @@ public class _BattleContrastPanel
     {
         _loopList.CloseMoveSwitch();
         var dataList = _listview._listItems;
-        if (_listview._listItems.Count > WarnItemLimit)
+        if (_listview._listItems.Count > WarnItemLimit && _listConFrontationStartIndex.Count > 0)
         {
             var hasTitle = false;
             // Trimming from the top removes round rows and at most one title, stopping at the next

@@ -123,8 +123,14 @@ public class _BuildingDetail
         _nameTransform.gameObject.SetActive(true);
         _bgTransform.gameObject.SetActive(true);
 
-        // Assumes DoNameTweenStart ran first; before that _originPos and _endPos are still zero
-        // vectors.
+        // Captures the resting pose here too when no fade-in has run yet.
+        if (!Inited)
+        {
+            Inited = true;
+            _originPos = _nameTransform.localPosition;
+            _startPos = _nameTransform.localPosition - Vector3.up * _moveDistance;
+            _endPos = _nameTransform.localPosition + Vector3.up * _moveDistance;
+        }
         _nameTransform.localPosition = _originPos;
         _bgTransform.localPosition = _originPos;
 

@@ -41,7 +41,10 @@ public class _BuildingLock
             return;
         }
 
-        _ui.UpdateLockIcon();
+        if (_ui != null)
+        {
+            _ui.UpdateLockIcon();
+        }
     }
 
     public void SetVisible(bool show)

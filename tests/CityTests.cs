@@ -105,4 +105,16 @@ public class CityTests
         Assert.Equal(1, building.GetBuildingTypeByPos(102));
         Assert.Equal(8, building.GetBuildingTypeByPos(1008));
     }
+
+    // A building's activation: one met group of its unlock conditions (';' between groups) opens it; with every group short
+    // of the commander's level it stays closed and tells the first group's need.
+    [Fact]
+    public void BuildingActiveTipStaysWhileEveryUnlockGroupFails()
+    {
+        Singleton<PlayerInfo>.Instance.CreateEmpty();
+        Singleton<BuildingInfo>.Instance.InitBuildInfos([new P_BuildingInfo { building_pos = 102 }], null);
+        Cfg.Building.UnlockData[102] = new cfg_building_unlock { unlock_condition = "1|30;1|40", unlock_item = "" };
+        var manager = (_BuildingManager)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(_BuildingManager));
+        Assert.Equal("需要指挥官30级解锁", manager.GetBuildingActiveTip(102));
+    }
 }

@@ -540,9 +540,8 @@ public class _BuildingManager
         for (int i = 0; i < length; i++)
         {
             var info = json[i];
-            // This returns instead of continuing, so every entry after the first unknown position
-            // is not broadcast.
-            if (!_buildings.ContainsKey(info.building_pos)) return;
+            // Unknown positions are skipped, and the entries after them are still broadcast.
+            if (!_buildings.ContainsKey(info.building_pos)) continue;
             EventCenter.Instance.OnBuildingUnlock.Broadcast(info.building_pos);
             _buildings[info.building_pos].OnBuildingUnlock();
         }
@@ -982,9 +981,10 @@ public class _BuildingManager
             for (int j = 0, jLen = orList.Length; j < jLen; j++)
             {
                 var tip = CheckBuildingActiveCondition(orList[j], unlockItem);
-                if (tip != null && string.IsNullOrEmpty(result))
+                if (tip != null)
                 {
-                    result = tip;
+                    if (string.IsNullOrEmpty(result))
+                        result = tip;
                     orResult = false;
                 }
             }

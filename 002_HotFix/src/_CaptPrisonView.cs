@@ -26,15 +26,16 @@ internal class PrisonItem : ListItem
         _time = transform.Find<Text>("Busy/Slider/Text_time");
         _slider = transform.Find<Slider>("Busy/Slider");
         _release = transform.Find<Button>("Busy/Btn");
-        // The listener is added once, in OnCreate. It reads _prison when clicked, so a row that is
-        // reused after Refresh releases the captain it shows at that moment.
+        // The listener is added once, in OnCreate. It reads _prison when clicked and keeps it for the
+        // confirmation, so the captain named in the prompt is the one released.
         _release.onClick.AddListener(() =>
         {
-            cfg_captain capt = Cfg.Captain.GetCaptainData(_prison.captain_id);
-            var yesno = Alert.YesNo(Lang.Get("确定释放{0}的{1}舰长？", _prison.owner_name, capt.name));
+            P_CaptPrison prison = _prison;
+            cfg_captain capt = Cfg.Captain.GetCaptainData(prison.captain_id);
+            var yesno = Alert.YesNo(Lang.Get("确定释放{0}的{1}舰长？", prison.owner_name, capt.name));
             yesno.SetYesCallback(() =>
             {
-                CaptPrisonInfo.Instance.ReleaseCaptain(_prison);
+                CaptPrisonInfo.Instance.ReleaseCaptain(prison);
                 yesno.Close();
             });
         });

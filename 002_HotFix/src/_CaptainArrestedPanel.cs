@@ -71,6 +71,7 @@ public class _CaptainArrestedPanel : JDBehaviour
         }
         else if (_arrestedInfo.status == 2)
         {
+            gameObject.SetActive(true);
             _descObj.SetActive(true);
             var captData = Cfg.Captain.GetCaptainData(_cid);
             _desc.text = captData.description;
@@ -81,6 +82,7 @@ public class _CaptainArrestedPanel : JDBehaviour
         }
         else if (_arrestedInfo.status == 1)
         {
+            gameObject.SetActive(true);
             _descObj.SetActive(true);
             var captData = Cfg.Captain.GetCaptainData(_cid);
             _desc.text = captData.description;

@@ -77,10 +77,11 @@ public class _CityMoveHelper
             pos =  _CityTouchMove.Instance.GetMoveFinalPos(pos);
             Tweener tween = mainCamera.transform.DOMove(pos,_duration);
             tween.SetEase(Ease.OutCirc);
+            Action callback = _endCallback;
             tween.OnKill(
                     ()=>{
-                    if (_endCallback != null)
-                        _endCallback ();
+                    if (callback != null)
+                        callback ();
                     }
                          );
         }

@@ -424,6 +424,7 @@ public class _CityOutline : JDBehaviour
         HideOutline();
         _btnOpenOutline.gameObject.SetActive(false);
         _btnBuildingTeam.gameObject.SetActive(false);
+        _btnBuildingBusinessTeam.gameObject.SetActive(false);
         _btnTechTeam.gameObject.SetActive(false);
     }
 

@@ -549,7 +549,7 @@ public class _CityOutline : JDBehaviour
             _textBtTime.text = GLobal.TimeFormat(pi.left_time);
             _textBuildingName.text = Cfg.Building.GetBuildingName(pi.building_pos);
 
-            if (pi.GetCanFreeVipSpeedUpLeftTime() == 0 || pi.other_free > 0)
+            if (pi.GetCanFreeVipSpeedUpLeftTime() == 0 || pi.other_free >= 60)
             {
                 _iconBuildingState.sprite = _objGroup.Sprite("FreeSpeedUpIcon");
             }
@@ -734,7 +734,7 @@ public class _CityOutline : JDBehaviour
             _textBussinessName.text = Cfg.Building.GetBuildingName(pi.building_pos);
             _textBussinessName.color = Color.white;
 
-            if (pi.GetCanFreeVipSpeedUpLeftTime() == 0 || pi.other_free > 0)
+            if (pi.GetCanFreeVipSpeedUpLeftTime() == 0 || pi.other_free >= 60)
             {
                 _iconBussinessState.sprite = _objGroup.Sprite("FreeSpeedUpIcon");
             }

@@ -376,9 +376,8 @@ public class OutlineConstructItem : _CityOutlineItem
                     _textProcess.text = GLobal.TimeFormat((float)leftTime, true, true);
                     _slider.normalizedValue = 1.0f - (float)leftTime / (float)info.total_time;
                     _textTitle.text = Cfg.Building.GetBuildingName(info.building_pos);
-                    // This queue counts any other free time above 0, while queue 0 needs at least
-                    // 60 seconds.
-                    this._isSpeedUpFree = info.GetCanFreeVipSpeedUpLeftTime() == 0 || info.other_free > 0;
+                    // Like queue 0, this queue needs at least 60 seconds of other free time.
+                    this._isSpeedUpFree = info.GetCanFreeVipSpeedUpLeftTime() == 0 || info.other_free >= 60;
                     var helpInfo = Singleton<StateHelpInfo>.Instance.GetMyHelpInfo(info.building_pos, 1, 0);
                     _isSpeedUpHelp = Singleton<StateHelpInfo>.Instance.CanGetStateHelp(info.building_pos, 1, 0);
                     _objHelp.SetActive(Singleton<LeagueInfo>.Instance.IsInLeague() && !_isSpeedUpHelp);

@@ -483,12 +483,11 @@ public class _Compass_AutoKillPirate : JDBehaviour
                 var info = list[i];
                 totaLostSoldiers += info.lost_soldiers;
                 totaLostEnergy += info.lost_energy;
-                // The loop stops at the first battle with no reward. Later battles then add
-                // nothing to the reward totals, and their losses are not counted either, since the
-                // losses are added before this check.
+                // A battle with no reward adds only its losses, which are counted before this
+                // check, and the loop moves on to the next battle.
                 if (string.IsNullOrEmpty(info.reward))
                 {
-                    break;
+                    continue;
                 }
                 var reward = GlobalUtils.ParseItem4(info.reward);
                 for (int j = 0; j < reward.Length; j++)

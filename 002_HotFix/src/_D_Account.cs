@@ -186,14 +186,14 @@ public class _D_Account : Dialog
             {
                 // The temp fields are cleared on failure too, so stale credentials never leak into
                 // a later bind.
+                string retryChannel = User.login_channel_temp;
                 User.login_id_temp = null;
                 User.login_session_temp = null;
                 User.login_channel_temp = null;
                 Alert.Ok(Lang.TranslateJsonString(data[1].ToString(), false), null).SetCallback(delegate
                 {
-                    // Closing the error alert restarts the bind on User.login_channel, not on the
-                    // channel the player picked.
-                    BindingAccount(User.login_channel);
+                    // Closing the error alert restarts the bind on the channel the player picked.
+                    BindingAccount(retryChannel);
                 });
             }
         });

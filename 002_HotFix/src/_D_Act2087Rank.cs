@@ -101,6 +101,7 @@ public class _D_Act2087Rank : Dialog
         // that moment. It is not rebuilt on later shows.
         _listViewReward.Clear();
         _actInfo = Singleton<ActivityManager>.Instance.GetActivityInfo(2087) as ActInfo_2087;
+        if (_actInfo == null) return;
         var rank = Cfg.SupremacyReward.GetRankRewards(_actInfo.MapStep);
         for (int i = 0; i < rank.Count; i++)
         {

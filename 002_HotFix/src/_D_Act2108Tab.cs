@@ -285,14 +285,10 @@ class _Act2108ScoreMissionTab : TabViewBase
     /// </summary>
     void DoPanelTween(RectTransform objOut, RectTransform objIn, int direction, Action callback = null)
     {
-        if (_tween == null)
-        {
-            _tween = DOTween.Sequence();
-        }
-        // A playing sequence is killed, but _tween still points at it, so later calls add to that
-        // killed sequence rather than making a new one.
-        if (_tween.IsPlaying())
+        // A playing sequence is killed, and every call makes a new sequence for its tweens.
+        if (_tween != null && _tween.IsPlaying())
             _tween.Kill();
+        _tween = DOTween.Sequence();
 
         var rectOut = objOut.rect;
         var rectIn = objIn.rect;

@@ -286,10 +286,13 @@ public class _D_ActCalendar : Dialog
                     }
                 }
 
-                // Indexes the cache directly, so an id whose prefab failed to load throws here.
-                _curAct = _actUI[_curActId];
-                _curAct.gameObject.SetActive(true);
-                _curAct.OnShow();
+                // Shows the cached page; an id whose prefab failed to load shows no page.
+                if (_actUI.ContainsKey(_curActId))
+                {
+                    _curAct = _actUI[_curActId];
+                    _curAct.gameObject.SetActive(true);
+                    _curAct.OnShow();
+                }
 
                 var info = Singleton<ActivityManager>.Instance.GetActivityInfo(actId);
                 if (info != null && info.NeedDailyRemind())

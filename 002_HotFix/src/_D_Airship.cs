@@ -461,26 +461,29 @@ public class _D_Airship : Dialog
 
         // This listener is added straight to the event, not through AddEvent, so it checks
         // IsShowing and the ship id itself.
-        EventCenter.Instance.ShipReformDone.AddListener((shipId) =>
-        {
-            if (!IsShowing || shipId != _shipId)
-            {
-                return;
-            }
-
-            _effectShipReform.SetActive(true);
-            RefreshReformBtnDisp();
-        });
+        EventCenter.Instance.ShipReformDone.AddListener(OnShipReformDone);
 
         // The per-second tick is removed only in OnDestroy, not in OnClose, so it stays attached
         // across show and hide.
         TimeManager.Instance.TimePassSecond += RefreshReformCountDown;
     }
 
+    private void OnShipReformDone(int shipId)
+    {
+        if (!IsShowing || shipId != _shipId)
+        {
+            return;
+        }
+
+        _effectShipReform.SetActive(true);
+        RefreshReformBtnDisp();
+    }
+
     public override void OnDestroy()
     {
         base.OnDestroy();
         TimeManager.Instance.TimePassSecond -= RefreshReformCountDown;
+        EventCenter.Instance.ShipReformDone.RemoveListener(OnShipReformDone);
     }
 
     protected override void OnClose()

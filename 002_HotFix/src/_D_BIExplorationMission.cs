@@ -418,7 +418,7 @@ public class _D_BIExplorationMission : IntelligenceShipBasePage
         var selectShipId = GetSelectShips(parseD.cur_dispatch_shipIds);
         // An index beyond the list, such as 100 for the mining slot, is clamped to the last entry,
         // which is that slot's ship.
-        int tempIndex = currentIndex;
+        int tempIndex = currentIndex - 1;
         if (currentIndex >= selectShipId.Count)
         {
             tempIndex = selectShipId.Count-1;

@@ -100,9 +100,15 @@ public class _D_BaseRebuild: Dialog {
 			if(!_clicked)
 				Close();
 		});
-		// The mask and claim buttons share one handler, so tapping anywhere claims the rewards.
+		// Tapping anywhere claims the rewards while the claim button shows, else it continues like
+		// the confirm button.
 		_getBtn.onClick.SetListener(ClickGetReward);
-		_maskBtn.onClick.SetListener(ClickGetReward);
+		_maskBtn.onClick.SetListener(() => {
+			if (_getBtn.gameObject.activeSelf)
+				ClickGetReward();
+			else if (!_clicked)
+				Close();
+		});
 	}
 	
 	private void ClickGetReward() {

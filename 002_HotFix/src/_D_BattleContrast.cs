@@ -929,9 +929,9 @@ public class _D_BattleContrast : Dialog
                 }
             }
 
-            // Item parsing starts at icount, the number of ship rewards already placed, so that
-            // many leading entries of itemArray are never read.
-            for(int i = icount; i < itemArray.Length; i++)
+            // Item parsing reads every entry of itemArray; icount continues after the ship rewards
+            // already placed.
+            for(int i = 0; i < itemArray.Length; i++)
             {
                 P_Item2 item = itemArray[i];
                 // Item id 11 goes to the commander exp block and takes no prize slot.

@@ -514,9 +514,9 @@ public class _D_BoxReward : Dialog
         var origin_pro =Uinfo.Instance.SpecialShip.InfoByPos(_posType).special_progress;
         Uinfo.Instance.ShipShop.SendShipShop(_id,_mode,_count, Singleton<ShipShopInfo>.Instance.GetCostBrPrintId(_id), delegate(P_ShipShopGet data)
         {
-            // The rebuild reuses the current result as the new "old" draw info and passes a null
-            // callback, so the caller's callback is not run again from a rebuild.
-            OnShow(data, _newDrawInfo, _mode, _count, origin_pro, null);
+            // The rebuild reuses the current result as the new "old" draw info and keeps the
+            // caller's callback, so it still runs once when the dialog closes.
+            OnShow(data, _newDrawInfo, _mode, _count, origin_pro, _callback);
         });
     }
     

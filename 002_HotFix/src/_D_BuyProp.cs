@@ -363,6 +363,7 @@ public class _D_BuyProp : Dialog
                         {
                             if (_type == PropType.BaseMoveToStellar)
                             {
+                                _itemDataList[i].count = 5;
                                 break;
                             }
 
@@ -655,7 +656,8 @@ public class _D_BuyProp : Dialog
 
     private void UpdateBaseProtectProgress()
     {
-        long leftTime = Uinfo.Instance.Player.Info.protect_ts - TimeManager.ServerTimestamp;
+        long protectTs = _paramPlanetInfo.planet_id == Uinfo.Instance.Player.Info.castle_id ? Uinfo.Instance.Player.Info.protect_ts : _paramProtectTs;
+        long leftTime = protectTs - TimeManager.ServerTimestamp;
         leftTime = (long)Mathf.Max(0f, leftTime);
         _timeText.text = GLobal.TimeFormat(leftTime, false, true);
 

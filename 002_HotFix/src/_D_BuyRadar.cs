@@ -220,8 +220,8 @@ public class _D_BuyRadar : Dialog
         _imgBd.SetActive(type == 50001);
         UguiExtension.SetListener(_btnBuy.onClick, () =>
         {
-            // The balance check always reads item 50001, whatever currency the price names.
-            if (Singleton<BagInfo>.Instance.GetItemCount(50001) < int.Parse(priceCfg.Split('|')[1]))
+            // The balance check reads the currency the price names.
+            if (Singleton<BagInfo>.Instance.GetItemCount(type) < int.Parse(priceCfg.Split('|')[1]))
             {
                 DialogManager.Show<_D_JumpConfirm>().OnShow(JumpType.Bodao);
                 return;

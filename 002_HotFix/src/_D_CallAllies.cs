@@ -54,17 +54,21 @@ public class _D_CallAllies : Dialog
 			var price = Cfg.ShopItem.GetItemGoldPrice(ItemId.LowerBase) * costItemCount;
 
 			// With the buy prompt turned off, the shortfall is paid in gold without asking and the
-			// request carries 0.
+			// request carries 1.
 			if (!Uinfo.Instance.Prompt.GetValue((int)PromptCode.BuyGold))
 			{
 				if (!ItemHelper.IsCountEnough(10, price))
 				{
 					return;
 				}
-				// The client applies no gold or bag change here; the refresh after the reply has
-				// to bring them in line.
-				Rpc.Send<singSummonsData>("singsSummons", Json.ToJsonString(0), delegate(singSummonsData data)
+				// Like the confirmed path, the client removes the gold and every warp item held.
+				Rpc.Send<singSummonsData>("singsSummons", Json.ToJsonString(1), delegate(singSummonsData data)
 				{
+					Uinfo.Instance.Player.AddGold(-price);
+					if (num > 0)
+					{
+						Uinfo.Instance.Bag.AddItem(ItemId.LowerBase, -num);
+					}
 					Alert.Ok(Lang.TranslateJsonString(data.desc), null);
 					WorldTrigger.Inst.SetWorldUpdate(true);
 					Close();
@@ -248,9 +252,9 @@ public class _D_CallAllies : Dialog
 			_itemCost.SetActive(true);
 			
 			var costItem = new P_Item();
-			// Unlike the send path this splits the whole string on '|' only, so it reads the first
+			// Like the send path this takes the first comma-separated pair, so it reads the first
 			// pair's id and count.
-			var temp = _sumninfo.cost_items.Split('|');
+			var temp = _sumninfo.cost_items.Split(',')[0].Split('|');
 			costItem.id = int.Parse(temp[0]);
 			costItem.count = int.Parse(temp[1]);
 

@@ -336,7 +336,7 @@ public class _D_Captain : Dialog
             if (endleflong <= 48 * 60 * 60)
             {
                 _textTempPanel.text = Lang.Get(
-                    "舰长体验卡将在本赛季结算时失效\n剩余体验时间： {0}小时{1}分{2}秒", leftTime.Hours,
+                    "舰长体验卡将在本赛季结算时失效\n剩余体验时间： {0}小时{1}分{2}秒", (int)leftTime.TotalHours,
                     leftTime.Minutes, leftTime.Seconds);
             }
             else
@@ -553,10 +553,10 @@ public class _D_Captain : Dialog
             // of the exclusive ship when one is available.
             int skillId = skillList.Count > i ? skillList[i] : 0;
             if (skillId == 0
-                && Cfg.Captain.IsUniqueCaptain(cid)
+                && Cfg.Captain.IsUniqueCaptain(_cid)
                 && Singleton<CaptainInfo>.Instance.IsUniqueShipAvaliable(_cid))
             {
-                skillId = Cfg.Ship.GetUniqueDataByCaptainId(cid).skillId;
+                skillId = Cfg.Ship.GetUniqueDataByCaptainId(_cid).skillId;
             }
             item.Refresh(_cid, skillId);
         }

@@ -248,7 +248,7 @@ public class _D_MatrixPlan : Dialog
             TimeSpan ts = new TimeSpan(0, 0, (int)time);
             if (time <= 172800)
             {
-                _timeText.text = Lang.Get("有效期 {0}小时{1}分{2}秒\n矩阵计划即将重置", ts.Hours, ts.Minutes, ts.Seconds);
+                _timeText.text = Lang.Get("有效期 {0}小时{1}分{2}秒\n矩阵计划即将重置", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
             }
             else
             {

@@ -257,11 +257,10 @@ public class _D_Odyssey : Dialog
         {
             TimeSpan e = new TimeSpan(0, 0, (int) time);
             // Up to 172800 seconds (48 hours), the time shows as hours, minutes and seconds.
-            // TimeSpan.Hours is only the part left over after whole days, so 30 hours shows as 6
-            // hours. Beyond that, only whole days are shown.
+            // Beyond that, only whole days are shown.
             if (time <= 172800)
             {
-                var d = Lang.Get("有效期 {0}小时{1}分{2}秒", e.Hours, e.Minutes, e.Seconds);
+                var d = Lang.Get("有效期 {0}小时{1}分{2}秒", (int)e.TotalHours, e.Minutes, e.Seconds);
                 _timeText.text = d;
                 _timeText2.text = d;
             }

@@ -334,8 +334,9 @@ public class _D_CheckPlayerInfo : Dialog
         //数值越小权重越高1 2 3 4 5
         var x = Cfg.Ship.GetPlayerShipData(a.ship_id).battle_weight;
         var y = Cfg.Ship.GetPlayerShipData(b.ship_id).battle_weight;
-        // Weight 2 always sorts last; otherwise lower weight comes first. If both are 2 the result
-        // is 1, so the order of those ties is unstable.
+        // Weight 2 always sorts last; otherwise lower weight comes first. Equal weights compare
+        // as equal.
+        if (x == y) return 0;
         if (x == 2) return 1;
         if (y == 2) return -1;
         return x - y;

@@ -123,12 +123,17 @@ public class _MailScoutShip : BindTransform
 
     /// <summary>
     /// Ascending battle_weight, except that weight 2 is treated as larger than any other weight.
+    /// Equal weights compare as equal.
     /// </summary>
     private int Compare(P_MailShipInfo a, P_MailShipInfo b)
     {
         var aType = Cfg.Ship.GetPlayerShipData(a.ship_id).battle_weight;
         var bType = Cfg.Ship.GetPlayerShipData(b.ship_id).battle_weight;
 
+        if (aType == bType)
+        {
+            return 0;
+        }
         if (aType == 2)
         {
             return 1;

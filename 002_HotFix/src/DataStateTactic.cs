@@ -276,8 +276,8 @@ public class DataStateTactic
 
     /// <summary>
     /// Maps type 1 to product_by 1 (the building's tactic) and type 2 to product_by 2 (the tech's).
-    /// Any other type is folded by parity, so 3 maps like 1. Returns null when no row matches, and the name, desc, condition and icon
-    /// getters then throw on data.
+    /// Any other type is folded by parity, so 3 maps like 1. Returns null when no row matches, and
+    /// the name, desc, condition and icon getters then throw on data.
     /// </summary>
     public cfg_nation_tactical_product GetProduceData(int type)
     {

@@ -55,7 +55,7 @@ public class FlyParticleState : MoveState
     public override void Update()
     {
         // _started makes activation happen only once, even if something hides the object later.
-        if (_status == UpdateStatus.Playing && !_started && _aniGo.activeSelf == false)
+        if (!_started && _aniGo != null && _aniGo.activeSelf == false && _status == UpdateStatus.Playing)
         {
             _started = true;
             _aniGo.SetActive(true);

@@ -136,14 +136,14 @@ public class ShipDispatchItem : ListItem
         });
     }
     
-    private void OnTimePassSecond<T>(T ts)
+    public override void OnDestroy()
     {
-        if (IsDestroyed())
-        {
-            TimeManager.Instance.TimePassSecond -= OnTimePassSecond;
-            return;
-        }
+        TimeManager.Instance.TimePassSecond -= OnTimePassSecond;
+        base.OnDestroy();
+    }
 
+    private void OnTimePassSecond(long ts)
+    {
         if (TimeManager.ServerTimestamp - _info.start_ts >= 0)
         {
             _txtTime.text = GLobal.TimeFormat(_info.end_ts - TimeManager.ServerTimestamp);

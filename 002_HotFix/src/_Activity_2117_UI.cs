@@ -35,7 +35,7 @@ public class _Activity_2117_UI : ActivityUI
         EventRemover.AddTimePassSecondEvent(TimeCountDown);
         _btnHelp.onClick.AddListener(() => DialogManager.Show<_D_Tips_HelpDesc>().OnShow(HelpType.Act2117, _btnHelp.transform.position));
         // Any activity remind event rebuilds this screen, whatever the activity id.
-        EventCenter.Instance.RemindActivity.AddListener(OnRemindActivity);
+        EventRemover.AddEvent<int, bool>(EventCenter.Instance.RemindActivity, (aid, remind) => OnShow());
 
         // The model starts in the corrupted form; TimeCountDown swaps it once all factions have
         // finished.
@@ -155,17 +155,6 @@ public class _Activity_2117_UI : ActivityUI
         {
             _textPreDesc.text = Cfg.Act.GetData(2117).pre_act;
         }
-    }
-
-    private void OnRemindActivity(int aid, bool remind)
-    {
-        // Once this screen has been destroyed the listener unregisters itself instead of rebuilding.
-        if (transform == null)
-        {
-            EventCenter.Instance.RemindActivity.RemoveListener(OnRemindActivity);
-            return;
-        }
-        OnShow();
     }
 
     private StringBuilder _sb = new StringBuilder();

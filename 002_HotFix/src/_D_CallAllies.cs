@@ -61,14 +61,10 @@ public class _D_CallAllies : Dialog
 				{
 					return;
 				}
-				// Like the confirmed path, the client removes the gold and every warp item held.
+				// The client applies no gold or bag change here; the refresh after the reply has
+				// to bring them in line.
 				Rpc.Send<singSummonsData>("singsSummons", Json.ToJsonString(1), delegate(singSummonsData data)
 				{
-					Uinfo.Instance.Player.AddGold(-price);
-					if (num > 0)
-					{
-						Uinfo.Instance.Bag.AddItem(ItemId.LowerBase, -num);
-					}
 					Alert.Ok(Lang.TranslateJsonString(data.desc), null);
 					WorldTrigger.Inst.SetWorldUpdate(true);
 					Close();

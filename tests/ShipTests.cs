@@ -342,7 +342,7 @@ public class ShipTests
         Assert.Contains("TextNeedEnergy: \"消耗能源：<Color=#00ff00>1900</Color>/100\"", after); // 2000 energy before
         Assert.Contains("TextLeftTime: \"等待前一队列完成\"\n          ButtonCancel", after); // a second repair waits for the first
         Assert.Contains("RewardItem(Clone)\n        Icon\n        Text: \"x100\"", after); // its cancel gives the energy back
-        Assert.Contains("NameText: \"士兵 100\"\n  Slider\n    TimeText: \"01:00:00\"", after); // the speed-up
+        Assert.Matches("NameText: \"士兵 100\"\n  Slider\n    TimeText: \"(01:00:00|00:59:[0-5]\\d)\"", after); // the speed-up (its time may have ticked)
         Assert.Contains("GoldButton\n  NumText: \"60\"", after);
         Assert.Contains("<color=#00ff33>可收取：100</color>\"", shows[3]); // done for crystals
         Assert.Contains("TextLeftTime: \"完成\"\n            ButtonHarvest", shows[3]);

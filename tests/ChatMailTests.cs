@@ -73,6 +73,8 @@ public class ChatMailTests
         Assert.DoesNotContain("Exception", output);
         var list = Shown(output, "_D_Email(Clone)");
         Assert.Contains("TextSysUnread: \"2\"", list);
+        Assert.Contains("ButtonGetAllReward", list); // the system tab's claimable reward: Get All, not Read All
+        Assert.DoesNotContain("ButtonReadAll", list);
         Assert.Contains("Text_title: \"Welcome\"", list);
         Assert.Contains("Text_title: \"Battle report\"", list.Substring(list.IndexOf("List_Normal")));
         Assert.Contains("这封邮件尚未领取奖励，不能删除", Shown(output, "Alert"));

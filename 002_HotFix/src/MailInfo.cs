@@ -547,6 +547,8 @@ public class MailInfo : Singleton<MailInfo>
             var mail = Info[i];
             if (!mail.CanGetPrize())
                 continue;
+            if (Cfg.Mail.SysOrNormal(mail.mtype) != mailClass)
+                continue;
             if (mail.NeedCost() && !calculateCostMail)
                 continue;
             if (mail.IsInReward(301) && Singleton<SoldierInfo>.Instance.AllFull())

@@ -273,7 +273,7 @@ public class _D_Email : DialogWithTabs
         // Must be updated before any drag is forwarded, since the drag handlers index _scrollRects
         // with it.
         _tabindex = newTabIndex;
-        SetBtns(newTabIndex);
+        SetBtns(newTabIndex == 1 ? 2 : 1);
         _openlistEffects[newTabIndex].StartEff();
     }
 

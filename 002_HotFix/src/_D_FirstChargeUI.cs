@@ -144,6 +144,11 @@ public class _D_FirstChargeUI : Dialog
     /// </summary>
     private void UpdateTime(long stamp)
     {
+        if (_firstRechargeActivity == null)
+        {
+            return;
+        }
+
         if (stamp - _firstRechargeActivity._data.startts < 0)//还未开始
         {
             _time.text = GlobalUtils.GetActivityStartTimeDesc(_firstRechargeActivity._data.startts);

@@ -435,7 +435,8 @@ public class _D_Fleet : DialogWithTabs
             {
                 foreach (var teamId in healIds)
                 {
-                    _fleetTab.Refresh(teamId);
+                    if (teamId == CurrentTeamId)
+                        _fleetTab.Refresh(teamId);
                 }
             }, null, false, false);
         }

@@ -877,6 +877,7 @@ public class _D_FleetAction_base : Dialog, DialogFleetAction
                 break;
             case FLEET_ACTION_TYPE.PIRATE_LEGEND_JOIN://加入传奇海盗 显示的时间是战争的
             case FLEET_ACTION_TYPE.ACT_2108_LEGEND_PIRATE:
+            case FLEET_ACTION_TYPE.ACT_2108_LEGEND_PIRATE_JOIN:
                 sbattle = string.Format(Lang.Get("Lv.{0} {1}"), _targetInfo.land_lv, _targetInfo.planet_name2);
                 _btnDefense.gameObject.SetActive(false);
                 _btnAction.gameObject.SetActive(true);
@@ -1027,6 +1028,7 @@ public class _D_FleetAction_base : Dialog, DialogFleetAction
             case FLEET_ACTION_TYPE.PLANET://星球大战
             case FLEET_ACTION_TYPE.PIRATE_LEGEND_JOIN:
             case FLEET_ACTION_TYPE.ACT_2108_LEGEND_PIRATE:
+            case FLEET_ACTION_TYPE.ACT_2108_LEGEND_PIRATE_JOIN:
             case FLEET_ACTION_TYPE.PLAYER://对玩家大世界
             case FLEET_ACTION_TYPE.PLANET_REBEL://进攻起义
             case FLEET_ACTION_TYPE.SIMULATE_BASE_JOIN: //加入模拟基地

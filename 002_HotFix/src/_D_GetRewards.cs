@@ -89,9 +89,9 @@ public class _D_GetRewards : Dialog
         _icon.sprite = item.GetIcon();
         _title.text = item.GetName();
         _title.color = _ColorConfig.GetQuaColor(qua);
-        // The header icon's sprite is set but its holder is then hidden, so only the name and
-        // quality color appear.
-        _icon.transform.parent.gameObject.SetActive(false);
+        // The header icon's sprite is set and its holder shown, along with the name and
+        // quality color.
+        _icon.transform.parent.gameObject.SetActive(true);
         List<P_Item> list = new List<P_Item>(GlobalUtils.ParseItem(gets));
         _OnShow(list, sort);
     }

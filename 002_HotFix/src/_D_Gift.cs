@@ -452,6 +452,9 @@ public class _D_Gift : Dialog
             return;
         }
 
+        _tab = gift.PageType;
+        SwitchTab();
+
         JumpToGift(gift);
     }
 

@@ -271,6 +271,7 @@ public class _D_JumpConfirm : Dialog
                 int vipLevel = int.Parse(Cfg.VipShop.GetData(71).condition.Split('|')[1]);
                 _txtInfo1.text = string.Format(Lang.Get("商店VIP达到Lv.{0}后有几率贩卖征收机器人礼包"), vipLevel);
                 _btnGet.gameObject.SetActive(false);
+                _btnBuy.gameObject.SetActive(true);
 
                 RefreshButton(40017);
                 break;
@@ -284,6 +285,7 @@ public class _D_JumpConfirm : Dialog
                 int vipLevel1 = int.Parse(Cfg.VipShop.GetData(73).condition.Split('|')[1]);
                 _txtInfo1.text = string.Format(Lang.Get("商店VIP达到Lv.{0}后有几率贩卖智能机器人礼包"), vipLevel1);
                 _btnGet.gameObject.SetActive(false);
+                _btnBuy.gameObject.SetActive(true);
 
                 RefreshButton(40018);
 
@@ -529,6 +531,7 @@ public class _D_JumpConfirm : Dialog
         _Inf3.SetActive(false);
         _Inf4.SetActive(false);
         _txtInfo1.text = string.Format(Lang.Get("指挥官，您的{0}不足！\n是否通过下面途径前往获取"),GameText.GetResName(type));
+        _btnBuy.gameObject.SetActive(true);
         if (type != ResType.HeavyHydrogen)
         {
             _txtBuy.text = Lang.Get("前往获取");

@@ -461,6 +461,8 @@ public class _D_KillPirate : Dialog
         int index = 0;
         foreach (var kv in dic)
         {
+            if (index >= _imgIconsTotal.Length)
+                break;
             _imgIconsTotal[index].gameObject.SetActive(true);
             _objImgNullsTotal[index].SetActive(false);
             _txtCountsTotal[index].text = "x" + GLobal.NumFormat(kv.Value);

@@ -14,9 +14,12 @@ public class _D_MapAction_PirateSpeedUp : Dialog
         _txtTime = cuh.Get<Text>("_txtTime");
         _txtTime.text = "";
         cuh.Get<Button>("_btnConfirm").onClick.AddListener(Close);
-        // Subscribed once per instance; UpdateTime reads _actInfo, so OnShow must set it before
-        // the first tick.
-        TimeManager.Instance.TimePassSecond += UpdateTime;
+        // Subscribed in OnShow after _actInfo is set, since UpdateTime reads it; removed in OnClose.
+    }
+
+    protected override void OnClose()
+    {
+        TimeManager.Instance.TimePassSecond -= UpdateTime;
     }
 
     public override bool IsFullScreen()
@@ -31,6 +34,8 @@ public class _D_MapAction_PirateSpeedUp : Dialog
     public void OnShow(P_MapActInfo actInfo)
     {
         _actInfo = actInfo;
+        TimeManager.Instance.TimePassSecond -= UpdateTime;
+        TimeManager.Instance.TimePassSecond += UpdateTime;
         UpdateTime(TimeManager.ServerTimestamp);
     }
 

@@ -90,7 +90,7 @@ public class _D_MissionAccomplished : Dialog
                     && MainContext.GetModule<ServerInfoOpen>().Info.evaluate_open == 1) // Oversea evaluate
                 {
                     // evaluate
-                    Delay(0.8f, () =>
+                    _Scheduler.Instance.PerformWithDelay(0.8f, () =>
                     {
                         DialogManager.Show<_D_Evaluate>().OnShow();
                     });

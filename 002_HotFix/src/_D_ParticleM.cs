@@ -87,11 +87,12 @@ public class _D_ParticleM : Dialog
         _btnFroward.onClick.AddListener(LeftArrowClick);
         _btnBackward.onClick.AddListener(RightArrowClick);
 
-        // These events can fire while the dialog is hidden; they are ignored then.
+        // These events can fire while the dialog is hidden; they mark the dialog dirty then.
         AddEvent(EventCenter.Instance.ParticleMEquiped, () =>
         {
             if (!IsShowing)
             {
+                _dirty = true;
                 return;
             }
 
@@ -101,6 +102,7 @@ public class _D_ParticleM : Dialog
         {
             if (!IsShowing)
             {
+                _dirty = true;
                 return;
             }
 
@@ -110,6 +112,7 @@ public class _D_ParticleM : Dialog
         {
             if (!IsShowing)
             {
+                _dirty = true;
                 return;
             }
 
@@ -135,6 +138,7 @@ public class _D_ParticleM : Dialog
         base.Reshow();
         if (_dirty)
         {
+            _dirty = false;
             Refresh();
         }
     }

@@ -322,8 +322,8 @@ public class _D_ParticleMReform : Dialog
                         Lang.Get("消耗{0} x{1}", item.GetName(), item.GetCount());
                     break;
                 case PMReform.Perpetuate:
-                    // Matrices of quality 4 cannot be made permanent; any other quality can.
-                    if (Singleton<ParticleMInfo>.Instance.GetQuaMById(_info.itemid) == 4)
+                    // Only matrices of quality 5 (red) can be made permanent.
+                    if (Singleton<ParticleMInfo>.Instance.GetQuaMById(_info.itemid) != 5)
                     {
                         _reform.gameObject.SetActive(false);
                         _costNote.text = Lang.Get("红色品质的矩阵\n才能永恒化");

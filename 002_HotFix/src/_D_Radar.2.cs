@@ -196,6 +196,9 @@ public class _RadarItem : JDBehaviour
 	private Sprite _sptLock;
 	private Sprite _sptUnLock;
 
+	private Action<int> _onReadChange;
+	private Action<int> _onStateChange;
+
 	public override void Awake()
 	{
 		base.Awake();
@@ -216,26 +219,35 @@ public class _RadarItem : JDBehaviour
 		_sptUnLock = JDResources.Load<Sprite>("Icon/icon_272");
 
 
-		// These listeners are never removed, so they last as long as the event center and are
-		// guarded by the current _info id.
-		EventCenter.Instance.RadarReadChange.AddListener(id =>
+		// These listeners are removed when the item is destroyed and are guarded by the current
+		// _info id.
+		_onReadChange = id =>
 		{
 			if (_info != null && _info.id == id)
 			{
 				_New.SetActive(_info.is_new);
 			}
-		});
+		};
+		EventCenter.Instance.RadarReadChange.AddListener(_onReadChange);
 
 
-		EventCenter.Instance.RadarStateChange.AddListener(id =>
+		_onStateChange = id =>
 		{
 			if (_info != null && _info.id == id)
 			{
 				Refresh(_info);
 			}
-		});
+		};
+		EventCenter.Instance.RadarStateChange.AddListener(_onStateChange);
 
 
+	}
+
+	public override void OnDestroy()
+	{
+		base.OnDestroy();
+		EventCenter.Instance.RadarReadChange.RemoveListener(_onReadChange);
+		EventCenter.Instance.RadarStateChange.RemoveListener(_onStateChange);
 	}
 
 

@@ -255,13 +255,13 @@ internal class _D_Rank : Dialog, ITabViewer
             int listCount = rank.GetLeaguePageList(_tabMaxPage[tabIndex]).Count;
             if (listCount == WorldRank.CountPerPage)
             {
-                // League rows are ordered by power here, while the append path orders by rank.
-                pageLeagueList = rank.GetLeaguePageList(page).OrderByDescending(item => item.power).ToList();
+                // League rows are ordered by rank here, as on the append path.
+                pageLeagueList = rank.GetLeaguePageList(page).OrderByDescending(item => item.rank).ToList();
             }
             else
             {
                 pageLeagueList = rank.GetLeaguePageList(page).GetRange(0, listCount)
-                    .OrderByDescending(item => item.power).ToList();
+                    .OrderByDescending(item => item.rank).ToList();
             }
         }
 

@@ -87,6 +87,8 @@ public class _D_RebelShipSelect : Dialog
         _rebelInfo = rebelInfo;
         _callback = callback;
 
+        _btnRecovery.interactable = true;
+        _btnRepair.interactable = true;
         UpdateUI();
     }
 

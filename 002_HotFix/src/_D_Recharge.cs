@@ -188,6 +188,7 @@ public class _D_Reconnaissance : Dialog
                 return;
             if (ItemHelper.IsCountEnough(10, _costMoney) == false)
                 return;
+            info = null;
 
             // The server gets the extra levels above the default, not the absolute level; energy
             // and gold are then taken off locally from the amounts the reply lists.

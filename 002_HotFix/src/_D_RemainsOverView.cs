@@ -56,10 +56,10 @@ public class _D_RemainsOverView : DialogWithTabs
             new [] {-79,  146,-152}, 
             new [] {-138, 264,-270} 
         };
-        // This listener and the ones on TimePassSecond, RefreshWormHoleCard and RefreshWormHole
+        // The listeners on TimePassSecond, RefreshWormHoleCard and RefreshWormHole
         // are added directly rather than through AddEvent; each checks IsShowing before touching
         // the view.
-        EventCenter.Instance.UpdatePlayerItem.AddListener(() =>
+        AddBufferedEvent(EventCenter.Instance.UpdatePlayerItem, () =>
         {
             RefreshEnergyNum();
             if (IsShowing && GetPlanetTypeByTab(TabHelper.CurrentTabIndex) == PlanetType.Player)

@@ -65,7 +65,7 @@ public class _D_RemainsShop: DialogWithTabs
         base.OnCreate();
         RegisterTab(_tab1, _btnTab1);
         RegisterTab(_tab2, _btnTab2);
-        EventCenter.Instance.UpdatePlayerItem.AddListener(RefreshExpandNum);
+        AddBufferedEvent(EventCenter.Instance.UpdatePlayerItem, RefreshExpandNum);
     }
 
     public void OnShow()

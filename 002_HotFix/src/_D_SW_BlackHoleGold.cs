@@ -100,8 +100,8 @@ public class _D_SW_BlackHoleGold : Dialog
             return;
         }
         int date = Singleton<LeagueInfo>.Instance.season_countdown;
-        // A negative tick value means the prep phase has not started.
-        if (ts < 0)
+        // A negative countdown value means the prep phase has not started.
+        if (date < 0)
         {
             _textCountDown.text = Lang.Get("准备期还未开始");
             return;
@@ -153,9 +153,9 @@ public class _D_SW_BlackHoleGold : Dialog
         _textTip.SetActive(!(_btnGet.gameObject.activeSelf || got));
         _textGot.SetActive(got);
         _gotTag.SetActive(got);
-        // Picks the reward icon: 20230 once the prep phase ends with the count at or below the
+        // Picks the reward icon: 20230 once the prep phase ends with the count below the
         // cap, 20231 in every other case.
-        var sprite = JDResources.Load<Sprite>("Item/" + (Singleton<LeagueInfo>.Instance.IsCrossServerPrepareEnd() && count <= max ? "20230" : "20231"));
+        var sprite = JDResources.Load<Sprite>("Item/" + (Singleton<LeagueInfo>.Instance.IsCrossServerPrepareEnd() && count < max ? "20230" : "20231"));
         _iconReward.sprite = sprite;
     }
 

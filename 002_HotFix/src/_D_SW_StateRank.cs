@@ -29,10 +29,10 @@ public class _D_SW_StateRank : Dialog
     private int _loadedMinPage = 1;
     private int _loadedMaxPage = 1;
     /// <summary>
-    /// Together with 13 rows per page, this caps the list at 3 × 13 = 39 rows.
+    /// Together with 15 rows per page (ServerStateList.FindItemsByPage), this caps the list at 3 × 15 = 45 rows.
     /// </summary>
     private readonly int _listMaxExistPage = 3;
-    private readonly int _maxItemCountPerPage = 13;
+    private readonly int _maxItemCountPerPage = 15;
     private int _rankItemHeight = 0;
 
     enum FunctionType
@@ -178,9 +178,9 @@ public class _D_SW_StateRank : Dialog
                             _loadedMaxPage = page;
 
                         // Keeps the window at most _listMaxExistPage pages wide. Example: min 1
-                        // with max 5 moves min to 2.
-                        if (_loadedMaxPage - _loadedMinPage > _listMaxExistPage)
-                            _loadedMinPage = this._loadedMaxPage - this._listMaxExistPage;
+                        // with max 4 moves min to 2.
+                        if (_loadedMaxPage - _loadedMinPage + 1 > _listMaxExistPage)
+                            _loadedMinPage = this._loadedMaxPage - this._listMaxExistPage + 1;
                     }
                 }
                 else
@@ -196,9 +196,9 @@ public class _D_SW_StateRank : Dialog
                         if (this._loadedMinPage > page)
                             _loadedMinPage = page;
 
-                        // Same width limit from the top. Example: min 1 with max 5 moves max to 4.
-                        if (_loadedMaxPage - _loadedMinPage > _listMaxExistPage)
-                            _loadedMaxPage = this._loadedMinPage + this._listMaxExistPage;
+                        // Same width limit from the top. Example: min 1 with max 4 moves max to 3.
+                        if (_loadedMaxPage - _loadedMinPage + 1 > _listMaxExistPage)
+                            _loadedMaxPage = this._loadedMinPage + this._listMaxExistPage - 1;
                     }
                 }
                 for (int i = 0; i < data.Count; i++)
@@ -218,9 +218,9 @@ public class _D_SW_StateRank : Dialog
                     _myRank.SetVisible(true);
                     _myRank.SetStateInfo(selfStateRankInfo, (item) =>
                     {
-                        // Page of the player's own rank. Example: rank 27 gives 27 / 13 + 1 = 3,
+                        // Page of the player's own rank. Example: rank 31 gives (31 - 1) / 15 + 1 = 3,
                         // so the list jumps to page 3.
-                        int p = selfStateRankInfo.rank / _maxItemCountPerPage + 1;
+                        int p = (selfStateRankInfo.rank - 1) / _maxItemCountPerPage + 1;
                         RefreshList(p, true, true);
                     });
                 }

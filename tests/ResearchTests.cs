@@ -129,6 +129,20 @@ public class ResearchTests
         Assert.DoesNotContain("_D_SectStrategy", output.Substring(output.LastIndexOf("DialogRoot")));
     }
 
+    // A lineup whose first ship has no captain shows that slot empty and the later ships in their own slots.
+    [Fact]
+    public void SectStrategyShowsTheShipsAfterACaptainlessOne()
+    {
+        const string sect = "DialogRoot/_D_SectStrategy(Clone)/Main_01";
+        int port = StartTests.ServerWith("getShipTeamHotInfo.json", "{\"captain_id\":1001,", "{\"captain_id\":0,");
+        var output = StartTests.Run(port, [.. StartTests.SignIn, "wait 8",
+            "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Show2nd",
+            "tap Loading/pfb_MainMenuBottom/MoreButton/Image/Button_Root_2nd/Button_Sect", "wait 1", $"show {sect}/Inf_01", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("TextName: \"Reed\"", output);
+        Assert.Contains("TextName: \"Vega\"", output);
+    }
+
     // Tech clone, from a ship of the shipyard (its airship's clone button, red-pointed while one can be activated): the
     // ship's clones with their conditions' progress; the one whose condition holds is activated (openShipTechClone) and
     // its bonus sums at the top, the one not reached offers no button; the close button leaves it.

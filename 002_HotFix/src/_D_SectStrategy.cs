@@ -257,17 +257,9 @@ public class _D_SectStrategy : Dialog
     /// </summary>
     public void ShowType(int type = 1, int teamPage = -1)
     {
-        var componentsInChildren = _btnList;
-        for (var i = 0; i < componentsInChildren.Length; i++)
-        {
-            componentsInChildren[i].gameObject.GetComponent<Image>().sprite = (i == type - 1 ? _imgSelect : _imgNormal);
-        }
-        _showType = type;
-        _page = teamPage == -1 ? 1 : teamPage;
-        _cid = 0;
         // The raw teamPage is passed on, so -1 reaches ChangeFleetPageInfo and is clamped up to 1
         // there.
-        ShowSect(_showType, teamPage, _cid);
+        ShowSect(type, teamPage, 0);
     }
 
     private void ShowSect(int type, int teamPage, int cid)
@@ -285,6 +277,7 @@ public class _D_SectStrategy : Dialog
 
             // The filter is stored only after data exists, so a captain with no lineups never
             // becomes the selection.
+            _showType = type;
             _cid = cid;
             RefreshSelectedCaptain();
             ChangeFleetPageInfo(teamPage,0);
@@ -300,14 +293,16 @@ public class _D_SectStrategy : Dialog
         var iIndex = 0;
         for (int i = 0; i < _sectInfos.Length; i++)
         {
-            // ship_info is walked in step with the slots; an entry fills slot i only when its seq
-            // is i+1 and it has a captain, otherwise the slot is emptied and the entry is kept for
-            // a later slot.
+            // ship_info is walked in step with the slots; an entry whose seq is i+1 is used at
+            // slot i and fills it only when it has a captain, otherwise the slot is emptied and an
+            // entry with a later seq is kept for a later slot.
             if (iIndex < targetInfo.ship_info.Count &&
-                targetInfo.ship_info[iIndex].captain_id > 0 &&
                 targetInfo.ship_info[iIndex].seq == (i + 1))
             {
-                _sectInfos[i].Refresh(targetInfo.ship_info[iIndex], isBuildActived);
+                if (targetInfo.ship_info[iIndex].captain_id > 0)
+                    _sectInfos[i].Refresh(targetInfo.ship_info[iIndex], isBuildActived);
+                else
+                    _sectInfos[i].SetEmpty();
                 iIndex += 1;
             }
             else

@@ -723,6 +723,7 @@ public class _Login : JDBehaviour
 
     public override void OnDestroy()
     {
+        MainEventCenter.Instance.RefreshServerList.RemoveListener(RefreshServerList);
         SDKCallback.OnLoginCallback -= SDKLoginListener;
     }
 }

@@ -228,7 +228,7 @@ public class _D_SetPirateFleet : Dialog
         _type = type;
         _callback = callback;
 
-        // Appends to CacheIds, which relies on OnClose having emptied it.
+        // Refills CacheIds from saved data; other modes rely on OnClose having emptied it.
         CopyFleetIds();
 
         _ts = 0;
@@ -351,6 +351,8 @@ public class _D_SetPirateFleet : Dialog
     /// </summary>
     void CopyFleetIds()
     {
+        if (_type == FleetOrderType.Pirate || _type == FleetOrderType.Stage || _type == FleetOrderType.BaseIntelligence)
+            CacheIds.Clear();
         // ArmedRebel and event modes start from an empty selection.
         if (_type == FleetOrderType.Pirate)
         {

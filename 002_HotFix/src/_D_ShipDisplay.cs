@@ -115,6 +115,8 @@ public class _D_ShipDisplay : Dialog
 
         var showShipData = ShowShipDataTween();
 
+        if (_totalSequence != null)
+            _totalSequence.Kill(false);
         _totalSequence = DOTween.Sequence();
 
         // The timeline sets name 1 at 0.3 s and name 2 at 0.6 s, then shows the claim button at
@@ -137,9 +139,12 @@ public class _D_ShipDisplay : Dialog
                     _claim.gameObject.SetActive(true);
                     Game.Instance.AudioManager.PlaySound(AudioType.SHIP, 75);
                     _btnFinishAnime.gameObject.SetActive(false);
-                    _totalSequence = null;
                 })
-                .Join(showShipData);
+                .Join(showShipData)
+                .OnComplete(() =>
+                {
+                    _totalSequence = null;
+                });
     }
 
     void InitState()
@@ -171,7 +176,7 @@ public class _D_ShipDisplay : Dialog
     void InitAnimeFinishState()
     {
         // Complete(true) fires every pending callback, so both names get set before the bars are
-        // forced visible. The callback at 136 also nulls _totalSequence during this call.
+        // forced visible. Its OnComplete also nulls _totalSequence during this call.
         _totalSequence.Complete(true);
 
         for (int i = 0; i < 4; i++)

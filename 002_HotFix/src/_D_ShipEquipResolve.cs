@@ -261,7 +261,7 @@ public class _D_ShipEquipResolve : Dialog
 
 
                 string add = string.Format(Lang.Get("<color={0}>{1}%</color>几率返还<color={0}>{2}x{3}</color>"),
-                    _ColorConfig.GetQuaColorText(qua), Mathf.Max(randItems[i].rate / 100, 50),
+                    _ColorConfig.GetQuaColorText(qua), randItems[i].rate / 100,
                     name, GLobal.NumFormat_2(randItems[i].count));
                 _rewardDesc.Append(add);
 

@@ -285,6 +285,7 @@ public class _D_SpaceSales : Dialog
         _info = Uinfo.Instance.ShipShop.GetSameTypeShipShopInfo(Cfg.ShipDisplay.GetBaseTypeById(_info.id), _info.type);
 
         _dataDraw = Cfg.ShipDisplay.GetShipDisplay(_info.id);
+        _index = 0;
         SetShipList();
         _init = true;
         IniUI();

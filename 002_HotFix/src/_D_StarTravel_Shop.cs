@@ -31,9 +31,9 @@ public class _D_StarTravel_Shop : Dialog
 
     protected override void OnCreate()
     {
-        // Subscribed once on create, so the countdown runs for as long as the dialog object
-        // exists.
-        TimeManager.Instance.TimePassSecond += OnTimePassHandler;
+        // Subscribed once on create and released at destroy, so the countdown runs for as long as
+        // the dialog object exists.
+        AddTimePassSecondEvent(OnTimePassHandler);
         _btnRefresh.onClick.AddListener(delegate
                                                  {
                                                      var yn =

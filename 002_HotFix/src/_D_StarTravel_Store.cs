@@ -12,6 +12,7 @@ public class _D_StarTravel_Store : Dialog
     private ListView _radarList;
     private GameObject _objFreePage;
     private Text _freePageText;
+    private int _shipId;
 
     protected override void InitRef()
     {
@@ -39,7 +40,7 @@ public class _D_StarTravel_Store : Dialog
     }
     protected override void OnCreate()
     {
-        AddEvent(EventCenter.Instance.StarTravelStoreUpdate, OnShow);
+        AddEvent(EventCenter.Instance.StarTravelStoreUpdate, OnStoreUpdate);
 
         _btnTip.onClick.AddListener(() =>
         {
@@ -48,11 +49,17 @@ public class _D_StarTravel_Store : Dialog
     }
     public void OnShowByShip(int shipId)
     {
+        _shipId = shipId;
         Refresh(shipId);
     }
     public void OnShow()
     {
+        _shipId = 0;
         Refresh();
+    }
+    private void OnStoreUpdate()
+    {
+        Refresh(_shipId);
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ public class _D_StateWarDetail : Dialog
                 case 2100:
                     if (IsShowing)
                     {
-                        if (!IfThisWarExsit())
+                        if (_warInfo != null && !IfThisWarExsit())
                         {
                             ShowWarFinishAlert();
                         }
@@ -107,6 +107,7 @@ public class _D_StateWarDetail : Dialog
     public void OnShow(int gtid)
     {
         _gtid = gtid;
+        _warInfo = null;
         // Content and Join stay hidden until GetDetail returns and RefreshDetail shows them.
         _content.gameObject.SetActive(false);
         _join.gameObject.SetActive(false);

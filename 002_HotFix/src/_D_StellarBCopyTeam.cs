@@ -238,9 +238,10 @@ public class _D_StellarBCopyTeam : Dialog
                         }
                         else
                         {
-                            // Choosing clears the list first, so only one fleet is ever chosen
-                            // here even when more are needed.
-                            teams.Clear();
+                            // Choosing clears the list first only when it already holds as many
+                            // fleets as are needed.
+                            if (teams.Count >= dialog._needSelectCount)
+                                teams.Clear();
                             teams.Add(_teamId);
                             // Refresh rebuilds every row, so each selection marker is redrawn from
                             // the list.

@@ -101,7 +101,7 @@ public class ChatMailTests
             $"type {Write}/InputField Good fight today!", $"tap {Write}/Button/Btn_send", "wait 1", $"tap {Yes}",
             "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "show DialogRoot/_D_CheckPlayerInfo(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
-        Assert.Contains("Text_receive: \"<Color=ffffff>-</Color> Orion\"", output);
+        Assert.Contains("Text_receive: \"<Color=#ffffff>-</Color> Orion\"", output);
         Assert.Contains("本次发送需要消耗氪晶×2，确定发送么？", Shown(output, "AlertRoot"));
         Assert.Contains("请不要发送无意义的信息", Shown(output, "Alert"));
         Assert.Contains("HintWithBg(Clone): \"邮件已发送\"", output);

@@ -161,6 +161,6 @@ public class _D_Tips_SendMail : Dialog
         _thisMailUID = mid;
         _targetLeague = league_id;
         string _targetLeagueName = Singleton<ServerLeagueList>.Instance.GetLeagueBasicInfo(_targetLeague).name;
-        _textRecver.text = string.Format("<Color={2}>{0}</Color> {1}", _targetLeagueName, _targetName, "ffffff");
+        _textRecver.text = string.Format("<Color={2}>{0}</Color> {1}", _targetLeagueName, _targetName, "#ffffff");
     }
 }

@@ -26,12 +26,15 @@ public class _D_Top_2114BuyGift : Dialog
         _btnClose.onClick.AddListener(Close);
         _btnClose2.onClick.AddListener(Close);
         // Rebuilds the list when a reminder for activity 2114 arrives or a gift is bought.
-        EventCenter.Instance.RemindActivity.AddListener((aid, remind) =>
-        {
-            if (aid == 2114)
-                OnShow();
-        });
-        EventCenter.Instance.Act2114BuyGift.AddListener(OnShow);
+        // Both are released at destroy.
+        AddEvent(EventCenter.Instance.RemindActivity, OnRemindActivity);
+        AddEvent(EventCenter.Instance.Act2114BuyGift, OnShow);
+    }
+
+    private void OnRemindActivity(int aid, bool remind)
+    {
+        if (aid == 2114)
+            OnShow();
     }
 
     public void OnShow()

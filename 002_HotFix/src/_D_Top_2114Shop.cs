@@ -20,9 +20,10 @@ public class _D_Top_2114Shop : Dialog
 
     protected override void OnCreate()
     {
-        // Rebuilds on shop or gift purchase events, since both can change balances and counts.
-        EventCenter.Instance.Act2114BuyShop.AddListener(OnShow);
-        EventCenter.Instance.Act2114BuyGift.AddListener(OnShow);
+        // Rebuilds on shop or gift purchase events, since both can change balances and counts;
+        // both are released at destroy.
+        AddEvent(EventCenter.Instance.Act2114BuyShop, OnShow);
+        AddEvent(EventCenter.Instance.Act2114BuyGift, OnShow);
 
     }
 

@@ -320,7 +320,7 @@ public class _D_Top_Building : Dialog
 		{
 			if (!DialogManager.IsDialogShown<_D_Top_Building>())
 				return;
-			RefreshUpgradeCondition();
+			UpdateLvUpInfo();
 		});
 
 		//指挥中心的上限发变化，要刷新界面

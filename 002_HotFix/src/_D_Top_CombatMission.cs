@@ -42,10 +42,10 @@ public class _D_Top_CombatMission : Dialog
         {
             if (a.finished && b.finished)
             {
-                if (a.get_reward)
+                if (a.get_reward && !b.get_reward)
                     return 1;
 
-                if (b.get_reward)
+                if (b.get_reward && !a.get_reward)
                     return -1;
             }
 

@@ -29,8 +29,8 @@ public class _D_Top_HelpDesc : Dialog
 	{
 		// MaxIndex is read once on create; the Next button checks Data1.Count instead.
 		MaxIndex = Cfg.Help.GetHelpLastIndex();
-		_btnPrevious.onClick.AddListener(() => { OnShow(_id, -1); });
-		_btnNext.onClick.AddListener(() => { OnShow(_id, 1); });
+		_btnPrevious.onClick.AddListener(() => { OnShow(_id, -1, _callback); });
+		_btnNext.onClick.AddListener(() => { OnShow(_id, 1, _callback); });
 		// Only this close path runs the callback; the other close button skips it.
 		BtnClose.onClick.SetListener(() =>
 		{

@@ -32,7 +32,7 @@ public class _D_Top_LimitTimeRecharge : Dialog
         // Any gift-point change rebuilds every row, so progress text and claim buttons follow the
         // new total.
         AddEvent(EventCenter.Instance.UpdateGiftPoint, new Action(RefreshList));
-        TimeManager.Instance.TimePassSecond += OnTimePass;
+        AddTimePassSecondEvent(OnTimePass);
     }
 
     public void OnShow()

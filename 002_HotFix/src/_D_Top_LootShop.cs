@@ -32,7 +32,7 @@ public class _D_Top_LootShop : Dialog
     protected override void OnCreate()
     {
         // The whole list is rebuilt on every loot update.
-        EventCenter.Instance.RebelLootUpdate.AddListener(OnShow);
+        AddEvent(EventCenter.Instance.RebelLootUpdate, OnShow);
     }
 
     public void OnShow()

@@ -82,15 +82,15 @@ public class _D_Top_MarkUpOutline : Dialog
                 {
                     num += Cfg.Soldier.GetErengyCost(BaseType.MainBase);
                 }
-                if (num2 == 1016000)
+                else if (num2 == 1016000)
                 {
                     num += Cfg.Soldier.GetErengyCost(BaseType.Moon1);
                 }
-                if (num2 == 2016000)
+                else if (num2 == 2016000)
                 {
                     num += Cfg.Soldier.GetErengyCost(BaseType.Moon2);
                 }
-                if (num2 == 3016000)
+                else if (num2 == 3016000)
                 {
                     num += Cfg.Soldier.GetErengyCost(BaseType.DeadStar);
                 }

@@ -117,7 +117,7 @@ public class _D_Top_ParticleRank : Dialog
             _objTitle.SetActive(value: false);
             _listViewReward.ScrollRect.gameObject.SetActive(value: true);
             // The reward tab re-reads RankInfo and draws nothing when it is null. The rank tab
-            // uses _actInfo as last stored.
+            // does the same in RefreshRank.
             _actInfo = Singleton<FissionSpaceStationInfo>.Instance.RankInfo;
             if (_actInfo != null)
                 RefreshRankReward(_actInfo._myInfo.rankItem.hasGet);
@@ -128,6 +128,9 @@ public class _D_Top_ParticleRank : Dialog
     private void RefreshRank()
     {
         _listViewRank.Clear();
+        _actInfo = Singleton<FissionSpaceStationInfo>.Instance.RankInfo;
+        if (_actInfo == null)
+            return;
         for (int i = 0; i < _actInfo._userData.Count; i++)
         {
             int num = _actInfo._userData[i].cur_rank;

@@ -233,6 +233,7 @@ public class _D_Top_Rebel : Dialog
     {
         if (ItemHelper.IsCountEnough(13, sweepCount * _costTili))
         {
+            _sweepCount = sweepCount;
             CheckFreeRadar(() =>
             {
                 Sweep();

@@ -303,13 +303,18 @@ public class _D_Top_SelectChip : Dialog
             }
 
             // When the limit is reached the method returns before refreshing rows. A copy split
-            // above stays in _listChips, and the source stays one lower.
+            // above is taken back out of _listChips, and the source count is restored.
             if (_selectList.Count < _maxChoice)  //满足最大选择数量
             {
                 _selectList.Add(chipInfo);  
             }
             else
             {
+                if (isNewChip)
+                {
+                    _listChips.Remove(chipInfo);
+                    info.num++;
+                }
                 Alert.Ok(Lang.Get("已达最大选择数"));   //超出最大选择数量后就提示已达到最大选择数量
                 return;
             }

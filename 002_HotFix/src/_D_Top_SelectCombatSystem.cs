@@ -59,7 +59,7 @@ public class _D_Top_SelectCombatSystem : Dialog
 
         // When the server-side assignment changes, the list is rebuilt, so select and unselect
         // results appear without any local state change.
-        EventCenter.Instance.UpdateFleetCombat.AddListener(RefreshUI);
+        AddEvent(EventCenter.Instance.UpdateFleetCombat, RefreshUI);
     }
 
     public void OnShow(int teamId)

@@ -131,9 +131,9 @@ public class _SetAgendaSupportItem : _AgendaSupportItem
         _callback = callback;
 
         // The corner tag is colored by the fleet's quality, which comes from the team id.
-        if (Singleton<DepartmentInfo>.Instance.DicSuppportSkillToFleet.ContainsKey(_info.id))
+        if (Singleton<DepartmentInfo>.Instance.DicSuppportSkillToFleet.ContainsKey(_skillId))
         {
-            var teamId = Singleton<DepartmentInfo>.Instance.DicSuppportSkillToFleet[_info.id];
+            var teamId = Singleton<DepartmentInfo>.Instance.DicSuppportSkillToFleet[_skillId];
             var qua = GameRules.TeamIdToQua(teamId);
             if (_corner != null)
             {

@@ -44,6 +44,25 @@ public class CityTests
         Assert.Contains("pfb_BuildingUILv(Clone): \"2\"", output);
     }
 
+    // A building queue with no free VIP window (do_free false): the item speed-up still lets as many items as the time left
+    // needs (600 s of 1-minute items: both held), not just one.
+    [Fact]
+    public void BuildingSpeedUpWithoutAFreeWindowTakesSeveralItems()
+    {
+        const string building = "City/Scene/MainBuildings/Building_010/Building_010_0/Building_010_0_0",
+            lvUp = "CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnLvUp",
+            speedUp = "DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/ConstructingView/BtnSpeedup",
+            use = "DialogRoot/_D_Top_SpeedUpComplex(Clone)/Main/UsePart";
+        int port = StartTests.ServerWith("doBuildingLvUp.json", "\"do_free\":true", "\"do_free\":false");
+        var output = StartTests.Run(port, [.. SignIn, "wait 10", "tap " + building, "wait 1", "tap " + lvUp, "wait 2",
+            "tap DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/NormalView/BtnLvUp", "wait 2",
+            "tap " + building, "wait 1", "tap " + lvUp, "wait 2", "tap " + speedUp, "wait 1", "tap " + speedUp, "wait 2",
+            "tap DialogRoot/_D_SelectSpeedUp(Clone)/Main/List2/ScrollView/Viewport/Content/SelectSpeedUpItem(Clone)/BtnItem/UseBtns/BtnUseItem",
+            "wait 1", $"tap {use}/Btn_add", "wait 1", $"show {use}", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.True(output.Contains("Text_get2: \"总计加速 00:02:00\""), output);
+    }
+
     // Building on a free place: the metal field 102 (level 0) opens on a tap (unlockBuilding) and stands at level 1.
     // Collecting: the command center's tax tab (where a field's resource tip leads) collects (gainTax) and the top bar's
     // counts grow by the reply's resources. Not enough metal for the warehouse's upgrade: the game's resource dialog.

@@ -372,6 +372,10 @@ public class _D_Top_SpeedUpComplex : Dialog
 			case ProduceType.Building:
 				_btInfo = Uinfo.Instance.BuildingTeam.GetInfo(_buildingPos);
 				_leftEnoughAmount = _btInfo.GetCanFreeVipSpeedUpLeftTime();
+				if(_leftEnoughAmount < 0)
+				{
+					_leftEnoughAmount = _btInfo.GetLeftTime();
+				}
 				_speedUpAmount = Cfg.Item.GetItemValue(_itemId);
 				break;
 			case ProduceType.Soldier:
@@ -383,6 +387,10 @@ public class _D_Top_SpeedUpComplex : Dialog
 			case ProduceType.TacticByBuild:
 			case ProduceType.TacticByTech:
 				_leftEnoughAmount = _pItem.GetCanFreeTalentSpeedUpLeftTime();
+				if(_leftEnoughAmount < 0)
+				{
+					_leftEnoughAmount = _pItem.left_time;
+				}
 				_speedUpAmount = Cfg.Item.GetItemValue(_itemId);
 				break;
 			case ProduceType.TacticStudy:

@@ -45,8 +45,8 @@ public class _D_Top_StellarDonateSoldier : Dialog
             Singleton<StellarBuildingInfo>.Instance.DonateSoldier(_planetId, _cost, Refresh);
         });
 
-        // This listener is added in OnCreate with no matching removal.
-        EventCenter.Instance.UpdateStellarBuilding.AddListener(Refresh);
+        // This listener is added through AddEvent, so the dialog's destroy removes it.
+        AddEvent(EventCenter.Instance.UpdateStellarBuilding, Refresh);
     }
 
     public void OnShow(int planetId)

@@ -25,9 +25,9 @@ public class _D_Top_Upgrade2081SupportArm : Dialog
     protected override void OnCreate()
     {
         AddEvent(EventCenter.Instance.Act2081SupportArmListUpdate, RefreshList);
-        // This listener is added directly, not through AddEvent, so the IsShowing check in the
+        // This listener is added through AddEvent, and the IsShowing check in the
         // handler keeps it from touching a hidden dialog.
-        EventCenter.Instance.UpdatePlayerItem.AddListener(UpdateBattleCrystal);
+        AddBufferedEvent(EventCenter.Instance.UpdatePlayerItem, UpdateBattleCrystal);
         _btnOk.onClick.AddListener(Close);
         _btnHelpTips.onClick.AddListener(() =>
         {

@@ -254,9 +254,12 @@ public class _Dialog_MilitaryRank : Dialog
             // Only the first short requirement opens a shortcut, then the loop stops.
             for (int i = 0; i < _itemIds.Count; i++)
             {
-                // The shortfall here is measured with bag counts for every id, unlike the display,
-                // which counts honor and resources separately.
-                if (Uinfo.Instance.Bag.GetItemCount(_itemIds[i]) < _itemSums[i])
+                // The shortfall here is measured the same way as the display, which counts honor
+                // and resources separately.
+                long have = _itemIds[i] == 18 ? (long)Uinfo.Instance.Player.Info.uface
+                    : DataItem.IsRes(_itemIds[i]) ? (long)Uinfo.Instance.Res.GetResNumWithWell((ResType)_itemIds[i])
+                    : (long)Uinfo.Instance.Bag.GetItemCount(_itemIds[i]);
+                if (have < _itemSums[i])
                 {
                     if (DataItem.IsRes(_itemIds[i]))
                     {

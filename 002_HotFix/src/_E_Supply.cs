@@ -42,6 +42,13 @@ public class _QuickItemRefresh : JDBehaviour {
 		EventCenter.Instance.UpdatePlayerItem.AddListener(Refresh);
 	}
 
+	// A destroyed slot drops its bag listener, so it no longer touches its released UI.
+	public override void OnDestroy()
+	{
+		base.OnDestroy();
+		EventCenter.Instance.UpdatePlayerItem.RemoveListener(Refresh);
+	}
+
 	public void Refresh()
 	{
 		long counts = Uinfo.Instance.Bag.GetItemCount(itemid);

@@ -25,11 +25,19 @@ public class _FissionShopFilterBtn : JDBehaviour
 		_textBtnName = transform.Find<Text>("Text");
 		_btn.onClick.AddListener(OnPress);
 		// Every filter button listens to the same broadcast, so at most one shows as selected.
-		EventCenter.Instance.FissionStationFilterBtnUpdate.AddListener(delegate(int select)
-		{
-			_curSelect = select;
-			Refresh();
-		});
+		EventCenter.Instance.FissionStationFilterBtnUpdate.AddListener(OnFilterBtnUpdate);
+	}
+
+	private void OnFilterBtnUpdate(int select)
+	{
+		_curSelect = select;
+		Refresh();
+	}
+
+	public override void OnDestroy()
+	{
+		base.OnDestroy();
+		EventCenter.Instance.FissionStationFilterBtnUpdate.RemoveListener(OnFilterBtnUpdate);
 	}
 
 	public void Init(int deviceType)

@@ -31,6 +31,7 @@ public class _FleetAction_Item
     List<Image> _circleImgs;  // 需要在动画中逐级显示的Image
     Dictionary<int, int> teamShipId = new Dictionary<int, int>();
     Vector3 _panelLocalPosDefault;
+    Vector3 _txtFleetLocalPosDefault;
     float _startTime;
     float _endTime;
     public List<int> team_ids;
@@ -78,6 +79,7 @@ public class _FleetAction_Item
     {
         _bg = UI.Get<RectTransform>("_bgImg");
         _txtFleet = UI.Get<Text>("_txtFleet");
+        _txtFleetLocalPosDefault = _txtFleet.transform.localPosition;
         _txtBattle = UI.Get<Text>("_txtBattle");
         _txtTime = UI.Get<Text>("_txtTime");
         _iconBattle = UI.Get<Image>("_iconBattle");
@@ -399,6 +401,11 @@ public class _FleetAction_Item
                 .SetEase(Ease.Linear)
                 .SetLoops(-1);
         }
+        else
+        {
+            DOTween.Kill(_txtFleet.transform);
+            _txtFleet.transform.localPosition = _txtFleetLocalPosDefault;
+        }
     }
     public void ClearAllButtons()
     {
@@ -603,6 +610,7 @@ public class _FleetAction_Item
         // the ring images are transparent. This way the show animation always starts from the same
         // place.
         ResetAnimHide();
+        UI.transform.DOKill();
         AnimState = FleetItemAnimState.SHOW;
         transform.gameObject.SetActive(true);
         for (int i = 0; i < _circleImgs.Count; i++)
@@ -634,6 +642,7 @@ public class _FleetAction_Item
             return;
         }
         ResetAnimShow();
+        AnimState = FleetItemAnimState.DEFAULT;
         // Only one hide callback is kept. A later SetAnimHide replaces it, and a hide started
         // while showing drops the pending show callback, because ResetAnimShow kills the UI
         // transform's tweens.

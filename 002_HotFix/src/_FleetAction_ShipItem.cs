@@ -75,7 +75,7 @@ public class _FleetAction_ShipItem
         _sliderSoldiers = UI.Get<Slider>("_sliderSoldiers");
 
         _defaultPos = _imgBg.transform.localPosition;
-        _defaultPos = _imgHalo.transform.localPosition;
+        _defaultPosHalo = _imgHalo.transform.localPosition;
     }
     
     static private Vector3 _selectedLocalScale = new Vector3(0.98f, 0.98f, 0.98f);
@@ -266,7 +266,7 @@ public class _FleetAction_ShipItem
         _dragPos.x = (Input.mousePosition.x - _dragStartPos.x) * screenValue;
         _dragPos.y = (Input.mousePosition.y - _dragStartPos.y) * screenValue;
         _imgBg.transform.localPosition = _dragPos + _defaultPos;
-        _imgHalo.transform.localPosition = _dragPos + _defaultPos;
+        _imgHalo.transform.localPosition = _dragPos + _defaultPosHalo;
     }
     
     private Vector3 _dragStartPos;

@@ -305,12 +305,15 @@ public class FleetTests
         const string Choose = "DialogRoot/_D_Top_SelectCombatSystem(Clone)/Main/Main";
         var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, "wait 8",
             "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_Fleet", "wait 1", $"tap {Fleet}/ButtonFleetChip", "wait 1",
-            "tap DialogRoot/_D_FleetFrame(Clone)/Tab/CombatEmpty/Button", "wait 1", $"show {Choose}",
+            "show DialogRoot/_D_FleetFrame(Clone)/Tab", "tap DialogRoot/_D_FleetFrame(Clone)/Tab/CombatEmpty/Button", "wait 1", $"show {Choose}",
             $"tap {Choose}/Scroll View/Viewport/Content/_FleetCombatItem(Clone)/ButtonSelect", "wait 1", $"show {Choose}", "key escape", "wait 1",
             "tap DialogRoot/_D_FleetFrame(Clone)/Tab/CombatSystem/ButtonTips", "wait 1", "show DialogRoot/_D_Top_CombatItemDetail(Clone)", "quit"]);
         int shown = output.IndexOf("Main\n  Scroll View");
         Assert.True(shown > 0, output);
         Assert.DoesNotContain("Exception", output);
+        var frame = ChatMailTests.Shown(output, "Tab"); // no combat system yet: only the empty view shows
+        Assert.Contains("\n  CombatEmpty\n", frame);
+        Assert.DoesNotContain("\n  CombatSystem\n", frame);
         var views = output.Substring(shown).Split("\nMain\n");
         Assert.Contains("Name: \"Mk.I Hornet\"", views[0]);
         Assert.Contains("Name: \"Mk.I Aegis\"", views[0]);

@@ -277,6 +277,7 @@ public class _FleetFrameTab : JDBehaviour
         var info = Singleton<FleetCombatSystemInfo>.Instance.GetCombatInfoByTeam(_teamId);
         if (info == null)
         {
+            _objCombatSystem.SetActive(false);
             _objCombatEmpty.SetActive(true);
             return;
         }

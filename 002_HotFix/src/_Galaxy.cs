@@ -153,6 +153,8 @@ public class _Galaxy
     /// <summary> 是否刷新玩家 </summary>
     private bool refreshPlayer;
 
+    private int _areaRequestVer;
+
     private List<GameObject> _obj2108DebuffEffect = new List<GameObject>();
 
 
@@ -728,10 +730,11 @@ public class _Galaxy
         {
             Clear();
         }
-        // The reply arrives later; the area index is read from the field inside the callback, so a
-        // Refresh in between places the data in the new area.
+        // The reply arrives later; a reply sent before a later Refresh is dropped.
+        int requestVer = _areaRequestVer;
         Rpc.Send<List<P_getAreaMap>>("getAreaMap", Json.ToJsonString(_areaIndex, PlanetTypeID.GetTypeID(planetType)), (List<P_getAreaMap> data) =>
         {
+            if (requestVer != _areaRequestVer) return;
             _npcList = data;
             AddPlanet(_npcList,planetType);                                           //将位置显示出来
             var playerPos = WorldPosition.Inst.PositionV2();
@@ -783,6 +786,7 @@ public class _Galaxy
     public void Refresh(int areaIndex)
     {
         CleanUp();                                          //清理旧数据
+        _areaRequestVer++;
 
         if (Singleton<ActivityManager>.Instance.IsActivityEnable(2040))
 		{

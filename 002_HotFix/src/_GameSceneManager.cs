@@ -359,16 +359,17 @@ public class _GameSceneManager
       return null;
     }
 
+    GameScene targetScene = FindScene(sceneName);
+    if (targetScene == null)
+    {
+      throw new System.Exception("Undefiend game scene " + sceneName);
+    }
+
     HideCurrentScene();
 
     LastScene = _currentScene;
     LastScene.OnSwitchOut();
-    _currentScene = FindScene(sceneName);
-
-    if (_currentScene == null)
-    {
-      throw new System.Exception("Undefiend game scene " + sceneName);
-    }
+    _currentScene = targetScene;
 
     // The new scene is shown unless a full-screen dialog is open on a visible dialog root.
     if (!DialogManager.IsDialgRootVisible() || !DialogManager.HasFullScreenDialogShow())

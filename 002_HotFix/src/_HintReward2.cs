@@ -108,7 +108,7 @@ public class _HintReward2: JDBehaviour, IUpdate
 
             text.text = iconItem.GetCountText();
 
-            goChangeType.gameObject.SetActive(false);
+            if (goChangeType != null) goChangeType.gameObject.SetActive(false);
 
             if (goChangeType != null)
             {

@@ -32,6 +32,8 @@ public class _HintShipPowerChange : JDBehaviour
 
     private bool _isJumping;
 
+    private Coroutine _jumpRoutine;
+
     private Action _complete;
     private float _different;
     private float _completeDelayTime;
@@ -126,9 +128,9 @@ public class _HintShipPowerChange : JDBehaviour
 
     public void Change(int from, int to, float totalTime, float rollingTime, float delayTime, bool isDoneComplete = true,float completeDelayTime = 0, Action complete = null)
     {
-        // StopCoroutine on a fresh iterator matches no running routine; running tweens are
-        // finished by the loop below.
-        _Scheduler.Instance.StopCoroutine(DoJumpNumber());
+        // A running roll is stopped through its handle; running tweens are finished by the loop
+        // below.
+        if (_jumpRoutine != null) _Scheduler.Instance.StopCoroutine(_jumpRoutine);
         if (_tweener == null)
         {
             _tweener = new List<Tween>();
@@ -213,8 +215,8 @@ public class _HintShipPowerChange : JDBehaviour
 
             _isJumping = true;
 
-            _Scheduler.Instance.StopCoroutine(DoJumpNumber());
-            _Scheduler.Instance.StartCoroutine(DoJumpNumber());
+            if (_jumpRoutine != null) _Scheduler.Instance.StopCoroutine(_jumpRoutine);
+            _jumpRoutine = _Scheduler.Instance.StartCoroutine(DoJumpNumber());
         });
     }
     

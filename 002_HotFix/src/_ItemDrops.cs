@@ -17,7 +17,7 @@ public class _ItemDrops
     private Text GraphName;
     private GameObject _text;
     /// <summary>
-    /// Up to five summary lines; a push with more qualifying items than that overruns the array.
+    /// Up to five summary lines; qualifying items beyond that are not shown.
     /// </summary>
     private string[] content = new string[5];
 
@@ -162,6 +162,10 @@ public class _ItemDrops
             CleanContent();
             foreach (var item in _info.itemContent)
             {
+                if (index >= content.Length)
+                {
+                    break;
+                }
                 // Only ids 2001 to 2506 count as drops, coloured by item quality.
                 if (item.Id >= 2001 && item.Id <= 2506)
                 {

@@ -89,11 +89,13 @@ public class _LabelChange {
                     continue;
                 }
                 // txt1 fades in while txt0 fades out, both hold, then they swap back.
-                _txt1.DOFade(1, _fadeTime).OnComplete(() => {
-                    _txt1.DOFade(1, _fadeStay).OnComplete(() => { _txt1.DOFade(0, _fadeTime); });
+                Text txt0 = _txt0;
+                Text txt1 = _txt1;
+                txt1.DOFade(1, _fadeTime).OnComplete(() => {
+                    txt1.DOFade(1, _fadeStay).OnComplete(() => { txt1.DOFade(0, _fadeTime); });
                 });
-                _txt0.DOFade(0, _fadeTime).OnComplete(() => {
-                    _txt0.DOFade(0, _fadeStay).OnComplete(() => { _txt0.DOFade(1, _fadeTime); });
+                txt0.DOFade(0, _fadeTime).OnComplete(() => {
+                    txt0.DOFade(0, _fadeStay).OnComplete(() => { txt0.DOFade(1, _fadeTime); });
                 });
             }
             else

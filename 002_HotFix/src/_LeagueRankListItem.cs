@@ -77,7 +77,7 @@ public class _LeagueRankListItem : ListItem
         }
         else if (Name != target.name)
         {
-            if (Name[0] > target.name[0])
+            if (string.CompareOrdinal(Name, target.name) > 0)
             {
                 return 1;
             }

@@ -36,6 +36,9 @@ public class _LuckDrawTab : TabViewBase2
 
     Animator _anim;
 
+    Action _onLuckDrawUpdate;
+    Action<int> _onLuckDrawGetItem;
+
 
     public override void Awake()
     {
@@ -120,20 +123,22 @@ public class _LuckDrawTab : TabViewBase2
             }
         });
 
-        EventCenter.Instance.LuckDrawUpdate.AddListener(() => {
+        _onLuckDrawUpdate = () => {
             if (gameObject.activeSelf && Singleton<LuckDrawInfo>.Instance.GetEntrustByType(EntrustType.Service) != null)
                 Refresh();
-        });
+        };
+        EventCenter.Instance.LuckDrawUpdate.AddListener(_onLuckDrawUpdate);
 
-        // Only item events for this tab's ship refresh the icons. _luckdraw must already be set
-        // here, or the comparison throws.
-        EventCenter.Instance.LuckDrawGetItem.AddListener(sid => {
-            if (sid != _luckdraw.ShipId)
+        // Only item events for this tab's ship refresh the icons. Events that arrive while
+        // _luckdraw is not set are ignored.
+        _onLuckDrawGetItem = sid => {
+            if (_luckdraw == null || sid != _luckdraw.ShipId)
                 return;
 
             if (gameObject.activeSelf)
                 RefrshEffect();
-        });
+        };
+        EventCenter.Instance.LuckDrawGetItem.AddListener(_onLuckDrawGetItem);
     }
 
     public override void Select()
@@ -323,6 +328,14 @@ public class _LuckDrawTab : TabViewBase2
         DestroyShip();
 
         _doActive = false;
+    }
+
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        TimeManager.Instance.TimePassSecond -= SetTime;
+        EventCenter.Instance.LuckDrawUpdate.RemoveListener(_onLuckDrawUpdate);
+        EventCenter.Instance.LuckDrawGetItem.RemoveListener(_onLuckDrawGetItem);
     }
 
     /// <summary>

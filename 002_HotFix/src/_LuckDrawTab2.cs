@@ -44,6 +44,8 @@ public class _LuckDrawTab2 : TabViewBase2
 
     Animator _anim;
 
+    Action _onLuckDrawUpdate;
+    Action<int> _onLuckDrawGetItem;
 
     public override void Awake()
     {
@@ -169,20 +171,30 @@ public class _LuckDrawTab2 : TabViewBase2
             });
         });
 
-        EventCenter.Instance.LuckDrawUpdate.AddListener(() => {
+        _onLuckDrawUpdate = () => {
             if (gameObject.activeSelf)
                 Refresh();
-        });
+        };
+        EventCenter.Instance.LuckDrawUpdate.AddListener(_onLuckDrawUpdate);
 
-        // _luckdraw is null during candidate selection, so an item event at that point throws
-        // before the ship id check.
-        EventCenter.Instance.LuckDrawGetItem.AddListener(sid => {
-            if (sid != _luckdraw.ShipId)
+        // _luckdraw is null during candidate selection, so an item event at that point is
+        // ignored.
+        _onLuckDrawGetItem = sid => {
+            if (_luckdraw == null || sid != _luckdraw.ShipId)
                 return;
 
             if (gameObject.activeSelf)
                 RefrshEffect();
-        });
+        };
+        EventCenter.Instance.LuckDrawGetItem.AddListener(_onLuckDrawGetItem);
+    }
+
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        TimeManager.Instance.TimePassSecond -= SetTime;
+        EventCenter.Instance.LuckDrawUpdate.RemoveListener(_onLuckDrawUpdate);
+        EventCenter.Instance.LuckDrawGetItem.RemoveListener(_onLuckDrawGetItem);
     }
 
     public override void Select()

@@ -982,5 +982,34 @@ public class _MainMenu : JDBehaviour
     {
         base.OnDestroy();
         EventCenter.Instance.UpdatePlayerShipParts.RemoveListener(UpdateBagBtnRed);
+        EventCenter.Instance.ChangeFleetAtk.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.ShipLvChanged.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.ShipStarLvChanged.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.UpdatePlayerItem.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.TechCloneUpdate.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.GetNewShipEquip.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.FreeEquipChange.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.CaptatinMatchChange.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.CaptatinMatchChange.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.CaptPrisonStatusChange.RemoveListener(SetFleetRedPointDirty);
+        EventCenter.Instance.RefreshStateMission.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.StateGiftList.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.UpdatePlayerOffice.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.RefreshStateReward.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.OfficeCanLvUp.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.RefreshStateHelpOtherInfo.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.PlanetWarChange.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.LeagueChange.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.UpdatePlayerItem.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.Update2112Info.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.RefreshGloryInfo.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.PlayerLvUp.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.UpdateNewApproval.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.LeagueMissionUpdate.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.UpdateLeagueBuild.RemoveListener(SetStateRedPoint);
+        EventCenter.Instance.NewMailRead.RemoveListener(RefreshUnreadMailNum);
+        EventCenter.Instance.RefreshStateHelpOtherInfo.RemoveListener(ShowHelpBtn);
+        EventCenter.Instance.LeagueChange.RemoveListener(CheckStateButtonName);
+        EventCenter.Instance.UpdateLeagueInfo.RemoveListener(CheckStateButtonName);
     }
 }

@@ -136,8 +136,8 @@ public class _MapActButton : _EntryButton
                 _frameState = ActState.PRE_OPEN;
                 _countTs = _actInfo.startts;
             }
-            else if ((_actInfo.aid == 10001 || _actInfo.aid == 10002) && _timeTS - _actInfo.startts > 48 * 3600//跨服修行场位于开始48小时后
-                || WorldPosition.Inst.GetPlayerAreaLevel() == 0)//等级过低入驻效率为0的时候处于不可修行状态
+            else if ((_actInfo.aid == 10001 || _actInfo.aid == 10002) && (_timeTS - _actInfo.startts > 48 * 3600//跨服修行场位于开始48小时后
+                || WorldPosition.Inst.GetPlayerAreaLevel() == 0))//等级过低入驻效率为0的时候处于不可修行状态
             {
                 //和关闭状态一样
                 _frameState = ActState.CLOSE;

@@ -385,7 +385,7 @@ public class _MineFleetItem : ListItem
         float percent = (float)shipInfo.hp / shipInfo.hp_max;
         // While a rise is animating, the colour is still chosen from the previous fraction.
         // DoAddSoliderEff updates it when the tween ends.
-        SetFillRect(_exSoldier >= 0 ? _exSoldier : percent);
+        SetFillRect(_exSoldier >= 0 && _exSoldier < percent ? _exSoldier : percent);
         DoAddSoliderEff(percent);
 
         // Adding troops is offered only while the ship is below hp_max.

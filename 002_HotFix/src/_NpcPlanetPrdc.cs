@@ -37,6 +37,8 @@ public class _NpcPlanetPrdc : IUpdate {
 
     P_NpcPlanetParams _planetDetail;
 
+    int _requestSeq;
+
     public void InitUI(ObjectGroup ui, Button _btnHarvestTopNormal, Action callBack)
     {
         _refreshCallback = callBack;
@@ -101,6 +103,7 @@ public class _NpcPlanetPrdc : IUpdate {
 
     public void HideAll()
     {
+        _requestSeq++;
         _btnNpcHarvestNormal.gameObject.SetActive(false);
         gameObject.SetActive(false);
     }
@@ -156,6 +159,7 @@ public class _NpcPlanetPrdc : IUpdate {
     public void SetInfo(P_WorldUnitInfo _planetInfo)
     {
         _planet = _planetInfo;
+        int requestSeq = ++_requestSeq;
         // Detail is cleared first so clicks and ticks ignore the previous planet while the new
         // request is in flight.
         _planetDetail = null;
@@ -167,9 +171,11 @@ public class _NpcPlanetPrdc : IUpdate {
         }
 
         // The panel shows only when the callback arrives, and a late reply for an earlier planet
-        // could still overwrite this one.
+        // is ignored.
         WorldInfo.Inst.GetCastleInfo(_planet, (data) =>
         {
+            if (requestSeq != _requestSeq)
+                return;
             gameObject.SetActive(true);
             _planetDetail = data;
             RefreshUI();

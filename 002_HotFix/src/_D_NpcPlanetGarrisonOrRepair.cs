@@ -45,6 +45,12 @@ public class _D_NpcPlanetGarrisonOrRepair : Dialog
     {
         _planetRepair.OnClose();
     }
+
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        _planetRepair.OnDestroy();
+    }
     
     
 }

@@ -192,12 +192,13 @@ public class _NpcPlanetRepair:IntelligenceShipBasePage
         _isShowing = false;
     }
     /// <summary>
-    /// Only the push listeners are removed. The RepairShipRefresh and button listeners stay
+    /// The push listeners and the RepairShipRefresh listener are removed. The button listeners stay
     /// attached.
     /// </summary>
     public override void OnDestroy()
     {
         EventCenter.Instance.RemovePushListener(2018, Refresh);
         EventCenter.Instance.RemovePushListener(2650, Refresh);
+        EventCenter.Instance.RepairShipRefresh.RemoveListener(RefreshBtnAndTip);
     }
 }

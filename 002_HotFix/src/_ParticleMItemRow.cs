@@ -57,6 +57,11 @@ public class _ParticleMItemRow : ListItem
             }
             else
             {
+                if (tabs.GetTabList().Contains(_listItem[j]))
+                {
+                    tabs.Remove(_listItem[j]);
+                }
+
                 _listItem[j].gameObject.SetActive(false);
             }
         }

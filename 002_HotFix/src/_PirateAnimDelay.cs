@@ -44,6 +44,9 @@ public class _PirateAnimDelay
 	public void StopAnimator()
 	{
 		this._timer.Stop();
-		this._animator.enabled = false;
+		if (this._animator != null)
+		{
+			this._animator.enabled = false;
+		}
 	}
 }

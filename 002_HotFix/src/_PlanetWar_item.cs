@@ -378,6 +378,12 @@ public class _PlanetWar_item
             detailForShow = Singleton<StateWarInfo>.Instance.WarDetail;
         }
 
+        // The held detail is shared by every entry, so detail for another war is skipped.
+        if (detailForShow.battle_info != null && detailForShow.battle_info.gtid != _actionInfo.gtid)
+        {
+            return;
+        }
+
         _fleetList.Clear();
         // Counts are refreshed only for live wars; the fleet rows below are still rebuilt from
         // whatever detail is held.

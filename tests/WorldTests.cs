@@ -147,6 +147,21 @@ public class WorldTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // The NPC fort still under its shield (protect_ts: an hour left) offers no war: the attack gives way to the disabled button and
+    // the description counts down to when war may be declared.
+    [Fact]
+    public void ShieldedNpcFortOffersNoWarAndCountsDownItsShield()
+    {
+        int port = StartTests.ServerWith("getLocalMapByPos.json", "\"land_type\":1001,\"land_lv\":1,\"cqr_uid\":10001", "\"land_type\":1001,\"land_lv\":1,\"cqr_uid\":10001,\"protect_ts\":3600");
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            $"tap {Units}/PFB_world_npc_YING01", "wait 2", $"show {Star}/_PD_npc_enemy", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_textNpcName: \"Lv.1 Vega Fort\"", output);
+        Assert.Contains("_btnCantAttack", output);
+        Assert.DoesNotContain("_btnAttack", output);
+        Assert.Matches("_descTextCenterArea1: \"(01:00:0[0-2]|00:59:[0-5]\\d)后，可对要塞宣战。\"", output);
+    }
+
     // A planet id is 1000000 + x*1000 + y: both directions agree, the area is the 100x100 block (row from x), and a
     // position outside 1..500 is out of range, one the world clamps to the edge.
     [Fact]

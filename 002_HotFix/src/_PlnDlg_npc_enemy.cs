@@ -207,6 +207,14 @@ public class _PlnDlg_Npc_enemy : _PlnDlg_npc_mod
             _btnAttack.gameObject.SetActive(!no_attack);
             _txtOccupy.text = Lang.Get("星球防御为0时被占领");
         }
+        if (planetInfo.longProtectTime > serverTime)
+        {
+            _btnAttack.gameObject.SetActive(false);
+            _btnCantAttack.gameObject.SetActive(true);
+            _descTextCenterArea1.gameObject.SetActive(true);
+            _textTimeUpdate.Add(RefreshDescTimeUI);
+            RefreshDescTimeUI(serverTime);
+        }
         // NPC_Du
         if (planetInfo.land_lv == 21 && Constans.CenterMiddleCirclePlanetIds.Contains(planetInfo.planet_id))
         {

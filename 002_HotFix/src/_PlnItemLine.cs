@@ -294,7 +294,7 @@ public class _PlnItemLine
                 if (pairs.Length <= 3)
                 {
                     int itemId = pairs[0];
-                    int itemCount = pairs[1];
+                    int itemCount = pairs.Length > 1 ? pairs[1] : 0;
 
                     SetIcon(_itemIcon[m], itemId);
                     int localIndex = m;

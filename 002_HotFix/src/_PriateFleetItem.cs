@@ -254,9 +254,9 @@ public class _PriateFleetItem : ListItem
             SetInfo(i, info);
         }
 
-        // Starts after the last listed team. If infos.Count is 3 or more, nothing is reset here,
-        // so a slot at or beyond max keeps whatever it showed before.
-        for (int i = infos.Count; i < 3; i++)
+        // Starts after the last drawn slot, so every slot at or beyond max is hidden
+        // even when infos holds more teams than the cap.
+        for (int i = Mathf.Min(infos.Count, max); i < 3; i++)
         {
             if (i < max)
             {

@@ -78,7 +78,7 @@ public class _PrincipalLineTaskTab : JDBehaviour
         //每次刷新先清除之前的数据
         ClearDic();
         //没有任务奖励，把当前关卡加进去
-        if (_missions.Count == 0 && !_chapterAndMissionDic.ContainsKey(_chapterId))
+        if (!_chapterAndMissionDic.ContainsKey(_chapterId))
         {
             _chapterAndMissionDic.Add(_chapterId, new List<P_Mission>(0));
         }
@@ -236,7 +236,7 @@ public class _PrincipalLineTaskTab : JDBehaviour
 
     public override void OnDestroy()
     {
-        
+        EventCenter.Instance.MissionRefresh.RemoveListener(Refresh);
     }
     /// <summary>
     /// Clears every list but keeps their keys so the lists can be reused.

@@ -33,20 +33,21 @@ public class _PromotePowerUi : JDBehaviour
         _goBtn.onClick.SetListener(() =>
         {
             // Ids 1 to 5 pick a target; any other id opens the tech center.
-            if (_info.id == 1)
+            int id = _info != null ? _info.id : 0;
+            if (id == 1)
             {
                 var _d = DialogManager.Show<_D_Stages>();
                 _d.OpenAndShowSweep(-1, 0.5f, null);
                 Close();
             }
-            else if (_info.id == 2)
+            else if (id == 2)
             {
                 //逃出囚牢 跳转战舰工厂
                 var _d = DialogManager.Show<_D_ShipFactory>();
                 _d.OnShow();
                 Close();
             }
-            else if (_info.id == 3)
+            else if (id == 3)
             {
                 // 提升赫尔墨斯号战力伙伴 弹出光明大陆
                 AudioManager.Instace.PlaySound(AudioType.UI, 9);
@@ -61,7 +62,7 @@ public class _PromotePowerUi : JDBehaviour
                 WorldConfig.WorldController.EnterWorld(false, 0);
                 Close();
             }
-            else if (_info.id == 4)
+            else if (id == 4)
             {
                 //秦兵虚影 打开已经占领的据点
                 //如果没有据点 打开所在区域的NPC星球
@@ -101,7 +102,7 @@ public class _PromotePowerUi : JDBehaviour
                     }
                 });
             }
-            else if (_info.id == 5)
+            else if (id == 5)
             {
                 // 普通关卡
                 var stageDlg = DialogManager.Show<_D_Stages>() as _D_Stages;
@@ -124,7 +125,8 @@ public class _PromotePowerUi : JDBehaviour
         _wid = _rebelInfo.power_up; 
         _callback = callback;
 
-        // With a zero power_up, _info keeps its previous value and the texts are not repainted.
+        // With a zero power_up, _info is cleared and the texts are not repainted.
+        _info = null;
         if (_wid!= 0)
         {
             _info = Cfg.Rebel.GetPowerUp(_wid);

@@ -326,7 +326,7 @@ public class _QuickButtons : JDBehaviour
         });
         _btnGift.onClick.AddListener(() =>
         {
-            if (_showPayGiftEffct)
+            if (_showPayGiftEffct && _gift != null)
             {
                 // Re-fetches from the same source RefreshGift used for the current gift type
                 // before opening that gift.
@@ -338,7 +338,14 @@ public class _QuickButtons : JDBehaviour
                 {
                     _gift = Singleton<GiftManager>.Instance.GetRandomGift();
                 }
-                DialogManager.Show<_D_Gift>().OnShowById(_gift.gift_id);
+                if (_gift != null)
+                {
+                    DialogManager.Show<_D_Gift>().OnShowById(_gift.gift_id);
+                }
+                else
+                {
+                    DialogManager.Show<_D_Gift>().OnShow();
+                }
             }
             else
             {

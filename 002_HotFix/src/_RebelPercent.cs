@@ -33,7 +33,7 @@ public class _RebelPercent
         if (_tween != null)
             _tween.Kill();
 
-        int tmpPercent = 100;
+        int tmpPercent = 0;
         SetValue(tmpPercent, isWin);
         _tween = DOTween.To(()=> tmpPercent, (v)=> {
             tmpPercent = v;

@@ -107,6 +107,10 @@ public class _RemainsLvUp2 : TabViewBase
             P_Remain remain = Singleton<RemainsInfo>.Instance.GetRemainByMtid(mtid, true);
             if (remain != null)
             {
+                if (_index == -1 && _jumpMtid == mtid)
+                {
+                    _index = _list._listItems.Count;
+                }
                 if (remain.lv == 10)
                 {
                     _list.AddItem<_RemainsFullLvItem>().Refresh(mtid, data.id);
@@ -127,12 +131,7 @@ public class _RemainsLvUp2 : TabViewBase
                 continue;
             }
 
-            // The jump index is only found in this pass, over all owned relics, even when a
-            // relic's row was added in an earlier pass or not at all.
-            if (_index == -1 && _jumpMtid == remain.mtid)
-            {
-                _index = _list._listItems.Count;
-            }
+            // The jump index is set in whichever pass adds the relic's row.
             
             var shopInfo = Singleton<RemainShopInfo>.Instance.GetShopInfo();
             var shopData = Cfg.Remains.GetDisplayDataById(shopInfo.type);
@@ -140,6 +139,10 @@ public class _RemainsLvUp2 : TabViewBase
             // twice in this pass.
             if (!shopData.mtidsPool.Contains(remain.mtid) && !mtids.Contains(remain.mtid))
             {
+                if (_index == -1 && _jumpMtid == remain.mtid)
+                {
+                    _index = _list._listItems.Count;
+                }
                 if (remain.lv == 10)
                 {
                     _list.AddItem<_RemainsFullLvItem>().Refresh(remain.mtid, data.id);
@@ -160,6 +163,10 @@ public class _RemainsLvUp2 : TabViewBase
             }
             if (!Singleton<RemainsInfo>.Instance.HasRemain(mtid))
             {
+                if (_index == -1 && _jumpMtid == mtid)
+                {
+                    _index = _list._listItems.Count;
+                }
                 _list.AddItem<_RemainsLvUpItem>().Refresh(mtid, data.id); 
             }
         }

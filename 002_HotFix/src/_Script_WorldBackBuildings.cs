@@ -173,8 +173,8 @@ public class _WorldMidBuilding : HelperBase
                 dLen = 100 / item.GetDensity();
                 
                 //以当前位置为中心向左右分别扩展的空间
-                int xMin = Mathf.Max(dLen, dLen * w / dLen);
-                int yMin = Mathf.Max(dLen, dLen * h / dLen);
+                int xMin = Mathf.Max(dLen, dLen * ((w - 5) / dLen));
+                int yMin = Mathf.Max(dLen, dLen * ((h - 5) / dLen));
                 xMax = Mathf.Min(100, w + 5);
                 yMax = Mathf.Min(100, h + 5);
 

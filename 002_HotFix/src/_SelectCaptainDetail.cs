@@ -419,7 +419,7 @@ public class _SelectCaptainItem : ListItem
         else
         {
             // An exclusive captain that is not owned is drawn from config data with the not-owned
-            // overlay. It returns early with both buttons hidden and never sets the callback, so
+            // overlay. It returns early with both buttons hidden and the callback cleared, so
             // it cannot be picked. This needs the overlay object to exist in the prefab.
             if (Cfg.Captain.IsUniqueCaptain(captainId) && !whetherToShowNoCaptain && _objNotHave != null)
             {
@@ -430,6 +430,8 @@ public class _SelectCaptainItem : ListItem
                 }
                 _btnSelect.gameObject.SetActive(false);
                 _btnUnselect.gameObject.SetActive(false);
+                _selectCallback = null;
+                Selected = false;
                 return;
             }
 

@@ -22,6 +22,7 @@ public class _ShipCollectItem : ListItem
     private Tween _flyEffTween;
     private List<cfg_battle_ship> _dataList;
     private int _qua;
+    private bool _isShown;
 
     public override void OnCreate()
     {
@@ -46,6 +47,11 @@ public class _ShipCollectItem : ListItem
         // own list before reacting.
         EventCenter.Instance.ShipCollectAddPoint.AddListener((shipId,modelItem) =>
         {
+            if (!_isShown || _dataList == null)
+            {
+                return;
+            }
+
             var isInShowList = false;
             for (int i = 0; i < _dataList.Count; i++)
             {
@@ -86,6 +92,7 @@ public class _ShipCollectItem : ListItem
     /// </summary>
     public void OnShow(int qua, List<cfg_battle_ship> items)
     {
+        _isShown = true;
         _dataList = items;
         _listView.Clear();
         for (int i = 0; i < items.Count; i++)
@@ -157,6 +164,7 @@ public class _ShipCollectItem : ListItem
     /// </summary>
     public override void OnRemoveFromList()
     {
+        _isShown = false;
         if (_flyEffTween != null && _flyEffTween.IsPlaying())
         {
             _flyEffTween.Kill();

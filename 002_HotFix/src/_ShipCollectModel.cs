@@ -72,9 +72,8 @@ public class _ShipCollectModel : ListItem
         {
             _partGo.SetActive(true);
             _objLock.SetActive(true);
-            // Shared node with _partGo, so this hides the part that was just shown; the later call
-            // decides.
-            _chipObj.gameObject.SetActive(false);
+            // Shared node with _partGo, so this must keep the part that was just shown visible.
+            _chipObj.gameObject.SetActive(true);
             _rewardButton.gameObject.SetActive(false);
             int maxNum = Cfg.Ship.GetPlayerShipData(data.ship_id).itemno;
             _icon.sprite = Cfg.Item.GetItemIcon(Cfg.Ship.GetPlayerShipData(data.ship_id).itemid);

@@ -204,7 +204,7 @@ public class _ShipFactoryTab : TabViewBase2
 		_info = GetInfoBySpId();
 		UpdateTime(TimeManager.ServerTimestamp);
 
-		_effPool.Put(_effFly);
+		_effFly.SetActive(false);
 		_shipId = _info.ship_id;
 		_data = Cfg.ShipUnlock.GetShipUnlock(_info.ship_id, _info.display_id);
 		_ship = Cfg.Ship.GetPlayerShipData(_info.ship_id);
@@ -400,12 +400,12 @@ public class _ShipFactoryTab : TabViewBase2
 		if (unit != 0)
 		{
 			var index = UnitToIndex(unit);
-			_effPool.Get().transform.position = _rewardContent.transform.position;
-			// The pooled instance is fetched, but the tween and the later Put act on _effFly
-			// itself.
-			_effFly.transform.DOMove(_units[index].transform.position, 1).SetEase(Ease.InQuart).OnComplete((() =>
+			var eff = _effPool.Get();
+			eff.transform.position = _rewardContent.transform.position;
+			// The pooled instance is tweened and then returned to the pool.
+			eff.transform.DOMove(_units[index].transform.position, 1).SetEase(Ease.InQuart).OnComplete((() =>
 			{
-				_effPool.Put(_effFly);
+				_effPool.Put(eff);
 
 				var angle = _units[index].rectTransform.Find<Image>("Img_angle");
 				_units[index].sprite = SpriteConfig.GetUnitSprit(unit, true);

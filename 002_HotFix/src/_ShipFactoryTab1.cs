@@ -178,6 +178,12 @@ public class _ShipFactoryTab1 : TabViewBase2
         _time.text = GLobal.TimeFormat(_info.next_refresh_ts - ts,false,true);
     }
 
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        TimeManager.Instance.TimePassSecond -= SetTime;
+    }
+
 }
 
 /// <summary>

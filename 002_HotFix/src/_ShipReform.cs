@@ -127,9 +127,10 @@ public class _ShipReform
         {
             if (!_isShowing)
                 return;
-            // Parts counts change outside this screen, so the needed parts and red points are
-            // redrawn for whatever stage is selected.
-            RefreshTheNeedParts(_selectModuleId);
+            // Parts counts change outside this screen, so the needed parts (unless the countdown
+            // view hides them) and red points are redrawn for whatever stage is selected.
+            if (!_showCountDown)
+                RefreshTheNeedParts(_selectModuleId);
             RefreshGetPartsBtnRedPoint();
         });
 

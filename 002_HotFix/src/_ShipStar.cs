@@ -28,17 +28,19 @@ public class _ShipStar
     }
 
     /// <summary>
-    /// Both arrays are filled using backs.Length, so stars must have at least as many entries as
-    /// backs.
+    /// Each array is filled using the length of its own name list.
     /// </summary>
     public _ShipStar(Transform t, string[] stars,string[] backs)
     {
         transform = t;
         _star = new GameObject[stars.Length];
         _starBack = new GameObject[backs.Length];
-        for(int i = 0, j = backs.Length; i < j; i++)
+        for(int i = 0, j = stars.Length; i < j; i++)
         {
             _star[i] = t.Find(stars[i]).gameObject;
+        }
+        for(int i = 0, j = backs.Length; i < j; i++)
+        {
             _starBack[i] = t.Find(backs[i]).gameObject;
         }
     }

@@ -270,11 +270,16 @@ public class _StateMissionItem : ListItem
 
                 SetInfo(reward_type, count, j);
             }
+
+            for (int j = i + param2.Length; j < Reward.Length; j++)
+            {
+                Reward[j].SetActive(false);
+            }
         }
         else
         {
-            // Unused slots are hidden only when reward_other is empty; with it set, slots after
-            // both lists keep their earlier state.
+            // Unused slots are hidden here when reward_other is empty; with it set, the branch
+            // above hides the slots after both lists.
             for (int j = i; j < Reward.Length; j++)
             {
                 Reward[j].SetActive(false);

@@ -76,7 +76,7 @@ public class _D_StationMatrix : Dialog {
     void InitEvents() {
         // Selection reaches this screen only through this broadcast, so OnShow broadcasts too
         // instead of refreshing the info panel itself.
-        EventCenter.Instance.FissionMatrixReformSlotSelect.AddListener(slot => {
+        AddEvent(EventCenter.Instance.FissionMatrixReformSlotSelect, slot => {
             _selectSlotId = slot;
             RefreshCurrentMatrixInfo();
         });

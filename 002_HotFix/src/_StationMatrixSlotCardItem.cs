@@ -35,11 +35,19 @@ public class _StationMatrixSlotCardItem : JDBehaviour
 
         // Each card stores the broadcast id and redraws, so exactly one card, the one whose id
         // matches, shows the selected background.
-        EventCenter.Instance.FissionMatrixReformSlotSelect.AddListener((slotId) =>
-        {
-            _selectSlotId = slotId;
-            Refresh();
-        });
+        EventCenter.Instance.FissionMatrixReformSlotSelect.AddListener(OnSlotSelect);
+    }
+
+    private void OnSlotSelect(int slotId)
+    {
+        _selectSlotId = slotId;
+        Refresh();
+    }
+
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        EventCenter.Instance.FissionMatrixReformSlotSelect.RemoveListener(OnSlotSelect);
     }
 
     public void Init(int slotId)

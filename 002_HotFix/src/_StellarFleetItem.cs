@@ -44,9 +44,15 @@ public class _StellarFleetItem : ListItem
                 });
         });
 
-        // This subscription is never removed, so it fires every second for every row ever created.
+        // The subscription is removed once the row is destroyed (OnDestroy).
         // The dialog check below limits the work.
         TimeManager.Instance.TimePassSecond += UpdateCoolingTime;
+    }
+
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        TimeManager.Instance.TimePassSecond -= UpdateCoolingTime;
     }
 
     public void Refresh(P_WorldUnitInfo planetInfo, P_PlanetContendTeam contendFleetInfo)

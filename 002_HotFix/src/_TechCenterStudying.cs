@@ -46,7 +46,7 @@ public class _TechCenterStudying
         {
                 EventCenter.Instance.ProduceTimeUpdate.AddListener((ProduceType type, P_ProduceItem data) =>
                 {
-                        if (type == ProduceType.Tech)
+                        if (type == ProduceType.Tech && _produce != null)
                         {
                                 // Only the team at the current position is refreshed on a tech
                                 // time tick. A missing team leaves the view unchanged.

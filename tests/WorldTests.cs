@@ -84,6 +84,20 @@ public class WorldTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // A tapped planet refreshed while its dialog is open (the test's copy of the replies: spyEnemy is followed by the push 2018 of
+    // the Neighbour's place, whose next getLocalMapByPos has him at level 4) is tapped again: its dialog shows the new level.
+    [Fact]
+    public void ATappedPlanetRefreshedWhileItsDialogIsOpenShowsItsNewData()
+    {
+        int port = StartTests.ServerWith("spyEnemy.op2018.json", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies", "spyEnemy.json")), "1122132",
+            ("getLocalMapByPos.3.json", "\"land_lv\":3,\"planet_name\":\"Neighbour\"", "\"land_lv\":4,\"planet_name\":\"Neighbour\""));
+        var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
+            $"tap {Units}/PFB_world_player_UNITY01[1]", "wait 2", $"show {Star}/_PD_enemy/_infoMod/_textPlayerName", $"tap {Star}/_PD_enemy/_btnReconnaissance", "wait 2",
+            "tap DialogRoot/_D_Reconnaissance(Clone)/_btnDo", "wait 2", $"show {Star}/_PD_enemy/_infoMod/_textPlayerName", "show AlertError(Clone)", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("_textPlayerName: \"Lv.3 Neighbour\"\n_textPlayerName: \"Lv.4 Neighbour\"", output);
+    }
+
     // More kinds tapped on the map: the rebel (getPursuedRebelInfo: activated by the player) opens _D_AtkWorldRebel, whose challenge
     // opens the fleet action and sends atkPursuedRebel; the NPC fort (isHomePlanet) opens _D_Top_Star's NPC page, whose attack asks
     // for a league first (the page closes under the alert); the monitor station (the test's copy of getBHMonitorInfo: open, its

@@ -126,6 +126,7 @@ public class _World
     public void RemoveClickArea()
     {
         _selecter.Hide();
+        _focusCid = 0;
     }
 
     public bool CheckInClick()
@@ -264,6 +265,7 @@ public class _World
         }
 
         int srtPlanetOid = pos.ToPlanetID();
+        _focusCid = srtPlanetOid;
         _WorldUnit unit;
         if (FindPlanetByPositionAnd_land_type_Greater100(srtPlanetOid, out unit))
         {
@@ -344,7 +346,7 @@ public class _World
             _containPosSet.Remove(planet_id);
             if (_focusCid == planet_id)
             {
-                RemoveClickArea();
+                _selecter.Hide();
             }
             _WorldUnit unit;
             if (planetMap.TryGetValue(planet_id, out unit))
@@ -451,9 +453,11 @@ public class _World
                     activity2108Visible = new List<Vector2>();
                 }
                 var v2 = WorldPosition.PlanetId_to_WorldPos_V2(id);
-                // The result of IsInDebuffArea is never stored, so activity2108Visible stays empty
-                // and no forge markers are shown.
-                ActInfo_2108.Instance.IsInDebuffArea(v2);
+                // Only cells inside the debuff area get a forge marker.
+                if (ActInfo_2108.Instance.IsInDebuffArea(v2))
+                {
+                    activity2108Visible.Add(v2);
+                }
             }
         }
 
@@ -1164,8 +1168,8 @@ public class _World
             _unit_update_list[i].Update();
         }
 
-        // _nextFocusCid is never cleared, so this check runs every frame. The focus or tap is
-        // applied once the target is loaded, or right away in the centre area.
+        // _nextFocusCid is cleared once handled, so the focus or tap is applied a single time,
+        // once the target is loaded, or right away in the centre area.
         if (_nextFocusCid > 0)
         {
             if (WorldPosition.Inst.GetNowAreaIndex() == WorldConfig.CENTER_AREA_INDEX || planetMap.ContainsKey(_nextFocusCid))
@@ -1178,6 +1182,7 @@ public class _World
                 {
                     FocusArea(WorldPosition.PlanetId_to_WorldPos_V2(_nextFocusCid));
                 }
+                _nextFocusCid = 0;
             }
         }
 

@@ -577,6 +577,7 @@ public class _WorldUnit
 		// Land type 13 is jittered by up to 0.3 on x and z and set at a random height. At level
 		// 100 and up it sinks by 0 to 50 and shrinks with depth: depth 30 gives scale 1 - 30/75 =
 		// 0.6.
+		this.transform.localScale = Vector3.one;
 		if (this._planetInfo.land_type == 13)
 		{
 			newScePos.x += UnityEngine.Random.Range(-0.3f, 0.3f);

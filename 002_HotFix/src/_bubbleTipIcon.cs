@@ -255,9 +255,8 @@ public class _bubbleTipIcon
 				CheckShipFactoryTip();
 				EventCenter.Instance.OnBuildingActive.AddListener((int buildingPos) =>
 				{
-					// The value passed in is compared against a building type, not against this
-					// icon's position.
-					if(buildingPos == (int)BuildingType.ShipFactory)
+					// The value passed in is compared against this icon's position.
+					if(buildingPos == _buildingItem.BuildingPos)
 						CheckShipFactoryTip();
 				});
 				break;

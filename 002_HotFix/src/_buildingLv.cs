@@ -55,7 +55,7 @@ public class _buildingLv
     {
         // Types missing from the map get the default zero offset, so the badge sits right at the
         // entity position.
-        LvUiPositionMap.TryGetValue(Cfg.Building.GetBuildingTypeByPos(Cfg.Building.GetBuildingTypeByPos(_buildingPos)),
+        LvUiPositionMap.TryGetValue(Cfg.Building.GetBuildingTypeByPos(_buildingPos),
             out var pos);
         var buildingPosition = _BuildingManager.Instance.FindBuildingEntity(_buildingPos).transform.position;
 

@@ -129,6 +129,7 @@ public class _buildingLvUpFunc : JDBehaviour
         {
             _objFunc[0].SetActive(false);
             _objFunc[1].SetActive(false);
+            _objFunc[2].SetActive(false);
             return;
         }
 

@@ -63,6 +63,23 @@ public class CityTests
         Assert.True(output.Contains("Text_get2: \"总计加速 00:02:00\""), output);
     }
 
+    // At commander level 20 (second queue unlocked, not bought) with the queue busy on the command center, the warehouse's upgrade
+    // shows the queues: the second is the commercial queue's offer (its buy button), with no speed-up button of its own.
+    [Fact]
+    public void BusyQueueShowsTheSecondQueuesOfferWithoutASpeedUp()
+    {
+        int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":20,");
+        const string entry = "CityUIRoot(Clone)/CityBuildingUI/BuildingEntryRoot/_BuildingEntry(Clone)/Main/Content/Main_02/BtnLvUp",
+            lvUp = "DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/NormalView/BtnLvUp";
+        var output = StartTests.Run(port, [.. SignIn, "wait 10", "tap City/Scene/MainBuildings/Building_010/Building_010_0/Building_010_0_0",
+            "wait 1", "tap " + entry, "wait 2", "tap " + lvUp, "wait 2",
+            "tap City/Scene/MainBuildings/Building_030/Building_030_0/Building_030_0_0", "wait 1", "tap " + entry, "wait 2",
+            "show DialogRoot/_D_Top_Building(Clone)/Main/CanUpLevel/new", "quit"]);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("01\n    Text_name: \"指挥中心\"", output);
+        Assert.Contains("02\n    Text_name: \"商用建造队列\"\n    Img_icon\n    BuyButton\n    DescText: \"购买一个额外的建筑建造队列\"", output);
+    }
+
     // Building on a free place: the metal field 102 (level 0) opens on a tap (unlockBuilding) and stands at level 1.
     // Collecting: the command center's tax tab (where a field's resource tip leads) collects (gainTax) and the top bar's
     // counts grow by the reply's resources. Not enough metal for the warehouse's upgrade: the game's resource dialog.

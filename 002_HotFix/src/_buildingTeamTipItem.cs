@@ -143,13 +143,13 @@ public class _buildingTeamTipItem : JDBehaviour
                 return;
             }
             P_BuildingTeamInfo btinfo = Singleton<BuildingTeamInfo>.Instance.FindItemByTeamId(_teamId);
+            _textDesc.gameObject.SetActive(false);
+            _btnBuy.gameObject.SetActive(false);
             if (btinfo.used == ProduceState.Busy)
             {
                 _icon.sprite = Cfg.Building.GetClearBgBuildingIcon(btinfo.building_type);
                 _textTeamName.text = Cfg.Building.GetBuildingName(btinfo.building_pos);
                 _timeText.text = GLobal.TimeFormat(btinfo.left_time, true, true);
-                _textDesc.gameObject.SetActive(false);
-                _btnBuy.gameObject.SetActive(false);
                 _slider.gameObject.SetActive(true);
                 _slider.normalizedValue = 1 - ((float)btinfo.GetLeftTime() / (float)btinfo.total_time);
             }
@@ -223,6 +223,7 @@ public class _buildingTeamTipItem : JDBehaviour
         if(btinfo == null)
         {
             _speedUpButton.gameObject.SetActive(false);
+            _btnSpeedUp.gameObject.SetActive(false);
             return;
         }
         _isFree = btinfo.GetCanFreeVipSpeedUpLeftTime() == 0;

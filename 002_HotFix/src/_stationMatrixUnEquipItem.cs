@@ -44,7 +44,7 @@ public class _stationMatrixUnEquipItem : ListItem
         _info = info;
         _iconQua.color = _ColorConfig.GetQuaColorHSV(5);
 
-        _objSelect.SetActive(_selectSlotId == _info.slot_index);
+        _objSelect.SetActive(_selectSlotId == _info.id);
         _objNewConer.SetActive(_info.isNew);
     }
 

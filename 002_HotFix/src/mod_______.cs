@@ -165,7 +165,7 @@ public class _BHB_MainMod
         // _fleetDict[_selectedBaseType] needs the selected base to be among them.
         _fleetDict.Clear();
         int idx = 0;
-        var preferredSelect = _selectedBaseType;
+        var preferredSelect = BaseType.Undefined;
         foreach (var baseType in RefreshOrder) {
             // Stops once every selector has a base, even if RefreshOrder holds more existing
             // bases.
@@ -174,7 +174,7 @@ public class _BHB_MainMod
                 _list_fleetSelectMod[idx].SetBaseType(baseType);
                 // Keeps the previous selection when there is one. Otherwise the first existing
                 // base in RefreshOrder is chosen.
-                if (preferredSelect == BaseType.Undefined) {
+                if (preferredSelect == BaseType.Undefined || baseType == _selectedBaseType) {
                     preferredSelect = baseType;
                 }
                 idx++;
@@ -810,6 +810,7 @@ public class _BHB_MainMod
         JDDebug.Dump( _planetLink, "ShowPlanetLink");
 
         Transform p1Pos, p2Pos;
+        int linkIdx = 0;
         for (int i = 0; i < _planetLink.Count; i++) {
             _linkParam = _planetLink[i];
             if ( _fortressAnchor.TryGetValue(_linkParam.p1, out p1Pos) 
@@ -817,18 +818,19 @@ public class _BHB_MainMod
             ){
                 // Link images are made only when the index reaches the pool size. Earlier ones are
                 // reused.
-                if ( i == _linkItems.Count ) {
+                if ( linkIdx == _linkItems.Count ) {
                     _linkItems.Add( GameObject.Instantiate(_link0) );
-                    _linkItems[i].transform.SetParent(_link0.transform.parent, false);
+                    _linkItems[linkIdx].transform.SetParent(_link0.transform.parent, false);
                 }
                 // A link that touches a C point, id above 3, gets its own sprite.
                 if ( _linkParam.p2 > 3 ) {
-                    _linkItems[i].sprite = JDResources.Load<Sprite>("Image/img_823");
+                    _linkItems[linkIdx].sprite = JDResources.Load<Sprite>("Image/img_823");
                 } else {
-                    _linkItems[i].sprite = JDResources.Load<Sprite>("Image/img_822");
+                    _linkItems[linkIdx].sprite = JDResources.Load<Sprite>("Image/img_822");
                 }
-                SetLink(p1Pos.localPosition, p2Pos.localPosition, _linkItems[i].transform);
-                _linkItems[i].gameObject.SetActive(true);
+                SetLink(p1Pos.localPosition, p2Pos.localPosition, _linkItems[linkIdx].transform);
+                _linkItems[linkIdx].gameObject.SetActive(true);
+                linkIdx++;
             }
         }
     }

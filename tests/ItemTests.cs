@@ -135,7 +135,7 @@ public class ItemTests
         Assert.Contains("TextName: \"Cruiser\"\n              TextLv: \"Lv.2\"\n              BtnSelect", output); // the slot's own ship, chosen
         Assert.Contains("03\n            Image\n          04\n            Image\n      TopText\n        lvText: \"情报等级:1\"\n        timeText: \"预计", output);
         Assert.Contains("Text_probility: \"探索成功率:<Color=#00ff33>150%</Color>\"", output);
-        Assert.Contains("timeText: \"探索时间：02:00:00\"", output);
+        Assert.Matches("timeText: \"探索时间：(02:00:00|01:59:[0-5]\\d)\"", output); // the exploration's time left (it may have ticked)
         Assert.Contains("Text_Title: \"合金箱\"\n              Text: \"限购次数:3\"\n              Price2\n                TextKr\n                  Text: \"100\"\n                  now: \"70\"", output);
         Assert.Contains("Text_Title: \"资源宝箱\"", output);
         Assert.Matches("Text: \"星域行商\\(剩余时间:(01:00:00|00:59:5\\d)\\)\"", output); // the clock runs between the time syncs

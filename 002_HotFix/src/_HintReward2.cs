@@ -108,11 +108,9 @@ public class _HintReward2: JDBehaviour, IUpdate
 
             text.text = iconItem.GetCountText();
 
-            if (goChangeType != null) goChangeType.gameObject.SetActive(false);
-
             if (goChangeType != null)
             {
-               
+                goChangeType.gameObject.SetActive(false);
                 if (itemList[i].Id == 501)
                 {
                     goChangeType.gameObject.SetActive(true);

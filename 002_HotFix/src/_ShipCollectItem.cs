@@ -47,7 +47,7 @@ public class _ShipCollectItem : ListItem
         // own list before reacting.
         EventCenter.Instance.ShipCollectAddPoint.AddListener((shipId,modelItem) =>
         {
-            if (!_isShown || _dataList == null)
+            if (!_isShown)
             {
                 return;
             }

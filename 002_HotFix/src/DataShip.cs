@@ -89,24 +89,24 @@ public class DataShip
 
     public int GetShipScore(int shipId)
     {
-        var num = GetPlayerShipData(shipId).score;
-        if (num <= 0)
+        var score = GetPlayerShipData(shipId).score;
+        if (score <= 0)
         {
             throw new Exception("Undefined ship score, shipId: " + shipId);
         }
 
-        return num;
+        return score;
     }
 
     public float GetShipFirstAtk(int shipId)
     {
-        var num = GetPlayerShipData(shipId).first_atk_ts;
-        if (num <= 0f)
+        var firstAtk = GetPlayerShipData(shipId).first_atk_ts;
+        if (firstAtk <= 0f)
         {
             throw new Exception("Undefined ship firstAkt, shipId: " + shipId);
         }
 
-        return num;
+        return firstAtk;
     }
 
     /// <summary>
@@ -115,17 +115,17 @@ public class DataShip
     /// </summary>
     public string GetShipWay(int shipId)
     {
-        var array = GetPlayerShipData(shipId).get_ways.Split(',');
-        if (array.Length == 0)
+        var ways = GetPlayerShipData(shipId).get_ways.Split(',');
+        if (ways.Length == 0)
         {
             return string.Empty;
         }
 
-        var text = GetWaysStr(int.Parse(array[0]));
-        for (var i = 1; i < array.Length; i++)
+        var text = GetWaysStr(int.Parse(ways[0]));
+        for (var i = 1; i < ways.Length; i++)
         {
             text += ",";
-            text += GetWaysStr(int.Parse(array[i]));
+            text += GetWaysStr(int.Parse(ways[i]));
         }
 
         return text;
@@ -137,16 +137,16 @@ public class DataShip
     /// </summary>
     public int GetShipWayBase(int shipId)
     {
-        var array = GetPlayerShipData(shipId).get_ways.Split(',');
-        foreach (var t in array)
+        var ways = GetPlayerShipData(shipId).get_ways.Split(',');
+        foreach (var t in ways)
         {
-            var num = int.Parse(t);
-            if (num == 20 || num == 21)
+            var way = int.Parse(t);
+            if (way == 20 || way == 21)
             {
                 return 7;
             }
 
-            if (num == 50 || num == 51)
+            if (way == 50 || way == 51)
             {
                 return 3007;
             }
@@ -166,24 +166,24 @@ public class DataShip
         ShipQuaData = shipQuaData;
         ShipTraitData = shipTraitData;
         ShipFight = shipFight;
-        var dictionary = new Dictionary<int, int>();
-        var dictionary2 = new Dictionary<int, List<int>>();
+        var itemRefShip = new Dictionary<int, int>();
+        var slotUnlockData = new Dictionary<int, List<int>>();
         foreach (var keyValuePair in PlayerData)
         {
             // equip_slot_lv is a comma-separated list of unlock levels, one per equipment slot, in
             // slot order.
-            dictionary2.Add(keyValuePair.Key,
+            slotUnlockData.Add(keyValuePair.Key,
                 (from c in keyValuePair.Value.equip_slot_lv.Split(',') select int.Parse(c)).ToList<int>());
             // Blueprint items map back to their ship. Two ships sharing one itemid would throw on
             // Add.
             if (keyValuePair.Value.itemid > 0)
             {
-                dictionary.Add(keyValuePair.Value.itemid, keyValuePair.Key);
+                itemRefShip.Add(keyValuePair.Value.itemid, keyValuePair.Key);
             }
         }
 
-        ItemRefShip = dictionary;
-        SlotUnlockData = dictionary2;
+        ItemRefShip = itemRefShip;
+        SlotUnlockData = slotUnlockData;
         // MAX_LEVEL comes from the last row, so lvData must be sorted by level and must not be
         // empty; Last throws on an empty list.
         MAX_LEVEL = lvData.Last().lv;
@@ -544,11 +544,11 @@ public class DataShip
     /// </summary>
     public UnityEngine.Sprite GetShipIcon(string display)
     {
-        var array = display.Split('_');
-        var array2 = new string[array.Length - 1];
-        Array.Copy(array, 1, array2, 0, array2.Length);
-        var sprite = JDResources.Load<UnityEngine.Sprite>(string.Format("ShipIcons/ship_{0}_{1}", array[0],
-            string.Join("_", array2)));
+        var segments = display.Split('_');
+        var tailSegments = new string[segments.Length - 1];
+        Array.Copy(segments, 1, tailSegments, 0, tailSegments.Length);
+        var sprite = JDResources.Load<UnityEngine.Sprite>(string.Format("ShipIcons/ship_{0}_{1}", segments[0],
+            string.Join("_", tailSegments)));
         if (sprite == null)
         {
             return UnityEngine.Sprite.Create(null, UnityEngine.Rect.zero, UnityEngine.Vector2.zero);
@@ -613,11 +613,11 @@ public class DataShip
     /// </summary>
     public UnityEngine.GameObject GetShipPfb(string display)
     {
-        var array = display.Split('_');
-        var text = string.Format("Ships/PFB_ship_{0}_{1}", array[0], array[1]);
-        if (array.Length >= 3)
+        var segments = display.Split('_');
+        var text = string.Format("Ships/PFB_ship_{0}_{1}", segments[0], segments[1]);
+        if (segments.Length >= 3)
         {
-            text = text + "_" + array[2];
+            text = text + "_" + segments[2];
         }
 
         var gameObject = JDResources.Load<UnityEngine.GameObject>(text);
@@ -660,7 +660,7 @@ public class DataShip
     public UnityEngine.GameObject GetShipObject4ShowWithParent(string display, bool lod,
         UnityEngine.Transform parent)
     {
-        var array = display.Split('_');
+        var segments = display.Split('_');
         // Boss displays skip the show and LOD paths and use the regular ship prefab.
         if (display.Contains("new_boss"))
         {
@@ -682,49 +682,49 @@ public class DataShip
             return gameObject;
         }
 
-        var text = string.Format("SHIP/Show/PFB_ship_show_{0}LV{1}", array[0], array[1]);
-        if (array.Length >= 3)
+        var text = string.Format("SHIP/Show/PFB_ship_show_{0}LV{1}", segments[0], segments[1]);
+        if (segments.Length >= 3)
         {
-            text = text + "_" + array[2];
+            text = text + "_" + segments[2];
         }
 
         // The LOD path replaces the show path completely instead of extending it.
         if (lod)
         {
-            text = string.Format("SHIP/LOD/PFB_ship_{0}_{1}_LOD1", array[0], array[1]);
-            if (array.Length >= 3)
+            text = string.Format("SHIP/LOD/PFB_ship_{0}_{1}_LOD1", segments[0], segments[1]);
+            if (segments.Length >= 3)
             {
-                text = text + "_" + array[2];
+                text = text + "_" + segments[2];
             }
         }
 
-        UnityEngine.GameObject gameObject2;
+        UnityEngine.GameObject showObject;
         if (parent != null)
         {
-            gameObject2 = UnityEngine.Object.Instantiate(JDResources.Load<UnityEngine.GameObject>(text), parent);
+            showObject = UnityEngine.Object.Instantiate(JDResources.Load<UnityEngine.GameObject>(text), parent);
         }
         else
         {
-            gameObject2 = UnityEngine.Object.Instantiate(JDResources.Load<UnityEngine.GameObject>(text));
+            showObject = UnityEngine.Object.Instantiate(JDResources.Load<UnityEngine.GameObject>(text));
         }
 
         // These two hull families are shown 1.2 times larger than the others.
-        switch (array[0])
+        switch (segments[0])
         {
             case "huwei":
-                gameObject2.transform.localScale = UnityEngine.Vector3.one * 1.2f;
+                showObject.transform.localScale = UnityEngine.Vector3.one * 1.2f;
                 break;
             case "quzhu":
-                gameObject2.transform.localScale = UnityEngine.Vector3.one * 1.2f;
+                showObject.transform.localScale = UnityEngine.Vector3.one * 1.2f;
                 break;
         }
 
-        if (gameObject2 == null)
+        if (showObject == null)
         {
             throw new Exception(string.Format("Can't find the ship prefab, display={0}, path={1}", display, text));
         }
 
-        return gameObject2;
+        return showObject;
     }
 
     public bool IsPlayerShip(int shipId)
@@ -820,18 +820,18 @@ public class DataShip
         var begin_stat_lv = playerShipData.begin_stat_lv;
         // Unique ships, those with special_tag > 0, use the second quality modifier. ShipQuaData
         // must hold an entry for the ship's quality, or the indexer throws.
-        var num = IsUniqueShip(shipid) ? ShipQuaData[playerShipData.qua].ship_qua_mod2 : ShipQuaData[playerShipData.qua].ship_qua_mod;
+        var quaMod = IsUniqueShip(shipid) ? ShipQuaData[playerShipData.qua].ship_qua_mod2 : ShipQuaData[playerShipData.qua].ship_qua_mod;
         var p_ShipInfo = new P_ShipInfo();
         p_ShipInfo.ship_id = shipid;
         // The modifier is in ten-thousandths and the division is integer, applied after the
         // multiplication. For example, 500 * 10 * 12000 / 10000 = 6000. Fractions are truncated.
-        p_ShipInfo.hp_max = list[6] * begin_stat_lv * num / 10000;
-        p_ShipInfo.cannon = list[0] * begin_stat_lv * num / 10000;
-        p_ShipInfo.laser = list[1] * begin_stat_lv * num / 10000;
-        p_ShipInfo.shield = list[4] * begin_stat_lv * num / 10000;
-        p_ShipInfo.anti_aircraft = list[5] * begin_stat_lv * num / 10000;
-        p_ShipInfo.plane = list[3] * begin_stat_lv * num / 10000;
-        p_ShipInfo.missile = list[2] * begin_stat_lv * num / 10000;
+        p_ShipInfo.hp_max = list[6] * begin_stat_lv * quaMod / 10000;
+        p_ShipInfo.cannon = list[0] * begin_stat_lv * quaMod / 10000;
+        p_ShipInfo.laser = list[1] * begin_stat_lv * quaMod / 10000;
+        p_ShipInfo.shield = list[4] * begin_stat_lv * quaMod / 10000;
+        p_ShipInfo.anti_aircraft = list[5] * begin_stat_lv * quaMod / 10000;
+        p_ShipInfo.plane = list[3] * begin_stat_lv * quaMod / 10000;
+        p_ShipInfo.missile = list[2] * begin_stat_lv * quaMod / 10000;
         p_ShipInfo.qua = playerShipData.qua;
         p_ShipInfo.type = playerShipData.type;
         p_ShipInfo.display = playerShipData.display;
@@ -898,13 +898,13 @@ public class DataShip
             return 0;
         }
 
-        var array = step_item_num_set.Split('|');
-        if (starlv >= array.Length)
+        var stepItemNums = step_item_num_set.Split('|');
+        if (starlv >= stepItemNums.Length)
         {
             return 0;
         }
 
-        return int.Parse(array[starlv]);
+        return int.Parse(stepItemNums[starlv]);
     }
 
     /// <summary>
@@ -914,20 +914,20 @@ public class DataShip
     /// </summary>
     private void UpdateShipEquipSlotData(int shipid)
     {
-        var array = new int[9];
-        var array2 = GetPlayerShipData(shipid).equip_slot_type.Split(',');
-        for (int i = 0, length = array2.Length; i < length; i++)
+        var slotTypes = new int[9];
+        var slotTypeTexts = GetPlayerShipData(shipid).equip_slot_type.Split(',');
+        for (int i = 0, length = slotTypeTexts.Length; i < length; i++)
         {
-            array[i] = int.Parse(array2[i]);
+            slotTypes[i] = int.Parse(slotTypeTexts[i]);
         }
 
         var list = new List<ShipEquipSlotData>();
-        for (int j = 0, length2 = array.Length; j < length2; j++)
+        for (int j = 0, length2 = slotTypes.Length; j < length2; j++)
         {
-            var array3 = array[j];
+            var slotType = slotTypes[j];
             list.Add(new ShipEquipSlotData
             {
-                type = (EquipType)array3,
+                type = (EquipType)slotType,
                 unlock_lv = SlotUnlockData[shipid][j]
             });
         }
@@ -973,17 +973,17 @@ public class DataShip
             throw new Exception("a team ships count shouldn't >6 now=" + shipWeight.Count);
         }
 
-        var array = new int[6];
-        var num = 0;
-        var num2 = 0;
+        var positions = new int[6];
+        var frontCount = 0;
+        var backCount = 0;
         // This is the fill order for positions 1 to 3: the middle slot 2 first, then 1, then 3.
-        var array2 = new int[]
+        var frontSlots = new int[]
         {
             2,
             1,
             3
         };
-        var array3 = new int[]
+        var backSlots = new int[]
         {
             4,
             5,
@@ -994,61 +994,55 @@ public class DataShip
         // has no more ships than the 4-6 row. For example, weights [2,2,1] give [2,4,1,0,0,0].
         for (var i = 0; i < shipWeight.Count; i++)
         {
-            var num3 = shipWeight[i];
-            int num5;
-            switch (num3)
+            var weight = shipWeight[i];
+            int position;
+            switch (weight)
             {
                 case 1:
-                    if (num <= 2)
+                    if (frontCount <= 2)
                     {
-                        var num4 = array2[num];
-                        num5 = num4;
-                        num++;
+                        position = frontSlots[frontCount];
+                        frontCount++;
                     }
                     else
                     {
-                        var num4 = array3[num2];
-                        num5 = num4;
-                        num2++;
+                        position = backSlots[backCount];
+                        backCount++;
                     }
 
                     break;
                 case 3:
-                    if (num2 <= 2)
+                    if (backCount <= 2)
                     {
-                        var num4 = array3[num2];
-                        num5 = num4;
-                        num2++;
+                        position = backSlots[backCount];
+                        backCount++;
                     }
                     else
                     {
-                        var num4 = array2[num];
-                        num5 = num4;
-                        num++;
+                        position = frontSlots[frontCount];
+                        frontCount++;
                     }
 
                     break;
                 default:
-                    if (num <= num2 && num <= 2)
+                    if (frontCount <= backCount && frontCount <= 2)
                     {
-                        var num4 = array2[num];
-                        num5 = num4;
-                        num++;
+                        position = frontSlots[frontCount];
+                        frontCount++;
                     }
                     else
                     {
-                        var num4 = array3[num2];
-                        num5 = num4;
-                        num2++;
+                        position = backSlots[backCount];
+                        backCount++;
                     }
 
                     break;
             }
 
-            array[i] = num5;
+            positions[i] = position;
         }
 
-        return array;
+        return positions;
     }
 
     /// <summary>
@@ -1121,7 +1115,7 @@ public class DataShip
         }
 
         var shipLv = Singleton<ShipYardInfo>.Instance.GetShipLv(shipId);
-        var num = 0;
+        var unlockedCount = 0;
         for (var i = 0; i < SlotUnlockData[shipId].Count; i++)
         {
             if (SlotUnlockData[shipId][i] > shipLv)
@@ -1129,10 +1123,10 @@ public class DataShip
                 break;
             }
 
-            num++;
+            unlockedCount++;
         }
 
-        return num;
+        return unlockedCount;
     }
 
     /// <summary>
@@ -1142,8 +1136,8 @@ public class DataShip
     public int GetUnlockEquipSlotCountByEquipType(int shipId, int needType)
     {
         var equipSlotData = GetEquipSlotData(shipId);
-        var num = 0;
-        var num2 = 0;
+        var part = 0;
+        var unlockedCount = 0;
         var shipLv = Singleton<ShipYardInfo>.Instance.GetShipLv(shipId);
         for (var i = 0; i < equipSlotData.Count; i++)
         {
@@ -1154,23 +1148,23 @@ public class DataShip
                 case EquipType.Missile:
                 case EquipType.Laser:
                 case EquipType.Plane:
-                    num = 0;
+                    part = 0;
                     break;
                 case EquipType.Shield:
-                    num = 1;
+                    part = 1;
                     break;
                 case EquipType.Hp:
-                    num = 2;
+                    part = 2;
                     break;
             }
 
-            if (shipLv >= shipEquipSlotData.unlock_lv && needType == num)
+            if (shipLv >= shipEquipSlotData.unlock_lv && needType == part)
             {
-                num2++;
+                unlockedCount++;
             }
         }
 
-        return num2;
+        return unlockedCount;
     }
 
     /// <summary>
@@ -1199,19 +1193,19 @@ public class DataShip
     public int GeteEquipSlotByTypeAndIndex(int shipId, int type, int index)
     {
         var list = ShipEquipSlot[shipId];
-        var num = 0;
+        var matchCount = 0;
         for (var i = 0; i < list.Count; i++)
         {
             var shipEquipSlotData = list[i];
             var equipTypeByPart = GetEquipTypeByPart(shipId, type);
             if (shipEquipSlotData.type == equipTypeByPart)
             {
-                if (num == index)
+                if (matchCount == index)
                 {
                     return i + 1;
                 }
 
-                num++;
+                matchCount++;
             }
         }
 

@@ -133,47 +133,47 @@ public class _D_CreateAttackPlayer : Dialog
         _attackTypeBanner = new AttackTypePanel[_attackTypeNode.Count];
         for (var i = 0; i < _attackTypeBanner.Length; i++)
         {
-            var tempPanel = new AttackTypePanel();
-            tempPanel.panel = transform.Find("_battleTypeMod_03_new/Main/Inf_0" + (i + 1)).gameObject;
-            tempPanel.textCost = transform.Find<Text>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/01/costText");
-            tempPanel.costButton = transform.Find<Button>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/01/Icon");
-            tempPanel.textTyep1 = transform.Find<Text>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/02/Text");
-            tempPanel.selectButtonType1 = transform.Find<Button>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/02");
-            tempPanel.textTyep2 = transform.Find<Text>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/03/Text");
-            tempPanel.selectButtonType2 = transform.Find<Button>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/03");
+            var typePanel = new AttackTypePanel();
+            typePanel.panel = transform.Find("_battleTypeMod_03_new/Main/Inf_0" + (i + 1)).gameObject;
+            typePanel.textCost = transform.Find<Text>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/01/costText");
+            typePanel.costButton = transform.Find<Button>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/01/Icon");
+            typePanel.textTyep1 = transform.Find<Text>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/02/Text");
+            typePanel.selectButtonType1 = transform.Find<Button>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/02");
+            typePanel.textTyep2 = transform.Find<Text>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/03/Text");
+            typePanel.selectButtonType2 = transform.Find<Button>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/03");
             if (i == 0)
             {
-                tempPanel.textTime = transform.Find<Text>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/04/Text");
+                typePanel.textTime = transform.Find<Text>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/04/Text");
             }
-            tempPanel.imageType1 = transform.Find<Image>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/02/Button");
-            tempPanel.imageType2 = transform.Find<Image>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/03/Button");
+            typePanel.imageType1 = transform.Find<Image>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/02/Button");
+            typePanel.imageType2 = transform.Find<Image>("_battleTypeMod_03_new/Main/Inf_0" + (i + 1) + "/03/Button");
 
-            tempPanel.costButton.onClick.AddListener(() =>
+            typePanel.costButton.onClick.AddListener(() =>
             {
                 // The tooltip quantity uses the same divide-by-5, round-up rule as the item cost.
-                DialogManager.Show<_D_ItemTip>().OnShow(10034, Mathf.CeilToInt(_type_CostAF / 5f), tempPanel.costButton.transform.position, true);
+                DialogManager.Show<_D_ItemTip>().OnShow(10034, Mathf.CeilToInt(_type_CostAF / 5f), typePanel.costButton.transform.position, true);
             });
 
-            tempPanel.selectButtonType1.onClick.AddListener(() =>
+            typePanel.selectButtonType1.onClick.AddListener(() =>
             {
-                tempPanel.imageType1.sprite = _selectSprite;
-                tempPanel.imageType2.sprite = _unselectSprite;
-                tempPanel.textTyep1.color = _selectColor;
-                tempPanel.textTyep2.color = _unselectColor;
+                typePanel.imageType1.sprite = _selectSprite;
+                typePanel.imageType2.sprite = _unselectSprite;
+                typePanel.textTyep1.color = _selectColor;
+                typePanel.textTyep2.color = _unselectColor;
                 _currentSailingType = _attackTypeNode[_currentScaleType][0];
                 SetTarget(_targetInfo, reachTime);
             });
 
-            tempPanel.selectButtonType2.onClick.AddListener(() =>
+            typePanel.selectButtonType2.onClick.AddListener(() =>
             {
-                tempPanel.imageType1.sprite = _unselectSprite;
-                tempPanel.imageType2.sprite = _selectSprite;
-                tempPanel.textTyep1.color = _unselectColor;
-                tempPanel.textTyep2.color = _selectColor;
+                typePanel.imageType1.sprite = _unselectSprite;
+                typePanel.imageType2.sprite = _selectSprite;
+                typePanel.textTyep1.color = _unselectColor;
+                typePanel.textTyep2.color = _selectColor;
                 _currentSailingType = _attackTypeNode[_currentScaleType][1];
                 SetTarget(_targetInfo, reachTime);
             });
-            _attackTypeBanner[i] = tempPanel;
+            _attackTypeBanner[i] = typePanel;
         }
 
         _attackTypeBanner[0].textTyep1.text = Lang.Get("击飞、掠夺");
@@ -621,10 +621,10 @@ public class _D_CreateAttackPlayer : Dialog
         return info;
     }
 
-    private string GetAttackScaleName(AttackScale val)
+    private string GetAttackScaleName(AttackScale scale)
     {
         var name = "";
-        switch (val)
+        switch (scale)
         {
             case AttackScale.Single:
                 name = Lang.Get("单人攻击");

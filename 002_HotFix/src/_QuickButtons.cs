@@ -627,16 +627,16 @@ public class _QuickButtons : JDBehaviour
     }
     public void UpdateWarNumTxt()
     {
-        int num = Singleton<StateWarInfo>.Instance.GetTotalCount();
-        _tagWar.SetActive(num > 0);
+        int warCount = Singleton<StateWarInfo>.Instance.GetTotalCount();
+        _tagWar.SetActive(warCount > 0);
         // Counts above 9 are capped at "9+" to fit the tag.
-        if (num > 9)
+        if (warCount > 9)
         {
             _txtWarNum.text = "9+";
         }
         else
         {
-            _txtWarNum.text = num.ToString();
+            _txtWarNum.text = warCount.ToString();
         }
     }
     private void SetButtonListExpand(bool expand)

@@ -290,20 +290,20 @@ public class _D_SectStrategy : Dialog
         // 设置特定的阵容舰队信息
         SectStrategyTypeFleetInfo targetInfo = Singleton<SectStrategyInfo>.Instance.GetInfoByPageNum(teamPage);
         var isBuildActived = Singleton<BuildingInfo>.Instance.IsBuildingActive(BuildingType.SpaceRadar);
-        var iIndex = 0;
+        var shipInfoIndex = 0;
         for (int i = 0; i < _sectInfos.Length; i++)
         {
             // ship_info is walked in step with the slots; an entry whose seq is i+1 is used at
             // slot i and fills it only when it has a captain, otherwise the slot is emptied and an
             // entry with a later seq is kept for a later slot.
-            if (iIndex < targetInfo.ship_info.Count &&
-                targetInfo.ship_info[iIndex].seq == (i + 1))
+            if (shipInfoIndex < targetInfo.ship_info.Count &&
+                targetInfo.ship_info[shipInfoIndex].seq == (i + 1))
             {
-                if (targetInfo.ship_info[iIndex].captain_id > 0)
-                    _sectInfos[i].Refresh(targetInfo.ship_info[iIndex], isBuildActived);
+                if (targetInfo.ship_info[shipInfoIndex].captain_id > 0)
+                    _sectInfos[i].Refresh(targetInfo.ship_info[shipInfoIndex], isBuildActived);
                 else
                     _sectInfos[i].SetEmpty();
-                iIndex += 1;
+                shipInfoIndex += 1;
             }
             else
             {
@@ -368,17 +368,17 @@ public class _D_SectStrategy : Dialog
 
     private void LeftArrowClick()
     {
-        var num = 0;
+        var maxX = 0;
         // Moves the strip right by one step but never past x = 0, its leftmost position.
-        var res = (((_content.localPosition.x + CardWeight) > num) ? num : ((int) _content.localPosition.x + CardWeight));
-        _content.DOLocalMoveX(res, 0.3f);
+        var targetX = (((_content.localPosition.x + CardWeight) > maxX) ? maxX : ((int) _content.localPosition.x + CardWeight));
+        _content.DOLocalMoveX(targetX, 0.3f);
     }
 
     private void RightArrowClick()
     {
-        var num = -352;
+        var minX = -352;
         // Moves left by one step but never beyond -352, the far end of the strip.
-        var res = (((_content.localPosition.x - CardWeight) < num) ? num : ((int) _content.localPosition.x - CardWeight));
-        _content.DOLocalMoveX(res, 0.3f);
+        var targetX = (((_content.localPosition.x - CardWeight) < minX) ? minX : ((int) _content.localPosition.x - CardWeight));
+        _content.DOLocalMoveX(targetX, 0.3f);
     }
 }

@@ -118,7 +118,7 @@ public class GiftType10 : JDBehaviour
         }
         else
         {
-            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat((float)config.LeftTime));
+            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat(config.LeftTime));
         }
 
         // The equipment button needs a suit type to jump to, so it is hidden when none is set.
@@ -146,8 +146,8 @@ public class GiftType10 : JDBehaviour
     {
         for (int i = 0; i < _itemGoList.Length; ++i)
         {
-            var obj = _itemGoList[i];
-            var itemTran = obj.transform;
+            var itemGo = _itemGoList[i];
+            var itemTran = itemGo.transform;
             if (i < _config.ItemList.Count)
             {
                 var item = _config.ItemList[i];
@@ -155,12 +155,12 @@ public class GiftType10 : JDBehaviour
                 itemTran.gameObject.SetActive(true);
                 var qua = itemTran.Find<Image>("Qua", true);
                 var icon = itemTran.Find<Image>("Icon", true);
-                var text1 = itemTran.Find<Text>("Text", true);
-                var text2 = itemTran.Find<Text>("NubText", true);
+                var nameText = itemTran.Find<Text>("Text", true);
+                var countText = itemTran.Find<Text>("NubText", true);
 
-                showItem.SetUI(icon, text2, qua, false);
+                showItem.SetUI(icon, countText, qua, false);
                 var name = showItem.GetName();
-                text1.text = name;
+                nameText.text = name;
 
                 itemTran.GetComponent<Button>().onClick.SetListener(() =>
                 {
@@ -271,7 +271,7 @@ public class GiftType10 : JDBehaviour
         // Only time-limited packs are refreshed, leaving the no-limit caption in place.
         if (this._config.limit_ts != 0)
         {
-            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat((float)this._config.LeftTime));
+            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat(this._config.LeftTime));
         }
     }
 

@@ -125,19 +125,19 @@ public class _WorldUnit
 	public _WorldUnit(GameObject framePrefab, GameObject objPrefab, string pfbName, bool isPirateType)
 	{
 		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(framePrefab);
-		GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(objPrefab);
+		GameObject modelObject = UnityEngine.Object.Instantiate<GameObject>(objPrefab);
 		this.gameObject = gameObject;
 		this.transform = gameObject.transform;
 		// Must run before the pirate setup and ActiveEffectManager, which read the planet model
 		// and anchors set here.
-		this.InitObj(gameObject.GetComponent<ObjectGroup>(), gameObject2);
+		this.InitObj(gameObject.GetComponent<ObjectGroup>(), modelObject);
 		this._isPirate = isPirateType;
 		if (this._isPirate)
 		{
-			this.InitPirateAnim(gameObject2.transform);
+			this.InitPirateAnim(modelObject.transform);
 		}
 		this.ActiveEffectManager();
-		gameObject2.SetActive(true);
+		modelObject.SetActive(true);
 		gameObject.name = pfbName;
 	}
 
@@ -455,16 +455,16 @@ public class _WorldUnit
 				return;
 			}
 			this._effectShield = this.AddEffect("world_shield_low");
-			float d = 1f;
+			float shieldScale = 1f;
 			if (PlanetTypeID.IsSubBase(this._planetType))
 			{
-				d = 1.1f;
+				shieldScale = 1.1f;
 			}
 			else if (this._planetType == PlanetType.Act2108StarGate)
 			{
-				d = 2f;
+				shieldScale = 2f;
 			}
-			this._effectShield.transform.localScale = Vector3.one * d;
+			this._effectShield.transform.localScale = Vector3.one * shieldScale;
 		}
 	}
 
@@ -484,17 +484,17 @@ public class _WorldUnit
 		}
 		// NeedTransition uses the status from the previous call, so the animator can tell a change
 		// out of protection; a first call sees -1 and does not transition.
-		bool flag = this._status == 0;
-		bool flag2 = this._planetInfo.protect_ts > 0;
-		bool flag3 = ActInfo_2108.Instance.StarGateInTranslate.Contains(this._planetInfo.planet_id);
-		this._aniStarGate.SetBool("NeedTransition", flag);
-		this._aniStarGate.SetBool("InProtect", flag2);
-		this._aniStarGate.SetBool("InTranslate", flag3);
-		if (flag3)
+		bool needTransition = this._status == 0;
+		bool inProtect = this._planetInfo.protect_ts > 0;
+		bool inTranslate = ActInfo_2108.Instance.StarGateInTranslate.Contains(this._planetInfo.planet_id);
+		this._aniStarGate.SetBool("NeedTransition", needTransition);
+		this._aniStarGate.SetBool("InProtect", inProtect);
+		this._aniStarGate.SetBool("InTranslate", inTranslate);
+		if (inTranslate)
 		{
 			this._status = 2;
 		}
-		else if (!flag2)
+		else if (!inProtect)
 		{
 			this._status = 1;
 		}
@@ -588,9 +588,9 @@ public class _WorldUnit
 			}
 			else
 			{
-				float num = UnityEngine.Random.Range(0f, 50f);
-				newScePos.y = -num;
-				this.transform.localScale = Vector3.one * (1f - num / 75f);
+				float drop = UnityEngine.Random.Range(0f, 50f);
+				newScePos.y = -drop;
+				this.transform.localScale = Vector3.one * (1f - drop / 75f);
 			}
 		}
 		this.transform.localPosition = newScePos;
@@ -751,13 +751,13 @@ public class _WorldUnit
 			break;
 		case PlanetType.Act2110Boss:
 		{
-			P_WorldUnitInfo planetInfo2 = this.GetPlanetInfo();
+			P_WorldUnitInfo bossInfo = this.GetPlanetInfo();
 			ActInfo_2110 instance = ActInfo_2110.Instance;
 			if (instance == null)
 			{
 				return;
 			}
-			DialogManager.Show<_D_Top_2110Boss>().OnShow(planetInfo2, instance.FindRoomInfoByPos(planetInfo2.planet_id));
+			DialogManager.Show<_D_Top_2110Boss>().OnShow(bossInfo, instance.FindRoomInfoByPos(bossInfo.planet_id));
 			break;
 		}
 		default:

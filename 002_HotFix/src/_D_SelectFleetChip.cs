@@ -278,25 +278,25 @@ public class _D_SelectFleetChip : Dialog
     
     private void RefreshSelectChipList()
     {
-        List<P_FleetChipInfo> temp1 = Singleton<FleetChipInfo>.Instance.ChipInfoList;
-        List<P_FleetChipInfo> temp = new List<P_FleetChipInfo>();
+        List<P_FleetChipInfo> allChips = Singleton<FleetChipInfo>.Instance.ChipInfoList;
+        List<P_FleetChipInfo> shownChips = new List<P_FleetChipInfo>();
         _textScreenType.text = string.IsNullOrEmpty(_screenTag) ? Lang.Get("筛选") : _screenTag;
-        for (int i = 0; i < temp1.Count; i++)
+        for (int i = 0; i < allChips.Count; i++)
         {
-            P_FleetChipInfo chipInfo = temp1[i];
+            P_FleetChipInfo chipInfo = allChips[i];
             // Only chips that fit the selected slot are listed. A non-empty filter tag must match
             // exactly.
             if (Cfg.FleetChip.GetChipData(chipInfo.chip_id).slot == _selectSlot)
             {
                 if (string.IsNullOrEmpty(_screenTag))
                 {
-                    temp.Add(temp1[i]);
+                    shownChips.Add(allChips[i]);
                 }
                 else
                 {
                     string tag = Cfg.FleetChip.GetNameTag(chipInfo.chip_id);
                     if (tag == _screenTag)
-                        temp.Add(temp1[i]);
+                        shownChips.Add(allChips[i]);
                 }
             }
         }
@@ -305,7 +305,7 @@ public class _D_SelectFleetChip : Dialog
         _textSortType.text = _sortType == 0 ? Lang.Get("类型排序") : Lang.Get("等级排序");
         // Sorted descending by suit or level, then by quality, then by num. Full ties keep no
         // guaranteed order because List.Sort is unstable.
-        temp.Sort((a, b) =>
+        shownChips.Sort((a, b) =>
         {
             cfg_team_chip cfgA = Cfg.FleetChip.GetChipData(a.chip_id);
             cfg_team_chip cfgB = Cfg.FleetChip.GetChipData(b.chip_id);
@@ -338,10 +338,10 @@ public class _D_SelectFleetChip : Dialog
         });
         
         _listViewSelectChip.Clear();
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < shownChips.Count; i++)
         {
             _SelectFleetChipItem selectItem = _listViewSelectChip.AddItem<_SelectFleetChipItem>();
-            selectItem.Refresh(temp[i], _selectInfo, OnSelectChip);
+            selectItem.Refresh(shownChips[i], _selectInfo, OnSelectChip);
         }
     }
 

@@ -43,10 +43,10 @@ public class P_StellarBInfo
     {
         get
         {
-            long val = 0;
-            if (long.TryParse(ext_info, out val))
+            long soldierCount = 0;
+            if (long.TryParse(ext_info, out soldierCount))
             {
-                return val;
+                return soldierCount;
             }         
             return 0;
         }
@@ -229,9 +229,9 @@ public class StellarBuildingInfo : Singleton<StellarBuildingInfo>
         {
             if (_dicStellarBelong == null) _dicStellarBelong = new Dictionary<int, List<int>>();
             _dicStellarBelong.Clear();
-            // h is never assigned, so the callback always receives null; callers can only use it
+            // result is never assigned, so the callback always receives null; callers can only use it
             // as a completion signal.
-            P_Stellar h = null;
+            P_Stellar result = null;
             for (int i = 0; i < data.Count; i++)
             {
                 P_Stellar s = data[i];
@@ -245,7 +245,7 @@ public class StellarBuildingInfo : Singleton<StellarBuildingInfo>
 
             if (callback != null)
             {
-                callback(h);
+                callback(result);
             }
         });
     }
@@ -433,15 +433,15 @@ public class StellarBuildingInfo : Singleton<StellarBuildingInfo>
                     // passes.
                     if (_dicStellarBelong.TryGetValue(Singleton<PlayerInfo>.Instance.Info.ustate, out list))
                     {
-                        int num = 0;
+                        int heldCount = 0;
                         for (int i = 0; i < list.Count; i++)
                         {
                             if (list[i] != focus_pos)
                             {
-                                num += 1;
+                                heldCount += 1;
                             }
 
-                            if (num > limitNum)
+                            if (heldCount > limitNum)
                             {
                                 return false;
                             }
@@ -454,15 +454,15 @@ public class StellarBuildingInfo : Singleton<StellarBuildingInfo>
                     List<int> list;
                     if (_dicStellarBelong.TryGetValue(Singleton<PlayerInfo>.Instance.Info.ustate, out list))
                     {
-                        int num = 0;
+                        int focusCount = 0;
                         for (int i = 0; i < list.Count; i++)
                         {
                             if (list[i] == focus_pos)
                             {
-                                num += 1;
+                                focusCount += 1;
                             }
 
-                            if (num > limitNum)
+                            if (focusCount > limitNum)
                             {
                                 return false;
                             }
@@ -478,7 +478,7 @@ public class StellarBuildingInfo : Singleton<StellarBuildingInfo>
                 return true;
             case 3:
                 //同类建筑的数量限制
-                var num1 = condition[1];
+                var sameTypeLimit = condition[1];
                 //获取星球的建筑
                 var buildsings = GetStellarBuildingByCastleId(stellarPoint.planet_id);
 
@@ -493,7 +493,7 @@ public class StellarBuildingInfo : Singleton<StellarBuildingInfo>
                     // Fails once existing copies reach the limit: with limit 2, two copies already
                     // placed block a third. A limit of 0 still passes on a planet with no
                     // buildings, since the loop never runs.
-                    if (count >= num1)
+                    if (count >= sameTypeLimit)
                     {
                         return false;
                     }
@@ -502,19 +502,19 @@ public class StellarBuildingInfo : Singleton<StellarBuildingInfo>
                 return true;
            case 4:
                 //该据点建造的特定建筑数量
-                var num2 = condition[1];
-                var buildsings1 = GetStellarBuildingByCastleId(stellarPoint.planet_id);
+                var ownLimit = condition[1];
+                var castleBuildings = GetStellarBuildingByCastleId(stellarPoint.planet_id);
 
-                var num3 = 0;
-                for (int i = 0; i < buildsings1.Count; i++)
+                var ownCount = 0;
+                for (int i = 0; i < castleBuildings.Count; i++)
                 {
-                    var building = buildsings1[i];
+                    var building = castleBuildings[i];
                     if (building.id == buildingId && building.from_castle_id == stellarPoint.planet_id)
                     {
-                        num3 += 1;
+                        ownCount += 1;
                     }
 
-                    if (num3 >= num2)
+                    if (ownCount >= ownLimit)
                     {
                         return false;
                     }

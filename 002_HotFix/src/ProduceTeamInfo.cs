@@ -73,16 +73,16 @@ public abstract class ProduceTeamInfo
 
     public int GetWaitTeamNum()
     {
-        int num = 0;
+        int waitTeamNum = 0;
         for (int i = 0; i < Infos.Count; i++)
         {
             var info = Infos[i];
             if (info.used == ProduceState.Wait)
             {
-                ++num;
+                ++waitTeamNum;
             }
         }
-        return num;
+        return waitTeamNum;
     }
 
     /// <summary>
@@ -253,9 +253,9 @@ public abstract class ProduceTeamInfo
                     else
                     {
                         var list = data.tech_team;
-                        foreach (var item2 in list)
+                        foreach (var team in list)
                         {
-                            item2.__isFinishing__ = false;
+                            team.__isFinishing__ = false;
                         }
                         OnRefresh(list);
                     }
@@ -296,9 +296,9 @@ public abstract class ProduceTeamInfo
                     else
                     {
                         var list = data.soldier_team;
-                        foreach (var item2 in list)
+                        foreach (var team in list)
                         {
-                            item2.__isFinishing__ = false;
+                            team.__isFinishing__ = false;
                         }
                         OnRefresh(list);
                     }
@@ -331,9 +331,9 @@ public abstract class ProduceTeamInfo
                     else
                     {
                         var list = data.produce_team;
-                        foreach (var item2 in list)
+                        foreach (var team in list)
                         {
-                            item2.__isFinishing__ = false;
+                            team.__isFinishing__ = false;
                         }
                         OnRefresh(list);
                     }
@@ -703,10 +703,10 @@ public abstract class ProduceTeamInfo
         P_ProduceItem info = null;
         for (int i = 0; i < Infos.Count; i++)
         {
-            var tmp = Infos[i];
-            if (tmp.id == id)
+            var line = Infos[i];
+            if (line.id == id)
             {
-                info = tmp;
+                info = line;
                 break;
             }
         }
@@ -832,20 +832,20 @@ public abstract class ProduceTeamInfo
             // Iterates backwards because entries are removed during the loop.
             for (int i = (Infos.Count - 1); i >= 0; i--)
             {
-                P_ProduceItem line2 = Infos[i];
-                if (line2.used == ProduceState.Finish || !string.IsNullOrEmpty(Infos[i].out_put_rewards))
+                P_ProduceItem line = Infos[i];
+                if (line.used == ProduceState.Finish || !string.IsNullOrEmpty(Infos[i].out_put_rewards))
                 {
                     // Only research queues look for a tech of type 5000. Its pid is sent with the
                     // harvest event, and 0 is sent when none is found.
                     if (Type == ProduceType.Tech && !hasTech)
                     {
-                        if (Cfg.Tech.GetTechType(line2.pid) == 5000)
+                        if (Cfg.Tech.GetTechType(line.pid) == 5000)
                         {
                             hasTech = true;
-                            findTechId = line2.pid;
+                            findTechId = line.pid;
                         }
                     }
-                    Infos.Remove(line2);
+                    Infos.Remove(line);
                 }
             }
 
@@ -876,18 +876,18 @@ public abstract class ProduceTeamInfo
 
             for(int i =  (Infos.Count - 1); i >= 0; i--)
             {
-                P_ProduceItem line2 = Infos[i];
+                P_ProduceItem line = Infos[i];
                 if  (Infos[i].used == ProduceState.Finish || !string.IsNullOrEmpty(Infos[i].out_put_rewards))
                 {
                     if (!hasTech)
                     {
-                        if (Cfg.Tech.GetTechType(line2.pid) == 5000)
+                        if (Cfg.Tech.GetTechType(line.pid) == 5000)
                         {
                             hasTech = true;
-                            findTechId = line2.pid;
+                            findTechId = line.pid;
                         }
                     }
-                    Infos.Remove(line2);
+                    Infos.Remove(line);
                 }
             }
 

@@ -118,17 +118,17 @@ public class _FissionStationTaskTab : TabViewBase
         List<P_FissionStationMission> missions = Singleton<FissionSpaceStationInfo>.Instance.Missions;
         // A mission with get_reward 0 counts as unfinished. If none remain, including when the
         // list is empty, the mission list is replaced by the upgrade banner.
-        bool flag = false;
+        bool hasUnfinished = false;
         for (int i = 0; i < missions.Count; i++)
         {
             P_FissionStationMission p_FissionStationMission = missions[i];
             if (p_FissionStationMission.get_reward == 0)
             {
-                flag = true;
+                hasUnfinished = true;
             }
             _listView.AddItem<_FissionMissionItem>().Refresh(p_FissionStationMission);
         }
-        if (!flag)
+        if (!hasUnfinished)
         {
             _objLvUpTips.SetActive(value: true);
             _listView.ScrollRect.gameObject.SetActive(value: false);

@@ -96,11 +96,11 @@ public class _MallActKrTab : TabViewBase
 		}
 		// rate is in ten-thousandths, so 15000 reads as 1.5 times; the period in whole days is the
 		// second span divided by 86400, rounded down.
-		_desc.text = string.Format(Lang.Get("本次聚宝盆功能由玩家<Color=#ffff33ff>{0}</Color>发起。\n投资额度为<Color=#ffff33ff>{1}-{2}</Color>之间，回报倍率为<Color=#ffff33ff>{3}</Color>倍，投资周期总计<Color=#ffff33ff>{4}</Color>天。"), info.user_name, info.invest_lower_limit, info.invest_upper_limit, (float)info.rate / 10000f, (info.end_ts - info.start_ts) / 86400);
+		_desc.text = string.Format(Lang.Get("本次聚宝盆功能由玩家<Color=#ffff33ff>{0}</Color>发起。\n投资额度为<Color=#ffff33ff>{1}-{2}</Color>之间，回报倍率为<Color=#ffff33ff>{3}</Color>倍，投资周期总计<Color=#ffff33ff>{4}</Color>天。"), info.user_name, info.invest_lower_limit, info.invest_upper_limit, info.rate / 10000f, (info.end_ts - info.start_ts) / 86400);
 		if (info.used)
 		{
 			// Payout is investment times rate, truncated: 1000 invested at rate 15000 shows 1500.
-			_desc.text += Lang.Get("\n<Color=#00FF33FF>已投资：{0}氪晶</Color>\n<Color=#00FF33FF>结束可领：{1}氪晶</Color>", info.invest_gold, (int)((float)info.rate / 10000f * (float)info.invest_gold));
+			_desc.text += Lang.Get("\n<Color=#00FF33FF>已投资：{0}氪晶</Color>\n<Color=#00FF33FF>结束可领：{1}氪晶</Color>", info.invest_gold, (int)(info.rate / 10000f * info.invest_gold));
 		}
 		// SetListener is used because OnShow runs again on every refresh event.
 		_help.SetListener(delegate
@@ -117,19 +117,19 @@ public class _MallActKrTab : TabViewBase
 		{
 			// Before investing, the countdown is to the end of the investment window, clamped at
 			// zero.
-			long num = Mathf.Max(0, (int)(info.un_used_end_ts - ts));
-			_time.text = string.Format(Lang.Get("倒计时:{0}"), GLobal.TimeFormat(num));
+			long investLeft = Mathf.Max(0, (int)(info.un_used_end_ts - ts));
+			_time.text = string.Format(Lang.Get("倒计时:{0}"), GLobal.TimeFormat(investLeft));
 			return;
 		}
-		long num2 = Mathf.Max(0, (int)(info.end_ts - ts));
+		long rewardLeft = Mathf.Max(0, (int)(info.end_ts - ts));
 		// Zero remaining means the reward can be collected.
-		if (num2 == 0)
+		if (rewardLeft == 0)
 		{
 			_time.text = string.Format(Lang.Get("可领奖"));
 		}
 		else
 		{
-			_time.text = string.Format(Lang.Get("领奖倒计时:{0}"), GLobal.TimeFormat(num2));
+			_time.text = string.Format(Lang.Get("领奖倒计时:{0}"), GLobal.TimeFormat(rewardLeft));
 		}
 	}
 }

@@ -51,24 +51,24 @@ public class _D_PreviewChipsPage : Dialog
         _currentNodeNum = starId;
         _sectsList.Clear();
         int rid = StarSeaCollectionInfo.Instance.GetInfo().rid;
-        List<int> array = new List<int>();
+        List<int> sectIds = new List<int>();
         // Rotation ids run 1 to 7; day 7 takes sects from the player's choose_sect instead of the
         // configured pool.
         if (rid != 7)
         {
-            var temps = GlobalUtils.ParseItem(Cfg.SeaStarCollection.GetPoolInfoByrid(rid).sect_pool);
-            for (int i = 0; i < temps.Length; i++)
+            var poolItems = GlobalUtils.ParseItem(Cfg.SeaStarCollection.GetPoolInfoByrid(rid).sect_pool);
+            for (int i = 0; i < poolItems.Length; i++)
             {
-                array.Add(temps[i].id);
+                sectIds.Add(poolItems[i].id);
             }
         }
         else
         {
-            array = StarSeaCollectionInfo.Instance.GetInfo().choose_sect.Split(',').Select(int.Parse).ToList();
+            sectIds = StarSeaCollectionInfo.Instance.GetInfo().choose_sect.Split(',').Select(int.Parse).ToList();
         }
-        for (int i = 0; i < array.Count; i++)
+        for (int i = 0; i < sectIds.Count; i++)
         {
-            _sectsList.AddItem<PreviewChipsSect>().Refresh(array[i], starId);
+            _sectsList.AddItem<PreviewChipsSect>().Refresh(sectIds[i], starId);
         }
         //设置明日芯片流派
         string text = Lang.Get("明日芯片流派:");
@@ -83,12 +83,12 @@ public class _D_PreviewChipsPage : Dialog
         }
         else
         {
-            var temps = GlobalUtils.ParseItem(Cfg.SeaStarCollection.GetPoolInfoByrid(tomorrowRid).sect_pool);
+            var poolItems = GlobalUtils.ParseItem(Cfg.SeaStarCollection.GetPoolInfoByrid(tomorrowRid).sect_pool);
             // Lists every pool entry in tomorrow's list.
-            for (int i = 0; i < temps.Length; i++)
+            for (int i = 0; i < poolItems.Length; i++)
             {
-                text += Cfg.CaptSect.GetSectNameBySectId(temps[i].Id);
-                if(i < temps.Length - 1)
+                text += Cfg.CaptSect.GetSectNameBySectId(poolItems[i].Id);
+                if(i < poolItems.Length - 1)
                     text += ",";
             }
         }
@@ -124,15 +124,15 @@ public class PreviewChipsSect : ListItem
         HashSet<int> saveGenerateId = new HashSet<int>();
         for (int i = 0; i < data.Count; i++)
         {
-            var temp = data[i];
-            if(temp.quality >= minQuaId && temp.quality <= maxQuaId)
+            var chip = data[i];
+            if(chip.quality >= minQuaId && chip.quality <= maxQuaId)
             {
                 // Key combining sect2 and quality, keeping one chip per pair, e.g. sect2 3 at
                 // quality 5 gives 35.
-                int generateId = temp.sect2 * 10 + temp.quality;
+                int generateId = chip.sect2 * 10 + chip.quality;
                 if (!saveGenerateId.Contains(generateId))
                 {
-                    fitelChips.Add(temp);
+                    fitelChips.Add(chip);
                     saveGenerateId.Add(generateId);
                 }
             }

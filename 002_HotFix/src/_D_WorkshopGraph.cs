@@ -53,16 +53,16 @@ public class _D_WorkshopGraph : Dialog
         });
         _reduceBtn.onClick.AddListener(() =>
         {
-            int v = Mathf.RoundToInt(_slider.value);
+            int sliderNum = Mathf.RoundToInt(_slider.value);
             // Step buttons start from the rounded slider value so repeated taps stay in whole
             // numbers.
-            _useNum = Mathf.Max(v - 1, 1);
+            _useNum = Mathf.Max(sliderNum - 1, 1);
             RefreshSliderAndDesc();
         });
         _addBtn.onClick.AddListener(() =>
         {
-            int v = Mathf.RoundToInt(_slider.value);
-            _useNum = Mathf.Min(v + 1, _oneUseMaxNum);
+            int sliderNum = Mathf.RoundToInt(_slider.value);
+            _useNum = Mathf.Min(sliderNum + 1, _oneUseMaxNum);
             RefreshSliderAndDesc();
         });
     }
@@ -75,19 +75,19 @@ public class _D_WorkshopGraph : Dialog
         _slider.value = _useNum;
         _countText.text = string.Format("<Color=#00ff00>{0}</Color>/{1}", _useNum, _oneUseMaxNum);
         var reward = Cfg.WorkShopResolve.GetCostById(_id);
-        var num = Singleton<BagInfo>.Instance.GetItemCount(reward.id);
+        var ownedCount = Singleton<BagInfo>.Instance.GetItemCount(reward.id);
         // Cost grows linearly with the count, e.g. a per-use cost of 50 and 3 items gives 150; the
         // held amount turns red when short.
         var count = reward.count * _useNum;
-        if (count <= num)// 够
+        if (count <= ownedCount)// 够
         {
             _content2.text = Lang.Get("分解需要消耗：{0} {1}/<Color=#00ff00>{2}</Color>",
-                Cfg.Item.GetItemName(reward.id), GLobal.NumFormat(count), GLobal.NumFormat(num));
+                Cfg.Item.GetItemName(reward.id), GLobal.NumFormat(count), GLobal.NumFormat(ownedCount));
         }
         else
         {
             _content2.text = Lang.Get("分解需要消耗：{0} {1}/<Color=#ff0000>{2}</Color>",
-                Cfg.Item.GetItemName(reward.id), GLobal.NumFormat(count), GLobal.NumFormat(num));
+                Cfg.Item.GetItemName(reward.id), GLobal.NumFormat(count), GLobal.NumFormat(ownedCount));
         }
     }
 
@@ -99,11 +99,11 @@ public class _D_WorkshopGraph : Dialog
             alert.SetYesCallback(() =>
             {
                 var reward = Cfg.WorkShopResolve.GetCostById(_id);
-                var num = Singleton<BagInfo>.Instance.GetItemCount(reward.id);
+                var ownedCount = Singleton<BagInfo>.Instance.GetItemCount(reward.id);
                 // Cost is checked again on confirm, since bag contents may have changed while the
                 // alert was open.
                 var count = reward.count * _useNum;
-                if (count <= num)// 够
+                if (count <= ownedCount)// 够
                 {
                     Singleton<ResolveGraphInfo>.Instance.GetResolveGraph(_id, _useNum, () =>
                     {

@@ -325,13 +325,13 @@ public class _BHB_MainMod
     void UpdateFortress(string data)
     {
 		var info = StringToStatus(data);
-		_BHB_Fortress f;
-        if (_active_fortress.TryGetValue(info.pos, out f))
+		_BHB_Fortress fortress;
+        if (_active_fortress.TryGetValue(info.pos, out fortress))
         {
 			// Buttons are hidden before the new status is applied. If a fleet is selected, it is
 			// deselected and then reselected so its buttons use the new owner and league.
-			f.HideBtns();
-			f.SetStatus(info);
+			fortress.HideBtns();
+			fortress.SetStatus(info);
 			if(_clickId > 0 && _active_fleet.TryGetValue(_clickId, out _paramFleet))
 			{
 				QuitClickFleet();
@@ -366,10 +366,10 @@ public class _BHB_MainMod
 		//get or create
 		if (_fortressList.Count == 0)
 		{
-			var f = new _BHB_Fortress();
-			f.Init((ObjectGroup)GameObject.Instantiate(_fortress0));
-            f.SetPosition(_disableAnchor);
-			_fortressList.Push(f);
+			var fortress = new _BHB_Fortress();
+			fortress.Init((ObjectGroup)GameObject.Instantiate(_fortress0));
+            fortress.SetPosition(_disableAnchor);
+			_fortressList.Push(fortress);
 
 		}
 		// Dictionary.Add throws on a repeated point, so Clean must empty the active sets before
@@ -391,10 +391,10 @@ public class _BHB_MainMod
 		//get or create
 		if (_baseList.Count == 0)
 		{
-			var f = new _BHB_Base();
-			f.Init((ObjectGroup)GameObject.Instantiate(_base0));
-            f.SetPosition(_disableAnchor);
-			_baseList.Push(f);
+			var baseItem = new _BHB_Base();
+			baseItem.Init((ObjectGroup)GameObject.Instantiate(_base0));
+            baseItem.SetPosition(_disableAnchor);
+			_baseList.Push(baseItem);
 
 		}
         int key = info.point;
@@ -414,10 +414,10 @@ public class _BHB_MainMod
 		//get or create
 		if (_fleetList.Count == 0)
 		{
-			var f = new _BHB_Fleet();
-			f.Init((ObjectGroup)GameObject.Instantiate(_fleet0));
-            f.SetPosition(_disableAnchor);
-			_fleetList.Push(f);
+			var fleet = new _BHB_Fleet();
+			fleet.Init((ObjectGroup)GameObject.Instantiate(_fleet0));
+            fleet.SetPosition(_disableAnchor);
+			_fleetList.Push(fleet);
 		}
 		int key = info.team_id;
 		_active_fleet.Add(key, _fleetList.Pop());
@@ -785,14 +785,14 @@ public class _BHB_MainMod
             int p1 = Mathf.Min(startPoint, endPoint);
             int p2 = Mathf.Max(startPoint, endPoint);
             
-            bool flag = true;
+            bool isNewLink = true;
             foreach ( var pl in _planetLink ) {
                 if ( pl.p1 == p1 && pl.p2 == p2 ) {
-                    flag = false;
+                    isNewLink = false;
                     break;
                 }
             }
-            if ( flag ) {
+            if ( isNewLink ) {
                 _planetLink.Add( new PlanetLink(p1, p2) );
             }
         }

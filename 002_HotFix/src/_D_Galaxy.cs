@@ -220,7 +220,7 @@ public class _D_Galaxy : Dialog
                 dataList.Add(int.Parse(c));
             }
             JDDebug.Dump(dataList, "getViewMapPos");
-            int num = 0;
+            int lockCount = 0;
             // A trailing unpaired value is ignored, because the loop runs over Count / 2 pairs.
             for (int i = 0; i < dataList.Count / 2; i++)
             {
@@ -235,15 +235,15 @@ public class _D_Galaxy : Dialog
                     if (WorldConfig.GetAreaLevel(first) == 0)
                     {
                         // The lock pool grows on demand and copies are reused on later showings.
-                        // num counts the locks used in this reply.
-                        if (num >= _locks.Count)
+                        // lockCount counts the locks used in this reply.
+                        if (lockCount >= _locks.Count)
                         {
                             _locks.Add(GameObject.Instantiate(_btnLock0));
-                            _locks[num].SetParent(_galaxyRoot.transform, false);
+                            _locks[lockCount].SetParent(_galaxyRoot.transform, false);
                         }
-                        _locks[num].gameObject.SetActive(true);
-                        _locks[num].localPosition = _galaxies[first].transform.localPosition;
-                        num++;
+                        _locks[lockCount].gameObject.SetActive(true);
+                        _locks[lockCount].localPosition = _galaxies[first].transform.localPosition;
+                        lockCount++;
                     }
                 }
                 else if (second == 2)

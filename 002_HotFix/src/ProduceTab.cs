@@ -588,12 +588,12 @@ public class ProduceTab : TabViewBase
         int freeNum = _produce.GetFreeTeamNum();
         int increaseNum = (_produce.AddedProduceListNum < _produce.MaxIncreasedTeamNum) ? 1 : 0;
         int nextQueueNum = _produce.HasNextFreeQueue() ? 1 : 0;
-        int num = produceListNuM + freeNum + increaseNum + nextQueueNum;
+        int cardCount = produceListNuM + freeNum + increaseNum + nextQueueNum;
         float pivotY = _content.pivot.y;
         int distance = 20;
         // Card spacing is 20 and the extra 10 is padding. The pivot term counts only when the
-        // pivot is below 1; at pivot 1 the height is num*180 - view height + 10.
-        float height = num * (_cardHeight + distance) * (pivotY - 1f) + num * _cardHeight - _view.rect.height + 10f;
+        // pivot is below 1; at pivot 1 the height is cardCount*180 - view height + 10.
+        float height = cardCount * (_cardHeight + distance) * (pivotY - 1f) + cardCount * _cardHeight - _view.rect.height + 10f;
 
         if (height < 0f)
         {

@@ -684,15 +684,15 @@ public class WorldFleetInfo : Singleton<WorldFleetInfo>
     {
         // Creates a display-only line entry with b_type 1 and this player's league as state.
         // Timestamps are cut to int.
-        P_FleetAction_common fleet1 = new P_FleetAction_common();
-        fleet1.ts_start = (int)start_ts;
-        fleet1.ts_end = (int)end_ts;
-        fleet1.ts_arrive = (int)end_ts;
-        fleet1.ori_pos = start;
-        fleet1.aim_pos = end;
-        fleet1.state = Uinfo.Instance.Player.Info.league_id;
-        fleet1.b_type = 1;
-        AddFleetInfo(fleet1);
+        P_FleetAction_common fleetAction = new P_FleetAction_common();
+        fleetAction.ts_start = (int)start_ts;
+        fleetAction.ts_end = (int)end_ts;
+        fleetAction.ts_arrive = (int)end_ts;
+        fleetAction.ori_pos = start;
+        fleetAction.aim_pos = end;
+        fleetAction.state = Uinfo.Instance.Player.Info.league_id;
+        fleetAction.b_type = 1;
+        AddFleetInfo(fleetAction);
         SetUpdateVer();
     }
 
@@ -714,18 +714,18 @@ public class WorldFleetInfo : Singleton<WorldFleetInfo>
     }
 
     // 添加舰队信息
-    void AddFleetInfo(P_FleetAction_common fleet1)
+    void AddFleetInfo(P_FleetAction_common fleetAction)
     {
         // The action counters and FleetActionChange are bumped only for an action not already in
         // the list. A re-sent or updated action replaces its entry without counting twice. The
         // entry is added and FleetActionStatusUpdate fires either way.
-        if (!RemoveSameAction(fleet1))
+        if (!RemoveSameAction(fleetAction))
         {
-            if (IsPlayerFleetAction(fleet1))
+            if (IsPlayerFleetAction(fleetAction))
             {
-                FleetActionType actionType = fleet1.GetActionType();
-                if (!Singleton<PlanetContendBattle>.Instance.IsFleetCopyFleet(fleet1.id) 
-                    && !Singleton<PlanetContendBattle>.Instance.IsFleetAssistFleet(fleet1.GetUid()))
+                FleetActionType actionType = fleetAction.GetActionType();
+                if (!Singleton<PlanetContendBattle>.Instance.IsFleetCopyFleet(fleetAction.id) 
+                    && !Singleton<PlanetContendBattle>.Instance.IsFleetAssistFleet(fleetAction.GetUid()))
                 {
                     // Copy fleets and assist fleets from the planet contend battle are kept in the
                     // list but not counted as player actions. GetFleetInfoByShipId skips the same
@@ -744,18 +744,18 @@ public class WorldFleetInfo : Singleton<WorldFleetInfo>
                     ++PLAYER_MINESHIP_COUNT;
                 }
 
-                EventCenter.Instance.FleetActionChange.Broadcast(fleet1);
+                EventCenter.Instance.FleetActionChange.Broadcast(fleetAction);
             }
         }
-        _fleetList.Add(fleet1);
-        if (IsHostileFleet(fleet1))
+        _fleetList.Add(fleetAction);
+        if (IsHostileFleet(fleetAction))
         {
             // 播放警报
             if (onHostileAttack != null)
-                onHostileAttack(fleet1);
+                onHostileAttack(fleetAction);
         }
 
-        EventCenter.Instance.FleetActionStatusUpdate.Broadcast(fleet1);
+        EventCenter.Instance.FleetActionStatusUpdate.Broadcast(fleetAction);
     }
 
     public static bool IsHostileFleet(P_FleetAction_common fleetInfo)
@@ -883,9 +883,9 @@ public class WorldFleetInfo : Singleton<WorldFleetInfo>
         EventCenter.Instance.FleetAction_CleanAll.Broadcast();
         // Each entry goes through AddFleetInfo, so hostile alerts and status broadcasts fire again
         // for every action in the snapshot.
-        foreach (P_FleetAction_common fa1 in data)
+        foreach (P_FleetAction_common fleetAction in data)
         {
-            AddFleetInfo(fa1);
+            AddFleetInfo(fleetAction);
         }
         SetUpdateVer();
     }
@@ -941,16 +941,16 @@ public class WorldFleetInfo : Singleton<WorldFleetInfo>
 
     public void AddStringInfo(string data)
     {
-        P_FleetAction_common fleet1 = JsonMapper.ToObject<P_FleetAction_common>(data);
+        P_FleetAction_common fleetAction = JsonMapper.ToObject<P_FleetAction_common>(data);
         // The attacker/defender broadcast and the pirate check run before the action is stored, so
         // those listeners see the list without it.
-        EventCenter.Instance.FleetActionChange_AtkDefUID.Broadcast(fleet1.uid_atk, fleet1.uid_def);
+        EventCenter.Instance.FleetActionChange_AtkDefUID.Broadcast(fleetAction.uid_atk, fleetAction.uid_def);
 
-        CheckAttackPirate(fleet1);
+        CheckAttackPirate(fleetAction);
 
-        AddFleetInfo(fleet1);
+        AddFleetInfo(fleetAction);
 
-        EventCenter.Instance.FleetActionChange_OnPush.Broadcast(fleet1);
+        EventCenter.Instance.FleetActionChange_OnPush.Broadcast(fleetAction);
     }
 
     // 当数据不匹配时刷新数据
@@ -1000,18 +1000,18 @@ public class WorldFleetInfo : Singleton<WorldFleetInfo>
         if (22 == _fleetInfo.b_type)
         {
             WorldInfo.Inst.GetCastleInfoByPlanetId(_fleetInfo.aim_pos, (info) => {
-                P_RepairTeamInfo info2 = null;
+                P_RepairTeamInfo repairTeam = null;
                 for (int j=0; j < info.repair_team_list.Count; j++)
                 {
                     if (info.repair_team_list[j].uid == User.Uid && _fleetInfo.ts_start == info.repair_team_list[j].start_ts)
                     {
-                        info2 = info.repair_team_list[j];
-                        info2.castle_lv = info.land_lv;
+                        repairTeam = info.repair_team_list[j];
+                        repairTeam.castle_lv = info.land_lv;
                     }
                 }
-                if (null == info2)
+                if (null == repairTeam)
                     return;
-                Singleton<ExploreShipsInfo>.Instance.SpeedUpCastleRepair(info2, null);
+                Singleton<ExploreShipsInfo>.Instance.SpeedUpCastleRepair(repairTeam, null);
             });
             return;
         }
@@ -1167,15 +1167,15 @@ public class WorldFleetInfo : Singleton<WorldFleetInfo>
                 pars = Json.ToJsonString(_fleetInfo.GetId(), callBackType, 0, 0);
             }
 
-            var d = Alert.YesNo(Lang.Get("舰队已抵达，本次撤回无需消耗任何资源，是否确定撤回舰队"));
-            d.SetYesCallback(() => {
+            var alert = Alert.YesNo(Lang.Get("舰队已抵达，本次撤回无需消耗任何资源，是否确定撤回舰队"));
+            alert.SetYesCallback(() => {
                 RequestCallMarchBack(pars, () => {
                     if (null != a)
                     {
                         a();
                     }
                 }, (errorMsg) => { Alert.Ok(errorMsg); });
-                d.Close();
+                alert.Close();
             });
             return;
         }
@@ -1254,15 +1254,15 @@ public class WorldFleetInfo : Singleton<WorldFleetInfo>
                 pars = Json.ToJsonString(_fleetInfo.GetId(), callBackType, 0, 0);
             }
 
-            var d = Alert.YesNo(Lang.Get("舰队已抵达，本次撤回无需消耗任何资源，是否确定撤回舰队"));
-            d.SetYesCallback(() => {
+            var alert = Alert.YesNo(Lang.Get("舰队已抵达，本次撤回无需消耗任何资源，是否确定撤回舰队"));
+            alert.SetYesCallback(() => {
                 RequestCallMarchBack(pars, () => {
                     if (null != a)
                     {
                         a();
                     }
                 }, (errorMsg) => { Alert.Ok(errorMsg); });
-                d.Close();
+                alert.Close();
             });
             return;
         }

@@ -451,9 +451,9 @@ public static class DialogManager
         // Walks down from the topmost dialog that is really shown. The first IfHideBelow dialog
         // stays visible and everything below it is hidden. Example: [A, B(full), C] leaves C and B
         // visible and hides A.
-        int num = _shownDialogList.Count - 1 - _bufferedDialog.Count;
+        int topIndex = _shownDialogList.Count - 1 - _bufferedDialog.Count;
         bool hidDialog = false;
-        for (int i = num; i > -1; i--)
+        for (int i = topIndex; i > -1; i--)
         {
             Dialog dialog = _shownDialogList[i];
             if (!hidDialog)

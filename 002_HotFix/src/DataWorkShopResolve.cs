@@ -25,23 +25,23 @@ public class DataWorkShopResolve
 	public String GetRewardById(int id)
 	{
 		
-		var temp = GetData(id).resolve_item.Split(',');
+		var entries = GetData(id).resolve_item.Split(',');
 		var str = "";
-		foreach (string item in temp)
+		foreach (string item in entries)
 		{
-            var item2 = item.Split('|');
-		    // Despite the name, this first field is the item id.
-		    var min = int.Parse(item2[0]);
-            var max = int.Parse(item2[1]);
-            var max2 = int.Parse(item2[2]);
-            if (max == max2)
+            var fields = item.Split('|');
+		    // The first field is the item id.
+		    var itemId = int.Parse(fields[0]);
+            var minCount = int.Parse(fields[1]);
+            var maxCount = int.Parse(fields[2]);
+            if (minCount == maxCount)
             {
                 // Only the fixed-count case passes the number through NumFormat.
-                str += string.Format("<Color=#ffcc00><Color={2}>{0}</Color>x{1}</Color>、", Cfg.Item.GetItemName(min), GLobal.NumFormat(max), _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(min)));
+                str += string.Format("<Color=#ffcc00><Color={2}>{0}</Color>x{1}</Color>、", Cfg.Item.GetItemName(itemId), GLobal.NumFormat(minCount), _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(itemId)));
             }
             else
             {
-                str += string.Format("<Color=#ffcc00><Color={3}>{0}</Color>x({1}-{2})</Color>、", Cfg.Item.GetItemName(min), max, max2, _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(min)));
+                str += string.Format("<Color=#ffcc00><Color={3}>{0}</Color>x({1}-{2})</Color>、", Cfg.Item.GetItemName(itemId), minCount, maxCount, _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(itemId)));
             }
 		}
 		// Drops the trailing "、"; an empty resolve_item string makes int.Parse throw before this
@@ -55,21 +55,21 @@ public class DataWorkShopResolve
     public String GetIncreaseById(int id)
     {
 
-        var temp = GetData(id).resolve_increase.Split(',');
+        var entries = GetData(id).resolve_increase.Split(',');
         var str = "";
-        foreach (string item in temp)
+        foreach (string item in entries)
         {
-            var item2 = item.Split('|');
-            var min = int.Parse(item2[0]);
-            var max = int.Parse(item2[1]);
-            var max2 = int.Parse(item2[2]);
-            if (max == max2)
+            var fields = item.Split('|');
+            var itemId = int.Parse(fields[0]);
+            var minCount = int.Parse(fields[1]);
+            var maxCount = int.Parse(fields[2]);
+            if (minCount == maxCount)
             {
-                str += string.Format("<Color=#ffcc00><Color={2}>{0}</Color>x{1}</Color>、", Cfg.Item.GetItemName(min), GLobal.NumFormat(max), _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(min)));
+                str += string.Format("<Color=#ffcc00><Color={2}>{0}</Color>x{1}</Color>、", Cfg.Item.GetItemName(itemId), GLobal.NumFormat(minCount), _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(itemId)));
             }
             else
             {
-                str += string.Format("<Color=#ffcc00><Color={3}>{0}</Color>x({1}-{2})</Color>、", Cfg.Item.GetItemName(min), max, max2, _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(min)));
+                str += string.Format("<Color=#ffcc00><Color={3}>{0}</Color>x({1}-{2})</Color>、", Cfg.Item.GetItemName(itemId), minCount, maxCount, _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(itemId)));
             }
         }
         str = str.Substring(0, str.Length - 1);

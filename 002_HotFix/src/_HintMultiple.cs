@@ -109,17 +109,17 @@ public class _HintMultiple : JDBehaviour, IUpdate
         // within 0.18 s.
         Root.localScale=new Vector3(1.5f,0,1);
         Root.DOScale(new Vector3(-0.5f, 1, 0), _waitTime * 0.3f).SetRelative();
-        var me = Root.DOLocalMoveY(Distance, Time).SetRelative();
+        var rise = Root.DOLocalMoveY(Distance, Time).SetRelative();
         // The rise waits _waitTime (0.6 s) in the sequence before it starts, and the fade only
         // begins when it does.
         var seq = DOTween.Sequence().PrependInterval(_waitTime);
-        me.OnStart(() =>
+        rise.OnStart(() =>
         {
             _objActive.SetActive(true);
             _group.DOFade(0, Time).SetEase(Ease.InCubic);
         });
-        seq.Append(me);
-        me.OnComplete(() =>
+        seq.Append(rise);
+        rise.OnComplete(() =>
         {
             Root.HideAllChildren();
             // _onDestroy is never null-checked, so SetDestroyCallback must be called before Show.

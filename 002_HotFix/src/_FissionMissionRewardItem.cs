@@ -41,10 +41,10 @@ public class _FissionMissionRewardItem
 
 	public void Refresh(string reward)
 	{
-		string[] array = reward.Split('|');
+		string[] parts = reward.Split('|');
 		// Expects "id|count". A missing part or a non-number throws.
-		_id = int.Parse(array[0]);
-		_count = int.Parse(array[1]);
+		_id = int.Parse(parts[0]);
+		_count = int.Parse(parts[1]);
 		ItemForShow itemForShow = ItemForShow.Create(_id, _count, -1);
 		_imgIcon.sprite = itemForShow.GetIcon();
 		_imgQua.color = _ColorConfig.GetQuaColorHSV(itemForShow.GetQua());

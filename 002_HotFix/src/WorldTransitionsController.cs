@@ -46,11 +46,11 @@ public class WorldTransitionsController : HelperBase
         ShowTransitions();
     }
 
-    private void SetItemVisible(bool tf)
+    private void SetItemVisible(bool visible)
     {
         for (int i = 0, imax = _hideWhenTransition.Count; i < imax; i++)
         {
-            _hideWhenTransition[i].SetActive(tf);
+            _hideWhenTransition[i].SetActive(visible);
         }
     }
 

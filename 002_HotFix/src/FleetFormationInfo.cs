@@ -146,9 +146,9 @@ public class FleetFrameInfo : Singleton<FleetFrameInfo>
          {
              // Sort key mirrors the slot swap: seq_battle 1 becomes 2 and 2 becomes 1, so the sort
              // follows display order.
-             int num1 = a.seq_battle < 3 ? 3 - a.seq_battle : a.seq_battle;
-             int num2 = b.seq_battle < 3 ? 3 - b.seq_battle : b.seq_battle;
-             return num1 - num2;
+             int aOrder = a.seq_battle < 3 ? 3 - a.seq_battle : a.seq_battle;
+             int bOrder = b.seq_battle < 3 ? 3 - b.seq_battle : b.seq_battle;
+             return aOrder - bOrder;
          });
 
         for (int i = 0; i < slotShipInfo.Count; i++)

@@ -63,10 +63,10 @@ public class _D_Top_ChangePlayerHead : Dialog
         }
 
         //3个一行,使布局靠左
-        var num = _headList._listItems.Count % 3;
-        if (num > 0)
+        var lastRowCount = _headList._listItems.Count % 3;
+        if (lastRowCount > 0)
         {
-            for (var i = 0; i < 3-num; i++)
+            for (var i = 0; i < 3-lastRowCount; i++)
             {
                 _headList.AddItem<_SelectCaptainItem>().RefreshBlank();
             }

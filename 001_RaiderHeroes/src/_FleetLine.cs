@@ -15,14 +15,14 @@ public class _FleetLine : MonoBehaviour
     /// <summary>
     /// Toggles the line root and every pot in _lightPotList together.
     /// </summary>
-    public void SetVisible(bool x)
+    public void SetVisible(bool visible)
     {
-        _lineRoot.gameObject.SetActive(x);
+        _lineRoot.gameObject.SetActive(visible);
 
-        int num = _lightPotList.Count;
-        for (int i = 0; i < num; i++)
+        int potCount = _lightPotList.Count;
+        for (int i = 0; i < potCount; i++)
         {
-            _lightPotList[i].gameObject.SetActive(x);
+            _lightPotList[i].gameObject.SetActive(visible);
         }
     }
 }

@@ -208,17 +208,17 @@ public class _BuildingManager
 
     private void InitBuildingItem(GameObject building, bool isMoon, bool isResField)
     {
-        var t = building.gameObject;
+        var buildingObj = building.gameObject;
         int id;
         // The last three characters of the object name are the building position. A shorter name
         // makes Substring throw, and a non-numeric suffix silently skips the object.
-        if (!int.TryParse(t.name.Substring(t.name.Length - 3), out id))
+        if (!int.TryParse(buildingObj.name.Substring(buildingObj.name.Length - 3), out id))
             return;
         int buildingPos = id;
         int type = Cfg.Building.GetBuildingTypeByPos(buildingPos);
         if (!isMoon)
         {
-            InitBuildingEntity(t, buildingPos);
+            InitBuildingEntity(buildingObj, buildingPos);
             var item = new BuildingItem(buildingPos, type);
             InitBuildingUi(item);
             // Dictionary.Add throws if two scene objects end in the same three digits.
@@ -235,7 +235,7 @@ public class _BuildingManager
             if (Cfg.Building.GetData(buildingPos, 1) != null)
             {
                 var item = new BuildingItem(buildingPos, type);
-                InitBuildingEntity(t, buildingPos);
+                InitBuildingEntity(buildingObj, buildingPos);
                 InitBuildingUi(item);
                 _buildings.Add(buildingPos, item);
             }
@@ -250,11 +250,11 @@ public class _BuildingManager
         var uiBar = JDResources.Load<GameObject>("pfb_loadingProduceBar");
 
         int id = item.BuildingPos;
-        var bigB = new _BuildingUI(item)
+        var buildingUi = new _BuildingUI(item)
         {
             BuildingUiRoot = _buildingUIRoot
         };
-        _buildingUi.Add(id, bigB);
+        _buildingUi.Add(id, buildingUi);
         var goBg = Object.Instantiate(uiBg);
         goBg.transform.SetParent(_bgRoot, false);
         var imgBg = goBg.GetComponentInChildren<Image>();
@@ -264,12 +264,12 @@ public class _BuildingManager
         var goUpIcon = Object.Instantiate(uiIcon);
         goUpIcon.transform.SetParent(_lvUpIconRoot, false);
         var imgIcon = goUpIcon.GetComponentInChildren<Image>();
-        bigB.InitBuildingLv(imgBg, imgIcon, txtLv);
+        buildingUi.InitBuildingLv(imgBg, imgIcon, txtLv);
         var goBar = Object.Instantiate(uiBar);
         goBar.transform.SetParent(_barRoot, false);
-        bigB.progressBar = new BuildingProgressBar(goBar.transform, id, bigB);
-        bigB.progressBar.SetPosition(item.transform);
-        bigB.Start();
+        buildingUi.progressBar = new BuildingProgressBar(goBar.transform, id, buildingUi);
+        buildingUi.progressBar.SetPosition(item.transform);
+        buildingUi.Start();
     }
 
     private void InitBuildingEntity(GameObject root, int buildingPos)
@@ -282,15 +282,15 @@ public class _BuildingManager
             return;
         var model = root.transform.GetChild(0).GetChild(0).gameObject;
         var clickable = model.AddComponent<_ModelClickable>();
-        var be = new BuildingEntity(model.transform, clickable, buildPos)
+        var entity = new BuildingEntity(model.transform, clickable, buildPos)
         {
             Root = root
         };
         // Entities start hidden. SetBuildingActive shows only the positions listed in the player's
         // building info.
         root.SetActive(false);
-        _buildingEntities.Add(buildPos, be);
-        be.Start();
+        _buildingEntities.Add(buildPos, entity);
+        entity.Start();
     }
 
     /// <summary>
@@ -1074,10 +1074,10 @@ public class _BuildingManager
                     return null;
             case 102:
                 //传奇海盗解锁特殊处理
-                var num = condList[1];
-                if (num > Singleton<BuildingInfo>.Instance.LegendPirateRefreshCount)
+                var pirateCount = condList[1];
+                if (pirateCount > Singleton<BuildingInfo>.Instance.LegendPirateRefreshCount)
                 {
-                    return Lang.Get("刷出传奇海盗{0}次解锁", num);
+                    return Lang.Get("刷出传奇海盗{0}次解锁", pirateCount);
                 }
                 else
                     return null;

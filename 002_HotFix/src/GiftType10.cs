@@ -193,8 +193,8 @@ public class GiftType10 : JDBehaviour
                 txt.text = config.Desc;
                 // Height beyond 27 units of text grows the frame; a single short line keeps the
                 // base height of 80, and text 67 units tall gives 80 + 40 = 120.
-                float h = Mathf.Max(txt.preferredHeight - 27, 0);
-                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + h);
+                float extraHeight = Mathf.Max(txt.preferredHeight - 27, 0);
+                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + extraHeight);
                 txt.alignment = TextAnchor.UpperCenter;
             }
         }

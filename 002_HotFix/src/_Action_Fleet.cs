@@ -340,16 +340,16 @@ public class _Action_Fleet
         _fleetGroup = fleetGroup;
         _FleetAction_ShipItem shipItem;
         GameObject item;
-        Vector2 v = new Vector2();
+        Vector2 rootPos = new Vector2();
         for (int i = 0; i < SHIP_MaxCount; i++)
         {
             item = GameObject.Instantiate(_shipItem0);
             item.SetActive(true);
-            v.x = _shipRoots[i].transform.localPosition.x;     // 为了挪 X 下去
-            v.y = _shipRoots[i].transform.localPosition.y;
+            rootPos.x = _shipRoots[i].transform.localPosition.x;     // 为了挪 X 下去
+            rootPos.y = _shipRoots[i].transform.localPosition.y;
             RectTransform rt = item.gameObject.GetComponent<RectTransform>();
             rt.SetParent(_shipItemRoot);
-            rt.anchoredPosition3D = new Vector3(v.x, v.y, 0);
+            rt.anchoredPosition3D = new Vector3(rootPos.x, rootPos.y, 0);
             rt.localScale = new Vector3(1, 1, 1);
 
             shipItem = new _FleetAction_ShipItem();
@@ -657,9 +657,9 @@ public class _Action_Fleet
         }
         // The lock shows for any of four causes: busy, low hp, cannot arrive in time, or cooldown
         // still running. The same checks feed both the alert and the return value.
-        bool flag = _busy > 0 || _hpLow || (!CheckReachTimeEndLine() || !CheckReachTimeLimit()) || CheckContendCooling();
-        _fleetLock.gameObject.SetActive(flag);
-        return flag;
+        bool isBlocked = _busy > 0 || _hpLow || (!CheckReachTimeEndLine() || !CheckReachTimeLimit()) || CheckContendCooling();
+        _fleetLock.gameObject.SetActive(isBlocked);
+        return isBlocked;
     }
     private bool CheckReachTimeEndLine() //是否满足时间结束线
     {
@@ -881,13 +881,13 @@ public class _Action_Fleet
     {
         // Both infos are read before either slot is rewritten, so the swap does not lose one of
         // them.
-        P_ShipInfo tmp = _shipItems[index0].GetShipInfo();
-        P_ShipInfo tmp2 = _shipItems[index1].GetShipInfo();
-        _shipItems[index0].SetInfo(tmp2,
+        P_ShipInfo firstInfo = _shipItems[index0].GetShipInfo();
+        P_ShipInfo secondInfo = _shipItems[index1].GetShipInfo();
+        _shipItems[index0].SetInfo(secondInfo,
             _fleetGroup != null && _fleetGroup._workType == FleetGroupWorkingType.ChangeIndex,
             _fleetGroup != null && !_fleetGroup.InitFleetInfo
             );
-        _shipItems[index1].SetInfo(tmp,
+        _shipItems[index1].SetInfo(firstInfo,
             _fleetGroup != null && _fleetGroup._workType == FleetGroupWorkingType.ChangeIndex,
             _fleetGroup != null && !_fleetGroup.InitFleetInfo
             );

@@ -237,40 +237,39 @@ public class _Action_FleetGroup
 
     private bool CheckTouchArea()
     {
-        bool flag = RectTransformUtility.RectangleContainsScreenPoint(_rect, Input.mousePosition, _mainDialog.Canvas.worldCamera);
-        _inTouch = flag;
+        _inTouch = RectTransformUtility.RectangleContainsScreenPoint(_rect, Input.mousePosition, _mainDialog.Canvas.worldCamera);
         return _inTouch;
     }
 
     private int CheckTouchShip()
     {
-        int num = -1;
+        int shipIndex = -1;
         for (int i = 0; i < _fleets.Count; i++)
         {
             if (_fleets[i].gameObject.activeSelf)
             {
-                num = _fleets[i].CheckTouch(Input.mousePosition, true, false);
-                if (num >= 0)
+                shipIndex = _fleets[i].CheckTouch(Input.mousePosition, true, false);
+                if (shipIndex >= 0)
                 {
                     break;
                 }
             }
         }
-        return num;
+        return shipIndex;
     }
 
     private int CheckTouchFleet()
     {
-        int num = -1;
+        int fleetIndex = -1;
         for (int i = 0; i < _fleets.Count; i++)
         {
             if (_fleets[i].gameObject.activeSelf && _fleets[i].CheckTouch(Input.mousePosition, true, false) >= 0)
             {
-                num = i;
+                fleetIndex = i;
                 break;
             }
         }
-        return num;
+        return fleetIndex;
     }
 
     private void OnTouchDown()
@@ -308,11 +307,11 @@ public class _Action_FleetGroup
     {
         if (CheckTouchArea() && _touchFleet >= 0 && (_touchFleet >= 0))
         {
-            int num = CheckTouchFleet();
-            int num2 = CheckTouchShip();
+            int touchedFleet = CheckTouchFleet();
+            int touchedShip = CheckTouchShip();
             // Hold time grows only while the finger stays on the same ship of the same fleet.
             // Sliding to another ship before 0.35 s stops the timer.
-            if (num == _touchFleet && num2 == _touchShip)
+            if (touchedFleet == _touchFleet && touchedShip == _touchShip)
             {
                 // The selection sound and highlight fire only on the frame where the held time
                 // crosses TouchConfirmTimeValue (0.35 s), so they happen once per press.
@@ -381,8 +380,7 @@ public class _Action_FleetGroup
             {
                 JDDebug.Dump(idList, "ShipTeamRefresh");
                 JDDebug.Dump(_allEnableFleets, "_allEnableFleets");
-                int[] list = idList;
-                foreach (var item in list)
+                foreach (var item in idList)
                 {
                     if (_allEnableFleets.Contains(item))
                     {

@@ -109,7 +109,7 @@ public class GiftType33 : JDBehaviour
         }
         else
         {
-            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat((float)config.LeftTime));
+            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat(config.LeftTime));
         }
         SetTip();
         SetItemList();
@@ -135,8 +135,8 @@ public class GiftType33 : JDBehaviour
             {
                 var qua = itemTran.Find<Image>("Qua", true);
                 var icon = itemTran.Find<Image>("Icon", true);
-                var text1 = itemTran.Find<Text>("Text", true);
-                var text2 = itemTran.Find<Text>("NubText", true);
+                var nameText = itemTran.Find<Text>("Text", true);
+                var nubText = itemTran.Find<Text>("NubText", true);
                 var btn = itemTran.Find<Button>("Button", true);
                 itemTran.gameObject.SetActive(true);
 
@@ -145,8 +145,8 @@ public class GiftType33 : JDBehaviour
                 // even after later refreshes.
                 var cid = Cfg.Captain.GetCaptainIdByPatch(item.id);
                 icon.sprite = Cfg.Captain.GetCaptainPhoto(cid);
-                text2.text = "x" + item.count;
-                text1.text = Cfg.Item.GetItemName(item.id);
+                nubText.text = "x" + item.count;
+                nameText.text = Cfg.Item.GetItemName(item.id);
                 qua.color = _ColorConfig.GetQuaColorHSV(Cfg.Item.GetItemQua(item.id));
 
                 itemTran.GetComponent<Button>().onClick.SetListener(() =>
@@ -209,8 +209,8 @@ public class GiftType33 : JDBehaviour
                 trans.parent.parent.gameObject.SetActive(true);
                 var txt = trans.GetComponentInChildren<Text>();
                 txt.text = config.Desc;
-                float h = Mathf.Max(txt.preferredHeight - 27, 0);
-                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + h);
+                float extraHeight = Mathf.Max(txt.preferredHeight - 27, 0);
+                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + extraHeight);
                 txt.alignment = TextAnchor.UpperCenter;
             }
         }
@@ -284,7 +284,7 @@ public class GiftType33 : JDBehaviour
         }
         if (this._config.limit_ts != 0)
         {
-            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat((float)this._config.LeftTime));
+            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat(this._config.LeftTime));
         }
     }
 

@@ -133,7 +133,7 @@ public class GiftType9 : JDBehaviour
         }
         else
         {
-            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat((float) config.LeftTime, true, true));
+            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat(config.LeftTime, true, true));
         }
 
         //刷新站绘
@@ -202,8 +202,8 @@ public class GiftType9 : JDBehaviour
                 text.text = config.Desc;
                 // Extra height is added only beyond one line: preferredHeight 60 gives 80 + 33 =
                 // 113.
-                float yy = Mathf.Max(text.preferredHeight - 27, 0);
-                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + yy);
+                float extraHeight = Mathf.Max(text.preferredHeight - 27, 0);
+                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + extraHeight);
                 text.alignment = TextAnchor.MiddleCenter;
             }
         }
@@ -289,7 +289,7 @@ public class GiftType9 : JDBehaviour
         //时长
         if (_config.limit_ts != 0)
         {
-            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat((float) _config.LeftTime, true, true));
+            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat(_config.LeftTime, true, true));
         }
     }
 

@@ -138,8 +138,8 @@ public class GiftTypeNormal : JDBehaviour
                 Image qua = itemTran.Find<Image>("Qua");
                 Image icon = itemTran.Find<Image>("Icon");
                 Text text = itemTran.Find<Text>("Text");
-                Text num = itemTran.Find<Text>("NubText");
-                itemforshow.SetUI(icon, num, qua, false);
+                Text nubText = itemTran.Find<Text>("NubText");
+                itemforshow.SetUI(icon, nubText, qua, false);
                 string valueName = itemforshow.GetName();
                 text.text = valueName;
                 // SetListener is used so reshowing the card does not stack click handlers; the
@@ -193,8 +193,8 @@ public class GiftTypeNormal : JDBehaviour
 
                 // The panel grows by however far the text's preferred height exceeds 27; a 60-high
                 // text gives 80 + 33 = 113.
-                float add = Mathf.Max(text.preferredHeight - 27, 0);
-                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + add);
+                float extraHeight = Mathf.Max(text.preferredHeight - 27, 0);
+                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + extraHeight);
                 text.alignment = TextAnchor.MiddleCenter;
             }
         }

@@ -108,8 +108,7 @@ public class _D_BagUseItem : Dialog
             // the field.
             if (Regex.IsMatch(value, "^[0-9]+$") && value.Length < 10)
             {
-                int num = int.Parse(value);
-                _itemUseNum = Mathf.Clamp(num, 1, _oneUseMaxNum);
+                _itemUseNum = Mathf.Clamp(int.Parse(value), 1, _oneUseMaxNum);
             }
             // Moving selection to the use button ends editing, so the Select trigger that clears
             // the field does not fire again on the rewritten text.
@@ -331,9 +330,9 @@ public class _D_BagUseItem : Dialog
             return;
         }
             // Multiplied as long so large amounts times the base yield cannot overflow int.
-            var totalResult = GLobal.NumFormat((long)_itemUseNum * (long)Cfg.Item.GetItemUseBaseNum(_itemId));
+            var totalResult = GLobal.NumFormat((long)_itemUseNum * Cfg.Item.GetItemUseBaseNum(_itemId));
             _textTotalGet.gameObject.SetActive(true);
-            _textTotalGet.text = string.Format(useDesc, (object)totalResult);
+            _textTotalGet.text = string.Format(useDesc, totalResult);
     }
 
     /// <summary>

@@ -71,10 +71,10 @@ public class _Compass_PirateSearch : JDBehaviour
 		});
 		_btnAddLevel.onClick.AddListener(delegate
 		{
-			int num = _curLvIndex;
+			int curIndex = _curLvIndex;
 			// Steps only when the next entry in _listLv exists and does not pass _maxLv; the
 			// chosen level is stored per land type through SetLandLvRecord.
-			if (num < _listLv.Count && _listLv[num + 1] <= _maxLv)
+			if (curIndex < _listLv.Count && _listLv[curIndex + 1] <= _maxLv)
 			{
 				_curLvIndex++;
 				WorldInfo.Inst.SetLandLvRecord(201, _listLv[_curLvIndex]);
@@ -148,7 +148,7 @@ public class _Compass_PirateSearch : JDBehaviour
 
 	private void RefreshSearchUI()
 	{
-		int num;
+		int searchLv;
 		// Without the dead star both base buttons are hidden and the level map always comes from
 		// the castle's area.
 		if (!WreckageInfo.Instance.IsReformed(3))
@@ -156,39 +156,39 @@ public class _Compass_PirateSearch : JDBehaviour
 			_btnBase.gameObject.SetActive(false);
 			_btnDeadStar.gameObject.SetActive(false);
 			int areaIndex = WorldPosition.GetAreaIndex(WorldPosition.GetPlayerCastlePosition());
-			int areaLevel2 = WorldConfig.GetAreaLevel(areaIndex);
-			SetLvMap(areaLevel2);
+			int areaLevel = WorldConfig.GetAreaLevel(areaIndex);
+			SetLvMap(areaLevel);
 		}
 		else
 		{
 			_btnBase.gameObject.SetActive(true);
 			_btnDeadStar.gameObject.SetActive(true);
-			int areaIndex2;
+			int areaIndex;
 			if (_curSelectBase == BaseType.MainBase)
 			{
 				_btnBase.gameObject.SetActive(true);
 				_btnDeadStar.gameObject.SetActive(false);
-				areaIndex2 = WorldPosition.GetAreaIndex(WorldPosition.GetPlayerCastlePosition());
+				areaIndex = WorldPosition.GetAreaIndex(WorldPosition.GetPlayerCastlePosition());
 			}
 			else
 			{
 				_btnDeadStar.gameObject.SetActive(true);
 				_btnBase.gameObject.SetActive(false);
-				areaIndex2 = WorldPosition.GetAreaIndex(Singleton<MoonsInSpace>.Instance.GetMoonDetailInfo(BaseType.DeadStar).getPos());
+				areaIndex = WorldPosition.GetAreaIndex(Singleton<MoonsInSpace>.Instance.GetMoonDetailInfo(BaseType.DeadStar).getPos());
 			}
-			int areaLevel2 = WorldConfig.GetAreaLevel(areaIndex2);
-			SetLvMap(areaLevel2);
+			int areaLevel = WorldConfig.GetAreaLevel(areaIndex);
+			SetLvMap(areaLevel);
 		}
 		// _curLvIndex is only valid after SetLvMap has rebuilt and clamped it for the current
 		// list.
-		num = _listLv[_curLvIndex];
-		_textSearchLv.text = Lang.Get("LV.{0}", num);
+		searchLv = _listLv[_curLvIndex];
+		_textSearchLv.text = Lang.Get("LV.{0}", searchLv);
 		_btnAddLevel.interactable = _curLvIndex < _listLv.Count - 1 && _listLv[_curLvIndex + 1] <= _maxLv;
 		_btnMinusLevel.interactable = _curLvIndex > 0;
-		ShowPirateModel(num);
+		ShowPirateModel(searchLv);
 		// The drop reply can arrive after this object is destroyed, so the Unity null check guards
 		// it.
-		WorldNetwork.Inst.GetDrop(201, num, delegate(string reward)
+		WorldNetwork.Inst.GetDrop(201, searchLv, delegate(string reward)
 		{
 			if (!(gameObject == null))
 			{
@@ -203,34 +203,34 @@ public class _Compass_PirateSearch : JDBehaviour
 	/// </summary>
 	private void ShowPirateModel(int lv)
 	{
-		int num = lv / 4;
-		if (num > 4 || num < 1)
+		int bucket = lv / 4;
+		if (bucket > 4 || bucket < 1)
 		{
-			num = 0;
+			bucket = 0;
 		}
 		// The first level seen in a bucket decides which model that bucket shows from then on.
-		if (!_dicPirateModel.ContainsKey(num))
+		if (!_dicPirateModel.ContainsKey(bucket))
 		{
 			P_WorldUnitInfo build_data = new P_WorldUnitInfo
 			{
 				land_type = 201,
 				land_lv = lv
 			};
-			GameObject gameObject = UnityEngine.Object.Instantiate(JDResources.Load<GameObject>("Planets/" + WorldObjPool.Inst.GetPlanetType_name(build_data)), _rebelModelRoot);
-			gameObject.AddComponent<EffectOrderUtil>();
-			gameObject.GetComponent<EffectOrderUtil>().MeshType = MeshTypeFliter.Normal;
-			gameObject.transform.localScale = Vector3.one * 16f;
-			gameObject.transform.localRotation = Quaternion.Euler(-45f, 0f, 0f);
-			gameObject.SetLayerToChildren(12);
-			gameObject.SetActive(true);
-			_dicPirateModel.Add(num, gameObject);
+			GameObject pirateModel = UnityEngine.Object.Instantiate(JDResources.Load<GameObject>("Planets/" + WorldObjPool.Inst.GetPlanetType_name(build_data)), _rebelModelRoot);
+			pirateModel.AddComponent<EffectOrderUtil>();
+			pirateModel.GetComponent<EffectOrderUtil>().MeshType = MeshTypeFliter.Normal;
+			pirateModel.transform.localScale = Vector3.one * 16f;
+			pirateModel.transform.localRotation = Quaternion.Euler(-45f, 0f, 0f);
+			pirateModel.SetLayerToChildren(12);
+			pirateModel.SetActive(true);
+			_dicPirateModel.Add(bucket, pirateModel);
 		}
 		// Five keys cover buckets 0 to 4; only the current one stays active.
 		for (int i = 0; i < 5; i++)
 		{
 			if (_dicPirateModel.ContainsKey(i))
 			{
-				_dicPirateModel[i].SetActive(i == num);
+				_dicPirateModel[i].SetActive(i == bucket);
 			}
 		}
 	}
@@ -249,10 +249,10 @@ public class _Compass_PirateSearch : JDBehaviour
 			_setDefaultSearchPirateLv = false;
 			// A default that falls between two listed levels matches none of the branches and
 			// leaves the index as it was.
-			int num = _listLv.IndexOf(_defaultSearchPirateLv);
-			if (num >= 0)
+			int lvIndex = _listLv.IndexOf(_defaultSearchPirateLv);
+			if (lvIndex >= 0)
 			{
-				_curLvIndex = num;
+				_curLvIndex = lvIndex;
 			}
 			else if (_defaultSearchPirateLv < _listLv[0])
 			{

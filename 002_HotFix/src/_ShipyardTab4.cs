@@ -133,7 +133,7 @@ public class _ShipyardTab4 : TabViewBase
         {
             Refresh(TabNum);
         });
-        EventCenter.Instance.SceneSwitch.AddListener((str1, str2) =>
+        EventCenter.Instance.SceneSwitch.AddListener((from, to) =>
         {
             // Scene switches refresh with the default type 0 and do not update TabNum, so the list
             // shows all ships while the selected tab stays highlighted until the next refresh.
@@ -176,41 +176,41 @@ public class _ShipyardTab4 : TabViewBase
 
         // One pooled buffer is reused for every group and must be cleared after each AddRange,
         // then released once at the end.
-        List<P_ShipInfo> list = ListPool<P_ShipInfo>.Get();
+        List<P_ShipInfo> shipBuffer = ListPool<P_ShipInfo>.Get();
 
         //主力舰队中的战舰
         for (int i = 0; i < shipTeamInfos.Count; i++)
         {
-            int tempTemaId = shipTeamInfos[i].team_id;
-            Singleton<ShipYardInfo>.Instance.FillShipsFromTeam(tempTemaId, list, (ship => (type == 0 || ship.type == type)));
+            int teamId = shipTeamInfos[i].team_id;
+            Singleton<ShipYardInfo>.Instance.FillShipsFromTeam(teamId, shipBuffer, (ship => (type == 0 || ship.type == type)));
 
-            if (list.Count > 0)
+            if (shipBuffer.Count > 0)
             {
-                list.Sort(ShipSortCompare);
-                _shipsInfo.AddRange(list);
-                list.Clear();
+                shipBuffer.Sort(ShipSortCompare);
+                _shipsInfo.AddRange(shipBuffer);
+                shipBuffer.Clear();
             }
         }
 
         //矿母战舰或护盾战舰
-        Singleton<ShipYardInfo>.Instance.FillMineOrShieldShipsFromPos(fleetPos, list, (ship => (type == 0 || ship.type == type)));
-        if (list.Count > 0)
+        Singleton<ShipYardInfo>.Instance.FillMineOrShieldShipsFromPos(fleetPos, shipBuffer, (ship => (type == 0 || ship.type == type)));
+        if (shipBuffer.Count > 0)
         {
-            list.Sort(ShipSortCompare);
-            _shipsInfo.AddRange(list);
-            list.Clear();
+            shipBuffer.Sort(ShipSortCompare);
+            _shipsInfo.AddRange(shipBuffer);
+            shipBuffer.Clear();
         }
 
         //空闲战舰
-        Singleton<ShipYardInfo>.Instance.FillIdleShipsFromPos(fleetPos, list, (ship => (type == 0 || ship.type == type)));
-        if (list.Count > 0)
+        Singleton<ShipYardInfo>.Instance.FillIdleShipsFromPos(fleetPos, shipBuffer, (ship => (type == 0 || ship.type == type)));
+        if (shipBuffer.Count > 0)
         {
-            list.Sort(ShipSortCompare);
-            _shipsInfo.AddRange(list);
-            list.Clear();
+            shipBuffer.Sort(ShipSortCompare);
+            _shipsInfo.AddRange(shipBuffer);
+            shipBuffer.Clear();
         }
 
-        ListPool<P_ShipInfo>.Release(list);
+        ListPool<P_ShipInfo>.Release(shipBuffer);
 
     }
 

@@ -18,9 +18,9 @@ public class ShowRewardPanel
     /// </summary>
     public Action _ac;
 
-    public ShowRewardPanel(GameObject obj, Action ac)
+    public ShowRewardPanel(GameObject mainObj, Action onConfirm)
     {
-        _objMain = obj;
+        _objMain = mainObj;
         _scroll = _objMain.transform.Find<ScrollRect>("Scroll View");
         _ok = _objMain.transform.Find<Button>("Btn");
         _title = _objMain.transform.Find<Text>("Text_title");
@@ -34,9 +34,9 @@ public class ShowRewardPanel
         // own.
         _ok.onClick.AddListener(() =>
         {
-            if (ac != null)
+            if (onConfirm != null)
             {
-                ac();
+                onConfirm();
             }
 
             if (_ac != null)

@@ -185,8 +185,8 @@ public class GiftManager : Singleton<GiftManager> {
         if (_giftList.Count < data.Count) return true;
         foreach (var item in data) {
             bool isExist = false;
-            foreach (var item2 in _giftList) {
-                if (item2.gift_id == item.gift_id) {
+            foreach (var ownedGift in _giftList) {
+                if (ownedGift.gift_id == item.gift_id) {
                     isExist = true;
                     break;
                 }
@@ -197,17 +197,17 @@ public class GiftManager : Singleton<GiftManager> {
     }
 
     public List<GiftItem> GetRandomGiftRewards (int gid) {
-        List<GiftItem> list = new List<GiftItem>();
+        List<GiftItem> rewards = new List<GiftItem>();
         // Random rewards are only known for the single gift named in _randomGiftReward, and the
         // call throws if that field was never set. Each comma-separated entry is parsed by P_Item.
         if (_randomGiftReward.gift_id == gid && !string.IsNullOrEmpty(_randomGiftReward.contents)) {
             foreach (var str in _randomGiftReward.contents.Split(',')) {
                 P_Item item = new P_Item(str);
                 GiftItem gItem = new GiftItem(item.id, item.count, false);
-                list.Add(gItem);
+                rewards.Add(gItem);
             }
         }
-        return list;
+        return rewards;
     }
 
     public int GetGiftByVipLevel (int lv) {
@@ -625,11 +625,11 @@ public class GiftManager : Singleton<GiftManager> {
     public int GetNextNeedGiftPoint() {
         // This returns the first configured threshold not yet claimed, in config list order, or -1
         // when all of them are claimed.
-        var list = Cfg.Gift.GetGiftPointList();
+        var giftPoints = Cfg.Gift.GetGiftPointList();
         var rewardRecordList = _pointInfo.GetRewardRecordList();
-        for (int i = 0; i < list.Count; i++) {
-            if(!rewardRecordList.Contains(list[i])) {
-                return list[i];
+        for (int i = 0; i < giftPoints.Count; i++) {
+            if(!rewardRecordList.Contains(giftPoints[i])) {
+                return giftPoints[i];
             }
         }
         return -1;
@@ -851,8 +851,8 @@ public class P_GiftPointInfo {
         cfg_gift_point.Sort((a, b) => { return a.id.CompareTo(b.id); });
         dicPointData = new Dictionary<int, cfg_gift_point>();
         for (int i = 0; i < cfg_gift_point.Count; i++) {
-            var temp = cfg_gift_point[i];
-            dicPointData.Add(temp.id, temp);
+            var pointData = cfg_gift_point[i];
+            dicPointData.Add(pointData.id, pointData);
         }
     }
 }

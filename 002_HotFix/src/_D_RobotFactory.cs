@@ -78,7 +78,7 @@ public class _D_RobotFactory : BuildingDialog
         {
             // The shop prompt only opens when neither recruit item is held and the VIP 5 gift has
             // not been bought.
-            if (Singleton<BagInfo>.Instance.GetItemCount((int)ItemId.RecruitSpeedUp) <= 0 && Singleton<BagInfo>.Instance.GetItemCount((int)ItemId.SeniorRecruitSpeedUp) <= 0)
+            if (Singleton<BagInfo>.Instance.GetItemCount(ItemId.RecruitSpeedUp) <= 0 && Singleton<BagInfo>.Instance.GetItemCount(ItemId.SeniorRecruitSpeedUp) <= 0)
             {
                 var giftid = Singleton<GiftManager>.Instance.GetGiftByVipLevel(Viplv);
                 if (!Singleton<GiftManager>.Instance.HasVipGiftByLv(Viplv))
@@ -108,13 +108,13 @@ public class _D_RobotFactory : BuildingDialog
                 {
                     // Buff item 1002 is tried first, and item 1001 is used when 1002 is not for
                     // sale.
-                    if (Singleton<VipShopInfo>.Instance.GetSellInfo((int)ItemId.ServBuff_SeniorRecruitSpeedUp, 0) != null)
+                    if (Singleton<VipShopInfo>.Instance.GetSellInfo(ItemId.ServBuff_SeniorRecruitSpeedUp, 0) != null)
                     {
-                        DialogManager.Show<_D_Mall>().OnShow(_D_Mall.Id_Shop, (int)ItemId.ServBuff_SeniorRecruitSpeedUp);
+                        DialogManager.Show<_D_Mall>().OnShow(_D_Mall.Id_Shop, ItemId.ServBuff_SeniorRecruitSpeedUp);
                     }
-                    else if (Singleton<VipShopInfo>.Instance.GetSellInfo((int)ItemId.ServBuff_RecruitSpeedUp, 0) != null)
+                    else if (Singleton<VipShopInfo>.Instance.GetSellInfo(ItemId.ServBuff_RecruitSpeedUp, 0) != null)
                     {
-                        DialogManager.Show<_D_Mall>().OnShow(_D_Mall.Id_Shop, (int)ItemId.ServBuff_RecruitSpeedUp);
+                        DialogManager.Show<_D_Mall>().OnShow(_D_Mall.Id_Shop, ItemId.ServBuff_RecruitSpeedUp);
                     }
                     else
                     {
@@ -131,15 +131,15 @@ public class _D_RobotFactory : BuildingDialog
 
                 // The maximum produce time is divided by 60 before it is passed to the one-click
                 // produce.
-                int time = (int)(Cfg.RobotFactoryUpgrade.GetMaxProduceTime(Singleton<ProduceManager>.Instance.Soldier1.barr_time_lv) / 60);
+                int time = Cfg.RobotFactoryUpgrade.GetMaxProduceTime(Singleton<ProduceManager>.Instance.Soldier1.barr_time_lv) / 60;
                 var SingCost = Singleton<SoldierInfo>.Instance.GetSingTeamEnergyCost(GetBuildingPos());
                 // If the energy held cannot cover a single team, the screen offers to buy enough
                 // for every free team. For example, 3 free teams at a cost of 500 each asks for
                 // 1500.
                 if (Singleton<ResInfo>.Instance.GetResNumWithWell(ResType.Energy) < SingCost)
                 {
-                    var num = produce.GetFreeTeamNum();
-                    DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Energy, Mathf.CeilToInt(SingCost * num));
+                    var freeTeamNum = produce.GetFreeTeamNum();
+                    DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Energy, Mathf.CeilToInt(SingCost * freeTeamNum));
                     return;
                 }
                 produce.OneClickProduce(time, GetBuildingPos(), () =>
@@ -147,10 +147,10 @@ public class _D_RobotFactory : BuildingDialog
                     OnShow(GetBuildingPos());
                     // If teams are still free after producing, the energy ran short partway
                     // through, so the remaining cost is offered for purchase.
-                    int num = produce.GetFreeTeamNum();
-                    if (num > 0)
+                    int freeTeamNum = produce.GetFreeTeamNum();
+                    if (freeTeamNum > 0)
                     {
-                        long jumpCost = Mathf.CeilToInt(SingCost * num);
+                        long jumpCost = Mathf.CeilToInt(SingCost * freeTeamNum);
                         DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Energy, jumpCost);
                     }
                 });

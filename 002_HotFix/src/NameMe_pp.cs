@@ -80,7 +80,7 @@ public class NameMe_pp
         }
 
         string planet_name = Lang.Get(planetInfo.land_type == 10001 ? planetInfo.planet_name : planetInfo.planet_name2);
-        string text = null;     // 详细描述
+        string displayName = null;     // 详细描述
         var planetType = PlanetTypeID.GetPlanetType(planetInfo.land_type);
         switch (planetType)
         {
@@ -97,7 +97,7 @@ public class NameMe_pp
                 text_type = TextIndex.NPC;
                 if (planetInfo.GetNpcDetailType() == PlanetType.RottenPlanet)
                 {
-                    text = Lang.Get("{0}.被腐蚀的{1}", planetInfo.land_lv, planet_name);
+                    displayName = Lang.Get("{0}.被腐蚀的{1}", planetInfo.land_lv, planet_name);
                 }
                 break;
             case PlanetType.Player:
@@ -106,33 +106,33 @@ public class NameMe_pp
             case PlanetType.Moon:
                 // League id 1 shows the name without a league tag, for example "5.Name". Other
                 // leagues get a tag, for example "5.[Tag]Name".
-                text = planetInfo.league_id == 1 ? string.Format("{0}.{1}", planetInfo.land_lv, planet_name) : string.Format("{0}.[{2}]{1}", planetInfo.land_lv, planet_name, planetInfo.League.name);
+                displayName = planetInfo.league_id == 1 ? string.Format("{0}.{1}", planetInfo.land_lv, planet_name) : string.Format("{0}.[{2}]{1}", planetInfo.land_lv, planet_name, planetInfo.League.name);
                 text_type = (planetInfo.cqr_uid == User.Uid) ? TextIndex.Mine : TextIndex.Default;
                 break;
             case PlanetType.Res:
                 text_type = TextIndex.Default;
                 if (!string.IsNullOrEmpty(planetInfo.in_res_uname))
                 {
-                    text = string.Format("<color={2}>" + Lang.Get("[{0}]{1}") + "</color>" ,planetInfo.League.name, planetInfo.in_res_uname, _ColorConfig._defaultLeagueColor);
+                    displayName = string.Format("<color={2}>" + Lang.Get("[{0}]{1}") + "</color>" ,planetInfo.League.name, planetInfo.in_res_uname, _ColorConfig._defaultLeagueColor);
                 }
                 break;
             case PlanetType.ThroneGuard:
                 text_type = TextIndex.Default;
-                text = "<color=#ffcc00>" + planet_name + "</color>";
+                displayName = "<color=#ffcc00>" + planet_name + "</color>";
                 break;
             case PlanetType.RebelRobot:
             case PlanetType.RebelCloned:
             case PlanetType.RebelAutonomousMech:
                 text_type = TextIndex.Default;
-                text = string.Format("<color=#ac79dc>{0}.{1}</color>", getPlanetInfo().land_lv, planet_name); ; break;
+                displayName = string.Format("<color=#ac79dc>{0}.{1}</color>", getPlanetInfo().land_lv, planet_name); ; break;
             case PlanetType.KrShip:
                 text_type = TextIndex.Default;
-                text = planet_name; ; break;
+                displayName = planet_name; ; break;
             case PlanetType.FocusPlanet:
                 text_type = TextIndex.NPC;
-                text = Lang.Get("{0}.{1}(焦点星)", planetInfo.land_lv, planet_name); ; break;
+                displayName = Lang.Get("{0}.{1}(焦点星)", planetInfo.land_lv, planet_name); ; break;
             case PlanetType.LimitTimeLocation:
-                SetNebulaName(out text);
+                SetNebulaName(out displayName);
                 break;
             default:
                 text_type = TextIndex.Default;
@@ -140,9 +140,9 @@ public class NameMe_pp
         }
 
         // Any branch that does not set a text falls back to "level.name".
-        if (text == null)
-            text = string.Format("{0}.{1}", planetInfo.land_lv, planet_name);
-        SetNameText(text);
+        if (displayName == null)
+            displayName = string.Format("{0}.{1}", planetInfo.land_lv, planet_name);
+        SetNameText(displayName);
     }
     private void SetNebulaName(out string planetName)
     {

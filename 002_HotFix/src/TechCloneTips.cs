@@ -160,7 +160,7 @@ public class _HintShipTechCloneTip
     public void Refresh(cfg_ship_tech_clone data)
     {
         _data = data;
-        var num = Singleton<ShipYardInfo>.Instance.GetTechCloneFinishState(data.id);
+        var finishedNum = Singleton<ShipYardInfo>.Instance.GetTechCloneFinishState(data.id);
         var dic = Cfg.ShipTechClone.TechCloneConditions;
         // Replicas with no condition entry show a target of 0, e.g. "(2/0)".
         var maxNum = dic.ContainsKey(data.id) ? dic[data.id].needNum : 0;
@@ -169,7 +169,7 @@ public class _HintShipTechCloneTip
             Cfg.Ship.GetShipName(data.ship_id),
             "#00ffffff",
             data.name,
-            "#00ff33ff", num, maxNum);
+            "#00ff33ff", finishedNum, maxNum);
         if (Singleton<ShipYardInfo>.Instance.GetTechCloneState(data.id) == TechCloneStateType.Unlock)
         {
             _btnActive.gameObject.SetActive(true);

@@ -708,20 +708,20 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
     /// </summary>
     public void RefreshShipInfoList(List<int> teamidList, Action callback = null)
     {
-        string value = null;
+        string joinedIds = null;
         foreach (var one in teamidList)
         {
-            if (string.IsNullOrEmpty(value))
+            if (string.IsNullOrEmpty(joinedIds))
             {
-                value = one.ToString();
+                joinedIds = one.ToString();
             }
             else
             {
-                value = value + "," + one.ToString();
+                joinedIds = joinedIds + "," + one.ToString();
             }
         }
 
-        RefreshShipInfoList(value, callback);
+        RefreshShipInfoList(joinedIds, callback);
     }
 
     /// <summary>
@@ -2127,14 +2127,14 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
                 }
 
                 int qua = int.Parse(condItem[1]);
-                int num = int.Parse(condItem[2]);
+                int needEquipNum = int.Parse(condItem[2]);
 
                 var techCloneConds = Cfg.ShipTechClone.TechCloneConditions;
                 if (!techCloneConds.ContainsKey(techClone.id))
                 {
                     // The parsed requirement is cached in the shared config table the first time
                     // only.
-                    techCloneConds.Add(techClone.id, new cfg_tech_clone_condition { needColor = qua, needNum = num });
+                    techCloneConds.Add(techClone.id, new cfg_tech_clone_condition { needColor = qua, needNum = needEquipNum });
                 }
 
                 if (techClone.need_qua > 0 && FindShip(techClone.ship_id).qua < techClone.need_qua)
@@ -2152,10 +2152,10 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
                     {
                         ++cur;
                         // In hypothetical mode, a qualifying piece that would fall below qua is
-                        // discounted. With num 2 and 2 qualifying pieces, cur-1 = 1 fails.
+                        // discounted. With needEquipNum 2 and 2 qualifying pieces, cur-1 = 1 fails.
                         if (curQua == 0 || qua > curQua || qua <= changeQua)
                         {
-                            if (cur >= num)
+                            if (cur >= needEquipNum)
                             {
                                 SetTechcloneFinishState(techClone.id, cur);
                                 return true;
@@ -2163,7 +2163,7 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
                         }
                         else
                         {
-                            if (cur - 1 >= num)
+                            if (cur - 1 >= needEquipNum)
                             {
                                 SetTechcloneFinishState(techClone.id, cur);
                                 return true;
@@ -2238,12 +2238,12 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
     /// matches and that this change has just crossed. The test is oldQua below the threshold and
     /// qua at or above it. Crossing once means re-firing at an already passed level stays silent.
     /// </summary>
-    private void CheckTechCloneCondUpdate(string condType, P_TechCloneDetectCondition cond, List<cfg_ship_tech_clone> list)
+    private void CheckTechCloneCondUpdate(string condType, P_TechCloneDetectCondition cond, List<cfg_ship_tech_clone> techClones)
     {
 
-        for (int i = 0, iCount = list.Count; i < iCount; ++i)
+        for (int i = 0, iCount = techClones.Count; i < iCount; ++i)
         {
-            cfg_ship_tech_clone techClone = list[i];
+            cfg_ship_tech_clone techClone = techClones[i];
             if (GetTechCloneState(techClone.id) == TechCloneStateType.Actived) continue;
             string[] condItem = techClone.condition.Split(',');
             string type = condItem[0];
@@ -2271,9 +2271,9 @@ public class ShipYardInfo : Singleton<ShipYardInfo>
                 case TechCloneCondType.Quality:
                     // 战舰品质
                     int typeQua = int.Parse(condItem[1]);
-                    int num = int.Parse(condItem[2]);
+                    int needQua = int.Parse(condItem[2]);
 
-                    if (cond.type == typeQua && cond.qua >= num && cond.oldQua < num)
+                    if (cond.type == typeQua && cond.qua >= needQua && cond.oldQua < needQua)
                     {
                         // cond is mutated and rebroadcast per match, so listeners must read its
                         // fields during the broadcast.

@@ -430,11 +430,11 @@ public class MailInfo : Singleton<MailInfo>
     {
         // This reuses the shared mailsCanGetReward list and StringBuilder, so it must not overlap
         // another call to them.
-        List<P_Mail> list = GetMailCanGetReward(mailClass);
-        string json = ToSidMidFormate(list);
+        List<P_Mail> rewardMails = GetMailCanGetReward(mailClass);
+        string json = ToSidMidFormate(rewardMails);
         Rpc.SendWithTouchBlocking<List<P_MailReward>>("getAllMailReward", Json.ToJsonString(json, mailClass), delegate(List<P_MailReward> data)
             {
-                List<P_Item> list2 = ListPool<P_Item>.Get();
+                List<P_Item> rewardItems = ListPool<P_Item>.Get();
                 for (int i = 0; i < data.Count; ++i)
                 {
                     P_MailReward reward = data[i];
@@ -442,14 +442,14 @@ public class MailInfo : Singleton<MailInfo>
                         Uinfo.Instance.AddItem(reward.get_items, true, false);
                     if (!string.IsNullOrEmpty(reward.cost_item))
                         Uinfo.Instance.AddItem(reward.cost_item, false, false);
-                    AddToList(list2, reward.get_items);
+                    AddToList(rewardItems, reward.get_items);
                     // Throws if the server returns a mid that is not in Info.
                     FindMailByMid(reward.mid).isget = 1;
                 }
                 // Rewards are merged by id for one combined message; the pooled list is released
                 // only after it is shown.
-                MessageManager.ShowRewards(list2);
-                ListPool<P_Item>.Release(list2);
+                MessageManager.ShowRewards(rewardItems);
+                ListPool<P_Item>.Release(rewardItems);
                 EventCenter.Instance.MailPrizeGainAll.Broadcast();
                 // Claiming all also marks the whole class as read.
                 SetMailRead(mailClass);
@@ -531,9 +531,9 @@ public class MailInfo : Singleton<MailInfo>
         if (string.IsNullOrEmpty(items))
             return;
         P_Item[] itemList = GlobalUtils.ParseItem(items);
-        foreach (var tmp in itemList)
-            if (!MergeToList(list, tmp))
-                list.Add(tmp);
+        foreach (var parsedItem in itemList)
+            if (!MergeToList(list, parsedItem))
+                list.Add(parsedItem);
     }
 
     /// <summary>

@@ -27,20 +27,19 @@ public class ShipEquipStar : JDBehaviour
 
     public void Refresh(int hid)
     {
-        int num = Cfg.EquipEnhance.GetStarByHid(hid);
-        SetStarNum(num);
+        SetStarNum(Cfg.EquipEnhance.GetStarByHid(hid));
     }
-    public void SetStarNum(int num)
+    public void SetStarNum(int starNum)
     {
         for (int i = 0; i < _stars.Length; i++)
         {
             // Counts above four show all four stars. Zero or negative values show none.
-            _stars[i].SetActive(i < num);
+            _stars[i].SetActive(i < starNum);
         }
         if (_bg != null)
         {
             // The background hides only at exactly zero stars.
-            _bg.gameObject.SetActive(num != 0);
+            _bg.gameObject.SetActive(starNum != 0);
         }
     }
 }

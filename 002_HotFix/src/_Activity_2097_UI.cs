@@ -55,14 +55,14 @@ public class _Activity_2097_UI : ActivityUI
     {
         Singleton<ShipPartShopInfo>.Instance.GetShipPartOverShipItem(list =>
         {
-            int num = 0;
+            int essenceNum = 0;
             List<P_Item> shipItems = new List<P_Item>();
             foreach (var item in list)
             {
                 shipItems.Add(new P_Item(item.item_id, item.extra_count));
-                num += item.extra_count * new P_Item(item.trans).Num;
+                essenceNum += item.extra_count * new P_Item(item.trans).Num;
             }
-            P_Item goalItem = new P_Item(ItemId.Essence, num);
+            P_Item goalItem = new P_Item(ItemId.Essence, essenceNum);
             DialogManager.Show<_D_ItemOverflow>().OnShow(shipItems, new List<P_Item>(), goalItem, new P_Item(ItemId.Essence, 0), () =>
             {
                 DialogManager.CloseDialog<_D_ItemOverflow>();

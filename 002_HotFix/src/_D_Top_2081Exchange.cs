@@ -52,16 +52,16 @@ public class _D_Top_2081Exchange : Dialog
 		RefreshDispatedEnergy();
 		_listView.Clear();
 
-		List<P_2081ExchangeInfo> list = ((ActInfo_2081)Singleton<ActivityManager>.Instance.GetActivityInfo(Cfg.Activity2081.ACT_2081)).Info.exchange_info;
+		List<P_2081ExchangeInfo> exchangeInfos = ((ActInfo_2081)Singleton<ActivityManager>.Instance.GetActivityInfo(Cfg.Activity2081.ACT_2081)).Info.exchange_info;
 		// Sorting in place reorders the shared activity list itself, by ascending exchange id.
-		list.Sort((info1, info2) =>
+		exchangeInfos.Sort((info1, info2) =>
 		{
 			return info1.exchange_id.CompareTo(info2.exchange_id);
 		});
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < exchangeInfos.Count; i++)
 		{
 			_Act2081ExchangeItem item = _listView.AddItem<_Act2081ExchangeItem>();
-			item.Refresh(list[i]);
+			item.Refresh(exchangeInfos[i]);
 		}
 	}
 }

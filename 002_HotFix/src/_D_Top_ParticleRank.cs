@@ -95,10 +95,10 @@ public class _D_Top_ParticleRank : Dialog
         {
             return false;
         }
-        int num = 1 - tab;
+        int otherTab = 1 - tab;
         _tab = tab;
         _tabBtns[_tab].image.sprite = _btnSprites[0];
-        _tabBtns[num].image.sprite = _btnSprites[1];
+        _tabBtns[otherTab].image.sprite = _btnSprites[1];
         return true;
     }
 
@@ -133,8 +133,8 @@ public class _D_Top_ParticleRank : Dialog
             return;
         for (int i = 0; i < _actInfo._userData.Count; i++)
         {
-            int num = _actInfo._userData[i].cur_rank;
-            _listViewRank.AddItem<_ActRankItem>().Refresh(_actInfo._userData[i], num, _actInfo.GetRankLv(num));
+            int rank = _actInfo._userData[i].cur_rank;
+            _listViewRank.AddItem<_ActRankItem>().Refresh(_actInfo._userData[i], rank, _actInfo.GetRankLv(rank));
         }
     }
 
@@ -148,9 +148,9 @@ public class _D_Top_ParticleRank : Dialog
             _rewardData[i].state = GetBtnState(_actInfo.IsOpen(), _rewardData[i].id, _actInfo._rewardLv, hasGet);
         }
 
-        var t = TimeManager.ToServerDateTime(_actInfo.rewardTs);
+        var rewardTime = TimeManager.ToServerDateTime(_actInfo.rewardTs);
         // Every row gets the same text, with the reward time shown as HH:mm in server time.
-        string desc = String.Format(Lang.Get("{0}开启"), t.ToString("HH:mm"));
+        string desc = String.Format(Lang.Get("{0}开启"), rewardTime.ToString("HH:mm"));
 
         for (int i = 0; i < _rewardData.Count; i++)
         {

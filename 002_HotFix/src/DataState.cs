@@ -384,19 +384,19 @@ public class DataState
             {
                 return 0f;
             }
-            int temp = NeedGlory(sliderLv - 1) - NeedGlory(sliderLv - 2);
-            int temp2 = NeedGlory(sliderLv) - NeedGlory(sliderLv - 1);
-            int temp3 = gloryExp - NeedGlory(sliderLv - 2);
+            int lvSpan = NeedGlory(sliderLv - 1) - NeedGlory(sliderLv - 2);
+            int nextLvSpan = NeedGlory(sliderLv) - NeedGlory(sliderLv - 1);
+            int expIntoLv = gloryExp - NeedGlory(sliderLv - 2);
             float result;
-            if (temp3 < temp)
+            if (expIntoLv < lvSpan)
             {
-                result = (float)temp3 / temp;
+                result = (float)expIntoLv / lvSpan;
                 result = result > 0.5f ? result - 0.5f : 0f;
                 return result;
             }
             else
             {
-                result = (float)(temp3 - temp) / temp2 + 0.5f;
+                result = (float)(expIntoLv - lvSpan) / nextLvSpan + 0.5f;
                 result = result > 1 ? 1 : result;
                 return result;
             }

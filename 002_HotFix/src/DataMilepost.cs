@@ -10,9 +10,9 @@ public class DataMilepost {
 	/// The desc list must be set before SetMaxRow, because it reads the row of every main-line
 	/// entry.
 	/// </summary>
-	public void Init(List<cfg_milestone> data1, List<cfg_milestone_desc> data2) {
-		this._dataMilepost = data1;
-		this._dataMilepostDesc = data2;
+	public void Init(List<cfg_milestone> milestones, List<cfg_milestone_desc> milestoneDescs) {
+		this._dataMilepost = milestones;
+		this._dataMilepostDesc = milestoneDescs;
 		this.SetMaxRow();
 	}
 
@@ -81,16 +81,16 @@ public class DataMilepost {
 
 	//根据任务位置返回任务数据
 	public List<cfg_milestone> GetTaskById(int index) {
-		List<cfg_milestone> list = new List<cfg_milestone>();
+		List<cfg_milestone> tasks = new List<cfg_milestone>();
 		for(int i = 0; i<this._dataMilepost.Count; i++){
 			if(this._dataMilepost[i].index == index){
-				list.Add(this._dataMilepost[i]);
+				tasks.Add(this._dataMilepost[i]);
 			}
-			if( 2 == list.Count){
+			if( 2 == tasks.Count){
 				break;
 			}
 		}
-		return list;
+		return tasks;
 	}
 
 	/// <summary>

@@ -611,8 +611,8 @@ public class DataItem
     {
         Sprite icon;
         //  零件icon，1-》28
-        var num = int.Parse(GetItemData(itemId).icon1) + 27;
-        icon = JDResources.Load<Sprite>("Item/" + num);
+        var iconIndex = int.Parse(GetItemData(itemId).icon1) + 27;
+        icon = JDResources.Load<Sprite>("Item/" + iconIndex);
         if (icon == null)
         {
             icon = GetDefaultSprite();
@@ -801,7 +801,7 @@ public class DataItem
 
     public List<int> GetDrawingByQua(int qua)
     {
-        var list = new List<int>();
+        var drawingIds = new List<int>();
 
         foreach (var pair in Data)
         {
@@ -812,11 +812,11 @@ public class DataItem
 
             if (pair.Key > 2000 && pair.Key < 3000 && pair.Value.qua == qua)
             {
-                list.Add(pair.Key);
+                drawingIds.Add(pair.Key);
             }
         }
 
-        return list;
+        return drawingIds;
     }
 
     public static bool IsGold(int id)

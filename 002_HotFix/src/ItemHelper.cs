@@ -825,7 +825,7 @@ public static class ItemHelper
     {
         public override void AddItemWithoutBroadCast(int itemId, int count)
         {
-            Singleton<ResourceWellInfo>.Instance.AddRes(itemId, (long)count);
+            Singleton<ResourceWellInfo>.Instance.AddRes(itemId, count);
         }
 
         public override long Get(int itemId, int count)
@@ -1427,8 +1427,8 @@ public static class ItemHelper
         // becomes AddItemWithoutBroadCast(id, -5, ...). Handlers that read count as an id (equip,
         // radar, captain, remains) would then get a negative id.
         var factor = isAdd ? 1 : -1;
-        var num = items.Count;
-        for (var i = 0; i < num; i++)
+        var itemCount = items.Count;
+        for (var i = 0; i < itemCount; i++)
         {
             var item = items[i];
             AddItemWithoutBroadCast(item.Id, item.Num * factor, item.Extra, blockShowShip, blockShowCapt);

@@ -378,8 +378,8 @@ public class P_Entrust
             {
                 if(!BoxRecordList.Contains(_boxList[i]))
                 {
-                    var num = Cfg.EntrustPool.GetNum(_boxList[i]);
-                    if(BoxCount >= num)
+                    var needCount = Cfg.EntrustPool.GetNum(_boxList[i]);
+                    if(BoxCount >= needCount)
                     {
                         return true;
                     }
@@ -456,23 +456,23 @@ public class P_Entrust
         var rewards = GlobalUtils.ParseItem(reward);
         if (rewards.Length == 0)
             return null;
-        var list = new List<int>();
+        var slotIndexes = new List<int>();
         for (int j = 0; j < rewards.Length; j++)
         {
             if (rewards[j].id == RareReward.id && rewards[j].count == RareReward.count)
             {
-                list.Add(0);
+                slotIndexes.Add(0);
                 continue;
             }
             for (int i = 0; i < NormalRewardList.Length; i++)
             {
                 if (rewards[j].id == NormalRewardList[i].id && rewards[j].count == NormalRewardList[i].count)
                 {
-                    list.Add(i + 1);
+                    slotIndexes.Add(i + 1);
                 }
             }
         }
-        return list;
+        return slotIndexes;
     }
 }
 

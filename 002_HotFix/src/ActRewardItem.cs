@@ -31,7 +31,7 @@ public class ActRewardItem : JDBehaviour
             var count = icon.transform.Find<Text>("CountText");
             var qua = icon.transform.Find<Image>("Qua");
             itemImage.sprite = Cfg.Item.GetItemIcon(model.itemid);
-            count.text = "x" + GLobal.NumFormat((long) model.count);
+            count.text = "x" + GLobal.NumFormat(model.count);
             qua.color = _ColorConfig.GetQuaColorHSV(Cfg.Item.GetItemQua(model.itemid));
             // The lambda captures the per-iteration model, so each icon shows its own item's tip.
             itemImage.transform.GetComponent<Button>().onClick.SetListener(() =>

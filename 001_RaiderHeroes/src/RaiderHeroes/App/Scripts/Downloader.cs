@@ -75,19 +75,19 @@ namespace RaiderHeroes.App.Scripts
         {
             for (int i = 0; i < urls.Length; i++)
             {
-                bool flag = false;
+                bool keepGoing = false;
                 // The callback runs before the nested coroutine ends, so i still holds this
                 // iteration's index. Failed files still reach onOneFinish, but only successful
                 // ones add their bytes.
                 yield return DoDownload(urls[i], delegate (DownloadResult ret) {
-                    flag = onOneFinish(i, ret);
+                    keepGoing = onOneFinish(i, ret);
                     if (ret.Error == null)
                     {
                         this._doneBytes += bytes[i];
                     }
                 });
                 // Returning false from onOneFinish stops the remaining files.
-                if (!flag)
+                if (!keepGoing)
                 {
                     yield break;
                 }

@@ -130,7 +130,7 @@ public class _D_SelectSpeedUp : Dialog
                     tip.OnShow(Cfg.Item.GetItemName(_selectedAcceleratorList[itemIndex].id), Cfg.Item.GetItemQua(_selectedAcceleratorList[itemIndex].id), Cfg.Item.GetItemDesc(_selectedAcceleratorList[itemIndex].id), tempButton.transform.position);
                 });
 
-                SpeedUpItemIcon temp = new SpeedUpItemIcon
+                SpeedUpItemIcon itemIcon = new SpeedUpItemIcon
                 {
                     item = tempItem,
                     icon = tempIcon,
@@ -138,7 +138,7 @@ public class _D_SelectSpeedUp : Dialog
                     qua = tempQua,
                     num = tempNum,
                 };
-                SpeedUpItems.Add(temp);
+                SpeedUpItems.Add(itemIcon);
             }
         }
     }
@@ -306,8 +306,8 @@ public class _D_SelectSpeedUp : Dialog
                 {
                     // Ship refits send the plan as an item string with mode 1.
                     // DoAccelerateShipReformByGold uses mode 2 for currency.
-                    string list = GlobalUtils.ToItemStr(_selectedAcceleratorList);
-                    Singleton<ShipYardInfo>.Instance.AccelerateShipReform(_shipInfo.ship_id, 1, list, () =>
+                    string itemStr = GlobalUtils.ToItemStr(_selectedAcceleratorList);
+                    Singleton<ShipYardInfo>.Instance.AccelerateShipReform(_shipInfo.ship_id, 1, itemStr, () =>
                     {
                         Game.Instance.AudioManager.PlaySound(AudioType.SE_UI, 74);
                         this.Close();
@@ -477,37 +477,37 @@ public class _D_SelectSpeedUp : Dialog
 
     /// <summary>
     /// Merges two lists that are each already ascending by per-item seconds into result, which
-    /// keeps that order. An item from list1 goes first only when it is more than one second shorter
-    /// than the head of list2. Example: 60 against 60 takes list2 first, and 59 against 61 also
-    /// takes list2, because 59+1 is not below 61.
+    /// keeps that order. An item from specialItems goes first only when it is more than one second shorter
+    /// than the head of generalItems. Example: 60 against 60 takes generalItems first, and 59 against 61 also
+    /// takes generalItems, because 59+1 is not below 61.
     /// </summary>
-    void SortAllSpeedItems(List<int> list1, List<int> list2, List<int> result)
+    void SortAllSpeedItems(List<int> specialItems, List<int> generalItems, List<int> result)
     {
         int i = 0;
         int j = 0;
         // result is cleared so a reused list never keeps entries from an earlier merge.
         result.Clear();
-        while (i < list1.Count && j < list2.Count)
+        while (i < specialItems.Count && j < generalItems.Count)
         {
-            if (Cfg.Item.GetItemUseBaseNum(list1[i]) + 1 < Cfg.Item.GetItemUseBaseNum(list2[j]))
+            if (Cfg.Item.GetItemUseBaseNum(specialItems[i]) + 1 < Cfg.Item.GetItemUseBaseNum(generalItems[j]))
             {
-                result.Add(list1[i]);
+                result.Add(specialItems[i]);
                 i++;
             }
             else
             {
-                result.Add(list2[j]);
+                result.Add(generalItems[j]);
                 j++;
             }
         }
-        while (i < list1.Count)
+        while (i < specialItems.Count)
         {
-            result.Add(list1[i]);
+            result.Add(specialItems[i]);
             i++;
         }
-        while (j < list2.Count)
+        while (j < generalItems.Count)
         {
-            result.Add(list2[j]);
+            result.Add(generalItems[j]);
             j++;
         }
     }
@@ -515,48 +515,48 @@ public class _D_SelectSpeedUp : Dialog
     /// <summary>
     /// 计算所有加速道具能否满足加速目标,加速道具按序号从小到大排序
     /// </summary>
-    private bool GetAcceleratorNum(int target, List<int> accelerators, int num)
+    private bool GetAcceleratorNum(int target, List<int> accelerators, int index)
     {
         if (target <= 0)
         {
             return true;
         }
-        if (num >= accelerators.Count || num < 0)
+        if (index >= accelerators.Count || index < 0)
         {
             return false;
         }
 
         // The first count tried is as many of this item as fit without passing target, capped at
         // the owned amount. The loop then tries one more each round, up to the owned count.
-        int i = target / Cfg.Item.GetItemUseBaseNum(accelerators[num]);
-        long count = Singleton<BagInfo>.Instance.GetItemCount(accelerators[num]);
+        int i = target / Cfg.Item.GetItemUseBaseNum(accelerators[index]);
+        long count = Singleton<BagInfo>.Instance.GetItemCount(accelerators[index]);
         if (count < i)
         {
             i = (int)count;
         }
-        // num++ in the header undoes the --num in the recursive call, so every round of this loop
+        // index++ in the header undoes the --index in the recursive call, so every round of this loop
         // stays on the same item and the recursion always moves to the next smaller one. Example
         // with items of 60s (10 owned) and 3600s (1 owned) and target 3500: the 3600s item starts
         // at 0, and ten 60s items leave 2900 with nothing smaller to try, which fails. One 3600s
         // item leaves -100, which succeeds, so the result is [3600s x1].
-        for (int j = i; j <= (int)count && num < accelerators.Count && num >= 0; num++, j++)
+        for (int j = i; j <= (int)count && index < accelerators.Count && index >= 0; index++, j++)
         {
-            int skipTime = j * Cfg.Item.GetItemUseBaseNum(accelerators[num]);
+            int skipTime = j * Cfg.Item.GetItemUseBaseNum(accelerators[index]);
             int remainTime = target - skipTime;
-            P_Item temp = new P_Item(accelerators[num], j);
+            P_Item plannedItem = new P_Item(accelerators[index], j);
             // A count of zero still recurses so smaller items get their chance, but it never adds
             // an empty entry to the list.
             if (j != 0)
             {
-                _selectedAcceleratorList.Add(temp);
+                _selectedAcceleratorList.Add(plannedItem);
             }
-            if (GetAcceleratorNum(remainTime, accelerators, --num))
+            if (GetAcceleratorNum(remainTime, accelerators, --index))
             {
                 return true;
             }
             if (j != 0)
             {
-                _selectedAcceleratorList.Remove(temp);
+                _selectedAcceleratorList.Remove(plannedItem);
             }
         }
         return false;
@@ -624,10 +624,10 @@ public class _D_SelectSpeedUp : Dialog
         long sumBaseNum = 0;
         foreach (int item in specialAcceleratorList)
         {
-            P_ItemInBag temp = Singleton<BagInfo>.Instance.GetItem(item);
-            if (temp != null)
+            P_ItemInBag bagItem = Singleton<BagInfo>.Instance.GetItem(item);
+            if (bagItem != null)
             {
-                sumBaseNum += temp.count * Cfg.Item.GetItemUseBaseNum(item);
+                sumBaseNum += bagItem.count * Cfg.Item.GetItemUseBaseNum(item);
             }
             
         }
@@ -1299,7 +1299,7 @@ public class _D_SelectSpeedUp : Dialog
     {
         leftTime = Mathf.Max(0, (_type == ProduceType.Soldier || _type == ProduceType.CaptEquip || _type == ProduceType.TacticStudy) ? leftTime : freeTime);
         _timeText.text = GLobal.TimeFormat(leftTime, true);
-        _sliderTime.normalizedValue = 1f - ((float)leftTime / (float)_totalTime);
+        _sliderTime.normalizedValue = 1f - ((float)leftTime / _totalTime);
         price = DataItem.GetGoldConsumeBuyTime(leftTime, _type);
         _payForOneClickAccelerationText.text = price.ToString();
         // With a price of 0 the currency button is disabled.

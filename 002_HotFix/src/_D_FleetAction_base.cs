@@ -1445,24 +1445,24 @@ public class _D_FleetAction_base : Dialog, DialogFleetAction
                 if (areaIndex == WorldConfig.CENTER_AREA_INDEX &&
                     areaIndex != WorldPositionCul.GetAreaIndex(_targetInfo.planet_id))
                 {
-                    int tempConvert = 0;
+                    int fixedTime = 0;
                     switch (_actionTypeParams.type)
                     {
                         case PlayerWarType.Blitz:
                         case PlayerWarType.NewBlitz:
-                            tempConvert = 300;
+                            fixedTime = 300;
                             break;
                         case PlayerWarType.Assault:
-                            tempConvert = 600;
+                            fixedTime = 600;
                             break;
                         case PlayerWarType.Crusade:
-                            tempConvert = 900;
+                            fixedTime = 900;
                             break;
                         default:
-                            tempConvert = 300;
+                            fixedTime = 300;
                             break;
                     }
-                    _actionTypeParams.time = tempConvert;
+                    _actionTypeParams.time = fixedTime;
                 }
             }
         }

@@ -17,13 +17,13 @@ public class DataMilepost {
 	}
 
 	public List<cfg_milestone_desc> GetNewcomerData() {
-		var lstRet = new List<cfg_milestone_desc>();
+		var newcomerDescs = new List<cfg_milestone_desc>();
 		for (var i = 0; i < this._dataMilepostDesc.Count; i++) {
 			if(this._dataMilepostDesc[i].type == 1){
-				lstRet.Add(this._dataMilepostDesc[i]);
+				newcomerDescs.Add(this._dataMilepostDesc[i]);
 			}
 		}
-		return lstRet;
+		return newcomerDescs;
 	}
 
 	public cfg_milestone_desc GetRookieReward() {

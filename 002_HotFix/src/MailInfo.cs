@@ -31,7 +31,7 @@ public class MailInfo : Singleton<MailInfo>
     public List<P_Mail> Info { get; private set; }
     public P_MailMeta MetaInfo { get; private set; }
     private List<P_Mail> mailsCanGetReward = new List<P_Mail>();
-    private StringBuilder s = new StringBuilder(50);
+    private StringBuilder sidMidBuilder = new StringBuilder(50);
 
     public override void Begin()
     {
@@ -511,7 +511,7 @@ public class MailInfo : Singleton<MailInfo>
 
     private string ToSidMidFormate(List<P_Mail> list)
     {
-        s.Length = 0;
+        sidMidBuilder.Length = 0;
         for (int i = 0; i < list.Count; ++i)
         {
             int sid = list[i].sid;
@@ -519,11 +519,11 @@ public class MailInfo : Singleton<MailInfo>
             // Builds "sid|mid" pairs joined by commas, for example sid 3 and mids 7 and 9 give
             // "3|7,3|9".
             if (i == 0)
-                s.Append(sid + "|" + mid);
+                sidMidBuilder.Append(sid + "|" + mid);
             else
-                s.Append("," + sid + "|" + mid);
+                sidMidBuilder.Append("," + sid + "|" + mid);
         }
-        return s.ToString();
+        return sidMidBuilder.ToString();
     }
 
     private void AddToList(List<P_Item> list, string items)

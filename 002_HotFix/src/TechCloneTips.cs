@@ -161,9 +161,9 @@ public class _HintShipTechCloneTip
     {
         _data = data;
         var finishedNum = Singleton<ShipYardInfo>.Instance.GetTechCloneFinishState(data.id);
-        var dic = Cfg.ShipTechClone.TechCloneConditions;
+        var conditions = Cfg.ShipTechClone.TechCloneConditions;
         // Replicas with no condition entry show a target of 0, e.g. "(2/0)".
-        var maxNum = dic.ContainsKey(data.id) ? dic[data.id].needNum : 0;
+        var maxNum = conditions.ContainsKey(data.id) ? conditions[data.id].needNum : 0;
         _textDesc.text = Lang.Get("<Color={0}>[{1}]</Color>的技术复刻<Color={2}>[{3}]</Color>进度已更新<Color={4}>({5}/{6})</Color>",
             _ColorConfig.GetQuaColorText(Singleton<ShipYardInfo>.Instance.GetShipQua(data.ship_id)),
             Cfg.Ship.GetShipName(data.ship_id),

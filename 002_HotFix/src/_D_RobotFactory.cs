@@ -102,9 +102,9 @@ public class _D_RobotFactory : BuildingDialog
             // button leads to the shop instead of recruiting.
             if (buff.end_ts <= 0)
             {
-                var dig = Alert.YesNo(Lang.Get("商店购买任意档次征兵动员后，可使用一键募兵功能！"));
-                dig.SetYesButonText(Lang.Get("前往购买"));
-                dig.SetYesCallback(() =>
+                var confirmDialog = Alert.YesNo(Lang.Get("商店购买任意档次征兵动员后，可使用一键募兵功能！"));
+                confirmDialog.SetYesButonText(Lang.Get("前往购买"));
+                confirmDialog.SetYesCallback(() =>
                 {
                     // Buff item 1002 is tried first, and item 1001 is used when 1002 is not for
                     // sale.
@@ -120,7 +120,7 @@ public class _D_RobotFactory : BuildingDialog
                     {
                         Alert.Ok(Lang.Get("暂无征兵动员出售"));
                     }
-                    dig.Close();
+                    confirmDialog.Close();
                 });
                 return;
             }

@@ -129,7 +129,7 @@ public class DataGilding
         int equipQua = 5;
         if (equipInfo != null)
         {
-            equipType = (EquipType)equipInfo.e_id;
+            equipType = equipInfo.e_id;
             equipQua = equipInfo.qua;
         }
         return this.GetGildingBuffDesc(gid, equipType, equipQua);

@@ -177,7 +177,7 @@ public class GameSceneLoading : GameScene
 		// Loading progress fills to at most 100 on a 0 to 100 scale: OnProgress adds up to 20 (its
 		// value times 0.2) and scene loading adds up to 80. For example, progress 50 with scenes
 		// at 0.5 gives (10 + 40) * 0.01 = 0.5.
-		this._progressBar.normalizedValue = ((float)this._loadingProgressPart_1 * 0.2f + (float)this.GetSceneLoadingProgress()) * 0.01f;
+		this._progressBar.normalizedValue = (this._loadingProgressPart_1 * 0.2f + this.GetSceneLoadingProgress()) * 0.01f;
 		long serverTimestamp = TimeManager.ServerTimestamp;
 		// Compares server timestamps, so a new tip appears roughly every 10 timestamp units rather
 		// than every frame.

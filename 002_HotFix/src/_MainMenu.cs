@@ -170,7 +170,7 @@ public class _MainMenu : JDBehaviour
     {
         // Registered scenes for BelowDialogVisibility.
         BelowDialogVisibility.Create(gameObject, new string[] { "City", "World", "Asteroid", "Moon", "DeadStar" });
-        foreach (var flag in new List<GameObject>()
+        foreach (var buttonObject in new List<GameObject>()
         {
             _btnMail.gameObject, _btnBag.gameObject,_btnBase.gameObject,_btnFleet.gameObject,_btnRank.gameObject,_btnStarSea.gameObject,
             _btnSetting.gameObject,_btnState.gameObject,_btnWorld.gameObject, _btnStages.gameObject,_btnVipTeam.gameObject,_btnSect.gameObject,
@@ -178,7 +178,7 @@ public class _MainMenu : JDBehaviour
         {
             // Every button that the layout or unlock code toggles needs ObjectOnOff, since
             // visibility is read through its Value.
-            flag.AddBehaviour<ObjectOnOff>();
+            buttonObject.AddBehaviour<ObjectOnOff>();
         }
         new _ChatInput(_worldChat.transform);
         _worldAlart.AddBehaviour<MainHostileWarning>();//警报
@@ -231,13 +231,13 @@ public class _MainMenu : JDBehaviour
         bool flagUpgrade = Singleton<ShipYardInfo>.Instance.CanUpgradeShipModel(shipid, target)
                  && Singleton<BagInfo>.Instance.GetItemCount(itemid) != 0;
         bool flagCompose = Singleton<BagInfo>.Instance.CanComposeShipInBagTab1();
-        bool flag = flagUpgrade || flagCompose;
-        if (count > 0 && flag)
+        bool canUpgradeOrCompose = flagUpgrade || flagCompose;
+        if (count > 0 && canUpgradeOrCompose)
         {
             RefreshBagRedPoint(true);
         }
         else if (count < 0
-            && !flag
+            && !canUpgradeOrCompose
             && !Singleton<BagInfo>.Instance.CanReformShipInBagTab1()
             && !Singleton<BagInfo>.Instance.CanComposeShipInBagTab1())
         {
@@ -437,11 +437,10 @@ public class _MainMenu : JDBehaviour
         // conditions. conf is not checked for null before type and qua are read.
         EventCenter.Instance.AddNewShip.AddListener(id =>
         {
-            var ss = Singleton<ShipYardInfo>.Instance.AllShips;
-            for (int i = 0, imax = ss.Count; i < imax; i++)
+            var ships = Singleton<ShipYardInfo>.Instance.AllShips;
+            for (int i = 0, imax = ships.Count; i < imax; i++)
             {
-                var s = ss[i];
-                Singleton<ShipYardInfo>.Instance.RefreshShowTechClone(s.ship_id);
+                Singleton<ShipYardInfo>.Instance.RefreshShowTechClone(ships[i].ship_id);
             }
             var conf = Cfg.Ship.GetPlayerShipData(id);
             Singleton<ShipYardInfo>.Instance.DetectTechCloneCondUpdate("200",
@@ -733,12 +732,12 @@ public class _MainMenu : JDBehaviour
     /// Opening shows the panel and the hide button and hides the show button; closing does the
     /// reverse.
     /// </summary>
-    private void Set2ndButtonPanel(bool x = true)
+    private void Set2ndButtonPanel(bool isOpen = true)
     {
-        _panel2nd.SetActive(x);
-        _btnShow2nd.gameObject.SetActive(!x);
-        _btnHide2nd.gameObject.SetActive(x);
-        if (x)
+        _panel2nd.SetActive(isOpen);
+        _btnShow2nd.gameObject.SetActive(!isOpen);
+        _btnHide2nd.gameObject.SetActive(isOpen);
+        if (isOpen)
         {
             // Panel height is picked from the number of buttons moved into the panel by the last
             // SetButtonPosition.
@@ -777,9 +776,9 @@ public class _MainMenu : JDBehaviour
     /// panel's y position and the y component as its height. For example, 4 buttons give y 220 and
     /// height 188, and 7 give y 272 and height 292.
     /// </summary>
-    void Adaptinon(int num)
+    void Adaptinon(int buttonCount)
     {
-        if (num < 6)
+        if (buttonCount < 6)
         {
             _img2Panel.anchoredPosition = new Vector2(_img2Panel.anchoredPosition.x, _oneLine.x);
             _img2Panel.sizeDelta = new Vector2(_img2Panel.sizeDelta.x, _oneLine.y);

@@ -113,8 +113,8 @@ public class _FemaleCaptPickDecode : JDBehaviour
 		_cardPos.Add(_listCaptainStand[0].transform.localPosition);
 		_cardPos.Add(_listCaptainStand[1].transform.localPosition);
 		_cardPos.Add(_listCaptainStand[2].transform.localPosition);
-		GameObject gameObject = transform.Find("Hero/ScrollPanel").gameObject;
-		_dragPanel = gameObject.AddComponent<TouchDrag>();
+		GameObject scrollPanel = transform.Find("Hero/ScrollPanel").gameObject;
+		_dragPanel = scrollPanel.AddComponent<TouchDrag>();
 		_left = transform.Find<Button>("Banner/Btn_left");
 		_right = transform.Find<Button>("Banner/Btn_right");
 		_infCanvas = transform.Find<Canvas>("Inf");
@@ -160,8 +160,8 @@ public class _FemaleCaptPickDecode : JDBehaviour
 			// currency, mode 2, is offered only when no ticket is left.
 			if (Singleton<BagInfo>.Instance.GetItemCount(60002) > 0)
 			{
-				string text = Lang.Get("是否消耗解码券x1解码");
-				Singleton<PromptInfo>.Instance.Notice(64, text, delegate
+				string ticketPrompt = Lang.Get("是否消耗解码券x1解码");
+				Singleton<PromptInfo>.Instance.Notice(64, ticketPrompt, delegate
 				{
 					// Ownership is read before the draw request. This lets the reward dialog tell
 					// a new captain from a duplicate that turns into medals.
@@ -174,13 +174,13 @@ public class _FemaleCaptPickDecode : JDBehaviour
 			}
 			else
 			{
-				string text2 = Lang.Get("解码舰长需要{0}氪晶，是否继续", FemaleCaptainInfo.DrawCost);
-				Singleton<PromptInfo>.Instance.Notice(52, text2, FemaleCaptainInfo.DrawCost, delegate
+				string costPrompt = Lang.Get("解码舰长需要{0}氪晶，是否继续", FemaleCaptainInfo.DrawCost);
+				Singleton<PromptInfo>.Instance.Notice(52, costPrompt, FemaleCaptainInfo.DrawCost, delegate
 				{
-					bool haveCapt2 = Singleton<CaptainInfo>.Instance.HaveCaptain(_cid);
+					bool haveCapt = Singleton<CaptainInfo>.Instance.HaveCaptain(_cid);
 					Singleton<FemaleCaptainInfo>.Instance.CaptainDraw(2, delegate(P_DecodeReward reward)
 					{
-						DialogManager.Show<_D_FemaleCaptReward>().OnShow(reward, _cid, haveCapt2);
+						DialogManager.Show<_D_FemaleCaptReward>().OnShow(reward, _cid, haveCapt);
 					});
 				});
 			}
@@ -450,15 +450,15 @@ public class _FemaleCaptPickDecode : JDBehaviour
 
 	private void HideCircleEffect(GameObject stand)
 	{
-		Transform transform = stand.transform.Find("front");
-		Transform transform2 = stand.transform.Find("back");
-		if (transform != null)
+		Transform frontEffect = stand.transform.Find("front");
+		Transform backEffect = stand.transform.Find("back");
+		if (frontEffect != null)
 		{
-			transform.gameObject.SetActive(value: false);
+			frontEffect.gameObject.SetActive(value: false);
 		}
-		if (transform2 != null)
+		if (backEffect != null)
 		{
-			transform2.gameObject.SetActive(value: false);
+			backEffect.gameObject.SetActive(value: false);
 		}
 	}
 

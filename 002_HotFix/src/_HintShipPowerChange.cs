@@ -70,15 +70,15 @@ public class _HintShipPowerChange : JDBehaviour
         // right, to match the reversed string in SetNumber.
         for (int i = 6; i >= 1; i--)
         {
-            var text = transform.Find<Text>("UI/Text/Text1_new/num"+i, true);
-            var help = transform.Find<Text>("UI/Text/NumHelp1/numHelp" + i, true);
-            _powerUpShowText.Add(text);
-            _powerUpHelpText.Add(help);
+            var upDigit = transform.Find<Text>("UI/Text/Text1_new/num"+i, true);
+            var upHelp = transform.Find<Text>("UI/Text/NumHelp1/numHelp" + i, true);
+            _powerUpShowText.Add(upDigit);
+            _powerUpHelpText.Add(upHelp);
 
-            var text2 = transform.Find<Text>("UI/Text/Text2_new/num" + i, true);
-            var help2 = transform.Find<Text>("UI/Text/NumHelp2/numHelp" + i, true);
-            _powerDownShowText.Add(text2);
-            _powerDownHelpText.Add(help2);
+            var downDigit = transform.Find<Text>("UI/Text/Text2_new/num" + i, true);
+            var downHelp = transform.Find<Text>("UI/Text/NumHelp2/numHelp" + i, true);
+            _powerDownShowText.Add(downDigit);
+            _powerDownHelpText.Add(downHelp);
         }
         _isJumping = false;
         _different = 0;
@@ -266,17 +266,17 @@ public class _HintShipPowerChange : JDBehaviour
         }
     }
 
-    private void SetNumber(int v, bool isTween)
+    private void SetNumber(int number, bool isTween)
     {
-        string sv = v.ToString();
+        string numberText = number.ToString();
 
-        string str = "";
+        string reversedDigits = "";
 
         // Reversed, so index 0 is the units digit; a negative value puts its '-' sign in the
         // highest slot.
-        for (int i = sv.Length - 1; i >= 0; i--)
+        for (int i = numberText.Length - 1; i >= 0; i--)
         {
-            str += sv[i];
+            reversedDigits += numberText[i];
         }
         if (!isTween)
         {
@@ -285,7 +285,7 @@ public class _HintShipPowerChange : JDBehaviour
             {
                 // Slots past the digits of the value show "0"; HideZero and StartRefreshNum
                 // control which slots are visible.
-                _showText[i].text = i < str.Length ? str[i].ToString() : "0";
+                _showText[i].text = i < reversedDigits.Length ? reversedDigits[i].ToString() : "0";
                 _helpText[i].transform.localPosition = new Vector2(_showText[i].transform.localPosition.x, oriY + _numberSize.y);
                 _showText[i].transform.localPosition = new Vector2(_showText[i].transform.localPosition.x, oriY);
             }
@@ -299,7 +299,7 @@ public class _HintShipPowerChange : JDBehaviour
         }
         for (int i = 0; i < _showText.Count; i++)
         {
-            _helpText[i].text = i < str.Length ? str[i].ToString() : "0";
+            _helpText[i].text = i < reversedDigits.Length ? reversedDigits[i].ToString() : "0";
             // Helper digits start one digit height below when rising and above when falling, so
             // the new digit slides in from the direction of travel.
             _helpText[i].transform.localPosition = new Vector2(_showText[i].transform.localPosition.x, _numberOriginPos.y + (_speed > 0 ? -1 : 1) * _numberSize.y);
@@ -323,35 +323,35 @@ public class _HintShipPowerChange : JDBehaviour
 
     private void DoTween(Text text, float endValue, float delay)
     {
-        var me = DOTween.To(() => text.transform.localPosition.y, (y) =>
+        var tween = DOTween.To(() => text.transform.localPosition.y, (y) =>
         {
             text.transform.localPosition = new Vector2(text.transform.localPosition.x, y);
         }, endValue, _rollingDuration-delay)
         .SetDelay(delay);
-        _tweener.Add(me);
+        _tweener.Add(tween);
     }
 
     private void HideZero()
     {
-        string sv = _toNumber.ToString();
+        string numberText = _toNumber.ToString();
         for (int i = 0; i < _showText.Count; i++)
         {
-            _showText[i].gameObject.SetActive(i < sv.Length);
+            _showText[i].gameObject.SetActive(i < numberText.Length);
         }
     }
 
     private void RefreshTextXCoord()
     {
         int number = _toNumber > _curNumber ? _toNumber : _curNumber;
-        int num = number.ToString().Length;
+        int digitCount = number.ToString().Length;
         // _textBattleWidth is never assigned here, so it stays 0 and only the digit width sets the
         // centring.
-        float nwidth = _textBattleWidth + num * _textNumWidth;
+        float nwidth = _textBattleWidth + digitCount * _textNumWidth;
 
         if (_curNumber < _toNumber)
         {
             _textBattlePointUp.transform.localPosition = new Vector2( _textBattleWidth / 2 - nwidth / 2, _textBattlePointUp.transform.localPosition.y);
-            for (var i = 0; i < num; i++)
+            for (var i = 0; i < digitCount; i++)
             {
                 var text = _powerUpShowText[i];
                 text.transform.localPosition = new Vector2( nwidth / 2 - _textNumWidth * (i + 0.5f), text.transform.localPosition.y);
@@ -360,7 +360,7 @@ public class _HintShipPowerChange : JDBehaviour
         else
         {
             _textBattlePointDown.transform.localPosition = new Vector2( _textBattleWidth / 2 - nwidth / 2, _textBattlePointDown.transform.localPosition.y);
-            for (var i = 0; i < num; i++)
+            for (var i = 0; i < digitCount; i++)
             {
                 var text = _powerDownShowText[i];
                 text.transform.localPosition = new Vector2( nwidth / 2 - _textNumWidth * (i + 0.5f), text.transform.localPosition.y);
@@ -371,10 +371,10 @@ public class _HintShipPowerChange : JDBehaviour
     private void StartRefreshNum()
     {
         int number = _toNumber > _curNumber ? _toNumber : _curNumber;
-        int num = number.ToString().Length;
+        int digitCount = number.ToString().Length;
         for (int i = 0; i < _showText.Count; i++)
         {
-            _showText[i].gameObject.SetActive(i < num);
+            _showText[i].gameObject.SetActive(i < digitCount);
         }
     }
 }

@@ -211,7 +211,7 @@ public class GoodsItem : ListItem
         this._isDiscount.SetActive(false);
         this._isTehui.SetActive(true);
         this._r2TextKr.color = _yellow;
-        cfg_vip_shop data_1 = Cfg.VipShop.GetData(_info.id);
+        cfg_vip_shop shopData = Cfg.VipShop.GetData(_info.id);
         // This clears the count text left over from an item offer when a gift layout reuses the
         // row.
         _textCount.text = "";
@@ -230,7 +230,7 @@ public class GoodsItem : ListItem
             _r2ImageKr.sprite = _kr;
             // A renewal row shows the required VIP level in place of the original price.
             _r1TextMoney.text = string.Format(Lang.Get("VIP{0}级"), Cfg.VipShop.GetIntimacy(this._info.id));
-            _r2TextKr.text = data_1.reduce_buy_gold.ToString();
+            _r2TextKr.text = shopData.reduce_buy_gold.ToString();
         }
         else if (type == 1) //无上限XXX购
         {
@@ -245,8 +245,8 @@ public class GoodsItem : ListItem
 
             _imgCry.SetActive(false);
             _imgKr.SetActive(true);
-            _r1TextKr.text = data_1.max_gold.ToString();
-            _r2TextKr.text = data_1.reduce_buy_gold.ToString();
+            _r1TextKr.text = shopData.max_gold.ToString();
+            _r2TextKr.text = shopData.reduce_buy_gold.ToString();
         }
         else if (type == 5) //现金限时购
         {
@@ -259,13 +259,13 @@ public class GoodsItem : ListItem
             _mask.gameObject.SetActive(false);
             // The payment entry is found by taking 20000 off the item id. For example, item 20005
             // maps to payment 5. An itemid below 20000 gives a non-positive lookup key.
-            cfg_payment data_2 = Cfg.Payment.GetData(data_1.itemid - 20000);
+            cfg_payment paymentData = Cfg.Payment.GetData(shopData.itemid - 20000);
             P_Pay pay = new P_Pay
             {
-                _id = data_2.id,
-                _name = data_2.name,
-                _price = PayConfig.GetPrice(data_2.id),
-                _desc = data_2.desc
+                _id = paymentData.id,
+                _name = paymentData.name,
+                _price = PayConfig.GetPrice(paymentData.id),
+                _desc = paymentData.desc
             };
             // Only the localized store price is shown. The other P_Pay fields are filled but not
             // read here.
@@ -309,14 +309,14 @@ public class GoodsItem : ListItem
             _imgKr.SetActive(true);
             _mask.SetActive(true);
             _isDiscount.SetActive(true);
-            cfg_vip_shop data1 = Cfg.VipShop.GetData(this._info.id);
-            _r1TextKr.text = data1.max_gold.ToString();
+            cfg_vip_shop shopData = Cfg.VipShop.GetData(this._info.id);
+            _r1TextKr.text = shopData.max_gold.ToString();
             // While reduced-price purchases remain, the fixed reduced price is shown. After that,
             // the price rises by gold_inc for every normal purchase.
             if (this._info.max_buy - this._info.reduce_buy > 0)
             {
                 _textDiscount.text = Cfg.VipShop.GetDiscountString(_info.id);
-                _r2TextKr.text = data1.reduce_buy_gold.ToString();
+                _r2TextKr.text = shopData.reduce_buy_gold.ToString();
             }
             else
             {
@@ -333,14 +333,14 @@ public class GoodsItem : ListItem
                 // Example: reduce 100, inc 20, normal_buy 2 gives 100 + 20×3 = 160. If that is
                 // above max_gold, the escalating price is hidden and no struck-through original
                 // price is shown.
-                if (data1.reduce_buy_gold + data1.gold_inc * (_info.normal_buy + 1) > data1.max_gold)
+                if (shopData.reduce_buy_gold + shopData.gold_inc * (_info.normal_buy + 1) > shopData.max_gold)
                 {
                     _r2GameObjectTextKr.SetActive(false);
                     _mask.SetActive(false);
                 }
                 else
                 {
-                    _r2TextKr.text = (data1.reduce_buy_gold + data1.gold_inc * (_info.normal_buy + 1)).ToString();
+                    _r2TextKr.text = (shopData.reduce_buy_gold + shopData.gold_inc * (_info.normal_buy + 1)).ToString();
                 }
             }
         }

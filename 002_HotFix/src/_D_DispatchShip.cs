@@ -266,18 +266,18 @@ public class _D_DispatchShip : Dialog
         SetMiddleText();
 
         // 两基地的阵型
-        List<P_ShipTeamInfo> list1 = Singleton<ShipYardInfo>.Instance.GetTeamInfosByPos(_startPos);
-        List<P_ShipTeamInfo> list2 = Singleton<ShipYardInfo>.Instance.GetTeamInfosByPos(_targetPos);
+        List<P_ShipTeamInfo> startTeams = Singleton<ShipYardInfo>.Instance.GetTeamInfosByPos(_startPos);
+        List<P_ShipTeamInfo> targetTeams = Singleton<ShipYardInfo>.Instance.GetTeamInfosByPos(_targetPos);
 
         // Each side always shows exactly three slots; missing formations are filled with team id
         // -1 so the layout keeps three rows, and formations beyond the third are not listed.
         for (int i = 0; i < 3; i++)
         {
-            if (i < list1.Count)
+            if (i < startTeams.Count)
             {
                 // The last argument marks whether the slot belongs to the start base (true) or the
                 // target base (false).
-                _listView1.AddItem<DispatchShipItem>().RefreshTeam(_startPos, list1[i].team_id, true);
+                _listView1.AddItem<DispatchShipItem>().RefreshTeam(_startPos, startTeams[i].team_id, true);
             }
             else
             {
@@ -286,9 +286,9 @@ public class _D_DispatchShip : Dialog
         }
         for (int i = 0; i < 3; i++)
         {
-            if (i < list2.Count)
+            if (i < targetTeams.Count)
             {
-                _listView2.AddItem<DispatchShipItem>().RefreshTeam(_targetPos, list2[i].team_id, false);
+                _listView2.AddItem<DispatchShipItem>().RefreshTeam(_targetPos, targetTeams[i].team_id, false);
             }
             else
             {

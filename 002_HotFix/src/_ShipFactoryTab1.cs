@@ -83,7 +83,7 @@ public class _ShipFactoryTab1 : TabViewBase2
             return;
         }
 
-        int num = 0;
+        int transTotal = 0;
         List<P_Item> itemOverflows = new List<P_Item>();
         P_Item itemExtra = null;
         foreach (var item in list)
@@ -93,7 +93,7 @@ public class _ShipFactoryTab1 : TabViewBase2
             P_Item TransItem = new P_Item(item.trans);
             // The converted total adds each entry's extra_count times its trans quantity. For
             // example, 3 extras at 5 each plus 2 at 5 each gives 25.
-            num += item.extra_count * TransItem.Num;
+            transTotal += item.extra_count * TransItem.Num;
             // Only the first entry's trans item id is used for the result, so every entry is
             // expected to convert into the same item.
             if (itemExtra == null)
@@ -101,7 +101,7 @@ public class _ShipFactoryTab1 : TabViewBase2
                 itemExtra = new P_Item(item.trans);
             }
         }
-        P_Item transItem = new P_Item(itemExtra.id, num);
+        P_Item transItem = new P_Item(itemExtra.id, transTotal);
         DialogManager.Show<_D_ItemOverflow>().OnShow(itemOverflows, transItem, () =>
         {
             DialogManager.CloseDialog<_D_ItemOverflow>();
@@ -238,14 +238,14 @@ internal class ShipPartItem : ListItem
         {
             var cost_data = Cfg.Item.GetItemData(_cost.id);
             var sell_data = Cfg.Item.GetItemData(_sell.id);
-            string str;
+            string confirmText;
             // Item 10 is bought with currency, so it gets a plain purchase message. Any other cost
             // is an exchange and also shows how many the player holds.
             if (_cost.id == 10)
-                str = String.Format(Lang.Get("是否花费{0}{1}购买<color={2}>{3}个{4}</color>"),
+                confirmText = String.Format(Lang.Get("是否花费{0}{1}购买<color={2}>{3}个{4}</color>"),
                     _cost.count, cost_data.name, _ColorConfig.GetQuaColorText(sell_data.qua), _sell.count, sell_data.name);
             else
-                str =
+                confirmText =
                     String.Format(
                         Lang.Get("是否花费<color={0}>{1}个{2}</color>兑换<color={3}>{4}个{5}</color>\n(库存：{2}x{6})"),
                         _ColorConfig.GetQuaColorText(cost_data.qua), _cost.count, cost_data.name,
@@ -260,7 +260,7 @@ internal class ShipPartItem : ListItem
                 // When it is off, the purchase happens right away.
                 if (Singleton<PromptInfo>.Instance.GetValue(opcode))
                 {
-                    alert = _AlertWithPrompt.YesNo(str, _cost.count);
+                    alert = _AlertWithPrompt.YesNo(confirmText, _cost.count);
                     alert.SetYesCallbackWithPrompt(() =>
                     {
                         // The "don't ask again" choice is saved before buying, so it holds even
@@ -282,7 +282,7 @@ internal class ShipPartItem : ListItem
             }
             else
             {
-                var alert = Alert.YesNo(str);
+                var alert = Alert.YesNo(confirmText);
                 alert.SetYesCallback(() =>
                 {
                     // Exchange purchases do no local count check, so the quantity is left to the

@@ -158,10 +158,10 @@ public class _Activity_2113_UI : ActivityUI
         {
             // A fresh local per iteration, so each callback captures its own slot and not the last
             // one.
-            Activity2113ItemUI activity2113ItemUIList = _goodsList1[i];
+            Activity2113ItemUI slotItem = _goodsList1[i];
             if (_selectList1.Contains(_goodsList1[i]))
             {
-                activity2113ItemUI = activity2113ItemUIList;
+                activity2113ItemUI = slotItem;
                 _goodsList1[i].Refresh(goodListByType[i], true, delegate (bool click)
                 {
                     OnClickItem(activity2113ItemUI, click);
@@ -171,45 +171,45 @@ public class _Activity_2113_UI : ActivityUI
             {
                 _goodsList1[i].Refresh(goodListByType[i], false, delegate (bool click)
                 {
-                    OnClickItem(activity2113ItemUIList, click);
+                    OnClickItem(slotItem, click);
                 });
             }
         }
         List<Act2113ItemInfo> goodListByType2 = _actInfo.GetGoodListByType(2);
         for (int j = 0; j < _goodsList2.Length; j++)
         {
-            Activity2113ItemUI activity2113ItemUIList = _goodsList2[j];
+            Activity2113ItemUI slotItem = _goodsList2[j];
             if (_selectList2.Contains(_goodsList2[j]))
             {
                 _goodsList2[j].Refresh(goodListByType2[j], true, delegate (bool click)
                 {
-                    OnClickItem(activity2113ItemUIList, click);
+                    OnClickItem(slotItem, click);
                 });
             }
             else
             {
                 _goodsList2[j].Refresh(goodListByType2[j], false, delegate (bool click)
                 {
-                    OnClickItem(activity2113ItemUIList, click);
+                    OnClickItem(slotItem, click);
                 });
             }
         }
         List<Act2113ItemInfo> goodListByType3 = _actInfo.GetGoodListByType(3);
         for (int k = 0; k < _goodsList3.Length; k++)
         {
-            Activity2113ItemUI activity2113ItemUIList = _goodsList3[k];
+            Activity2113ItemUI slotItem = _goodsList3[k];
             if (_selectList3.Contains(_goodsList3[k]))
             {
                 _goodsList3[k].Refresh(goodListByType3[k], true, delegate (bool click)
                 {
-                    OnClickItem(activity2113ItemUIList, click);
+                    OnClickItem(slotItem, click);
                 });
             }
             else
             {
                 _goodsList3[k].Refresh(goodListByType3[k], false, delegate (bool click)
                 {
-                    OnClickItem(activity2113ItemUIList, click);
+                    OnClickItem(slotItem, click);
                 });
             }
         }
@@ -272,38 +272,37 @@ public class _Activity_2113_UI : ActivityUI
         }
         else
         {
-            Activity2113ItemUI activity2113ItemUI = _selectList1[0];
-            _priceText.text = activity2113ItemUI.Data.Pay._price;
+            _priceText.text = _selectList1[0].Data.Pay._price;
         }
     }
 
     /// <summary>
-    /// Type must be 1, 2 or 3. Any other value leaves list null and makes the quota lookup fail.
+    /// Type must be 1, 2 or 3. Any other value leaves selectList null and makes the quota lookup fail.
     /// </summary>
     void AddItem(Activity2113ItemUI item)
     {
-        int num = _buyMaxCount[item.Data.Type - 1];
-        List<Activity2113ItemUI> list = null;
+        int maxCount = _buyMaxCount[item.Data.Type - 1];
+        List<Activity2113ItemUI> selectList = null;
         switch (item.Data.Type)
         {
             case 1:
-                list = _selectList1;
+                selectList = _selectList1;
                 break;
             case 2:
-                list = _selectList2;
+                selectList = _selectList2;
                 break;
             case 3:
-                list = _selectList3;
+                selectList = _selectList3;
                 break;
         }
         // A full shelf rejects the new item and leaves the existing selections as they are.
-        if (list.Count >= num)
+        if (selectList.Count >= maxCount)
         {
-            MessageManager.Show(Lang.Get("该货架最多选购{0}", num));
+            MessageManager.Show(Lang.Get("该货架最多选购{0}", maxCount));
         }
         else
         {
-            list.Add(item);
+            selectList.Add(item);
             // Flips the item's own flag only when the item was really added. The caller then
             // redraws the tip from that flag.
             item.ResetSelectState();
@@ -312,23 +311,23 @@ public class _Activity_2113_UI : ActivityUI
 
     void RemoveItem(Activity2113ItemUI item)
     {
-        List<Activity2113ItemUI> list = null;
+        List<Activity2113ItemUI> selectList = null;
         switch (item.Data.Type)
         {
             case 1:
-                list = _selectList1;
+                selectList = _selectList1;
                 break;
             case 2:
-                list = _selectList2;
+                selectList = _selectList2;
                 break;
             case 3:
-                list = _selectList3;
+                selectList = _selectList3;
                 break;
         }
-        if (list.Count > 0)
+        if (selectList.Count > 0)
         {
             // Removal succeeds even if the item isn't in the list, but the flag still flips.
-            list.Remove(item);
+            selectList.Remove(item);
             item.ResetSelectState();
         }
     }

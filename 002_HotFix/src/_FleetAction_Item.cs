@@ -357,21 +357,21 @@ public class _FleetAction_Item
         JDDebug.Dump(teamShipId,"teamShipId");
 
         //赋值
-        int num = 0;
+        int iconIndex = 0;
         foreach (var item in teamShipId)
         {
             // Portrait images are cloned on demand and reused after that. Extra clones stay hidden
             // by the loop at the top.
-            if (num >= _iconFleets.Count)
+            if (iconIndex >= _iconFleets.Count)
             {
                 AddItemShip();
             }
-            _iconFleets[num].sprite = Cfg.Ship.GetShipIcon(item.Value);
+            _iconFleets[iconIndex].sprite = Cfg.Ship.GetShipIcon(item.Value);
             // The anchor set is chosen by the number of distinct teams. Only 1, 2 or 3 exist (see
             // MAX_FLEET_COUNT), so any other count has no matching key in _anchorFleets.
-            _iconFleets[num].transform.SetParent(_anchorFleets[teamShipId.Count][num], false);
-            _iconFleets[num].gameObject.SetActive(true);
-            num++;
+            _iconFleets[iconIndex].transform.SetParent(_anchorFleets[teamShipId.Count][iconIndex], false);
+            _iconFleets[iconIndex].gameObject.SetActive(true);
+            iconIndex++;
         }
     }
     /// <summary>

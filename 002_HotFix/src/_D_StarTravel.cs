@@ -372,10 +372,10 @@ public class _D_StarTravel : Dialog
             {
                 if (i -1 > 0)
                 {
-                    var item1 = Rows[i].GetNode();
-                    var item2 = Rows[i-1].GetNode();
+                    var node = Rows[i].GetNode();
+                    var prevNode = Rows[i-1].GetNode();
                     var active = i <= Singleton<StarTravelInfo>.Instance.CurrentPos+1;
-                    item2.WriteLine(item2, item1, active);
+                    prevNode.WriteLine(prevNode, node, active);
                 }
             }
         }
@@ -410,9 +410,9 @@ public class _D_StarTravel : Dialog
                 // above it, CurrentPos + 1.
                 if (j - 1 >= 0 && j == Singleton<StarTravelInfo>.Instance.CurrentPos)
                 {
-                    var item1 = Rows[j].GetNode();
-                    var item2 = Rows[j + 1].GetNode();
-                    _tween = item1.DoLineAni(item1, item2, taskInfo[j], callback);
+                    var node = Rows[j].GetNode();
+                    var nextNode = Rows[j + 1].GetNode();
+                    _tween = node.DoLineAni(node, nextNode, taskInfo[j], callback);
                 }
             }
         }
@@ -473,13 +473,13 @@ public class _D_StarTravel : Dialog
 
     private float GetEnd()
     {
-        var num = _listView._listItems.Count;
+        var rowCount = _listView._listItems.Count;
         var digPivot = _contentTrans.pivot.y;
         float verticalSpace = 20f;
-        // Content height is num rows of 220 (200 plus a 20 gap), scaled by the pivot. With pivot 1
-        // this is num*220; the result is minus the viewport height, floored at 0.
-        float y = num * (_deltaH + verticalSpace) * (digPivot - 1f) + num * (_deltaH + verticalSpace);
-        var diff = y - _view.rect.height;
+        // Content height is rowCount rows of 220 (200 plus a 20 gap), scaled by the pivot. With pivot 1
+        // this is rowCount*220; the result is minus the viewport height, floored at 0.
+        float contentHeight = rowCount * (_deltaH + verticalSpace) * (digPivot - 1f) + rowCount * (_deltaH + verticalSpace);
+        var diff = contentHeight - _view.rect.height;
         if (diff < 0)
         {
             diff = 0;

@@ -38,10 +38,10 @@ public class BattleShip:ShipUnitSlice
 	{
 		Transform hitNode;
 		
-		var go = transform.GetComponent<ObjectGroup>();
-		if (go != null)
+		var objectGroup = transform.GetComponent<ObjectGroup>();
+		if (objectGroup != null)
 		{
-			hitNode = go.Get<Transform>("Hit");
+			hitNode = objectGroup.Get<Transform>("Hit");
 		}
 		else
 		{
@@ -71,10 +71,10 @@ public class BattleShip:ShipUnitSlice
 		_beacon = transform.Find("Beacon");
 		Transform weaponNode;
 		
-		var go = transform.GetComponent<ObjectGroup>();
-		if (go!=null)
+		var objectGroup = transform.GetComponent<ObjectGroup>();
+		if (objectGroup!=null)
 		{
-			weaponNode = go.Get<Transform>("Weapon");
+			weaponNode = objectGroup.Get<Transform>("Weapon");
 		}
 		else
 		{
@@ -213,11 +213,10 @@ public class BattleShip:ShipUnitSlice
 		_atkWeapons = new List<Weapon>(_weaponNodes.Length);
 		for (var i = 0; i < _weaponNodes.Length; i++)
 		{
-			Transform t = _weaponNodes[i];
 			var wp = new Weapon
 			{
 				Direction = (WeaponDirection)(i % 2),
-				Transform = t,
+				Transform = _weaponNodes[i],
 				Type = type
 			};
 			
@@ -297,8 +296,8 @@ public class BattleShip:ShipUnitSlice
 				break;
 			
 			case WeaponEffectType.Plane:
-				var v = GetPlaneFlyVector(weapon.Direction, weaponIndex);
-				result = effectSystem.PlaneSystem.Fire(stdFire,weapon.Direction ,weapon.Transform, v, target,
+				var flyVector = GetPlaneFlyVector(weapon.Direction, weaponIndex);
+				result = effectSystem.PlaneSystem.Fire(stdFire,weapon.Direction ,weapon.Transform, flyVector, target,
 				                                       effectLevel, atkInfo.OnFireInfoHit);
 				break;
 			
@@ -326,12 +325,12 @@ public class BattleShip:ShipUnitSlice
 		{
 			throw new Exception("Undefined planeWeapon flyTarget offset, weaponIndex = " + weaponIndex.ToString());
 		}
-		int d = weaponDirection==WeaponDirection.Forward? -1: 1;
-		var v = Vector3.zero;
+		int directionSign = weaponDirection==WeaponDirection.Forward? -1: 1;
+		var flyVector = Vector3.zero;
 		var off = _offset[weaponIndex / 2];
-		v.x += d * off.x;
-		v.z -= off.z;
-		return v;
+		flyVector.x += directionSign * off.x;
+		flyVector.z -= off.z;
+		return flyVector;
 	}
 
     public void HideShip()
@@ -455,10 +454,10 @@ public class BattleShip:ShipUnitSlice
 		     // of weapon mounts.
 		     if (param.Length > 9 && param[9] == _weaponNodes.Length)
 		     {
-			     var k = _BattlePreload.GetIndex(weaponType, stage, effectLev);
-				 if (_effectConfig.ContainsKey(k))
+			     var effectIndex = _BattlePreload.GetIndex(weaponType, stage, effectLev);
+				 if (_effectConfig.ContainsKey(effectIndex))
 				 {
-					 owner.EffectHelper.ShowAtkPrepare(shipId, transform, _effectConfig[k], 0);
+					 owner.EffectHelper.ShowAtkPrepare(shipId, transform, _effectConfig[effectIndex], 0);
 				 }
 		     }
 		}
@@ -470,10 +469,10 @@ public class BattleShip:ShipUnitSlice
             var stage = WeaponEffectStage.Fire;
             var effectLev = effectLv;
             
-            var k = _BattlePreload.GetIndex(weaponType, stage, effectLev);
-            if (_effectConfig.ContainsKey(k))
+            var effectIndex = _BattlePreload.GetIndex(weaponType, stage, effectLev);
+            if (_effectConfig.ContainsKey(effectIndex))
             {
-                owner.EffectHelper.ShowAtkPrepare(shipId, transform, _effectConfig[k], 0);
+                owner.EffectHelper.ShowAtkPrepare(shipId, transform, _effectConfig[effectIndex], 0);
             }
         }
         
@@ -485,13 +484,13 @@ public class BattleShip:ShipUnitSlice
 	        var stage = WeaponEffectStage.Fire;
 	        var effectLev = effectLv;
             
-	        var k = _BattlePreload.GetIndex(weaponType, stage, effectLev);
+	        var effectIndex = _BattlePreload.GetIndex(weaponType, stage, effectLev);
 	        // Passes the current animation progress so the charge effect lines up with the pose;
 	        // -1 is passed when there is no Animator.
 	        var time = GetGestureAnimTs();
-	        if (_effectConfig.ContainsKey(k))
+	        if (_effectConfig.ContainsKey(effectIndex))
 	        {
-		        owner.EffectHelper.ShowAtkPrepare(shipId, transform, _effectConfig[k],time);
+		        owner.EffectHelper.ShowAtkPrepare(shipId, transform, _effectConfig[effectIndex],time);
 	        }
         }
 	}
@@ -500,9 +499,9 @@ public class BattleShip:ShipUnitSlice
 	{
 		var atkWeapons = GetAtkWeapons(atkInfo.WeaponType);
 		
-		var num = GetAtkBulletNum(atkInfo.WeaponType);
+		var bulletNum = GetAtkBulletNum(atkInfo.WeaponType);
 		
-		for (int i = 0, count = Math.Min(atkWeapons.Count, num); i < count; i++)
+		for (int i = 0, count = Math.Min(atkWeapons.Count, bulletNum); i < count; i++)
 		{
 			
 			// Wraps the rotated start back into range; with 4 weapons and _baseIndex 5, i = 0
@@ -522,8 +521,8 @@ public class BattleShip:ShipUnitSlice
 	private void FireTwoByTwo(BattleShip defShip, int effectLevel, AttackInfo atkInfo)
 	{
 		var atkWeapons = GetAtkWeapons(atkInfo.WeaponType);
-		var num = GetAtkBulletNum(atkInfo.WeaponType);
-		var max = Math.Min(atkWeapons.Count, num);
+		var bulletNum = GetAtkBulletNum(atkInfo.WeaponType);
+		var max = Math.Min(atkWeapons.Count, bulletNum);
 		FireInfo first = null;
 		for (int i = 0; i < max; i++)
 		{
@@ -545,11 +544,11 @@ public class BattleShip:ShipUnitSlice
 	{
 		var atkWeapons = GetAtkWeapons(atkInfo.WeaponType);
 		
-		var num = GetAtkBulletNum(atkInfo.WeaponType);
+		var bulletNum = GetAtkBulletNum(atkInfo.WeaponType);
 		// This bound uses the full _weapons length, not the filtered list, so the modulo below
 		// reuses filtered mounts when fewer match; 4 missiles over 2 missile mounts fire mounts
 		// 0,1,0,1.
-		var max = Math.Min(_weapons.Length, num);
+		var max = Math.Min(_weapons.Length, bulletNum);
 		for (int i = 0; i < max; i++)
 		{
 			var weaponIndex = (i + _baseIndex) % atkWeapons.Count;
@@ -607,24 +606,24 @@ public class BattleShip:ShipUnitSlice
 	private int GetAtkBulletNum(WeaponEffectType weaponType)
 	{
 		// Types outside the four kinds fire one shot.
-		var num = 1;
+		var bulletNum = 1;
 		if (weaponType == WeaponEffectType.Cannon)
 		{
-			num = _shipFireMode.bulletNum.CannonNum;
+			bulletNum = _shipFireMode.bulletNum.CannonNum;
 		}
 		if (weaponType == WeaponEffectType.Laser)
 		{
-			num = _shipFireMode.bulletNum.LaserNum;
+			bulletNum = _shipFireMode.bulletNum.LaserNum;
 		}
 		if (weaponType == WeaponEffectType.Missile)
 		{
-			num = _shipFireMode.bulletNum.Missile;
+			bulletNum = _shipFireMode.bulletNum.Missile;
 		}
 		if (weaponType == WeaponEffectType.Plane)
 		{
-			num = _shipFireMode.bulletNum.Plane;
+			bulletNum = _shipFireMode.bulletNum.Plane;
 		}
-		return num;
+		return bulletNum;
 	}
 
 	#region 武器安放弹药点、攻击方式补充

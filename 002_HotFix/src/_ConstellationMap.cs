@@ -43,12 +43,12 @@ public class _ConstellationMap : JDBehaviour
 			Vector2 start = Vector2.zero;
 			foreach (List<Vector2> listStar in _listStarMap)
 			{
-				bool flag = true;
+				bool isFirst = true;
 				foreach (Vector2 item in listStar)
 				{
-					if (flag)
+					if (isFirst)
 					{
-						flag = false;
+						isFirst = false;
 						AddStar(item);
 						start = item;
 						continue;
@@ -88,37 +88,37 @@ public class _ConstellationMap : JDBehaviour
 					return;
 				}
 			}
-			GameObject gameObject = Object.Instantiate(JDResources.Load<GameObject>("Constellation_star"), _starRoot);
-			_poolStars.Add(gameObject.GetComponent<Image>());
-			gameObject.transform.localPosition = pos;
+			GameObject star = Object.Instantiate(JDResources.Load<GameObject>("Constellation_star"), _starRoot);
+			_poolStars.Add(star.GetComponent<Image>());
+			star.transform.localPosition = pos;
 			_stars.Add(pos);
 		}
 	}
 
 	private void AddLine(Vector2 start, Vector2 end)
 	{
-		Vector2 vector = (start + end) / 2f;
+		Vector2 midpoint = (start + end) / 2f;
 		// Shortens the line by 19 units and divides by 24 to get the X scale. Example: points 67
 		// apart give (67 - 19) / 24 = 2.
-		float num = ((end - start).magnitude - 19f) / 24f;
+		float lineScale = ((end - start).magnitude - 19f) / 24f;
 		// Angle in degrees from the +X axis, applied as a Z rotation.
-		float num2 = Mathf.Atan2(end.y - start.y, end.x - start.x) / Mathf.PI * 180f;
+		float angle = Mathf.Atan2(end.y - start.y, end.x - start.x) / Mathf.PI * 180f;
 		foreach (Image poolLine in _poolLines)
 		{
 			if (!poolLine.gameObject.activeSelf)
 			{
 				poolLine.gameObject.SetActive(true);
-				poolLine.transform.localPosition = vector;
-				poolLine.transform.localEulerAngles = new Vector3(0f, 0f, num2);
-				poolLine.transform.localScale = new Vector3(num, 1f, 1f);
+				poolLine.transform.localPosition = midpoint;
+				poolLine.transform.localEulerAngles = new Vector3(0f, 0f, angle);
+				poolLine.transform.localScale = new Vector3(lineScale, 1f, 1f);
 				return;
 			}
 		}
-		GameObject gameObject = Object.Instantiate(JDResources.Load<GameObject>("Constellation_line"), _lineRoot);
-		_poolLines.Add(gameObject.GetComponent<Image>());
-		gameObject.transform.localPosition = vector;
-		gameObject.transform.localEulerAngles = new Vector3(0f, 0f, num2);
-		gameObject.transform.localScale = new Vector3(num, 1f, 1f);
+		GameObject line = Object.Instantiate(JDResources.Load<GameObject>("Constellation_line"), _lineRoot);
+		_poolLines.Add(line.GetComponent<Image>());
+		line.transform.localPosition = midpoint;
+		line.transform.localEulerAngles = new Vector3(0f, 0f, angle);
+		line.transform.localScale = new Vector3(lineScale, 1f, 1f);
 	}
 
 	/// <summary>
@@ -177,11 +177,11 @@ public class _ConstellationMap : JDBehaviour
 			if (poolStar.gameObject.activeSelf)
 			{
 				// Copies for the closure, so each callback sets its own image.
-				Image star1 = poolStar;
-				Color color2 = color;
+				Image star = poolStar;
+				Color finalColor = color;
 				Tweener tweener = poolStar.DOFade(value, delayTime).OnComplete(delegate
 				{
-					star1.color = color2;
+					star.color = finalColor;
 				});
 				_tweens.Add(tweener);
 			}
@@ -190,13 +190,13 @@ public class _ConstellationMap : JDBehaviour
 		{
 			if (poolLine.gameObject.activeSelf)
 			{
-				Image line1 = poolLine;
-				Color color2 = color;
-				Tweener tweener2 = poolLine.DOFade(value, delayTime).OnComplete(delegate
+				Image line = poolLine;
+				Color finalColor = color;
+				Tweener tweener = poolLine.DOFade(value, delayTime).OnComplete(delegate
 				{
-					line1.color = color2;
+					line.color = finalColor;
 				});
-				_tweens.Add(tweener2);
+				_tweens.Add(tweener);
 			}
 		}
 	}

@@ -98,22 +98,22 @@ public class _D_CaptEquipReform:Dialog
         if (info != null)
         {
             ItemForShow item = ItemForShow.Create(info.id, info.count);
-            string text = string.Format(Lang.Get("<color={0}>{1}</color>数量不足"),
+            string shortageText = string.Format(Lang.Get("<color={0}>{1}</color>数量不足"),
                 _ColorConfig.GetQuaColorText(item.GetQua()), item.GetName());
             // Item 400 and items with no get-route only get an OK alert; others offer a jump to a
             // way to get them.
             if (info.id == 400 || !Cfg.ItemGet.ContainsKey(info.id))
             {
-                Alert.Ok(text);
+                Alert.Ok(shortageText);
             }
             else
             {
-                _AlertYesNo d = Alert.YesNo(text);
-                d.SetYesButonText(Lang.Get("去获取"));
-                d.SetYesCallback(() =>
+                _AlertYesNo alert = Alert.YesNo(shortageText);
+                alert.SetYesButonText(Lang.Get("去获取"));
+                alert.SetYesCallback(() =>
                 {
                     DialogManager.Show<_D_GetCaptEquipItem>().OnShow(info.id, info.count);
-                    d.Close();
+                    alert.Close();
                 });
             }
 

@@ -161,10 +161,10 @@ public class _D_ShipEquipResolve : Dialog
         if (_equip.plating_id > 0)
         {
             var matData = Cfg.Gilding.GetMatData(_equip.plating_id);
-            List<P_Item2> list = new List<P_Item2>();
-            list.AddRange(items);
-            list.AddRange(GlobalUtils.ParseItem4(matData.break_return_item));
-            items = list.ToArray();
+            List<P_Item2> mergedItems = new List<P_Item2>();
+            mergedItems.AddRange(items);
+            mergedItems.AddRange(GlobalUtils.ParseItem4(matData.break_return_item));
+            items = mergedItems.ToArray();
         }
 
         _reward.text = GetResolveDesc(items, randItems);
@@ -178,14 +178,14 @@ public class _D_ShipEquipResolve : Dialog
         if (Singleton<VipShopInfo>.Instance.IsFuncStart(39))
         {
             template = Lang.Get("装备分解获得{0}, 装备将会消失，是否确认？");
-            string str1 = GetRewardsString2(mustGet, randomGet);
-            return string.Format(template, str1);
+            string rewardsText = GetRewardsString2(mustGet, randomGet);
+            return string.Format(template, rewardsText);
         }
         else
         {
             template = Lang.Get("装备分解获得{0}, 装备将会消失，是否确认？");
-            string str1 = GetRewardsString2(mustGet, null);
-            return string.Format(template, str1);
+            string rewardsText = GetRewardsString2(mustGet, null);
+            return string.Format(template, rewardsText);
 
         }
     }
@@ -196,14 +196,14 @@ public class _D_ShipEquipResolve : Dialog
         if (Singleton<VipShopInfo>.Instance.IsFuncStart(39))
         {
             template = Lang.Get("分解可获得{0}");
-            string str1 = GetRewardsString2(mustGet, randomGet);
-            return string.Format(template, str1);
+            string rewardsText = GetRewardsString2(mustGet, randomGet);
+            return string.Format(template, rewardsText);
         }
         else
         {
             template = Lang.Get("分解可获得{0}");
-            string str1 = GetRewardsString2(mustGet, null);
-            return string.Format(template, str1);
+            string rewardsText = GetRewardsString2(mustGet, null);
+            return string.Format(template, rewardsText);
 
         }
     }

@@ -673,13 +673,13 @@ public class CaptEquipInfo : Singleton<CaptEquipInfo>
     //获取持有某件装备所有的数量
     public int GetEquipCount(int id)
     {
-        int num = 0;
+        int equipCount = 0;
         for (int i = 0; i < _captEquips.Count; i++)
         {
             if (_captEquips[i].id == id)
-            { num++; }
+            { equipCount++; }
         }
-        return num;
+        return equipCount;
     }
 
     /// <summary>

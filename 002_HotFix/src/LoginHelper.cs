@@ -37,44 +37,44 @@ public static class LoginHelper
 		string version = VersionManager.GetVersion();
 		string langAndArea = LangManager.GetLangAndArea();
 		IPlatform instance = PlatformSdk.GetInstance();
-		string text = User.login_id ?? "";
-		string text2 = User.login_session ?? "";
-		string text3 = LoginHelper.GetPlatformOSCode().ToString();
-		string text4 = instance.GetDevicePushId() ?? "";
-		string text5 = instance.GetDeviceIdfa() ?? "";
-		string text6 = instance.GetPackageName();
+		string loginId = User.login_id ?? "";
+		string loginSession = User.login_session ?? "";
+		string osCode = LoginHelper.GetPlatformOSCode().ToString();
+		string pushId = instance.GetDevicePushId() ?? "";
+		string idfa = instance.GetDeviceIdfa() ?? "";
+		string packageName = instance.GetPackageName();
 		string platformName = instance.getPlatformName();
-		string text7 = string.IsNullOrEmpty(User.login_channel) ? instance.GetChannel() : User.login_channel;
-		string text8 = instance.GetDeviceId();
+		string channel = string.IsNullOrEmpty(User.login_channel) ? instance.GetChannel() : User.login_channel;
+		string deviceId = instance.GetDeviceId();
 		TimeZone currentTimeZone = TimeZone.CurrentTimeZone;
 		// Sends whole hours only. During daylight saving an hour is taken off, and values of -12
 		// or lower wrap by 24 (for example -12 becomes 12).
-		int num = currentTimeZone.GetUtcOffset(DateTime.Now).Hours;
+		int utcOffsetHours = currentTimeZone.GetUtcOffset(DateTime.Now).Hours;
 		if (currentTimeZone.IsDaylightSavingTime(DateTime.Now))
 		{
-			num--;
-			if (num <= -12)
+			utcOffsetHours--;
+			if (utcOffsetHours <= -12)
 			{
-				num += 24;
+				utcOffsetHours += 24;
 			}
 		}
-		string text9 = num.ToString();
+		string timeZoneHours = utcOffsetHours.ToString();
 		// The server reads these fields by position, so their order must not change.
 		return JsonMapper.ToJson(new string[]
 		{
 			platformName,
-			text,
-			text2,
-			text7,
+			loginId,
+			loginSession,
+			channel,
 			version,
 			langAndArea,
-			text3,
-			text4,
+			osCode,
+			pushId,
 			serverIndex,
-			text5,
-			text6,
-			text8,
-			text9
+			idfa,
+			packageName,
+			deviceId,
+			timeZoneHours
 		});
 	}
 

@@ -234,17 +234,16 @@ public class CaptainGroupItemData
         var skillDict = Cfg.CaptainGroup.GetAttr(id);
         for (var i = 1; i <= skillDict.Count; i++)
         {
-            var item = new CaptainGroupSkillData(id, skillDict[i], 1, false);
-            skillList.Add(item);
+            skillList.Add(new CaptainGroupSkillData(id, skillDict[i], 1, false));
         }
         if (!string.IsNullOrEmpty(skillstr))
         {
             var strArr = skillstr.Split(',');
-            foreach (var str in strArr)
+            foreach (var skillEntry in strArr)
             {
-                var str2 = str.Split('|');
-                var sid = Int32.Parse(str2[0]);
-                var lv = Int32.Parse(str2[1]);
+                var skillFields = skillEntry.Split('|');
+                var sid = Int32.Parse(skillFields[0]);
+                var lv = Int32.Parse(skillFields[1]);
                 // Indexing by sid runs before the ContainsKey check, so a sid missing from the
                 // config throws here.
                 var gSid = skillDict[sid];

@@ -48,10 +48,10 @@ public class DataGilding
         }
 
         // Reverse index from suit id to every plating that belongs to it.
-        var list = _gildingData.Values.ToList();
-        for (int i = 0; i < list.Count; i++)
+        var platings = _gildingData.Values.ToList();
+        for (int i = 0; i < platings.Count; i++)
         {
-            var data = list[i];
+            var data = platings[i];
             if (!_dicSuitToItems.ContainsKey(data.suit_id))
                 _dicSuitToItems.Add(data.suit_id, new List<cfg_item_plating>());
 
@@ -98,11 +98,11 @@ public class DataGilding
 
     public cfg_item_plating_suit GetSuitData(int id, int effectCount)
     {
-        List<cfg_item_plating_suit> list = _dicSuitData[id];
+        List<cfg_item_plating_suit> suitTiers = _dicSuitData[id];
         cfg_item_plating_suit ret = null;
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < suitTiers.Count; i++)
         {
-            cfg_item_plating_suit data = list[i];
+            cfg_item_plating_suit data = suitTiers[i];
             // Returns the last tier whose min_suit_num is at most effectCount, or null below the
             // first tier; a negative effectCount skips the break and returns the last tier.
             if (data.min_suit_num > effectCount && effectCount >= 0) break;
@@ -144,10 +144,10 @@ public class DataGilding
         {
             int lemmaId = gildingData.ListLemma[i];
 
-            string str = GetGildingLemmaDesc(lemmaId, equipType, equipQua);
-            if (!string.IsNullOrEmpty(str))
+            string lemmaDesc = GetGildingLemmaDesc(lemmaId, equipType, equipQua);
+            if (!string.IsNullOrEmpty(lemmaDesc))
             {
-                _sb.Append(str);
+                _sb.Append(lemmaDesc);
 
                 // The newline goes in only when another lemma follows; if a later lemma is empty,
                 // the text can end with a trailing newline.
@@ -234,27 +234,27 @@ public class DataGilding
     {
         _sb.Length = 0;
 
-        var list = _dicSuitToItems[suitId];
+        var suitItems = _dicSuitToItems[suitId];
 
-        List<int> tmp = new List<int>();
+        List<int> equipTypeIds = new List<int>();
 
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < suitItems.Count; i++)
         {
-            var tmpData = list[i].ListLimitType.ToList();
-            for (int j = 0; j < tmpData.Count; j++)
+            var limitTypes = suitItems[i].ListLimitType.ToList();
+            for (int j = 0; j < limitTypes.Count; j++)
             {
-                var eId = tmpData[j];
+                var eId = limitTypes[j];
                 // Duplicate equipment types are dropped, and first-seen order is kept for the "、"
                 // separated list.
-                if (!tmp.Contains(eId)) tmp.Add(eId);
+                if (!equipTypeIds.Contains(eId)) equipTypeIds.Add(eId);
             }
         }
 
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < equipTypeIds.Count; i++)
         {
-            _sb.Append(Cfg.Equip.GetEquipBaseName((EquipType)tmp[i]));
+            _sb.Append(Cfg.Equip.GetEquipBaseName((EquipType)equipTypeIds[i]));
 
-            if (i < tmp.Count - 1)
+            if (i < equipTypeIds.Count - 1)
                 _sb.Append("、");
         }
 

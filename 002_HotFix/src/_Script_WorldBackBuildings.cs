@@ -7,13 +7,13 @@ public class _WorldMidBuilding_Item
 {
     private int density;
     private int deltaXY;
-    private GameObject obj;
+    private GameObject prefab;
 
     private Vector2 size;
 
     public _WorldMidBuilding_Item(GameObject Obj, Vector2 Size, int Density, int DeltaXY)
     {
-        obj = Obj;
+        prefab = Obj;
         size = Size;
         density = Density;
         deltaXY = DeltaXY;
@@ -26,7 +26,7 @@ public class _WorldMidBuilding_Item
 
     public GameObject GetObj()
     {
-        return Object.Instantiate(obj);
+        return Object.Instantiate(prefab);
     }
 
     public int GetDensity()
@@ -150,7 +150,7 @@ public class _WorldMidBuilding : HelperBase
         Vector2 posR;
         posR = Vector2.zero;
 
-        GameObject obj;
+        GameObject buildingObject;
         WorldBuildData worldBuild;
 
         Vector2 posA = WorldPosition.PlanetId_to_WorldPos_V2(WorldUtils.GetAreaCenterPlanetId(WorldPosition.Inst.GetNowAreaIndex()));//所在区域中心点坐标
@@ -190,8 +190,8 @@ public class _WorldMidBuilding : HelperBase
                         if (ContainsBuilding(id)
                             || !CheckInSight(posN, Pos, item.GetSize())) continue;
 
-                        obj = item.GetObj();
-                        SpriteRenderer child = obj.GetComponentInChildren<SpriteRenderer>();
+                        buildingObject = item.GetObj();
+                        SpriteRenderer child = buildingObject.GetComponentInChildren<SpriteRenderer>();
                         Color color = child.color;
                         float alpha = color.a;
                         // Spawns transparent and fades to its prefab alpha over 5 s, so new
@@ -206,15 +206,15 @@ public class _WorldMidBuilding : HelperBase
                         posR.y = Pos.y + Random.Range(-1, 1) * item.GetDeltaXY();
                         worldBuild = new WorldBuildData
                         {
-                            obj = obj,
+                            obj = buildingObject,
                             pos = posR,
                             size = item.GetSize(),
                             buildingId = id
                         };
                         objList.Add(worldBuild);
-                        obj.transform.SetParent(_transform,false);
-                        obj.transform.localPosition = WorldPosition.WorldPosToScenePos(posR);
-                        obj.SetLayerToChildren(itemLayer);
+                        buildingObject.transform.SetParent(_transform,false);
+                        buildingObject.transform.localPosition = WorldPosition.WorldPosToScenePos(posR);
+                        buildingObject.SetLayerToChildren(itemLayer);
                     }
                 }
             }
@@ -223,8 +223,8 @@ public class _WorldMidBuilding : HelperBase
 
     private bool ContainsBuilding(int posId)
     {
-        int tmp1 = objList.Count;
-        for (int i = 0; i < tmp1; i++)
+        int buildingCount = objList.Count;
+        for (int i = 0; i < buildingCount; i++)
         {
             if (objList[i].buildingId == posId)
             {

@@ -83,16 +83,16 @@ public static class BroadcastManager
             for (int i = 0; i < info.Count; i++)
             {
                 string captName = string.Format(Lang.Get("舰长{0}"), Cfg.Captain.GetCaptainName(info[i].captain_id));
-                string text = string.Empty;
+                string notice = string.Empty;
                 if (msg.status == 3)
                 {
-                    text = string.Format(Lang.Get("您在{0}关押的{1}已被处决。"), buidingName, captName);
-                    Append(0,text);
+                    notice = string.Format(Lang.Get("您在{0}关押的{1}已被处决。"), buidingName, captName);
+                    Append(0,notice);
                 }
                 else if(msg.status == 4)
                 {
-                    text = string.Format(Lang.Get("您在{0}关押的{1}已逃脱。"), buidingName, captName);
-                    Append(0,text);
+                    notice = string.Format(Lang.Get("您在{0}关押的{1}已逃脱。"), buidingName, captName);
+                    Append(0,notice);
                 }
             }
 
@@ -109,8 +109,8 @@ public static class BroadcastManager
                 if (msg.status == 3)
                 {
                     
-                    string text = string.Format(Lang.Get("您麾下的{0}已被处决！"), captName);
-                    Append(0, text);
+                    string notice = string.Format(Lang.Get("您麾下的{0}已被处决！"), captName);
+                    Append(0, notice);
                 }
 
             }

@@ -84,8 +84,7 @@ public class _CaptainEquipFactory : TabViewBase
         for (int i = 0; i < suitTypes.Count; i++)
         {
             int id = suitTypes[i];
-            bool flag = Singleton<CaptEquipInfo>.Instance.IsSuitTypeUnlock(id);
-            if (flag)
+            if (Singleton<CaptEquipInfo>.Instance.IsSuitTypeUnlock(id))
             {
                 _leftBtns.AddTab<_CaptBtnItem>(id).Refresh(id);
             }

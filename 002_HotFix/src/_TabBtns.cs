@@ -25,13 +25,13 @@ public class _TabBtns
         {
             // The index is copied per iteration so each closure keeps its own tab number rather
             // than the shared loop variable.
-            int num = i;
+            int tabIndex = i;
             _btns[i].onClick.AddListener(()=>{
                 // Clicking the current tab does nothing, so the callback fires only on a change.
-                if(num!=_index)
+                if(tabIndex!=_index)
                 {
-                    ClickTab(num);
-                    ac(num);
+                    ClickTab(tabIndex);
+                    ac(tabIndex);
                 }
             });
         }

@@ -85,17 +85,17 @@ public class GameSceneLoading : GameScene
 		// Destroys the video player before the new account prefab is shown. The _cgplayer null
 		// check means a second call does not destroy it again.
 		AudioManager.Instace.PlaySound(AudioType.Music, 3, 1f, 0f, 0f, 1f, true);
-		GameObject gameObject = JDResources.LoadInstance<GameObject>("pfb_NewAccountOversea");
+		GameObject newAccountObject = JDResources.LoadInstance<GameObject>("pfb_NewAccountOversea");
 		try
 		{
 			// Any exception while building the new account UI is shown as an alert, and the user
 			// info load still starts in that case.
-			new _NewAccountOversea(gameObject.transform).OnNewAccountCreateFinish += delegate
+			new _NewAccountOversea(newAccountObject.transform).OnNewAccountCreateFinish += delegate
 			{
 				this.SetLoadingUIVisible(true);
 				_LoginBg.Instance.SetVisible(true);
 				this.DoLoadingUinfo();
-				UnityEngine.Object.Destroy(gameObject);
+				UnityEngine.Object.Destroy(newAccountObject);
 			};
 		}
 		catch (Exception ex)
@@ -104,7 +104,7 @@ public class GameSceneLoading : GameScene
 			this.SetLoadingUIVisible(true);
 			_LoginBg.Instance.SetVisible(true);
 			this.DoLoadingUinfo();
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(newAccountObject);
 		}
 	}
 
@@ -115,11 +115,11 @@ public class GameSceneLoading : GameScene
 		Alert.DestroyAllAlerts();
 		this.SetLoadingUIVisible(false);
 		_LoginBg.Instance.SetVisible(false);
-		GameObject gameObject = JDResources.LoadInstance<GameObject>("pfb_cgplayer");
+		GameObject cgPlayerObject = JDResources.LoadInstance<GameObject>("pfb_cgplayer");
 		// The video object survives scene loads, because LoadAllScenes has already run before it
 		// plays.
-		UnityEngine.Object.DontDestroyOnLoad(gameObject);
-		this._cgplayer = gameObject.AddBehaviour<CGPlayer>();
+		UnityEngine.Object.DontDestroyOnLoad(cgPlayerObject);
+		this._cgplayer = cgPlayerObject.AddBehaviour<CGPlayer>();
 		this._cgplayer.SetOnFinish(new Action(this.OnFinishOP));
 	}
 
@@ -193,8 +193,8 @@ public class GameSceneLoading : GameScene
 		// Reseeding from the current UTC second means two calls within the same second pick the
 		// same tip. It also resets Unity's global random state for other callers.
 		UnityEngine.Random.InitState(DateTime.UtcNow.Second);
-		int num = UnityEngine.Random.Range(0, this._loadingTips.Length);
-		this._loadingText.text = this._loadingTips[num];
+		int tipIndex = UnityEngine.Random.Range(0, this._loadingTips.Length);
+		this._loadingText.text = this._loadingTips[tipIndex];
 	}
 
 	private int GetSceneLoadingProgress()

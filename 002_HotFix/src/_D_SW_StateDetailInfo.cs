@@ -67,8 +67,7 @@ public class _D_SW_StateDetailInfo : Dialog
         _stateFlag.SetUnion(_stateDetail.icon);
 
         _stateName.text = _stateDetail.name;
-        var text = string.Format("{0}：<Color=#00ffccff>{1}</Color>", GameText.GetChiefName(1), _stateDetail.commander_name);
-        _stateInfo.text = text;
+        _stateInfo.text = string.Format("{0}：<Color=#00ffccff>{1}</Color>", GameText.GetChiefName(1), _stateDetail.commander_name);
 
         // Merge info is cleared on every show and never filled.
         _stateMergeInfo.text = string.Empty;

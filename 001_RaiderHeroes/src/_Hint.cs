@@ -116,10 +116,10 @@ public partial class _Hint : MonoBehaviour
         }
 
         TextGenerationSettings tetSetting = text.GetGenerationSettings(text.cachedTextGenerator.rectExtents.size);
-        var cord = text.cachedTextGenerator.GetPreferredHeight(clueTxt, tetSetting);
+        var preferredHeight = text.cachedTextGenerator.GetPreferredHeight(clueTxt, tetSetting);
         // Adds 10 units padding over the text's preferred height; width comes from the shared hint
         // width.
-        _back.rectTransform.sizeDelta = new Vector2(GOW.txtHintWdith, cord + 10);
+        _back.rectTransform.sizeDelta = new Vector2(GOW.txtHintWdith, preferredHeight + 10);
     }
 
 
@@ -160,7 +160,7 @@ public partial class _Hint : MonoBehaviour
 
     void SetInsideOfScreen()
     {
-        var lo = _transform.localPosition;
+        var startPos = _transform.localPosition;
 
         _back.color = new Color(_back.color.r, _back.color.g, _back.color.b, 1);
 
@@ -168,7 +168,7 @@ public partial class _Hint : MonoBehaviour
 
         // Slides up by Distance from where it is now; X is forced to 0.
         _toShow = false;
-        _transform.DOLocalMove(new Vector3(0, lo.y + Distance, lo.z), Time).SetEase(Ease.OutSine).OnComplete(() => _toShow = true);
+        _transform.DOLocalMove(new Vector3(0, startPos.y + Distance, startPos.z), Time).SetEase(Ease.OutSine).OnComplete(() => _toShow = true);
 
         // The destroy callback waits for _toShow again, which is set when the slide finishes.
         StartCoroutine(PerformInNextFrame(delegate ()

@@ -183,9 +183,9 @@ public class StateMissionInfo : Singleton<StateMissionInfo>
             {
                 // Only non-resource items and item id 4 are added here; other resources are left
                 // out of this local update.
-                var randStr = GlobalUtils.ToItemStr3(data.get_items);
+                var rewardStr = GlobalUtils.ToItemStr3(data.get_items);
 
-                foreach (var s in randStr.Split(','))
+                foreach (var s in rewardStr.Split(','))
                 {
                     // Each entry is "id|count", e.g. "4|100" gives id 4, which is added even
                     // though it counts as a resource.
@@ -241,11 +241,11 @@ public class StateMissionInfo : Singleton<StateMissionInfo>
             (P_CheckRes data) =>
             {
                 // Ids 1 and 2 are used for metal and crystal, e.g. add_metal 50 becomes "1|50".
-                var item1 = string.Format("{0}|{1}", 1, data.add_metal);
-                var item2 = string.Format("{0}|{1}", 2, data.add_crystal);
+                var metalItem = string.Format("{0}|{1}", 1, data.add_metal);
+                var crystalItem = string.Format("{0}|{1}", 2, data.add_crystal);
 
-                Uinfo.Instance.AddItem(item1, true);
-                Uinfo.Instance.AddItem(item2, true);
+                Uinfo.Instance.AddItem(metalItem, true);
+                Uinfo.Instance.AddItem(crystalItem, true);
 
                 if (callback != null) callback(data);
             });

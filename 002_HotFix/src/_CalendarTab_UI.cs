@@ -17,18 +17,18 @@ public class _CalendarTab_UI : ActivityUI
 
     public override void OnShow()
     {
-        var text = new StringBuilder();
-        AppendActs(text, Singleton<ActivityManager>.Instance.GetActivityList());
-        AppendActs(text, Singleton<ActivityManager>.Instance.GetFutureActivityList());
-        _textList.text = text.ToString().TrimEnd();
+        var calendarText = new StringBuilder();
+        AppendActs(calendarText, Singleton<ActivityManager>.Instance.GetActivityList());
+        AppendActs(calendarText, Singleton<ActivityManager>.Instance.GetFutureActivityList());
+        _textList.text = calendarText.ToString().TrimEnd();
     }
 
-    private void AppendActs(StringBuilder text, List<ActivityInfo> acts)
+    private void AppendActs(StringBuilder calendarText, List<ActivityInfo> acts)
     {
         foreach (var act in acts)
         {
             if (!act.ShowInCalendar()) continue;
-            text.AppendLine(act._name + " " + GlobalUtils.ActTimeFormat(act._data.startts, act._data.endts));
+            calendarText.AppendLine(act._name + " " + GlobalUtils.ActTimeFormat(act._data.startts, act._data.endts));
         }
     }
 }

@@ -181,9 +181,9 @@ public class DataRemains
     /// </summary>
     public cfg_remain_tactic GetData(int mtid, int lv)
     {
-        cfg_remain_tactic[] array;
-        this._remainDic.TryGetValue(mtid, out array);
-        if (array == null)
+        cfg_remain_tactic[] tacticLevels;
+        this._remainDic.TryGetValue(mtid, out tacticLevels);
+        if (tacticLevels == null)
         {
             throw new KeyNotFoundException("Can't find the cfg_remain_tactic data, mtid = " + mtid);
         }
@@ -194,7 +194,7 @@ public class DataRemains
             throw new KeyNotFoundException("Can't find the cfg_remain_tactic data, mtid = " + mtid + " lv=" + lv);
         }
 
-        return array[lv - 1];
+        return tacticLevels[lv - 1];
     }
 
     public cfg_remain_buff GetBuffData(int buffId)

@@ -9,9 +9,9 @@ public class DataRobotFactory
     private readonly Dictionary<int, List<cfg_lv_barr>> _data = new Dictionary<int, List<cfg_lv_barr>>();
     public Dictionary<int, int> CapRealMaxLv = new Dictionary<int, int>();
 
-    public void Init(List<cfg_lv_barr> data,List<cfg_lv_gold_barr> data2)
+    public void Init(List<cfg_lv_barr> data,List<cfg_lv_gold_barr> goldData)
     {
-        _data2 = data2;
+        _goldData = goldData;
         for (int i = 0, count = data.Count; i < count; i++)
         {
             var item = data[i];
@@ -25,17 +25,17 @@ public class DataRobotFactory
         }
         foreach (KeyValuePair<int, List<cfg_lv_barr>> pair in _data)
         {
-            List<cfg_lv_barr> list = pair.Value;
+            List<cfg_lv_barr> levelRows = pair.Value;
             int index = pair.Key;
-            // Sorted by level so list index lv - 1 holds level lv; assumes levels start at 1 with
+            // Sorted by level so levelRows[lv - 1] holds level lv; assumes levels start at 1 with
             // no gaps.
-            list.Sort((a, b) => a.barr_lv - b.barr_lv);
+            levelRows.Sort((a, b) => a.barr_lv - b.barr_lv);
             if (!CapRealMaxLv.ContainsKey(index))
             {
                 CapRealMaxLv.Add(index, 0);
             }
             // Highest configured level per key, taken from the last sorted entry.
-            CapRealMaxLv[index] = list[list.Count-1].barr_lv;
+            CapRealMaxLv[index] = levelRows[levelRows.Count-1].barr_lv;
         }
     }
 
@@ -112,7 +112,7 @@ public class DataRobotFactory
         return place;
     }
 
-    private List<cfg_lv_gold_barr> _data2;
+    private List<cfg_lv_gold_barr> _goldData;
 
     public cfg_lv_gold_barr GetData2(int lv, int buildingPos)
     {
@@ -120,9 +120,9 @@ public class DataRobotFactory
         var place = Cfg.Building.GetBuildingPlaceByPos(buildingPos);
         // Camp area rows use type 1, every other position type 0.
         var type = buildingPos == (int)BuildingPos.CampArea ? 1 : 0;
-        for (int i = 0; i < _data2.Count; i++)
+        for (int i = 0; i < _goldData.Count; i++)
         {
-            var data = _data2[i];
+            var data = _goldData[i];
             if (data.g_lv == lv && data.place == place && data.type == type)
             {
                 target = data;
@@ -175,7 +175,7 @@ public class DataRobotFactory
         var place = Cfg.Building.GetBuildingPlaceByPos(buildingPos);
         var type = buildingPos == (int)BuildingPos.CampArea ? 1 : 0;
         cfg_lv_gold_barr data = new cfg_lv_gold_barr();
-        foreach (var item in _data2)
+        foreach (var item in _goldData)
         {
             if (item.g_lv == teamIndex && item.place == place && item.type == type)
             {
@@ -199,7 +199,7 @@ public class DataRobotFactory
     {
         int last = 0;
 
-        foreach (var item in _data2)
+        foreach (var item in _goldData)
         {
             if (item.g_lv > last)
             {

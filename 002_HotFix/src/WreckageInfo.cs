@@ -48,7 +48,7 @@ public class WreckageInfo : Singleton<WreckageInfo>
 
 	public int GetTotolCount(int id)
 	{
-		int num = 0;
+		int totalCount = 0;
 		// Ids below 3 always count as zero. For id 3, only slot index 2 is summed.
 		if (id < 3)
 		{
@@ -56,9 +56,9 @@ public class WreckageInfo : Singleton<WreckageInfo>
 		}
 		for (int i = id - 1; i < 3; i++)
 		{
-			num += this.Infos[i].wreckage_count;
+			totalCount += this.Infos[i].wreckage_count;
 		}
-		return num;
+		return totalCount;
 	}
 
 	public bool IsEnough(int id)

@@ -35,10 +35,9 @@ namespace RaiderHeroes.App.Scripts
 
         private void DoSendHeartBeart(JDSocket socket)
         {
-            ResultData data1 = new ResultData();
-            data1.key = "Heartbeat";
-            ResultData obj2 = data1;
-            socket.DoSend(obj2, null, null, socket.JdController);
+            ResultData heartbeat = new ResultData();
+            heartbeat.key = "Heartbeat";
+            socket.DoSend(heartbeat, null, null, socket.JdController);
         }
 
         public void OnApplicationPause(bool pause)

@@ -25,13 +25,13 @@ public class DataGilding
         }
     }
 
-    public void Init(Dictionary<int, cfg_item_plating> data1, Dictionary<int, cfg_item_plating_attr_entry> data2,
-                     List<cfg_item_plating_suit> data3, List<cfg_item_plating_roll> data4)
+    public void Init(Dictionary<int, cfg_item_plating> gildingData, Dictionary<int, cfg_item_plating_attr_entry> lemmaData,
+                     List<cfg_item_plating_suit> suitData, List<cfg_item_plating_roll> randomData)
     {
-        _gildingData = data1;
-        _gildingLemmaData = data2;
-        _gildingSuitData = data3;
-        _gildingRandomData = data4;
+        _gildingData = gildingData;
+        _gildingLemmaData = lemmaData;
+        _gildingSuitData = suitData;
+        _gildingRandomData = randomData;
 
         _dicSuitData = new Dictionary<int, List<cfg_item_plating_suit>>();
         _dicSuitToItems = new Dictionary<int, List<cfg_item_plating>>();
@@ -180,17 +180,17 @@ public class DataGilding
             return Lang.Get("<color={1}>装备升级至{0}品质解锁</color>", Constans.MatColorName[lemmaData.min_equip_qua], _ColorConfig.GetQuaColorText(lemmaData.min_equip_qua));
         }
 
-        int tmpCount = 0;
+        int appendedCount = 0;
         foreach (var item in lemmaData.DicBuff)
         {
-            if (tmpCount > 0)
+            if (appendedCount > 0)
                 _lemmaSb.Append(";");
 
-            bool p = CommanderConst.IsValuePercent(item.Key);
+            bool isPercent = CommanderConst.IsValuePercent(item.Key);
             // Percent buffs are stored times 100, so 250 is shown as +2.5%.
-            _lemmaSb.Append(Lang.Get(p ? "{0} +{1}%" : "{0} +{1}",
-                                    CommanderConst.GetBuffName(item.Key), p ? (item.Value / (float)100) : item.Value));
-            tmpCount++;
+            _lemmaSb.Append(Lang.Get(isPercent ? "{0} +{1}%" : "{0} +{1}",
+                                    CommanderConst.GetBuffName(item.Key), isPercent ? (item.Value / (float)100) : item.Value));
+            appendedCount++;
         }
 
         return _lemmaSb.ToString();

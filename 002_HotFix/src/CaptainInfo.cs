@@ -142,8 +142,8 @@ public class CaptainGroupInfo : Singleton<CaptainGroupInfo>
         {
             // Keys are comma-separated buff id lists. The first key that contains buffId decides
             // the result.
-            var arr = item.Key.Split(',');
-            foreach (var id in arr)
+            var buffIds = item.Key.Split(',');
+            foreach (var id in buffIds)
             {
                 if (buffId == Int32.Parse(id))
                 {

@@ -118,8 +118,8 @@ public class _WorldMidBuilding : HelperBase
 
     private bool CheckInSight(Vector2 pos1, Vector2 pos2, Vector2 Size)
     {
-        Vector2 d = pos1 - pos2;
-        return Mathf.Abs(d.x) < Size.x && Mathf.Abs(d.y) < Size.y;
+        Vector2 offset = pos1 - pos2;
+        return Mathf.Abs(offset.x) < Size.x && Mathf.Abs(offset.y) < Size.y;
     }
 
     //清理视野外的物体

@@ -839,8 +839,8 @@ public class CaptEquipInfo : Singleton<CaptEquipInfo>
             {
                 if (id != 0)
                 {
-                    var dic = Cfg.CaptEquip.GetCommanderWearBuff(id);
-                    foreach (var pair in dic)
+                    var wearBuffs = Cfg.CaptEquip.GetCommanderWearBuff(id);
+                    foreach (var pair in wearBuffs)
                     {
                         if (!_commanderWearBuff.ContainsKey(pair.Key))
                         {

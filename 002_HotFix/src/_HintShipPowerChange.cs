@@ -87,13 +87,13 @@ public class _HintShipPowerChange : JDBehaviour
         var ui = transform.Find("UI");
         var canvas = GetComponentInChildren<Canvas>();
         var rectTran = canvas.GetComponent<RectTransform>();
-        var sc = canvas.GetComponent<JDCanvasScaler>();
+        var canvasScaler = canvas.GetComponent<JDCanvasScaler>();
 
-        if (sc.referenceResolution.y < rectTran.sizeDelta.y)
+        if (canvasScaler.referenceResolution.y < rectTran.sizeDelta.y)
         {
             // Moves the UI down by 70/122 of the extra canvas height beyond the reference height;
             // for example, 122 extra units gives a shift of 70.
-            var delta = (rectTran.sizeDelta.y - sc.referenceResolution.y) * 70/122;
+            var delta = (rectTran.sizeDelta.y - canvasScaler.referenceResolution.y) * 70/122;
             ui.localPosition = new Vector3(0, ui.localPosition.y - delta, 0);
         }
 

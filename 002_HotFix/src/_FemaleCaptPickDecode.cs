@@ -235,7 +235,7 @@ public class _FemaleCaptPickDecode : JDBehaviour
 		_dragPanel.callbackRight += RightScroll;
 	}
 
-	private void PanelUp(PointerEventData arg0)
+	private void PanelUp(PointerEventData eventData)
 	{
 		// A tap without a scroll opens the card. A swipe sets _drag through the scroll callbacks,
 		// which suppresses the card.
@@ -246,7 +246,7 @@ public class _FemaleCaptPickDecode : JDBehaviour
 		}
 	}
 
-	private void PanelDown(PointerEventData arg0)
+	private void PanelDown(PointerEventData eventData)
 	{
 		_drag = false;
 	}

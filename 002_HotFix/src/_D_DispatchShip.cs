@@ -135,10 +135,10 @@ public class _D_DispatchShip : Dialog
         });
     }
 
-    public void OnShow(int base1, int base2)
+    public void OnShow(int startBuildPos, int targetBuildPos)
     {
-        _startBuildPos = base1;
-        _targetBuildPos = base2;
+        _startBuildPos = startBuildPos;
+        _targetBuildPos = targetBuildPos;
         _startPos = SetBasePosParam(_startBuildPos);
         _targetPos = SetBasePosParam(_targetBuildPos);
         ShowTab1();

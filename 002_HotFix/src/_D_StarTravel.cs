@@ -328,18 +328,18 @@ public class _D_StarTravel : Dialog
     private void RefreshBuffList()
     {
         _listViewBuff.Clear();
-        var list = Singleton<StarTravelInfo>.Instance.GetUserBuffList();
-        for (int i = 0; i < list.Count; i++)
+        var userBuffs = Singleton<StarTravelInfo>.Instance.GetUserBuffList();
+        for (int i = 0; i < userBuffs.Count; i++)
         {
-            _listViewBuff.AddItem<_StarTravelBuffIcon>().Refresh(list[i].buffId);
+            _listViewBuff.AddItem<_StarTravelBuffIcon>().Refresh(userBuffs[i].buffId);
         }
 
         // Width of the owned-boost strip: 80 for the first icon, then 34 plus 9 for each further
         // one. For example, 3 boosts give 80 + 68 + 9 = 157. The strip is hidden when the count is
         // 0.
-        var count = list.Count;
+        var count = userBuffs.Count;
         _rectBuffList.gameObject.SetActive(count > 0);
-        var width = 80 + 34 * (count - 1) + 9 * (list.Count - 2);
+        var width = 80 + 34 * (count - 1) + 9 * (userBuffs.Count - 2);
 
         _rectBuffList.sizeDelta = new Vector2(width, _rectBuffList.sizeDelta.y);
         _rectScrollViewBuff.sizeDelta = new Vector2(width, _rectScrollViewBuff.sizeDelta.y);

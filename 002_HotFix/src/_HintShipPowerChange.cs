@@ -353,8 +353,8 @@ public class _HintShipPowerChange : JDBehaviour
             _textBattlePointUp.transform.localPosition = new Vector2( _textBattleWidth / 2 - nwidth / 2, _textBattlePointUp.transform.localPosition.y);
             for (var i = 0; i < digitCount; i++)
             {
-                var text = _powerUpShowText[i];
-                text.transform.localPosition = new Vector2( nwidth / 2 - _textNumWidth * (i + 0.5f), text.transform.localPosition.y);
+                var digitText = _powerUpShowText[i];
+                digitText.transform.localPosition = new Vector2( nwidth / 2 - _textNumWidth * (i + 0.5f), digitText.transform.localPosition.y);
             }
         }
         else
@@ -362,8 +362,8 @@ public class _HintShipPowerChange : JDBehaviour
             _textBattlePointDown.transform.localPosition = new Vector2( _textBattleWidth / 2 - nwidth / 2, _textBattlePointDown.transform.localPosition.y);
             for (var i = 0; i < digitCount; i++)
             {
-                var text = _powerDownShowText[i];
-                text.transform.localPosition = new Vector2( nwidth / 2 - _textNumWidth * (i + 0.5f), text.transform.localPosition.y);
+                var digitText = _powerDownShowText[i];
+                digitText.transform.localPosition = new Vector2( nwidth / 2 - _textNumWidth * (i + 0.5f), digitText.transform.localPosition.y);
             }
         }
     }

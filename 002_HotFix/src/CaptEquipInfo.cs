@@ -117,8 +117,8 @@ public class CaptEquipInfo : Singleton<CaptEquipInfo>
             // ClassifyEquip adds to them again, since AddEquipToDic throws on a repeated id.
             _captEquips = data.list;
             _dicCaptEquipsById.Clear();
-            foreach (var list in _dicCaptEquipsByType.Values)
-            { list.Clear(); }
+            foreach (var equips in _dicCaptEquipsByType.Values)
+            { equips.Clear(); }
             for (int i = 0; i < _commanderWear.Length; i++)
             { Array.Clear(_commanderWear[i], 0, _commanderWear[i].Length); }
             ClassifyEquip();

@@ -105,8 +105,8 @@ public partial class _Hint : MonoBehaviour
     /// </summary>
     private void OnSetText()
     {
-        var text = GetComponentInChildren<Text>();
-        var clueTxt = text.text;
+        var hintText = GetComponentInChildren<Text>();
+        var clueTxt = hintText.text;
         // Text after the first backtick is measured, so a prefix before it does not count toward
         // the height.
         var strs = clueTxt.Split('`');
@@ -115,8 +115,8 @@ public partial class _Hint : MonoBehaviour
             clueTxt = strs[1];
         }
 
-        TextGenerationSettings tetSetting = text.GetGenerationSettings(text.cachedTextGenerator.rectExtents.size);
-        var preferredHeight = text.cachedTextGenerator.GetPreferredHeight(clueTxt, tetSetting);
+        TextGenerationSettings tetSetting = hintText.GetGenerationSettings(hintText.cachedTextGenerator.rectExtents.size);
+        var preferredHeight = hintText.cachedTextGenerator.GetPreferredHeight(clueTxt, tetSetting);
         // Adds 10 units padding over the text's preferred height; width comes from the shared hint
         // width.
         _back.rectTransform.sizeDelta = new Vector2(GOW.txtHintWdith, preferredHeight + 10);

@@ -356,24 +356,24 @@ public class _MainMenu : JDBehaviour
         // Outside a league, the dot only depends on whether icon 24 is unlocked.
         if (!Singleton<LeagueInfo>.Instance.IsInLeague())
         {
-            var api = 24;
-            _stateRedPoint.gameObject.SetActive(Cfg.IconOpen.IsUnlock(api));
+            var iconId = 24;
+            _stateRedPoint.gameObject.SetActive(Cfg.IconOpen.IsUnlock(iconId));
         }
         else
         {
-            var leg = Singleton<LeagueInfo>.Instance.Info.lv;
+            var leagueLv = Singleton<LeagueInfo>.Instance.Info.lv;
             bool requestFlag = Singleton<LeagueInfo>.Instance.HaveNewApplications;
             bool stateMissionFlag = Singleton<LeagueInfo>.Instance.Info.lv > 0 && Singleton<StateMissionInfo>.Instance.HasReward();
             // This flag is true only when exactly 11 state builds are left.
             bool stateBuildFlag = Singleton<DailyActionInfo>.Instance.GetLeftStateBuildCount() == 11;
             bool stateRewardFlag = Singleton<CountryRankInfo>.Instance.HasReward();
-            bool stateOfficerFlag = leg > 0 && Singleton<OfficeInfo>.Instance.CanOfficeLvUp();
+            bool stateOfficerFlag = leagueLv > 0 && Singleton<OfficeInfo>.Instance.CanOfficeLvUp();
             bool stateGiftFlag = Singleton<StateGiftInfo>.Instance.HasReward();
-            bool stateHelp = leg > 0 && Singleton<StateHelpInfo>.Instance.DicOtherInfo.Count > 0;//作战日志
-            bool planetWar = leg > 0 && Singleton<StateWarInfo>.Instance.GetTotalCount() > 0;
+            bool stateHelp = leagueLv > 0 && Singleton<StateHelpInfo>.Instance.DicOtherInfo.Count > 0;//作战日志
+            bool planetWar = leagueLv > 0 && Singleton<StateWarInfo>.Instance.GetTotalCount() > 0;
             // At league level 0 the check looks at item 500103 in the bag; above 0 it uses the
             // league's grade-up condition.
-            bool canUpdateLeague = ((leg == 0 && Singleton<BagInfo>.Instance.GetItemCount(500103) > 0) || (leg > 0 && Singleton<LeagueInfo>.Instance.IsMeetGradeUpCondition()));
+            bool canUpdateLeague = ((leagueLv == 0 && Singleton<BagInfo>.Instance.GetItemCount(500103) > 0) || (leagueLv > 0 && Singleton<LeagueInfo>.Instance.IsMeetGradeUpCondition()));
             // Without an ActInfo_2112 instance the repair station never adds to the dot.
             bool repairRed = ActInfo_2112.Instance == null ? false : (Singleton<PromptInfo>.Instance.GetValue(PromptOpcode.RepairStationOpenTip) || ActInfo_2112.Instance.NeedShowRepairHarvestRedPoint());
             bool heroRed = Singleton<LeagueInfo>.Instance.GloryInfo != null && Singleton<LeagueInfo>.Instance.GloryInfo.build_count == 0;

@@ -393,14 +393,14 @@ public class GoodsItem : ListItem
         {
             HandleBuffItem(data.itemid);
         }
-        int cry = Cfg.VipShop.NeedCrystal(_info.id);
-        if (cry > 0)
+        int crystalCost = Cfg.VipShop.NeedCrystal(_info.id);
+        if (crystalCost > 0)
         {
             _r2GameObjectTextKr.SetActive(true);
             _r2GameObjectTextFree.SetActive(false);
             _imgCry.SetActive(true);
             _imgKr.SetActive(false);
-            _r2TextKr.text = GLobal.NumFormat(cry * _info.sell_count);
+            _r2TextKr.text = GLobal.NumFormat(crystalCost * _info.sell_count);
         }
     }
     /// <summary>

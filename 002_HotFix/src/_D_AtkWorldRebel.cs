@@ -78,11 +78,11 @@ public class _D_AtkWorldRebel : Dialog
         this._planetInfo = planetInfo;
         this._textPos.text = string.Format(Lang.Get("坐标:{0}"), WorldPositionCul.PlanetId_to_WorldPos_String(planetInfo.planet_id));
         this.SetReachTime();
-        ((Text)this._textBossName).text = planetInfo.planet_name;
-        ((Text)this._textLeftHp).text = Lang.Get("BOSS剩余兵力:<Color=#{2}>{0}</Color>/{1}", new object[]
+        this._textBossName.text = planetInfo.planet_name;
+        this._textLeftHp.text = Lang.Get("BOSS剩余兵力:<Color=#{2}>{0}</Color>/{1}", new object[]
         {
-            GLobal.NumFormat((long)this._bossInfo.hp),
-            GLobal.NumFormat((long)this._bossInfo.hp_max),
+            GLobal.NumFormat(this._bossInfo.hp),
+            GLobal.NumFormat(this._bossInfo.hp_max),
             "ffff66"
         });
         // Assumes hp_max is above zero; a zero gives NaN or infinity in float division.
@@ -133,23 +133,23 @@ public class _D_AtkWorldRebel : Dialog
             return;
         }
         // Seconds left until end_ts; zero or less means the rebel is gone.
-        long num = this._bossInfo.end_ts - nowTs;
-        if (num > 0L)
+        long secondsLeft = this._bossInfo.end_ts - nowTs;
+        if (secondsLeft > 0L)
         {
-            ((Text)this._existTime).text = Lang.Get("叛军存在时间：{0}", new object[]
+            this._existTime.text = Lang.Get("叛军存在时间：{0}", new object[]
             {
-                GLobal.TimeFormat((float)num, false, true)
+                GLobal.TimeFormat(secondsLeft, false, true)
             });
             return;
         }
-        ((Text)this._existTime).text = Lang.Get("叛军已消失");
+        this._existTime.text = Lang.Get("叛军已消失");
     }
     private void ShowRebel()
     {
         // Instantiates a new model on every show; OnClose destroys it, so each show must be paired
         // with a close.
-        GameObject planetType = JDResources.Load<GameObject>("Planets/" + WorldObjPool.Inst.GetPlanetType_name(this._planetInfo));
-        this._rebelModel = UnityEngine.Object.Instantiate<GameObject>(planetType.gameObject, this._root);
+        GameObject planetPrefab = JDResources.Load<GameObject>("Planets/" + WorldObjPool.Inst.GetPlanetType_name(this._planetInfo));
+        this._rebelModel = UnityEngine.Object.Instantiate<GameObject>(planetPrefab.gameObject, this._root);
         this._rebelModel.AddComponent<EffectOrderUtil>();
         this._rebelModel.GetComponent<EffectOrderUtil>().MeshType = MeshTypeFliter.UI;
         // Scale 20 and a -45 degree tilt fit the world planet model into the UI frame; layer 12 is
@@ -169,7 +169,7 @@ public class _D_AtkWorldRebel : Dialog
     /// </summary>
     private void SetReachTime()
     {
-        int num = 0;
+        int shortestTime = 0;
         int i = 0;
         int count = GameRules.AllBaseType.Count;
         while (i < count)
@@ -179,21 +179,21 @@ public class _D_AtkWorldRebel : Dialog
             {
                 int areaIndex = WorldPositionCul.GetAreaIndex(this._planetInfo.planet_id);
                 bool isInSameArea = WorldPosition.GetPlayerAreaIndex() == areaIndex;
-                int num2 = (baseType == BaseType.Main) ? Singleton<PlayerInfo>.Instance.Info.castle_id : Singleton<MoonsInSpace>.Instance.MoonList[baseType];
-                int areaIndex2 = WorldPositionCul.GetAreaIndex(num2);
-                if (WorldUtils.Inst.CheckFleetCrossArea(baseType, FLEET_ACTION_TYPE.PLANET_REBEL, this._planetInfo.planet_id, isInSameArea, areaIndex2 == areaIndex, num2))
+                int basePlanetId = (baseType == BaseType.Main) ? Singleton<PlayerInfo>.Instance.Info.castle_id : Singleton<MoonsInSpace>.Instance.MoonList[baseType];
+                int baseAreaIndex = WorldPositionCul.GetAreaIndex(basePlanetId);
+                if (WorldUtils.Inst.CheckFleetCrossArea(baseType, FLEET_ACTION_TYPE.PLANET_REBEL, this._planetInfo.planet_id, isInSameArea, baseAreaIndex == areaIndex, basePlanetId))
                 {
-                    int num3 = WorldUtils.GetReachTime(num2, this._planetInfo.planet_id, this._planetInfo.GetPlanetType());
+                    int reachTime = WorldUtils.GetReachTime(basePlanetId, this._planetInfo.planet_id, this._planetInfo.GetPlanetType());
                     // Zero stands for no time found yet, so the first valid base always sets it;
                     // if none qualify, zero is shown.
-                    if (num == 0 || num3 < num)
+                    if (shortestTime == 0 || reachTime < shortestTime)
                     {
-                        num = num3;
+                        shortestTime = reachTime;
                     }
                 }
             }
             i++;
         }
-        ((Text)this._textSailingTime).text = string.Format(Lang.Get("{0}: {1}"), Lang.Get("航行时间"), WorldUtils.CountTime(num));
+        this._textSailingTime.text = string.Format(Lang.Get("{0}: {1}"), Lang.Get("航行时间"), WorldUtils.CountTime(shortestTime));
     }
 }

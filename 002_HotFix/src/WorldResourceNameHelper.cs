@@ -22,9 +22,9 @@ public static class WorldResourceNameHelper
 		{
 			return "PFB_pirate_taoshengting";
 		}
-		// Integer division happens before the float cast, so levels 4-7 pick 02, 8-11 pick 03,
+		// Integer division happens before the float conversion, so levels 4-7 pick 02, 8-11 pick 03,
 		// 12-15 pick 04, and every other level, including 16 and above or below 4, picks 01.
-		switch (Mathf.FloorToInt((float)(info.land_lv / 4)))
+		switch (Mathf.FloorToInt(info.land_lv / 4))
 		{
 		case 1:
 			return "PFB_world_pirates_02";
@@ -371,12 +371,12 @@ public static class WorldResourceNameHelper
 	/// </summary>
 	public static string GetPlanetIconName_player(P_getAreaMap p)
 	{
-		string text;
-		int id = Vector2Extension.ToPlanetID(new Vector2((float)p.pos_x, (float)p.pos_y));
-		string text2;
+		string haloColor;
+		int id = Vector2Extension.ToPlanetID(new Vector2(p.pos_x, p.pos_y));
+		string sizeBand;
 		if (Uinfo.Instance.Moon.IsMyPlanet(id))
 		{
-			text = "blue";
+			haloColor = "blue";
 		}
 		else
 		{
@@ -385,58 +385,58 @@ public static class WorldResourceNameHelper
 			{
 				if (league_id != 1)
 				{
-					text = ((p.league_id == Uinfo.Instance.Player.Info.league_id) ? "blue" : "red");
+					haloColor = ((p.league_id == Uinfo.Instance.Player.Info.league_id) ? "blue" : "red");
 				}
 				else
 				{
-					text = "red";
+					haloColor = "red";
 				}
 			}
 			else
 			{
-				text = "purple";
+				haloColor = "purple";
 			}
 		}
 		if (p.land_lv >= 0 && p.land_lv <= 9)
 		{
-			text2 = "1";
+			sizeBand = "1";
 		}
 		else if (p.land_lv > 9 && p.land_lv <= 19)
 		{
-			text2 = "2";
+			sizeBand = "2";
 		}
 		else if (p.land_lv > 19 && p.land_lv <= 29)
 		{
-			text2 = "3";
+			sizeBand = "3";
 		}
 		else if (p.land_lv > 29 && p.land_lv <= 39)
 		{
-			text2 = "4";
+			sizeBand = "4";
 		}
 		else if (p.land_lv > 39 && p.land_lv <= 49)
 		{
-			text2 = "5";
+			sizeBand = "5";
 		}
 		else
 		{
-			text2 = "6";
+			sizeBand = "6";
 		}
-		return string.Format("Planets/MiniImg/PFB_world_circular_halo_{0}_{1}", text, text2);
+		return string.Format("Planets/MiniImg/PFB_world_circular_halo_{0}_{1}", haloColor, sizeBand);
 	}
 
 	public static string GetPlanetIconName_npc(P_getAreaMap p)
 	{
-		string str;
+		string colorName;
 		switch (p.league_id)
 		{
 		case 0:
-			str = "purple";
+			colorName = "purple";
 			break;
 		case 1:
-			str = "red";
+			colorName = "red";
 			break;
 		default:
-			str = ((p.league_id == Uinfo.Instance.Player.Info.league_id) ? "blue" : "red");
+			colorName = ((p.league_id == Uinfo.Instance.Player.Info.league_id) ? "blue" : "red");
 			break;
 		}
 		PlanetType npcPlanetType_Detail = PlanetTypeID.GetNpcPlanetType_Detail(p.land_type, p.land_lv);
@@ -445,24 +445,24 @@ public static class WorldResourceNameHelper
 		{
 			return "Planets/forces_nebula_lv5_top";
 		}
-		int num;
+		int nebulaLevel;
 		if (npcPlanetType_Detail == PlanetType.NPC_Du)
 		{
-			num = 4;
+			nebulaLevel = 4;
 		}
 		else if (npcPlanetType_Detail == PlanetType.NPC_Zhou || npcPlanetType_Detail == PlanetType.NPC_Ming)
 		{
-			num = 3;
+			nebulaLevel = 3;
 		}
 		else if (npcPlanetType_Detail == PlanetType.NPC_Jun)
 		{
-			num = 2;
+			nebulaLevel = 2;
 		}
 		else
 		{
-			num = 1;
+			nebulaLevel = 1;
 		}
-		return string.Format("Planets/forces_nebula_lv{0}_{1}", num, str);
+		return string.Format("Planets/forces_nebula_lv{0}_{1}", nebulaLevel, colorName);
 	}
 
 	public static string GetNpcPlanetIconPath(int land_type, int land_lv, int league, int planet_id)
@@ -471,39 +471,39 @@ public static class WorldResourceNameHelper
 		// resolve.
 		land_lv = Mathf.Max(1, Mathf.Min(20, land_lv));
 		PlanetType npcPlanetType_Detail = PlanetTypeID.GetNpcPlanetType_Detail(land_type, land_lv);
-		string text = " ";
+		string iconPath = " ";
 		int areaIndex = WorldPositionCul.GetAreaIndex(planet_id);
 		switch (npcPlanetType_Detail)
 		{
 		case PlanetType.NPC_Ying:
-			text = "World/PlanetIcon/staricons_01";
+			iconPath = "World/PlanetIcon/staricons_01";
 			break;
 		case PlanetType.NPC_Xian:
-			text = "World/PlanetIcon/staricons_02";
+			iconPath = "World/PlanetIcon/staricons_02";
 			break;
 		case PlanetType.NPC_Jun:
 			// Every branch picks the same icon; any area index lands there.
 			switch (areaIndex % 4)
 			{
 			case 0:
-				text = "World/PlanetIcon/staricons_03";
+				iconPath = "World/PlanetIcon/staricons_03";
 				break;
 			case 1:
-				text = "World/PlanetIcon/staricons_03";
+				iconPath = "World/PlanetIcon/staricons_03";
 				break;
 			case 2:
-				text = "World/PlanetIcon/staricons_03";
+				iconPath = "World/PlanetIcon/staricons_03";
 				break;
 			case 3:
-				text = "World/PlanetIcon/staricons_03";
+				iconPath = "World/PlanetIcon/staricons_03";
 				break;
 			}
 			break;
 		case PlanetType.NPC_JingyingJun:
-			text = "World/PlanetIcon/staricons_04";
+			iconPath = "World/PlanetIcon/staricons_04";
 			break;
 		case PlanetType.NPC_Fu:
-			text = "World/PlanetIcon/staricons_05";
+			iconPath = "World/PlanetIcon/staricons_05";
 			break;
 		case PlanetType.NPC_Zhou:
 			// Only these area indexes set an icon; elsewhere the result stays a single space.
@@ -517,45 +517,45 @@ public static class WorldResourceNameHelper
 			case 16:
 			case 17:
 			case 18:
-				text = "World/PlanetIcon/staricons_06";
+				iconPath = "World/PlanetIcon/staricons_06";
 				break;
 			}
 			break;
 		case PlanetType.NPC_Ming:
-			text = "World/PlanetIcon/staricons_07";
+			iconPath = "World/PlanetIcon/staricons_07";
 			break;
 		case PlanetType.NPC_Du:
-			text = "World/PlanetIcon/staricons_11";
+			iconPath = "World/PlanetIcon/staricons_11";
 			break;
 		case PlanetType.NPC_Huang:
-			text = "World/PlanetIcon/staricons_09";
+			iconPath = "World/PlanetIcon/staricons_09";
 			break;
 		case PlanetType.NPC_Guard:
-			text = "World/PlanetIcon/staricons_10";
+			iconPath = "World/PlanetIcon/staricons_10";
 			break;
 		case PlanetType.Act2108StarGate:
-			text = "Item/20736";
+			iconPath = "Item/20736";
 			break;
 		case PlanetType.CircularRuins:
-			text = "Item/20735";
+			iconPath = "Item/20735";
 			break;
 		case PlanetType.Act2108LegendPirate:
-			text = "Item/20756";
+			iconPath = "Item/20756";
 			break;
 		case PlanetType.Act2108Pirate:
-			text = "Item/20755";
+			iconPath = "Item/20755";
 			break;
 		case PlanetType.Act2108Boss:
 		case PlanetType.Act2110Boss:
 			// These bosses have no icon; callers receive an empty string.
-			text = "";
+			iconPath = "";
 			break;
 		default:
-			text = "World/PlanetIcon/staricons_01";
+			iconPath = "World/PlanetIcon/staricons_01";
 			break;
 		}
-		JDDebug.Dump(text, "");
-		return text;
+		JDDebug.Dump(iconPath, "");
+		return iconPath;
 	}
 
 	/// <summary>
@@ -633,36 +633,36 @@ public static class WorldResourceNameHelper
 	/// </summary>
 	public static string GetPlayerIconPath(int league, int land_lv)
 	{
-		int num = 1;
+		int iconIndex = 1;
 		if (Singleton<PlayerInfo>.Instance.IsMyLeague(league, false))
 		{
-			num = 11;
+			iconIndex = 11;
 		}
 		else
 		{
-			num = 6;
+			iconIndex = 6;
 		}
 		if (land_lv >= 0 && land_lv <= 6)
 		{
-			num = num;
+			iconIndex = iconIndex;
 		}
 		else if (land_lv > 6 && land_lv <= 12)
 		{
-			num++;
+			iconIndex++;
 		}
 		else if (land_lv > 12 && land_lv <= 18)
 		{
-			num += 2;
+			iconIndex += 2;
 		}
 		else if (land_lv > 18 && land_lv <= 19)
 		{
-			num += 3;
+			iconIndex += 3;
 		}
 		else
 		{
-			num += 4;
+			iconIndex += 4;
 		}
-		return string.Format("World/PlanetIcon/staricon_{0:D3}", num);
+		return string.Format("World/PlanetIcon/staricon_{0:D3}", iconIndex);
 	}
 
 	public static string GetResIconPath(int land_type)
@@ -697,174 +697,174 @@ public static class WorldResourceNameHelper
 	/// </summary>
 	private static string GetPlanetPrefabName_StellarBuilding(P_WorldUnitInfo info)
 	{
-		string text = "PFB_";
+		string prefix = "PFB_";
 		string icon = Cfg.Stellar.GetSBuildingData(info.land_type).icon;
-		string str;
+		string iconName;
 		if (info.league_id == 0)
 		{
-			str = string.Format(icon, 1);
+			iconName = string.Format(icon, 1);
 		}
 		else if (info.league_id == Singleton<LeagueInfo>.Instance.Info.id)
 		{
-			str = string.Format(icon, 2);
+			iconName = string.Format(icon, 2);
 		}
 		else
 		{
-			str = string.Format(icon, 3);
+			iconName = string.Format(icon, 3);
 		}
-		return text + str;
+		return prefix + iconName;
 	}
 
 	private static string GetPlanetPrefabName_StellarPoint(P_WorldUnitInfo info)
 	{
-		string text = "PFB_world_player_StarPoint_";
+		string prefabName = "PFB_world_player_StarPoint_";
 		if (info.league_id == 0)
 		{
-			text += "purple";
+			prefabName += "purple";
 		}
 		else if (info.league_id == Singleton<LeagueInfo>.Instance.Info.id)
 		{
-			text += "blue";
+			prefabName += "blue";
 		}
 		else
 		{
-			text += "red";
+			prefabName += "red";
 		}
 		// Levels 1-4 give 1, 5-9 give 2, 10-15 give 3; the second clamp keeps 15 at 3 but has no
 		// effect on the result.
-		int num = Mathf.Clamp(info.land_lv, 1, 15) / 5 + 1;
-		num = Mathf.Clamp(num, 1, 3);
-		text += num.ToString();
-		return text;
+		int sizeStep = Mathf.Clamp(info.land_lv, 1, 15) / 5 + 1;
+		sizeStep = Mathf.Clamp(sizeStep, 1, 3);
+		prefabName += sizeStep.ToString();
+		return prefabName;
 	}
 
 	public static string GetPlanetPrefabName_Player(P_WorldUnitInfo info)
 	{
-		string text = "PFB_world_player_";
+		string prefabName = "PFB_world_player_";
 		// ai_npc_type 4 and 5 return at once with fixed names, skipping coating and level
 		// suffixes.
 		if (info.ai_npc_type == 2 || info.ai_npc_type == 1)
 		{
-			text += "PUR";
+			prefabName += "PUR";
 		}
 		else
 		{
 			if (info.ai_npc_type == 4)
 			{
-				text += "npcaibase";
-				return text;
+				prefabName += "npcaibase";
+				return prefabName;
 			}
 			if (info.ai_npc_type == 5)
 			{
-				text = "PFB_pirate_jiguanghaidao";
-				return text;
+				prefabName = "PFB_pirate_jiguanghaidao";
+				return prefabName;
 			}
 			if (info.league_id == Singleton<LeagueInfo>.Instance.Info.id)
 			{
-				text += "UNITY";
+				prefabName += "UNITY";
 			}
 			else
 			{
-				text += "REPUBLIC";
+				prefabName += "REPUBLIC";
 			}
 		}
 		// A coating replaces the level suffix with the configured world model id.
 		if (info.coating_id != 0)
 		{
 			string worldModelId = Cfg.Coating.GetWorldModelId(info.coating_id);
-			text += worldModelId;
+			prefabName += worldModelId;
 		}
 		else
 		{
 			PlanetType planetType = PlanetTypeID.GetPlanetType(info.land_type);
 			if (planetType == PlanetType.Player)
 			{
-				int num;
+				int levelStep;
 				if (info.land_lv >= 0 && info.land_lv <= 6)
 				{
-					num = 1;
+					levelStep = 1;
 				}
 				else if (info.land_lv > 6 && info.land_lv <= 12)
 				{
-					num = 2;
+					levelStep = 2;
 				}
 				else if (info.land_lv > 12 && info.land_lv <= 18)
 				{
-					num = 3;
+					levelStep = 3;
 				}
 				else
 				{
-					num = 4;
+					levelStep = 4;
 				}
 				// For ai types 1 and 2 the level step is lowered by one, but never below 1.
 				if (info.ai_npc_type == 2 || info.ai_npc_type == 1)
 				{
-					if (num == 1)
+					if (levelStep == 1)
 					{
-						num = 1;
+						levelStep = 1;
 					}
 					else
 					{
-						num--;
+						levelStep--;
 					}
 				}
 				// Produces names like PFB_world_player_UNITY03.
-				text = string.Format("{0}0{1}", text, num);
+				prefabName = string.Format("{0}0{1}", prefabName, levelStep);
 			}
 			else
 			{
-				string str = "";
+				string colorName = "";
 				if (info.league_id == Singleton<LeagueInfo>.Instance.Info.id)
 				{
-					str = "blue";
+					colorName = "blue";
 				}
 				else
 				{
-					str = "red";
+					colorName = "red";
 				}
 				// For non-player types the prefix built above is discarded and a moon base name is
 				// used; a type matching none of these checks keeps the prefix alone.
 				if (planetType == PlanetType.Asteroid)
 				{
-					text = "PFB_world_Moon_base_Lv1_" + str;
+					prefabName = "PFB_world_Moon_base_Lv1_" + colorName;
 				}
 				if (planetType == PlanetType.Moon)
 				{
-					text = "PFB_world_Moon_base_Lv2_" + str;
+					prefabName = "PFB_world_Moon_base_Lv2_" + colorName;
 				}
 				if (planetType == PlanetType.DeadStar)
 				{
 					if (info.land_lv <= 20)
 					{
-						text = "PFB_world_Moon_base_Lv1_" + str;
+						prefabName = "PFB_world_Moon_base_Lv1_" + colorName;
 					}
 					else if (info.land_lv <= 30)
 					{
-						text = "PFB_world_Moon_base_Lv2_" + str;
+						prefabName = "PFB_world_Moon_base_Lv2_" + colorName;
 					}
 					else
 					{
-						text = "PFB_world_Moon_base_Lv3_" + str;
+						prefabName = "PFB_world_Moon_base_Lv3_" + colorName;
 					}
 				}
 			}
 		}
-		return text;
+		return prefabName;
 	}
 
 	public static string GetPlanetPrefabName_CopyBase(P_WorldUnitInfo info)
 	{
-		string text = "PFB_world_yuanzhengshaozhan_";
+		string prefabName = "PFB_world_yuanzhengshaozhan_";
 		// Compares state, not league_id, with the current league id.
 		if (info.state == Singleton<LeagueInfo>.Instance.Info.id)
 		{
-			text += "blue";
+			prefabName += "blue";
 		}
 		else
 		{
-			text += "red";
+			prefabName += "red";
 		}
-		return text;
+		return prefabName;
 	}
 
 	public const string PlanetFlashEffectPrefabName_MainBase = "pfb_PlanetFlash";

@@ -53,15 +53,15 @@ public class _D_Bag : DialogWithTabs
         this._redPoint = this.transform.Find("CloseBtn/Btn_Lock/RedPoint").gameObject;
         this._redMind = UguiExtension.Find<GameObject>(this.transform, "Btn_Tap/Btn_01/Remind", true);
         this._scrollRect = UguiExtension.Find<ScrollRect>(this.transform, "Tap_T1/Scroll_root", true);
-        string str = "Tap_T1/Scroll_root/Viewport/ContentsAll";
+        string contentsPath = "Tap_T1/Scroll_root/Viewport/ContentsAll";
         this._tabBtns = new Button[4];
         this._listItemModels = new Transform[4];
         this._listContents = new RectTransform[4];
         this._openlistEffects = new _OpenlistEffect[4];
         for (int i = 0; i < 4; i++)
         {
-            this._listContents[i] = UguiExtension.Find<RectTransform>(this.transform, str + "/Content_" + i, true);
-            this._listItemModels[i] = UguiExtension.Find<Transform>(this.transform, str + "/Content_" + i + "/List_01", true);
+            this._listContents[i] = UguiExtension.Find<RectTransform>(this.transform, contentsPath + "/Content_" + i, true);
+            this._listItemModels[i] = UguiExtension.Find<Transform>(this.transform, contentsPath + "/Content_" + i + "/List_01", true);
             this._tabBtns[i] = UguiExtension.Find<Button>(this.transform, "Btn_Tap/Btn_0" + i, true);
             float speed;
             // Tabs 2 and 3 get a slower open effect speed than tabs 0 and 1.
@@ -231,9 +231,9 @@ public class _D_Bag : DialogWithTabs
         this.SetShipButtonRedMind(false);
         // The red dot needs both the BagInfo flag and an unbuilt tab 1, so it clears once that tab
         // has been rebuilt.
-        bool flag = Singleton<BagInfo>.Instance.Tab1BtnShowRed && this._tabsDirty[1];
-        this.SetShipButtonRedMind(flag);
-        _MainMenu.Instance.RefreshBagRedPoint(flag);
+        bool showRed = Singleton<BagInfo>.Instance.Tab1BtnShowRed && this._tabsDirty[1];
+        this.SetShipButtonRedMind(showRed);
+        _MainMenu.Instance.RefreshBagRedPoint(showRed);
     }
 
     private void SetShipButtonRedMind(bool isShow)
@@ -257,17 +257,17 @@ public class _D_Bag : DialogWithTabs
     /// </summary>
     private bool CanUnlockTheShipByShpParts(P_ItemInBag item)
     {
-        int num;
-        Cfg.Ship.ItemRefShip.TryGetValue(item.itemid, out num);
-        if (num == 0)
+        int shipId;
+        Cfg.Ship.ItemRefShip.TryGetValue(item.itemid, out shipId);
+        if (shipId == 0)
         {
             return false;
         }
-        if (Uinfo.Instance.ShipYard.HasShip(num))
+        if (Uinfo.Instance.ShipYard.HasShip(shipId))
         {
             return false;
         }
-        int itemno = Cfg.Ship.GetPlayerShipData(num).itemno;
+        int itemno = Cfg.Ship.GetPlayerShipData(shipId).itemno;
         return item.count >= itemno;
     }
 
@@ -297,20 +297,20 @@ public class _D_Bag : DialogWithTabs
 
     private void RefreshTab(BagTab tab, bool showEffect)
     {
-        int num = (int)tab;
-        if (num < 0 || num > 3)
+        int tabIndex = (int)tab;
+        if (tabIndex < 0 || tabIndex > 3)
         {
             throw new Exception("index should in [0,3]");
         }
-        if (!this._tabsDirty[num])
+        if (!this._tabsDirty[tabIndex])
         {
             return;
         }
         // Cleared before the rebuild, so an event raised during the rebuild marks the tab dirty
         // again instead of being lost.
-        this._tabsDirty[num] = false;
+        this._tabsDirty[tabIndex] = false;
         
-        ListView listView = this._list[num];
+        ListView listView = this._list[tabIndex];
         listView.Clear();
         if (tab == BagTab.Tab1 || tab == BagTab.Parts)
         {
@@ -322,16 +322,16 @@ public class _D_Bag : DialogWithTabs
             }
             else
             {
-                // Ascending by configured item sequence; the difference is cast to int, so a very
+                // Ascending by configured item sequence; the int difference is returned, so a very
                 // large gap could overflow and flip the order.
-                listByTab.Sort((P_ItemInBag a, P_ItemInBag b) => (int)(Cfg.Item.GetItemSeq(a.itemid) - Cfg.Item.GetItemSeq(b.itemid)));
+                listByTab.Sort((P_ItemInBag a, P_ItemInBag b) => Cfg.Item.GetItemSeq(a.itemid) - Cfg.Item.GetItemSeq(b.itemid));
             }
             for (int i = 0; i < listByTab.Count; i++)
             {
                 // Rows whose item count is now zero are skipped.
                 if (Singleton<BagInfo>.Instance.GetItemCount(listByTab[i].itemid) != 0L)
                 {
-                    this.item = _list[num].AddItem<_BagItem3>();
+                    this.item = _list[tabIndex].AddItem<_BagItem3>();
                     this.item.Refresh(listByTab[i].itemid, listByTab[i].count);
                 }
             }
@@ -364,23 +364,23 @@ public class _D_Bag : DialogWithTabs
                 }
                 return a.id - b.id;
             });
-            int num2;
+            int equipSlotCount;
             if (freeEquips.Count == 0)
             {
-                num2 = 4;
+                equipSlotCount = 4;
             }
             else
             {
                 // Pads up to a whole row of 4 (numCol): e.g. 5 items round to 8 slots, and an
                 // empty list still shows 4 blank slots.
-                num2 = (freeEquips.Count - 1) / 4 + 1 << 2;
+                equipSlotCount = (freeEquips.Count - 1) / 4 + 1 << 2;
             }
             int j;
             for (j = 0; j < freeEquips.Count; j++)
             {
                 listView.AddItem<_BagItem2>().Refresh(freeEquips[j]);
             }
-            while (j < num2)
+            while (j < equipSlotCount)
             {
                 listView.AddItem<_BagItem2>().Refresh();
                 j++;
@@ -389,22 +389,22 @@ public class _D_Bag : DialogWithTabs
         if (tab == BagTab.Other)
         {
             List<P_ItemInBag> listByTab2 = Uinfo.Instance.Bag.GetListByTab(tab);
-            listByTab2.Sort((P_ItemInBag a, P_ItemInBag b) => (int)(Cfg.Item.GetItemSeq(a.itemid) - Cfg.Item.GetItemSeq(b.itemid)));
-            int num3;
+            listByTab2.Sort((P_ItemInBag a, P_ItemInBag b) => Cfg.Item.GetItemSeq(a.itemid) - Cfg.Item.GetItemSeq(b.itemid));
+            int otherSlotCount;
             if (listByTab2.Count == 0)
             {
-                num3 = 4;
+                otherSlotCount = 4;
             }
             else
             {
-                num3 = (listByTab2.Count - 1) / 4 + 1 << 2;
+                otherSlotCount = (listByTab2.Count - 1) / 4 + 1 << 2;
             }
             int j;
             for (j = 0; j < listByTab2.Count; j++)
             {
                 listView.AddItem<_BagItem1>().Refresh(listByTab2[j]);
             }
-            while (j < num3)
+            while (j < otherSlotCount)
             {
                 listView.AddItem<_BagItem1>().Refresh();
                 j++;
@@ -412,7 +412,7 @@ public class _D_Bag : DialogWithTabs
         }
         if (showEffect)
         {
-            this._openlistEffects[num].StartEff();
+            this._openlistEffects[tabIndex].StartEff();
         }
     }
 
@@ -422,11 +422,11 @@ public class _D_Bag : DialogWithTabs
     /// </summary>
     private int ComparePriority(P_ItemInBag x, P_ItemInBag y)
     {
-        bool flag = this.CanUnlockTheShipByShpParts(y);
-        bool flag2 = this.CanUnlockTheShipByShpParts(x);
-        if (flag2 != flag)
+        bool yCanUnlock = this.CanUnlockTheShipByShpParts(y);
+        bool xCanUnlock = this.CanUnlockTheShipByShpParts(x);
+        if (xCanUnlock != yCanUnlock)
         {
-            if (!flag2)
+            if (!xCanUnlock)
             {
                 return 1;
             }
@@ -436,11 +436,11 @@ public class _D_Bag : DialogWithTabs
         Cfg.Ship.ItemRefShip.TryGetValue(x.itemid, out shipId);
         int shipId2;
         Cfg.Ship.ItemRefShip.TryGetValue(y.itemid, out shipId2);
-        bool flag3 = Singleton<ShipYardInfo>.Instance.CanUpgradeShipModel(shipId, null);
-        bool flag4 = Singleton<ShipYardInfo>.Instance.CanUpgradeShipModel(shipId2, null);
-        if (flag3 != flag4)
+        bool xCanUpgrade = Singleton<ShipYardInfo>.Instance.CanUpgradeShipModel(shipId, null);
+        bool yCanUpgrade = Singleton<ShipYardInfo>.Instance.CanUpgradeShipModel(shipId2, null);
+        if (xCanUpgrade != yCanUpgrade)
         {
-            if (!flag3)
+            if (!xCanUpgrade)
             {
                 return 1;
             }
@@ -448,7 +448,7 @@ public class _D_Bag : DialogWithTabs
         }
         else
         {
-            return (int)(Cfg.Item.GetItemQua(y.itemid) - Cfg.Item.GetItemQua(x.itemid));
+            return Cfg.Item.GetItemQua(y.itemid) - Cfg.Item.GetItemQua(x.itemid);
         }
     }
     public override bool IsFullScreen()

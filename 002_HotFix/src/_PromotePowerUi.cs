@@ -81,8 +81,8 @@ public class _PromotePowerUi : JDBehaviour
                     if (list.Count > 0)
                     {
                         Close();
-                        int num = ran.Next(0, list.Count);
-                        var _info = list[num];
+                        int randomIndex = ran.Next(0, list.Count);
+                        var _info = list[randomIndex];
                         WorldConfig.WorldController.EnterWorld(false, _info.castle_id);
                     }
                     else
@@ -95,8 +95,8 @@ public class _PromotePowerUi : JDBehaviour
                             // If the area has no NPC planets, the tip closes and nothing opens.
                             if (data.Count>0)
                             {
-                                int num = ran.Next(0, data.Count);
-                                WorldConfig.WorldController.EnterWorld(false, data[num].planet_id);
+                                int randomIndex = ran.Next(0, data.Count);
+                                WorldConfig.WorldController.EnterWorld(false, data[randomIndex].planet_id);
                             }
                         });
                     }
@@ -105,14 +105,14 @@ public class _PromotePowerUi : JDBehaviour
             else if (id == 5)
             {
                 // 普通关卡
-                var stageDlg = DialogManager.Show<_D_Stages>() as _D_Stages;
+                var stageDlg = DialogManager.Show<_D_Stages>();
                 stageDlg.OnShow(-1, 0.5f, null);
                 Close();
             }
             else 
             {
                 // 跳转科技中心
-                var techCenterDlg = DialogManager.Show<_D_TechCenter>() as _D_TechCenter;
+                var techCenterDlg = DialogManager.Show<_D_TechCenter>();
                 techCenterDlg.OnShow(6);
                 Close();
             }

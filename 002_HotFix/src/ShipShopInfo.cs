@@ -227,9 +227,9 @@ public class ShipShopInfo : Singleton<ShipShopInfo>
 		IList<P_DrawShipInfo> infoList = this.InfoByPos(pos);
 		for (int i = 0; i < infoList.Count; i++)
 		{
-			bool flag;
-			this._newItemForDrawShip.TryGetValue(infoList[i].id, out flag);
-			if (flag)
+			bool isNew;
+			this._newItemForDrawShip.TryGetValue(infoList[i].id, out isNew);
+			if (isNew)
 			{
 				return true;
 			}
@@ -242,9 +242,9 @@ public class ShipShopInfo : Singleton<ShipShopInfo>
 	/// </summary>
 	public bool NewItemForDrawShip(P_DrawShipInfo info)
 	{
-		bool flag;
-		this._newItemForDrawShip.TryGetValue(info.id, out flag);
-		return flag;
+		bool isNew;
+		this._newItemForDrawShip.TryGetValue(info.id, out isNew);
+		return isNew;
 	}
 
 	private void OnGetDrawPrint(int itemId)
@@ -342,8 +342,8 @@ public class ShipShopInfo : Singleton<ShipShopInfo>
 	/// </summary>
 	public void SendShipShop(int id, DrawSpend mode, int count, int printId = 0, Action<P_ShipShopGet> callback1 = null, Action callback2 = null)
 	{
-		int num = (int)mode;
-		Rpc.SendWithTouchBlocking<P_ShipShopGet>("drawShip", Json.ToJsonString(new object[]{id,num,count,printId}), delegate(P_ShipShopGet data)
+		int spendType = (int)mode;
+		Rpc.SendWithTouchBlocking<P_ShipShopGet>("drawShip", Json.ToJsonString(new object[]{id,spendType,count,printId}), delegate(P_ShipShopGet data)
 		{
 			Uinfo.Instance.AddItem(data.cost_items, false, true);
 			if (callback1 != null)
@@ -534,7 +534,7 @@ public class P_DrawShipInfo
 		// The result is scaled by 100000. For example, progress 250 of max 1000 gives 25000. The
 		// long multiply stops progress * 100000 from overflowing an int. It returns 0 when there
 		// is no progress or no next-level config.
-		return (int)((long)this.progress * 100000L / shipDisplay.progress_max);
+		return (int)(this.progress * 100000L / shipDisplay.progress_max);
 	}
 }
 

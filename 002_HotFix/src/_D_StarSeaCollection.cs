@@ -258,8 +258,8 @@ public class _D_StarSeaCollection : Dialog
         }
 
         P_StarSeaCollectionInfo info = Singleton<StarSeaCollectionInfo>.Instance.GetInfo();
-        Transform tt = this.transform.Find("Main");
-        for (int j = 1; j <= tt.childCount; j++)
+        Transform mainRoot = this.transform.Find("Main");
+        for (int j = 1; j <= mainRoot.childCount; j++)
         {
             // Child maps are found by the names "Main/01".."Main/0N", so only nine maps fit this
             // pattern; the one whose index equals rid is shown.
@@ -419,9 +419,9 @@ public class _D_StarSeaCollection : Dialog
         {
             // choose_sect is a comma-separated id list; int.Parse throws on a non-numeric part,
             // and at least two ids are read.
-            List<int> list2 = sect.Split(',', StringSplitOptions.None).Select(int.Parse).ToList<int>();
-            list2.Sort((int a, int b) => b.CompareTo(a));
-            this._textTodayGet.text = Lang.Get("今日探索:{0},{1}", Cfg.CaptSect.GetSectNameBySectId(list2[0]), Cfg.CaptSect.GetSectNameBySectId(list2[1]));
+            List<int> sectIds = sect.Split(',', StringSplitOptions.None).Select(int.Parse).ToList<int>();
+            sectIds.Sort((int a, int b) => b.CompareTo(a));
+            this._textTodayGet.text = Lang.Get("今日探索:{0},{1}", Cfg.CaptSect.GetSectNameBySectId(sectIds[0]), Cfg.CaptSect.GetSectNameBySectId(sectIds[1]));
             this._btnTodayChange.gameObject.SetActive(true);
         }
         else

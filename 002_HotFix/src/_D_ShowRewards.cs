@@ -419,15 +419,15 @@ public class _D_ShowRewards : Dialog
     /// <summary>
     /// Same thresholds as the string overload, taking an already known count.
     /// </summary>
-    ShowRewardPanel GetPanel(int num)
+    ShowRewardPanel GetPanel(int rewardCount)
     {
         HidelAllPanel();
         ShowRewardPanel panel;
-        if (num < 5)
+        if (rewardCount < 5)
         {
             panel = _panel1;
         }
-        else if (num >= 5 && num < 9)
+        else if (rewardCount >= 5 && rewardCount < 9)
         {
             panel = _panel2;
         }

@@ -166,12 +166,12 @@ public class _CaptEquipItem : ListItem
         _descHeight = 0;
         string[] descs = _data.desc_list.Split(',');
         string[] values = _data.desc_value.Split(',');
-        bool flag = false;
+        bool deepBg = false;
         for (int i = 0; i < descs.Length; i++)
         {
-            float height = _descList.AddItem<CaptDescItem>().Refresh(descs[i], values[i], flag);
+            float height = _descList.AddItem<CaptDescItem>().Refresh(descs[i], values[i], deepBg);
             _descHeight += height;
-            flag = !flag;
+            deepBg = !deepBg;
         }
     }
 

@@ -210,8 +210,7 @@ public class _D_ServerList : Dialog
             // server_group arrives as a string; if it does not parse, the first tab is chosen.
             if (int.TryParse(serverListInfo.server_group, out pGroup))
             {
-                var temp = ServerGroupToIndex(pGroup);
-                OnSelectTab(temp);
+                OnSelectTab(ServerGroupToIndex(pGroup));
             }
             else
             {
@@ -323,15 +322,15 @@ public class _D_ServerList : Dialog
     /// </summary>
     BattleServerInfo[] SortServerList(List<BattleServerInfo> list)
     {
-        BattleServerInfo[] array = new BattleServerInfo[list.Count];
+        BattleServerInfo[] reversed = new BattleServerInfo[list.Count];
         int i = 0;
         for (int j = list.Count - 1; j >= 0; j--)
         {
-            array[i] = list[j];
+            reversed[i] = list[j];
 
             i++;
         }
-        return array;
+        return reversed;
     }
 
 
@@ -358,11 +357,11 @@ public class _D_ServerList : Dialog
             // An empty login_channel is taken as an unbound account, so a warning is shown first.
             if (String.IsNullOrEmpty(User.login_channel))
             {
-                var temp = Alert.YesNo(Lang.Get("强烈建议您在切换服务器前先绑定当前角色，以避免角色丢失"));
-                temp.SetYesButonText(Lang.Get("继续"));
-                temp.SetYesCallback(delegate ()
+                var bindAlert = Alert.YesNo(Lang.Get("强烈建议您在切换服务器前先绑定当前角色，以避免角色丢失"));
+                bindAlert.SetYesButonText(Lang.Get("继续"));
+                bindAlert.SetYesCallback(delegate ()
                 {
-                    temp.Close();
+                    bindAlert.Close();
                     SwitchServer(battleServerInfo);
                 });
             }
@@ -377,15 +376,15 @@ public class _D_ServerList : Dialog
         // In play the warning also offers a button that opens the account dialog to bind.
         if (String.IsNullOrEmpty(User.login_channel))
         {
-            var temp = Alert.YesNo(Lang.Get("强烈建议您在切换服务器前先绑定当前角色，以避免角色丢失"));
-            temp.SetYesButonText(Lang.Get("继续"));
-            temp.SetNoButonText(Lang.Get("前往绑定"));
-            temp.SetYesCallback(delegate ()
+            var bindAlert = Alert.YesNo(Lang.Get("强烈建议您在切换服务器前先绑定当前角色，以避免角色丢失"));
+            bindAlert.SetYesButonText(Lang.Get("继续"));
+            bindAlert.SetNoButonText(Lang.Get("前往绑定"));
+            bindAlert.SetYesCallback(delegate ()
             {
-                temp.Close();
+                bindAlert.Close();
                 SwitchServer(battleServerInfo);
             });
-            temp.SetNoCallback(delegate ()
+            bindAlert.SetNoCallback(delegate ()
             {
                 DialogManager.Show<_D_Account>().OnShow();
             });

@@ -250,9 +250,9 @@ public class _D_CallAllies : Dialog
 			var costItem = new P_Item();
 			// Like the send path this takes the first comma-separated pair, so it reads the first
 			// pair's id and count.
-			var temp = _sumninfo.cost_items.Split(',')[0].Split('|');
-			costItem.id = int.Parse(temp[0]);
-			costItem.count = int.Parse(temp[1]);
+			var firstCostPair = _sumninfo.cost_items.Split(',')[0].Split('|');
+			costItem.id = int.Parse(firstCostPair[0]);
+			costItem.count = int.Parse(firstCostPair[1]);
 
 			var havaCount = (int)Uinfo.Instance.Bag.GetItemCount(costItem.id);
 			if (costItem.count > havaCount)

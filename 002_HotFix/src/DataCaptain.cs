@@ -479,7 +479,7 @@ public class DataCaptain
                     continue;
                 // 舰长升级限制条件，需要n个品阶大于qua的员工
                 case "200":
-                    int num = int.Parse(data[1]);
+                    int needCount = int.Parse(data[1]);
                     int maxQua = int.Parse(data[2]);
                     int realNum = 0;
                     // Counts owned captains at or above the grade. The loop stops as soon as
@@ -491,7 +491,7 @@ public class DataCaptain
                         if (captainIte.qua >= maxQua)
                         {
                             ++realNum;
-                            if (realNum >= num)
+                            if (realNum >= needCount)
                             {
                                 limit.lvUpUnLimit = true;
                                 break;

@@ -579,9 +579,9 @@ public class CaptainInfo : Singleton<CaptainInfo>
     public bool IsGetAllGiftCaptain()
     {
         int count = 0;
-        foreach (var val in _captainDic.Keys)
+        foreach (var captainId in _captainDic.Keys)
         {
-            if (Cfg.Captain.GetCaptainData(val).put_in_type == 1)
+            if (Cfg.Captain.GetCaptainData(captainId).put_in_type == 1)
             {
                 count++;
             }
@@ -594,9 +594,9 @@ public class CaptainInfo : Singleton<CaptainInfo>
     public bool IsGetAllFemaleCaptain()
     {
         int count = 0;
-        foreach (var val in _captainDic.Keys)
+        foreach (var captainId in _captainDic.Keys)
         {
-            if (Cfg.Captain.GetCaptainData(val).put_in_type == 2)
+            if (Cfg.Captain.GetCaptainData(captainId).put_in_type == 2)
             {
                 count++;
             }
@@ -1013,7 +1013,7 @@ public class CaptainInfo : Singleton<CaptainInfo>
     public int GetCaptainQua(int cid)
     {
         // Unknown captains report qua 1 and level 0.
-        int num = 1;
+        int defaultQua = 1;
         if (_captainDic != null)
         {
             if (_captainDic.ContainsKey(cid))
@@ -1021,7 +1021,7 @@ public class CaptainInfo : Singleton<CaptainInfo>
                 return _captainDic[cid].qua;
             }
         }
-        return num;
+        return defaultQua;
     }
 
     /// <summary>
@@ -1031,7 +1031,7 @@ public class CaptainInfo : Singleton<CaptainInfo>
     /// <returns></returns>
     public int GetCaptainLv(int cid)
     {
-        int num = 0;
+        int defaultLv = 0;
         if (_captainDic != null)
         {
             if (_captainDic.ContainsKey(cid))
@@ -1039,7 +1039,7 @@ public class CaptainInfo : Singleton<CaptainInfo>
                 return _captainDic[cid].captain_lv;
             }
         }
-        return num;
+        return defaultLv;
     }
 
     /// <summary>

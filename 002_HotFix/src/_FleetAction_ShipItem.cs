@@ -119,10 +119,10 @@ public class _FleetAction_ShipItem
     {
         // Percentage rounds up and is capped at 100, so 1 hp of 150 shows 1% and only full health
         // shows 100%; showHealthy forces 100 regardless of hp.
-        int num = _showHealthy ? 100 : Mathf.Min(100, Mathf.CeilToInt(100 * _shipInfo.hp / (float)_shipInfo.hp_max));
-        _txtSoldier.text = num + "%";
-        _txtSoldier.gameObject.SetActive(num < 100);
-        _imgSoldier.gameObject.SetActive(num == 100);
+        int hpPercent = _showHealthy ? 100 : Mathf.Min(100, Mathf.CeilToInt(100 * _shipInfo.hp / (float)_shipInfo.hp_max));
+        _txtSoldier.text = hpPercent + "%";
+        _txtSoldier.gameObject.SetActive(hpPercent < 100);
+        _imgSoldier.gameObject.SetActive(hpPercent == 100);
 
         // Kills any running tween first so a new refresh never fights an older animation on the
         // slider.
@@ -130,11 +130,11 @@ public class _FleetAction_ShipItem
         if (showSlider)
         {
             // Duration scales with the target, so filling to 50% takes half of DurTime, 0.5 s.
-            _sliderSoldiers.DOValue(num, DurTime * num / 100);
+            _sliderSoldiers.DOValue(hpPercent, DurTime * hpPercent / 100);
         }
         else
         {
-            _sliderSoldiers.value = num;
+            _sliderSoldiers.value = hpPercent;
         }
         // Remembered hp is what ShowInfo uses as the slider start value before the animated
         // refresh.

@@ -63,28 +63,28 @@ public class _FissionMissionItem : ListItem
 		_textMission.text = _data.mission_desc;
 		// Reward format is "id|count" entries separated by commas. Only the first three are shown,
 		// and unused icon slots are hidden.
-		string[] array = _data.reward.Split(',');
+		string[] rewards = _data.reward.Split(',');
 		for (int i = 0; i < _rewardList.Count; i++)
 		{
-			if (i >= array.Length)
+			if (i >= rewards.Length)
 			{
 				_rewardList[i].Hide();
 				continue;
 			}
-			_rewardList[i].Refresh(array[i]);
+			_rewardList[i].Refresh(rewards[i]);
 		}
 		// Tasks 205 and 401 show remaining time instead of a count. For example, 90000 s left
 		// shows as "1 day", and 7200 s shows as "2 hours". Both use integer division.
 		if (_mission.tid == 205 || _mission.tid == 401)
 		{
-			long num = _mission.finish_ts - TimeManager.ServerTimestamp;
-			if (num <= 0)
+			long secondsLeft = _mission.finish_ts - TimeManager.ServerTimestamp;
+			if (secondsLeft <= 0)
 			{
 				_textProcess.text = string.Empty;
 			}
 			else
 			{
-				_textProcess.text = ((num < 86400) ? Lang.Get("剩余{0}时", num / 3600) : Lang.Get("剩余{0}天", num / 86400));
+				_textProcess.text = ((secondsLeft < 86400) ? Lang.Get("剩余{0}时", secondsLeft / 3600) : Lang.Get("剩余{0}天", secondsLeft / 86400));
 			}
 		}
 		else if (_data.need_count > 0)
@@ -101,9 +101,9 @@ public class _FissionMissionItem : ListItem
 			_objCorner.SetActive(value: true);
 			// A finished task shows Get until get_reward is positive, then shows the collected
 			// marker.
-			bool flag = mission.get_reward > 0;
-			_btnGetReward.gameObject.SetActive(!flag);
-			_objGotReward.SetActive(flag);
+			bool rewardTaken = mission.get_reward > 0;
+			_btnGetReward.gameObject.SetActive(!rewardTaken);
+			_objGotReward.SetActive(rewardTaken);
 		}
 		else
 		{

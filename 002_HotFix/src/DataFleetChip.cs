@@ -153,14 +153,14 @@ public class DataFleetChip
     /// Wraps each comma-separated parameter in green before it is substituted into the localized
     /// text.
     /// </summary>
-    private string AddValueColor(string str, string param)
+    private string AddValueColor(string langKey, string param)
     {
         var args = param.Split(',');
         for (int i = 0; i < args.Length; ++i)
         {
             args[i] = string.Format("<Color=#00ff66>{0}</Color>", args[i]);
         }
-        return Lang.Get(str, args);
+        return Lang.Get(langKey, args);
     }
 
     /// <summary>
@@ -278,17 +278,17 @@ public class DataFleetChip
     /// </summary>
     public string GetNeedCaptainDesc(int teamId, List<int> needCaptainList)
     {
-        StringBuilder str = new StringBuilder();
-        str.Append(Lang.Get("舰长："));
+        StringBuilder desc = new StringBuilder();
+        desc.Append(Lang.Get("舰长："));
         int activeNum = 0;
         for (int i = 0; i < needCaptainList.Count; i++)
         {
             int captainId = needCaptainList[i];//可能有多个候选
             if (activeNum > 0)
             {
-                str.Append("、");
+                desc.Append("、");
             }
-            str.Append(Cfg.Captain.GetCaptainName(captainId));
+            desc.Append(Cfg.Captain.GetCaptainName(captainId));
             ++activeNum;
         }
 
@@ -298,9 +298,9 @@ public class DataFleetChip
             // matches.
             if (teamId >= 0 && !CheckCaptainCondition(needCaptainList, teamId))
             {
-                str.Append(Lang.Get("<color=#ff0000>(未生效)</color>"));
+                desc.Append(Lang.Get("<color=#ff0000>(未生效)</color>"));
             }
-            return str.ToString();
+            return desc.ToString();
         }
         return string.Empty;
     }
@@ -477,8 +477,7 @@ public class DataFleetChip
     {
         var data = GetChipData(chipId);
         var strings = data.name.Split('-');
-        var str = strings[0];
-        return str;
+        return strings[0];
     }
 
     #region 舰长芯片转换/拆解/改造

@@ -24,13 +24,13 @@ public class DataNpcCastleOutput
     public int MaxBuildLv { get; private set; }
 
     public void Init(Dictionary<int, cfg_castle_output_crystal> dic, List<cfg_castle_output_exp> list,
-        List<cfg_castle_crystal_npc_lv> list2, List<cfg_castle_crystal_dev_lv> devList,
+        List<cfg_castle_crystal_npc_lv> npcLvList, List<cfg_castle_crystal_dev_lv> devList,
         List<cfg_castle_output> output, List<cfg_lv_planet_build> build, 
         List<cfg_castle_build_extra_reward> extraReward, List<cfg_castle_output_step_reward> limitOutput)
     {
         _castleCrystalDic = dic;
         _castleOutputExpList = list;
-        _castleCrystalNpcLvList = list2;
+        _castleCrystalNpcLvList = npcLvList;
         _outputData = output;
         _starBuildLv = build;
         _extraBuildReward = extraReward;
@@ -210,11 +210,11 @@ public class DataNpcCastleOutput
         pos.y %= 100;
         for (int i = 0; i < _outputData.Count; i++)
         {
-            var tmp = _outputData[i];
-            if (tmp.pos_x == pos.x && tmp.pos_y == pos.y && tmp.w_lv == castleLv)
+            var output = _outputData[i];
+            if (output.pos_x == pos.x && output.pos_y == pos.y && output.w_lv == castleLv)
             {
                 // Integer math truncates: contribute 7 over 2 hours gives 7*60*2/100 = 8.
-                return tmp.contribute * 60 * repairHour / 100;
+                return output.contribute * 60 * repairHour / 100;
             }
         }
 

@@ -439,10 +439,10 @@ public class _World
                 {
                     contendVisible = new List<Vector2>();
                 }
-                var v2 = WorldPosition.PlanetId_to_WorldPos_V2(id);
-                if (Singleton<PlanetContendBattle>.Instance.IsInContendStarArea(v2))
+                var worldPos = WorldPosition.PlanetId_to_WorldPos_V2(id);
+                if (Singleton<PlanetContendBattle>.Instance.IsInContendStarArea(worldPos))
                 {
-                    contendVisible.Add(v2);
+                    contendVisible.Add(worldPos);
                 }
             }
             
@@ -452,11 +452,11 @@ public class _World
                 {
                     activity2108Visible = new List<Vector2>();
                 }
-                var v2 = WorldPosition.PlanetId_to_WorldPos_V2(id);
+                var worldPos = WorldPosition.PlanetId_to_WorldPos_V2(id);
                 // Only cells inside the debuff area get a forge marker.
-                if (ActInfo_2108.Instance.IsInDebuffArea(v2))
+                if (ActInfo_2108.Instance.IsInDebuffArea(worldPos))
                 {
-                    activity2108Visible.Add(v2);
+                    activity2108Visible.Add(worldPos);
                 }
             }
         }
@@ -465,14 +465,14 @@ public class _World
         {
             for (int i = 0; i < contendVisible.Count; i++)
             {
-                var v2 = contendVisible[i];
+                var worldPos = contendVisible[i];
                 // The pool grows on demand. For example, if 5 markers exist and 7 cells are
                 // visible, 2 new ones are created.
                 if (_planetContendGrid.Count <= i)
                 {
                     _planetContendGrid.Add(new _ContendGrid(_contendGridRoot));
                 }
-                _planetContendGrid[i].SetPos(v2);
+                _planetContendGrid[i].SetPos(worldPos);
                 _planetContendGrid[i].SetActivie(true);
             }
         }
@@ -481,12 +481,12 @@ public class _World
         {
             for (int i = 0; i < activity2108Visible.Count; i++)
             {
-                var v2 = activity2108Visible[i];
+                var worldPos = activity2108Visible[i];
                 if (_planetContendForge.Count <= i)
                 {
                     _planetContendForge.Add(new _ContendForge(_worldForgeRoot));
                 }
-                _planetContendForge[i].SetPos(v2);
+                _planetContendForge[i].SetPos(worldPos);
                 _planetContendForge[i].SetActivie(true);
             }
         }
@@ -505,8 +505,8 @@ public class _World
                 _contendBoundary.transform.localScale = new Vector3(21.94f, 21.94f, 21.94f);
                 _contendBoundary.DrawEdges(30, 30);
                 var focusId = Singleton<PlanetContendBattle>.Instance.GetFocusPlanetId();
-                var v2 = WorldPosition.PlanetId_to_WorldPos_V2(focusId);
-                _contendBoundary.transform.localPosition = WorldPosition.WorldPosToScenePos(new Vector2(v2.x - 15, v2.y - 15));
+                var worldPos = WorldPosition.PlanetId_to_WorldPos_V2(focusId);
+                _contendBoundary.transform.localPosition = WorldPosition.WorldPosToScenePos(new Vector2(worldPos.x - 15, worldPos.y - 15));
             }
             _contendBoundary.gameObject.SetActive(true);
         }

@@ -91,17 +91,17 @@ namespace RaiderHeroes.App.Scripts
         /// </summary>
         private void UpdateClipRect(Material mat, RectTransform rect)
         {
-            Vector3[] array = new Vector3[4];
-            rect.GetWorldCorners(array);
+            Vector3[] corners = new Vector3[4];
+            rect.GetWorldCorners(corners);
             Vector3 position = base.transform.position;
-            float x = position.x - array[0].x;
+            float x = position.x - corners[0].x;
             Vector3 vector2 = base.transform.position;
-            float y = vector2.y - array[0].y;
+            float y = vector2.y - corners[0].y;
             RectTransform transform = base.transform as RectTransform;
             float width = transform.rect.width;
             RectTransform transform2 = base.transform as RectTransform;
             float height = transform2.rect.height;
-            mat.SetVector("_ClipRect", new Vector4(x / width, y / height, (array[2].x - array[0].x) / width, (array[2].y - array[0].y) / height));
+            mat.SetVector("_ClipRect", new Vector4(x / width, y / height, (corners[2].x - corners[0].x) / width, (corners[2].y - corners[0].y) / height));
         }
     }
 }

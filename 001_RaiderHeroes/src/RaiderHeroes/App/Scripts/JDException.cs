@@ -36,8 +36,7 @@ namespace RaiderHeroes.App.Scripts
                 innerException = innerException.InnerException;
             }
             socketEcp = innerException as SocketException;
-            bool flag = socketEcp != null;
-            return flag;
+            return socketEcp != null;
         }
 
         public TriggerType triggerType { get; private set; }

@@ -78,8 +78,8 @@ public class _TextCountNum : MonoBehaviour
             var rate = Mathf.Clamp01(_valueTime / _durTime);
             // The cast drops the fraction, so the count lags up to one below the target until rate
             // hits 1.
-            var num = (long)(_originNum + _dNum * rate);
-            GetComponent<Text>().text = string.Format(_numDesc, num);
+            var shownValue = (long)(_originNum + _dNum * rate);
+            GetComponent<Text>().text = string.Format(_numDesc, shownValue);
             if (rate >= 1)
             {
                 _enableUpdate = false;

@@ -53,12 +53,12 @@ public class _D_ParticleM : Dialog
         _bagList = transform.Find("Bag/Scroll View").gameObject;
 
 
-        var button = transform.Find("Menu/Scroll View");
+        var shipScroll = transform.Find("Menu/Scroll View");
 
 
         // Ship cards scroll horizontally and are refilled on demand through RefreshIndexInfo, so
         // one card object is reused for many ships.
-        _listShip = ListReuse3<_ParticleMShipItem>.Create(button, RefreshIndexInfo,
+        _listShip = ListReuse3<_ParticleMShipItem>.Create(shipScroll, RefreshIndexInfo,
             ScrollDirectionEnum.Horizontal);
         _shipTabs = new TabHelper();
         _parMTabs = new TabHelper();
@@ -68,8 +68,8 @@ public class _D_ParticleM : Dialog
         _parMTabs.OnTabSwitch += ChooseParticle;
         _particleM = Find("Inf").AddBehaviour<_ParticleMItem>();
 
-        var button2 = transform.Find("Bag/Scroll View");
-        _listParticleM = ListReuse3<_ParticleMItemRow>.Create(button2, RefreshParticleMIndexInfo,
+        var bagScroll = transform.Find("Bag/Scroll View");
+        _listParticleM = ListReuse3<_ParticleMItemRow>.Create(bagScroll, RefreshParticleMIndexInfo,
             ScrollDirectionEnum.Vertical);
         _content = transform.Find<RectTransform>("Menu/Scroll View/Viewport/Content");
     }
@@ -247,14 +247,14 @@ public class _D_ParticleM : Dialog
             return a.team_id - b.team_id;
         }
 
-        // e and f are 0 for a ship with a matrix and 1 without one.
-        var e = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(a.ship_id, true) != null ? 0 : 1;
-        var f = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(b.ship_id, true) != null ? 0 : 1;
-        if (e != f)
+        // aNoMatrix and bNoMatrix are 0 for a ship with a matrix and 1 without one.
+        var aNoMatrix = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(a.ship_id, true) != null ? 0 : 1;
+        var bNoMatrix = Singleton<ParticleMInfo>.Instance.GetParticleMByShipId(b.ship_id, true) != null ? 0 : 1;
+        if (aNoMatrix != bNoMatrix)
         {
-            // f - e returns a positive value when only a has a matrix, so a sorts after b. The
+            // bNoMatrix - aNoMatrix returns a positive value when only a has a matrix, so a sorts after b. The
             // result follows this line as it stands.
-            return f - e;
+            return bNoMatrix - aNoMatrix;
         }
 
         if (a.type != b.type)

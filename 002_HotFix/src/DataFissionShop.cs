@@ -20,15 +20,15 @@ public class DataFissionShop
     private Dictionary<int, int> _slotUnlockLv; // key:解锁槽个数 ; value：解锁所需等级
     private Dictionary<int, List<cfg_fission_quick_install>> _dicTypeToQuickInstallData;
 
-    public void Init(Dictionary<int, cfg_lv_fission_shop> data, Dictionary<int, cfg_fission_shop> data2, 
-        List<cfg_fission_action> data3, Dictionary<int, cfg_fission_start_condition> data4,
-        List<cfg_fission_quick_install> data5)
+    public void Init(Dictionary<int, cfg_lv_fission_shop> data, Dictionary<int, cfg_fission_shop> shopData, 
+        List<cfg_fission_action> actionList, Dictionary<int, cfg_fission_start_condition> startCondData,
+        List<cfg_fission_quick_install> quickInstallList)
     {
         _dataShopLv = data;
-        _dataShop = data2;
-        _dataAction = data3;
-        _dataStartCond = data4;
-        _dataQuickInstall = data5;
+        _dataShop = shopData;
+        _dataAction = actionList;
+        _dataStartCond = startCondData;
+        _dataQuickInstall = quickInstallList;
 
         // 得到最高商店等级
         _slotUnlockLv = new Dictionary<int, int>();

@@ -197,8 +197,7 @@ public class DataRole
 	public int GetOpenCommanderWearNum()
 	{
 		int lv = Uinfo.Instance.Player.Info.ulevel;
-		int num = GetData(lv).equip_num;
-	    return num;
+		return GetData(lv).equip_num;
 	}
 
     public int GetTotalCommandTalentPoint()

@@ -45,8 +45,8 @@ public class ShieldSupport
     {
         // Count is read once before the loop because each Get removes an entry, so the loop drains
         // exactly the objects pooled now.
-        int num = this.pool.count;
-        while (0 < num--)
+        int leftCount = this.pool.count;
+        while (0 < leftCount--)
         {
             // 直接用Destory销毁即可，该池化对象不分_Battle管理
             Object.Destroy(pool.Get());

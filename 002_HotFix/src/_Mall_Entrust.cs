@@ -84,10 +84,10 @@ public class _Mall_Entrust : TabViewBase2
 
     private void UpdateVoucher()
     {
-        long item1 = Singleton<BagInfo>.Instance.GetItemCount(70062);
-        long item2 = Singleton<BagInfo>.Instance.GetItemCount(70063);
-        _voucher1.text = GLobal.NumFormat(item1);
-        _voucher2.text = GLobal.NumFormat(item2);
+        long voucher1Count = Singleton<BagInfo>.Instance.GetItemCount(70062);
+        long voucher2Count = Singleton<BagInfo>.Instance.GetItemCount(70063);
+        _voucher1.text = GLobal.NumFormat(voucher1Count);
+        _voucher2.text = GLobal.NumFormat(voucher2Count);
     }
 
 	/// <summary>

@@ -464,8 +464,8 @@ public class DataRebel
     {
         // The monst entries are "shipId|pos" pairs separated by commas; the first entry decides
         // whether this is a boss fight.
-        List<int[]> lst = StarTravel.GetBattleInfo(mid).monst.Split(',').Select(str => {
-            string[] ss = str.Split('|');
+        List<int[]> lst = StarTravel.GetBattleInfo(mid).monst.Split(',').Select(entry => {
+            string[] ss = entry.Split('|');
             return new int[] { int.Parse(ss[0]), int.Parse(ss[1]) };
         }).ToList();
 

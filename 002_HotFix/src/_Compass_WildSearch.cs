@@ -241,29 +241,29 @@ public class _Compass_WildSearch : JDBehaviour
 			land_lv = lv
 		});
 		WorldInfo.Inst.SetCompassRecord(_mtype, pBuildData);
-		string text = WorldObjPool.Inst.GetPlanetType_name(pBuildData);
+		string planetTypeName = WorldObjPool.Inst.GetPlanetType_name(pBuildData);
 		// Models are cached by planet type name, so levels that map to the same name share one
 		// instance.
-		if (!_dicPirateModel.ContainsKey(text))
+		if (!_dicPirateModel.ContainsKey(planetTypeName))
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(JDResources.Load<GameObject>("Planets/" + text), _rebelModelRoot);
-			gameObject.AddComponent<EffectOrderUtil>();
-			gameObject.GetComponent<EffectOrderUtil>().MeshType = MeshTypeFliter.Normal;
+			GameObject pirateModel = UnityEngine.Object.Instantiate(JDResources.Load<GameObject>("Planets/" + planetTypeName), _rebelModelRoot);
+			pirateModel.AddComponent<EffectOrderUtil>();
+			pirateModel.GetComponent<EffectOrderUtil>().MeshType = MeshTypeFliter.Normal;
 			// For _mtype 5 the billboard is turned off and the child fixed at a set rotation, so
 			// it keeps a fixed angle in the panel instead of the billboard's own rotation.
 			if (_mtype == 5)
 			{
-				ResetResRotation(gameObject);
+				ResetResRotation(pirateModel);
 			}
-			gameObject.transform.localRotation = Quaternion.Euler(-45f, 0f, 0f);
-			gameObject.transform.localScale = Vector3.one * 12f;
-			gameObject.SetLayerToChildren(12);
-			gameObject.SetActive(true);
-			_dicPirateModel.Add(text, gameObject);
+			pirateModel.transform.localRotation = Quaternion.Euler(-45f, 0f, 0f);
+			pirateModel.transform.localScale = Vector3.one * 12f;
+			pirateModel.SetLayerToChildren(12);
+			pirateModel.SetActive(true);
+			_dicPirateModel.Add(planetTypeName, pirateModel);
 		}
 		foreach (KeyValuePair<string, GameObject> dicPirateModel in _dicPirateModel)
 		{
-			dicPirateModel.Value.SetActive(dicPirateModel.Key.Equals(text));
+			dicPirateModel.Value.SetActive(dicPirateModel.Key.Equals(planetTypeName));
 		}
 	}
 

@@ -85,10 +85,10 @@ public class _D_StarSeaCollection : Dialog
         // more than six points would index past this list in RefreshStarMap.
         for (int i = 0; i < 6; i++)
         {
-            GameObject gameObject = Instantiate<GameObject>(JDResources.Load<GameObject>("pfb_ArmedStages_glow"));
-            gameObject.name = "Effect2";
-            gameObject.gameObject.SetActive(false);
-            this._effectList.Add(gameObject);
+            GameObject glowEffect = Instantiate<GameObject>(JDResources.Load<GameObject>("pfb_ArmedStages_glow"));
+            glowEffect.name = "Effect2";
+            glowEffect.gameObject.SetActive(false);
+            this._effectList.Add(glowEffect);
         }
 
         this._currentPointImage = JDResources.Load<Sprite>("Icon/img_1209");

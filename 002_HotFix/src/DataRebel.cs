@@ -601,13 +601,13 @@ public class DataRebel
 
     public List<int> GetPowerUpWays(int mid)
     {
-        var text = GetRebelDugeonData(mid).power_up_way;
-        if (string.IsNullOrEmpty(text))
+        var powerUpWay = GetRebelDugeonData(mid).power_up_way;
+        if (string.IsNullOrEmpty(powerUpWay))
         {
             return null;
         }
 
-        var strs = text.Split(',');
+        var strs = powerUpWay.Split(',');
         var lst = new List<int>();
         for (int i = 0; i < strs.Length; i++)
         {

@@ -34,14 +34,14 @@ public class _D_AtkWorldRebel : Dialog
         this._tip = UguiExtension.Find<Text>(base.transform, "Main/Text_tip", true);
         this._root = base.transform.Find("Main/Images");
         this._listBossSkills = new List<_CaptainSkillItem2>();
-        Transform transform = base.transform.Find("Main/SkillRoot");
+        Transform skillRoot = base.transform.Find("Main/SkillRoot");
         int i = 0;
-        int childCount = transform.childCount;
+        int childCount = skillRoot.childCount;
         while (i < childCount)
         {
             // One skill slot per child of SkillRoot; tapping a slot opens the boss skill tip for
             // that skill id and quality.
-            this._listBossSkills.Add(new _CaptainSkillItem2(transform.GetChild(i), delegate(int sid, int qua)
+            this._listBossSkills.Add(new _CaptainSkillItem2(skillRoot.GetChild(i), delegate(int sid, int qua)
             {
                 DialogManager.Show<_D_Top_CaptainSkillTip>().Init(null).ShowBossSkill(sid, qua);
             }));

@@ -62,11 +62,11 @@ public class _D_CaptEquipFactory : BuildingDialog
     {
         // Every show starts on the factory tab, so a tab left open before is not kept.
         SwitchTab(0);
-        List<int> list = Singleton<ShipEquipEnhanceInfo>.Instance.GetUnlockList();
+        List<int> unlockList = Singleton<ShipEquipEnhanceInfo>.Instance.GetUnlockList();
         List<int> preUnlockList = Singleton<ShipEquipEnhanceInfo>.Instance.GetPreUnlock();
         // The enhancement preview tab is hidden unless at least one entry is unlocked or
         // pre-unlocked.
-        _btnTab3.gameObject.SetActive(list.Count + preUnlockList.Count > 0);
+        _btnTab3.gameObject.SetActive(unlockList.Count + preUnlockList.Count > 0);
     }
 
     public void JumpTo(cfg_commander_equip data)

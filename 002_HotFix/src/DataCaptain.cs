@@ -1212,13 +1212,13 @@ public class DataCaptain
         cfg_captain_skill_merge node;
         if (_captainSkillData.TryGetValue(sid, out node))
         {
-            cfg_captain_skill node2;
+            cfg_captain_skill gradeOneSkill;
             // Looks only at grade 1's first flag.
-            if (node.quaData.TryGetValue(1, out node2))
+            if (node.quaData.TryGetValue(1, out gradeOneSkill))
             {
-                if (node2.percentage.Length != 0)
+                if (gradeOneSkill.percentage.Length != 0)
                 {
-                    return node2.percentage[0] == 1;
+                    return gradeOneSkill.percentage[0] == 1;
                 }
             }
         }

@@ -386,10 +386,10 @@ public class DataFleetChip
 
         for (int i = 0; i < _listLv.Count; i++)
         {
-            cfg_team_chip_lv data2 = _listLv[i];
-            if (data2.lv == lv && data2.quality == qua)
+            cfg_team_chip_lv lvData = _listLv[i];
+            if (lvData.lv == lv && lvData.quality == qua)
             {
-                return data2.split_exp;
+                return lvData.split_exp;
             }
         }
         return 0;

@@ -117,8 +117,7 @@ public class DataNpcCastleOutput
 
     public int GetCastleTotalCrystal(int castleLv)
     {
-        var d = GetCastleCrystalData(castleLv);
-        return d.crystal_sum;
+        return GetCastleCrystalData(castleLv).crystal_sum;
     }
 
     public int GetCrystalRecoveryValuePerMin(int castleLv, int teamNum)

@@ -342,25 +342,25 @@ public class _D_Bag : DialogWithTabs
             // Order: enhanced first, then higher enhance level, lower sect id, higher model, and
             // finally lower id, so ties are stable.
             freeEquips.Sort((P_ShipEquip a, P_ShipEquip b) => {
-                int n = (Cfg.EquipEnhance.IsEquipEnhanced(a.hid) ? 0 : 1) - (Cfg.EquipEnhance.IsEquipEnhanced(b.hid) ? 0 : 1);
-                if (n != 0)
+                int enhancedDiff = (Cfg.EquipEnhance.IsEquipEnhanced(a.hid) ? 0 : 1) - (Cfg.EquipEnhance.IsEquipEnhanced(b.hid) ? 0 : 1);
+                if (enhancedDiff != 0)
                 {
-                    return n;
+                    return enhancedDiff;
                 }
-                int n2= Cfg.EquipEnhance.GetEnhanceLv(a.hid) - Cfg.EquipEnhance.GetEnhanceLv(b.hid);
-                if (n2 != 0)
+                int enhanceLvDiff= Cfg.EquipEnhance.GetEnhanceLv(a.hid) - Cfg.EquipEnhance.GetEnhanceLv(b.hid);
+                if (enhanceLvDiff != 0)
                 {
-                    return -n2;
+                    return -enhanceLvDiff;
                 }
-                int n3= Cfg.EquipEnhance.GetEquipSectIdByHid(a.hid) - Cfg.EquipEnhance.GetEquipSectIdByHid(b.hid);
-                if (n3 != 0)
+                int sectIdDiff= Cfg.EquipEnhance.GetEquipSectIdByHid(a.hid) - Cfg.EquipEnhance.GetEquipSectIdByHid(b.hid);
+                if (sectIdDiff != 0)
                 {
-                    return n3;
+                    return sectIdDiff;
                 }
-                int n4 = a.model - b.model;
-                if (n4 != 0)
+                int modelDiff = a.model - b.model;
+                if (modelDiff != 0)
                 {
-                    return -n4;
+                    return -modelDiff;
                 }
                 return a.id - b.id;
             });

@@ -221,13 +221,13 @@ public class _World
         int srtPlanetOid = pos.ToPlanetID();
         _WorldUnit selectTarget = null;
         bool isLarge = false;
-        Vector2 pos2 = pos;
+        Vector2 selectPos = pos;
         if (FindPlanetByPosition(srtPlanetOid, out selectTarget))
         {
             isLarge = selectTarget.IsLargeUnit();
-            pos2 = selectTarget.GetWorldPos();
+            selectPos = selectTarget.GetWorldPos();
         }
-        _selecter.ShowAtPosition(isLarge, pos2);
+        _selecter.ShowAtPosition(isLarge, selectPos);
     }
 
     /// <summary>

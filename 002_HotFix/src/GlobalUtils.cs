@@ -39,8 +39,8 @@ public static class GlobalUtils
             int itemid = Convert.ToInt32(item_ar[0]);
             // Buff items always get count 1 and their second field is never read, so "id" alone is
             // enough for a buff but a plain item needs "id|count".
-            int num = DataItem.IsBuff(itemid) ? 1 : Convert.ToInt32(item_ar[1]);
-            itemsAR[i] = new P_Item { id = itemid, count = num};
+            int itemCount = DataItem.IsBuff(itemid) ? 1 : Convert.ToInt32(item_ar[1]);
+            itemsAR[i] = new P_Item { id = itemid, count = itemCount};
             if (item_ar.Length >= 3)
             {
                 itemsAR[i].extra = Convert.ToInt32(item_ar[2]);

@@ -190,15 +190,15 @@ public class _FissionStationCardPanel
             _btnUninstall.gameObject.SetActive(value: false);
             int shopLevel = Singleton<FissionSpaceStationInfo>.Instance.FissionStationInfo.shop_info.shop_level;
             int installLimitShopLv = Cfg.FissionShop.GetInstalLimitShopLv(_info.deviceId);
-            bool flag = shopLevel >= installLimitShopLv;
+            bool isShopLevelMet = shopLevel >= installLimitShopLv;
             int itemCount = Singleton<FissionSpaceStationInfo>.Instance.GetItemCount(_info.deviceId);
             // Install and the lock tip are complementary. For example, with shop level 2 and a
             // limit of 3, only the tip shows. With the level met and 0 devices in stock, the tip
             // shows too.
-            _btnInstall.gameObject.SetActive(!showAsItem && flag && itemCount > 0);
-            _textLockTips.gameObject.SetActive(!showAsItem && (!flag || itemCount <= 0));
+            _btnInstall.gameObject.SetActive(!showAsItem && isShopLevelMet && itemCount > 0);
+            _textLockTips.gameObject.SetActive(!showAsItem && (!isShopLevelMet || itemCount <= 0));
             // The level requirement is reported before stock, so only one reason is ever shown.
-            if (!flag)
+            if (!isShopLevelMet)
             {
                 _textLockTips.text = Lang.Get("安装室 Lv.{0}可安装", installLimitShopLv);
             }
@@ -217,19 +217,19 @@ public class _FissionStationCardPanel
         if (_info.particle >= _info.maxParticle)
         {
             _txtCount.color = _colFull;
-            string s5 = Lang.Get("<Color=#ffff99>本装置裂变粒子已累积到上限</Color>");
-            _listFunc.AddItem<_FissionStationCardTextItem>().AddParticleDesc(s5);
+            string particleDesc = Lang.Get("<Color=#ffff99>本装置裂变粒子已累积到上限</Color>");
+            _listFunc.AddItem<_FissionStationCardTextItem>().AddParticleDesc(particleDesc);
         }
         else if (_info.particle <= _info.baseParticle)
         {
-            string s = Lang.Get("<Color=#00ffcc>裂变粒子：</Color><Color={2}>{0}</Color>/<Color=#ffff99>{1}</Color>", _info.particle, _info.maxParticle, "#ffffff");
-            _listFunc.AddItem<_FissionStationCardTextItem>().AddParticleDesc(s);
+            string particleDesc = Lang.Get("<Color=#00ffcc>裂变粒子：</Color><Color={2}>{0}</Color>/<Color=#ffff99>{1}</Color>", _info.particle, _info.maxParticle, "#ffffff");
+            _listFunc.AddItem<_FissionStationCardTextItem>().AddParticleDesc(particleDesc);
             _txtCount.color = Color.white;
         }
         else
         {
-            string s2 = Lang.Get("<Color=#00ffcc>裂变粒子：</Color><Color={2}>{0}</Color>/<Color=#ffff99>{1}</Color>", _info.particle, _info.maxParticle, "#00ffcc");
-            _listFunc.AddItem<_FissionStationCardTextItem>().AddParticleDesc(s2);
+            string particleDesc = Lang.Get("<Color=#00ffcc>裂变粒子：</Color><Color={2}>{0}</Color>/<Color=#ffff99>{1}</Color>", _info.particle, _info.maxParticle, "#00ffcc");
+            _listFunc.AddItem<_FissionStationCardTextItem>().AddParticleDesc(particleDesc);
             _txtCount.color = _colUp;
         }
         for (int i = 0; i < _info.Actions.Count; i++)
@@ -243,15 +243,15 @@ public class _FissionStationCardPanel
             // The value is comma separated. The first field selects the condition; the third and
             // second are shown as current/target. For example, "7,10,3" with canStart false
             // appends "(3/10)" in red. Fields must be integers, or int.Parse throws.
-            string[] array = _info.start_condition_count.Split(',');
-            int num = int.Parse(array[0]);
+            string[] conditionFields = _info.start_condition_count.Split(',');
+            int conditionType = int.Parse(conditionFields[0]);
             // The progress suffix needs at least three fields and a condition that the config
             // marks for display. Otherwise only the description shows.
-            if (Cfg.FissionShop.IsShowStartConditionProcess(num) && array.Length > 2)
+            if (Cfg.FissionShop.IsShowStartConditionProcess(conditionType) && conditionFields.Length > 2)
             {
-                int val = int.Parse(array[1]);
-                int val2 = int.Parse(array[2]);
-                content = ((!_info.canStart) ? Lang.Get("(<Color={2}>{0}</Color>/{1})", val2, val, "#FF0000") : Lang.Get("(<Color={2}>{0}</Color>/{1})", val2, val, "#00FF00"));
+                int target = int.Parse(conditionFields[1]);
+                int current = int.Parse(conditionFields[2]);
+                content = ((!_info.canStart) ? Lang.Get("(<Color={2}>{0}</Color>/{1})", current, target, "#FF0000") : Lang.Get("(<Color={2}>{0}</Color>/{1})", current, target, "#00FF00"));
             }
             _listFunc.AddItem<_FissionStationCardTextItem>().AddStartCondition(data.start_desc + content);
         }
@@ -279,21 +279,21 @@ public class _FissionStationCardPanel
         _iconStart.gameObject.SetActive(deviceType == 1);
         _iconInstall.gameObject.SetActive(deviceType == 2);
         _iconChain.gameObject.SetActive(deviceType == 3);
-        bool flag = Cfg.FissionShop.IsDeviceEnhance(_info.deviceId);
+        bool isEnhanced = Cfg.FissionShop.IsDeviceEnhance(_info.deviceId);
         // Sprites come from the open station dialog, so the card must only be shown while that
         // dialog exists.
         _D_FissionStation instanceOfDialog = DialogManager.GetInstanceOfDialog<_D_FissionStation>();
         if (_iconStart.gameObject.activeSelf)
         {
-            _iconStart.sprite = ((!flag) ? instanceOfDialog.GetUiSprite("CardTipsActionStart") : instanceOfDialog.GetUiSprite("CardTipsActionStartEnhance"));
+            _iconStart.sprite = ((!isEnhanced) ? instanceOfDialog.GetUiSprite("CardTipsActionStart") : instanceOfDialog.GetUiSprite("CardTipsActionStartEnhance"));
         }
         if (_iconInstall.gameObject.activeSelf)
         {
-            _iconInstall.sprite = ((!flag) ? instanceOfDialog.GetUiSprite("CardTipsActionInstall") : instanceOfDialog.GetUiSprite("CardTipsActionInstallEnhance"));
+            _iconInstall.sprite = ((!isEnhanced) ? instanceOfDialog.GetUiSprite("CardTipsActionInstall") : instanceOfDialog.GetUiSprite("CardTipsActionInstallEnhance"));
         }
         if (_iconChain.gameObject.activeSelf)
         {
-            _iconChain.sprite = ((!flag) ? instanceOfDialog.GetUiSprite("CardTipsActionChain") : instanceOfDialog.GetUiSprite("CardTipsActionChainEnhance"));
+            _iconChain.sprite = ((!isEnhanced) ? instanceOfDialog.GetUiSprite("CardTipsActionChain") : instanceOfDialog.GetUiSprite("CardTipsActionChainEnhance"));
         }
     }
 
@@ -319,14 +319,14 @@ public class _FissionStationCardPanel
     private void SetBg()
     {
         _D_FissionStation instanceOfDialog = DialogManager.GetInstanceOfDialog<_D_FissionStation>();
-        bool flag = Cfg.FissionShop.IsDeviceEnhance(_info.deviceId);
-        _imgBg.sprite = ((!flag) ? instanceOfDialog.GetUiSprite("CardTipsBg") : instanceOfDialog.GetUiSprite("CardTipsBgEnhance"));
-        _imgParticleBg.sprite = ((!flag) ? instanceOfDialog.GetUiSprite("CardTipsParticleBg") : instanceOfDialog.GetUiSprite("CardTipsParticleBgEnhance"));
-        _imgDeviceTypeBg.sprite = ((!flag) ? instanceOfDialog.GetUiSprite("CardTipsTypeBg") : instanceOfDialog.GetUiSprite("CardTipsTypeBgEnhance"));
+        bool isEnhanced = Cfg.FissionShop.IsDeviceEnhance(_info.deviceId);
+        _imgBg.sprite = ((!isEnhanced) ? instanceOfDialog.GetUiSprite("CardTipsBg") : instanceOfDialog.GetUiSprite("CardTipsBgEnhance"));
+        _imgParticleBg.sprite = ((!isEnhanced) ? instanceOfDialog.GetUiSprite("CardTipsParticleBg") : instanceOfDialog.GetUiSprite("CardTipsParticleBgEnhance"));
+        _imgDeviceTypeBg.sprite = ((!isEnhanced) ? instanceOfDialog.GetUiSprite("CardTipsTypeBg") : instanceOfDialog.GetUiSprite("CardTipsTypeBgEnhance"));
         // The name outline appears only for enhanced devices. The particle outline only changes
         // colour.
-        _outlineName.enabled = flag;
-        _outlineParticle.effectColor = (flag ? _colorOutlineEnhance : _colorOutlineNormal);
+        _outlineName.enabled = isEnhanced;
+        _outlineParticle.effectColor = (isEnhanced ? _colorOutlineEnhance : _colorOutlineNormal);
     }
 
     public void Hide()

@@ -105,14 +105,14 @@ public class MStationPanel : UnitPanel
                 {
                     // A negative remainder means the attack cooldown has passed, so the battle
                     // text is shown instead of a countdown.
-                    int num = _info.next_atk_cd - (int)nowTs;
-                    if (num < 0)
+                    int secondsLeft = _info.next_atk_cd - (int)nowTs;
+                    if (secondsLeft < 0)
                     {
                         _statusText.text = Lang.Get("战斗中...");
                     }
                     else
                     {
-                        _statusText.text = Lang.Get("战斗冷却中 {0}", GLobal.TimeFormat(num));
+                        _statusText.text = Lang.Get("战斗冷却中 {0}", GLobal.TimeFormat(secondsLeft));
                     }
                     break;
                 }
@@ -123,18 +123,18 @@ public class MStationPanel : UnitPanel
                 {
                     // Clamped at 0, so the text shows zero rather than a negative time once the
                     // sleep period has ended.
-                    int num = Mathf.Max(0, _info.SleepEndTs() - (int)nowTs);
-                    _statusText.text = Lang.Get("距离休眠结束 {0}", GLobal.TimeFormat(num));
+                    int secondsLeft = Mathf.Max(0, _info.SleepEndTs() - (int)nowTs);
+                    _statusText.text = Lang.Get("距离休眠结束 {0}", GLobal.TimeFormat(secondsLeft));
                     break;
                 }
             case 6:
                 {
                     // Past the next attack time the text switches to the ended message. atk_times
                     // is shown as the round number.
-                    int num = _info.next_atk_ts - (int)nowTs;
-                    if (num >= 0)
+                    int secondsLeft = _info.next_atk_ts - (int)nowTs;
+                    if (secondsLeft >= 0)
                     {
-                        _statusText.text = Lang.Get("距离第{0}轮攻击 {1}", _info.atk_times, GLobal.TimeFormat(num));
+                        _statusText.text = Lang.Get("距离第{0}轮攻击 {1}", _info.atk_times, GLobal.TimeFormat(secondsLeft));
                     }
                     else
                     {
@@ -173,9 +173,9 @@ public class MStationPanel : UnitPanel
                 {
                     // The multiply uses long, so large hp values do not overflow before the
                     // divide. Example: hp 750, hp_max 1000 gives 75.
-                    int num = Mathf.CeilToInt(_info.hp * 100L / _info.hp_max);
-                    _progressText.text = Lang.Get("{0}%", num);
-                    _progress.value = num;
+                    int hpPercent = Mathf.CeilToInt(_info.hp * 100L / _info.hp_max);
+                    _progressText.text = Lang.Get("{0}%", hpPercent);
+                    _progress.value = hpPercent;
                     _statusText.text = Lang.Get("{0}后开放...", WorldUtils.getLastTime_DHMS(_planetInfo.longProtectTime));
                     _statusText.color = Color.white;
                     _statusImg.sprite = _pfbOG.Sprite("Lock");
@@ -186,9 +186,9 @@ public class MStationPanel : UnitPanel
                 {
                     _statusText.color = new Color(1f, 1f, 0.6f, 1f);
                     _statusImg.sprite = _pfbOG.Sprite("Battle");
-                    int num = Mathf.CeilToInt(_info.hp * 100L / _info.hp_max);
-                    _progressText.text = Lang.Get("{0}%", num);
-                    _progress.value = num;
+                    int hpPercent = Mathf.CeilToInt(_info.hp * 100L / _info.hp_max);
+                    _progressText.text = Lang.Get("{0}%", hpPercent);
+                    _progress.value = hpPercent;
                     break;
                 }
             case 4:

@@ -43,7 +43,7 @@ public class ShipExpBox : IUpdate
     /// <summary>
     /// Items fed so far in the current press; they are sent together in one upgrade request.
     /// </summary>
-    int num = 0;
+    int pendingCount = 0;
 
     public ShipExpBox(Transform trs)
     {
@@ -82,10 +82,10 @@ public class ShipExpBox : IUpdate
 
     public void RefreshUI(int id)
     {
-        long num = Uinfo.Instance.Bag.GetItemCount(id);
-        if (num > 0)
+        long itemCount = Uinfo.Instance.Bag.GetItemCount(id);
+        if (itemCount > 0)
         {
-            _txtCount.text = "x" + num.ToString();
+            _txtCount.text = "x" + itemCount.ToString();
             _bg.color = _alphaMax;
             _bgMask.color = _alpha100;
             _bgTop.color = _alpha100;
@@ -115,10 +115,10 @@ public class ShipExpBox : IUpdate
     {
         // Shows the count left after the cut items still to be sent; at zero or below the press
         // stops so no more are counted.
-        long num = Uinfo.Instance.Bag.GetItemCount(_id) - cut;
-        if (num > 0)
+        long itemCount = Uinfo.Instance.Bag.GetItemCount(_id) - cut;
+        if (itemCount > 0)
         {
-            _txtCount.text = "x" + num.ToString();
+            _txtCount.text = "x" + itemCount.ToString();
         }
         else
         {
@@ -226,8 +226,8 @@ public class ShipExpBox : IUpdate
                     return;
                 }
 
-                num = 1;
-                RefreshText(num);
+                pendingCount = 1;
+                RefreshText(pendingCount);
                 
             }
             else
@@ -249,18 +249,18 @@ public class ShipExpBox : IUpdate
                 if (timer1 > Trriger(timer))
                 {
                     timer1 = 0;
-                    num++;
-                    RefreshText(num);
+                    pendingCount++;
+                    RefreshText(pendingCount);
                     // Broadcasts the pending exp, e.g. 3 items of 14008 gives 3 x 20000 = 60000.
-                    EventCenter.Instance.ShipExpUIChanged.Broadcast(num * ShowExpChange(_id));
+                    EventCenter.Instance.ShipExpUIChanged.Broadcast(pendingCount * ShowExpChange(_id));
                     P_ShipInfo Ship = Uinfo.Instance.ShipYard.FindShip(_shipId);
                     int type = Cfg.Ship.GetShipType(Ship.ship_id);
                     // Sends as soon as pending exp reaches the next level, so the level caps are
                     // checked again before more items are counted.
-                    if (num * ShowExpChange(_id) + Ship.ship_exp >= Cfg.Ship.GetShipLvUpExp(type, Ship.ship_lv + 1) && num != 0)
+                    if (pendingCount * ShowExpChange(_id) + Ship.ship_exp >= Cfg.Ship.GetShipLvUpExp(type, Ship.ship_lv + 1) && pendingCount != 0)
                     {                        
-                        RespUpgrade(num);
-                        num = 0;
+                        RespUpgrade(pendingCount);
+                        pendingCount = 0;
                         return;
                     }                    
                 }
@@ -269,17 +269,17 @@ public class ShipExpBox : IUpdate
         else
         {
             // On release, sends any pending items and resets all timers for the next press.
-            if (num != 0)
-                RespUpgrade(num);
-            num = 0;
+            if (pendingCount != 0)
+                RespUpgrade(pendingCount);
+            pendingCount = 0;
             timer = 0f;
             timer1 = 0f;
         }
     }
     
-    void RespUpgrade(int num)
+    void RespUpgrade(int count)
     {
-        Uinfo.Instance.ShipYard.UpgradeShip(_shipId, _id, 1, num, () =>
+        Uinfo.Instance.ShipYard.UpgradeShip(_shipId, _id, 1, count, () =>
         {
             // Redraws counts and dimming only after the server confirms the upgrade.
             RefreshUI(_id);

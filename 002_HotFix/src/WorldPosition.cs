@@ -105,12 +105,12 @@ public class WorldPosition
 	{
 		int nowAreaIndex = this.GetNowAreaIndex();
 		Vector2 v = WorldPosition.PlanetId_to_WorldPos_V2(WorldUtils.GetAreaCenterPlanetId(nowAreaIndex));
-		int num = (int)v[0];
-		int num2 = (int)v[1];
-		max_x = num + 50;
-		max_y = num2 + 50;
-		min_x = num - 50 + 1;
-		min_y = num2 - 50 + 1;
+		int centerX = (int)v[0];
+		int centerY = (int)v[1];
+		max_x = centerX + 50;
+		max_y = centerY + 50;
+		min_x = centerX - 50 + 1;
+		min_y = centerY - 50 + 1;
 	}
 
 	public static int GetPlayerPlanetId()
@@ -157,10 +157,10 @@ public class WorldPosition
 	public static Vector2 ScenePosToWorldPos(Vector2 scenePos)
 	{
 		Vector2 result = default(Vector2);
-		float num = scenePos[0];
-		float num2 = scenePos[1];
-		result[0] = (num / WorldPosition.COS - num2 / WorldPosition.SIN) / 2f + WorldPosition._anchorV2[0];
-		result[1] = (num / WorldPosition.COS + num2 / WorldPosition.SIN) / 2f + WorldPosition._anchorV2[1];
+		float sceneX = scenePos[0];
+		float sceneZ = scenePos[1];
+		result[0] = (sceneX / WorldPosition.COS - sceneZ / WorldPosition.SIN) / 2f + WorldPosition._anchorV2[0];
+		result[1] = (sceneX / WorldPosition.COS + sceneZ / WorldPosition.SIN) / 2f + WorldPosition._anchorV2[1];
 		return result;
 	}
 
@@ -171,10 +171,10 @@ public class WorldPosition
 	public static Vector3 WorldPosToScenePos(Vector2 itemPos)
 	{
 		Vector3 result = default(Vector3);
-		float num = itemPos[0] - WorldPosition._anchorV2[0];
-		float num2 = itemPos[1] - WorldPosition._anchorV2[1];
-		result.x = WorldPosition.COS * (num + num2);
-		result.z = WorldPosition.SIN * (-num + num2);
+		float offsetX = itemPos[0] - WorldPosition._anchorV2[0];
+		float offsetY = itemPos[1] - WorldPosition._anchorV2[1];
+		result.x = WorldPosition.COS * (offsetX + offsetY);
+		result.z = WorldPosition.SIN * (-offsetX + offsetY);
 		return result;
 	}
 
@@ -184,10 +184,10 @@ public class WorldPosition
 	public static Vector3 WorldPosToScenePosBase(Vector2 itemPos, Vector2 center, float unitSize, float COS, float SIN)
 	{
 		Vector3 result = default(Vector3);
-		float num = itemPos[0] - center[0];
-		float num2 = itemPos[1] - center[1];
-		result.x = COS * unitSize * (num + num2);
-		result.z = SIN * unitSize * (-num + num2);
+		float offsetX = itemPos[0] - center[0];
+		float offsetY = itemPos[1] - center[1];
+		result.x = COS * unitSize * (offsetX + offsetY);
+		result.z = SIN * unitSize * (-offsetX + offsetY);
 		return result;
 	}
 
@@ -207,10 +207,10 @@ public class WorldPosition
 	public static Vector2 LocalPosToWorldPos_Base(Vector2 _localPos, Vector2 _centerPos, float _unitSize, float COS, float SIN)
 	{
 		Vector2 result = default(Vector2);
-		float num = _localPos[0];
-		float num2 = _localPos[1];
-		result[0] = (num / (COS * _unitSize) - num2 / (SIN * _unitSize)) / 2f + _centerPos[0];
-		result[1] = (num / (COS * _unitSize) + num2 / (SIN * _unitSize)) / 2f + _centerPos[1];
+		float localX = _localPos[0];
+		float localZ = _localPos[1];
+		result[0] = (localX / (COS * _unitSize) - localZ / (SIN * _unitSize)) / 2f + _centerPos[0];
+		result[1] = (localX / (COS * _unitSize) + localZ / (SIN * _unitSize)) / 2f + _centerPos[1];
 		return result;
 	}
 
@@ -225,8 +225,8 @@ public class WorldPosition
 	public static float CalLineAngle_V2(Vector2 startPos, Vector2 endPos)
 	{
 		Vector2 vector = endPos - startPos;
-		float num = Mathf.Atan2(vector.y, vector.x);
-		return WorldPosition.Angle360(57.29578f * num);
+		float radians = Mathf.Atan2(vector.y, vector.x);
+		return WorldPosition.Angle360(57.29578f * radians);
 	}
 
 	public static float Angle360(float angle)

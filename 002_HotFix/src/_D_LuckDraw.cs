@@ -218,7 +218,7 @@ public class _D_LuckDraw : Dialog
     /// discounted draws are left and the discount timer is not negative. Otherwise it shows the
     /// period countdown as H:MM:SS, so 3725 becomes 1:02:05.
     /// </summary>
-    private void UpdateTime(long obj)
+    private void UpdateTime(long nowTs)
     {
         if (IsShowing)
         {
@@ -228,7 +228,7 @@ public class _D_LuckDraw : Dialog
             
             if (_luckDraw.Data.discount_num > 0 && _luckDraw.DiscountLeftTime >= 0)
             {
-                _timeText.text = Lang.Get("{0}次夺宝限时{1}折！剩余{2}", _luckDraw.Data.discount_num, TranslateDiscount, GLobal.TimeFormat((float)_luckDraw.DiscountLeftTime));
+                _timeText.text = Lang.Get("{0}次夺宝限时{1}折！剩余{2}", _luckDraw.Data.discount_num, TranslateDiscount, GLobal.TimeFormat(_luckDraw.DiscountLeftTime));
                 return;
             }
             else
@@ -419,7 +419,7 @@ public class _D_LuckDraw : Dialog
     /// </summary>
     private void DefineRewardItem(GameObject go, int boxId)
     {
-        var num = UguiExtension.Find<Text>(go.transform, "TextCount", true);
+        var countText = UguiExtension.Find<Text>(go.transform, "TextCount", true);
         var gotGo = UguiExtension.Find<GameObject>(go.transform, "Get", true);
         var btn = UguiExtension.Find<Button>(go.transform, "icon", true);
         var eff = UguiExtension.Find<GameObject>(go.transform, "Sign", true);
@@ -438,7 +438,7 @@ public class _D_LuckDraw : Dialog
         _luckDraw = Singleton<LuckDrawInfo>.Instance.GetEntrustByType(_type);
         if (_luckDraw.BoxRecordList.Contains(boxId))
         {
-            num.gameObject.SetActive(false);
+            countText.gameObject.SetActive(false);
             gotGo.SetActive(true);
             UguiExtension.Find<GameObject>(gotGo.transform, "Image", true).SetActive(true);
             UguiExtension.Find<GameObject>(gotGo.transform, "Text", true).SetActive(true);
@@ -446,8 +446,8 @@ public class _D_LuckDraw : Dialog
         }
         else
         {
-            num.text = Lang.Get("{0}次", count);
-            num.gameObject.SetActive(true);
+            countText.text = Lang.Get("{0}次", count);
+            countText.gameObject.SetActive(true);
             if (_luckDraw.BoxCount < count)
             {
                 gotGo.SetActive(true);

@@ -67,38 +67,38 @@ public class _D_Top_MarkUpOutline : Dialog
     private float GetBuffValueById(int buffId)
     {
         cfg_all_buff data = Cfg.Buff.GetData(buffId);
-        float num = 0f;
-        num += Singleton<BuffInfo>.Instance.GetBuffById(data.commander_add);
-        num += Singleton<CaptainGroupInfo>.Instance.GetCaptainGroupBuffValueById(data.caption_add);
+        float buffValue = 0f;
+        buffValue += Singleton<BuffInfo>.Instance.GetBuffById(data.commander_add);
+        buffValue += Singleton<CaptainGroupInfo>.Instance.GetCaptainGroupBuffValueById(data.caption_add);
         if (!string.IsNullOrEmpty(data.tech_add))
         {
             // tech_add is a '|' separated list of tech ids. int.Parse throws on any entry that is
             // not a number.
-            string[] array = data.tech_add.Split('|');
-            foreach (string s in array)
+            string[] techIds = data.tech_add.Split('|');
+            foreach (string techIdText in techIds)
             {
-                int num2 = int.Parse(s);
-                if (num2 == 38000)
+                int techId = int.Parse(techIdText);
+                if (techId == 38000)
                 {
-                    num += Cfg.Soldier.GetErengyCost(BaseType.MainBase);
+                    buffValue += Cfg.Soldier.GetErengyCost(BaseType.MainBase);
                 }
-                else if (num2 == 1016000)
+                else if (techId == 1016000)
                 {
-                    num += Cfg.Soldier.GetErengyCost(BaseType.Moon1);
+                    buffValue += Cfg.Soldier.GetErengyCost(BaseType.Moon1);
                 }
-                else if (num2 == 2016000)
+                else if (techId == 2016000)
                 {
-                    num += Cfg.Soldier.GetErengyCost(BaseType.Moon2);
+                    buffValue += Cfg.Soldier.GetErengyCost(BaseType.Moon2);
                 }
-                else if (num2 == 3016000)
+                else if (techId == 3016000)
                 {
-                    num += Cfg.Soldier.GetErengyCost(BaseType.DeadStar);
+                    buffValue += Cfg.Soldier.GetErengyCost(BaseType.DeadStar);
                 }
                 else
                 {
                     // When param_type is 1 the tech value is divided by 10000 before adding;
                     // otherwise it is added unchanged.
-                    num += Singleton<TechInfo>.Instance.GetCurrentTechValue(num2) / ((data.param_type == 1) ? 10000f : 1f);
+                    buffValue += Singleton<TechInfo>.Instance.GetCurrentTechValue(techId) / ((data.param_type == 1) ? 10000f : 1f);
                 }
             }
         }
@@ -110,21 +110,21 @@ public class _D_Top_MarkUpOutline : Dialog
             case 1040:
             case 2040:
             case 3040:
-                num += Cfg.BuildingFunc.GetMoonBuildingSpeedRate(buildingLv) / 10000f;
+                buffValue += Cfg.BuildingFunc.GetMoonBuildingSpeedRate(buildingLv) / 10000f;
                 break;
             case 1006:
             case 2006:
             case 3006:
-                num += Cfg.BuildingFunc.GetMoonTechSpeedRate(buildingLv) / 10000f;
+                buffValue += Cfg.BuildingFunc.GetMoonTechSpeedRate(buildingLv) / 10000f;
                 break;
             case 17:
             case 1017:
             case 2017:
             case 3017:
-                num += Cfg.BuildingFunc.GetSpeedBuff(buildingLv) / 10000f;
+                buffValue += Cfg.BuildingFunc.GetSpeedBuff(buildingLv) / 10000f;
                 break;
             case 13:
-                num += Cfg.BuildingFunc.GetEquipSpeedRate(buildingLv) / 10000f;
+                buffValue += Cfg.BuildingFunc.GetEquipSpeedRate(buildingLv) / 10000f;
                 break;
         }
         // The item-related branches are exclusive and checked in order: recruit, speed-up, shield
@@ -133,31 +133,31 @@ public class _D_Top_MarkUpOutline : Dialog
         {
             if (IsRecruitBuff(data))
             {
-                num += Singleton<ServerBuffInfo>.Instance.GetBuffInfo(1002).value / 10000f;
+                buffValue += Singleton<ServerBuffInfo>.Instance.GetBuffInfo(1002).value / 10000f;
             }
             else if (IsSpeedUpBuff(data))
             {
                 // Speed-up doubles the whole multiplier instead of adding to it. For example, 0.25
                 // becomes 1.25 × 2 − 1 = 1.5. It must stay after every additive step so those
                 // parts are doubled too.
-                num = (1f + num) * 2f - 1f;
+                buffValue = (1f + buffValue) * 2f - 1f;
             }
             else if (IsShieldRecoverBuff(data))
             {
-                num += Singleton<ServerBuffInfo>.Instance.GetBuffInfo(1003).value / 10000f;
+                buffValue += Singleton<ServerBuffInfo>.Instance.GetBuffInfo(1003).value / 10000f;
             }
             else
             {
                 // Here item_buff_add is parsed as a single int. It is added only when ItemBuff
                 // config has that id.
-                int num3 = int.Parse(data.item_buff_add);
-                if (Cfg.ItemBuff.GetBuff(num3) != null)
+                int itemBuffId = int.Parse(data.item_buff_add);
+                if (Cfg.ItemBuff.GetBuff(itemBuffId) != null)
                 {
-                    num += Singleton<WorldBuffInfo>.Instance.GetBuffValueById(num3);
+                    buffValue += Singleton<WorldBuffInfo>.Instance.GetBuffValueById(itemBuffId);
                 }
             }
         }
-        return num;
+        return buffValue;
     }
 
     private bool HaveItemBuffAddition(cfg_all_buff data)

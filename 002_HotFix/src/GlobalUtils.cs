@@ -490,9 +490,9 @@ public static class GlobalUtils
                 str = str.Remove(0, 1);
             }
             var index = str.IndexOf('.');
-            var substr1 = str.Substring(0, index);
-            var substr2 = str.Substring(index + 1, str.Length - index - 1).TrimEnd('f');
-            result = Convert.ToInt32(substr1) + Convert.ToInt32(substr2) / Mathf.Pow(10, substr2.Length);
+            var intPart = str.Substring(0, index);
+            var fracPart = str.Substring(index + 1, str.Length - index - 1).TrimEnd('f');
+            result = Convert.ToInt32(intPart) + Convert.ToInt32(fracPart) / Mathf.Pow(10, fracPart.Length);
             if (!positive)
                 result *= -1;
             return result;
@@ -563,9 +563,9 @@ public static class GlobalUtils
                 index = str.IndexOf(',');
             }
 
-            var substr1 = str.Substring(0, index);
-            var substr2 = str.Substring(index + 1, str.Length - index - 1).TrimEnd('f');
-            result = Convert.ToInt32(substr1) + Convert.ToInt32(substr2) / Mathf.Pow(10, substr2.Length);
+            var intPart = str.Substring(0, index);
+            var fracPart = str.Substring(index + 1, str.Length - index - 1).TrimEnd('f');
+            result = Convert.ToInt32(intPart) + Convert.ToInt32(fracPart) / Mathf.Pow(10, fracPart.Length);
             if (!positive)
                 result *= -1;
             return result;

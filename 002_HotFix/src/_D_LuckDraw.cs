@@ -556,9 +556,9 @@ public class _D_LuckDraw : Dialog
     /// </summary>
     private IEnumerator DoDrawSingle(int pos, string rewards)
     {
-        var t = Time.realtimeSinceStartup;
+        var startTime = Time.realtimeSinceStartup;
         var i = 0;
-        while (Time.realtimeSinceStartup <= t + 0.6f)
+        while (Time.realtimeSinceStartup <= startTime + 0.6f)
         {
             ShowDrawResultByPos2(i, 0.03f);
             yield return new WaitForSeconds(0.03f);
@@ -725,29 +725,29 @@ public class _D_LuckDraw : Dialog
         // are hidden.
         for (var i = 0; i < _itemGo.Length; i++)
         {
-            var t = _itemGo[i];
+            var slot = _itemGo[i];
             if (i < items.Length)
             {
-                t.gameObject.SetActive(true);
+                slot.gameObject.SetActive(true);
                 var itemi = new ItemForShow(items[i].id, items[i].count);
-                UguiExtension.Find<Image>(t, "ImageIcon", true).sprite = itemi.GetIcon();
-                UguiExtension.Find<Image>(t, "ImageQua", true).color = _ColorConfig.GetQuaColorHSV(itemi.GetQua());
-                UguiExtension.Find<Text>(t, "TextName", true).text = itemi.GetName();
-                UguiExtension.Find<Text>(t, "TextCount", true).text = "x" + GLobal.NumFormat(itemi.GetCount());
+                UguiExtension.Find<Image>(slot, "ImageIcon", true).sprite = itemi.GetIcon();
+                UguiExtension.Find<Image>(slot, "ImageQua", true).color = _ColorConfig.GetQuaColorHSV(itemi.GetQua());
+                UguiExtension.Find<Text>(slot, "TextName", true).text = itemi.GetName();
+                UguiExtension.Find<Text>(slot, "TextCount", true).text = "x" + GLobal.NumFormat(itemi.GetCount());
                 // A result is marked rare only when both id and count match the rare reward
                 // captured before the draw.
                 if (items[i].id == rareItem.id && items[i].count == rareItem.count)
                 {
-                    UguiExtension.Find<GameObject>(t, "Sign", true).SetActive(true);
+                    UguiExtension.Find<GameObject>(slot, "Sign", true).SetActive(true);
                 }
                 else
                 {
-                    UguiExtension.Find<GameObject>(t, "Sign", true).SetActive(false);
+                    UguiExtension.Find<GameObject>(slot, "Sign", true).SetActive(false);
                 }
             }
             else
             {
-                t.gameObject.SetActive(false);
+                slot.gameObject.SetActive(false);
             }
         }
 

@@ -34,7 +34,7 @@ public class ShipExpBox : IUpdate
     Color32 _alpha100 = new Color32(255, 255, 255, 100);
     Color32 _alphaMax = new Color32(255, 255, 255, 255);
     float timer = 0f;
-    float timer1 = 0f;
+    float stepTimer = 0f;
     /// <summary>
     /// Feed intervals in seconds: 0.2 until 2 s held, 0.15 until 3 s, then 0.05, so a long press
     /// speeds up.
@@ -207,7 +207,7 @@ public class ShipExpBox : IUpdate
         if (IsPressed == true)
         {
             timer += Time.deltaTime;
-            timer1 += Time.deltaTime;
+            stepTimer += Time.deltaTime;
             // In the first second only one item is counted, so a tap feeds exactly one.
             if (timer < 1)
             {
@@ -244,11 +244,11 @@ public class ShipExpBox : IUpdate
                     Alert.Ok(Lang.Get("战舰已升至最高级"));
                     return;
                 }
-                // Each time timer1 passes the current interval, one more item is counted and
-                // timer1 restarts.
-                if (timer1 > Trriger(timer))
+                // Each time stepTimer passes the current interval, one more item is counted and
+                // stepTimer restarts.
+                if (stepTimer > Trriger(timer))
                 {
-                    timer1 = 0;
+                    stepTimer = 0;
                     pendingCount++;
                     RefreshText(pendingCount);
                     // Broadcasts the pending exp, e.g. 3 items of 14008 gives 3 x 20000 = 60000.
@@ -273,7 +273,7 @@ public class ShipExpBox : IUpdate
                 RespUpgrade(pendingCount);
             pendingCount = 0;
             timer = 0f;
-            timer1 = 0f;
+            stepTimer = 0f;
         }
     }
     

@@ -180,7 +180,7 @@ public class GiftType34 : JDBehaviour
         }
         else
         {
-            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat((float) _config.LeftTime, true, true));
+            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat(_config.LeftTime, true, true));
         }
 
         //刷新站绘
@@ -350,11 +350,11 @@ public class GiftType34 : JDBehaviour
         //时长
         if (_config.limit_ts != 0)
         {
-            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat((float) _config.LeftTime, true, true));
+            timeText.text = string.Format(Lang.Get("倒计时 {0}"), GLobal.TimeFormat(_config.LeftTime, true, true));
         }
     }
 
-    private void TimePass(long obj)
+    private void TimePass(long nowTs)
     {
         SetTime();
     }

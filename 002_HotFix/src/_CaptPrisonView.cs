@@ -153,7 +153,7 @@ public class _CaptPrisonAccItem : ListItem
     {
         BaseType type = Cfg.Building.GetBaseTypeByPos(pos);
         int rate = Cfg.BuildingFunc.GetCaptureRate(blv, (int)type);
-        int num = Cfg.BuildingFunc.GetCaptureNum(blv, (int)type);
+        int capacity = Cfg.BuildingFunc.GetCaptureNum(blv, (int)type);
         if (blv == nowLv)
         {
             _objImg1.SetActive(false);
@@ -169,7 +169,7 @@ public class _CaptPrisonAccItem : ListItem
         }
         _txtLv.text = blv.ToString();
         // rate is stored in hundredths of a percent. For example, 2500 shows as 25%.
-        _txtValue.text = string.Format(Lang.Get("抓捕概率基数增至{0}%,星狱容量增至{1}"), rate/100f, num);
+        _txtValue.text = string.Format(Lang.Get("抓捕概率基数增至{0}%,星狱容量增至{1}"), rate/100f, capacity);
 
     }
 }

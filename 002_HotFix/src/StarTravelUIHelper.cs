@@ -50,16 +50,16 @@ public class _StarTravelBuffPanel
     public void RefreshBuff()
     {
         var rebelInfo = Singleton<StarTravelInfo>.Instance.ArmedInfo.armed_rebel_info;
-        int power1 = rebelInfo.ship_fight_base;
-        int power2 = Singleton<StarTravelInfo>.Instance.GetTeamPower();
+        int basePower = rebelInfo.ship_fight_base;
+        int teamPower = Singleton<StarTravelInfo>.Instance.GetTeamPower();
         // When either power is zero or negative, only the heading is shown, without a percentage.
-        if (power1 > 0 && power2 > 0)
+        if (basePower > 0 && teamPower > 0)
         {
             // Power gain as a percentage of the base power, e.g. base 1000 and team 1150 give
             // (1150-1000)/1000*100 = 15.0. Both powers must be positive, so a zero base never
             // reaches the division.
-            float raisePer = (float)(power2 - power1)/power1*100;
-            _txtPower.text = Lang.Get("加成效果 战力：{0}(+{1}%)", power2, raisePer.ToString("F1"));    
+            float raisePer = (float)(teamPower - basePower)/basePower*100;
+            _txtPower.text = Lang.Get("加成效果 战力：{0}(+{1}%)", teamPower, raisePer.ToString("F1"));    
         }
         else
         {
@@ -283,13 +283,13 @@ public class _D_StarTravelSelectShip : Dialog
         {
             if (i < ships.Count)
             {
-                var item1 = _shipList.AddItem<ShipItem>();
-                item1.Refresh(ships[i], _selectedShip, OnSelectShip);
+                var shipItem = _shipList.AddItem<ShipItem>();
+                shipItem.Refresh(ships[i], _selectedShip, OnSelectShip);
             }
             else
             {
-                var item1 = _shipList.AddItem<ShipItem>();
-                item1.Refresh(null, _selectedShip, OnSelectShip);
+                var shipItem = _shipList.AddItem<ShipItem>();
+                shipItem.Refresh(null, _selectedShip, OnSelectShip);
             }
         }
 

@@ -269,10 +269,10 @@ public class _BattleContrastItem : ListItem
     //滑条 值 转 百分比数字
     private string SliderValueToPercentText(float value)
     {
-        int num = Mathf.RoundToInt(SliderValueToFloat(value) * 100);
+        int percent = Mathf.RoundToInt(SliderValueToFloat(value) * 100);
         // Values above the minimum that round to 0% show "<1%", so a side that did something never
         // reads 0%.
-        return string.Format("{0}%", (value > 0.011f && num == 0) ? "<1" : num.ToString());
+        return string.Format("{0}%", (value > 0.011f && percent == 0) ? "<1" : percent.ToString());
     }
 
     #endregion

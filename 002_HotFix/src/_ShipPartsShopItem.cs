@@ -30,7 +30,7 @@ public class _ShipPartsShopItem : ShipFactoryEle
         if (lv == 0)
         {
             int qua = arr[lv + 1].qua;
-            int num = arr[lv + 1].num;
+            int shipCount = arr[lv + 1].num;
             
             _name.text = Lang.Get("零件商店");
             _name.color = _ColorConfig.GetQuaColor(qua);
@@ -40,7 +40,7 @@ public class _ShipPartsShopItem : ShipFactoryEle
                     new object[]
                     {
                         _ColorConfig.GetQuaColorText(3),
-                        num,
+                        shipCount,
                         _ColorConfig.GetQuaColorText(qua),
                         Cfg.Ship.GetShipQuaNameColor(qua)
                     });
@@ -50,7 +50,7 @@ public class _ShipPartsShopItem : ShipFactoryEle
         else
         {
             int qua = arr[lv + 1].qua;
-            int num = arr[lv + 1].num;
+            int shipCount = arr[lv + 1].num;
             _imgBg1.gameObject.SetActive(false);
             _imgBg2.gameObject.SetActive(true);
             _name.text = string.Format(Lang.Get("{0}零件"), Cfg.Ship.GetShipQuaNameColor(qua));
@@ -59,7 +59,7 @@ public class _ShipPartsShopItem : ShipFactoryEle
                     new object[]
                     {
                         _ColorConfig.GetQuaColorText(3),
-                        num,
+                        shipCount,
                         _ColorConfig.GetQuaColorText(qua),
                         Cfg.Ship.GetShipQuaNameColor(qua)
                     });

@@ -141,26 +141,26 @@ public class UnitPanel
     /// </summary>
     public static void SetButtonPosition(Button[] _btnList, System.Func<int, int, Vector3> positionFunc)
     {
-        int num = 0;
-        int num2 = _btnList.Length;
-        for (int i = 0; i < num2; i++)
+        int activeCount = 0;
+        int slotCount = _btnList.Length;
+        for (int i = 0; i < slotCount; i++)
         {
             if (_btnList[i] != null)
             {
-                num++;
+                activeCount++;
             }
         }
-        if (num == 0)
+        if (activeCount == 0)
         {
             return;
         }
-        int num3 = 0;
-        for (int j = 0; j < num2; j++)
+        int activeIndex = 0;
+        for (int j = 0; j < slotCount; j++)
         {
             if (_btnList[j] != null)
             {
-                _btnList[j].transform.localPosition = positionFunc(num, num3);
-                num3++;
+                _btnList[j].transform.localPosition = positionFunc(activeCount, activeIndex);
+                activeIndex++;
             }
         }
     }

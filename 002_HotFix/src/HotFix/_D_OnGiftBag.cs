@@ -42,17 +42,16 @@ namespace HotFix
 			cfg_vip_shop data = Cfg.VipShop.GetData(id);
 			_textTitle.text = Cfg.VipShop.GetData(data.id).name;
 			_list.Clear();
-			cfg_vip_shop data2 = Cfg.VipShop.GetData(data.id);
+			cfg_vip_shop shopData = Cfg.VipShop.GetData(data.id);
 			// gift_contents is a comma-separated list, and each entry becomes one row in the list.
-			string[] array = data2.gift_contents.Split(new char[1] { ',' });
-			string[] array2 = array;
-			foreach (string reward in array2)
+			string[] rewards = shopData.gift_contents.Split(new char[1] { ',' });
+			foreach (string reward in rewards)
 			{
 				_list.AddItem<_GiftItem>().Refresh(reward);
 			}
 
 			// Items are added as soon as the dialog opens, so the button only confirms and closes.
-			Uinfo.Instance.AddItem(data2.gift_contents, true, false);
+			Uinfo.Instance.AddItem(shopData.gift_contents, true, false);
 			_btnGet.onClick.SetListener(delegate
 			{
 				MessageManager.Show(Lang.Get("领取成功"));
@@ -68,14 +67,13 @@ namespace HotFix
 		{
 			// Expects at least two '|' fields, with the shop id in the second; a failed parse
 			// leaves id at 0.
-			string[] array = reward.Split('|');
-			int.TryParse(array[1], out int id);
+			string[] parts = reward.Split('|');
+			int.TryParse(parts[1], out int id);
 			cfg_act_xksr_shop data = Cfg.XksrShop.GetData(id);
 			_textTitle.text = Lang.Get("星空商人礼包");
 			_list.Clear();
-			array = data.reward.Split(',');
-			string[] array2 = array;
-			foreach (string item in array2)
+			parts = data.reward.Split(',');
+			foreach (string item in parts)
 			{
 				_list.AddItem<_GiftItem>().Refresh(item);
 			}

@@ -174,13 +174,13 @@ public class _D_WorldMission_WantedPirate : Dialog
     // Used as the fallback when there are no ships at the base; otherwise the ship with the
     // highest type is shown, and on a tie the first one found wins.
     int ship_id = 10101000;
-    int num = 0;
+    int maxType = 0;
     for (int j = 0; j < shipsByPos.Count; j++)
     {
       P_ShipInfo p_ShipInfo = shipsByPos[j];
-      if (p_ShipInfo.type > num)
+      if (p_ShipInfo.type > maxType)
       {
-        num = p_ShipInfo.type;
+        maxType = p_ShipInfo.type;
         ship_id = p_ShipInfo.ship_id;
       }
     }

@@ -396,11 +396,11 @@ public class _D_Email : DialogWithTabs
     void RefreshMailRedPoint(int mid = 0)
     {
         var mailInfo = Uinfo.Instance.Mail;
-        var num = mailInfo.MetaInfo.sys_unread;
-        if (num > 0)
+        var unreadCount = mailInfo.MetaInfo.sys_unread;
+        if (unreadCount > 0)
         {
 
-            _textSysUnread.text = num.ToString();
+            _textSysUnread.text = unreadCount.ToString();
 
             _sysRedPoint.SetActive(true);
         }
@@ -408,10 +408,10 @@ public class _D_Email : DialogWithTabs
         {
             _sysRedPoint.SetActive(false);
         }
-        num = mailInfo.MetaInfo.report_unread;
-        if (num > 0)
+        unreadCount = mailInfo.MetaInfo.report_unread;
+        if (unreadCount > 0)
         {
-            _textNormalUnread.text = num + "";
+            _textNormalUnread.text = unreadCount + "";
             _normalRedPoint.SetActive(true);
         }
         else

@@ -117,7 +117,7 @@ public class _PrincipalLineTaskTab : JDBehaviour
     /// </summary>
     private int GetFinishNumOfChapter(int chapterId, List<P_Mission> missions)
     {
-        int num = 0;
+        int finishCount = 0;
         List<int> ids = Cfg.Mission.GetAllMissionsOfTheChapter(chapterId);
         foreach (var unfinishId in ids)
         {
@@ -126,12 +126,12 @@ public class _PrincipalLineTaskTab : JDBehaviour
                 var find = missions?.Find((v) => v.tid == unfinishId);
                 if (find == null)
                 {
-                    num++;
+                    finishCount++;
                 }
             }
 
         }
-        return num;
+        return finishCount;
     }
 
     private int ComparePriority(P_Mission a, P_Mission b)

@@ -195,7 +195,7 @@ public class _D_Buff : Dialog
     /// Each row's SetEndTs reads the current server time, so timers stay current without rebuilding
     /// the list.
     /// </summary>
-    private void OnSecondPass(long obj)
+    private void OnSecondPass(long nowTs)
     {
         foreach (ListItem item in _buffItemList._listItems)
         {

@@ -48,8 +48,8 @@ public class _D_ActKrChooseNum : Dialog
             // ignored and the previous amount is redisplayed.
             if (Regex.IsMatch(value, "^[0-9]+$") && value.Length < 10)
             {
-                int num = int.Parse(value);
-                _investNum = Mathf.Clamp(num, _info.invest_lower_limit, _info.invest_upper_limit);
+                int inputAmount = int.Parse(value);
+                _investNum = Mathf.Clamp(inputAmount, _info.invest_lower_limit, _info.invest_upper_limit);
             }
             _btnUseItem.Select();
             RefreshDesc();

@@ -62,23 +62,23 @@ public class TunnelInfo : Singleton<TunnelInfo>
 
     public void TransferTeams(List<int> team1, List<int> team2, Action callback)
     {
-        string str1 = "";
+        string team1Ids = "";
         for (int i = 0; i < team1.Count; i++)
         {
-            str1 += team1[i].ToString() + ",";
+            team1Ids += team1[i].ToString() + ",";
         }
 
-        str1 = str1.Substring(0, str1.Length - 1);
+        team1Ids = team1Ids.Substring(0, team1Ids.Length - 1);
 
-        string str2 = "";
+        string team2Ids = "";
         for (int i = 0; i < team2.Count; i++)
         {
-            str2 += team2[i].ToString() + ",";
+            team2Ids += team2[i].ToString() + ",";
         }
 
-        str2 = str2.Substring(0, str2.Length - 1);
+        team2Ids = team2Ids.Substring(0, team2Ids.Length - 1);
 
-        Rpc.Send<P_TunnelInfo>("startBattleTeamTransfer", Json.ToJsonString(str1, str2), delegate(P_TunnelInfo data)
+        Rpc.Send<P_TunnelInfo>("startBattleTeamTransfer", Json.ToJsonString(team1Ids, team2Ids), delegate(P_TunnelInfo data)
         {
             _info.Add(data);
             RebuldCache();

@@ -93,17 +93,17 @@ public class DebugSwitch : JDBehaviour
 
 	private void Start()
 	{
-		int num = 0;
+		int platformIndex = 0;
 		// Preselects the entry that matches the current platform. An unknown platform stays at
 		// index 0.
 		for (int i = 0; i < this.Platforms.Count; i++)
 		{
 			if (this.Platforms[i] == PlatformWrap.GetPlatformName())
 			{
-				num = i;
+				platformIndex = i;
 			}
 		}
-		this._ddPlatform.value = num;
+		this._ddPlatform.value = platformIndex;
 		this._btnTest.onClick.AddListener(delegate
 		{
 			if (this.CheckPasswrods())

@@ -37,10 +37,10 @@ public class _HintReward2: JDBehaviour, IUpdate
         {
             for (int i = 0; i < _rewardList.Count; i++)
             {
-                var temp = _rewardList[i];
+                var rewardTrans = _rewardList[i];
                 // The target is taken from the current y, so a list pushed again before the 0.1 s
                 // tween ends overshoots the stack.
-                temp.DOLocalMoveY(temp.localPosition.y + SpaceY, 0.1f);
+                rewardTrans.DOLocalMoveY(rewardTrans.localPosition.y + SpaceY, 0.1f);
             }
         }
         _rewardList.Add(go.transform);

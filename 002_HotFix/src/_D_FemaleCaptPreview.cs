@@ -17,9 +17,7 @@ public class _D_FemaleCaptPreview : Dialog
 
     protected override void OnCreate()
     {
-        Transform transform2;
-        transform2 = Find("Main/Scroll View");
-        _list = ListView.Create<_FemaleCaptPreviewCol>(transform2);
+        _list = ListView.Create<_FemaleCaptPreviewCol>(Find("Main/Scroll View"));
     }
 
     /// <summary>

@@ -487,9 +487,9 @@ public struct ItemForShow
         var radar = Uinfo.Instance.Radar.GetRadarInfoById(Extra);
         if (radar != null)
         {
-            var str1 = Cfg.RadarAttribute.GetMainDescByLv(radar.main_attr, radar.upgrade_lv, false) + "\n";
-            var str2 = Cfg.RadarAttribute.GetAttrsDesc(radar._extraAttr, false);
-            return str1 + str2;
+            var mainDesc = Cfg.RadarAttribute.GetMainDescByLv(radar.main_attr, radar.upgrade_lv, false) + "\n";
+            var extraDesc = Cfg.RadarAttribute.GetAttrsDesc(radar._extraAttr, false);
+            return mainDesc + extraDesc;
         }
         return string.Empty;
     }

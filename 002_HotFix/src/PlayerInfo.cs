@@ -478,9 +478,9 @@ public class PlayerInfo : Singleton<PlayerInfo>
         EventCenter.Instance.MovePlanet.Broadcast(oldPos , movePlanet);
 
         // Fleet info is refetched only when the castle moves into a different area index.
-        int areaIndex1 = WorldPositionCul.GetAreaIndex(newPos);
-        int areaIndex2 = WorldPositionCul.GetAreaIndex(oldPos);
-        if (areaIndex1 != areaIndex2) // 出了当前区域才刷新
+        int newAreaIndex = WorldPositionCul.GetAreaIndex(newPos);
+        int oldAreaIndex = WorldPositionCul.GetAreaIndex(oldPos);
+        if (newAreaIndex != oldAreaIndex) // 出了当前区域才刷新
             Singleton<WorldFleetInfo>.Instance.RefreshInfo();
     }
 

@@ -95,7 +95,7 @@ public class MilepostInfo : Singleton<MilepostInfo>
     /// <returns></returns>
     public int GetRewardCount()
     {
-        int num = 0;
+        int rewardCount = 0;
         for (int i = 0; i < UserMilepostInfo.rookie_info.Count; i++)
         {
             P_RookieInfo rookieInfo = UserMilepostInfo.rookie_info[i];
@@ -110,7 +110,7 @@ public class MilepostInfo : Singleton<MilepostInfo>
                 if (missionInfos.Count <= 1)
                     return 0;
                 if (missionInfos[0].finished == 1 && missionInfos[1].finished == 1)
-                    num++;
+                    rewardCount++;
             }
             else
             {
@@ -118,10 +118,10 @@ public class MilepostInfo : Singleton<MilepostInfo>
                 // config.
                 cfg_milestone milepostData = Cfg.Milepost.GetMilepostData(rookieInfo.type, rookieInfo.m_index);
                 if (rookieInfo.progress >= milepostData.need_count)
-                    num++;
+                    rewardCount++;
             }
         }
-        return num;
+        return rewardCount;
     }
 
     /// <summary>

@@ -69,12 +69,12 @@ public class _ShipStudyTab : TabViewBase
 
     private float GetEndPos()
     {
-        int num = _listView._listItems.Count;
+        int rowCount = _listView._listItems.Count;
 
         float pivotY = _content.pivot.y;
         // Full content height minus the view height, adjusted for pivot; with pivot y 1 and 10
         // rows in a 300 view this is 620-300 = 320.
-        float y = num * (_cardHeight + _spac) * (pivotY - 1) + num * (_cardHeight + _spac) - _view.rect.height;
+        float y = rowCount * (_cardHeight + _spac) * (pivotY - 1) + rowCount * (_cardHeight + _spac) - _view.rect.height;
 
         if (y <0)
         {

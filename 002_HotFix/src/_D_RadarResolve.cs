@@ -139,11 +139,11 @@ public class _D_RadarResolve : Dialog
     public void Refresh()
     {
         var list = Uinfo.Instance.Radar._resolve;
-        int num = list.Count;
+        int resolveCount = list.Count;
 
         for (int i = 0; i < _resolve.Length; i++)
         {
-            if (i >= num)
+            if (i >= resolveCount)
             {
                 _resolve[i].Clear();
             }

@@ -45,7 +45,7 @@ public class DataCaptainShip
         {
             throw new Exception(string.Format("Can't be null, shipId={0}", shipId));
         }
-        string[] array = data.skill.Split(',');
-        return int.Parse(array[0]);
+        string[] skillIds = data.skill.Split(',');
+        return int.Parse(skillIds[0]);
     }
 }

@@ -6,11 +6,11 @@ public class DataActivity2095
     private Dictionary<int, cfg_act_2095_event> _act2095Events;
     private List<cfg_act_2095_equip> _act2095Equip;
 
-    public void Init(Dictionary<int, cfg_act_2095_task> data1, Dictionary<int, cfg_act_2095_event> data2, List<cfg_act_2095_equip> data3)
+    public void Init(Dictionary<int, cfg_act_2095_task> tasks, Dictionary<int, cfg_act_2095_event> events, List<cfg_act_2095_equip> equips)
     {
-        _act2095Tasks = data1;
-        _act2095Events = data2;
-        _act2095Equip = data3;
+        _act2095Tasks = tasks;
+        _act2095Events = events;
+        _act2095Equip = equips;
     }
     
     /// <summary>
@@ -52,11 +52,11 @@ public class DataActivity2095
             {
                 // rand_reward is read as pipe separated, with the item id at index 0 and a value
                 // at index 2. Only the first entry is checked.
-                var temp = cfg.rand_reward.Split('|');
-                if (int.Parse(temp[0]) == 70058)
+                var rewardFields = cfg.rand_reward.Split('|');
+                if (int.Parse(rewardFields[0]) == 70058)
                 {
                     // Integer math: value*100/10000 drops the fraction, e.g. 2550 gives 25.
-                    return int.Parse(temp[2]) * 100 / 10000;
+                    return int.Parse(rewardFields[2]) * 100 / 10000;
                 }
             }
             if (!string.IsNullOrEmpty(cfg.weight_reward))
@@ -104,8 +104,8 @@ public class DataActivity2095
         {
             if (type == _act2095Equip[i].e_type && minusLv == _act2095Equip[i].e_lv)
             {
-                var temp = _act2095Equip[i].up_condition.Split('|');
-                return int.Parse(temp[temp.Length - 1]);
+                var conditionFields = _act2095Equip[i].up_condition.Split('|');
+                return int.Parse(conditionFields[conditionFields.Length - 1]);
             }
         }
 

@@ -23,15 +23,15 @@ public class DataEmergencyTask
     /// <summary>紧急任务等级数据</summary>
     private List<cfg_emergency_lv> _emergencyLv;
 
-    public void Init(Dictionary<int, cfg_emergency> data1,Dictionary<int, cfg_emergency_explore> data2,Dictionary<int, cfg_emergency_space_time_shop> data3,List<cfg_rebel_pursuit_monst> data4, List<cfg_emergency_urgent_task_npc_monst> data5, List<cfg_emergency_lv> data6, Dictionary<int, cfg_emergency_urgent_task_reward> data7)
+    public void Init(Dictionary<int, cfg_emergency> emergencyInfo,Dictionary<int, cfg_emergency_explore> emergencyExploreInfo,Dictionary<int, cfg_emergency_space_time_shop> timeSpaceTimeShopsInfo,List<cfg_rebel_pursuit_monst> attackTaskInfo, List<cfg_emergency_urgent_task_npc_monst> flightRebelInfo, List<cfg_emergency_lv> emergencyLv, Dictionary<int, cfg_emergency_urgent_task_reward> attackTaskRewardsInfo)
     {
-        _emergencyInfo = data1;
-        _emergencyExploreInfo = data2;
-        _timeSpaceTimeShopsInfo = data3;
-        _attackTaskInfo = data4;
-        _flightRebelInfo = data5;
-        _emergencyLv = data6;
-        _attackTaskRewardsInfo = data7;
+        _emergencyInfo = emergencyInfo;
+        _emergencyExploreInfo = emergencyExploreInfo;
+        _timeSpaceTimeShopsInfo = timeSpaceTimeShopsInfo;
+        _attackTaskInfo = attackTaskInfo;
+        _flightRebelInfo = flightRebelInfo;
+        _emergencyLv = emergencyLv;
+        _attackTaskRewardsInfo = attackTaskRewardsInfo;
     }
 
     /// <summary>

@@ -11,10 +11,10 @@ public class DataFlightRebelShop
 
     private P_Item[] _currentItems;
 
-    public void Init(Dictionary<int, cfg_rebel_pursuit_shop> data1, Dictionary<int, cfg_rebel_pursuit_good> data2)
+    public void Init(Dictionary<int, cfg_rebel_pursuit_shop> shops, Dictionary<int, cfg_rebel_pursuit_good> goods)
     {
-        _rebelPursuitShop = data1;
-        _rebelPursuitGood = data2;
+        _rebelPursuitShop = shops;
+        _rebelPursuitGood = goods;
     }
 
     /// <summary>
@@ -55,16 +55,16 @@ public class DataFlightRebelShop
     /// </summary>
     public int GetFlightRebelShopNextStep(int shopLv)
     {
-        int num = 0;
+        int nextStep = 0;
         int lv = shopLv + 1;
         foreach (var item in _rebelPursuitShop)
         {
             if (item.Value.shop_lv == lv)
             {
-                num = item.Value.step;
+                nextStep = item.Value.step;
             }
         }
-        return num;
+        return nextStep;
     }
 
     /// <summary>

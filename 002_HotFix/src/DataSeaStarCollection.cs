@@ -6,13 +6,13 @@ using System.Collections.Generic;
 /// </summary>
 public class DataSeaStarCollection
 {
-    private List<cfg_star_pick> _data1;
-    private Dictionary<int, cfg_star_pick_room> _data2;
+    private List<cfg_star_pick> _points;
+    private Dictionary<int, cfg_star_pick_room> _rooms;
 
-    public void Init(List<cfg_star_pick> data1, Dictionary<int,cfg_star_pick_room> data2)
+    public void Init(List<cfg_star_pick> points, Dictionary<int,cfg_star_pick_room> rooms)
     {
-        this._data1 = data1;
-        this._data2 = data2;
+        this._points = points;
+        this._rooms = rooms;
     }
 
     /// <summary>
@@ -21,7 +21,7 @@ public class DataSeaStarCollection
     public cfg_star_pick_room GetPoolInfoByrid(int rid)
     {
         cfg_star_pick_room poolData;
-        if (this._data2.TryGetValue(rid, out poolData))
+        if (this._rooms.TryGetValue(rid, out poolData))
         {
             return poolData;
         }
@@ -34,12 +34,12 @@ public class DataSeaStarCollection
     public cfg_star_pick GetPointInfoByPointIdAnLv(int id,int lv)
     {
         cfg_star_pick point = null;
-        for (int i = 0; i < this._data1.Count; i++)
+        for (int i = 0; i < this._points.Count; i++)
         {
             // Keeps the last matching row in list order whose unlock level the player meets.
-            if (id == this._data1[i].id&& lv >= this._data1[i].u_lv)
+            if (id == this._points[i].id&& lv >= this._points[i].u_lv)
             {
-                point = this._data1[i];
+                point = this._points[i];
             }
         }
         return point;
@@ -48,13 +48,13 @@ public class DataSeaStarCollection
     public int GetSelectFreeCount(int day)
     {
         // Room ids double as day numbers here.
-        return _data2[day].today_free_num;
+        return _rooms[day].today_free_num;
     }
 
     // 获得可以选中的一行的个数
     public int GetSelectSectNum()
     {
         // Row pick count is read from room 7 only; throws if room 7 is absent.
-        return this._data2[7].pick_num;
+        return this._rooms[7].pick_num;
     }
 }

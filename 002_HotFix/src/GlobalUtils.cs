@@ -278,26 +278,26 @@ public static class GlobalUtils
     /// </summary>
     public static string UseTimeFormat(int time)
     {
-        int m = time / 60 % 60;
+        int minute = time / 60 % 60;
         int hour = time / 3600 % 24;
         int day = time / (3600 * 24);
-        if (day > 0 && hour > 0 && m > 0)
+        if (day > 0 && hour > 0 && minute > 0)
         {
-            return string.Format(Lang.Get("{0}天{1}小时{2}分钟"), day, hour, m);    
+            return string.Format(Lang.Get("{0}天{1}小时{2}分钟"), day, hour, minute);    
         }
-        if (day == 0 && hour > 0 && m > 0)
+        if (day == 0 && hour > 0 && minute > 0)
         {
-            return string.Format(Lang.Get("{0}小时{1}分钟"), hour, m);    
+            return string.Format(Lang.Get("{0}小时{1}分钟"), hour, minute);    
         }
-        if (day > 0 && hour > 0 && m == 0)
+        if (day > 0 && hour > 0 && minute == 0)
         {
             return string.Format(Lang.Get("{0}天{1}小时"), day, hour);    
         }
-        if (day > 0 && hour == 0 && m > 0)
+        if (day > 0 && hour == 0 && minute > 0)
         {
-            return string.Format(Lang.Get("{0}天{1}分钟"), day, m);    
+            return string.Format(Lang.Get("{0}天{1}分钟"), day, minute);    
         } 
-        if (day > 0 && hour == 0 && m == 0)
+        if (day > 0 && hour == 0 && minute == 0)
         {
             // An exact single day is shown as 24 hours instead of 1 day.
             if (day == 1)
@@ -306,13 +306,13 @@ public static class GlobalUtils
             }
             return string.Format(Lang.Get("{0}天"), day);    
         }
-        if (day == 0 && hour > 0 && m == 0)
+        if (day == 0 && hour > 0 && minute == 0)
         {
             return string.Format(Lang.Get("{0}小时"), hour);    
         }
         //少于一分钟
-        m = Math.Max(1, m);
-        return string.Format(Lang.Get("{0}分钟"), m);
+        minute = Math.Max(1, minute);
+        return string.Format(Lang.Get("{0}分钟"), minute);
     }
 
     /// <summary>
@@ -516,8 +516,8 @@ public static class GlobalUtils
 
         for (int i = 0; i < str.Length; i++)
         {
-            int n;
-            if (int.TryParse(str[i].ToString(), out n))
+            int digit;
+            if (int.TryParse(str[i].ToString(), out digit))
             {
                 str = str.Substring(i, str.Length - i);
                 break;
@@ -526,8 +526,8 @@ public static class GlobalUtils
 
         for (int i = str.Length - 1; i >= 0; i--)
         {
-            int n;
-            if (int.TryParse(str[i].ToString(), out n))
+            int digit;
+            if (int.TryParse(str[i].ToString(), out digit))
             {
                 str = str.Substring(0, i + 1);
                 break;

@@ -258,8 +258,8 @@ public class GiftType34 : JDBehaviour
                 text.text = config.Desc;
                 // The box grows only past one line of text: at preferredHeight 60 the height is 80
                 // + 33 = 113; at 27 or less it stays 80.
-                float yy = Mathf.Max(text.preferredHeight - 27, 0);
-                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + yy);
+                float extraHeight = Mathf.Max(text.preferredHeight - 27, 0);
+                trans.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(690, 80 + extraHeight);
                 text.alignment = TextAnchor.MiddleCenter;
             }
         }

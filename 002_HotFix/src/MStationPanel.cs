@@ -47,8 +47,8 @@ public class MStationPanel : UnitPanel
         _detail.onClick.AddListener(delegate
         {
             // Tapping the panel selects the map area at this planet's world position.
-            Vector2 zero = WorldPosition.PlanetId_to_WorldPos_V2(_planetInfo.planet_id);
-            WorldConfig.WorldController.ClickArea(zero);
+            Vector2 worldPos = WorldPosition.PlanetId_to_WorldPos_V2(_planetInfo.planet_id);
+            WorldConfig.WorldController.ClickArea(worldPos);
         });
         // Tick handler for the countdown texts. It returns early while the panel is hidden or
         // before any station data has arrived.

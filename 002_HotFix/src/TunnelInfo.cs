@@ -113,10 +113,10 @@ public class TunnelInfo : Singleton<TunnelInfo>
         {
             // from_ship may separate ids with ',' or '|', e.g. "3,7|9" yields 3, 7, 9; each part
             // must parse as an int.
-            string[] ss = _info[i].from_ship.Split(',', '|');
-            for (int j = 0; j < ss.Length; j++)
+            string[] shipIds = _info[i].from_ship.Split(',', '|');
+            for (int j = 0; j < shipIds.Length; j++)
             {
-                _cacheShips.Add(int.Parse(ss[j]));
+                _cacheShips.Add(int.Parse(shipIds[j]));
             }
         }
     }
@@ -136,7 +136,7 @@ public class TunnelInfo : Singleton<TunnelInfo>
     /// </summary>
     public List<int> GetTunnelingTeams()
     {
-        List<int> res = new List<int>();
+        List<int> teamIds = new List<int>();
         if (_info == null)
         {
             return null;
@@ -152,17 +152,17 @@ public class TunnelInfo : Singleton<TunnelInfo>
                 string[] tos = tunnelInfo.to_team.Split(',');
                 for (int j = 0; j < froms.Length; j++)
                 {
-                    res.Add(int.Parse(froms[j]));
+                    teamIds.Add(int.Parse(froms[j]));
                 }
 
                 for (int j = 0; j < tos.Length; j++)
                 {
-                    res.Add(int.Parse(tos[j]));
+                    teamIds.Add(int.Parse(tos[j]));
                 }
             }
         }
 
-        return res;
+        return teamIds;
     }
 }
 

@@ -236,16 +236,16 @@ public class WorldPosition
 
 	public static float CalLineAngle_XY(Vector3 startPos, Vector3 endPos)
 	{
-		Vector2 startPos2 = new Vector2(startPos.x, startPos.y);
-		Vector2 endPos2 = new Vector2(endPos.x, endPos.y);
-		return WorldPosition.CalLineAngle_V2(startPos2, endPos2);
+		Vector2 start2D = new Vector2(startPos.x, startPos.y);
+		Vector2 end2D = new Vector2(endPos.x, endPos.y);
+		return WorldPosition.CalLineAngle_V2(start2D, end2D);
 	}
 
 	public static float CalLineAngle_XZ(Vector3 startPos, Vector3 endPos)
 	{
-		Vector2 startPos2 = new Vector2(startPos.x, startPos.z);
-		Vector2 endPos2 = new Vector2(endPos.x, endPos.z);
-		return WorldPosition.CalLineAngle_V2(startPos2, endPos2);
+		Vector2 start2D = new Vector2(startPos.x, startPos.z);
+		Vector2 end2D = new Vector2(endPos.x, endPos.z);
+		return WorldPosition.CalLineAngle_V2(start2D, end2D);
 	}
 
 	/// <summary>

@@ -60,14 +60,14 @@ public class _FemaleCaptPreviewCol : ListItem
 
         _list.Clear();
 
-        var dic = GlobalUtils.ParseItem(data.captains_library);
+        var captains = GlobalUtils.ParseItem(data.captains_library);
 
         //手动设置ScrollView启用，动态生成的内容数>4时才启用滑动
-        _scroll.enabled = dic.Length > 4;
+        _scroll.enabled = captains.Length > 4;
 
-        for (int i = 0; i < dic.Length; i++)
+        for (int i = 0; i < captains.Length; i++)
         {
-            _list.AddItem<_FemaleCaptPreviewItem>().Refresh(dic[i]);
+            _list.AddItem<_FemaleCaptPreviewItem>().Refresh(captains[i]);
         }
     }
 }

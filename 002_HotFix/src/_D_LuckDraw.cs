@@ -65,8 +65,8 @@ public class _D_LuckDraw : Dialog
 
     protected override void InitRef()
     {
-        var c = PlayerPrefs.GetString("lang", "zh");
-        _isChinese = c == "zh";
+        var langCode = PlayerPrefs.GetString("lang", "zh");
+        _isChinese = langCode == "zh";
 
         _getGo = UguiExtension.Find<CanvasGroup>(transform, "Get", true);
         _itemGo = new[]

@@ -129,15 +129,15 @@ public class _HintReward2: JDBehaviour, IUpdate
     {
         for (int i = 0; i < _rewardList.Count; ++i)
         {
-            var tf = _rewardList[i];
+            var rewardTrans = _rewardList[i];
 
-            if (tf != null)
+            if (rewardTrans != null)
             {
-                if (tf.name.Equals("move"))
+                if (rewardTrans.name.Equals("move"))
                 {
                     // The drift is per frame, so its speed depends on the frame rate (2 units a
                     // frame).
-                    tf.localPosition += Vector3.up*2.0f;
+                    rewardTrans.localPosition += Vector3.up*2.0f;
                 }
             }
         }

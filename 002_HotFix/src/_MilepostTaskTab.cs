@@ -438,12 +438,12 @@ public class _MilepostTaskTab : TabViewBase
         int detal = 20;
         // With pivot y = 1 this is the total height minus the viewport, e.g. 10 rows: 10*135 - 600
         // = 750.
-        float res = count * (_detalH + detal) * (y - 1) + count * (_detalH + detal) - _view.rect.height;
-        if (res < 0)
+        float endPos = count * (_detalH + detal) * (y - 1) + count * (_detalH + detal) - _view.rect.height;
+        if (endPos < 0)
         {
-            res = 0;
+            endPos = 0;
         }
-        return res;
+        return endPos;
     }
 
     //获取节点状态

@@ -13,8 +13,7 @@ public class _ShipStudyTab : TabViewBase
     {
         _view = transform.Find<RectTransform>("EffectList/Viewport");
         _content = transform.Find<RectTransform>("EffectList/Viewport/Content");
-        Transform tra = transform.Find<Transform>("EffectList");
-        _listView = ListView.Create<_ShipStudyItem>(tra);
+        _listView = ListView.Create<_ShipStudyItem>(transform.Find<Transform>("EffectList"));
     }
 
     public override void OnCreate()

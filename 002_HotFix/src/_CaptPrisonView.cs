@@ -91,8 +91,7 @@ public class _CaptPrisonAcc : TabViewBase
     {
         _content = transform.Find<RectTransform>("EffectList/Viewport/Content");
         _note = transform.Find<Text>("Text/Text_note");
-        var rect = transform.Find<Transform>("EffectList");
-        _listView = ListView.Create<_CaptPrisonAccItem>(rect);
+        _listView = ListView.Create<_CaptPrisonAccItem>(transform.Find<Transform>("EffectList"));
         _scrollView = new SwichContentVertical(_content);
     }
 

@@ -55,8 +55,7 @@ public class _D_Top_MarkUpOutline : Dialog
         _dicBuffs.Clear();
         foreach (int key in Cfg.Buff.Data.Keys)
         {
-            float buffValueById = GetBuffValueById(key);
-            AddBuffToDictonary(key, buffValueById);
+            AddBuffToDictonary(key, GetBuffValueById(key));
         }
     }
 

@@ -28,7 +28,7 @@ public class _FpsCounter : MonoBehaviour
         {
             // Averaged over at least half a second, so the shown value changes at most about twice
             // a second.
-            _fps = (float)_frames / _time;
+            _fps = _frames / _time;
             InGameFpsShow.FPS = _fps.ToString(); //小数转换成字符
             _frames = 0;
             _time = 0;

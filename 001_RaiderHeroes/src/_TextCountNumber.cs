@@ -50,13 +50,13 @@ public partial class _TextCountNumber : MonoBehaviour
                     // The ratio grows from 0.1 toward 0.9 as numCount approaches totalNum. For
                     // example, with numCount 0 and totalNum 1000 the ratio is 0.1, so valueDef is
                     // 100.
-                    float tRatio = 0.1f + 0.8f * ((float)numCount / (float)totalNum);
-                    int valueDef = (int)((float)totalNum * tRatio);
+                    float tRatio = 0.1f + 0.8f * ((float)numCount / totalNum);
+                    int valueDef = (int)(totalNum * tRatio);
                     // The remaining distance is measured against lastNumCount, which is the count
                     // reached at the end of the previous roll step.
                     int value = valueDef - lastNumCount;
                     if (value <= 0) {
-                        value = (int)((float)totalLeft * tRatio);
+                        value = (int)(totalLeft * tRatio);
                     }
                     while (true) {
                         if (value <= 0) {

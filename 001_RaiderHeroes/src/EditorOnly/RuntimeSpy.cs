@@ -82,7 +82,7 @@ namespace EditorOnly
                 foreach (var chat in str) {
                     // Any character above 127 marks the whole string, and the per-character loop
                     // stops at the first one.
-                    if ((int)chat > 127) {
+                    if (chat > 127) {
                         invalid = true;
                         break;
                     }

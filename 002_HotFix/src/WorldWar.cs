@@ -381,7 +381,7 @@ public class WorldWar {
         // Ships and resources are refreshed only on success; errors leave local state untouched.
         Rpc.SendWithTouchBlocking("addToGroup", jsonString, (P_None data) => {
             RefreshShipAndRes(atkList);
-            TO_Report.Inst.PlaySound((int)SoundType.ID_2001);
+            TO_Report.Inst.PlaySound(SoundType.ID_2001);
             if (callback != null)
                 callback();
         });
@@ -415,7 +415,7 @@ public class WorldWar {
             JDDebug.Dump(actionTypeParams.cost, "costItem");
             ItemHelper.AddItem(actionTypeParams.cost.id, -actionTypeParams.cost.count);
             RefreshShipAndRes(atkList);
-            TO_Report.Inst.PlaySound((int)SoundType.ID_2001);
+            TO_Report.Inst.PlaySound(SoundType.ID_2001);
             Game.Instance.AudioManager.PlaySound(AudioType.Sound2d, AudioSoundType.SoundUnitLevelUp, 1f, 0f, 0f, 1f);
 
             if (callback != null)
@@ -427,7 +427,7 @@ public class WorldWar {
     public static void CreateAtkLegendPirate(int planetId, string atkList, LegendPirateBattleType legendPirateBattleType, Action callback) {
         var jsonString = Json.ToJsonString(new object[] { planetId, atkList, (int)legendPirateBattleType });
         Rpc.SendWithTouchBlocking("createAtkLegendPirate", jsonString, (P_None data) => {
-            TO_Report.Inst.PlaySound((int)SoundType.ID_2001);
+            TO_Report.Inst.PlaySound(SoundType.ID_2001);
             RefreshShipAndRes(atkList);
 
             if (callback != null)
@@ -451,7 +451,7 @@ public class WorldWar {
 
             if (r == 1) {
                 RefreshShipAndRes(atkList);
-                TO_Report.Inst.PlaySound((int)SoundType.ID_2001);
+                TO_Report.Inst.PlaySound(SoundType.ID_2001);
             } else if (r == 100) {
                 RefreshShipAndRes(atkList);
                 Alert.Ok(Lang.Get("未定义返回值:{0}", 100));
@@ -471,7 +471,7 @@ public class WorldWar {
         var jsonString = Json.ToJsonString(new object[] { gtid, atkList, land_type });
         Rpc.SendWithTouchBlocking("addToDefGroup", jsonString, (P_None data) => {
             RefreshShipAndRes(atkList);
-            TO_Report.Inst.PlaySound((int)SoundType.ID_2001);
+            TO_Report.Inst.PlaySound(SoundType.ID_2001);
             if (callback != null)
                 callback();
         });
@@ -484,7 +484,7 @@ public class WorldWar {
         // This is the only call here with an error handler. The message is shown and errCallback
         // runs.
         Rpc.SendWithTouchBlocking<P_None>("addShipToDefense", jsonString, (data) => {
-            RefreshShipAndRes(atkList);            TO_Report.Inst.PlaySound((int)SoundType.ID_2001);
+            RefreshShipAndRes(atkList);            TO_Report.Inst.PlaySound(SoundType.ID_2001);
             if (successCallback != null)
                 successCallback();
         }, errMsg => {

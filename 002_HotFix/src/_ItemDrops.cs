@@ -63,7 +63,7 @@ public class _ItemDrops
 
         EventCenter.Instance.Push.AddListener((opcode, data) =>
         {
-            if (opcode == (int)OpcodePush.ITEM_DROPS)
+            if (opcode == OpcodePush.ITEM_DROPS)
             {
                 JDDebug.Dump(data, "ItemDrop");
                 // The push carries "mid" and "items"; a missing key throws.

@@ -121,7 +121,7 @@ public class _MailTab2 : MailTab
 		var height = _textTitle.rectTransform.localPosition.y - _mask_Bottom.localPosition.y;
 		_viewRect.sizeDelta = new Vector2 (_viewRect.sizeDelta.x, height);
 		//侦察成功 171	侦察失败 172
-		if(info.mtype == ((int)MailType.ScoutSuccess))
+		if(info.mtype == MailType.ScoutSuccess)
 		{
 			_spyMail = info.spyMail;
 			SetScoutSuccessUI();
@@ -251,7 +251,7 @@ public class _MailTab2 : MailTab
 		// The castle id comes from coordinates in the mail params. Without it, re-scout is inert.
 		_cid = GetCid(_info.@params);
 		// Re-scout is offered only for failed spy mails.
-		if(_info.mtype == ((int)MailType.ScoutFailed))
+		if(_info.mtype == MailType.ScoutFailed)
 		{
 			_btnReScout.gameObject.SetActive(true);
 		}else

@@ -30,7 +30,7 @@ public class _ShipyardTabDef : TabViewBase
         // mail is ignored.
         EventCenter.Instance.NewMail.AddListener((mail) =>
         {
-            if (mail.mtype == (int) MailType.MailStarDestroyer || mail.mtype == (int) MailType.MailBaseDestroyByStar)
+            if (mail.mtype == MailType.MailStarDestroyer || mail.mtype == MailType.MailBaseDestroyByStar)
             {
                 Singleton<StarMeetingInfo>.Instance.GetAllShipForSd(RefreshShowInfo);
                 _shipyardShield.Refresh();

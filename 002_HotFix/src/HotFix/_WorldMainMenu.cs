@@ -242,7 +242,7 @@ namespace HotFix
             EventCenter.Instance.SearchEnergy.AddListener(
                 delegate (int newEng)
                 {
-                    _txtSpecialEng.text = string.Format(Lang.Get("{0} {1}"), Cfg.Item.GetItemName((int)ItemId.SearchEnergy), newEng);
+                    _txtSpecialEng.text = string.Format(Lang.Get("{0} {1}"), Cfg.Item.GetItemName(ItemId.SearchEnergy), newEng);
                     // Flashes once energy reaches the player's maximum.
                     _flashing.SetActive(newEng >= Uinfo.Instance.Player.Info.max_u_search_energy);
                 }
@@ -335,7 +335,7 @@ namespace HotFix
 
         void RefreshSpecialEng()
         {
-            _txtSpecialEng.text = string.Format(Lang.Get("{0} {1}"), Cfg.Item.GetItemName((int)ItemId.SearchEnergy), Uinfo.Instance.Player.Info.u_search_energy);
+            _txtSpecialEng.text = string.Format(Lang.Get("{0} {1}"), Cfg.Item.GetItemName(ItemId.SearchEnergy), Uinfo.Instance.Player.Info.u_search_energy);
             _flashing.SetActive(Uinfo.Instance.Player.Info.u_search_energy >= Uinfo.Instance.Player.Info.max_u_search_energy);
         }
 

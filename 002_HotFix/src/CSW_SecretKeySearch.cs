@@ -184,8 +184,8 @@ public class CSW_SecretKeySearch : CrossServerWarView
         // other lengths leave the old text.
         if (cost.Length == 2)
         {
-            _textExchangeCostRes[0].text = string.Format("x{0}", GLobal.NumFormat((long) cost[0].count));
-            _textExchangeCostRes[1].text = string.Format("x{0}", GLobal.NumFormat((long) cost[1].count));
+            _textExchangeCostRes[0].text = string.Format("x{0}", GLobal.NumFormat(cost[0].count));
+            _textExchangeCostRes[1].text = string.Format("x{0}", GLobal.NumFormat(cost[1].count));
         }
 
         var poolType = ActInfo_2109.Instance.GetCurrentPoolType();

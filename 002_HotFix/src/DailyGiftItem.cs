@@ -173,7 +173,7 @@ public class DailyGiftItem : ListItem
         //时长
         if (_config.limit_ts != 0)
         {
-            _leftTime.text = GLobal.TimeFormat((float) _config.LeftTime, true, true);
+            _leftTime.text = GLobal.TimeFormat(_config.LeftTime, true, true);
         }
     }
 }

@@ -359,7 +359,7 @@ public class _Activity_2108_UI : ActivityUI
             var coord = WorldPosition.PlanetId_to_WorldPos_V2(ActInfo_2108.Instance.BossInfo.boss_castle_id);
             var leaftTs = ActInfo_2108.Instance.BossInfo.boss_end_ts - TimeManager.ServerTimestamp;
             _sb.AppendLine(Lang.Get("前往环形废墟[{0},{1}]挑战救赎者核心机仆, 本轮BOSS剩余时间{2}。",
-            coord.x, coord.y, GLobal.TimeFormat((float)leaftTs)));
+            coord.x, coord.y, GLobal.TimeFormat(leaftTs)));
         }
         else
         {
@@ -367,7 +367,7 @@ public class _Activity_2108_UI : ActivityUI
             // The next-appearance line is left out once that time is reached or passed.
             if (leaftTs > 0)
             {
-                _sb.AppendLine(Lang.Get("救赎者预测在{0}后出现，请指挥官做好准备。", GLobal.TimeFormat((float)leaftTs)));
+                _sb.AppendLine(Lang.Get("救赎者预测在{0}后出现，请指挥官做好准备。", GLobal.TimeFormat(leaftTs)));
             }
         }
         var rewardStr = Cfg.Activity2108.GetBossRewardByAttackCount(info.MapStep, info.BossInfo.attack_boss_num);

@@ -136,7 +136,7 @@ public class _Activity_2115_UI : ActivityUI
             return;
         }
 
-        _textCountDown.text = Lang.Get("展示期结束时间 {0}", GLobal.TimeFormat((float)actInfo.LeftTime, true, true));
+        _textCountDown.text = Lang.Get("展示期结束时间 {0}", GLobal.TimeFormat(actInfo.LeftTime, true, true));
     }
 
     private void OnDraw(int pos)

@@ -124,7 +124,7 @@ public class _Activity_2117_UI : ActivityUI
 
                 long nextAttackLeftTime = actInfo.ActInfo.GetNextAttackTime();
                 _sb.Append(Lang.Get("腐蚀舰队将在<Color=#00ff00>{0}</Color>后随机进攻指挥官基地",
-                    GLobal.TimeFormat((float)nextAttackLeftTime, false, true)));
+                    GLobal.TimeFormat(nextAttackLeftTime, false, true)));
 
                 // Font size and spacing are set in both branches because the panel stays alive and
                 // keeps whichever was set last.

@@ -332,7 +332,7 @@ public class _Activity_2118_UI : ActivityUI
         // how many super rewards were already claimed and on the step. Example: 300 points of 500
         // gives 0.6.
         _sliderFirePoint.value = firePoint / (float)maxPoint;
-        _textSliderFirePoint.text = Lang.Get("{0}/{1}", GLobal.NumFormat((long)firePoint), GLobal.NumFormat((long)maxPoint));
+        _textSliderFirePoint.text = Lang.Get("{0}/{1}", GLobal.NumFormat(firePoint), GLobal.NumFormat(maxPoint));
 
         // The icon shakes only while the score has reached the limit. Every refresh kills the old
         // shake first, so loops never stack.
@@ -359,9 +359,9 @@ public class _Activity_2118_UI : ActivityUI
         // Before the start time shows when the activity opens, until stop_ts shows the time left,
         // then a display-period countdown while LeftTime is not negative, and after that an ended
         // message.
-        if (nowTs - (long)_actInfo._data.startts < 0)
+        if (nowTs - _actInfo._data.startts < 0)
         {
-            _actTime.text = GlobalUtils.GetActivityStartTimeDesc((long) _actInfo._data.startts);
+            _actTime.text = GlobalUtils.GetActivityStartTimeDesc(_actInfo._data.startts);
             return;
         }
         if(nowTs < _actInfo.ActInfo.stop_ts)

@@ -274,7 +274,7 @@ public class _D_BIExplorationMission : IntelligenceShipBasePage
             var remainingTime = _detail.end_ts - nowTs;
             if (remainingTime>0)
             {
-                _remainingTimeText.text = Lang.Get("探索时间：{0}", GLobal.TimeFormat((float)remainingTime, false, true));
+                _remainingTimeText.text = Lang.Get("探索时间：{0}", GLobal.TimeFormat(remainingTime, false, true));
             }
             else
             {

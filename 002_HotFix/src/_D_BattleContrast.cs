@@ -966,7 +966,7 @@ public class _D_BattleContrast : Dialog
                     }
                     else
                     {
-                        _prizeTexts[icount].text = "x" + GLobal.NumFormat((long)itemForShow.GetCount());
+                        _prizeTexts[icount].text = "x" + GLobal.NumFormat(itemForShow.GetCount());
                     }
 
                     int icount1 = icount;

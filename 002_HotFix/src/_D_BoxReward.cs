@@ -261,7 +261,7 @@ public class _D_BoxReward : Dialog
             _reOpenObj.SetActive(true);
             _itemImg.sprite = Cfg.Item.GetItemIcon2(10);
             iconId = 10;
-            _haveNum.text = "x" + GLobal.NumFormat((long)Uinfo.Instance.Player.Info.ugold);
+            _haveNum.text = "x" + GLobal.NumFormat(Uinfo.Instance.Player.Info.ugold);
         }
         else if (_mode == DrawSpend.Free)
         {

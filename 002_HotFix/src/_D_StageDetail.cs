@@ -286,7 +286,7 @@ public class StageDetailItem : ListItem
         }
         else
         {
-            _countText.text = "x" + GLobal.NumFormat((long)showItem.GetCount());
+            _countText.text = "x" + GLobal.NumFormat(showItem.GetCount());
         }
         UguiExtension.SetListener(transform.GetComponent<Button>().onClick, () =>
         {

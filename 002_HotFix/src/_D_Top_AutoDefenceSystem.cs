@@ -69,7 +69,7 @@ public class _D_Top_AutoDefenceSystem : Dialog
             // Time left is the buff end minus server time, clamped to 0 so an expired buff shows
             // zero, not a negative time.
             long leftTime = Singleton<RemainsEffInfo>.Instance.GetBuffEndTsByType( (int)base_effect_type.FatigueDurationSumOn) - TimeManager.ServerTimestamp;
-            _textCountDown.text = GLobal.TimeFormat((float)Math.Max(0, leftTime), false);
+            _textCountDown.text = GLobal.TimeFormat(Math.Max(0, leftTime), false);
         }
     }
     

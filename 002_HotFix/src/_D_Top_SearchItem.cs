@@ -86,7 +86,7 @@ public class _D_Top_SearchItem : Dialog
         _iconItem.sprite = Cfg.Item.GetItemIcon(_itemId);
         _iconItemQua.color = _ColorConfig.GetQuaColorHSV(Cfg.Item.GetItemQua(_itemId));
         _textItemName.text = string.Format(Lang.Get("恭喜获得:<Color={0}>{1}</Color>"), _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(_itemId)), Cfg.Item.GetItemName(_itemId));
-        _textItemCount.text = string.Format("x{0}", GLobal.NumFormat((long)item.count));
+        _textItemCount.text = string.Format("x{0}", GLobal.NumFormat(item.count));
         if (_itemId == 70014 || _itemId == 70015)
         {
             _textTitle.text = Lang.Get("回收{0}", Cfg.Item.GetItemName(_itemId));
@@ -115,7 +115,7 @@ public class _D_Top_SearchItem : Dialog
         _iconItem.sprite = Cfg.Item.GetItemIcon(_itemId);
         _iconItemQua.color = _ColorConfig.GetQuaColorHSV(Cfg.Item.GetItemQua(_itemId));
         _textItemName.text = string.Format(Lang.Get("恭喜获得:<Color={0}>{1}</Color>"), _ColorConfig.GetQuaColorText(Cfg.Item.GetItemQua(_itemId)), Cfg.Item.GetItemName(_itemId));
-        _textItemCount.text = string.Format("x{0}", GLobal.NumFormat((long)item.count));
+        _textItemCount.text = string.Format("x{0}", GLobal.NumFormat(item.count));
         if (_itemId == 70014 || _itemId == 70015)
         {
             _textTitle.text = Lang.Get("回收{0}", Cfg.Item.GetItemName(_itemId));

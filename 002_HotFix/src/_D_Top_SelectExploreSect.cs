@@ -167,7 +167,7 @@ public class _D_Top_SelectExploreSect : Dialog
         // This is the seconds remaining until refresh_ts. It is negative once that time has
         // passed.
         long time = Singleton<StarSeaCollectionInfo>.Instance.GetInfo().refresh_ts - TimeManager.ServerTimestamp;
-        _textCountDown.text = Lang.Get("{0}后可自动切换", GLobal.TimeFormat((float)time, false, true));
+        _textCountDown.text = Lang.Get("{0}后可自动切换", GLobal.TimeFormat(time, false, true));
     }
 }
 internal class _SelectedSectChipSlot : JDBehaviour

@@ -256,9 +256,9 @@ public class _Dialog_MilitaryRank : Dialog
             {
                 // The shortfall here is measured the same way as the display, which counts honor
                 // and resources separately.
-                long have = _itemIds[i] == 18 ? (long)Uinfo.Instance.Player.Info.uface
-                    : DataItem.IsRes(_itemIds[i]) ? (long)Uinfo.Instance.Res.GetResNumWithWell((ResType)_itemIds[i])
-                    : (long)Uinfo.Instance.Bag.GetItemCount(_itemIds[i]);
+                long have = _itemIds[i] == 18 ? Uinfo.Instance.Player.Info.uface
+                    : DataItem.IsRes(_itemIds[i]) ? Uinfo.Instance.Res.GetResNumWithWell((ResType)_itemIds[i])
+                    : Uinfo.Instance.Bag.GetItemCount(_itemIds[i]);
                 if (have < _itemSums[i])
                 {
                     if (DataItem.IsRes(_itemIds[i]))

@@ -205,7 +205,7 @@ public class _DrawShipItem : ShipFactoryEle
             _time.gameObject.SetActive(false);
         }
         long timeDelta = Math.Max(0, _info.next_free_ts - stamp);
-        _time.text = string.Format(Lang.Get("{0} 后免费"), GLobal.TimeFormat((float)timeDelta, false, true));
+        _time.text = string.Format(Lang.Get("{0} 后免费"), GLobal.TimeFormat(timeDelta, false, true));
 
 
     }

@@ -332,8 +332,8 @@ public class _PlanetWar_item
         _playerInfo2.text = string.Format(Lang.Get("[{0}]{1}"),
             Singleton<ServerLeagueList>.Instance.GetLeagueBasicInfo(_actionInfo.def_league).name,
             _targetInfo.planet_name2);
-        _SoldierNum1.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat((long)_actionInfo.atk_soldier));
-        _SoldierNum2.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat((long)_actionInfo.def_soldier));
+        _SoldierNum1.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat(_actionInfo.atk_soldier));
+        _SoldierNum2.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat(_actionInfo.def_soldier));
 
         ShowTime();
     }
@@ -394,8 +394,8 @@ public class _PlanetWar_item
             _txtFleetCount2.text = _txtFleetCount.text;
             JDDebug.Dump(_warInfo, "_warInfo");
             JDDebug.Dump(_actionInfo, "_actionInfo");
-            _SoldierNum1.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat((long)_actionInfo.atk_soldier));
-            _SoldierNum2.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat((long)_warInfo.def_soldier));
+            _SoldierNum1.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat(_actionInfo.atk_soldier));
+            _SoldierNum2.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat(_warInfo.def_soldier));
         }
 
         int total = 0;
@@ -407,7 +407,7 @@ public class _PlanetWar_item
         }
 
         // This overwrites the attacker troop count set above with the sum of the listed fleets.
-        _SoldierNum1.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat((long)total));
+        _SoldierNum1.text = string.Format(Lang.Get("参战兵力: {0}"), GLobal.NumFormat(total));
     }
 
     public void SetInfo(P_PlanetWarInfo p, P_WorldUnitInfo planet)

@@ -262,7 +262,7 @@ public class P_BuyVipShopItem : IProtocolPostprocess
         {
             for (int i = 0; i < get_ships.Length; i++)
             {
-                P_ShipInfo info = (P_ShipInfo)get_ships[i];
+                P_ShipInfo info = get_ships[i];
                 if (!info.IsEmpty())
                 {
                     Uinfo.Instance.Temp.PushShipInfo(info);
@@ -274,7 +274,7 @@ public class P_BuyVipShopItem : IProtocolPostprocess
         {
             for (int i = 0; i < get_equips.Length; i++)
             {
-                P_ShipEquip info = (P_ShipEquip)get_equips[i];
+                P_ShipEquip info = get_equips[i];
                 if (!info.IsEmpty())
                 {
                     Uinfo.Instance.Temp.PushEquipInfo(info);

@@ -182,13 +182,13 @@ public class MatProduceInfo : ProduceTeamInfo
         {
             if (needMat[0].count > Uinfo.Instance.Bag.GetItemCount(needMat[0].id))
             {
-                DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Crystal, (int) needMat[0].count);
+                DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Crystal, needMat[0].count);
                 return;
             }
 
             if (needMat[1].count > Uinfo.Instance.Bag.GetItemCount(needMat[1].id))
             {
-                DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Metal, (int) needMat[1].count);
+                DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Metal, needMat[1].count);
                 return;
             }
         }
@@ -252,13 +252,13 @@ public class MatProduceInfo : ProduceTeamInfo
         {
             if (needMat[0].count > Uinfo.Instance.Bag.GetItemCount(needMat[0].id))
             {
-                DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Crystal, (int)needMat[0].count);
+                DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Crystal, needMat[0].count);
                 return;
             }
 
             if (needMat[1].count > Uinfo.Instance.Bag.GetItemCount(needMat[1].id))
             {
-                DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Metal, (int)needMat[1].count);
+                DialogManager.Show<_D_JumpConfirm>().DoRes(ResType.Metal, needMat[1].count);
                 return;
             }
         }

@@ -38,7 +38,7 @@ public class TalentInfo : Singleton<TalentInfo>
     {
         Rpc.SendWithTouchBlocking<List<P_TalentInfo>>("getUserTalentInfo", null, res =>
         {
-            var list = res as List<P_TalentInfo>;
+            var list = res;
             for (int i = 0; i < list.Count; i++)
             {
                 SetTalentInfo(list[i]);

@@ -63,7 +63,7 @@ public class TalkBoardInfo : Singleton<TalkBoardInfo>
     {
         Rpc.SendWithTouchBlocking<P_Board>("getMessageBoard", null, data =>
         {
-            Info = data as P_Board;
+            Info = data;
             EventCenter.Instance.TalkBoard.Broadcast();
 
             if (callback != null)
@@ -146,7 +146,7 @@ public class TalkBoardInfo : Singleton<TalkBoardInfo>
             {
                 _dictrans.Add(text, data);
             }
-            callback(data as P_TransMsg);
+            callback(data);
         },
         (errorMsg) =>
         {

@@ -141,7 +141,7 @@ public class _CaptTrainPanel : JDBehaviour
         P_Captain capt = CaptainInfo.Instance.CaptainDic[_cid];
         // Experience is read before and after. The level-up animation runs only when experience
         // increased.
-        int exp = (int) capt.captain_exp - oldInfo.captain_exp; //获得的经验
+        int exp = capt.captain_exp - oldInfo.captain_exp; //获得的经验
         //最后一级经验百分比
         int max, curr;
         float finalPercent = Cfg.Captain.GetTrainExpPercent(capt.captain_lv, capt.captain_exp, out curr, out max);
@@ -154,7 +154,7 @@ public class _CaptTrainPanel : JDBehaviour
             }
         }
 
-        _nextStepViews.RefreshDesc(sid, _cid, capt.ship_id, (int)exp);
+        _nextStepViews.RefreshDesc(sid, _cid, capt.ship_id, exp);
 
         //弹出技能来提示
         Dictionary<int,List<int>> skills = Cfg.Captain.GetCaptainSkillExcludeMetal(_cid, 0);

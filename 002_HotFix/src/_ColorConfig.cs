@@ -201,7 +201,7 @@ public static class _ColorConfig
     /// <returns></returns>
 	public static Color GetQuaColor(int qua)
 	{
-        int number = (int) qua;
+        int number = qua;
 		return _qua[number];
 	}
     /// <summary>
@@ -211,7 +211,7 @@ public static class _ColorConfig
     /// <returns></returns>
     public static Color GetLightQuaColorHSV(int qua)
     {
-        int number = (int)qua;
+        int number = qua;
         return _quaLightColor[number];
     }
     /// <summary>
@@ -242,7 +242,7 @@ public static class _ColorConfig
     /// <returns></returns>
     public static Color GetQuaColorHSV(int qua)
     {
-        int number = (int)qua;
+        int number = qua;
         return _quaColorHSV[number];
     }
     /// <summary>

@@ -390,7 +390,7 @@ public class _D_BuyProp : Dialog
                             // example, a fleet with type 2 gives 2*5 = 10 items.
                             for (int j = 0; j < flees.Count; ++j)
                             {
-                                int aimpos = (int)flees[j].aim_pos;
+                                int aimpos = flees[j].aim_pos;
                                 // If no moon or event base exists, their ids stay 0 and only match
                                 // a fleet whose aim_pos is 0.
                                 if (aimpos == baseid || aimpos == moonid || aimpos == actbaseid)

@@ -322,7 +322,7 @@ public class _D_CaptainRecruit : Dialog
 	private void RefreshCaptainType()
 	{
 		var type = Cfg.Captain.GetCaptainData(_cid).ship_type;
-		_iconCaptainType.sprite = SpriteConfig.ShipTypeIcon[(int)type];
+		_iconCaptainType.sprite = SpriteConfig.ShipTypeIcon[type];
 		_textCaptainType.text = Lang.Get("{0}舰长", Cfg.Ship.GetShipTypeNameByType(type));
 		_textCaptainType.rectTransform.sizeDelta =  new Vector2(_textCaptainType.preferredWidth, _textCaptainType.rectTransform.sizeDelta.y);
 	}

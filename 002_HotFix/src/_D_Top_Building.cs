@@ -309,7 +309,7 @@ public class _D_Top_Building : Dialog
 				return;
 			if (type == ProduceType.Tech)
 			{
-				if (Cfg.Tech.GetTechType(data.pid) == (int) TechType.ConstructingSpeedup)
+				if (Cfg.Tech.GetTechType(data.pid) == TechType.ConstructingSpeedup)
 				{
 					SetButton();
 				}
@@ -949,11 +949,11 @@ public class _D_Top_Building : Dialog
 				{
 					if (item.ResId <= 3)
 					{
-						DialogManager.Show<_D_JumpConfirm>().DoRes((ResType) item.ResId, (int) item.NeedResCount);
+						DialogManager.Show<_D_JumpConfirm>().DoRes((ResType) item.ResId, item.NeedResCount);
 					}
 					else
 					{
-						DialogManager.Show<_D_JumpConfirm>().OnShow(JumpType.ExpandModule, (int) item.NeedResCount, null,
+						DialogManager.Show<_D_JumpConfirm>().OnShow(JumpType.ExpandModule, item.NeedResCount, null,
 							BaseType.MainBase);
 					}
 				}

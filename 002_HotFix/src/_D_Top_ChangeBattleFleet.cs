@@ -625,7 +625,7 @@ public class _D_Top_ChangeBattleFleet : Dialog
         SetTeamIdImg(shipInfo);
         _currentShipIcon.sprite = Cfg.Ship.GetShipIcon(shipInfo.ship_id);
         _currentShipIconBg.color = _ColorConfig.GetQuaColorHSV(shipInfo.qua);
-        _imgShipType.sprite = Cfg.Ship.GetShipTypeNewIcon((int)shipInfo.type);
+        _imgShipType.sprite = Cfg.Ship.GetShipTypeNewIcon(shipInfo.type);
         _txtScore.text = Lang.Get("评分 {0}", Cfg.Ship.GetShipScore(shipInfo.ship_id));
         SetBaseInfo(shipInfo);
     }

@@ -265,7 +265,7 @@ public class _D_Top_ChipBreak : Dialog
             var chipInfo = Singleton<FleetChipInfo>.Instance.FindChipInfo(_selectIds[i]);
             // A chip with no break reward adds nothing. So does a reward that is neither crystal
             // type.
-            var reward = Cfg.FleetChip.GetMaterialRewardByChipBreak((int) chipInfo.chip_id);
+            var reward = Cfg.FleetChip.GetMaterialRewardByChipBreak(chipInfo.chip_id);
             if (reward == null)
                 continue;
 
@@ -363,7 +363,7 @@ internal class _ChipBreakSlotItem : JDBehaviour
         {
             _objBusy.SetActive(true);
             _objFree.SetActive(false);
-            var qua = Cfg.FleetChip.GetQuality((int) ChipInfo.chip_id);
+            var qua = Cfg.FleetChip.GetQuality(ChipInfo.chip_id);
             _icon.sprite = Cfg.FleetChip.GetChipIcon(ChipInfo.chip_id);
             _iconQua.color = _ColorConfig.GetQuaColorHSV(qua);
             // Level zero shows no "+N" label.

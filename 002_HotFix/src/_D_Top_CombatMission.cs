@@ -105,7 +105,7 @@ internal class _CombatMissionItem : ListItem
         {
             // The claim is sent by tid. The row is redrawn when the UpdateCombatMission event
             // rebuilds the list.
-            Singleton<FleetCombatSystemInfo>.Instance.GetMissionReward((int) _info.tid);
+            Singleton<FleetCombatSystemInfo>.Instance.GetMissionReward(_info.tid);
         });
     }
 
@@ -113,7 +113,7 @@ internal class _CombatMissionItem : ListItem
     {
         _info = info;
 
-        var data = Cfg.CombatSystem.GetMissionData((int) _info.tid);
+        var data = Cfg.CombatSystem.GetMissionData(_info.tid);
         _textTitle.text = data.mission_desc;
 
         var need = data.need_count;

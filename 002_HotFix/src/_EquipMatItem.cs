@@ -54,7 +54,7 @@ public class _EquipMatItem
             throw new Exception("_D_TechCenter should not be null when reserch");
         }
 
-        Count = (int)num;
+        Count = num;
 
         this.ItemId = itemId;
         _matName.text = itemName;

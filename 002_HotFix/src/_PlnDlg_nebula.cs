@@ -125,7 +125,7 @@ public class _PlnDlg_nebula : _PlanetPage
         _btnAtk.onClick.AddListener(() =>
         {
             // Closing right after opening the fleet dialog hands the flow over to that dialog.
-            _D_FleetAction_base dlg = DialogManager.Show<_D_FleetAction_base>() as _D_FleetAction_base;
+            _D_FleetAction_base dlg = DialogManager.Show<_D_FleetAction_base>();
             dlg.OnShowAttackNebula(GetPlanetInfo());
             Close();
         });

@@ -93,7 +93,7 @@ public class cfg_strategy_weapon
             {
                 P_Item attri = attris[i];
                 // count is cast to int, and a repeated id throws ArgumentException.
-                _dicBuff.Add(attri.id, (int)attri.count);
+                _dicBuff.Add(attri.id, attri.count);
             }
         }
     }

@@ -233,8 +233,8 @@ public class _FissionStationQuickInstallTab : TabViewBase
             if(canQuickInstallA != canQuickInstallB){
                 return canQuickInstallA ? -1 : 1;
             }
-            var unitParticleNumA = (float)a.particle_num / (float)a.cost_coin2;
-            var unitParticleNumB = (float)b.particle_num / (float)b.cost_coin2;
+            var unitParticleNumA = (float)a.particle_num / a.cost_coin2;
+            var unitParticleNumB = (float)b.particle_num / b.cost_coin2;
             if(unitParticleNumA != unitParticleNumB){
                 return unitParticleNumA > unitParticleNumB ? -1 : 1;
             }

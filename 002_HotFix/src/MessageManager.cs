@@ -546,7 +546,7 @@ public static class MessageManager
 	{
 		Vector3[] path = new Vector3[pointCount];
 		for (int i = 1; i <= pointCount; i++) {
-			float time = (float)i / (float)pointCount;
+			float time = (float)i / pointCount;
 			var pointPos = GLobal.Bezier2(startPos, controlPos, endPos, time);
 			path[i - 1] = pointPos;
 		}

@@ -31,7 +31,7 @@ public class MyStateHelpItem : ListItem
         }
 
         // A max_count of 0 gives a non-finite float here.
-        _slider.value = (float)info.help_count / (float)info.max_count;
+        _slider.value = (float)info.help_count / info.max_count;
         _sliderText.text = string.Format("{0}/{1}", info.help_count, info.max_count);
         string baseTypeStr;
         switch (info.baseType)

@@ -35,9 +35,9 @@ public class NPCUnitPanel : UnitPanel
             // buttons give -9 and 9, 1 button gives 0. Every button sits at y 12.
             if (total == 3)
             {
-                return new Vector3(-7f * (float)(total - 1) + 14f * (float)index, 12f, 0f);
+                return new Vector3(-7f * (total - 1) + 14f * index, 12f, 0f);
             }
-            return new Vector3(-9f * (float)(total - 1) + 18f * (float)index, 12f, 0f);
+            return new Vector3(-9f * (total - 1) + 18f * index, 12f, 0f);
         });
     }
 

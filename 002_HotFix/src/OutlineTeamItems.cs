@@ -76,7 +76,7 @@ public class OutlineWorkShopItem : _CityOutlineItem
             if (_pItem != null)
             {
                 _textProcess.text = GLobal.TimeFormat(_pItem.left_time, true, true);
-                _slider.normalizedValue = 1f - (float)_pItem.left_time / (float)_pItem.total_time;
+                _slider.normalizedValue = 1f - (float)_pItem.left_time / _pItem.total_time;
 
                 // A free-speed-up allowance of 60 or more switches the button to the free sprite
                 // (index 0). Below that it uses the paid sprite (index 1).
@@ -208,7 +208,7 @@ public class OutlineTechItem : _CityOutlineItem
                 _textProcess.text = GLobal.TimeFormat(_tacticTeam.left_time, true, true);
                 // A total_time of 0 is treated as fully done (1) to avoid dividing by zero. The
                 // research branch below has no such guard.
-                _slider.normalizedValue = _tacticTeam.total_time == 0 ? 1 : 1f - (float)_tacticTeam.left_time / (float)_tacticTeam.total_time;
+                _slider.normalizedValue = _tacticTeam.total_time == 0 ? 1 : 1f - (float)_tacticTeam.left_time / _tacticTeam.total_time;
                 _textTitle.text = Cfg.StateTactic.GetProduceName((int)(_tacticTeam.produceType == ProduceType.TacticByBuild ? 1 : 2));
                 _isSpeedUpFree = _tacticTeam.used == ProduceState.Busy && (_tacticTeam.other_free >= 60 || Uinfo.Instance.Talent.CanTechTalentSpeedUp(_tacticTeam));
                 var help_info = Singleton<StateHelpInfo>.Instance.GetMyHelpInfo(_tacticTeam.place, 2);
@@ -276,7 +276,7 @@ public class OutlineTechItem : _CityOutlineItem
                     _free.gameObject.SetActive(false);
                     _textProcess.text = GLobal.TimeFormat(teamInfo.left_time, true, true);
                     // If total_time were 0 while busy, the division would give NaN or infinity.
-                    _slider.normalizedValue = 1f - (float)teamInfo.left_time / (float)teamInfo.total_time;
+                    _slider.normalizedValue = 1f - (float)teamInfo.left_time / teamInfo.total_time;
                     _textTitle.text = Cfg.Tech.GetTechName(teamInfo.pid);
                     _isSpeedUpFree = teamInfo.other_free >= 60 || Uinfo.Instance.Talent.CanTechTalentSpeedUp(teamInfo);
                     var help_info = Singleton<StateHelpInfo>.Instance.GetMyHelpInfo(teamInfo.pid, 2);

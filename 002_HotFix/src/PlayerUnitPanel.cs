@@ -29,7 +29,7 @@ public class PlayerUnitPanel : JoinBattleMiniUnitPanel
         SetButtonPosition(_btnList, delegate(int total, int index)
         {
             // Spacing 7, centred at y 6. Example: 4 buttons give x = -10.5, -3.5, 3.5, 10.5.
-            return new Vector3(-3.5f * (float)(total - 1) + 7f * (float)index, 6f, 0f);
+            return new Vector3(-3.5f * (total - 1) + 7f * index, 6f, 0f);
         });
     }
 

@@ -504,7 +504,7 @@ public class RemainsInfo : Singleton<RemainsInfo>
 
         var exp = NeedExpToLv(remain, remain.lv + 1);
         var partExp = Cfg.Remains.GetPartsAddExp(remain.mtid, remain.mtid);
-        return Mathf.CeilToInt((float) exp / (float) partExp);//向上取整
+        return Mathf.CeilToInt((float) exp / partExp);//向上取整
     }
 
     /// <summary>

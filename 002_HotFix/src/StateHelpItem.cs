@@ -69,7 +69,7 @@ public class StateHelpItem : ListItem
         _headIcon.sprite = Cfg.Role.GetHeadIcon(info.uphoto);
         string levelString = isPlan ? name : Lang.Get("Lv.{0} {1}", info.tlv, name);
         _itemName.text = string.Format("<color=#00CCFFFF>{0}</color> {1}", info.uname, levelString);
-        _slider.value = (float)info.help_count * 1f / info.max_count;
+        _slider.value = info.help_count * 1f / info.max_count;
         _sliderText.text = string.Format("{0}/{1}", info.help_count, info.max_count);
     }
 }

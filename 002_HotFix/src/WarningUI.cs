@@ -40,7 +40,7 @@ public static class WarningUI
         float num = 1.7f;
         for (int i = 0; i < 2; i++)
         {
-            _Scheduler.Instance.PerformWithDelay(num * (float)i, delegate
+            _Scheduler.Instance.PerformWithDelay(num * i, delegate
             {
                 Game.Instance.AudioManager.PlaySound(AudioType.UISound, 31);
             });

@@ -86,7 +86,7 @@ public class _2108CircleRuinsWarSituation
         _textSoldier[1].text = Lang.Get("[守]{0}", GLobal.NumFormat(report.def_soldier));
         //兵力显示比例
         long sumtotal = report.atk_soldier + report.def_soldier;
-        float atkProgress = sumtotal <= 0 ? 0 : (float)report.atk_soldier / (float)sumtotal;
+        float atkProgress = sumtotal <= 0 ? 0 : (float)report.atk_soldier / sumtotal;
         float defProgress = sumtotal <= 0 ? 0 : 1 - atkProgress;
 
         _sliderSoldier[0].value = atkProgress;

@@ -34,7 +34,7 @@ public class _BroadcastMessage
         _txtRoot_localPosition = _closeBtn.transform.localPosition;
         // Alternate position 70 units higher, used when the black hole battle dialog is open so
         // the banner is not covered.
-        _txtRoot_localPosition2 = new Vector3(_txtRoot_localPosition.x, _txtRoot_localPosition.y+(float)70, _txtRoot_localPosition.z);
+        _txtRoot_localPosition2 = new Vector3(_txtRoot_localPosition.x, _txtRoot_localPosition.y+70, _txtRoot_localPosition.z);
         if (_transform == null)
         {
             _transform = _mask.GetComponent<RectTransform>();

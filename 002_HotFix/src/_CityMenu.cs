@@ -289,7 +289,7 @@ public class _CityMenu : JDBehaviour
         int nextLvExp = Cfg.Role.GetNeedExp(playerInfo.ulevel);
         // This is the fraction of the current level's required experience, for example 300 out of
         // 1200 gives 0.25.
-        _sliderExp.normalizedValue = (float)playerInfo.uexp / (float)nextLvExp;
+        _sliderExp.normalizedValue = (float)playerInfo.uexp / nextLvExp;
     }
 
     private void RefreshPower()

@@ -254,10 +254,10 @@ public class OutlineConstructItem : _CityOutlineItem
                     _unlock.gameObject.SetActive(true);
                     _free.gameObject.SetActive(false);
                     _tacticTeam     = tactics;
-                    _textProcess.text = GLobal.TimeFormat((float)tactics.GetLeftTime(), true, true);
+                    _textProcess.text = GLobal.TimeFormat(tactics.GetLeftTime(), true, true);
                     // A total_time of 0 counts as complete, which avoids dividing by zero. For
                     // example, 30 seconds left of 120 gives 0.75.
-                    _slider.normalizedValue = tactics.total_time == 0 ? 1.0f : 1.0f - (float)tactics.GetLeftTime() / (float)tactics.total_time;
+                    _slider.normalizedValue = tactics.total_time == 0 ? 1.0f : 1.0f - (float)tactics.GetLeftTime() / tactics.total_time;
                     _textTitle.text = Cfg.StateTactic.GetProduceName((int)(this._tacticTeam.produceType == ProduceType.TacticByBuild ? 1: 2));
                     // Free only while busy and either the free talent speed-up is ready or at
                     // least 60 seconds of other free time has built up.
@@ -325,9 +325,9 @@ public class OutlineConstructItem : _CityOutlineItem
                     _unlock.gameObject.SetActive(true);
                     _free.gameObject.SetActive(false);
                     _btInfo         = info;
-                    _textProcess.text = GLobal.TimeFormat((float)info.GetLeftTime(), true, true);
+                    _textProcess.text = GLobal.TimeFormat(info.GetLeftTime(), true, true);
                     // Unlike the tactic branch, this does not guard against total_time being 0.
-                    _slider.normalizedValue = 1.0f - (float)info.GetLeftTime() / (float)info.total_time;
+                    _slider.normalizedValue = 1.0f - (float)info.GetLeftTime() / info.total_time;
                     _textTitle.text = Cfg.Building.GetBuildingName(info.building_pos);
                     this._isSpeedUpFree = info.GetCanFreeVipSpeedUpLeftTime() == 0 || info.other_free >= 60;
                     var helpInfo = Singleton<StateHelpInfo>.Instance.GetMyHelpInfo(info.building_pos, 1, 0);
@@ -362,7 +362,7 @@ public class OutlineConstructItem : _CityOutlineItem
                         // While the second queue sits idle, its title shows the time left on the
                         // second team: building end time minus server time.
                         var time = Uinfo.Instance.BuildingTeam.GetBuildingEndTime() - TimeManager.ServerTimestamp;
-                        _textTitle.text = GLobal.TimeFormat((float)time, true, true);
+                        _textTitle.text = GLobal.TimeFormat(time, true, true);
                         if (_updateCallback != null)
                         {
                             _updateCallback();
@@ -373,8 +373,8 @@ public class OutlineConstructItem : _CityOutlineItem
                     _free.gameObject.SetActive(false);
                     _btInfo         = info;
                     var leftTime    = info.GetLeftTime();
-                    _textProcess.text = GLobal.TimeFormat((float)leftTime, true, true);
-                    _slider.normalizedValue = 1.0f - (float)leftTime / (float)info.total_time;
+                    _textProcess.text = GLobal.TimeFormat(leftTime, true, true);
+                    _slider.normalizedValue = 1.0f - (float)leftTime / info.total_time;
                     _textTitle.text = Cfg.Building.GetBuildingName(info.building_pos);
                     // Like queue 0, this queue needs at least 60 seconds of other free time.
                     this._isSpeedUpFree = info.GetCanFreeVipSpeedUpLeftTime() == 0 || info.other_free >= 60;
@@ -793,7 +793,7 @@ public class OutlineSoldierItem : _CityOutlineItem
                 {
                     isTeamBusy = true;
                     this._pItem = pTeam;
-                    this._textProcess.text = GLobal.TimeFormat((float)pTeam.left_time, true, true);
+                    this._textProcess.text = GLobal.TimeFormat(pTeam.left_time, true, true);
                     // This reads left_time directly, not GetLeftTime, and does not guard against
                     // total_time being 0.
                     this._slider.normalizedValue = 1.0f - (float)pTeam.left_time / pTeam.total_time;

@@ -199,7 +199,7 @@ public class _SelectCopyFleetItem : JDBehaviour
         _icon.sprite = Cfg.Ship.GetShipIcon(_data.ship_id);
         _bg.color = _ColorConfig.GetQuaColorHSV(_data.qua);
         // Float division gives a 0 to 1 fill value. For example, 300 of 1200 HP gives 0.25.
-        _slider.value = (float) _data.hp / (float) _data.hp_max;
+        _slider.value = (float) _data.hp / _data.hp_max;
     }
 
     public void RefreshBlank(Action<List<int>> callback)

@@ -655,7 +655,7 @@ public class _D_Airship : Dialog
         {
             long expMax = Cfg.Ship.GetShipLvUpExp(stype, lvnow + 1) - Cfg.Ship.GetShipLvUpExp(stype, lvnow);
             _lvText.text = GLobal.NumFormat(nowexp) + "/" + GLobal.NumFormat(expMax);
-            _lvSlider.value = (float)nowexp / (float)expMax;
+            _lvSlider.value = (float)nowexp / expMax;
         }
         else
         {

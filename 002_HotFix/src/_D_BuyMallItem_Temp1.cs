@@ -135,13 +135,13 @@ public class _D_BuyMallItem_Temp1 : Dialog
         {
             // The cap is whichever is smaller, the purchase limit or the affordable count. For
             // example, with 25 held at 10 each and a limit of 5, the cap is min(5, 2) = 2.
-            maxBuyCount = Mathf.Min(_buyItem.max_count, Mathf.FloorToInt((float)myItemNum / (float)_buyItem.need_fragment));
+            maxBuyCount = Mathf.Min(_buyItem.max_count, Mathf.FloorToInt((float)myItemNum / _buyItem.need_fragment));
         }
         else
         {
             // A max_count of 0 or below means no purchase limit, so only the balance caps the
             // count.
-            maxBuyCount = Mathf.FloorToInt((float)myItemNum / (float)_buyItem.need_fragment);
+            maxBuyCount = Mathf.FloorToInt((float)myItemNum / _buyItem.need_fragment);
         }
         // The level requirement is checked before affordability, so an under-level player sees the
         // level message even when they can pay.

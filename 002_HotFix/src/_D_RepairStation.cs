@@ -105,7 +105,7 @@ public class _D_RepairStation : Dialog
             var attris = Cfg.StateTactic.GetStudyAttributes(repairId);
             soldierNumMax = (int)(soldierNumMax * (1 + attris[0].count / 10000f));
         }
-        _textInfo.text = Lang.Get("受损士兵：{0}/{1}\n<color=#00ff33>可收取：{2}</color>", GLobal.NumFormat((long)actInfo.soldier_num), GLobal.NumFormat(soldierNumMax), GLobal.NumFormat(ActInfo_2112.Instance.GetRecoverSoldierCount()));
+        _textInfo.text = Lang.Get("受损士兵：{0}/{1}\n<color=#00ff33>可收取：{2}</color>", GLobal.NumFormat(actInfo.soldier_num), GLobal.NumFormat(soldierNumMax), GLobal.NumFormat(ActInfo_2112.Instance.GetRecoverSoldierCount()));
     }
 
     private void UpdateButtons()
@@ -334,7 +334,7 @@ class _RepairSoldierRepairMode
             case Act2112TeamStatus.Busy:
                 // This is the fraction of time already done. For example, 30 s left out of 120 s
                 // gives 0.75.
-                float value = 1 - (float)_info.LeftTime / (float)_info.TotalTime;
+                float value = 1 - (float)_info.LeftTime / _info.TotalTime;
                 _textProcess.text = Lang.Get("修复中 {0}", GLobal.TimeFormat(_info.LeftTime));
                 _sliderProcess.normalizedValue = value;
                 _btnSpeedUp.gameObject.SetActive(true);

@@ -143,7 +143,7 @@ public class _D_SW_BlackHoleGold : Dialog
         }
 
         // The ratio is in the 0..1 range when count is at most max, because max is never below 1.
-        _slider.value = (float)count / (float)max;
+        _slider.value = (float)count / max;
         bool got = Singleton<LeagueInfo>.Instance.get_hdmb_reward > 0;
         _winTag.SetActive(!got && (!Singleton<LeagueInfo>.Instance.IsCrossServerPrepareEnd() || count >= max));
         _normalTag.SetActive(!got && ! _winTag.activeSelf);

@@ -199,10 +199,10 @@ public class _D_ShipDisplay : Dialog
         float myHp = 0;
 
         var trait = Cfg.Ship.GetShipTrait(Cfg.Ship.GetPlayerShipData(_info.ship_id).ship_trait);
-        float percentMaxPower = (float)trait.fire / 100f;
-        float percentMaxShield = (float)trait.shield / 100f;
-        float percentMaxAniAir = (float)trait.anti_aircraft / 100f;
-        float percentMaxHp = (float)trait.hp_max / 100f;
+        float percentMaxPower = trait.fire / 100f;
+        float percentMaxShield = trait.shield / 100f;
+        float percentMaxAniAir = trait.anti_aircraft / 100f;
+        float percentMaxHp = trait.hp_max / 100f;
 
 
         var tweenPower = DOTween.To(() => myPower, (x) =>

@@ -240,7 +240,7 @@ public class _D_Top_CountryBuild : Dialog {
         _textExp.text = string.Format("<color=#FFFF99FF>{0}</color>/{1}", info.exp, needExp != 0 ? needExp.ToString() : "∞");
 
         if (needExp != 0) {
-            _sliderExp.normalizedValue = (float)info.exp / (float)needExp;
+            _sliderExp.normalizedValue = (float)info.exp / needExp;
             int leftStateBuildCount = Singleton<DailyActionInfo>.Instance.GetLeftStateBuildCount();
             // 11 is the daily build limit, the same number RefreshBuildCost and the first-build
             // check use.

@@ -301,7 +301,7 @@ public class _D_Top_GetTacticPoint : Dialog
 			if (leftTime < 0) leftTime = 0;
 			_textLeftTime.text = GLobal.TimeFormat((long)leftTime, true, true);
 			// Fill is the elapsed fraction; for example 600 seconds left of 2400 gives 0.75.
-			_sliderLeftTime.normalizedValue = 1.0f - (float)leftTime / (float)_Team.total_time;
+			_sliderLeftTime.normalizedValue = 1.0f - (float)leftTime / _Team.total_time;
 
 			SetSpeedUpButton(_Team);
 		}

@@ -317,7 +317,7 @@ public class _FemaleCaptCharge : JDBehaviour
         }
 
         // Same bar mapping as the slider, so the moving flare ends where the fill edge will be.
-        var progressPercent = (float)progress / (float)FemaleCaptainInfo.FullProgress;
+        var progressPercent = (float)progress / FemaleCaptainInfo.FullProgress;
         var percent = GetSliderValue(progressPercent);
         var eveDis = percent * _width;
         var tween = _progressEff2.DOLocalMoveX(eveDis, 0.8f, false).OnStart(() =>
@@ -408,7 +408,7 @@ public class _FemaleCaptCharge : JDBehaviour
 
     private void SetSliderEffPos(int progress, bool byRefresh)
     {
-        var progressPercent = (float)progress / (float)FemaleCaptainInfo.FullProgress;
+        var progressPercent = (float)progress / FemaleCaptainInfo.FullProgress;
         var percent = GetSliderValue(progressPercent);
         var eveDis = percent * _width;
         if (byRefresh)
@@ -627,7 +627,7 @@ public class _FemaleCaptCharge : JDBehaviour
     {
         var info = Singleton<FemaleCaptainInfo>.Instance.Info;
 
-        var progressPercent = (float)info.progress / (float)FemaleCaptainInfo.FullProgress;
+        var progressPercent = (float)info.progress / FemaleCaptainInfo.FullProgress;
         var percent = GetSliderValue(progressPercent);
 
         // Animates only when the bar grows; a drop, such as a new period, snaps straight to the

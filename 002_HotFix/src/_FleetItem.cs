@@ -233,7 +233,7 @@ public class _FleetItem : JDBehaviour
         // 40/100 going to 100/100 tweens the slider from 0.4 to 1.0 and turns it green when done.
         if (oriHp < nowHp)
         {
-            float value = (float)nowHp / (float)hpMax;
+            float value = (float)nowHp / hpMax;
             _anim = _slider.DOValue(value, 0.5f).OnComplete(() =>
              {
                  SetFillRect(nowHp, hpMax);
@@ -266,7 +266,7 @@ public class _FleetItem : JDBehaviour
         }
 
         // hpMax of 0 makes this value NaN or infinite.
-        float value2 = (float)hp / (float)hpMax;
+        float value2 = (float)hp / hpMax;
         _fillRect1.color = hp < hpMax ? _ColorConfig.HPSliderYellow : _ColorConfig.HPSliderGreen;
         _slider.value = value2;
     }

@@ -35,7 +35,7 @@ public class _MailScoutShipDefItem : ListItem
         _txtLv.text = _info.ship_lv.ToString();
         // HP bar fraction is soldier over hp_max; both are cast to float so the result is not
         // truncated to 0.
-        _sdrHp.value = (float)_info.soldier / (float)_info.hp_max;
+        _sdrHp.value = (float)_info.soldier / _info.hp_max;
         _sdrHp.image.color = _ColorConfig.GetQuaColor(_info.qua);
         _image.color = _ColorConfig.GetQuaColorHSV(_info.qua);
         _imgIcon.sprite = Cfg.Ship.GetShipIconByString(_info.image);

@@ -182,7 +182,7 @@ public class _NpcPlanetRepair:IntelligenceShipBasePage
         int hpRepairingCount = _planetInfo.GetTeamInRepairCount();
         // An allleft of 0 makes the division yield NaN or infinity, not an exception, because both
         // operands are floats. For example, 300/1200 gives 0.25, shown by "P1" as 25.0%.
-        float percent = (float)_planetInfo.nowleft/(float)_planetInfo.allleft;
+        float percent = (float)_planetInfo.nowleft/_planetInfo.allleft;
         _sliderDef.value = percent;
         _textDef.text = Lang.Get("{0}({1})", percent.ToString("P1"), Cfg.DataNpcCastleOutput.GetDefRecoveryEfficiency(_planetInfo.land_lv, hpRepairingCount, _planetInfo.allleft));
     }

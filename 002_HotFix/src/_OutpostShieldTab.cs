@@ -76,7 +76,7 @@ public class _OutpostShieldTab : TabViewBase
         _textShieldValue.text = _baseInfo.shield.ToString();
         // The fill is shield/shield_max, e.g. 300/1200 = 0.25. A shield_max of 0 gives NaN or
         // infinity.
-        _sliderShieldValue.fillAmount = (float)_baseInfo.shield / (float)_baseInfo.shield_max;
+        _sliderShieldValue.fillAmount = (float)_baseInfo.shield / _baseInfo.shield_max;
         // The daily limit of 3 is fixed in the text and is not taken from the data.
         _textAddShieldLimit.text = Lang.Get("每日免费补充次数 <Color=#00ff00>{0}</Color>/3", _baseInfo.free_repair_count);
     }

@@ -98,7 +98,7 @@ public class _PlanetContendWarSituation
 		// stay empty instead of dividing by zero.
 		long total = warSituation.atk_soldier + warSituation.def_soldier;
 		// For example, 300 attackers against 100 defenders fills the bars to 0.75 and 0.25.
-		float atk = total <= 0 ? 0 : (float)warSituation.atk_soldier / (float)total; 
+		float atk = total <= 0 ? 0 : (float)warSituation.atk_soldier / total; 
 		float def = total <= 0 ? 0 : 1 - atk; 
 		_sliderSoldier[0].value = atk;
 		_sliderSoldier[1].value = def;

@@ -151,7 +151,7 @@ public class _RemainsShop : TabViewBase
             _exp.text = string.Format(Lang.Get("{0}/{1}"), shopInfo.shop_exp, curPool.exp);
             // Shows shop_exp as a fraction of the level's requirement; for example 30 of 120 gives
             // 0.25. curPool.exp is assumed non-zero.
-            _slider.value = (float)shopInfo.shop_exp / (float)curPool.exp;
+            _slider.value = (float)shopInfo.shop_exp / curPool.exp;
         }
 
         // -1 means no unlock is set for the next level; together with the max-level check this

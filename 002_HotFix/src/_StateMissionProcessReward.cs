@@ -75,7 +75,7 @@ public class _StateMissionProcessReward : JDBehaviour
         var TotalCount = Singleton<StateMissionInfo>.Instance.DailyInfo.exp_limit;
         // Clamped to 1 so thresholds above exp_limit stay at the bar's end; exp_limit 0 would
         // divide by zero.
-        float moveRate = Mathf.Min( ( (float)info.exp / (float)TotalCount ) , 1);
+        float moveRate = Mathf.Min( ( (float)info.exp / TotalCount ) , 1);
         transform.localPosition = new Vector3(_startX + _moveLineWidth * moveRate, transform.localPosition.y);
 
         var curProcess = Singleton<StateMissionInfo>.Instance.DailyInfo.exp;

@@ -125,7 +125,7 @@ public class _buildingTeamTipItem : JDBehaviour
                 _timeText.text = GLobal.TimeFormat(btinfo.left_time, true, true);
                 _slider.gameObject.SetActive(true);
                 // Fraction done; for example 300 seconds left of 1200 gives 1 - 0.25 = 0.75.
-                _slider.normalizedValue = 1 - ((float)btinfo.GetLeftTime() / (float)btinfo.total_time);
+                _slider.normalizedValue = 1 - ((float)btinfo.GetLeftTime() / btinfo.total_time);
             }
         }
         else
@@ -151,7 +151,7 @@ public class _buildingTeamTipItem : JDBehaviour
                 _textTeamName.text = Cfg.Building.GetBuildingName(btinfo.building_pos);
                 _timeText.text = GLobal.TimeFormat(btinfo.left_time, true, true);
                 _slider.gameObject.SetActive(true);
-                _slider.normalizedValue = 1 - ((float)btinfo.GetLeftTime() / (float)btinfo.total_time);
+                _slider.normalizedValue = 1 - ((float)btinfo.GetLeftTime() / btinfo.total_time);
             }
         }
     }

@@ -358,7 +358,7 @@ public class _worldCollection_ResItem : ListItem, IUpdate
         _imgSoldier.gameObject.SetActive(true);
         // Fraction 0..1 for the slider, e.g. hp 300 of hp_max 400 gives 0.75; hp_max must not be
         // 0.
-        _sliderRes.value = (float)_shipDetail.hp / (float)_shipDetail.hp_max;
+        _sliderRes.value = (float)_shipDetail.hp / _shipDetail.hp_max;
         _txtRes.text = string.Format("{0}/{1}", _shipDetail.hp, _shipDetail.hp_max);
         // The bar is green only at full health, otherwise yellow.
         if (_shipDetail.hp>= _shipDetail.hp_max)
@@ -545,11 +545,11 @@ public class _worldCollection_ResItem : ListItem, IUpdate
         {
             if (_repairTeam == null)
             {
-                _txtRes.text = Lang.Get("{0}({1})", WorldUtils.getLastTime_HMS((int)_harvestInfo.ts_end), _harvestInfo.GetNowCollected(_thisFrameTs));
+                _txtRes.text = Lang.Get("{0}({1})", WorldUtils.getLastTime_HMS(_harvestInfo.ts_end), _harvestInfo.GetNowCollected(_thisFrameTs));
             }
             else
             {
-                _txtRes.text = WorldUtils.getLastTime_HMS((int)_harvestInfo.ts_end);
+                _txtRes.text = WorldUtils.getLastTime_HMS(_harvestInfo.ts_end);
             }
             // Elapsed share of the span, e.g. start 100, end 500, now 300 gives 0.5; the value
             // goes past 1 once the end time has passed.

@@ -241,7 +241,7 @@ namespace HotFix
             // Mined amount grows linearly with elapsed time and is rounded up. With max_count
             // 1000, max_time 3600 and d 900 it shows 250. Nothing caps it at max_count, and
             // max_time must not be zero.
-            _posText.text = string.Format(Lang.Get("{0}: {1}"), Lang.Get("已开采"), Mathf.Ceil(_resInfo.max_count * ((float)d / (float)_resInfo.max_time)));
+            _posText.text = string.Format(Lang.Get("{0}: {1}"), Lang.Get("已开采"), Mathf.Ceil(_resInfo.max_count * ((float)d / _resInfo.max_time)));
         }
 
         public void Update()

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Xunit;
 
-// Activities, second half of issue 34: the pages of 2072, 2081, 2085, 2087, 2089, 2092, 2097, 2105 from the calendar, the
+// Activities: the pages of 2072, 2081, 2085, 2087, 2089, 2092, 2097, 2105 from the calendar, the
 // dialogs only they open, and the Act activities 2007 to 2009 whose running time BuffInfo reads.
 public class Activity2Tests
 {

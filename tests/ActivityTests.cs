@@ -361,7 +361,7 @@ public class ActivityTests
         Assert.Throws<System.Exception>(() => data.GetNewPoolId(before, [new() { id = 3, pos = 1 }]));
     }
 
-    // Issue 34's pages from the calendar, opened from the world map (where 2010, running, tags the castle's production as
+    // The activity pages from the calendar, opened from the world map (where 2010, running, tags the castle's production as
     // doubled, Act.PlanetGen): the notices 2040, 2041, 2057, 2053 and 2010 show their description; 2050 ranks on the rank
     // prefab; 2068's banquet (getBlackHoleBanquetInfo) tells its draws and prizes; 2071's shop lists the offers up to its
     // step 1 and buying one (buyAct2071AdvancedShopItem) spends 10 of the 30 badges; 2051's ship opens its card. 2046's box
@@ -369,7 +369,7 @@ public class ActivityTests
     // to the next level. 2047's good dearer than the points tells so; buying one (buyAct2047Item) takes the points of the
     // reply, and the good bought up tells so.
     [Fact]
-    public void Issue34_ThePagesOpenFromTheCalendarAndDoTheirWork()
+    public void Act2010To2071_ThePagesOpenFromTheCalendarAndDoTheirWork()
     {
         string menu = $"{Calendar}/Scroll View/Viewport/Menu", main = $"{Calendar}/Main", shop = "DialogRoot/_D_RebelBattle_Shop3(Clone)",
             act2046 = $"{main}/_Activity_2046_01(Clone)", box = $"{act2046}/Box", goods = $"{main}/_Activity_2047_01(Clone)/Goods/Viewport/Content/_Act2047GoodsItem(Clone)";

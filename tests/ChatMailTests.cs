@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// Chat, blacklist, mail and rank lists, from the city by taps (issue 23).
+// Chat, blacklist, mail and rank lists, from the city by taps.
 public class ChatMailTests
 {
     const string Talk = "DialogRoot/_D_Talk(Clone)", Menu = "Loading/pfb_MainMenuBottom/Canvas/Menu";

@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// Settings and account, from the city by taps (issue 25).
+// Settings and account, from the city by taps.
 public class SettingTests
 {
     const string Setting = "DialogRoot/_D_Setting(Clone)/Scroll View/Viewport/Content";

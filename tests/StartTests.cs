@@ -88,7 +88,7 @@ public class StartTests
         Assert.Equal(serverUp, output.Contains("ButtonStartGame"));
     }
 
-    // The login job: the tester types a local account, taps start, confirms the sign-in and taps start again; the game logs in,
+    // The login: the tester types a local account, taps start, confirms the sign-in and taps start again; the game logs in,
     // loads its tables and the loading scene, and enters the city (its main menu up). Escape asks to go back to the login
     // screen, and yes returns there. With it the city's clean start (once CityTests' own run of the same sign-in and logout):
     // the player's buildings stand (getBuildingInfo's places), the main menu's buttons show, and the start button on the login

@@ -970,7 +970,7 @@ INSERT INTO cfg_remain VALUES (2, 3, 50, 2, 1);
 INSERT INTO cfg_remain_tactic VALUES (30002, 1, 2, '护盾遗迹', '1', '1|0', '护盾提升5%', '', 0, 0, 100, 'remain_2', '', '');
 INSERT INTO cfg_remain_tactic VALUES (30002, 10, 2, '护盾遗迹', '1', '1|0', '护盾提升14%', '', 0, 0, 0, 'remain_2', '', '');
 INSERT INTO cfg_skill_tips VALUES (1, '遗迹技能', '战斗中自动生效');
--- activities (issue 34): the pages the calendar builds by name: static notices (2040, 2041, 2057, 2053 and the doubles 2010), the second ranking 2050, the black hole battle's banquet (2068), the rebels' shop (2071) and the custom ship (2051)
+-- activities: the pages the calendar builds by name: static notices (2040, 2041, 2057, 2053 and the doubles 2010), the second ranking 2050, the black hole battle's banquet (2068), the rebels' shop (2071) and the custom ship (2051)
 INSERT INTO cfg_act VALUES (2040, 5, '矿区保护', '活动期间占领的矿区受到保护', 0, '', 0, '', 1, '', 0);
 INSERT INTO cfg_act VALUES (2041, 5, '星域开放', '活动期间新的星域开放', 0, '', 0, '', 1, '', 0);
 INSERT INTO cfg_act VALUES (2057, 5, '科技周', '活动期间科技研究更快', 0, '', 0, '', 1, '', 0);
@@ -984,7 +984,7 @@ INSERT INTO cfg_item VALUES (50019, 0, 0, 50019, 0, '', 0, 3, 0, 0, 0, 'item_500
 INSERT INTO cfg_act_2071_shop VALUES (1, '20001|1', '50019|10', 1);
 INSERT INTO cfg_act_2071_shop VALUES (2, '70001|2', '50019|20', 1);
 INSERT INTO cfg_act_2071_shop VALUES (3, '17001|1', '50019|50', 2);
--- activities (issue 34): 2046's missions and treasure box (its experience is item 41), 2047's points shop
+-- activities: 2046's missions and treasure box (its experience is item 41), 2047's points shop
 INSERT INTO cfg_act VALUES (2046, 4, '新春百宝箱', '完成任务积累宝箱经验，开启百宝箱', 0, '', 0, '', 0, '', 0);
 INSERT INTO cfg_act VALUES (2047, 5, '积分商店', '使用活动积分兑换道具', 0, '', 0, '', 1, '', 0);
 INSERT INTO cfg_item VALUES (41, 0, 0, 41, 0, '', 0, 3, 0, 0, 0, 'item_41', '', '', '宝箱经验', '开启新春百宝箱所需的经验');

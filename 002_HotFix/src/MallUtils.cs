@@ -13,13 +13,13 @@ public static class MallUtils
     public static void FilterItem(List<P_VipShopInfo> infos)
     {
         infos.RemoveAll(item => item.type == 1 || item.type == 5 || item.type == -1 || item.max_buy == 0);
-        var list = new List<int>();
+        var type6ItemIds = new List<int>();
         foreach (var item in infos)
         {
             if (item.type == 6)
-                list.Add(item.sell_itemid);
+                type6ItemIds.Add(item.sell_itemid);
         }
-        infos.RemoveAll(item => list.Contains(item.sell_itemid) && (item.type == 3 || item.type == 4));
+        infos.RemoveAll(item => type6ItemIds.Contains(item.sell_itemid) && (item.type == 3 || item.type == 4));
     }
 
     /// <summary>

@@ -64,13 +64,13 @@ public class ShipTests
     public void DockExchangesTwoShipsLevelsAtCommanderLevel120()
     {
         int port = StartTests.ServerWith("getPlayerInfo.json", "\"ulevel\":1,", "\"ulevel\":120,");
-        const string e = "DialogRoot/_D_ExchangeShipExp(Clone)/Main/", ships = e + "BottomPanel/Scroll View/Viewport/Content/_exchangeShipItem(Clone)";
+        const string exchange = "DialogRoot/_D_ExchangeShipExp(Clone)/Main/", ships = exchange + "BottomPanel/Scroll View/Viewport/Content/_exchangeShipItem(Clone)";
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10",
             "tap City/Scene/MainBuildings/Building_017/Building_017_0/Building_017_0_0", "wait 1",
-            "tap DialogRoot/_D_Dock(Clone)/CloseBtn/ButtonExchange", "tap " + e + "BottomPanel/Button/Btn", "show Alert/AlertOK(Clone)",
-            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {ships}[0]/Button", $"tap {ships}[1]/Button", "show " + e + "TopPanel",
-            "tap " + e + "BottomPanel/Button/Btn", "show Alert/AlertYesNo(Clone)", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
-            "tap DialogRoot/_D_Dock(Clone)/CloseBtn/ButtonExchange", "show " + e + "BottomPanel", "show AlertError(Clone)", "quit"]);
+            "tap DialogRoot/_D_Dock(Clone)/CloseBtn/ButtonExchange", "tap " + exchange + "BottomPanel/Button/Btn", "show Alert/AlertOK(Clone)",
+            "tap Alert/AlertOK(Clone)/Main/Button/Button", $"tap {ships}[0]/Button", $"tap {ships}[1]/Button", "show " + exchange + "TopPanel",
+            "tap " + exchange + "BottomPanel/Button/Btn", "show Alert/AlertYesNo(Clone)", "tap Alert/AlertYesNo(Clone)/Main/Button/BtnYes", "wait 1",
+            "tap DialogRoot/_D_Dock(Clone)/CloseBtn/ButtonExchange", "show " + exchange + "BottomPanel", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("Text: \"请选择两艘战舰进行交换\"", output);
         Assert.Contains("_txtName: \"<Color=#00CCFFFF> Cruiser +1</Color>\"", output);
@@ -266,20 +266,20 @@ public class ShipTests
     [Fact]
     public void QualityFiveEquipmentIsGildedRandomlyAndPrecisely()
     {
-        const string g = "DialogRoot/_D_ShipEquipUpgrade(Clone)/ShipEquipUpgrade/Main3", yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
+        const string gilding = "DialogRoot/_D_ShipEquipUpgrade(Clone)/ShipEquipUpgrade/Main3", yes = "tap AlertRoot/AlertYesNoWithPrompt(Clone)/Main/Button/BtnYes";
         int port = StartTests.ServerWith("getMapStep2.json", "[1,0]", "[1,50]", ("getAllShipEquipInfo.json", "}]]",
             "},{\"e_id\":2,\"model\":5,\"ue_id\":5,\"uship_id\":10100201,\"uship_slot\":2}]]"),
             ("getBagAllInfo.json", "{\"itemid\":70039,\"count\":30}", "{\"itemid\":400000,\"count\":25},{\"itemid\":400101,\"count\":1}"));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", .. Enter(8),
             "tap DialogRoot/_D_Shipyard(Clone)/Tab_Idle/Scroll View/Viewport/Content/_ShipyardItemIdle(Clone)/Bg", "wait 1",
             "tap DialogRoot/_D_Airship(Clone)/_D_Airship02/Equip1/Equip01/03/Image", "wait 1",
-            "tap DialogRoot/_D_QuickShipEquip(Clone)/Mid1/IconInf/Btns/ButtonGilding", "wait 1", $"show {g}/01/Inf", $"tap {g}/01/Inf/ButtonRandom", yes,
-            "wait 1", $"show {g}/01/Inf", $"tap {g}/01/Inf/ButtonRandom", yes, "wait 1", "show DialogRoot/_D_Top_RandomGilding(Clone)/Main/Main",
-            "tap DialogRoot/_D_Top_RandomGilding(Clone)/Main/Main/Button/ButtonConfirm", "wait 1", $"show {g}/01/Inf", $"tap {g}/Menu/TabBtn2",
-            $"tap {g}/02/Inf/Button/02_Free", "wait 1",
+            "tap DialogRoot/_D_QuickShipEquip(Clone)/Mid1/IconInf/Btns/ButtonGilding", "wait 1", $"show {gilding}/01/Inf", $"tap {gilding}/01/Inf/ButtonRandom", yes,
+            "wait 1", $"show {gilding}/01/Inf", $"tap {gilding}/01/Inf/ButtonRandom", yes, "wait 1", "show DialogRoot/_D_Top_RandomGilding(Clone)/Main/Main",
+            "tap DialogRoot/_D_Top_RandomGilding(Clone)/Main/Main/Button/ButtonConfirm", "wait 1", $"show {gilding}/01/Inf", $"tap {gilding}/Menu/TabBtn2",
+            $"tap {gilding}/02/Inf/Button/02_Free", "wait 1",
             "tap DialogRoot/_D_Top_SelectGildingMat(Clone)/Main/Main/Scroll View/Viewport/Content/_SelectGildingItem(Clone)/ButtonUp", "wait 1",
-            $"show {g}/02/Inf/Button", $"tap {g}/02/Inf/Button/ButtonAccurate", "wait 1", $"show {g}/02/Inf", $"tap {g}/Menu/TabBtn1",
-            $"tap {g}/01/Inf/ButtonRandom", "wait 1", "show AlertRoot", "show AlertError(Clone)", "quit"]);
+            $"show {gilding}/02/Inf/Button", $"tap {gilding}/02/Inf/Button/ButtonAccurate", "wait 1", $"show {gilding}/02/Inf", $"tap {gilding}/Menu/TabBtn1",
+            $"tap {gilding}/01/Inf/ButtonRandom", "wait 1", "show AlertRoot", "show AlertError(Clone)", "quit"]);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("ButtonRandom\n    TextCost: \"<color=#00ff00>25</color>/10\"\n  Title\n    TextGildingName: \"未镀层\"", output);
         Assert.Contains("TextGildingName: \"烈焰镀层\"\n  Text\n    TextSuitEffect: \"<color=#999999>[同镀层2件]激光防御 +50</color>\n\"\n  Lemma1\n    Text: \"激光防御 +20\"", output);

@@ -35,7 +35,7 @@ public class Core3Tests
         Assert.False(ec.EnteringBattle.CurStatus);
     }
 
-    // EventCenter.2.cs: a dialog drops all its subscriptions at once when it closes.
+    // JDEventRemover.cs: a dialog drops all its subscriptions at once when it closes.
     [Fact]
     public void RemoveAllEvents_DropsEveryRecordedSubscriptionOnce()
     {

@@ -63,7 +63,7 @@ public class EntrustShopInfo : Singleton<EntrustShopInfo>
     /// </summary>
     public P_Item GetGoalItem()
     {
-        return new P_Item(70062, 0, 0);
+        return new P_Item(ItemId.JuniorVoucher, 0, 0);
     }
 
     /// <summary>

@@ -65,7 +65,7 @@ public class WTShopItem : ListItem
             _txtName.text = Lang.Get("{0}{1}",Cfg.Ship.GetShipName(entrustItem.ship_id),Cfg.Item.GetItemName(_itemInfo.item_id));
         }
         // Cost in item 70062 shows the first currency icon; any other cost id shows the second.
-        if(costItem.id == 70062)
+        if(costItem.id == ItemId.JuniorVoucher)
         {
             typeIcon1.SetActive(true);
             typeIcon2.SetActive(false);

@@ -91,7 +91,7 @@ public class _D_BuyEntrustItem : Dialog {
 		}
 		// The cost currency picks which of the two price icons is visible; exactly one is ever
 		// active.
-		if (_itemcost.id == 70062)
+		if (_itemcost.id == ItemId.JuniorVoucher)
 		{
 			typeIcon1.SetActive(value: true);
 			typeIcon2.SetActive(value: false);

@@ -84,8 +84,8 @@ public class _Mall_Entrust : TabViewBase2
 
     private void UpdateVoucher()
     {
-        long voucher1Count = Singleton<BagInfo>.Instance.GetItemCount(70062);
-        long voucher2Count = Singleton<BagInfo>.Instance.GetItemCount(70063);
+        long voucher1Count = Singleton<BagInfo>.Instance.GetItemCount(ItemId.JuniorVoucher);
+        long voucher2Count = Singleton<BagInfo>.Instance.GetItemCount(ItemId.SeniorVoucher);
         _voucher1.text = GLobal.NumFormat(voucher1Count);
         _voucher2.text = GLobal.NumFormat(voucher2Count);
     }

@@ -62,6 +62,21 @@ public class ServerTests
         Assert.Equal(10001, (int)root[1][1]);
     }
 
+    [Fact]
+    public void SocketManager_ASecondInstanceWithoutSocketsResumesAndIsDestroyedQuietly()
+    {
+        if (_JDSocketManager.Instance == null)
+            new GameObject("Network").AddComponent<_JDSocketManager>();
+        var second = new GameObject("Network2").AddComponent<_JDSocketManager>();
+        string error = null;
+        Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) error = text; };
+        Application.logMessageReceived += log;
+        second.OnApplicationPause(false);
+        UnityEngine.Object.DestroyImmediate(second.gameObject);
+        Application.logMessageReceived -= log;
+        Assert.Null(error);
+    }
+
     [Theory]
     [InlineData("[1,5]", null, 5)]
     [InlineData("[0,\"busy\"]", "busy", 0)]

@@ -151,7 +151,7 @@ public class _JDSocketManager : MonoBehaviour
     public void OnApplicationPause(bool pause)
     {
         // On resume, report a reconnect socket that is connected but still has an error code.
-        if (!pause)
+        if (!pause && _reconnectSocket != null)
         {
             var idSocket = _reconnectSocket;
             var errCode = idSocket.ErrCode;
@@ -422,7 +422,7 @@ public class _JDSocketManager : MonoBehaviour
 
     void OnDestroy()
     {
-        _mainSocket.Close();
-        _reconnectSocket.Close();
+        _mainSocket?.Close();
+        _reconnectSocket?.Close();
     }
 }

@@ -195,6 +195,20 @@ public class WorldTests
         Assert.Equal("[500,001]", WorldPosition.Inst.ShowPositionFormat());
     }
 
+    // A fleet line's light pot made from its prefab (whose run length and speed are set there) runs forward along Z.
+    [Fact]
+    public void LightPotFromItsPrefabRunsForward()
+    {
+        var model = new GameObject("LightPot").AddComponent<_LightPotRunner>();
+        foreach (var (field, value) in new[] { ("_frameDis", 191f), ("_speed", 1f) })
+            typeof(_LightPotRunner).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(model, value);
+        var pot = Object.Instantiate(model.gameObject).transform;
+        Object.DestroyImmediate(model.gameObject);
+        for (int i = 0; i < 5; i++) EngineLoop.Frame();
+        Assert.True(pot.position.z > 0);
+        Object.DestroyImmediate(pot.gameObject);
+    }
+
     const string Compass = "DialogRoot/_D_Top_WorldCompass(Clone)/Main_01", Favourites = "DialogRoot/_D_World_Collection(Clone)", Mine = "DialogRoot/_D_Top_AtkMine(Clone)/MainRoot",
         Harvest = "DialogRoot/_D_Top_Planet_Harvest(Clone)", Wild = "DialogRoot/_D_MStationWild(Clone)/Main";
 

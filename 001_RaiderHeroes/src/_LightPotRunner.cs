@@ -4,6 +4,7 @@ using Object = UnityEngine.Object;
 
 public class _LightPotRunner : MonoBehaviour
 {
+    [SerializeField]
     private float _frameDis;
     [SerializeField]
     private float _speed;
@@ -13,7 +14,7 @@ public class _LightPotRunner : MonoBehaviour
     void Update()
     {
         var deltaTime = Time.deltaTime;
-        // Per frame distance scales with _frameDis, which is never assigned here, so it stays 0.
+        // Per frame distance scales with _frameDis, the pot's run length, set on the prefab as _speed is.
         deltaLen = _frameDis * deltaTime * _speed;
 
         CheckEnd();

@@ -64,6 +64,29 @@ public class Core2Tests
         Assert.Null(DialogManager.GetTopDialog());
     }
 
+    class NoCloseDialog : Dialog
+    {
+        public Text Money => textMoney;
+        protected override void InitRef() { }
+        public override bool IsFullScreen() { return false; }
+        protected override void OnCreate() { }
+    }
+
+    // A dialog whose group has no close button still wires its top-up button and its gold label.
+    [Fact]
+    public void Dialog_WithoutACloseButtonStillWiresItsTopUpButton()
+    {
+        Singleton<PlayerInfo>.Instance.CreateEmpty();
+        var go = new GameObject("NoClose");
+        go.AddComponent<ObjectGroup>();
+        var recharge = new GameObject("__BtnRecharge");
+        recharge.AddComponent<Button>();
+        recharge.transform.SetParent(go.transform);
+        new GameObject("Gold").AddComponent<Text>().transform.SetParent(recharge.transform);
+        Assert.NotNull(go.AddBehaviour<NoCloseDialog>().Money);
+        Object.DestroyImmediate(go);
+    }
+
     [Fact]
     public void AlertYesNo_YesRunsTheCallbacksAndNoClosesTheAlert()
     {

@@ -95,12 +95,12 @@ public abstract class Dialog : JDBehaviour
         {
             Canvas = GetComponentInChildren<Canvas>();
         }
-        // BtnClose is required; IsNotNull only reports it when missing.
+        // BtnClose is required; IsNotNull reports it when missing, and only a present one gets the close listener.
         if (IsNotNull(BtnClose, "BtnCLose haven't been assigned"))
         {
             BtnClose.onClick.GetPersistentEventCount();
+            BtnClose.onClick.AddListener(Close);
         }
-        BtnClose.onClick.AddListener(Close);
         if (BtnRecharge)
         {
             BtnRecharge.onClick.AddListener(() => { DialogManager.Show<_D_Recharge>().OnShow(); });

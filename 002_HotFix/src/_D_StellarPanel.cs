@@ -112,6 +112,7 @@ public class _D_StellarPanel : Dialog
     {
         _planetInfo = planetInfo;//更新。 
 
+        _sbEff.text = string.Empty;
         // Reads the building effects held for this planet id, which must be set first.
         RefreshEff(Singleton<StellarBuildingInfo>.Instance.GetStellarBuildingByCastleId(_planetInfo.planet_id));
 
@@ -134,7 +135,6 @@ public class _D_StellarPanel : Dialog
         }
       
 
-        _sbEff.text = string.Empty;
         // Scrolls the effect list back to the top on every show.
         _scroll.verticalNormalizedPosition = 1;
         

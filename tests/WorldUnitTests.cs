@@ -222,6 +222,7 @@ public class WorldUnitTests
         Assert.Contains("_infoMod\n  Text_name: \"Lv.1 Aegis Post\"\n  Text_belong: \"所属: Orion\"\n  Text_pos: \"坐标: [127,123]\"", output);
         Assert.Contains("Text_sbEff: \"己方建筑效果：\n<Color=#00ccff>[护盾发生器]</Color>：驻守舰队防御提升一成\n\"", output); // the side's building at the point
         Assert.Contains("_infoMod\n  Text_name: \"焦点星(Nexus Core)\"\n  Text_belong: \"所属: 海盗\"\n  Text_pos: \"坐标: [112,135]\"", output);
+        Assert.Contains("Text_defence: \"防御兵力：8000\"\n  Scroll View\n    Viewport\n      Content\n      Text_sbEff: \"暂无生效建筑\"", output); // none of the side's there
         Assert.Contains("HintWithBg(Clone): \"Nexus Core处于保护中，不可操作\"", output);
         Assert.Contains("_text_BattleType: \"<color=#00FFFFFF>进攻Rift Post [130,127]</color>\"", output);
         Assert.Contains("Text: \"参与黑洞争夺战会使您的主基地失去保护。\n确定继续吗？\"\nDialogRoot\n", output); // yes: the fleet sent, the dialog closed

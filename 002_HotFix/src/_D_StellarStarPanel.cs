@@ -75,6 +75,7 @@ public class _D_StellarStarPanel : Dialog
     {
         _planetInfo = planetInfo;//更新。 
 
+        _sbEff.text = Lang.Get("未知");
         RefreshEff(Singleton<StellarBuildingInfo>.Instance.GetStellarBuildingByCastleId(_planetInfo.planet_id));
 
         // The focus star uses the secondary name, with no level.
@@ -93,7 +94,6 @@ public class _D_StellarStarPanel : Dialog
             _defence.text =  Lang.Get("未知");
         }
 
-        _sbEff.text = Lang.Get("未知");
         // Scrolls the effect list back to the top.
         _scroll.verticalNormalizedPosition = 1;
         

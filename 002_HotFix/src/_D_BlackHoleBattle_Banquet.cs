@@ -137,12 +137,12 @@ public class _D_BlackHoleBattle_Banquet : Dialog
 			{
 				this._itemList[index].ShowItem(StringToItem(data.get_item,true));
 			}
-			// cost_item is also deducted inside StringToItem, so item 10 costs are subtracted
-			// there and again through AddGold here.
+			// cost_item is deducted inside StringToItem without a broadcast, so an item 10 cost
+			// only tells the gold display here.
 			P_Item costItem = StringToItem(data.cost_item,false);
 			if(costItem.id == 10)
 			{
-				Uinfo.Instance.Player.AddGold(-Mathf.Abs(costItem.count));
+				EventCenter.Instance.UpdateGold.Broadcast();
 			}
 			_btnReset.gameObject.SetActive(true);
 		});

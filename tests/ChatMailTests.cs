@@ -36,6 +36,20 @@ public class ChatMailTests
         Assert.Contains("Text_msg: \"<系统>Server maintenance at 02:00.\"", Shown(output, "MainSys"));
     }
 
+    // A channel keeps its last 30 rows: 31 lines sent after the 2 pushed ones leave "line 2" to "line 31".
+    [Fact]
+    public void ChatKeepsTheLast30RowsOfAChannel()
+    {
+        var send = Enumerable.Range(1, 31).SelectMany(i => new[] { $"type {Talk}/InputPanel/Input/Send/InputField line {i}",
+            $"tap {Talk}/InputPanel/Input/Send/Btn_send" });
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, .. OpenChat, .. send, "wait 2", $"show {Talk}/MainWorld", "quit"]);
+        var world = Shown(output, "MainWorld");
+        Assert.Equal(30, world.Split('\n').Count(l => l.Contains("Text_msg: ")));
+        Assert.DoesNotContain("Hello, commanders!", world);
+        Assert.Contains("Text_msg: \"line 2\"", world);
+        Assert.Contains("Text_msg: \"line 31\"", world);
+    }
+
     // A chat line's head opens the player's info; its block button puts the player on the blacklist (the chat setting's list),
     // and a list entry's remove button takes one off.
     [Fact]

@@ -324,10 +324,9 @@ public class _D_Talk : Dialog
                 break;
         }
 
-        // Reset on every call, so the while loop below can only remove the one or two items added
-        // by this call. It does not bound the total list length, and chatList itself is never
-        // trimmed.
-        _chatRecordNum = 0;
+        // Starts from the rows this list already holds, so the while loop below keeps it at
+        // MaxChatRecords. chatList is not trimmed: only its last entry's ts is read.
+        _chatRecordNum = list.ItemCount;
         //大于10分钟展示一条时间
         if (chatList.Count > 0 && data.ts - chatList[chatList.Count -1].ts > 600)
         {

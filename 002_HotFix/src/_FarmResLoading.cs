@@ -50,7 +50,8 @@ public class _FarmResLoading  {
     public bool Show(P_WorldUnitInfo planetInfo, _WorldUnit unit) {
         worldUnit = unit;
         _BtnHarvest.gameObject.SetActive(false);
-        // resInfo is read but never assigned in this class, so it must already be set before Show.
+        // The resource on this planet; the harvest button reads it too.
+        FarmResControl.Instance.TryGetResInfo(planetInfo.planet_id, out resInfo);
         start_ts = resInfo.start_ts;
         finish_ts = resInfo.finish_ts;
         if (resInfo.status == 1) {

@@ -74,6 +74,7 @@ public class _PlnDlg_farmRes
     private void SetInfo(P_WorldUnitInfo info)
     {
         planetInfo = info;
+        FarmResControl.Instance.TryGetResInfo(planetInfo.planet_id, out resInfo);
         var res = resInfo.GetDetailInfo();
         // output is split here but reassigned before any read.
         String[] output = res.output.Split('|');

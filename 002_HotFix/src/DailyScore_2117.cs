@@ -28,8 +28,8 @@ public class _D_Top_2117Shop : Dialog
         _btnClose.onClick.AddListener(() => { Close(); });
 
         // The list is rebuilt on item changes only while the activity calendar dialog is shown,
-        // not based on whether this dialog is visible.
-        EventCenter.Instance.UpdatePlayerItem.AddListener(() =>
+        // not based on whether this dialog is visible; AddBufferedEvent drops it at OnDestroy.
+        AddBufferedEvent(EventCenter.Instance.UpdatePlayerItem, () =>
         {
             if (DialogManager.IsDialogShown<_D_ActCalendar>() && ActInfo_2117.Instance != null)
             {

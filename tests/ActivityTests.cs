@@ -440,4 +440,8 @@ public class ActivityTests
         act.State.point = points;
         Assert.Equal(canBuy, act.CanBuy(new Act2047BuyInfo { cost = 30, already_buy = bought, buy_count = 1 }));
     }
+
+    // 2108's upgrade previews a copy of the module at its next level; the copy keeps the module's skill.
+    [Fact]
+    public void Act2108_AModulesCopyKeepsItsSkill() => Assert.Equal(7, new P_2108ModuleInfo { lv = 2, skill_id = 7 }.Clone().skill_id);
 }

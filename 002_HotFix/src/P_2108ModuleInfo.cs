@@ -22,7 +22,7 @@ public class P_2108ModuleInfo
 	public int skill_id;
 
 	/// <summary>
-	/// The copy leaves skill_id at its default of 0, so a clone does not keep the skill.
+	/// The copy keeps every field, the skill id too.
 	/// </summary>
 	public P_2108ModuleInfo Clone()
 	{
@@ -32,7 +32,8 @@ public class P_2108ModuleInfo
 			type = type,
 			qua = qua,
 			lv = lv,
-			worn = worn
+			worn = worn,
+			skill_id = skill_id
 		};
 	}
 }

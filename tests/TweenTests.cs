@@ -22,4 +22,32 @@ public class TweenTests
         effect.OnDisable();
         Assert.Equal(Vector3.one, t.localScale);
     }
+
+    // A parallel state leaves each child once, on the tick it ends, even while a child before it in the list still runs.
+    [Fact]
+    public void ParallelState_LeavesEachChildOnceWhenItEnds()
+    {
+        const HotFix.BlackBook.Result done = HotFix.BlackBook.Result.Success;
+        CountState first = new() { Next = done }, running = new(), last = new() { Next = done };
+        var parallel = new ParallelAnimeState().AddState(first).AddState(running).AddState(last);
+        parallel.Update(0.1f);
+        parallel.Update(0.1f);
+        Assert.Equal((1, 0, 1), (first.Leaves, running.Leaves, last.Leaves));
+        running.Next = done;
+        Assert.Equal(done, parallel.Update(0.1f));
+        Assert.Equal((1, 1, 1), (first.Leaves, running.Leaves, last.Leaves));
+    }
+
+    class CountState : IStateCore
+    {
+        public HotFix.BlackBook.Result Next = HotFix.BlackBook.Result.Running;
+        public int Leaves;
+        UpdateStatus _status;
+        public string Name => "count";
+        public void OnEnter() => _status = UpdateStatus.Playing;
+        public HotFix.BlackBook.Result Update(float deltaTime) => Next;
+        public void OnLeave() { Leaves++; _status = UpdateStatus.End; }
+        public IUpdateTweener Kill(bool isComplete) => null;
+        public UpdateStatus GetStatus() => _status;
+    }
 }

@@ -45,20 +45,27 @@ public class ParallelAnimeState : IStateCore
         }
 
         Result result = Result.Success;
-        // Children that have not started are entered lazily on their first tick.
+        // Children that have not started are entered lazily on their first tick; ended ones are
+        // skipped, so each child is left once, on the tick it finishes.
         for (int i = 0, size = _list.Count; i < size; i++)
         {
             IStateCore state = _list[i];
+            if (state.GetStatus() == UpdateStatus.End)
+            {
+                continue;
+            }
+
             if (state.GetStatus() == UpdateStatus.BeforeStart)
             {
                 state.OnEnter();
             }
 
-            if (state.Update(deltaTime) == Result.Running)
+            Result stateResult = state.Update(deltaTime);
+            if (stateResult == Result.Running)
             {
                 result = Result.Running;
             }
-            else if (result == Result.Success || result == Result.Failure)
+            else if (stateResult == Result.Success || stateResult == Result.Failure)
             {
                 state.OnLeave();
             }

@@ -153,4 +153,18 @@ public class CityTests
         var manager = (_BuildingManager)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(_BuildingManager));
         Assert.Equal("需要指挥官30级解锁", manager.GetBuildingActiveTip(102));
     }
+
+    // A building bar's guide bubble on its speed-up, removed when its guide step ends, shows again when the step comes back.
+    [Fact]
+    public void SpeedUpBubbleShowsAgainAfterItWasRemoved()
+    {
+        var button = new UnityEngine.GameObject("speedup").AddComponent<UnityEngine.UI.Button>();
+        var bubble = new S_SpeedUpBubble(button, ProgressBarType.Build, 10);
+        bubble.AddEffect();
+        bubble.RemoveEffect();
+        bubble.AddEffect();
+        UnityEngine.EngineLoop.Frame();
+        Assert.Equal(1, button.transform.childCount);
+        Assert.True(button.transform.GetChild(0).gameObject.activeSelf);
+    }
 }

@@ -47,8 +47,7 @@ public struct S_SpeedUpBubble : IExposedObj
     public void RemoveEffect()
     {
         var effect = EffectManager.FindEffect<EffectGuideSpeedUpBubble>(_btn.transform, 1054);
-        // Hidden rather than destroyed, so a later AddEffect finds the existing bubble and creates
-        // no new one.
-        effect?.HideEffect();
+        // Destroyed rather than hidden, so a later AddEffect finds no bubble and creates a shown one.
+        effect?.DestroyEffect();
     }
 }

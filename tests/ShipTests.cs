@@ -400,4 +400,14 @@ public class ShipTests
         Assert.Equal(4, new cfg_item_plating { qua = 1 }.quaInShow);
         Assert.Equal(6, new cfg_item_plating { qua = 5 }.quaInShow);
     }
+
+    // An enhanced piece's description: its enhancement's text, then its type's power, as a piece not enhanced shows.
+    [Fact]
+    public void EnhancedEquipDescriptionKeepsItsPower()
+    {
+        Cfg.Equip.Init([new cfg_equip { id = 209, type = 2, model = 9, missile = 90 }]);
+        Cfg.EquipEnhance.Init(new() { [7] = new cfg_equip_enhance { hid = 7, id = 209, desc = "强化+1" } }, new());
+        var desc = Singleton<ShipEquipEnhanceInfo>.Instance.GetEquipDesc(new P_ShipEquip { e_id = EquipType.Missile, model = 9, hid = 7 }, false);
+        Assert.Equal("强化+1\n制空秒伤+<Color=#ffff66ff>90</Color>\n", desc);
+    }
 }

@@ -191,9 +191,6 @@ public class ShipEquipEnhanceInfo : Singleton<ShipEquipEnhanceInfo>
             _sb.AppendLine(enhanceData.desc); // 加上强化前缀
             if (enhanceDetail)
                 _sb.AppendLine(enhanceData.desc_action);
-
-            // An enhanced equip shows only the enhancement text, never the base type name.
-            return _sb.ToString();
         }
         
         // 获得装备

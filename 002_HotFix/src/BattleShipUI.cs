@@ -372,10 +372,10 @@ public class BattleShipUI:ShipUnitSlice
 
 	private void StopTween()
 	{
-		// Kill(true) completes the running sequence first, so its OnComplete runs and hides the
-		// labels before the new tween starts.
+		// The running sequence is killed without completing it, so a fade-out's OnComplete does not
+		// hide the labels that a new fade-in has just shown; each tween sets its own start values.
 		if(_tweener != null)
-			_tweener.Kill(true);
+			_tweener.Kill();
 	}
 
 	public GameObject gameObject { get;set; }

@@ -110,7 +110,8 @@ public class BuildingTeamInfo : Singleton<BuildingTeamInfo>
 	public void RefreshWhenSeasonEnd(Action callback)
 	{
 		// Only the entry at building_pos 3022 is reconciled here. The loop stops at the first such
-		// entry that is not busy, or whose new state is neither free nor busy.
+		// entry that is not busy, that the server no longer returns, or whose new state is neither
+		// free nor busy.
 		Rpc.Send<List<P_BuildingTeamInfo>>(
 			"getBuildingTeamInfo", null,
 			(List<P_BuildingTeamInfo> data) =>
@@ -124,9 +125,16 @@ public class BuildingTeamInfo : Singleton<BuildingTeamInfo>
 					if (item.used != ProduceState.Busy)
 						break;
 
-					// This assumes the server still returns this team id. A null result would be
-					// stored in Infos and then dereferenced on the next line.
+					// A team that the server no longer returns is dropped and its build reported
+					// finished, as OnRefresh does with a team missing from the new list.
 					var updateInfo = FindItemByTeamId(item.team_id, data);
+					if (updateInfo == null)
+					{
+						Infos.RemoveAt(i);
+						EventCenter.Instance.ConstructingFinish.Broadcast(item);
+						EventCenter.Instance.BuildingTeamUpdate.Broadcast();
+						break;
+					}
 					Infos[i] = updateInfo;
 
 					if (updateInfo.used == ProduceState.Free)

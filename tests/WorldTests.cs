@@ -85,12 +85,14 @@ public class WorldTests
     }
 
     // A tapped planet refreshed while its dialog is open (the test's copy of the replies: spyEnemy is followed by the push 2018 of
-    // the Neighbour's place, whose next getLocalMapByPos has him at level 4) is tapped again: its dialog shows the new level.
+    // the Neighbour's place, whose next getLocalMapByPos has him at level 4) is tapped again: its dialog shows the new level. A
+    // warp-leave push (2052, after getMapStep) of his place, come before the map held him, locks nothing that keeps it off.
     [Fact]
     public void ATappedPlanetRefreshedWhileItsDialogIsOpenShowsItsNewData()
     {
         int port = StartTests.ServerWith("spyEnemy.op2018.json", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies", "spyEnemy.json")), "1122132",
-            ("getLocalMapByPos.3.json", "\"land_lv\":3,\"planet_name\":\"Neighbour\"", "\"land_lv\":4,\"planet_name\":\"Neighbour\""));
+            ("getLocalMapByPos.3.json", "\"land_lv\":3,\"planet_name\":\"Neighbour\"", "\"land_lv\":4,\"planet_name\":\"Neighbour\""),
+            ("getMapStep.op2052.json", "[1,0]", "1122132"));
         var output = StartTests.Run(port, [.. CityTests.SignIn, "wait 10", "tap Loading/pfb_MainMenuBottom/CanvasHigher/ButtonWorld", "wait 6",
             $"tap {Units}/PFB_world_player_UNITY01[1]", "wait 2", $"show {Star}/_PD_enemy/_infoMod/_textPlayerName", $"tap {Star}/_PD_enemy/_btnReconnaissance", "wait 2",
             "tap DialogRoot/_D_Reconnaissance(Clone)/_btnDo", "wait 2", $"show {Star}/_PD_enemy/_infoMod/_textPlayerName", "show AlertError(Clone)", "quit"]);

@@ -83,14 +83,13 @@ public class WorldEffectManager : HelperBase
 
     public void SetPlanetWarpLeave(int oid, PlanetType planetType)
     {
-        // Lock taken before the animation so other refreshes skip this planet until the leave
-        // finishes.
-        world._lockPlanetIDs.Add(oid);
-
         _WorldUnit _worldUnit;
-        // An unknown oid keeps its lock, because the unlock only runs in the tween callback below.
+        // An unknown oid takes no lock, because the unlock only runs in the tween callback below.
         if (world.planetMap.TryGetValue(oid, out _worldUnit))
         {
+            // Lock taken before the animation so other refreshes skip this planet until the leave
+            // finishes.
+            world._lockPlanetIDs.Add(oid);
             PlayPlanetFlashEffect(oid, planetType);
             var animator = _worldUnit.AddAnimator();
             animator.runtimeAnimatorController = _baseWarpLeave;

@@ -147,15 +147,15 @@ public class MStationPanel : UnitPanel
 
     private void RefreshStatus(P_MStation info)
     {
-        // Stored even while hidden, so ticks after the panel shows again use the latest data.
-        _info = info;
-        if (!IsShowing)
-        {
-            return;
-        }
         // Replies come back asynchronously. A reply for a different planet, for example after the
         // panel was reused, is ignored.
         if (_planetInfo == null || _planetInfo.planet_id != info.castle_id)
+        {
+            return;
+        }
+        // Stored even while hidden, so ticks after the panel shows again use the latest data.
+        _info = info;
+        if (!IsShowing)
         {
             return;
         }

@@ -367,14 +367,15 @@ public class MoonsInSpace:Singleton<MoonsInSpace>
             else
             {
                 // If the id is unchanged, the entry is only overwritten. If it is new, the old
-                // entry is replaced and the base is moved to the new planet.
+                // entry is replaced and the base is moved to the new planet; the old entry goes
+                // first, so a missing entry under an unchanged id is added and kept.
                 if (_dictPlanetDetail.ContainsKey(_newDetail.planet_id))
                 {
                     _dictPlanetDetail[_newDetail.planet_id] = _newDetail;
                     return;
                 }
-                _dictPlanetDetail.Add(_newDetail.planet_id, _newDetail);
                 _dictPlanetDetail.Remove(starId);
+                _dictPlanetDetail.Add(_newDetail.planet_id, _newDetail);
                 SetMoonPos(baseType, _newDetail.planet_id);
             }
         }

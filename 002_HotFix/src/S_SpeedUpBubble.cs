@@ -47,7 +47,7 @@ public struct S_SpeedUpBubble : IExposedObj
     public void RemoveEffect()
     {
         var effect = EffectManager.FindEffect<EffectGuideSpeedUpBubble>(_btn.transform, 1054);
-        // Destroyed rather than hidden, so a later AddEffect finds no bubble and creates a shown one.
+        // Destroyed, as the other guide bubbles are, so a later AddEffect creates a shown one.
         effect?.DestroyEffect();
     }
 }

@@ -150,7 +150,7 @@ public class LeagueTests
         Assert.Contains("_D_StateWar(Clone)", after);
         Assert.DoesNotContain("_D_FleetAction_base", after);
         Assert.DoesNotContain("_D_Tips_CallBackup", output.Substring(output.IndexOf("\nDialogRoot\n")));
-        Assert.Matches(@"_txtPlayerCount: ""本次召唤人数: <Color=#ffff66ff>3/5</Color>""\s+_txtTitle: ""响应召唤""\s+_txtLastTime: ""本次召唤持续时间: <Color=#00ff00ff>(60:00|59:5\d)</Color>""", output);
+        Assert.Matches(@"_txtPlayerCount: ""本次召唤人数: <Color=#ffff66ff>3/5</Color>""\s+_txtTitle: ""响应召唤""\s+_txtLastTime: ""本次召唤持续时间: <Color=#00ff00ff>(60:00|59:\d\d)</Color>""", output); // the clock runs on through the world's loading
         Assert.Contains("Text: \"响应召唤将迁移主基地至该星区的随机位置,是否确定？\"", output);
         Assert.Contains("HintWithBg(Clone): \"指挥官，主基地已迁移至[123,134]\"", output);
         Assert.DoesNotContain("AlertError", output);

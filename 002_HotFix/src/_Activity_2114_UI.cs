@@ -47,7 +47,7 @@ public class _Activity_2114_UI : ActivityUI
             .OnShow(_helpType, _btnHelp.transform.position, 
             Direction.Down, 350f);
         });
-        EventCenter.Instance.Act2114Draw.AddListener(()=>
+        EventRemover.AddEvent(EventCenter.Instance.Act2114Draw, ()=>
         {
             ActInfo_2114 info2114 =  ActInfo_2114.Instance;
             if (info2114 == null || !info2114.IsDuration())

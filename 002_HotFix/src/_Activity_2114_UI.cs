@@ -80,7 +80,7 @@ public class _Activity_2114_UI : ActivityUI
             }
             OnShow();
         });
-        EventCenter.Instance.UpdatePlayerItem.AddListener(RefreshBtns);
+        EventRemover.AddBufferedEvent(EventCenter.Instance.UpdatePlayerItem, RefreshBtns);
 	}
 
 	public override void OnShow()

@@ -50,6 +50,7 @@ public class _BattleContrastPanel
     private string _rightDefaultName;
     private int _initRoundCount;
     private ContrastType _contrastType;
+    private Action<Dialog> _onDialogClose;
 
     private const int MinItemLimit = 10;
     private const int WarnItemLimit = 24;
@@ -84,7 +85,8 @@ public class _BattleContrastPanel
 
         _btnCloseContrastDetailPanel.onClick.SetListener(CloseDetailPanel);
         // The dialog-close listener closes the pop-up and stops its bar animations.
-        EventCenter.Instance.DialogClose.AddListener(d=>CloseDetailPanel());
+        _onDialogClose = d => CloseDetailPanel();
+        EventCenter.Instance.DialogClose.AddListener(_onDialogClose);
 
         _loopList = new LoopListView(dialog)
         {
@@ -114,7 +116,7 @@ public class _BattleContrastPanel
     {
         if (_listview == null || _objContrastDetailPanel == null)
         {
-            EventCenter.Instance.DialogClose.RemoveListener(d=>CloseDetailPanel());
+            EventCenter.Instance.DialogClose.RemoveListener(_onDialogClose);
             return;
         }
         _objContrastDetailPanel.SetActive(false);

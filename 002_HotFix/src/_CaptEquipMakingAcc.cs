@@ -10,6 +10,7 @@ public class _CaptEquipMakingAcc : TabViewBase
     private ListView _listView;
     private Text _note;
     private SwichContentVertical _scrollView;
+    private System.Action<P_BuildingTeamInfo> _onConstructingFinish;
     public override void OnCreate()
     {
         _content = transform.Find<RectTransform>("EffectList/Viewport/Content", true);
@@ -19,13 +20,14 @@ public class _CaptEquipMakingAcc : TabViewBase
         _listView = ListView.Create<_CaptEquipMakingAccItem>(parent);
         // An upgrade of the workshop building rebuilds the table so the current-level highlight
         // moves.
-        EventCenter.Instance.ConstructingFinish.AddListener(buildingInfo =>
+        _onConstructingFinish = buildingInfo =>
         {
             if (buildingInfo.building_type == (int)BuildingType.CaptFactory)
             {
                 OnShow();
             }
-        });
+        };
+        EventCenter.Instance.ConstructingFinish.AddListener(_onConstructingFinish);
         _scrollView = new SwichContentVertical(_content);
         _note.text = string.Format(Lang.Get("{0}等级及加成效果对照表"), Cfg.Building.GetBuildingName((int)BuildingType.CaptFactory));
     }
@@ -44,6 +46,12 @@ public class _CaptEquipMakingAcc : TabViewBase
 
         // The current level's row is at index lv - 1.
         _scrollView.ShowIndexToMiddle(lv - 1, true);
+    }
+
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        EventCenter.Instance.ConstructingFinish.RemoveListener(_onConstructingFinish);
     }
 }
 

@@ -27,6 +27,7 @@ public class _CoatingItem : ListItem
     private P_Coating_Data _data;
     private Text _refreshTime;
     private Text _buff1;
+    private System.Action<long> _onTimePassSecond;
 
     public override void OnCreate()
     {
@@ -93,9 +94,9 @@ public class _CoatingItem : ListItem
 
             }
         });
-        // Runs every second for the life of the row and is never removed; config-only rows have
-        // null data and only clear the time text.
-        TimeManager.Instance.TimePassSecond += ts =>
+        // Runs every second for the life of the row and is removed in OnDestroy; config-only rows
+        // have null data and only clear the time text.
+        _onTimePassSecond = ts =>
         {
             if (_data != null)
             {
@@ -129,6 +130,13 @@ public class _CoatingItem : ListItem
                 RefreshUI();
             }
         };
+        TimeManager.Instance.TimePassSecond += _onTimePassSecond;
+    }
+
+    public override void OnDestroy()
+    {
+        TimeManager.Instance.TimePassSecond -= _onTimePassSecond;
+        base.OnDestroy();
     }
 
     public void Refresh(P_Coating_Data data)

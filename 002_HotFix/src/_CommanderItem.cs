@@ -20,6 +20,7 @@ internal class _CommanderItem : ListItem
 	private Text _statusText;
 	private Text _textName;
 	private Text _textLv;
+	private readonly JDEventRemover _eventRemover = new JDEventRemover();
 
 	public int Cid
 	{
@@ -48,7 +49,7 @@ internal class _CommanderItem : ListItem
 
 		// These handlers stay registered for the item's lifetime and compare against the current
 		// _cid. A recycled item therefore refreshes only for the captain it now shows.
-		EventCenter.Instance.UnlockCaptain.AddListener((cid) =>
+		_eventRemover.AddEvent<int>(EventCenter.Instance.UnlockCaptain, (cid) =>
 		{
 			if (DialogManager.IsDialogShown<_D_CaptainHome>() && _cid == cid)
 			{
@@ -61,7 +62,7 @@ internal class _CommanderItem : ListItem
 			}
 		});
 
-		EventCenter.Instance.CaptatinMatchChange.AddListener(() =>
+		_eventRemover.AddEvent(EventCenter.Instance.CaptatinMatchChange, () =>
 		{
 			var dic = MainContext.GetModule<CaptainInfo>().CaptainDic;
 			if (DialogManager.IsDialogShown<_D_CaptainHome>() && dic.ContainsKey(_cid))
@@ -70,7 +71,7 @@ internal class _CommanderItem : ListItem
 			}
 		});
 
-		EventCenter.Instance.CaptCatchedStatusChange.AddListener(() =>
+		_eventRemover.AddEvent(EventCenter.Instance.CaptCatchedStatusChange, () =>
 		{
 			var dic = MainContext.GetModule<CaptainInfo>().CaptainDic;
 			if (DialogManager.IsDialogShown<_D_CaptainHome>() && dic.ContainsKey(_cid))
@@ -78,6 +79,12 @@ internal class _CommanderItem : ListItem
 				Refresh(_cid, dic[_cid], _callback);
 			}
 		});
+	}
+
+	public override void OnDestroy()
+	{
+		_eventRemover.RemoveAllEvents();
+		base.OnDestroy();
 	}
 
 	public void Refresh(int cid, P_Captain captain, Action<_CommanderItem> callback = null)

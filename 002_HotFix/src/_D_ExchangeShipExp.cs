@@ -119,7 +119,7 @@ public class _D_ExchangeShipExp : Dialog
         
         // A change in the daily transfer count resets the whole dialog, so a finished transfer
         // clears both slots and shows the next fee.
-        EventCenter.Instance.DailyShipExpExchangeTimesChange.AddListener(OnShow);
+        AddEvent(EventCenter.Instance.DailyShipExpExchangeTimesChange, OnShow);
 
     }
 

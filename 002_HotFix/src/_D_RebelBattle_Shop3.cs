@@ -43,7 +43,7 @@ public class _D_RebelBattle_Shop3 : Dialog
         });
         // Any player item change redraws the current tab so counts and rows stay in sync while the
         // dialog is open.
-        EventCenter.Instance.UpdatePlayerItem.AddListener(() =>
+        AddBufferedEvent(EventCenter.Instance.UpdatePlayerItem, () =>
         {
             SetTab(_index);
         });

@@ -43,7 +43,7 @@ public class _D_TechCenter : BuildingDialog
         helpType = HelpType.TechCenter;
 
         // Start, finish and harvest of tech production all refresh both tabs with the same data.
-        EventCenter.Instance.ProduceStart.AddListener((type, data) =>
+        AddEvent(EventCenter.Instance.ProduceStart, (type, data) =>
         {
             if (type == ProduceType.Tech)
             {
@@ -51,7 +51,7 @@ public class _D_TechCenter : BuildingDialog
                 _tab3.Refresh(data);
             }
         });
-        EventCenter.Instance.ProduceFinish.AddListener((type, data) =>
+        AddEvent(EventCenter.Instance.ProduceFinish, (type, data) =>
         {
             if (type == ProduceType.Tech)
             {
@@ -59,7 +59,7 @@ public class _D_TechCenter : BuildingDialog
                 _tab3.Refresh(data);
             }
         });
-        EventCenter.Instance.Harvest.AddListener((type, data) =>
+        AddEvent(EventCenter.Instance.Harvest, (type, data) =>
         {
             if (type == ProduceType.Tech)
             {

@@ -22,7 +22,7 @@ public class _D_Top_2118Mission: Dialog
     protected override void OnCreate()
     {
         _btnClose.onClick.AddListener(Close);
-        EventCenter.Instance.RemindActivity.AddListener((aid, remind) =>
+        AddEvent(EventCenter.Instance.RemindActivity, (aid, remind) =>
         {
             // Rebuilds only while 2118 is still running, so a late remind does not repaint an
             // ended event.

@@ -37,7 +37,7 @@ public class _D_WorldScene_BuyItems : Dialog
         _updateItem = new List<ListItem>();
         // The energy change event is registered once at creation. It updates the stored count,
         // then re-queries the server so the countdown row and list reflect the new amount.
-        EventCenter.Instance.SearchEnergy.AddListener((newEng) =>
+        AddEvent(EventCenter.Instance.SearchEnergy, (newEng) =>
         {
             _itemInfo.count = newEng;
             SetHstore();

@@ -33,6 +33,7 @@ public class _MatPreProduceItem : ListItem
     [HideInInspector]
     public P_ProduceItem _info;
     private ProduceTeamInfo _produce;
+    private System.Action<long> _onTimePassSecond;
 
     public override void OnCreate()
     {
@@ -54,15 +55,21 @@ public class _MatPreProduceItem : ListItem
 		
 	private void InitEvent ()
 	{
-		// Counts the cached time down once per second; the handler is never removed and keeps
-		// ticking.
-		TimeManager.Instance.TimePassSecond += (ts) => {
+		// Counts the cached time down once per second; the handler is removed in OnDestroy.
+		_onTimePassSecond = (ts) => {
 			if (_preLeftTime > 0) {
                 _leftTime.text = Lang.Get("开始生产倒计时") + "  " + GLobal.TimeFormat(_preLeftTime, false, true);
 				_preLeftTime--;
 			}
 		};
+		TimeManager.Instance.TimePassSecond += _onTimePassSecond;
 	}
+
+    public override void OnDestroy()
+    {
+        TimeManager.Instance.TimePassSecond -= _onTimePassSecond;
+        base.OnDestroy();
+    }
 
     public void Refresh(P_ProduceItem info)
     {

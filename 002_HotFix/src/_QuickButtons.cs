@@ -70,6 +70,8 @@ public class _QuickButtons : JDBehaviour
     /// written at the server's hour-0 refresh.
     /// </summary>
     public bool NeedShowQuickInstallTip { get; private set; }
+    // The EventCenter listeners of InitEvents, removed in OnDestroy.
+    private readonly JDEventRemover _eventRemover = new JDEventRemover();
 	public override void Awake()
     {
         _btnActivity = UguiExtension.Find<Button>(transform, "List_01/BtnList/ActivityButton");
@@ -119,7 +121,7 @@ public class _QuickButtons : JDBehaviour
 	}
 	private void InitEvents()
 	{
-        EventCenter.Instance.OnIconUnlock.AddListener((unlockId) =>
+        _eventRemover.AddEvent(EventCenter.Instance.OnIconUnlock, (unlockId) =>
         {
             var btn = FindBtnById(unlockId);
             if (btn != null)
@@ -140,19 +142,19 @@ public class _QuickButtons : JDBehaviour
                 }
             }
         });
-        EventCenter.Instance.UpdateAllActivity.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.UpdateAllActivity, () =>
         {
             CheckActivityBtnUnlock();
             CheckCalendarBtnUnlock();
             RefreshNubExpandBtn();
         });
-        EventCenter.Instance.RemindActivity.AddListener((aid, remind) =>
+        _eventRemover.AddEvent(EventCenter.Instance.RemindActivity, (aid, remind) =>
         {
             CheckActivityBtnUnlock();
             CheckCalendarBtnUnlock();
             RefreshNubExpandBtn();
         });
-        EventCenter.Instance.UpdateGiftEffect.AddListener((isOpen) =>
+        _eventRemover.AddEvent(EventCenter.Instance.UpdateGiftEffect, (isOpen) =>
         {
 
             if (isOpen)
@@ -165,20 +167,20 @@ public class _QuickButtons : JDBehaviour
                 _giftEffectSpecial.SetActive(false);
             }
         });
-        EventCenter.Instance.UpdateAllGifts.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.UpdateAllGifts, () =>
         {
             RefreshGift();
         });
-        EventCenter.Instance.UpdateGiftPoint.AddListener(RefreshGift);
-        EventCenter.Instance.SeasonInfoUpdated.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.UpdateGiftPoint, RefreshGift);
+        _eventRemover.AddEvent(EventCenter.Instance.SeasonInfoUpdated, () =>
         {
             CheckSeasonBtnUnlock();
         });
-        EventCenter.Instance.PlayerLvUp.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.PlayerLvUp, () =>
         {
             CheckSeasonBtnUnlock();
         });
-        EventCenter.Instance.UpdateMatrixPlan.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.UpdateMatrixPlan, () =>
         {
             if(_btnSeason.gameObject.activeSelf)
             {
@@ -187,39 +189,39 @@ public class _QuickButtons : JDBehaviour
         });
         // A second PlayerLvUp listener; the level-up handlers run independently, so the season and
         // strategy checks do not depend on each other.
-        EventCenter.Instance.PlayerLvUp.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.PlayerLvUp, () =>
         {
             CheckStrategyBtn();
         });
-        EventCenter.Instance.RemainsUpdate.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.RemainsUpdate, () =>
         {
             CheckStrategyBtn();
         });
-        EventCenter.Instance.UpdateOdyssey.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.UpdateOdyssey, () =>
         {
             CheckOdysseyBtn();
             RefreshNubOdyssey();
         });
         //活动状态变化 更新活动btn
-        EventCenter.Instance.UpdateActPriority.AddListener(RefreshBtnActivity);
-        EventCenter.Instance.PlanetWarChange.AddListener(UpdateWarNumTxt);
-        EventCenter.Instance.PlayerLvUp.AddListener(UpdateWarBtnVisible);
+        _eventRemover.AddEvent(EventCenter.Instance.UpdateActPriority, RefreshBtnActivity);
+        _eventRemover.AddEvent(EventCenter.Instance.PlanetWarChange, UpdateWarNumTxt);
+        _eventRemover.AddEvent(EventCenter.Instance.PlayerLvUp, UpdateWarBtnVisible);
         TimeManager.Instance.TimePassSecond += OnTimePass;
-        EventCenter.Instance.Update2109KeyNum.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.Update2109KeyNum, () =>
         {
             if (_btnSeason.gameObject.activeSelf)
             {
                 _btnSeasonTips.SetActive(NeedShowSeasonBtnTips());
             }
         });
-        EventCenter.Instance.Get2109WeekRewards.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.Get2109WeekRewards, () =>
         {
             if (_btnSeason.gameObject.activeSelf)
             {
                 _btnSeasonTips.SetActive(NeedShowSeasonBtnTips());
             }
         });
-        EventCenter.Instance.ActivityOverdue.AddListener((actId) =>
+        _eventRemover.AddEvent(EventCenter.Instance.ActivityOverdue, (actId) =>
         {
             // Only expiry of activity 2109 can change the season tips, since
             // HaveSecretKeyRewardToGet looks only at 2109.
@@ -229,7 +231,7 @@ public class _QuickButtons : JDBehaviour
             }
         });
         // A positive canUse turns the tip on; zero or negative turns it off and stores 2.
-        EventCenter.Instance.FissionQuickInstallCanUse.AddListener((canUse) =>
+        _eventRemover.AddEvent(EventCenter.Instance.FissionQuickInstallCanUse, (canUse) =>
         {
             if(canUse > 0)
             {
@@ -247,7 +249,7 @@ public class _QuickButtons : JDBehaviour
         });
 
         //是否不再提示服务器跨0点本地逻辑的隔天提示
-        EventCenter.Instance.ServerRefreshHour.AddListener((hour) =>
+        _eventRemover.AddEvent(EventCenter.Instance.ServerRefreshHour, (hour) =>
         {
             // At the server's 0 o'clock refresh the flag resets to 0, so ReloadQuickInstallTip
             // treats it as off until a new positive event.
@@ -734,8 +736,9 @@ public class _QuickButtons : JDBehaviour
 
     public override void OnDestroy()
     {
-        // Removes the per-second handler so the time manager stops calling into this destroyed
-        // component.
+        // Removes the per-second handler and the event listeners so they stop calling into this
+        // destroyed component.
         TimeManager.Instance.TimePassSecond -= OnTimePass;
+        _eventRemover.RemoveAllEvents();
     }
 }

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 public class _ShipyardTabRebuild : BindTransform
 {
     private Text _textTimes;
+    private System.Action<P_BuildingTeamInfo> _onConstructingFinish;
 
     
     public _ShipyardTabRebuild(Transform trans) : base(trans)
@@ -24,12 +25,22 @@ public class _ShipyardTabRebuild : BindTransform
         EventCenter.Instance.BaseMoveByAtk.AddListener(RefreshUi);
         // Only the building at position 30 finishing construction changes the rebuild count shown
         // here.
-        EventCenter.Instance.ConstructingFinish.AddListener((teamInfo) =>
+        _onConstructingFinish = (teamInfo) =>
         {
             if (teamInfo.building_pos == 30)
                 RefreshUi();
-        });
+        };
+        EventCenter.Instance.ConstructingFinish.AddListener(_onConstructingFinish);
         
+    }
+
+    /// <summary>
+    /// The listeners are added in the constructor, so owners must call this on destroy.
+    /// </summary>
+    public void OnDestroy()
+    {
+        EventCenter.Instance.BaseMoveByAtk.RemoveListener(RefreshUi);
+        EventCenter.Instance.ConstructingFinish.RemoveListener(_onConstructingFinish);
     }
 
    public void Refresh()

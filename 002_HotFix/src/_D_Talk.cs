@@ -180,7 +180,7 @@ public class _D_Talk : Dialog
 
 
 
-        EventCenter.Instance.TransFinish.AddListener(() =>
+        AddEvent(EventCenter.Instance.TransFinish, () =>
         {
             StartCoroutine(JumpToBottomNextFrame());
         });
@@ -201,9 +201,9 @@ public class _D_Talk : Dialog
             _channelBtns[i].onClick.SetListener(() => OnClickChannelBtn(type));
         }
 
-        EventCenter.Instance.TranslateMsgId.AddListener(SetChatItemTranslate);
-        EventCenter.Instance.TranslateMsgIdFinish.AddListener(SetChatItemTranslateFinish);
-        EventCenter.Instance.LeagueChange.AddListener(() =>
+        AddEvent(EventCenter.Instance.TranslateMsgId, SetChatItemTranslate);
+        AddEvent(EventCenter.Instance.TranslateMsgIdFinish, SetChatItemTranslateFinish);
+        AddEvent(EventCenter.Instance.LeagueChange, () =>
         {
             // league_id 1 is treated as "no alliance". The view falls back to World so it never
             // stays on an alliance channel the player can't use.
@@ -216,9 +216,9 @@ public class _D_Talk : Dialog
             }
         });  
         //状态频道清空
-        EventCenter.Instance.ClaerStateCHanenel.AddListener(ClearState);
+        AddEvent(EventCenter.Instance.ClaerStateCHanenel, ClearState);
 
-        EventCenter.Instance.Chat.AddListener(data =>
+        AddEvent(EventCenter.Instance.Chat, data =>
         {
             // Cross-type messages are never shown in this window.
             if (data.mtype == (int)ChatType.Cross)

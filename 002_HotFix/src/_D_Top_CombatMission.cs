@@ -28,7 +28,7 @@ public class _D_Top_CombatMission : Dialog
         _btnClose2.onClick.AddListener(Close);
 
         // The list is rebuilt in full whenever missions update.
-        EventCenter.Instance.UpdateCombatMission.AddListener(OnShow);
+        AddEvent(EventCenter.Instance.UpdateCombatMission, OnShow);
     }
 
     public void OnShow()

@@ -120,6 +120,15 @@ public class StartTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // The server list's loading alert hides once the list has come, not at its 15 s timeout.
+    [Fact]
+    public void ServerListLoadingHidesWhenTheListComes()
+    {
+        var output = Run(ServerPort, "wait 6", "show pfb_Login(Clone)/Canvas/Main_01/Login/ButtonStartGame", "show HttpLoading", "quit");
+        Assert.Contains("\nButtonStartGame", output);
+        Assert.Contains("show failed: no active object HttpLoading", output);
+    }
+
     // A login reply with an error code: the login screen shows the server's error text in the game's alert.
     [Fact]
     public void LoginErrorShowsTheAlert()

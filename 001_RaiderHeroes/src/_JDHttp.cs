@@ -34,6 +34,12 @@ public class _JDHttp : MonoBehaviour
         UnityWebRequest request = UnityWebRequest.Get(url);
         yield return request.SendWebRequest();
 
+        // Hidden before the callback, which may show it again for its next request; destroyed already after its timeout.
+        if (loading != null)
+        {
+            loading.gameObject.SetActive(false);
+        }
+
         if (callback != null)
         {
             // The callback gets the body text, plus the error string, which is null on success.

@@ -87,4 +87,19 @@ public class BattleTests
         Assert.Equal(target.hp_before - shot[5], target.hp);
         Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => report.GetShipByUuid(3));
     }
+
+    // The battle camera's reset turns it back to the default angle, a real rotation the camera can turn on from.
+    [Fact]
+    public void CameraResetRotateRestoresTheDefaultAngle()
+    {
+        var cam = new UnityEngine.GameObject("BattleCamera").transform;
+        var move = new UnityEngine.GameObject("Battle").AddComponent<_CameraMove>();
+        typeof(_CameraMove).GetField("_cameraTransform", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(move, cam);
+        cam.rotation = UnityEngine.Quaternion.Euler(30, 45, 0);
+        move.ResetRotate();
+        UnityEngine.Object.DestroyImmediate(move.gameObject);
+        UnityEngine.Object.DestroyImmediate(cam.gameObject);
+        Assert.Equal(UnityEngine.Quaternion.identity, cam.rotation);
+        Assert.Equal(new UnityEngine.Vector3(0, 50, -310), cam.position);
+    }
 }

@@ -187,9 +187,8 @@ public class _CameraMove : MonoBehaviour
     /// </summary>
     public void ResetRotate()
     {
-        // An all-zero quaternion is not a valid rotation; see the position on the next line for
-        // the reset point.
-        _cameraTransform.rotation = new Quaternion(0, 0, 0, 0);
+        // The default angle is no rotation; see the position on the next line for the reset point.
+        _cameraTransform.rotation = Quaternion.identity;
         _cameraTransform.position = new Vector3(0, 50, -310);
     }
 

@@ -129,6 +129,20 @@ public class StartTests
         Assert.Contains("show failed: no active object HttpLoading", output);
     }
 
+    // An asset that the resource lookup lists loads from the bundle the lookup names (it looked itself up again, forever).
+    [Fact]
+    public void ResourcesLoadAListedAssetFromItsBundle()
+    {
+        var lookup = UnityEngine.ScriptableObject.CreateInstance<RaiderHeroes.App.Scripts.JDResourcesLookup>();
+        typeof(RaiderHeroes.App.Scripts.JDResourcesLookup).GetField("_list", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(lookup, new List<RaiderHeroes.App.Scripts.AssetPathPair> { new() { path = "ListedIcon", bundle = "icons.ab" } });
+        typeof(JDResources).GetField("_assetChecked", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        typeof(JDResources).GetField("_resLookup", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, lookup);
+        typeof(JDResources).GetField("_abUnloadInfo", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new HashSet<string>());
+        var asset = JDResources.LoadAsset(new UnityEngine.AssetBundle { name = "other.ab" }, "ListedIcon", typeof(UnityEngine.Sprite));
+        Assert.Equal("ListedIcon", asset.name);
+    }
+
     // A login reply with an error code: the login screen shows the server's error text in the game's alert.
     [Fact]
     public void LoginErrorShowsTheAlert()

@@ -170,7 +170,7 @@ public partial class JDResources
         
         if (ResLookup.TryGetVal(assetName, out string abName))
         {
-            ret = LoadAsset(LoadAssetBundle(abName), assetName, type);
+            ret = LoadAssetFromAssetBundle(LoadAssetBundle(abName), assetName, type);
             HandleRefCount(abName);
             TryCacheAsset(abName, ret, assetBundle);
             return ret;

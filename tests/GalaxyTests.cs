@@ -258,4 +258,16 @@ public class GalaxyTests
         Assert.Contains("Text_title: \"黑洞秘宝优胜奖励\"", output);
         Assert.Contains("\nDialogRoot\nTextName: \"Commander\"", output);
     }
+
+    // Before the prep phase ends, a league whose treasure count reaches its cap exactly (5 of 5) is the winner and may claim.
+    [Fact]
+    public void BlackHoleTreasureAtItsCapIsClaimable()
+    {
+        int port = StartTests.ServerWith("2/getLeagueInfo.json", "\"hdmb_count\":6", "\"hdmb_count\":5", ("2/getLeagueInfo.2.json", "\"hdmb_count\":6", "\"hdmb_count\":5"));
+        var output = StartTests.Run(port, ["tap pfb_Login(Clone)/Canvas/Main_01/Login/CurrentChoosedServer", "wait 1",
+            "tap DialogRoot/_D_ServerList(Clone)/Main/Scroll View/Viewport/Content/ServerListItem(Clone)/SwitchServer", .. StartTests.SignIn,
+            "wait 10", "tap Loading/pfb_MainMenuBottom/Canvas/Menu/Button_Root_Main/Button_State", "wait 2",
+            "tap DialogRoot/_D_Country(Clone)/_btnBlackHoleGold", "wait 2", "show DialogRoot/_D_SW_BlackHoleGold(Clone)", "quit"]);
+        Assert.Contains("TextExp: \"MAX\"\n  WinTag\n  BtnGet\n", output);
+    }
 }

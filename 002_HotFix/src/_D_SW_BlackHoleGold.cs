@@ -147,9 +147,9 @@ public class _D_SW_BlackHoleGold : Dialog
         bool got = Singleton<LeagueInfo>.Instance.get_hdmb_reward > 0;
         _winTag.SetActive(!got && (!Singleton<LeagueInfo>.Instance.IsCrossServerPrepareEnd() || count >= max));
         _normalTag.SetActive(!got && ! _winTag.activeSelf);
-        // Before the prep phase ends, claiming is offered only when the count is strictly above
-        // the cap, which is stricter than the winner tag's count >= max.
-        _btnGet.gameObject.SetActive(!got && (Singleton<LeagueInfo>.Instance.IsCrossServerPrepareEnd() || count > max));
+        // Before the prep phase ends, claiming is offered once the count reaches the cap, as the
+        // winner tag's count >= max.
+        _btnGet.gameObject.SetActive(!got && (Singleton<LeagueInfo>.Instance.IsCrossServerPrepareEnd() || count >= max));
         _textTip.SetActive(!(_btnGet.gameObject.activeSelf || got));
         _textGot.SetActive(got);
         _gotTag.SetActive(got);

@@ -7,9 +7,8 @@ public class BelowDialogVisibility : ObjectOnOff
 
     private void Init(params string[] scenes)
     {
-        // A null array falls back to the default scenes; an explicit empty array hides the object
-        // in every scene.
-        if (scenes == null)
+        // A null or empty array (no scenes passed) falls back to the default scenes.
+        if (scenes == null || scenes.Length == 0)
         {
             _sceneNameWhiteList = _defaultList;
         }

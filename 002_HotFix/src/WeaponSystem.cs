@@ -222,11 +222,11 @@ public abstract class WeaponSystem {
 
     protected ParticleEffect ShowFireEffect(Vector3 fireStartPos, Vector3 target, WeaponEffectType effectType, int effectLevel) {
         Transform weaponTrans = _BattlePreload.Instance.GetEffect(effectType, WeaponEffectStage.Fire, effectLevel);
-        // Rotation is set before SetParent with worldPositionStays false, so the rotation value is
-        // kept as the local rotation under BulletLayer.
-        weaponTrans.transform.LookAt(target);
+        // The effect is turned to the target once it stands at the muzzle, as Fire does with the
+        // bullet after Aim.
         weaponTrans.SetParent(_BattleEffectSystem.Instance.BulletLayer, false);
         weaponTrans.transform.position = fireStartPos;
+        weaponTrans.transform.LookAt(target);
         weaponTrans.gameObject.SetActive(true);
 
         return new ParticleEffect {

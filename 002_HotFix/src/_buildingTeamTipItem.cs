@@ -118,6 +118,8 @@ public class _buildingTeamTipItem : JDBehaviour
         if (_isMainTeam)
         {
             P_BuildingTeamInfo btinfo = Singleton<BuildingTeamInfo>.Instance.FindItemByTeamId(_teamId);
+            // An idle main team shows no time or progress, as the second team below.
+            _slider.gameObject.SetActive(false);
             if (btinfo.used == ProduceState.Busy)
             {
                 _icon.sprite = Cfg.Building.GetClearBgBuildingIcon(btinfo.building_type);

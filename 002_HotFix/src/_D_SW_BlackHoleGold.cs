@@ -65,8 +65,9 @@ public class _D_SW_BlackHoleGold : Dialog
 
     protected override void OnCreate()
     {
-        // Subscribed per second; UpdateCountDown returns at once while the dialog is hidden.
-        TimeManager.Instance.TimePassSecond += UpdateCountDown;
+        // Subscribed per second until the dialog is destroyed; UpdateCountDown returns at once
+        // while the dialog is hidden.
+        AddTimePassSecondEvent(UpdateCountDown);
 
         _btnGet.onClick.AddListener(() =>
         {

@@ -32,12 +32,26 @@ public class BelowDialogVisibility : ObjectOnOff
         InitEvent();
     }
 
+    // Kept so that OnDestroy removes the same listeners.
+    private System.Action<Dialog> _onDialogShowOrClose;
+    private System.Action<string, string> _onSceneSwitch;
+
     void InitEvent()
     {
         //Listening dialog show/close
-        EventCenter.Instance.DialogShow.AddListener(dialog => { if (dialog.IfHideBelow()) { SceneOrDialogChange(); } });
-        EventCenter.Instance.DialogClose.AddListener(dialog => { if (dialog.IfHideBelow()) { SceneOrDialogChange(); } } );
-        EventCenter.Instance.SceneSwitch.AddListener((from, to) => { SceneOrDialogChange(); });
+        _onDialogShowOrClose = dialog => { if (dialog.IfHideBelow()) { SceneOrDialogChange(); } };
+        _onSceneSwitch = (from, to) => { SceneOrDialogChange(); };
+        EventCenter.Instance.DialogShow.AddListener(_onDialogShowOrClose);
+        EventCenter.Instance.DialogClose.AddListener(_onDialogShowOrClose);
+        EventCenter.Instance.SceneSwitch.AddListener(_onSceneSwitch);
+    }
+
+    public override void OnDestroy()
+    {
+        EventCenter.Instance.DialogShow.RemoveListener(_onDialogShowOrClose);
+        EventCenter.Instance.DialogClose.RemoveListener(_onDialogShowOrClose);
+        EventCenter.Instance.SceneSwitch.RemoveListener(_onSceneSwitch);
+        base.OnDestroy();
     }
 
     void SceneOrDialogChange()

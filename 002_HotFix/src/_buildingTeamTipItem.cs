@@ -29,6 +29,8 @@ public class _buildingTeamTipItem : JDBehaviour
     private bool _isHelp;
     private Image _freeBtnBg;
     private Image _helpBtnBg;
+    private Action<P_BuildingTeamInfo> _onConstructingFinish;
+    private Action _onBuyUseConstructTeam;
 
     public override void Awake()
     {
@@ -48,10 +50,11 @@ public class _buildingTeamTipItem : JDBehaviour
 
         _businessSprite = JDResources.Load<Sprite>("Item/building_100");
 
-        // Subscribed once in Awake, so the row refreshes every second while its object is active.
+        // Subscribed once in Awake, so the row refreshes every second while its object is active;
+        // OnDestroy removes these listeners.
         TimeManager.Instance.TimePassSecond += UpdateTime;
 
-        EventCenter.Instance.ConstructingFinish.AddListener((teamInfo) =>
+        _onConstructingFinish = (teamInfo) =>
         {
             // Team id 0 means Refresh has not been called yet, so there is nothing to match
             // against.
@@ -63,9 +66,10 @@ public class _buildingTeamTipItem : JDBehaviour
             {
                 Refresh(_teamId);
             }
-        });
+        };
+        EventCenter.Instance.ConstructingFinish.AddListener(_onConstructingFinish);
 
-        EventCenter.Instance.BuyUseConstructTeam.AddListener(() =>
+        _onBuyUseConstructTeam = () =>
         {
             if (!_isMainTeam)
             {
@@ -73,7 +77,8 @@ public class _buildingTeamTipItem : JDBehaviour
                 // non-main row is redrawn as team 2.
                 Refresh(2);
             }
-        });
+        };
+        EventCenter.Instance.BuyUseConstructTeam.AddListener(_onBuyUseConstructTeam);
 
         _btnSpeedUp.onClick.AddListener(() =>
         {
@@ -92,6 +97,14 @@ public class _buildingTeamTipItem : JDBehaviour
         {
             OnClickSpeedUp();
         });
+    }
+
+    public override void OnDestroy()
+    {
+        TimeManager.Instance.TimePassSecond -= UpdateTime;
+        EventCenter.Instance.ConstructingFinish.RemoveListener(_onConstructingFinish);
+        EventCenter.Instance.BuyUseConstructTeam.RemoveListener(_onBuyUseConstructTeam);
+        base.OnDestroy();
     }
 
     public void Refresh(int teamId)

@@ -31,16 +31,13 @@ public class _ShipyardTabRebuild : BindTransform
                 RefreshUi();
         };
         EventCenter.Instance.ConstructingFinish.AddListener(_onConstructingFinish);
+        // Both listeners are removed when the tab's object is destroyed.
+        JDBehaviourManager.RegisterOnDestroy(transform.gameObject, go =>
+        {
+            EventCenter.Instance.BaseMoveByAtk.RemoveListener(RefreshUi);
+            EventCenter.Instance.ConstructingFinish.RemoveListener(_onConstructingFinish);
+        });
         
-    }
-
-    /// <summary>
-    /// The listeners are added in the constructor, so owners must call this on destroy.
-    /// </summary>
-    public void OnDestroy()
-    {
-        EventCenter.Instance.BaseMoveByAtk.RemoveListener(RefreshUi);
-        EventCenter.Instance.ConstructingFinish.RemoveListener(_onConstructingFinish);
     }
 
    public void Refresh()

@@ -23,6 +23,19 @@ public class TweenTests
         Assert.Equal(Vector3.one, t.localScale);
     }
 
+    // A timer stopped and started again before the manager's next sweep fires once an update, not twice.
+    [Fact]
+    public void Timer_RestartedBeforeTheSweepFiresOnceAnUpdate()
+    {
+        var fired = 0;
+        var timer = ZensaDexObjectTimer.StartNew(new GameObject("timer"), 0, () => fired++);
+        timer.Stop();
+        timer.Start();
+        ZensaDexObjectTimerManager.Instance.Update();
+        timer.Stop();
+        Assert.Equal(1, fired);
+    }
+
     // A parallel state leaves each child once, on the tick it ends, even while a child before it in the list still runs.
     [Fact]
     public void ParallelState_LeavesEachChildOnceWhenItEnds()

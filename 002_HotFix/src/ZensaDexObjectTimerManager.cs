@@ -120,7 +120,11 @@ public class ZensaDexObjectTimerManager
 
     public void Add(ZensaDexObjectTimer timer)
     {
-        _timer_list.Add(timer);
+        // A timer stopped and started again before the next sweep still stands in the list.
+        if (!_timer_list.Contains(timer))
+        {
+            _timer_list.Add(timer);
+        }
     }
 
     public void Remove(ZensaDexObjectTimer timer)

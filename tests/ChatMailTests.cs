@@ -36,6 +36,18 @@ public class ChatMailTests
         Assert.Contains("Text_msg: \"<系统>Server maintenance at 02:00.\"", Shown(output, "MainSys"));
     }
 
+    // Without an alliance, the alliance tab shows the game's tip and leaves the world channel, also when the chat opens again.
+    [Fact]
+    public void ChatAllianceTabWithoutAllianceKeepsTheWorldChannel()
+    {
+        var output = StartTests.Run(StartTests.ServerPort, [.. StartTests.SignIn, .. OpenChat, $"tap {Talk}/Channel/State",
+            "wait HintWithBg(Clone)", "show HintWithBg(Clone)", "key escape", "wait 1", $"tap {Menu}/Bars/Chat/Image", "wait 1", $"show {Talk}", "quit"]);
+        Assert.Contains("HintWithBg(Clone): \"使用联盟频道前请先加入联盟\"", output);
+        var talk = Shown(output, "_D_Talk(Clone)");
+        Assert.Contains("MainWorld", talk);
+        Assert.DoesNotContain("MainState", talk);
+    }
+
     // A channel keeps its last 30 rows: 31 lines sent after the 2 pushed ones leave "line 2" to "line 31".
     [Fact]
     public void ChatKeepsTheLast30RowsOfAChannel()

@@ -467,14 +467,14 @@ public class _D_Talk : Dialog
     private void OnClickChannelBtn(ChatUiChannelType type)
     {
         AudioManager.Instace.PlaySoundOfNormalBtn();
-        // _channelType is set before the alliance check. A refused State click still leaves it as
-        // State without switching the visible list.
-        _channelType = type;
+        // _channelType is set after the alliance check, so a refused State click keeps the shown
+        // channel.
         if (type == ChatUiChannelType.State && Singleton<PlayerInfo>.Instance.Info.league_id <= 1)
         {
             MessageManager.Show(Lang.Get("使用联盟频道前请先加入联盟"));
             return;
         }
+        _channelType = type;
         DoChannelSwitch();
         EventCenter.Instance.ChannelSwitch.Broadcast((int)type);
     }

@@ -745,13 +745,12 @@ public class _D_Talk : Dialog
         {
             ChatOtherItem item = _listOther[i];
 
-            // Stops the whole pass, not just this item, at the first translated, in-flight or map
-            // message.
+            // Skips a translated, in-flight or map message and goes on with the next one.
             if (item.msg.translated
                 || item.msg.translating
                 || item.msg.mtype == (int) ChatType.Map)
             {
-                return;
+                continue;
             }
 
             if (Cfg.Lang.BothAutoTrans(item.msg.lang, _langCode)

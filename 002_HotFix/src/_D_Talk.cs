@@ -173,9 +173,10 @@ public class _D_Talk : Dialog
         
         for (int i = 0; i < _scrollRectList.Length; i++)
         {
-            // Every scroll rect passes isState=false, so drag-triggered translation only ever
-            // walks _listOther2.
-            _scrollRectList[i].onValueChanged.AddListener(v=>TransByDrag(v,false));
+            // Each scroll rect passes its own channel (a fresh local per iteration), so
+            // drag-triggered translation walks the dragged channel's items.
+            ChatUiChannelType channel = (ChatUiChannelType)i + 1;
+            _scrollRectList[i].onValueChanged.AddListener(v=>TransByDrag(v,channel));
         }
 
 
@@ -733,14 +734,16 @@ public class _D_Talk : Dialog
         return false;
     }
 
-    private void TransByDrag(Vector2 v,bool isState)
+    private void TransByDrag(Vector2 v,ChatUiChannelType channel)
     {
         if (!_enableTrans)
         {
             return;
         }
         
-        List<ChatOtherItem> _listOther = isState ? _listOther1 : _listOther2;
+        List<ChatOtherItem> _listOther = channel == ChatUiChannelType.Breadcast ? _listOther1
+            : channel == ChatUiChannelType.World ? _listOther2
+            : channel == ChatUiChannelType.State ? _listOther3 : _listOther4;
         for (int i = 0; i < _listOther.Count; i++)
         {
             ChatOtherItem item = _listOther[i];

@@ -618,7 +618,7 @@ public class _D_Talk : Dialog
     #region 翻译
 
     /// <summary>
-    /// Only Broadcast and World items react to translation events.
+    /// Broadcast, World and State items react to translation events.
     /// </summary>
     private void SetChatItemTranslate(int msgId)
     {
@@ -635,6 +635,14 @@ public class _D_Talk : Dialog
             if (_listOther2[i].GetChatItemMsgId() == msgId)
             {
                 _listOther2[i].TranslateId();
+            }
+        }
+
+        for (int i = 0; i < _listOther3.Count; i++)
+        {
+            if (_listOther3[i].GetChatItemMsgId() == msgId)
+            {
+                _listOther3[i].TranslateId();
             }
         }
     }
@@ -654,6 +662,14 @@ public class _D_Talk : Dialog
             if (_listOther2[i].GetChatItemMsgId() == msgId)
             {
                 _listOther2[i].TransFinishId();
+            }
+        }
+
+        for (int i = 0; i < _listOther3.Count; i++)
+        {
+            if (_listOther3[i].GetChatItemMsgId() == msgId)
+            {
+                _listOther3[i].TransFinishId();
             }
         }
     }

@@ -313,6 +313,16 @@ public class BaseTests
         Assert.Contains("Text: \"前往探索\"", after);
     }
 
+    // A relic's permanent buff (end time -1, which CheckBuffActive keeps) is active, as the tunnel's and the shield's texts read it.
+    [Fact]
+    public void PermanentRemainsBuffIsActive()
+    {
+        var effects = Singleton<RemainsEffInfo>.Instance;
+        typeof(RemainsEffInfo).GetField("Info", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(effects, new P_RemainsEff { buff_list = [new P_RemainsBuff { buff_type = 29, end_ts = -1 }] });
+        Assert.True(effects.IsBuffTypeActive(29));
+    }
+
     // The barracks' bought queue, from the robot factory's extend row: 100 krypton for one more queue and +50 capacity
     // (promoteBarrByGold, "征兵队列+1": 1+1 queues, 150); the next (99999) is more than the 500 held: nothing is bought.
     [Fact]

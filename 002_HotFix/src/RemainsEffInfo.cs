@@ -97,15 +97,14 @@ public class RemainsEffInfo : Singleton<RemainsEffInfo>
 
 
     /// <summary>
-    /// A permanent buff (-1) does not count as active here, because -1 is never greater than the
-    /// server time.
+    /// A permanent buff (-1) counts as active, as CheckBuffActive keeps it.
     /// </summary>
     public bool IsBuffTypeActive(int buffType)
     {
         var buffList = Info.buff_list;
         for (int i = buffList.Count - 1; i >= 0; i--)
         {
-            if (buffList[i].end_ts > TimeManager.ServerTimestamp)
+            if (buffList[i].end_ts > TimeManager.ServerTimestamp || buffList[i].end_ts == -1)
             {
                 if (buffList[i].buff_type == buffType)
                 {

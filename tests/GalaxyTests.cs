@@ -122,6 +122,28 @@ public class GalaxyTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // The wreckage checked again (each wreckage update, a move of the base) keeps one click handler on its model, so a tap
+    // opens its dialog once.
+    [Fact]
+    public void WreckageCheckedAgainKeepsOneClickHandler()
+    {
+        var wreckage = new UnityEngine.GameObject("Wreckage");
+        for (int i = 0; i < 4; i++)
+        {
+            var body = new UnityEngine.GameObject("Wreckage_" + i);
+            body.transform.SetParent(wreckage.transform);
+            new UnityEngine.GameObject("Model").AddComponent<UnityEngine.BoxCollider>().transform.SetParent(body.transform);
+        }
+        var infos = Singleton<WreckageInfo>.Instance.Infos;
+        for (int i = 0; i < 3; i++) infos[i] = new P_WreckageInfo { obj_id = i + 1, wreckage_count = 30 };
+        var item = wreckage.AddBehaviour<WreckageItem>();
+        item.CheckWreckageShow();
+        item.CheckWreckageShow();
+        Assert.Single(wreckage.transform.GetChild(0).GetComponentsInChildren<_ModelClickable>());
+        System.Array.Clear(infos);
+        UnityEngine.Object.DestroyImmediate(wreckage);
+    }
+
     // The tunnel (city building 20) tells what it does; with no moon base's tunnel (1020, 2020, 3020) it shows its hint
     // instead of the dispatch buttons. On the world map the black hole's monitor station shows its state (getBHMonitorInfo)
     // over the planet; tapping it selects the planet, whose panel (_D_MStationPanel) names it with its place and march time.

@@ -89,9 +89,10 @@ public class WreckageItem : JDBehaviour
             _wreckageList[0].gameObject.SetActive(show); //开启
 
             collider = _wreckageList[0].GetComponentInChildren<BoxCollider>();
-            // A new _ModelClickable is added on every call, so clickable components pile up on the
-            // collider.
-            clickModel = collider.gameObject.AddComponent<_ModelClickable>();
+            // The collider's _ModelClickable is added once and reused on later calls.
+            clickModel = collider.gameObject.GetComponent<_ModelClickable>();
+            if (clickModel == null)
+                clickModel = collider.gameObject.AddComponent<_ModelClickable>();
             clickModel.OnClick = () =>
             {
                 OnClickWreckage();
@@ -112,7 +113,9 @@ public class WreckageItem : JDBehaviour
                 _wreckageList[i].gameObject.SetActive(index == i);
 
                 collider = _wreckageList[i].GetComponentInChildren<BoxCollider>();
-                clickModel = collider.gameObject.AddComponent<_ModelClickable>();
+                clickModel = collider.gameObject.GetComponent<_ModelClickable>();
+                if (clickModel == null)
+                    clickModel = collider.gameObject.AddComponent<_ModelClickable>();
                 clickModel.OnClick = () =>
                 {
                     OnClickMoon(index);

@@ -143,6 +143,26 @@ public class StartTests
         Assert.Equal("ListedIcon", asset.name);
     }
 
+    // An asset loaded from a bundle is kept under its own name: the second load returns it (it was kept under the bundle's name).
+    [Fact]
+    public void ResourcesCacheALoadedAssetUnderItsName()
+    {
+        UseLookup();
+        var bundle = new UnityEngine.AssetBundle { name = "plain.ab" };
+        var first = JDResources.LoadAsset(bundle, "PlainIcon", typeof(UnityEngine.Sprite));
+        Assert.Same(first, JDResources.LoadAsset(bundle, "PlainIcon", typeof(UnityEngine.Sprite)));
+    }
+
+    static void UseLookup()
+    {
+        var lookup = UnityEngine.ScriptableObject.CreateInstance<RaiderHeroes.App.Scripts.JDResourcesLookup>();
+        typeof(RaiderHeroes.App.Scripts.JDResourcesLookup).GetField("_list", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(lookup, new List<RaiderHeroes.App.Scripts.AssetPathPair>());
+        typeof(JDResources).GetField("_assetChecked", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        typeof(JDResources).GetField("_resLookup", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, lookup);
+        typeof(JDResources).GetField("_abUnloadInfo", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new HashSet<string>());
+    }
+
     // A login reply with an error code: the login screen shows the server's error text in the game's alert.
     [Fact]
     public void LoginErrorShowsTheAlert()

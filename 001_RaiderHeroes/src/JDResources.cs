@@ -142,7 +142,7 @@ public partial class JDResources
         _abUnloadInfo ??= new HashSet<string>(Resources.Load<AbUnloadInfo>("AbUnloadInfo").List);
     }
 
-    private static void TryCacheAsset(string abName, Object ret, AssetBundle ab)
+    private static void TryCacheAsset(string abName, string assetName, Object ret, AssetBundle ab)
     {
         if (_abUnloadInfo == null)
         {
@@ -155,7 +155,7 @@ public partial class JDResources
         }
         else
         {
-            CachedAssets[abName] = ret;
+            CachedAssets[assetName] = ret;
         }
     }
     
@@ -172,7 +172,7 @@ public partial class JDResources
         {
             ret = LoadAssetFromAssetBundle(LoadAssetBundle(abName), assetName, type);
             HandleRefCount(abName);
-            TryCacheAsset(abName, ret, assetBundle);
+            TryCacheAsset(abName, assetName, ret, assetBundle);
             return ret;
         }
     #if USING_ENCRYPT
@@ -180,7 +180,7 @@ public partial class JDResources
     #else
         ret = LoadAssetFromAssetBundle(assetBundle, assetName, type);
         HandleRefCount(assetBundle.name);
-        TryCacheAsset(assetBundle.name, ret, assetBundle);
+        TryCacheAsset(assetBundle.name, assetName, ret, assetBundle);
         return ret;
     #endif
     }

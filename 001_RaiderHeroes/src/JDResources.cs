@@ -412,7 +412,7 @@ public partial class JDResources
         catch (Exception e)
         {
             Debug.LogErrorFormat("Error:{0} assetbundle:{1}", e.Message, assetBundleName);
-            return null;
+            throw;
         }
 
         asynBundleLoaders.Add(loader);

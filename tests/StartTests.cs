@@ -153,6 +153,19 @@ public class StartTests
         Assert.Same(first, JDResources.LoadAsset(bundle, "PlainIcon", typeof(UnityEngine.Sprite)));
     }
 
+    // A scene's bundle, loaded already, asked again while its last request waits: both requests complete.
+    [Fact]
+    public void ResourcesABundleAskedAgainWhileItsRequestWaitsLoadsBoth()
+    {
+        UseLookup();
+        JDResources.LoadSceneAssetBundle("AskTwice");
+        int loaded = 0;
+        JDResources.LoadSceneAssetBundleAsyn("AskTwice", () => loaded++);
+        JDResources.LoadSceneAssetBundleAsyn("AskTwice", () => loaded++);
+        for (int i = 0; i < 4; i++) { UnityEngine.EngineLoop.Frame(); JDResources.Update(); }
+        Assert.Equal(2, loaded);
+    }
+
     static void UseLookup()
     {
         var lookup = UnityEngine.ScriptableObject.CreateInstance<RaiderHeroes.App.Scripts.JDResourcesLookup>();

@@ -367,7 +367,7 @@ public partial class JDResources
                 if (loader.AssetBundleName == assetBundleName)
                 {
                     //上一次loader正在加载时，send这次的request算作加载了两次
-                    loader.Request.assetBundle.Unload(false);
+                    loader.Request.assetBundle?.Unload(false);
                     asynBundleLoaders.RemoveAt(i);
                     break;
                 }

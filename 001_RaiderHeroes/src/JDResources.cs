@@ -175,14 +175,16 @@ public partial class JDResources
             TryCacheAsset(abName, assetName, ret, assetBundle);
             return ret;
         }
-    #if USING_ENCRYPT
-        return LoadAssetFromAssetBundle(assetBundle, GameVersion.DeCryptNormalAssetName(assetName), type);
-    #else
+        if (USING_ENCRYPT)
+        {
+#if !UNITY_EDITOR && UNITY_ANDROID
+            return LoadAssetFromAssetBundle(assetBundle, GameVersion.DeCryptNormalAssetName(assetName), type);
+#endif
+        }
         ret = LoadAssetFromAssetBundle(assetBundle, assetName, type);
         HandleRefCount(assetBundle.name);
         TryCacheAsset(assetBundle.name, assetName, ret, assetBundle);
         return ret;
-    #endif
     }
     
     //加载一个实例对象

@@ -211,11 +211,12 @@ public partial class JDResources
 
             using (FileStream fs = new FileStream(encryptPath, FileMode.Open))
             {
-                headOffset = fs.Read(bytes, 0, 4);
+                fs.Read(bytes, 0, 4);
             }
 
             char[] key = Codec.GetJediKey();
             Codec.Decrypt(ref key, ref bytes, 0, 4, bytes);
+            headOffset = BitConverter.ToInt32(bytes, 0);
 #endif
         }
         else

@@ -205,7 +205,7 @@ public partial class JDResources
             if (Directory.Exists(GameConst.ABSOLUTE_RUNTIME_PATH)) //map到独立目录
                 encryptPath = GameConst.ABSOLUTE_RUNTIME_PATH_AOT_ANDROID + GetEncryptAssetName(assetBundleName);
             else
-                encryptPath = GameConst.RELATIVE_RUNTIME_PATH_AOT_ANDROID;
+                encryptPath = GameConst.RELATIVE_RUNTIME_PATH_AOT_ANDROID + GetEncryptAssetName(assetBundleName);
 
             byte[] bytes = new byte[4];
 
@@ -260,7 +260,7 @@ public partial class JDResources
             if (Directory.Exists(GameConst.ABSOLUTE_RUNTIME_PATH)) //map到独立目录
                 encryptPath = GameConst.ABSOLUTE_RUNTIME_PATH_AOT_ANDROID + GetEncryptAssetName(assetBundleName);
             else
-                encryptPath = GameConst.RELATIVE_RUNTIME_PATH_AOT_ANDROID;
+                encryptPath = GameConst.RELATIVE_RUNTIME_PATH_AOT_ANDROID + GetEncryptAssetName(assetBundleName);
 
             assetBundle = AssetBundle.LoadFromFileAsync(encryptPath).assetBundle;
 #endif
@@ -387,7 +387,7 @@ public partial class JDResources
                 if (Directory.Exists(GameConst.ABSOLUTE_RUNTIME_PATH)) //map到独立目录
                     encryptPath = GameConst.ABSOLUTE_RUNTIME_PATH + GetEncryptAssetName(assetBundleName);
                 else
-                    encryptPath = GameConst.RELATIVE_RUNTIME_PATH_ANDROID;
+                    encryptPath = GameConst.RELATIVE_RUNTIME_PATH_ANDROID + GetEncryptAssetName(assetBundleName);
 
                 request = AssetBundle.LoadFromFileAsync(encryptPath);
 #endif

@@ -62,6 +62,18 @@ public class AppTests
         Assert.Equal(expected, GLobal.IsShip(id));
     }
 
+    // A dubbed subtitle line shows in white (its colour tag was of zero alpha, or malformed, so the characters were unseen).
+    [Fact]
+    public void SubTitle_ShowsADubbedLineInWhite()
+    {
+        var go = new UnityEngine.GameObject("SubTitle");
+        var text = go.AddComponent<UnityEngine.UI.Text>();
+        go.AddComponent<_SubTitle>().SetLines(new[] { "ab" }, new[] { 1 }, 0.02f, 0f);
+        for (int i = 0; i < 50 && text.text == ""; i++) { System.Threading.Thread.Sleep(10); UnityEngine.EngineLoop.Frame(); }
+        Assert.Equal("<color=#FFFFFF>a</color><color=#FFFFFF>b</color>", text.text);
+        UnityEngine.Object.DestroyImmediate(go);
+    }
+
     // The loader reads StreamingAssets/HotFix.dll; this test assembly stands in for it, as it holds a GameBase.
     [Fact]
     public void CodeLoader_MakesTheGameAndCallsItsMethods_TheCoroutineRunsCoroutineUpdate()

@@ -21,7 +21,7 @@ public class _SubTitle : MonoBehaviour
 
     private int[] _dubbing;
 
-    void OnStart()
+    void Start()
     {
         GetComponent<Text>().text = "";
 
@@ -100,12 +100,11 @@ public class _SubTitle : MonoBehaviour
         {
             if (_dubbing[index] == 1)
             {
-                // Eight-digit hex ending in 00 makes these characters fully transparent.
-                text.text = text.text + "<color=#" + _hexRGB + "BBB99C00>" + _charArr[i] + "</color>";
+                text.text = text.text + "<color=#" + _hexRGB + ">" + _charArr[i] + "</color>";
             }
             else
             {
-                text.text = text.text + "<color=#7C7C7C00>" + _charArr[i] + "</color>";
+                text.text = text.text + "<color=#7C7C7C>" + _charArr[i] + "</color>";
             }
         }
     }
@@ -128,11 +127,11 @@ public class _SubTitle : MonoBehaviour
             {
                 if (_dubbing[_index] == 1)
                 {
-                    text.text = text.text + "<color=#" + _hexRGB + "BBB99C00>" + _charArr[j] + "</color>";
+                    text.text = text.text + "<color=#" + _hexRGB + ">" + _charArr[j] + "</color>";
                 }
                 else
                 {
-                    text.text = text.text + "<color=#7C7C7C00>" + _charArr[j] + "</color>";
+                    text.text = text.text + "<color=#7C7C7C>" + _charArr[j] + "</color>";
                 }
             }
         }

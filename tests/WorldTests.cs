@@ -163,6 +163,19 @@ public class WorldTests
         Assert.Contains("show failed: no active object AlertError(Clone)", output);
     }
 
+    // A fleet action's fleet group whose object is destroyed (with its dialog) is no longer reached by a ship yard refresh nor by
+    // the second's tick.
+    [Fact]
+    public void DestroyedFleetGroupHearsNoMoreEvents()
+    {
+        var go = Object.Instantiate((GameObject)Placeholder.Create(typeof(GameObject), "pfb_Action_FleetGroup"));
+        var group = new _Action_FleetGroup();
+        group.Init(null, null, go.GetComponent<ObjectGroup>());
+        Object.DestroyImmediate(go);
+        EventCenter.Instance.ShipYardRefresh.Broadcast();
+        Assert.DoesNotContain(TimeManager.Instance.TimePassSecond?.GetInvocationList() ?? [], d => d.Target == group);
+    }
+
     // The NPC fort still under its shield (protect_ts: an hour left) offers no war: the attack gives way to the disabled button and
     // the description counts down to when war may be declared.
     [Fact]

@@ -93,6 +93,8 @@ public class _Action_FleetGroup
     public static PlanetType _targetLandtype;
     private bool _is2108Action;
     private PlayerWarType _playerWarType = PlayerWarType.Undefine;
+    // The listeners added in Init, removed when the group's object is destroyed.
+    private readonly JDEventRemover _eventRemover = new JDEventRemover();
 
     public void Update(long serverTim)
     {
@@ -361,7 +363,7 @@ public class _Action_FleetGroup
         _rect = c.GetComponent<RectTransform>();
         _listContent = UI.Get<Transform>("Content");
         _scrollRect = c.GetComponent<ScrollRect>();
-        EventCenter.Instance.ShipYardRefresh.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.ShipYardRefresh, () =>
         {
             if (gameObject.activeInHierarchy)
             {
@@ -374,7 +376,7 @@ public class _Action_FleetGroup
                 RefreshFleetInfo();
             }
         });
-        EventCenter.Instance.ShipTeamRefresh.AddListener((int[] idList) =>
+        _eventRemover.AddEvent(EventCenter.Instance.ShipTeamRefresh, (int[] idList) =>
         {
             if (gameObject != null && gameObject.activeInHierarchy && _allEnableFleets != null && _allEnableFleets.Count>0)
             {
@@ -394,7 +396,7 @@ public class _Action_FleetGroup
                 }
             }
         });
-        EventCenter.Instance.PlanetContendTeamRefresh.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.PlanetContendTeamRefresh, () =>
         {
             if (_actionType == FLEET_ACTION_TYPE.PLANET_CONTEND)
             {
@@ -403,7 +405,7 @@ public class _Action_FleetGroup
                 _nextContendRefreshTs = TimeManager.ServerTimestamp + 1;
             }
         });
-        EventCenter.Instance.Update2108Teams.AddListener(() =>
+        _eventRemover.AddEvent(EventCenter.Instance.Update2108Teams, () =>
         {
             if (!IsBattleInCircleRuins())
             {
@@ -418,7 +420,7 @@ public class _Action_FleetGroup
                 RefreshFleetInfo();
             }
         });
-        TimeManager.Instance.TimePassSecond += (ts) =>
+        _eventRemover.AddTimePassSecondEvent((ts) =>
         {
             if (gameObject != null && gameObject.activeInHierarchy)
             {
@@ -486,7 +488,8 @@ public class _Action_FleetGroup
                     }
                 }
             }
-        };
+        });
+        JDBehaviourManager.RegisterOnDestroy(gameObject, go => _eventRemover.RemoveAllEvents());
         _txtNoFleet = UI.Get<Text>("_txtNoFleet");
         _txtNoFleet.gameObject.SetActive(false);
         _baseTabs = UI.Get<ObjectGroup>("_baseTabs");

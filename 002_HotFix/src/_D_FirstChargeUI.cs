@@ -99,12 +99,12 @@ public class _D_FirstChargeUI : Dialog
 
         _getAwardBtn.onClick.AddListener(OnClickGetAwardBtn);
 
-        // These listeners are added once at creation and are not removed in the code shown here.
-        TimeManager.Instance.TimePassSecond += UpdateTime;
+        // These listeners are added once at creation and removed when the dialog is destroyed.
+        AddTimePassSecondEvent(UpdateTime);
 
-        EventCenter.Instance.UpdateActivityUI.AddListener(UpdateUI);
+        AddEvent(EventCenter.Instance.UpdateActivityUI, UpdateUI);
         // A full activity update is treated as an update to activity 2001.
-        EventCenter.Instance.UpdateAllActivity.AddListener(() => { UpdateUI(2001); });
+        AddEvent(EventCenter.Instance.UpdateAllActivity, () => { UpdateUI(2001); });
     }
 
     private int _shipId = -1;

@@ -222,6 +222,24 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // 2118's gift shop, once destroyed, takes its listeners with it: a later shop update reaches no list of the dead dialog.
+    [Fact]
+    public void Act2118_TheDestroyedGiftShopNoLongerHearsShopUpdates()
+    {
+        var update = EventCenter.Instance.Update2118ShopInfo;
+        int Listeners() => ((System.Delegate)typeof(JDEvent).GetField("_action", System.Reflection.BindingFlags.NonPublic
+            | System.Reflection.BindingFlags.Instance).GetValue(update))?.GetInvocationList().Length ?? 0;
+        int before = Listeners();
+        var go = new UnityEngine.GameObject("_D_Top_2118BuyFirecracker");
+        UnityEngine.GameObject.CreatePlaceholder("Main_01", go.transform);
+        UnityEngine.GameObject.CreatePlaceholder("Bg_InterfaceMask", go.transform);
+        go.AddBehaviour<_D_Top_2118BuyFirecracker>().DoCreate();
+        Assert.Equal(before + 1, Listeners());
+        UnityEngine.Object.Destroy(go);
+        UnityEngine.EngineLoop.Frame();
+        Assert.Equal(before, Listeners());
+    }
+
     // 2108 (the ruins): its page counts down and shows the flagship's three empty module slots; its missions list the done
     // score mission with its claim first; claiming sends getAct2108TaskReward and the reply moves it, got, behind the running one.
     [Fact]

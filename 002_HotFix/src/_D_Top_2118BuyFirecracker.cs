@@ -26,15 +26,15 @@ public class _D_Top_2118BuyFirecracker: Dialog
     {
         _btnClose.onClick.AddListener(Close);
         // Any remind for 2118 rebuilds the whole list, so the left-buy counts shown stay in step
-        // with the server.
-        EventCenter.Instance.RemindActivity.AddListener((aid, remind) =>
+        // with the server; both listeners are removed when the dialog is destroyed.
+        AddEvent(EventCenter.Instance.RemindActivity, (aid, remind) =>
         {
             if (aid == 2118)
             {
                 OnShow();
             }
         });
-        EventCenter.Instance.Update2118ShopInfo.AddListener(OnShow);
+        AddEvent(EventCenter.Instance.Update2118ShopInfo, OnShow);
     }
 
     public void OnShow()

@@ -276,6 +276,21 @@ public class LeagueTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // A defence slot of the star meeting stops its per-second repair text when its object is destroyed: a slot of a screen
+    // built again leaves no old slot ticking.
+    [Fact]
+    public void StarMeetingDefenceSlotStopsTickingWhenDestroyed()
+    {
+        int Ticks() => TimeManager.Instance.TimePassSecond?.GetInvocationList().Length ?? 0;
+        int before = Ticks();
+        var slot = UnityEngine.GameObject.CreatePlaceholder("List_1");
+        new _ShipSDItem(slot.transform);
+        Assert.Equal(before + 1, Ticks());
+        UnityEngine.Object.Destroy(slot);
+        UnityEngine.EngineLoop.Frame();
+        Assert.Equal(before, Ticks());
+    }
+
     // The state war list groups the wars by their base type: "0" is the base war, "a,b" a base war around a body (the body's
     // type before the base's), each weighted for the order; a glory mission counts as finished by its own row only.
     [Fact]

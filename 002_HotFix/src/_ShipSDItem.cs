@@ -33,6 +33,7 @@ public class _ShipSDItem
 
     private P_ShipInfo _shipData;
     private readonly Transform _transform;
+    private readonly System.Action<long> _onTimePassSecond;
 
     /// <summary>
     /// 是否显示补兵中
@@ -73,14 +74,19 @@ public class _ShipSDItem
         _btnUp = _transform.Find<Button>("Free");
         _txtLock = _transform.Find<Text>("Lock/Text_lockdesc");
 
-        // Both subscriptions stay for the life of the process, so every item built keeps ticking
-        // and listening after its slot is reused.
-        TimeManager.Instance.TimePassSecond += ts =>
+        // Both subscriptions stay until the slot's object is destroyed, and are removed then.
+        _onTimePassSecond = ts =>
         {
             DoShowText();
         };
+        TimeManager.Instance.TimePassSecond += _onTimePassSecond;
 
         EventCenter.Instance.SdShipChange.AddListener(ShowText);
+        JDBehaviourManager.RegisterOnDestroy(_transform.gameObject, go =>
+        {
+            TimeManager.Instance.TimePassSecond -= _onTimePassSecond;
+            EventCenter.Instance.SdShipChange.RemoveListener(ShowText);
+        });
     }
 
     public void OnShow(P_ShipSdInfo info, int index, SDShipState state)

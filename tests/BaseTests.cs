@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 // Base facilities, each from its building's entry menu.
@@ -490,6 +491,24 @@ public class BaseTests
         Assert.Contains("TextCount: \"裂变粒子总数 <Color=#ffff00ff>250</Color>\"", last);
         Assert.Contains("Text: \"50\"\n              GetTip\n              Bg0\n            UnReach: \"已领取\"\n            Icon02\n              Lv: \"100\"", last);
         Assert.Contains("__BtnRecharge: \"450\"", last);
+    }
+
+    // The fission station, once destroyed, leaves no per-second tick behind on its dead dialog.
+    [Fact]
+    public void FissionStationStopsTickingWhenDestroyed()
+    {
+        var go = new UnityEngine.GameObject("_D_FissionStation");
+        foreach (var child in new[] { "Btn_Tab", "Main_00", "LvTitle", "Main_01", "Main_02", "Main_03", "Main_05", "CloseBtn" })
+            UnityEngine.GameObject.CreatePlaceholder(child, go.transform);
+        for (int i = 0; i < 8; i++) // the four filter buttons of the shop and of the quick install tab
+            UnityEngine.GameObject.CreatePlaceholder("Filter", go.transform.Find(i < 4 ? "Main_01/Menu/Viewport/Content" : "Main_05/Menu/Viewport/Content"));
+        var station = go.AddBehaviour<_D_FissionStation>();
+        station.DoCreate();
+        bool Ticking() => TimeManager.Instance.TimePassSecond?.GetInvocationList().Any(d => d.Target == station) == true;
+        Assert.True(Ticking());
+        UnityEngine.Object.Destroy(go);
+        UnityEngine.EngineLoop.Frame();
+        Assert.False(Ticking());
     }
 
     // Particle matrices, shown while the season button is (show_season 1), on a ship from level 80 (a copy of the replies:

@@ -99,26 +99,26 @@ public class _D_FissionStation:BuildingDialog
         {
             DialogManager.Show<_D_Top_ParticleRank>().OnShow();
         });
-        EventCenter.Instance.FissionSpaceStationUpdate.AddListener((() =>
+        AddEvent(EventCenter.Instance.FissionSpaceStationUpdate, (() =>
         {
             CheckTabBtn();
             ShowFissionParticle();
         }));
-        EventCenter.Instance.FissionParticleRankUpdate.AddListener(CheckRankBtnShow);
-        EventCenter.Instance.UpdatePlayerItem.AddListener(CheckRankBtnShow);
+        AddEvent(EventCenter.Instance.FissionParticleRankUpdate, CheckRankBtnShow);
+        AddBufferedEvent(EventCenter.Instance.UpdatePlayerItem, CheckRankBtnShow);
         // A finish event for a hidden dialog is ignored; a visible one closes after the player
         // confirms the alert.
-        EventCenter.Instance.FissionParticleRankFinished.AddListener((() =>
+        AddEvent(EventCenter.Instance.FissionParticleRankFinished, (() =>
         {
             if (!IsShowing) return;
             Alert.Ok(Lang.Get("活动已结束")).SetCallback(Close);
         }));
-        EventCenter.Instance.FissionShopUpdate.AddListener(CheckQuickInstallTip);
-        EventCenter.Instance.FissionDeviceCoinUpdate.AddListener(CheckQuickInstallTip);
+        AddEvent(EventCenter.Instance.FissionShopUpdate, CheckQuickInstallTip);
+        AddEvent(EventCenter.Instance.FissionDeviceCoinUpdate, CheckQuickInstallTip);
         
-        // Subscribed once at creation and never removed in OnClose, so the tick also runs while
-        // the dialog is hidden.
-        TimeManager.Instance.TimePassSecond += UpdateTime;
+        // Subscribed once at creation and removed only when the dialog is destroyed (as are the
+        // listeners above), so the tick also runs while the dialog is hidden.
+        AddTimePassSecondEvent(UpdateTime);
     }
     public override void Update()
     {
